@@ -1,0 +1,102 @@
+using Newtonsoft.Json;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
+using System.Security.Cryptography;
+
+namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Coupon
+{
+	/// <summary>
+	/// Adds nothing to the base scope rules. It keeps a separate type so discount coupons
+	/// deserialize their own scope JSON.
+	/// </summary>
+	public class CouponDiscountScopeRuleConfig : CouponScopeRuleConfig
+	{
+	}
+
+
+	/// <summary>
+	/// Threshold and discount rules for a discount coupon. CouponHelper only reads OrderSatisfy for
+	/// its threshold, so any other type shows as no threshold.
+	/// </summary>
+	public class CouponDiscountPreferentialRuleConfig
+	{
+		/// <summary>
+		/// 优惠门槛类型(枚举)
+		/// <see cref="CouponPreferentialType"/>
+		/// </summary>	
+		public CouponPreferentialType PreferentialType { get; set; } = CouponPreferentialType.NoThreshold;
+		/// <summary>
+		/// 满订单金额/满金额赠送金额
+		/// </summary>
+		public decimal SatisfyAmount { get; set; }
+
+
+		/// <summary>
+		/// 是否限量
+		/// </summary>		
+		public bool IsLimitPreferentialNum { get; set; }
+		/// <summary>
+		/// 限量金额
+		/// </summary>
+		public int LimitPreferentialNum { get; set; }
+
+		/// <summary>
+		/// 满金额赠送优惠折扣
+		/// </summary>
+		public decimal PreferentialDiscount { get; set; }
+		/// <summary>
+		/// 优惠的商品类型
+		/// </summary>
+		public DiscountGoodType DiscountGoodType { get; set; }
+
+		/// <summary>
+		/// 最大优惠金额
+		/// </summary>
+		public decimal MaxPreferentialAmount { get; set; }
+
+		/// <summary>
+		/// 日每限量
+		/// </summary>
+		public bool IsDayLimitMaxNum { get; set; }
+		/// <summary>
+		/// 限量数量
+		/// </summary>
+		public int DayLimitMaxNum { get; set; }
+
+		/// <summary>
+		/// 优惠是否限制领取张数
+		/// </summary>
+		public bool IsLimitCollectNum { get; set; }
+		/// <summary>
+		/// 优惠领取张数
+		/// </summary>
+		public int LimitCollectNum { get; set; }
+
+		/// <summary>
+		/// 支付限制类型
+		/// <see cref="PaymentLimitType"/>
+		/// </summary>
+		public PaymentLimitType PaymentLimitType { get; set; }
+
+		/// <summary>
+		/// 优惠条件(枚举)
+		/// </summary>		
+		public VoucherPreferentialCondition PreferentialCondition { get; set; } = VoucherPreferentialCondition.ApplicableGoods;
+
+		/// <summary>
+		/// 是否包含加料配菜
+		/// </summary>
+		public bool IsHaveFeedingDish { get; set; }
+
+		/// <summary>
+		/// 活动共享
+		/// </summary>
+		public ShareExcludeType ActivityShareType { get; set; } = ShareExcludeType.NoShare;
+
+		/// <summary>
+		/// 会员活动共享
+		/// </summary>
+		public ShareExcludeType MemberActivityShareType { get; set; } = ShareExcludeType.NoShare;
+	}
+}

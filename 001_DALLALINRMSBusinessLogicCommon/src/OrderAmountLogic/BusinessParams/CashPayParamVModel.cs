@@ -1,0 +1,9 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams
+{
+    /// <summary>
+    /// Cash payment adds no fields of its own; it differs from other payments only by type.
+    /// </summary>
+    public class CashPayParamVModel : BasePayParamVModel
+    {
+    }
+}

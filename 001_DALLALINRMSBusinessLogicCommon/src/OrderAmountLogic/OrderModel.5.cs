@@ -1,0 +1,5 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+
+public partial class OrderModel
+{
+}

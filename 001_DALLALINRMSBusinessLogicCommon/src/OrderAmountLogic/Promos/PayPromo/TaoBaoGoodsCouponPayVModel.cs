@@ -1,0 +1,32 @@
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
+
+namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
+{
+    /// <summary>
+    /// 淘宝卡券
+    /// </summary>
+    public class TaoBaoGoodsCouponPayVModel : BaseThridGroupCouponPayVModel
+    {
+        /// <summary>
+        /// Shared with every kind of discount, so this group-buy coupon never blocks or is blocked
+        /// by another promo.
+        /// </summary>
+        public override PromoRelationType MemberPromoRelationType => PromoRelationType.Shared;
+        public override PromoRelationType CouponPromoRelationType => PromoRelationType.Shared;
+        public override PromoRelationType ActivityPromoRelationType => PromoRelationType.Shared;
+        public override PromoRelationType SystemPromoRelationType => PromoRelationType.Shared;
+        public override PromoRelationType PayCouponPromoRelationType => PromoRelationType.Shared;
+
+        /// <summary>
+        /// 优惠优先级（固定）：默认2
+        /// </summary>
+        public override int DefaultPriority => 2;
+        /// <summary>
+        /// The voucher coupon from this platform reports this same PromoCode, so only the priority
+        /// tells the two apart.
+        /// </summary>
+        public override PromotionCode PromoCode => PromotionCode.PAY_GROUP_TaoBao_COUPON_PROMO;
+
+    }
+ 
+}

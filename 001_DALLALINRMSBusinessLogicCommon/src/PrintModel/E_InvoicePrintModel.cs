@@ -1,0 +1,9 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
+{
+    /// <summary>
+    /// 电子发票打印模型
+    /// </summary>
+    public class E_InvoicePrintModel : BasePrintModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
+{
+    /// <summary>
+    /// 评价单打印模型
+    /// </summary>
+    public class EvaluatePrintModel : BasePrintModel
+    {
+    }
+}

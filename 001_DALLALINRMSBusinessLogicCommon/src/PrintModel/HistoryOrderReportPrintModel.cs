@@ -1,0 +1,9 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
+{
+    /// <summary>
+    /// Model for the history order report.
+    /// </summary>
+    public class HistoryOrderReportPrintModel : BasePrintModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
+{
+    /// <summary>
+    /// Declares no ticket fields, so this ticket offers no configurable items of its own.
+    /// </summary>
+    public class PosReportPrintModel : BasePrintModel
+    {
+    }
+}

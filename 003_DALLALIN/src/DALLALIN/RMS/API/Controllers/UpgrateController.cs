@@ -1,0 +1,141 @@
+using Newtonsoft.Json;
+using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.Infrastructure;
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Web;
+using System.Web.Http;
+using System.Xml;
+using DALLALIN.RMS.API.Upgrade;
+using DALLALIN.RMS.Business;
+using DALLALIN.RMS.Services;
+using DALLALIN.RMS.DTO;
+
+namespace DALLALIN.RMS.API.Controllers
+{
+    /// <summary>
+    /// Upgrade endpoints. Every action accepts both GET and POST.
+    /// </summary>
+    public class UpgrateController : BaseController
+    {
+        public UpgrateController() : base()
+        {
+        }
+
+        [HttpGet]
+        [HttpPost]
+        public HttpResponseMessage GetCurrentNeedUpdateVersion()
+        {
+            string updateFileName = "update.xml";
+            // update.xml is read from the application base directory, not from the working
+            // directory.
+            string updateFilePath = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, updateFileName);
+          
+            // The default reply is an empty text/html body. It is returned when update.xml is
+            // missing or cannot be read.
+            var response = this.Request.CreateResponse();
+            response.Content = new StringContent("");
+            response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
+            response.Content.Headers.ContentLength = 0;
+
+            if (File.Exists(updateFilePath))
+            {
+                try
+                {
+                    var versionText = File.ReadAllText(updateFilePath, Encoding.UTF8);
+                    try
+                    {
+                        // A malformed file throws here and ends in the empty reply below.
+                        XmlDocument document = new XmlDocument();
+                        document.LoadXml(versionText);
+                        var serviceInfo = ClientUpdater.LoadServiceUpdateXml(versionText);
+                        //删除未生成升级包的客户端
+                        if (Directory.Exists(serviceInfo.Folder))
+                        {
+                            // Clear the flag of each client whose zip is absent from the folder,
+                            // so no client is told to fetch a package that does not exist.
+                            if (serviceInfo.PosIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "pos.zip")))
+                            {
+                                serviceInfo.PosIsUpdate = false;
+                            }
+                            if (serviceInfo.KitPrtIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "kitprt.zip")))
+                            {
+                                serviceInfo.KitPrtIsUpdate = false;
+                            }
+                            if (serviceInfo.PrintServiceIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "ROMPrintService.zip")))
+                            {
+                                serviceInfo.PrintServiceIsUpdate = false;
+                            }
+                            if (serviceInfo.DcbIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "dcb.zip")))
+                            {
+                                serviceInfo.DcbIsUpdate = false;
+                            }                            
+                            // Serialise again so that the reply carries the cleared flags instead
+                            // of the raw file text.
+                            versionText = serviceInfo.ToXmlString();
+                        }
+                        else
+                        {
+                            //不需要升级
+                            versionText = String.Empty;
+                        }
+                    }
+                    catch
+                    {
+                        // Any error in parsing or checking the folder gives an empty body, which
+                        // means the same as no upgrade needed.
+                        versionText = String.Empty;
+                    }
+                    response.Content = new StringContent(versionText);
+                    response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
+                    response.Content.Headers.ContentLength = versionText.Length;
+                }
+                catch
+                {
+                }
+            }
+
+            return response;
+        }
+
+
+        [HttpGet]
+        [HttpPost]
+        public HttpResponseMessage GetUpgradeInfo(string clientVersion = "3.0")
+        {
+            var response = this.Request.CreateResponse();
+
+            var upgradeService = new ForceUpgradeService(clientVersion);
+            var updateInfo = upgradeService.GetUpgradeInfo();
+            var data = CommonUtil.ToJSON(updateInfo);
+
+            response.Content = new StringContent(data);
+            response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
+            response.Content.Headers.ContentLength = data.Length;
+
+
+            return response;                     
+        }
+
+        [HttpGet]
+        [HttpPost]
+        public HttpResponseMessage ForceUpgrade(string clientVersion = "3.0")
+        {
+            // Exceptions are logged and not rethrown, so the call returns the same way whether the
+            // upgrade ran or failed.
+            try
+            {
+                var upgradeService = new ForceUpgradeService(clientVersion);
+                upgradeService.ForceUpgrade();
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("线下强制升级error", ex);
+            }
+            return null;
+        }
+    }
+}

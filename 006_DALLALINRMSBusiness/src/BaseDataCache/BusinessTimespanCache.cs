@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Uses the default loading, which is the valid rows of the entity table.
+    /// </summary>
+    public class BusinessTimespanCache : BaseDefaultTableCache<BiBusinessTimespanInfo>
+    {
+    }
+}

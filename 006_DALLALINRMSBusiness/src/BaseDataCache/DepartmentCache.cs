@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    ///  部门缓存
+    /// </summary>
+    public class DepartmentCache : BaseDefaultTableCache<BiDepartmentInfo>
+    {
+    }
+}

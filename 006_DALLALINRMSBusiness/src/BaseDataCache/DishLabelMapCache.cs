@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    ///  菜品标签映射缓存
+    /// </summary>
+    public class DishLabelMapCache : BaseDefaultTableCache<BiDishLabelMapInfo>
+    {
+    }
+}

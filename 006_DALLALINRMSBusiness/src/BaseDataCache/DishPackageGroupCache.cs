@@ -1,0 +1,16 @@
+using DALLALIN.RMS.Models.Entitys;
+using DALLALIN.RMS.Models.ViewModels.Dish;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Package group table cache; changes also drop the package views.
+    /// </summary>
+    public class DishPackageGroupCache : BaseDefaultTableCache<BiDishPackageGroupInfo>
+    {
+        protected override void RemoveRelatedCache(bool onlyLocal)
+        {
+            CacheManager.RemoveCache<PackageView>(onlyLocal);
+        }
+    }
+}

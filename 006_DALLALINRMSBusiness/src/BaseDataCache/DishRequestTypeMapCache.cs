@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Cache of the dish request type map table with default behavior.
+    /// </summary>
+    public class DishRequestTypeMapCache : BaseDefaultTableCache<BiDishRequestTypeMapInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Cache of plan detail-to-dish maps with default behavior.
+    /// </summary>
+    public class DishShowPlanDetailMapCache: BaseDefaultTableCache<BmDishShowPlanDetailMapInfo>
+    {
+    }
+}

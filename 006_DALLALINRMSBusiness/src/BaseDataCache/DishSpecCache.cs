@@ -1,0 +1,16 @@
+using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Spec table cache; changes drop the dish views built from specs.
+    /// </summary>
+    public class DishSpecCache : BaseDefaultTableCache<BiSpecInfo>
+    {
+        protected override void RemoveRelatedCache(bool onlyLocal)
+        {
+            CacheManager.RemoveCache<DishViewModel>(onlyLocal);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Spec map table cache; changes also drop the dish views.
+    /// </summary>
+    public class DishSpecMapCache : BaseDefaultTableCache<BiDishSpecMapInfo>
+    {
+        protected override void RemoveRelatedCache(bool onlyLocal)
+        {
+            CacheManager.RemoveCache<DishViewModel>(onlyLocal);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Setting;
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Card-type consume rules, loaded with the default table query.
+    /// </summary>
+    public class MemCardTypeConsumeRuleCache : BaseDefaultTableCache<MemCardTypeConsumeRuleInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Card-type consume rule dish mappings, loaded with the default query.
+    /// </summary>
+    public class MemCardTypeConsumeRuleDishMapCache : BaseDefaultTableCache<MemCardTypeConsumeRuleDishMapInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Published must-order plan details, loaded with the default query.
+    /// </summary>
+    public class MustOrderPlanDetailPublishedCache : BaseDefaultTableCache<BmMustOrderPlanDetailPublishedInfo>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using DALLALIN.RMS.Business.Dals;
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Organizations, loaded with the default table query.
+    /// </summary>
+    public  class OrganizationCache:BaseDefaultTableCache<BiOrganizationInfo>
+    {
+        
+    }
+}

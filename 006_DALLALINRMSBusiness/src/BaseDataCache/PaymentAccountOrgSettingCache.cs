@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Per-org payment account settings, loaded with the default query.
+    /// </summary>
+    public class PaymentAccountOrgSettingCache : BaseDefaultTableCache<BiPaymentAccountOrgSettingInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Floor-level payment account settings, loaded with the default query.
+    /// </summary>
+    public class PaymentAccountOrgSettingFloorCache : BaseDefaultTableCache<BiPaymentAccountOrgSettingFloorInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Payment patterns, loaded with the default table query.
+    /// </summary>
+    public  class PaymentPatternCache : BaseDefaultTableCache<BiPaymentPatternInfo>
+    {
+    }
+}

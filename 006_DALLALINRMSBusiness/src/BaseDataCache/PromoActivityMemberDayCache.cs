@@ -1,0 +1,34 @@
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.Common;
+using DALLALIN.RMS.Common.Extends;
+using SqlSugar;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Linq;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    public class PromoActivityMemberDayCache : BaseDefaultTableCache<PromoActivityMemberDayVModel>
+    {
+        protected override List<PromoActivityMemberDayVModel> QueryFromDb()
+        {
+            // Returns null, not an empty list, when either the activity source or the
+            // activity-dish source is empty, even though only activities are read.
+            if (!DataCache.Instance.MemPromoActivities.IsNullOrEmpty() && !DataCache.Instance.MemPromoActivityDishes.IsNullOrEmpty())
+            {
+                // Keeps member day activities (type 4001001) that are enabled and whose date range
+                // includes now, newest modification first.
+                return DataCache.Instance.MemPromoActivities
+                .Where(b => b.ActivityType == 4001001 && b.ActivityStatus == 1 && b.StatusCode == 1 && b.BeginDate <= RMSDateTime.Now && b.EndDate >= RMSDateTime.Now)
+                .Select(b =>
+                {
+                    PromoActivityMemberDayVModel pam = new PromoActivityMemberDayVModel();
+                    pam.Activity = ObjectCopyUtil.CopyFrom<DALLALIN.RMS.Models.Entitys.MemPromotionActivityInfo, PromoActivityModel>(b);
+                    return pam;
+                }).OrderByDescending(t => t.Activity.ModifiedOn).ToList().Take(100).ToList();
+            }
+            return null;
+        }
+    }
+}

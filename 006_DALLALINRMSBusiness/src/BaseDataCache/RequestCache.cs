@@ -1,0 +1,10 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache;
+
+/// <summary>
+/// 要求信息
+/// </summary>
+public class RequestCache : BaseDefaultTableCache<BiRequestInfo>
+{
+}

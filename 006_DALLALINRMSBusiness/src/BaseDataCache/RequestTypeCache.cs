@@ -1,0 +1,10 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache;
+
+/// <summary>
+/// 要求类型
+/// </summary>
+public class RequestTypeCache : BaseDefaultTableCache<BiRequestTypeInfo>
+{
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache;
+
+/// <summary>
+/// 次屏广告菜品计划
+/// </summary>
+public class SecondScreenSettingPlanCache : BaseDefaultTableCache<BiSecondScreenSettingPlanInfo>
+{
+
+}

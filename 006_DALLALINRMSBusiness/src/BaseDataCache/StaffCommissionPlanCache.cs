@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// 员工提成方案
+    /// </summary>
+    public class StaffCommissionPlanCache : BaseDefaultTableCache<BmStaffCommissionPlanInfo>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// Caches system config rows using only the base table-cache behaviour.
+    /// </summary>
+    public class SystemConfigCache : BaseDefaultTableCache<SystemConfigInfo>
+    {
+    }
+}

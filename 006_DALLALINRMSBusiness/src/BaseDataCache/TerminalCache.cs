@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// 机构终端集合
+    /// </summary>
+    public class TerminalCache : BaseDefaultTableCache<BiTerminalInfo>
+    {
+    }
+}

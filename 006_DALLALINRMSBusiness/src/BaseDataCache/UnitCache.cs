@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Models.Entitys;
+
+namespace DALLALIN.RMS.Business.BaseDataCache
+{
+    /// <summary>
+    /// 单位缓存
+    /// </summary>
+    public class UnitCache : BaseDefaultTableCache<BiUnitInfo>
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using DALLALIN.RMS.BusinessLogicCommon.Const;
+using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.BusinessLogicCommon.Models.ConsumptionModels;
+using DALLALIN.RMS.BusinessLogicCommon.Models.ConsumptionModels.Hall;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.ResponseModels;
+using DALLALIN.RMS.Common.Utils;
+using DALLALIN.RMS.Models.ConsumptionModels;
+using DALLALIN.RMS.Models.Entitys;
+using DALLALIN.RMS.Models.Public;
+using DALLALIN.RMS.Models.ViewModels;
+using SqlSugar;
+
+namespace DALLALIN.RMS.Business.Common;
+
+/// <summary>
+/// Save steps for the card, member balance, commit details and change history of a settled
+/// consumption. Each takes an optional database client so it can join the caller's transaction.
+/// </summary>
+public interface IOrderLogic
+{
+    Task SaveCard(ConsumptionLogic logic, PayOptionLogicModel vm, SqlSugarClient db = null);
+    Task SaveMemberBalance(ConsumptionLogic logic, PosMemberPayment pos,
+        SqlSugarClient db = null);
+
+    Task<bool> IsOperationOrderLogAsync(ConsumptionLogic logic, SqlSugarClient db = null);
+    Task SaveOrderCommitDetail(ConsumptionLogic logic, SqlSugarClient db = null);
+    Task SaveModification(ConsumptionLogic logic, SqlSugarClient db = null);
+}

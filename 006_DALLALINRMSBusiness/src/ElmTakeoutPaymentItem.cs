@@ -1,0 +1,26 @@
+using DALLALIN.RMS.DTO;
+using Garlavex.Framework.Common;
+using Garlavex.Framework.DataAccess;
+using System;
+
+namespace DALLALIN.RMS.Business
+{
+    [Serializable]
+    public class ElmTakeoutPaymentItem : BasePaymentItem
+    {
+        /// <summary>
+        /// Passes when either the pattern type is ThirdCustomPayment or the third-party type is
+        /// ElemeTakeout. It throws only when neither matches.
+        /// </summary>
+        public override void Validate()
+        {
+            base.Validate();
+            if (PatternType != PaymentPatternType.ThirdCustomPayment
+                && PatternInfo.ThirdPaymentType !=
+                (int)PaymentPatternThirdType.ElemeTakeout)
+            {
+                throw new BusinessException("付款错误！");
+            }
+        }
+    }
+}

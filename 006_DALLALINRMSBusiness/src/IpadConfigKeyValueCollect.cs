@@ -1,0 +1,31 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DictionaryDataKeys;
+using System;
+using System.Collections.Generic;
+
+namespace DALLALIN.RMS.Business
+{
+    /// <summary>
+    /// Settings of type Ipad, limited to the keys in IpadConfigKeys.
+    /// </summary>
+    [Serializable]
+    public class IpadConfigKeyValueCollect : ConfigKeyValueCollect
+    {
+        public IpadConfigKeyValueCollect() : base() { }
+        public override DictionaryDataTypeEnums DataType
+        {
+            get
+            {
+                return DictionaryDataTypeEnums.Ipad;
+            }
+        }
+
+        /// <summary>
+        /// Called by the base constructor before any rows are loaded.
+        /// </summary>
+        protected override void SetListKey()
+        {
+            listKey.AddRange(new IpadConfigKeys().Keys);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DALLALIN.RMS.Business
+{
+    public partial class OrderBiz : BaseBiz
+    {
+    }
+}

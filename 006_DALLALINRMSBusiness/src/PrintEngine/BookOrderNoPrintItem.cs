@@ -1,0 +1,21 @@
+using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.DTO.Print.PreIncome;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 预约单编号
+    /// </summary>
+    public class BookOrderNoPrintItem : BasePrintItem
+    {
+        /// <summary>
+        /// Reads BookOrderNo from the data source's key/value table, or else from a property of
+        /// that name.
+        /// </summary>
+        public override string ItemKey => "BookOrderNo";
+
+        public BookOrderNoPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo) : base(printFormatDetailInfo)
+        {
+        }
+    }
+}

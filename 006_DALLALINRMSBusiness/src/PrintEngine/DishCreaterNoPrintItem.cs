@@ -1,0 +1,26 @@
+using DALLALIN.RMS.DTO.DataModel;
+
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// Prints the creator id of the current dish row, read straight from the order dish.
+    /// </summary>
+    public class DishCreaterNoPrintItem : BaseLoopPrintItem
+    {
+        public override string ItemKey
+        {
+            get
+            {
+                return "DishCreaterNo";
+            }
+        }
+
+        public DishCreaterNoPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
+            : base(printFormatDetailInfo, orderDish)
+        {
+            // The cast assumes the loop item is an OrderDishInfo; any other type throws here.
+            this.Value = ((OrderDishInfo)this.CurrentOrderDish).CreatedBy;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// Template field keyed "DishSumCount"; this class sets no Value itself and overrides no value
+    /// method.
+    /// </summary>
+    public class DishSumCountPrintItem : BasePrintItem
+    {
+        public override string ItemKey
+        {
+            get { return "DishSumCount"; }
+        }
+
+        /// <summary>
+        /// Only forwards the format detail to the base; any value comes from the base class.
+        /// </summary>
+        public DishSumCountPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        { 
+        
+        
+        }
+    }
+
+}

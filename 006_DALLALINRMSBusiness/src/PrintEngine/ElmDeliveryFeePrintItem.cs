@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 饿了么外卖配送费
+    /// </summary>
+    public class ElmDeliveryFeePrintItem : BasePrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; no value is set here, so it is filled
+        /// elsewhere.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "ElmDeliveryFee";
+            }
+        }
+
+        public ElmDeliveryFeePrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        {
+        }
+    }
+}

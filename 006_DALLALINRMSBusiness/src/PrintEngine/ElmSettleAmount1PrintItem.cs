@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 饿了么外卖期望结算金额（未合计）
+    /// </summary>
+    public class ElmSettleAmount1PrintItem : BasePrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; no value is set here, so it is filled
+        /// elsewhere.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "ElmSettleAmount1";
+            }
+        }
+
+        public ElmSettleAmount1PrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        {
+        }
+    }
+}

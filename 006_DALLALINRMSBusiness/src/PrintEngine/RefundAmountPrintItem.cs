@@ -1,0 +1,30 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 退款金额
+    /// </summary>
+    public class RefundAmountPrintItem : BaseDepositPaymentLoopPrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; one instance is built for each deposit
+        /// payment row.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "RefundAmount";
+            }
+        }
+
+        public RefundAmountPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object item)
+            : base(printFormatDetailInfo, item)
+        {
+            // The value is read once, in the constructor, from the row data passed in as item.
+            this.Value = this.CurrentItemData.RefundAmount;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// Template field keyed "TableNum"; this class sets no Value itself and overrides no value
+    /// method.
+    /// </summary>
+    public class TableNumPrintItem : BasePrintItem
+    {
+        public override string ItemKey
+        {
+            get { return "TableNum"; }
+        }
+
+        /// <summary>
+        /// Only forwards the format detail to the base; any value comes from the base class.
+        /// </summary>
+        public TableNumPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        { 
+        
+        
+        }
+    }
+
+}

@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// Template field keyed "TargetTableName"; this class sets no Value itself and overrides no
+    /// value method.
+    /// </summary>
+    public class TargetTableNamePrintItem : BasePrintItem
+    {
+        public override string ItemKey
+        {
+            get { return "TargetTableName"; }
+        }
+
+        /// <summary>
+        /// Only forwards the format detail to the base; any value comes from the base class.
+        /// </summary>
+        public TargetTableNamePrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        { 
+        
+        
+        }
+    }
+
+}

@@ -1,0 +1,21 @@
+using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.DTO.Print.PreIncome;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 门店电话
+    /// </summary>
+    public class TelephonePrintItem : BasePrintItem
+    {
+        /// <summary>
+        /// Reads Telephone from the data source's key/value table, or else from a property of that
+        /// name.
+        /// </summary>
+        public override string ItemKey => "Telephone";
+
+        public TelephonePrintItem(PosPrintFormatDetailInfo printFormatDetailInfo) : base(printFormatDetailInfo)
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 计时时段分钟
+    /// </summary>
+    public class TimeMinutesPrintItem : BaseTimeChargeItemLoopPrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; one instance is built for each timed
+        /// charge row.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "TimeMinutes";
+            }
+        }
+
+        public TimeMinutesPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object item)
+            : base(printFormatDetailInfo, item)
+        {
+            // The value is read once, in the constructor, from the timed charge row passed in as
+            // item.
+            this.Value = this.CurrentItemData.TimeMinutes;
+        }
+    }
+}

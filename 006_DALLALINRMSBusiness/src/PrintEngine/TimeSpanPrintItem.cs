@@ -1,0 +1,32 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+using System;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 计时时长
+    /// </summary>
+    public class TimeSpanPrintItem : BaseTimeChargeItemLoopPrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; one instance is built for each timed
+        /// charge row.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "TimeSpan";
+            }
+        }
+
+        public TimeSpanPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object item)
+            : base(printFormatDetailInfo, item)
+        {
+            // The value is read once, in the constructor, from the timed charge row passed in as
+            // item.
+            this.Value = this.CurrentItemData.TimeSpan;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 剩余量
+    /// </summary>
+    public class WSSLeftNumPrintItem : BaseWineStoreSaveLoopPrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; one instance is built for each stored wine
+        /// row.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "WSSLeftNum";
+            }
+        }
+
+        public WSSLeftNumPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object item)
+            : base(printFormatDetailInfo, item)
+        {
+            // The value is read once, in the constructor, from the stored wine row passed in as
+            // item.
+            this.Value = this.CurrentItemData.WSSLeftNum;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+
+namespace DALLALIN.RMS.Business.PrintEngine
+{
+    /// <summary>
+    /// 微信外卖笔数
+    /// </summary>
+    public class WxWMOrderCountPrintItem : BasePrintItem
+    {
+        /// <summary>
+        /// Key that ties this field to the print format; no value is set here, so it is filled
+        /// elsewhere.
+        /// </summary>
+        public override string ItemKey
+        {
+            get
+            {
+                return "WxWMOrderCount";
+            }
+        }
+
+        public WxWMOrderCountPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        {
+        }
+    }
+}

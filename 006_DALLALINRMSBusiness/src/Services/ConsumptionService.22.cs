@@ -1,0 +1,11 @@
+using DALLALIN.RMS.Business.LogicFactory.POS;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using SqlSugar;
+
+namespace DALLALIN.RMS.Business.Services
+{
+    public partial class ConsumptionService
+    {
+        
+    }
+}

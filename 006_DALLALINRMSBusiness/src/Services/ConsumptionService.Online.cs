@@ -1,0 +1,130 @@
+using DALLALIN.RMS.Business.Dals;
+using DALLALIN.RMS.BusinessLogicCommon.Common.Params;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Calculator;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PromotionCalculators;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.TotalAmountCalculator.Utils;
+using DALLALIN.RMS.Common.Consts;
+using DALLALIN.RMS.Common.Extends;
+using DALLALIN.RMS.Models.Entitys;
+using DALLALIN.RMS.Models.Enums;
+using DALLALIN.RMS.Models.Enums.Pay;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Order;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Order.Calculators;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Payment.Cache;
+using DALLALIN.RMS.Models.ViewModels.Pay;
+using DALLALIN.RMS.Models.ViewModels.Pay.Cache;
+using DALLALIN.RMS.Models.ViewModels.Promotion.Trigger;
+using DALLALIN.RMS.Models.ViewModels.TransItem.Request;
+using Newtonsoft.Json;
+using SqlSugar;
+using System;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using Polly;
+using DALLALIN.RMS.Common;
+using DALLALIN.RMS.Common.Tasks;
+using DALLALIN.RMS.Business.BusinessClient;
+using DALLALIN.RMS.Common.Extends.DateTimeExtend;
+using System.IO.Compression;
+using DALLALIN.RMS.Business.Vx.java.lang;
+using Microsoft.IdentityModel.Tokens;
+using DALLALIN.RMS.Business.Services.Payment;
+using System.Transactions;
+using Azure.Core;
+using System.Collections.Concurrent;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.TotalAmountCalculator;
+using DALLALIN.RMS.Common.Log;
+using DALLALIN.RMS.Models.Constants;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Order.Enums;
+using EnumExtension = DALLALIN.RMS.Common.Extends.EnumExtend.EnumExtension;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Events;
+using DALLALIN.RMS.Models.ViewModels.TransItem.Response;
+using DALLALIN.RMS.Business.Dals.Pay;
+using DALLALIN.RMS.Models.Enums.Promotion;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Order.Items;
+using DALLALIN.RMS.Business.Dals.Order;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Calculator.PromotionCalculators.Handlers.ProductTrigger;
+using DALLALIN.RMS.BusinessLogicCommon.Common.Models;
+using DALLALIN.RMS.Business.Dals.Marketing;
+using DALLALIN.RMS.Common.Crypto;
+using DALLALIN.RMS.Models.ViewModels.Common.Request;
+using DALLALIN.RMS.Models.ViewModels.Consumption.Request;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.TotalAmountCalculator.Context;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Calculator.Catalog;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Calculator.PromotionCalculators.Handlers;
+using DALLALIN.RMS.Models.ViewModels.Member.Response;
+using DALLALIN.RMS.Models.Util.Product;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PromotionCalculators.Utils.ConsumptionCalculator;
+
+namespace DALLALIN.RMS.Business.Services;
+
+/// <summary>
+/// 订单结算
+/// </summary>
+public partial class ConsumptionService
+{
+    #region 在线支付结果处理
+
+    /// <summary>
+    /// 处理委托的结果
+    /// </summary>
+    public async Task HandleOnlinePay(PosConsumptionPayInfo payment, CancellationSourceWithReason cancelToken)
+    {
+        // Attempt counter, passed to every handling call. It is 1 on the first pass.
+        var cision = 0;
+        // This is null on the first pass, so the first handling call runs before any query has
+        // been made.
+        OnlinePayResult payResult = null;
+        // A null token means the loop never runs and the payment is left untouched.
+        while (cancelToken != null && !cancelToken.Token.IsCancellationRequested)
+        {
+            try
+            {
+                cision++;
+                // The result from the previous query is applied before the status check. This way
+                // a success or failure reported by the last query is recorded before the loop
+                // ends.
+                await HandleOnlinePayResult(payment, payResult, cision);
+
+                // While the payment is still paying it is queried again. Success or failure ends
+                // the loop, and any other status just waits for the next pass.
+                if (payment.PayStatus == (int)PayStatus.Paying)
+                    payResult = await QueryOnlinePayResult(payment);
+                else if (payment.PayStatus == (int)PayStatus.PaySuccess || payment.PayStatus == (int)PayStatus.PayFail)
+                    break;
+
+                // The delay observes the token, so a cancellation during the wait arrives here as
+                // TaskCanceledException.
+                await Task.Delay(500, cancelToken.Token); //间隔500ms，防止数据库请求过多
+            }
+            catch (TaskCanceledException)
+            {
+                OnlinePayResult cancelPayResult = null;
+                // A cancellation reason of "M" records the operator-cancel message. Any other
+                // reason, or no reason, records the timeout message.
+                if (!cancelToken.CancellationReason.IsNullOrWhiteSpace() && cancelToken.CancellationReason.Equals("M"))
+                {
+                    cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "线下操作员取消支付", "", 0);
+                }
+                else
+                {
+                    cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "1分钟超时自动取消", "", 0);
+                }
+                // A cancellation is recorded as a failed payment before the loop exits.
+                await HandleOnlinePayResult(payment, cancelPayResult, cision);
+                break;
+            }
+            catch (Exception e)
+            {
+                // Other errors are logged and the loop retries after the same 500ms pause.
+                LogUtil.Error("处理支付结果错误！", e);
+                await Task.Delay(500, cancelToken.Token); //间隔500ms，防止数据库请求过多
+            }
+        }
+    }
+
+    #endregion
+}

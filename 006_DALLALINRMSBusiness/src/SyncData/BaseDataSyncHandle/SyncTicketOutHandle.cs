@@ -1,0 +1,105 @@
+using DALLALIN.RMS.Business.Dals;
+using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Sale;
+using DALLALIN.RMS.BusinessLogicCommon.SyncData;
+using DALLALIN.RMS.Common.Const;
+using DALLALIN.RMS.Common.Extends;
+using DALLALIN.RMS.Common.Log;
+using DALLALIN.RMS.Common.Utils;
+using DALLALIN.RMS.Framework.Common.Utils;
+using DALLALIN.RMS.Models.Entitys;
+using DALLALIN.RMS.Models.Request.Report.HourReport;
+using DALLALIN.RMS.Models.Request.Report.Statis.Store;
+using DALLALIN.RMS.Models.Request.User;
+using DALLALIN.RMS.Models.Response.Report.HourReport;
+using DALLALIN.RMS.Models.Response.Report.NetOrder;
+using DALLALIN.RMS.Models.Response.Report.Order;
+using DALLALIN.RMS.Models.Response.Report.Order.StoreOrder;
+using DALLALIN.RMS.Models.Response.Report.Statis;
+using DALLALIN.RMS.Models.Response.Report.Statis.Store;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SqlSugar;
+using DALLALIN.RMS.Models.Request.Report.Hour;
+using DALLALIN.RMS.Models.Response.Dish;
+using Flurl.Http;
+
+namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
+{
+    /// <summary>
+    /// 出品单信息
+    /// </summary>
+    [SyncDataHandle("TicketOut"), SyncDataType(SyncDataType.TicketOut)]
+    public class SyncTicketOutHandle : ISyncDataHandle
+    {
+        /// <summary>
+        /// Headers and details are deleted as separate statements outside a transaction; takeout
+        /// details are not touched here.
+        /// </summary>
+        public async Task DeleteAll()
+        {
+            var sugar = new CommonBusiness().GetDb();
+            await sugar.Deleteable<BiTicketOutInfo>().ExecuteCommandAsync();
+
+            await sugar.Deleteable<BiTicketOutDetailInfo>().ExecuteCommandAsync();
+
+            ClearCache();
+        }
+
+        public void ClearCache()
+        {
+            DataCache.Instance.RemoveCache<BiTicketOutInfo>(false);
+            DataCache.Instance.RemoveCache<BiTicketOutDetailInfo>(false);
+        }
+
+        public async Task SaveSyncData(object data)
+        {
+            // Input that is not a SyncTicketOutVModel, or has no master rows, is ignored without
+            // error, and the caches are left as they are.
+            if (data is SyncTicketOutVModel syncData && syncData != null && !syncData.Masters.IsNullOrEmpty())
+            {
+                var _sugarClient = new CommonBusiness().GetDb();
+                //开启事务
+                var unitOfWork = _sugarClient.CreateContext(_sugarClient.Ado.IsNoTran());
+                try
+                {
+                    await _sugarClient.Storageable<BiTicketOutInfo>(syncData.Masters.Select(b => b.CopyFrom<SyncTicketOutDataModel, BiTicketOutInfo>()).ToList()).ExecuteCommandAsync();
+
+                    //删除之前的数据
+                    var ticketOutIds = syncData.Masters.Select(b => b.TicketOutId).ToList();
+                    // Both tables are cleared for every incoming ticket out id before reinserting,
+                    // so detail and takeout rows missing from this batch are removed, not kept.
+                    var delNosql = $"DELETE FROM bi_ticket_out_detail WHERE ticket_out_id IN ({string.Join(",", ticketOutIds)});" + $"DELETE FROM bi_ticket_out_detail_takeout WHERE ticket_out_id IN ({string.Join(",", ticketOutIds)});";
+                    await _sugarClient.Ado.ExecuteCommandAsync(delNosql);
+
+                    // Empty Details or TakeoutDetails still leave those tables emptied for these
+                    // tickets by the delete above.
+                    if (!syncData.Details.IsNullOrEmpty())
+                        await _sugarClient.Storageable<BiTicketOutDetailInfo>(syncData.Details.Select(b => b.CopyFrom<SyncTicketOutDetailDataModel, BiTicketOutDetailInfo>()).ToList()).ExecuteCommandAsync();
+                    if (!syncData.TakeoutDetails.IsNullOrEmpty())
+                        await _sugarClient.Storageable<BiTicketOutDetailTakeoutInfo>(syncData.TakeoutDetails.Select(b => b.CopyFrom<SyncTicketOutDetailTakeoutDataModel, BiTicketOutDetailTakeoutInfo>()).ToList()).ExecuteCommandAsync();
+
+                    // Header upsert, detail delete and detail inserts only persist together when
+                    // this commit is reached.
+                    unitOfWork.Commit();
+                }
+                catch (Exception ex)
+                {
+                    LogUtil.Error("数据同步错误！", ex);
+                    // Rethrown after logging, so a failed batch skips ClearCache and the caller
+                    // sees the error.
+                    throw;
+                }
+                finally
+                {
+                    unitOfWork?.Dispose();
+                }
+                // Runs only after a successful commit, so cached data is dropped only when the
+                // database has changed.
+                ClearCache();
+            }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using DALLALIN.RMS.Business.Dals;
+using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.RedisDb;
+using DALLALIN.RMS.BusinessLogicCommon.SyncData;
+using DALLALIN.RMS.Common.Configuration;
+using DALLALIN.RMS.Common.Const;
+using DALLALIN.RMS.Common.Extends;
+using DALLALIN.RMS.Common.Log;
+using DALLALIN.RMS.Common.Redis;
+using DALLALIN.RMS.Common.Utils;
+using DALLALIN.RMS.Framework.Common.Utils;
+using DALLALIN.RMS.Models.Entitys;
+using DALLALIN.RMS.Models.Request.Check;
+using DALLALIN.RMS.Models.Request.IngoreRecode;
+using DALLALIN.RMS.Models.Response.BusinessQuery;
+using DALLALIN.RMS.Models.Response.BusinessQuery.BoExt;
+using DALLALIN.RMS.Models.Response.IngoreRecode;
+using DALLALIN.RMS.Models.Response.Report.HourReport;
+using DALLALIN.RMS.Models.Response.Report.NetOrder;
+using DALLALIN.RMS.Models.Response.Report.Order;
+using DALLALIN.RMS.Models.Response.Report.Order.StoreOrder;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SqlSugar;
+using System.Collections.Generic;
+using DALLALIN.RMS.Models.Response.Check;
+using DALLALIN.RMS.Models.Response.Cashier;
+using DALLALIN.RMS.Models.Response.Dish;
+
+namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
+{
+    /// <summary>
+    /// 餐厅小票格式
+    /// </summary>
+    [SyncDataHandle("TicketStyles"), SyncDataType(SyncDataType.TicketStyles)]
+    public class SyncTicketStyleHandle : ISyncDataHandle
+    {
+        public async Task DeleteAll()
+        {
+            var db = new CommonBusiness().GetDb();
+            await db.Deleteable<BmTicketStyleInfo>().ExecuteCommandAsync();
+
+            ClearCache();
+        }
+
+        public void ClearCache()
+        {
+            DataCache.Instance.RemoveCache<BmTicketStyleInfo>(false);
+        }
+
+        public async Task SaveSyncData(object data)
+        {
+            // Only a non-empty List<SyncTicketStyleVModel> is stored; anything else is ignored.
+            if (data is List<SyncTicketStyleVModel> syncData && syncData != null && !syncData.IsNullOrEmpty())
+            {
+                // Existing templates are created or updated but never removed, so a template
+                // dropped upstream stays until DeleteAll.
+                await new CommonBusiness().CreateOrUpdateAsync<BmTicketStyleInfo>(syncData.Select(b => b.CopyFrom<SyncTicketStyleVModel, BmTicketStyleInfo>()).ToList());
+                // Cache is cleared only after the save completes; an exception from the save skips
+                // it.
+                ClearCache();
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using DALLALIN.RMS.DTO;
+using Garlavex.Framework.Common;
+using Garlavex.Framework.DataAccess;
+using System;
+
+namespace DALLALIN.RMS.Business
+{
+    [Serializable]
+    public class WxPayPaymentItem : BasePaymentItem
+    {
+
+        /// <summary>
+        ///  交易号
+        /// </summary>
+        public string TransNo { get; set; }
+
+        /// <summary>
+        /// Requires both the ThirdCustomPayment pattern type and the Wxpay third-party type. Either
+        /// mismatch throws.
+        /// </summary>
+        public override void Validate()
+        {
+            base.Validate();
+            if (PatternType != PaymentPatternType.ThirdCustomPayment
+                || PatternInfo.ThirdPaymentType !=
+                (int)PaymentPatternThirdType.Wxpay)
+            {
+                throw new BusinessException("付款错误！");
+            }
+        }
+
+        public override void RestoreFromPayment(DALLALIN.RMS.DTO.DataModel.ConsumptionPaymentInfo payment, DALLALIN.RMS.DTO.LoadROMDataType dataLoadType)
+        {
+            // DoNot copies only the base fields.
+            if (dataLoadType == LoadROMDataType.DoNot)
+            {
+                base.RestoreFromPayment(payment);
+            }
+            else
+            {
+                // Reset first so that a Live load never keeps a cache flag left over from an
+                // earlier restore.
+                this.LoadROMDataFromCache = false;
+                if (dataLoadType == LoadROMDataType.Cache)
+                {
+                    this.LoadROMDataFromCache = true;
+
+                }
+                RestoreFromPayment(payment);
+            }
+        }
+
+        public override void RestoreFromPayment(DALLALIN.RMS.DTO.DataModel.ConsumptionPaymentInfo payment)
+        {
+            // Sets PaymentId before the base restore runs.
+            this.PaymentId = payment.PaymentId;
+            base.RestoreFromPayment(payment);
+        }
+    }
+}

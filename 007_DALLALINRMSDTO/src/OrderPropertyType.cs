@@ -1,0 +1,18 @@
+namespace DALLALIN.RMS.DTO
+{
+    /// <summary>
+    /// 订单属性查询枚举
+    /// </summary>
+    public enum OrderPropertyType
+    {
+        /// <summary>
+        /// 酒楼账
+        /// </summary>
+        Normal = 1,
+
+        /// <summary>
+        /// 快餐账
+        /// </summary>
+        Snack = 3,
+    }
+}

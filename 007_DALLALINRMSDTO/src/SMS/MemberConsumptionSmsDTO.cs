@@ -1,0 +1,10 @@
+using Evt.Framework.DataAccess;
+using DALLALIN.RMS.Infrastructure;
+
+namespace DALLALIN.RMS.DTO.SMS
+{
+    // 会员消费短信用到的参数
+    public class MemberConsumptionSmsDTO: BaseMemberSmsDTO
+    {
+    }
+}

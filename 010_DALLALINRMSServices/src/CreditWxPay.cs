@@ -1,0 +1,138 @@
+using DALLALIN.RMS.DTO.BarcodePay;
+using System;
+using System.Threading.Tasks;
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.Services.BarcodePay;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.Business;
+using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.DTO.DataModel;
+using Garlavex.Framework.Common;
+
+namespace DALLALIN.RMS.Services
+{
+    /// <summary>
+    /// 微信扫码支付
+    /// </summary>
+    public class CreditWxPay : CreditOnlineAbstractPay
+    {
+        public override MemCreditOnlinePayInfo BeginOnlinePay(string barCode, decimal payAmount)
+        {
+            try
+            {
+                LogUtil.Info("输入条码" + barCode);
+                // The pay record is written first, because the model below reads PaySerialNum and
+                // SellerId from CurrentPayInfo, which this call sets.
+                var payInfo = this.AddOnlinePayInfo(payAmount);
+
+                var model = new BarCodePayModel
+                {
+                    BarCode = barCode,
+                    ExpireTime = RMSDateTime.Now.AddMinutes(30),
+                    GoosNum = 1,
+                    Money = payInfo.TradeMoney,
+                    PayAmount = payInfo.TradeMoney,
+                    OperatorId = ServiceContext.Current.User.StaffId.ToString(),
+                    SellerId = CurrentPayInfo.SellerId,
+                    SerialNum = CurrentPayInfo.PaySerialNum,
+                    StoreId = ServiceContext.Current.Shop.ShopCode,
+                    TerminalId = ServiceContext.Current.RequestTerminal.TerminalId.ToString()
+                };
+                // The charge runs on a background task so this method can return the pending
+                // record at once. The caller has to check the record's status later.
+                var thr = new Task((data) =>
+                {
+                    var aliPay = data as CreditOnlineAbstractPay;
+                    OnlinePayResult result = null;
+                    try
+                    {
+
+                        LogUtil.WriteBizLog("开始支付,支付金额：" + payAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + aliPay.CurrentPayInfo.PaySerialNum);
+                        result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.OnlineRecharge, 0);
+                        // Any returned JHF merchant code or key is saved onto the pay record.
+                        if (!string.IsNullOrWhiteSpace(result.JHFMerchantCode) || !string.IsNullOrWhiteSpace(result.JHFAesKey) || !string.IsNullOrEmpty(result.JHFPrivateKey))
+                        {
+                            CreditPayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                        }
+                        LogUtil.WriteBizLog("支付标识：" + aliPay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
+
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtil.Error("微信支付异常", ex);
+                        LogUtil.WriteBizLog("支付异常：" + aliPay.CurrentPayInfo.PaySerialNum + ex.Message);
+                        // Network errors become Exception, which is polled again. Anything else
+                        // becomes PayError, which is final.
+                        if (CommonUtil.IsNetError(ex.Message))
+                        {
+                            result = OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, ex.Message);
+                        }
+                        else
+                        {
+                            result = OnlinePayResult.Get(OnlinePayResultStatus.PayError, string.Empty, ex.Message);
+                        }
+                    }
+
+                    // Exceptions from DisposeResult are only logged, since nothing observes this
+                    // task.
+                    try
+                    {
+                        this.DisposeResult(result, aliPay.CreditRecordInfo, aliPay.PaymentPattern, payInfo);
+                    }catch(Exception ex)
+                    {
+                        LogUtil.WriteBizLog("处理微信扫码支付充值异常：" + aliPay.CurrentPayInfo.PaySerialNum + ex.ToString());
+                    }
+
+                },this);
+                thr.Start();
+                // The record is returned while still New, before any gateway reply.
+                return payInfo;
+
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error(ex.Message, ex);
+                throw new MessageException(ex.Message);
+            }
+        }
+
+        public override OnlinePayResult QueryOnlinePay()
+        {
+            try
+            {
+                // Results are looked up by PaySerialNum, so CurrentPayInfo must be set first.
+                return BarcodePayService.BarCodeLoopQuery(this.CurrentPayInfo.PaySerialNum, this.BarcodePayType, PaymentAccountApplyScene.OnlineRecharge, 0);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("微信刷卡支付异常", ex);
+                // Network errors are retried, and everything else ends as an error.
+                if (CommonUtil.IsNetError(ex.Message))
+                {
+                    return OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, ex.Message);
+                }
+                return OnlinePayResult.Get(OnlinePayResultStatus.PayError, string.Empty, ex.Message);
+            }
+        }
+
+        public override void CancelOnlinePay()
+        {
+            // Nothing is done if no pay record exists.
+            if (CurrentPayInfo == null)
+            {
+                return;
+            }
+            try
+            {
+                // Nothing is sent to the gateway. This only ends local polling by setting the
+                // counter to 100.
+                SetOverCount(CurrentPayInfo.MemCreditOnlinePayId);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("撤销付款异常，交易号：" + CurrentPayInfo.PaySerialNum, ex);
+            }
+
+        }
+    }
+}

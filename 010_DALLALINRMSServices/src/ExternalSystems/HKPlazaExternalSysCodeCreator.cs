@@ -1,0 +1,10 @@
+namespace DALLALIN.RMS.Services.ExternalSystems
+{
+    /// <summary>
+    /// Uses the default code, which is the sale's SerialNumber unchanged.
+    /// </summary>
+    public class HKPlazaExternalSysCodeCreator : BasicExternalSysCodeCreator
+    {
+
+    }
+}

@@ -1,0 +1,166 @@
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.Infrastructure;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace DALLALIN.RMS.Services.ExternalSystems
+{
+    /// <summary>
+    /// 喜荟城
+    /// </summary>
+    public class PostConsumption4ViCity : BasePostConsumption2ExternalSystem
+    {
+        private PostEndHandle4ExternalSys4ViCity _postEndHandle;
+        private IExternalSysCodeCreator _codeCreator;
+        private string _rootFilePath;
+        public PostConsumption4ViCity()
+        {
+            _postEndHandle = new PostEndHandle4ExternalSys4ViCity();
+            _codeCreator = new ViCityExternalSysCodeCreator();
+
+            // The directory is created up front so the FTP pass in PostConsumption can list it; a
+            // failure here is only logged, and Write2File tries again.
+            _rootFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Transactions", "ViCity");
+            try
+            {
+                if (!Directory.Exists(_rootFilePath))
+                {
+                    Directory.CreateDirectory(_rootFilePath);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("创建喜荟城对接接口文件目录[" + _rootFilePath + "]失败", ex);
+            }
+        }
+        public override IPostStaus2ExternalSystem PostEndHandle { get { return _postEndHandle; } }
+        public override IPostStaus2ExternalSystem CreateHandle()
+        {
+            _postEndHandle = new PostEndHandle4ExternalSys4ViCity();
+            return _postEndHandle;
+        }
+        private void Write2File(ConsumptionSettlement consumption)
+        {
+            try
+            {
+                // If the directory still cannot be created the line is skipped and the bill is not
+                // written at all.
+                if (!Directory.Exists(_rootFilePath))
+                {
+                    Directory.CreateDirectory(_rootFilePath);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("创建喜荟城对接接口文件目录[" + _rootFilePath + "]失败", ex);
+                return;
+            }
+            // One file per store and business date, always stamped 235959, so every bill of a day
+            // is appended to the same file and a new file appears only when the business date
+            // changes.
+            string filePath = Path.Combine(_rootFilePath, ViCityConfig.Intance.storecode + consumption.BusinessDate.ToString("yyyyMMdd") + "235959.txt");
+            StringBuilder b = new StringBuilder();
+            b.Append(ViCityConfig.Intance.storecode);
+            b.Append("\t");
+            b.Append(ViCityConfig.Intance.tillid);
+            b.Append("\t");
+            b.Append(consumption.SaleDate.ToString("yyyy/MM/dd"));
+            b.Append("\t");
+            b.Append(consumption.SaleDate.ToString("HHmm"));
+            b.Append("\t");
+            string s = consumption.SaleDate.ToString("yyyyMMdd");
+            // The bill number drops the first three digits of the year, e.g. 20240315 gives
+            // "S40315" followed by the id padded on the left to at least three characters.
+            string billnum = "S" + s.Substring(3) + consumption.ConsumptionId.PadBLeft(3, '0');
+            b.Append(billnum);
+            b.Append("\t");
+            b.Append(ViCityConfig.Intance.itemcode);
+            b.Append("\t");
+            // The empty field between item code and amount keeps the column count fixed.
+            b.Append("");
+            b.Append("\t");
+            // Math.Round uses banker's rounding and ToString uses the current culture, so the
+            // decimal separator depends on the machine.
+            b.Append(Math.Round(consumption.ActuallyAmount, 2).ToString());
+            b.Append("\t");
+            b.Append("0.00");
+            b.Append("\t");
+            b.Append("0.00");
+            b.Append("\t");
+            decimal zl = consumption.TotalAmount - consumption.ActuallyAmount;
+            // Change is the tendered total minus the amount actually received, floored at zero so
+            // an overpaid bill never writes a negative value.
+            zl = zl < decimal.Zero ? decimal.Zero : zl;
+            b.Append(Math.Round(zl, 2).ToString());
+            b.Append("\t");
+            b.Append("0.00");
+            b.Append("\t");
+            b.Append(Math.Round(consumption.TotalAmount, 2).ToString());
+            b.AppendLine();
+            File.AppendAllText(filePath, b.ToString());
+        }
+        public override string ExternalSystemFlag
+        {
+            get { return "ViCity"; }
+        }
+        public override IExternalSysCodeCreator CodeCreator { get { return _codeCreator; } }
+        public override bool Enabled { get { return ViCityConfig.Intance.isenable; } }
+        /// <summary>
+        /// 向第三方系统提交账单 
+        /// </summary>
+        /// <param name="consumption"></param>
+        /// <returns></returns>
+        public override ConsumptionExternalSysMapInfo PostConsumption(ConsumptionSettlement consumption)
+        {
+            // Bills with a zero total are neither written nor uploaded, and null is returned.
+            if (!ViCityConfig.Intance.isenable || consumption == null || consumption.TotalAmount == decimal.Zero)
+            {
+                return null;
+            }
+            // A mapping is created only when the bill has no MapId yet; otherwise null is returned
+            // even though the line is still written and uploaded.
+            ConsumptionExternalSysMapInfo maping = null;
+            if (string.IsNullOrWhiteSpace(consumption.MapId))
+            {
+                maping = new ConsumptionExternalSysMapInfo()
+                {
+                    ConsumptionId = consumption.ConsumptionId,
+                    ExternalCode = consumption.SerialNumber,
+                    ExternalFlag = this.ExternalSystemFlag,
+                    MapId = Guid.NewGuid().ToString(),
+                };
+            }
+            Write2File(consumption);
+            string remotingftp = ViCityConfig.Intance.ftpservice.TrimEnd('/') + "/" + ViCityConfig.Intance.ftpdir;
+            DirectoryInfo directoryInfo = new DirectoryInfo(_rootFilePath);
+            // Every local file is checked, not just today's, so files that failed to upload before
+            // are retried on each bill.
+            FileInfo[] files = directoryInfo.GetFiles();
+            List<string> existsFiles = CRMAPIUtil.CallRemotingFTPFileList(remotingftp, ViCityConfig.Intance.ftpuserid, ViCityConfig.Intance.ftppassword);
+            foreach (FileInfo item in files)
+            {
+                // A file is skipped once its name exists remotely, so lines appended after the
+                // first upload of that day's file are never sent again.
+                if (!existsFiles.Contains(item.Name))
+                {
+                    bool success = CRMAPIUtil.CallRemotingFTPUpload(remotingftp, ViCityConfig.Intance.ftpuserid, ViCityConfig.Intance.ftppassword, item);
+                    string msg = string.Format("向喜荟城FTP地址：{0} 发送文件{1}", remotingftp, item.Name);
+                    if (success)
+                    {
+                        LogUtil.Info(msg + "成功");
+                    }
+                    else
+                    {
+                        LogUtil.Error(msg + "失败");
+                    }
+                }
+            }
+            return maping;
+        }
+       
+    }
+}

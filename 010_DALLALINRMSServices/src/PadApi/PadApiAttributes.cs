@@ -1,0 +1,32 @@
+using System;
+using DALLALIN.RMS.Infrastructure.POSSystem;
+
+namespace DALLALIN.RMS.Services.PadApi
+{
+    public class SkipAuthorizeAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
+    public class SkipVerifyAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
+    public class VerifyOperationAttribute : Attribute
+    {
+        public Operation OperatorType { get; set; }
+
+        public string OperationName { get; set; }
+
+        public VerifyOperationAttribute(Operation operationType)
+        {
+            OperatorType = operationType;
+            OperationName = string.Empty;
+        }
+
+        public VerifyOperationAttribute(Operation operationType, string operationName)
+        {
+            OperatorType = operationType;
+            OperationName = operationName;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Data.Common;
+using DALLALIN.RMS.Business;
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataObjects;
+using DALLALIN.RMS.DTO.ServiceData;
+using DALLALIN.RMS.DataAccess.DaoFactories;
+using DALLALIN.RMS.DataAccess.Interfaces;
+using DALLALIN.RMS.Service.Translators;
+using DALLALIN.RMS.Business.Taskflow;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.DTO.ParkingService;
+using DALLALIN.RMS.Framework.SDK.DAL;
+using Newtonsoft.Json;
+using DALLALIN.RMS.Framework.SDK.Serialization;
+using System.Web;
+using DALLALIN.RMS.Framework.Common.SysConfig;
+using DALLALIN.RMS.Utility.Encrypt;
+using DALLALIN.RMS.BusinessLogicCommon.BusinessModel;
+
+namespace DALLALIN.RMS.Services
+{
+    /// <summary>
+    /// Redefines ol_takeout.merchant_completable_time as NOT NULL with a fixed default.
+    /// </summary>
+    public class SqlUpgradeV8120250715 : ISqlUpgrade
+    {
+        /// <summary>
+        /// Version
+        /// </summary>
+        public string Version
+        {
+            get
+            {
+                // Keep the eight-digit yyyyMMdd form. "20250715" sorts after "20250704".
+                return "20250715";
+            }
+        }
+
+        /// <summary>
+        /// Sql
+        /// </summary>
+        public string Sql
+        {
+            get
+            {
+                // The CHANGE is unguarded and runs every time, restating the same definition. Rows
+                // inserted afterwards without a value get '0001-01-01 00:00:00'.
+                return @"DELIMITER $
+DROP PROCEDURE IF EXISTS rms_upgrade$
+CREATE PROCEDURE rms_upgrade()
+BEGIN
+
+    DECLARE dbName VARCHAR(50);
+    SET dbName = 'rmsdb';
+
+    ALTER TABLE `ol_takeout` CHANGE `merchant_completable_time` `merchant_completable_time` DATETIME DEFAULT '0001-01-01 00:00:00' NOT NULL COMMENT '商家可标识为完成的时间';
+
+END$
+DELIMITER ;
+
+CALL rms_upgrade();
+DROP PROCEDURE rms_upgrade;
+";
+            }
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using DALLALIN.RMS.Business;
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.Services.BarcodePay;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace DALLALIN.RMS.Services
+{
+    /// <summary>
+    /// Same flow as the other wallet classes for UnionPay; the caller gets the pending record while
+    /// the charge runs in the background.
+    /// </summary>
+    public class UnionPayOnlinePay : AbstactOnLinePay
+    {
+        public override ConsumptionOnlinePayInfo CreatedOnlinePay(string barCode, decimal totalObligationAmount, long wholeBillId, int tableId, List<GoodDetailInfo> goods = null)
+        {
+            BarCodePayModel model;
+            ConsumptionOnlinePayInfo payInfo;
+            try
+            {
+                LogUtil.Info("输入条码" + barCode);
+                // The record is created before charging so the serial number can be queried even
+                // if the task is lost.
+                payInfo = AddOnlinePayInfo(totalObligationAmount, wholeBillId, tableId);
+                model = new BarCodePayModel()
+                {
+                    BarCode = barCode,
+                    ExpireTime = RMSDateTime.Now.AddMinutes(30),
+                    GoosNum = 1m,
+                    Money = payInfo.TradeMoney,
+                    PayAmount = payInfo.TradeMoney,
+                    OperatorId = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId.ToString(),
+                    SellerId = payInfo.SellerId,
+                    SerialNum = payInfo.PaySerialNum,
+                    StoreId = Business.Infrastructure.ServiceContext.Current.Shop.ShopCode,
+                    TerminalId = Business.Infrastructure.ServiceContext.Current.RequestTerminal.TerminalId.ToString()
+                };
+                // Errors in this task cannot reach the caller, so each stage catches and logs its
+                // own.
+                Task t = new Task(delegate (object data)
+                {
+                    ConsumptionOnlinePayInfo info = data as ConsumptionOnlinePayInfo;
+                    OnlinePayResult result = null;
+                    try
+                    {
+                        LogUtil.WriteBizLog("云闪付扫码支付开始支付：order_id=" + wholeBillId.ToString() + "；支付金额：" + totalObligationAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + info.PaySerialNum);
+                        result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.ROM, tableId);
+                        // Saves merchant data when at least one of the three values came back.
+                        if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
+                        {
+                            ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtil.Error("云闪付扫码支付异常", ex);
+                        LogUtil.WriteBizLog("云闪付扫码支付异常：" + info.PaySerialNum + ex.Message);
+                        //如果网络异常，更新为正在支付中
+                        if (CommonUtil.IsNetError(ex.Message))
+                        {
+                            result = OnlinePayResult.Get(OnlinePayResultStatus.IsPaying, "", ex.Message, "");
+                        }
+                        else
+                        {
+                            result = OnlinePayResult.Get(OnlinePayResultStatus.Failed, "", ex.Message, "");
+                        }
+                    }
+                    LogUtil.WriteBizLog("云闪付扫码支付标识：" + info.PaySerialNum + "；结果：" + result.Status.ToString());
+                    try
+                    {
+                        // Handles every result, including the ones synthesised in the catch.
+                        DisposeResult(result, info);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtil.WriteBizLog("处理云闪付扫码支付异常：" + info.PaySerialNum + ex.Message);
+                    }
+                }, payInfo);
+                t.Start();
+
+                return payInfo;
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error(ex.Message, ex);
+                throw new Evt.Framework.Common.MessageException(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Network errors map to paying so the order can be queried again rather than closed as
+        /// failed.
+        /// </summary>
+        public override void QueryOnlinePay(ConsumptionOnlinePayInfo pay, Action<OnlinePayResult> callBackMethod)
+        {
+            try
+            {
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                callBackMethod(result);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("云闪付刷卡支付异常", ex);
+                callBackMethod(OnlinePayResult.Get(CommonUtil.IsNetError(ex.Message) ? OnlinePayResultStatus.IsPaying : OnlinePayResultStatus.Failed, "", ex.Message, ""));
+            }
+        }
+
+        public override OnlinePayResult QueryOnlinePay(ConsumptionOnlinePayInfo pay)
+        {
+            try
+            {
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("支付宝支付异常", ex);
+                return new OnlinePayResult() { ErrMsg = ex.Message, Status = CommonUtil.IsNetError(ex.Message) ? OnlinePayResultStatus.IsPaying : OnlinePayResultStatus.Failed };
+            }
+        }
+
+        /// <summary>
+        /// Null input is ignored and SetOverCount errors are swallowed.
+        /// </summary>
+        public override void CancelOnlinePay(ConsumptionOnlinePayInfo pay)
+        {
+            if (pay == null)
+            {
+                return;
+            }
+            try
+            {
+                SetOverCount(pay.ConsumptionOnlinePayId);
+            }
+            catch (Exception)
+            {
+            }
+            return;
+        }
+    }
+}

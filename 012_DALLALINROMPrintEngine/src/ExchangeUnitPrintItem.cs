@@ -1,0 +1,30 @@
+using DALLALIN.RMS.PrintModel.ROM;
+
+namespace DALLALIN.ROM.PrintEngine
+{
+    /// <summary>
+    /// Per-dish field holding the dish's ExchangeUnit.
+    /// </summary>
+    public class ExchangeUnitPrintItem : ExchangeDishLoopPrintItem
+    {
+        public override string ItemKey
+        {
+            get { return "ExchangeUnit"; }
+        }
+
+        public ExchangeUnitPrintItem(PrintFormatDetailModel printFormatDetailInfo)
+            : base(printFormatDetailInfo)
+        {
+   
+        }
+        public ExchangeUnitPrintItem(PrintFormatDetailModel printFormatDetailInfo, object exchangeDish)
+            : base(printFormatDetailInfo, exchangeDish)
+        {
+            // With no dish row, Value is left unset and is read from the page data source instead.
+            if (!ReferenceEquals(this.ExchangeDishPrt, null))
+            {
+                this.Value = this.ExchangeDishPrt.ExchangeUnit;
+            }
+        }
+    }
+}

@@ -1,5 +1,3 @@
-using DALLALIN.Core.Component;
-using DALLALIN.Domain.Enum.DishEnum;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;

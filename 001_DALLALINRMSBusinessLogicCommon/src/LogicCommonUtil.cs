@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Logic;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System;
 using System.Collections.Generic;

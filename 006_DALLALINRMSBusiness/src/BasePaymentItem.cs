@@ -3,7 +3,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Business.Infrastructure.ExtensionsMethods;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;

@@ -1,6 +1,4 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.Business.Infrastructure.SqlUtil;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Collections.Generic;
 namespace DALLALIN.RMS.Business

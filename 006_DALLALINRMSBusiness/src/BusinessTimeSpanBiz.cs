@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;

@@ -1,9 +1,7 @@
 using Evt.Framework.Common;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.CommandModel;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.CanDao;
 using DALLALIN.RMS.Infrastructure;

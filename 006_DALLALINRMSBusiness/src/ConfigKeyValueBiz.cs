@@ -4,12 +4,9 @@ using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
 using Evt.Framework.DataAccess;
 using System.Runtime.Caching;
-using DALLALIN.RMS.DTO.ServiceModel.ProviderModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Business.ProviderSvc;
 using DALLALIN.RMS.Business.Infrastructure;
 using System.Transactions;
-using DALLALIN.RMS.DTO.DictionaryDataKeys;
 
 namespace DALLALIN.RMS.Business
 {

@@ -3,9 +3,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using System.Transactions;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using Garlavex.Framework.Common;
 
 namespace DALLALIN.RMS.Business

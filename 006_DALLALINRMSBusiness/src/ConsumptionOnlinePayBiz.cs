@@ -1,17 +1,11 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using MySql.Data.MySqlClient;
-using DALLALIN.RMS.Business.Caching;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Infrastructure;
-using DALLALIN.RMS.DTO.Infrastructure.Constants;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.DataAccess;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Print.Interfaces.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;

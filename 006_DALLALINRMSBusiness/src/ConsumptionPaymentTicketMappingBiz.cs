@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 
 namespace DALLALIN.RMS.Business

@@ -2,13 +2,9 @@ using DALLALIN.RMS.DTO.DataModel;
 using System.Collections.Generic;
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.Enums;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.Cache;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.DTO.QueryModel;
 
 
 namespace DALLALIN.RMS.Business

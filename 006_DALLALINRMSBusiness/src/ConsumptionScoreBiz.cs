@@ -4,7 +4,6 @@ using DALLALIN.RMS.Business.Infrastructure;
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.QueryModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;

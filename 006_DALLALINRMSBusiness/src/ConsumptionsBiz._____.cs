@@ -1,6 +1,5 @@
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;
-using DALLALIN.RMS.Utils.Setting;
 using System;
 using System.Linq;
 

@@ -1,10 +1,7 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.IRepository;
-using DALLALIN.RMS.RepositoryFactory;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

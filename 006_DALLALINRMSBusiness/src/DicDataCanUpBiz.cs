@@ -7,7 +7,6 @@ using Evt.Framework.Interface;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DictionaryDataKeys;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 namespace DALLALIN.RMS.Business

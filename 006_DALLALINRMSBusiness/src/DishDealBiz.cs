@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.LocalCache;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System.Collections.Generic;
 using System.Linq;

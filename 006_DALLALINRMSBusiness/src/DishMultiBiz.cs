@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.LocalCache;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;
 using System.Collections.Generic;

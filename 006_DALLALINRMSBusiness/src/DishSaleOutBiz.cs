@@ -1,12 +1,10 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO.Dish;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 

@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.DictionaryDataKeys;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using Evt.Framework.Common;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;

@@ -6,7 +6,6 @@ using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.DictionaryDataKeys;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;

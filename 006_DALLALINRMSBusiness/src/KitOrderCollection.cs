@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Business.Cache;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Print;
 namespace DALLALIN.RMS.Business

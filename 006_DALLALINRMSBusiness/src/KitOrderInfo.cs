@@ -1,10 +1,7 @@
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Print;
-using DALLALIN.RMS.IDataAccess;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Platform;
 using DALLALIN.RMS.Business.Infrastructure;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
@@ -12,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using DALLALIN.RMS.DTO.DataModel.Platform;
 
 namespace DALLALIN.RMS.Business
 {

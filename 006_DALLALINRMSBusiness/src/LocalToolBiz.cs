@@ -1,10 +1,6 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.DTO.Basic;
 using DALLALIN.RMS.DTO.Consumption;
-using DALLALIN.RMS.DTO.Message;
 using DALLALIN.RMS.DTO.Report;
-using DALLALIN.RMS.DTO.Sales;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

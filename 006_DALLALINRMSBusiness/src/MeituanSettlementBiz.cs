@@ -1,14 +1,9 @@
 using MySql.Data.MySqlClient;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.Business.Infrastructure.Util.Helper;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.MeituanModel.Order;
-using DALLALIN.RMS.DTO.MeituanModel.Settmened;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -1,6 +1,5 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
-using DALLALIN.RMS.Business.Core.BaseBiz;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;

@@ -1,12 +1,9 @@
 using Evt.Framework.Common;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.InterfaceBus;
-using DALLALIN.RMS.Business.Proxies;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.Member;
-using DALLALIN.RMS.DTO.Module;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;

@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Exceptions;
 using DALLALIN.RMS.Infrastructure.Runtimes;
 using System;
 using System.IO;

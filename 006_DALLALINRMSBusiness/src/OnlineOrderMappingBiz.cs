@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.Business.Infrastructure.Model;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Business.Common.Logger;
 using Newtonsoft.Json;
 using Evt.Framework.DataAccess;
 using System.Transactions;
@@ -15,14 +12,8 @@ using System.Data;
 using MySql.Data.MySqlClient;
 using Flurl.Http;
 using DALLALIN.RMS.DTO.DataDTO;
-using DALLALIN.RMS.DTO.OnlineOrder;
-using DALLALIN.RMS.DTO.OnlineOrder.FreeChat;
-using DALLALIN.RMS.MQSend;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Business.Logic;
 using System.Web;
-using DALLALIN.RMS.DTO.OnlineOrder.Quick;
-using DALLALIN.RMS.DTO.Order.Coffee;
 
 namespace DALLALIN.RMS.Business
 {

@@ -8,7 +8,6 @@ using Garlavex.Framework.Common;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 

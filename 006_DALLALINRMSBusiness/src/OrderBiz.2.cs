@@ -4,12 +4,10 @@ using System.Text;
 using System.Data;
 using System.Linq;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Config;
 using DALLALIN.RMS.Infrastructure.ORM;
 
 namespace DALLALIN.RMS.Business

@@ -7,12 +7,10 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
 using Evt.Framework.DataAccess;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.DAL.Repository;
 using Evt.Framework.DataAccess.Repository;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Criptograph;
 
 namespace DALLALIN.RMS.Business
 {

@@ -8,10 +8,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.Member;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Enums;
-using DALLALIN.RMS.Infrastructure.Helpers;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;
 using System.Collections.Generic;
@@ -20,7 +17,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Web;
-using DALLALIN.RMS.DTO.Constants;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business

@@ -5,7 +5,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Exceptions;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Infrastructure.Util;
 using System;

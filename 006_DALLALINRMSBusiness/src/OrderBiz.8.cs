@@ -4,24 +4,12 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.CommonHelper;
-using DALLALIN.RMS.Business.Infrastructure.Cache;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.Domain.Message;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Logger;
-using DALLALIN.RMS.DTO.DataModel.Cloud;
-using DALLALIN.RMS.Business.Infrastructure.SyncData;
-using DALLALIN.RMS.Business.Infrastructure.SyncData.Factory;
-using DALLALIN.RMS.Infrastructure.Cloud;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.DTO.DataModel.ViewModels.KDS;
-using DALLALIN.RMS.Business.PrintBiz;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.DTO.Domain.Dao.KDS;
-using DALLALIN.RMS.DTO.Domain.Message.CheckOut;
 
 namespace DALLALIN.RMS.Business
 {

@@ -1,7 +1,6 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using Evt.Framework.Object;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;

@@ -1,5 +1,4 @@
 using System;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO;

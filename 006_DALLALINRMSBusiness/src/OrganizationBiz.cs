@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;

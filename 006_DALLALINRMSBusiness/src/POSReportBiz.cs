@@ -5,10 +5,8 @@ using System.Linq;
 
 using Evt.Framework.Common;
 
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Business.Core.BaseBiz;
 using DALLALIN.RMS.DTO;
 
 namespace DALLALIN.RMS.Business

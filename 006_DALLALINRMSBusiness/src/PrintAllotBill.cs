@@ -1,17 +1,11 @@
 using Evt.Framework.Common;
 using MySql.Data.MySqlClient;
-using DALLALIN.RMS.BusinessLogicCommon.DintType;
-using DALLALIN.RMS.Business.DintType;
 using DALLALIN.RMS.Business.PrintEngine;
-using DALLALIN.RMS.Business.TeaBills;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.CallCenter;
-using DALLALIN.RMS.DTO.DingToType;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print.PrintEngine;
-using DALLALIN.RMS.Print.Tea;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,15 +6,10 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using Garlavex.Framework.Common;
 using System.Data;
-using DALLALIN.RMS.DTO.Enums;
 using DALLALIN.RMS.Infrastructure.ORM;
-using DALLALIN.RMS.Infrastructure.ExtHandle.Kafka;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
-using DALLALIN.RMS.Infrastructure.ExtHandle;
 using DALLALIN.RMS.Infrastructure.Util;
 
 namespace DALLALIN.RMS.Business

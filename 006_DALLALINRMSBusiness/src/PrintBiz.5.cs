@@ -1,16 +1,7 @@
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.MemberCard;
-using DALLALIN.RMS.DTO.SalesReport;
-using DALLALIN.RMS.BusinessLogicCommon.Action;
-using DALLALIN.RMS.BusinessLogicCommon.Server;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.LogicDb;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.PrintAction;
-using DALLALIN.RMS.PrintAction.Query;
-using DALLALIN.RMS.PrintAction.Request;
-using DALLALIN.RMS.PrintAction.Response;
 using DALLALIN.RMS.Print;
 using Garlavex.Framework.Common;
 using Garlavex.Framework.DataAccess;

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using System.Data;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO.DataModel;

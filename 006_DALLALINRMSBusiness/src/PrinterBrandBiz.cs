@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Evt.Framework.Common;
 
-using DALLALIN.RMS.Business.Core.BaseBiz;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
 

@@ -2,7 +2,6 @@ using Garlavex.Framework.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 using System;
 using System.Collections.Generic;
 using System.Web;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Json;
 using Newtonsoft.Json.Linq;
 using DALLALIN.RMS.DTO;
 

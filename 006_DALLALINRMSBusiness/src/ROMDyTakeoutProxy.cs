@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;

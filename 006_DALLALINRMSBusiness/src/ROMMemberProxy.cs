@@ -1,15 +1,10 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.BizException;
-using DALLALIN.RMS.Business.Managers;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Member;
-using DALLALIN.RMS.DTO.PaymentApi;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Globalization;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Print.Printer.PrinterSetting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.DTO.DataModel.MtApiResult;
 using Newtonsoft.Json;
 
 namespace DALLALIN.RMS.Business

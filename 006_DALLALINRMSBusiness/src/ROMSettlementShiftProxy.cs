@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;
-using DALLALIN.RMS.DTO.QueryModels;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.Constant;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Linq;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using Garlavex.Framework.Common;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System.Data;

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
-using DALLALIN.RMS.BusinessLogicCommon.Biz;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;
-using DALLALIN.RMS.Infrastructure.Extensions;
-using DALLALIN.RMS.Infrastructure.RSA;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.DTO.ResultModel;
-using DALLALIN.RMS.System.Extensions;
 using Evt.Framework;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Biz.Cache;
 using DALLALIN.RMS.DTO.DataModel;
 
 

@@ -1,12 +1,6 @@
-using DALLALIN.RMS.Business.BusinessLogicData;
 using DALLALIN.RMS.Business.Common;
-using DALLALIN.RMS.Business.CreateBillService;
-using DALLALIN.RMS.Business.Logics;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Utility;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.Print;
-using DALLALIN.RMS.Infrastructure.Logging;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

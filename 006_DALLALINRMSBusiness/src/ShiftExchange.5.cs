@@ -6,21 +6,17 @@ using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.DTO;
 using Garlavex.Framework.Common;
 using System.Security.Cryptography;
-using DALLALIN.RMS.Infrastructure.CacheBase;
 using System.Transactions;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Common;
 using Garlavex.Framework.DataCommon;
 using DALLALIN.RMS.Infrastructure;
 using static DALLALIN.RMS.DTO.Common.MessageDefine;
-using DALLALIN.RMS.Business.DailyReport;
 using DALLALIN.RMS.DTO.Business;
 using Flurl.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
-using DALLALIN.RMS.Common.Encrypt;
-using DALLALIN.RMS.Business.WeiXin;
 
 namespace DALLALIN.RMS.Business
 {

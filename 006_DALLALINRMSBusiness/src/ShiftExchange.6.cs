@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;
-using DALLALIN.RMS.DTO.BusinessLogic.KitchenOperation;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;

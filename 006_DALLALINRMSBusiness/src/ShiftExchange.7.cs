@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.Constant;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.DiningOrder;
 using Utilities.Extensions;
 using Utilities.Language;
-using DALLALIN.RMS.Infrastructure.Logging;
 
 namespace DALLALIN.RMS.Business
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Data.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;

@@ -8,9 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DALLALIN.BusinessLogicCommon;
 using DALLALIN.RMS.DTO.DataDTO;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 #endregion
 

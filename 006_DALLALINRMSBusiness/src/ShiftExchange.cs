@@ -1,5 +1,4 @@
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.BusinessLogic;
 using DALLALIN.RMS.Business.Infrastructure;
 using System;
 using System.Collections.Generic;

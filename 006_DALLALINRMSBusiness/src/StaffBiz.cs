@@ -8,7 +8,6 @@ namespace DALLALIN.RMS.Business
     using DALLALIN.RMS.DTO.Member;
     using DALLALIN.RMS.Infrastructure;
     using DALLALIN.RMS.Infrastructure.ORM;
-    using DALLALIN.RMS.Infrastructure.ORM.Repository;
     using System.Collections.Generic;
 
     public class StaffBiz : BaseBiz

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Text;

@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Collections.Generic;
 using Evt.Framework.DataAccess;

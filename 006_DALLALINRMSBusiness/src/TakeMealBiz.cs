@@ -1,5 +1,4 @@
 using MySql.Data.MySqlClient;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;

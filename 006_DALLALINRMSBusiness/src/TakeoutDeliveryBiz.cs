@@ -1,6 +1,4 @@
 using MySql.Data.MySqlClient;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.Business.Infrastructure.ORM;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;

@@ -3,7 +3,6 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.Cache;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System.Collections.Generic;
 

@@ -1,14 +1,10 @@
 using Garlavex.Framework.DataAccess;
 using MySql.Data.MySqlClient;
-using DALLALIN.Data;
-using DALLALIN.Data.DataSetSurrogate;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.DataModels;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;

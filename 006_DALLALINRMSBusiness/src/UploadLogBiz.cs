@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.DTO.CommandModel;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using Newtonsoft.Json;
 using DALLALIN.RMS.DTO.DataModel;
 

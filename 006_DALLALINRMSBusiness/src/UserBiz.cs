@@ -5,14 +5,9 @@ namespace DALLALIN.RMS.Business
     using DALLALIN.RMS.Business.Infrastructure;
     using DALLALIN.RMS.DTO;
     using DALLALIN.RMS.DTO.DataModel;
-    using DALLALIN.RMS.DTO.DataModel.Print;
-    using DALLALIN.RMS.DTO.HelperModel;
     using DALLALIN.RMS.DTO.Member;
     using DALLALIN.RMS.Infrastructure;
-    using DALLALIN.RMS.Infrastructure.Extension;
     using DALLALIN.RMS.Infrastructure.ORM;
-    using DALLALIN.RMS.Infrastructure.ORM.Repository;
-    using DALLALIN.RMS.Infrastructure.POSSystem;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -1,11 +1,8 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;
-using DALLALIN.RMS.Infrastructure.Util.Helper;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 using DALLALIN.RMS.DTO;
 
 namespace DALLALIN.RMS.Business

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.Fastfood;
 using DALLALIN.RMS.Infrastructure.Util;
 
 namespace DALLALIN.RMS.DTO

@@ -1,7 +1,4 @@
 using LANVITOR.DALLALIN.Modules.Coupon.Model;
-using DALLALIN.RMS.BusinessLogicCommon.DTO;
-using DALLALIN.RMS.BusinessLogicCommon.Repositories;
-using DALLALIN.RMS.DTO.Print;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using DALLALIN.RMS.Infrastructure;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Infrastructure.Modules.PagingHelper.Filter;
 
 namespace DALLALIN.RMS.DTO
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.DTO;
 using DALLALIN.RMS.Common;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,6 @@ using BusinessLogicCommon;
 using Evt.Framework.Common;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Data;
 using DALLALIN.RMS.Infrastructure;
 using System;
 

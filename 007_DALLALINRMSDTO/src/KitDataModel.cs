@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.Common;
 using System;
 using System.Drawing;
 

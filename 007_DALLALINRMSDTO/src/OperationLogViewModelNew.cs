@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using DALLALIN.RMS.Infrastructure;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Infrastructure.Modules.PagingHelper.Filter;
 
 namespace DALLALIN.RMS.DTO
 {

@@ -1,6 +1,4 @@
 using System;
-using DALLALIN.RMS.BusinessLogicCommon.DTO;
-using DALLALIN.RMS.DTO.Print;
 
 namespace DALLALIN.RMS.DTO
 {

@@ -1,6 +1,5 @@
 namespace DALLALIN.RMS.Infrastructure
 {
-    using DALLALIN.Framework.Common;
     using DALLALIN.RMS.Common;
     using System;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using DALLALIN.RMS.Model;
 using System.Reflection;
-using DALLALIN.RMS.BLL;
 
 namespace DALLALIN.RMS.Infrastructure
 {

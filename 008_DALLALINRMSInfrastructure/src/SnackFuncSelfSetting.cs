@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.UIFuncSetting;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using ChnCharInfo;
-using DALLALIN.RMS.Infrastructure.EventsManager;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

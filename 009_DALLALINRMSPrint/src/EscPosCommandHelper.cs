@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.CommonService;
 using System;
 using System.Collections.Generic;
 using System.Linq;

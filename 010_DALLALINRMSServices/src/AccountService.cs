@@ -1,16 +1,10 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.PosLogic.Authorization.TypeInterface;
 using DALLALIN.RMS.Business.PrintEngine;
-using DALLALIN.RMS.Business.PrintEngine.Data;
-using DALLALIN.RMS.Business.PrintEngine.Drawing;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.BMSystem;
-using DALLALIN.RMS.Infrastructure.POSSystem;
-using DALLALIN.RMS.Infrastructure.Resources;
 using DALLALIN.RMS.Print.PrintEngine;
 using System;
 using System.Collections.Generic;

@@ -7,25 +7,15 @@ using System.Text;
 using Evt.Framework.Common;
 using Evt.Framework.Common.IO;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.BusinessLog;
-using DALLALIN.RMS.Business.Builders;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.PrintEngine;
-using DALLALIN.RMS.Business.ReportManage;
-using DALLALIN.RMS.Contracts.Services;
-using DALLALIN.RMS.Data;
-using DALLALIN.RMS.Data.Entities;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.SendCash;
-using DALLALIN.RMS.DTO.SyncModel;
-using DALLALIN.RMS.Entity.Views;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
-using DALLALIN.RMS.VisionModel.SendCash;
 
 namespace DALLALIN.RMS.Services
 {

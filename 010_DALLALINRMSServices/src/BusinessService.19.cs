@@ -8,12 +8,9 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.Consumption;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
-using DALLALIN.RMS.DTO.TableDeviceDataModel.Enum;
 using DALLALIN.RMS.DTO.ViewModels;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Print.Task;
 
 namespace DALLALIN.RMS.Services
 {

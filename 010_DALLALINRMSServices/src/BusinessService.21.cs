@@ -9,7 +9,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Enums;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

@@ -6,13 +6,9 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Sync;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Communication;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.DTO.Statistics.Layout;
 using System.Data;
-using DALLALIN.RMS.DTO.Analysis;
 
 namespace DALLALIN.RMS.Services
 {

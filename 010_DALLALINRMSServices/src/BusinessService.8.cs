@@ -7,14 +7,12 @@ using log4net;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Interface;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using StaffLoginResult = DALLALIN.RMS.DTO.StaffLoginResult;
 using BillData = DALLALIN.RMS.DTO.BillData;
 using System.Transactions;
-using DALLALIN.RMS.DataTypeLib.Enums;
 using Newtonsoft.Json;
 
 namespace DALLALIN.RMS.Services

@@ -3,16 +3,8 @@ using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.DbBll;
-using DALLALIN.RMS.Infrastructure.Entity;
-using DALLALIN.RMS.Infrastructure.Log;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.MQ;
-using DALLALIN.RMS.MQ.Client;
-using DALLALIN.RMS.DTO.PulicNetwork.Message;
-using DALLALIN.RMS.DTO.Message;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Print.Common;
 using Sybase.Data.AseClient;
 using System;
 using System.Collections.Generic;
@@ -26,7 +18,6 @@ using EnumHelp = DALLALIN.RMS.Infrastructure.EnumHelper;
 using CoreEnum = DALLALIN.RMS.Infrastructure.Enums;
 using DALLALIN.RMS.Business;
 using System.Collections.Concurrent;
-using DALLALIN.RMS.ThermalPrint;
 
 namespace DALLALIN.RMS.Services
 {

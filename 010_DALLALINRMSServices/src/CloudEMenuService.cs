@@ -11,13 +11,9 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.WV;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services.PadApi;
-using DALLALIN.RMS.Services.PadApi.PadV2Requests;
-using DALLALIN.RMS.Services.PadApi.PadV2Responses;
 
 namespace DALLALIN.RMS.Services
 {

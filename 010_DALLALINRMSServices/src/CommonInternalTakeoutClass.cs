@@ -1,7 +1,6 @@
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.CanDao;
-using DALLALIN.RMS.DTO.DataModel.Wechat;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 

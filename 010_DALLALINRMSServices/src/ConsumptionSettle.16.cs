@@ -1,15 +1,7 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.BusinessLogicCommon.Settlement;
-using DALLALIN.RMS.BusinessLogicCommon.Settlement.DiscountRule;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.ExtMod;
-using DALLALIN.RMS.DTO.Dictionary;
-using DALLALIN.RMS.DTO.Dictionary.PaymentPattern;
-using DALLALIN.RMS.DTO.Enum;
-using DALLALIN.RMS.DTO.Enums;
-using DALLALIN.RMS.DTO.Settlement;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using Garlavex.Framework.Common;

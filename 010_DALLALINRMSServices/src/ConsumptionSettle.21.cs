@@ -6,12 +6,10 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Business.Interface;
 using DALLALIN.RMS.DTO.DataModel;
 using Evt.Framework.Common;
 using System.Threading.Tasks;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
-using DALLALIN.RMS.Biz.Interface;
 using Evt.Framework.DataAccess;
 
 namespace DALLALIN.RMS.Services

@@ -1,9 +1,7 @@
 namespace DALLALIN.RMS.Services
 {
     using DALLALIN.RMS.Business;
-    using DALLALIN.RMS.Business.Helper;
     using DALLALIN.RMS.Business.Infrastructure;
-    using DALLALIN.RMS.Business.Providers.CostomerCodeProxy;
     using DALLALIN.RMS.DTO;
     using DALLALIN.RMS.DTO.DataDTO;
     using DALLALIN.RMS.DTO.DataModel;

@@ -8,11 +8,8 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.DataVerify;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.HttpProtocol.Member;
-using DALLALIN.RMS.DTO.HttpProtocol.Member.MemberClass;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 

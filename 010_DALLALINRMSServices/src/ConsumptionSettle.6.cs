@@ -5,11 +5,7 @@ namespace DALLALIN.RMS.Services
     using DALLALIN.RMS.Business.Infrastructure;
     using DALLALIN.RMS.DTO;
     using DALLALIN.RMS.DTO.DataModel;
-    using DALLALIN.RMS.DTO.Pay.Pay3;
-    using DALLALIN.RMS.DTO.Pay.Pay3.RequestParam;
-    using DALLALIN.RMS.DTO.Restful;
     using DALLALIN.RMS.Infrastructure;
-    using DALLALIN.RMS.Services.Pay3;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -7,23 +7,10 @@ using Log = DALLALIN.RMS.Infrastructure.LogUtil;
 
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.Express;
 using DALLALIN.RMS.Business.Infrastructure;
 using Evt.Framework.DataAccess;
-using DALLALIN.RMS.DTO.DTOMapper;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Promotion;
-using DALLALIN.RMS.DTO.Roma.HQDTO;
-using DALLALIN.RMS.Services.Common;
-using DALLALIN.RMS.Services.CloudPrint;
-using DALLALIN.RMS.Services.BasicFacility;
-using DALLALIN.RMS.Services.Common.Context;
-using DALLALIN.RMS.Business.CardFast;
-using DALLALIN.RMS.DTO.SoldCardFast;
 using DALLALIN.RMS.Services.BarcodePay;
-using DALLALIN.RMS.Services.CardFast;
-using DALLALIN.RMS.DTO.Roma.HQDTO.InHQInterface;
-using DALLALIN.RMS.Services.CardFast.Refund;
 
 namespace DALLALIN.RMS.Services
 {

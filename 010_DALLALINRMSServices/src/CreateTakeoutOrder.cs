@@ -1,16 +1,10 @@
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Api;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.PrintEngine;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.CanDao;
-using DALLALIN.RMS.DTO.DataModel.Customize;
-using DALLALIN.RMS.DTO.DataModel.Customize.Other;
-using DALLALIN.RMS.DTO.DataModel.QCode;
-using DALLALIN.RMS.DTO.DataModel.Ubtech;
-using DALLALIN.RMS.DTO.DataModel.Wechat;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

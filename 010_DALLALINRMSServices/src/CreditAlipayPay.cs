@@ -1,4 +1,3 @@
-using DALLALIN.RMS.DTO.BarcodePay;
 using System;
 using System.Threading.Tasks;
 using DALLALIN.RMS.DTO;

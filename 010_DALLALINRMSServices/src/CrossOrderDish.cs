@@ -15,7 +15,6 @@ using System.Data;
 using System.Threading.Tasks;
 using System.Text;
 using DALLALIN.RMS.Business.Common;
-using DALLALIN.RMS.Infrastructure.Constant;
 
 namespace DALLALIN.RMS.Services
 {

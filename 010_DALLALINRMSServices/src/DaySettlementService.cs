@@ -11,7 +11,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Services.ExternalSystems;
 

@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult;
 using System;
 using System.Collections.Generic;
 using System.Linq;

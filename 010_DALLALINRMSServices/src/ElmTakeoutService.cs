@@ -2,8 +2,6 @@ using Garlavex.Framework.Common;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.ThirdParty;
-using DALLALIN.RMS.BusinessLogicCommon.Common;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;

@@ -1,7 +1,6 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 using System;
 using System.Drawing;
 using System.IO;

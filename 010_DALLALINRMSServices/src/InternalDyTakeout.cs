@@ -8,7 +8,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Infrastructure.Util;
 using System.Timers;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult;
 
 namespace DALLALIN.RMS.Services
 {

@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO.DataDTO.Business;
-using DALLALIN.RMS.DTO.DataDTO.Business.ElmApiResult;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;

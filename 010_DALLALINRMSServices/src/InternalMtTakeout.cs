@@ -1,6 +1,5 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.MtApiResult;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

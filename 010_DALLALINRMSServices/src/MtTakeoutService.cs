@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.Models.ApiRequest.Mt;
 using System.Collections.Generic;
 using System;
 using System.Linq;

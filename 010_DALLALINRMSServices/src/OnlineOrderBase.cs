@@ -3,21 +3,11 @@ using System.Linq;
 using Evt.Framework.Common;
 using log4net;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.DataAccess;
-using DALLALIN.RMS.DataBaseAccess.DAO;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.SyncClient;
-using DALLALIN.RMS.VasService;
-using DALLALIN.RMS.HttpManager.Model;
-using DALLALIN.RMS.Business.IntegrationHandle;
-using DALLALIN.RMS.DTO.Enums;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.Infrastructure.Mq;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.DTO.Transfer.ToPos;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Business.Exceptions;
 
 namespace DALLALIN.RMS.Services
 {

@@ -1,13 +1,9 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.DataAccess;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataService;
-using DALLALIN.RMS.DTO.DishView;
-using DALLALIN.RMS.DTO.ExternalModel;
 using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;

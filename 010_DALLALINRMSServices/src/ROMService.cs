@@ -6,7 +6,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Auth;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business;
 

@@ -4,14 +4,11 @@ using System.Data;
 
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
-using DALLALIN.RMS.DTO.DataModel.PayQRCode;
-using DALLALIN.RMS.DTO.PosPrint;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Auth;
 namespace DALLALIN.RMS.Services
 {
     /// <summary>

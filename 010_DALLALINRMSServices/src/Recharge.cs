@@ -5,7 +5,6 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.EntityModel;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Threading;

@@ -1,12 +1,9 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.MemberFieldConfig;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.EntityModel;
-using DALLALIN.RMS.DTO.RquestModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services.BarcodePay;

@@ -1,10 +1,8 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Sys;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.ReqRefundBarCodePay;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Services.BarcodePay;

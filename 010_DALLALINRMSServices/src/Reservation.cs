@@ -13,7 +13,6 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Services.Book;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.DTO.API;
-using DALLALIN.RMS.Business.Util;
 
 namespace DALLALIN.RMS.Services
 {

@@ -5,16 +5,10 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Dtos;
-using DALLALIN.RMS.DTO.ViewModals;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.BusinessLogicCommon.SettleBiz;
-using DALLALIN.RMS.Services.BarcodePay.AliService.CodePay;
 using DALLALIN.RMS.Services.BarcodePay;
-using DALLALIN.RMS.DTO.Dtos.OrderSupplement;
-using DALLALIN.RMS.Services.Customer;
 
 namespace DALLALIN.RMS.Services
 {

@@ -1,13 +1,9 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Dtos;
-using DALLALIN.RMS.DTO.Dtos.OrderSupplement;
-using DALLALIN.RMS.DTO.ViewModals;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using Evt.Framework.Common;
-using DALLALIN.RMS.Services.Customer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using DALLALIN.RMS.DTO.SMS;
-using DALLALIN.RMS.Services.Sms;
 
 namespace DALLALIN.RMS.Services
 {

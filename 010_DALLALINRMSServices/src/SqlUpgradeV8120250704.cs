@@ -2,21 +2,9 @@ using System;
 using System.Data.Common;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.DataObjects;
-using DALLALIN.RMS.DTO.ServiceData;
-using DALLALIN.RMS.DataAccess.DaoFactories;
-using DALLALIN.RMS.DataAccess.Interfaces;
-using DALLALIN.RMS.Service.Translators;
-using DALLALIN.RMS.Business.Taskflow;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.DTO.ParkingService;
-using DALLALIN.RMS.Framework.SDK.DAL;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Framework.SDK.Serialization;
 using System.Web;
-using DALLALIN.RMS.Framework.Common.SysConfig;
-using DALLALIN.RMS.Utility.Encrypt;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessModel;
 
 namespace DALLALIN.RMS.Services
 {

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALLALIN.RMS.Business.TakeOut;
 using System.ServiceModel;
 using DALLALIN.RMS.DTO.WX;
 using static DALLALIN.RMS.Business.SystemBusinessStateBiz;

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Models.VO.Consumption;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 /// <summary>

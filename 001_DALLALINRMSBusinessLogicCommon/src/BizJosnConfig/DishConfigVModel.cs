@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.Models.VO.Consumption;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;

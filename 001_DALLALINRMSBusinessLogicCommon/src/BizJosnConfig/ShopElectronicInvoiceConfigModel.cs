@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.Enums.ElectronicInvoice;
 using System.Text.Json.Serialization;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Booking;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.ElectronicInvoice;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform;
 using System;
 using System.Collections.Generic;

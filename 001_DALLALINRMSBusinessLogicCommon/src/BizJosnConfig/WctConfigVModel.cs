@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Booking;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.WctConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System.Collections.Generic;
 using System.Linq;

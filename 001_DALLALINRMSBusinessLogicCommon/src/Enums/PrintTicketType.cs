@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DALLALIN.RMS.BusinessLogicCommon.Attributes;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.Enums;
 

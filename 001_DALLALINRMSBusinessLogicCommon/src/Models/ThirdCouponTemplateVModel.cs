@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using KeeperHelper.KeeperAppHelper;
 using Newtonsoft.Json;
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.ThirdPlatform.ThirdCoupon;
 
 #endregion using
 

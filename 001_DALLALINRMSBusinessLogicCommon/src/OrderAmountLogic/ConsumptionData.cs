@@ -2,7 +2,6 @@ using KellermanSoftware.CompareNetObjects;
 using Mapster;
 using MessagePack;
 using Newtonsoft.Json;
-using DALLALIN.RMS.BusinessLogicCommon.Cache;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;

@@ -7,9 +7,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.VO;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.VO.ActivityVO;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.VO.PromoVO;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 /// <summary>

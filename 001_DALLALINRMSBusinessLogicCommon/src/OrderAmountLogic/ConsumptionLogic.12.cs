@@ -1,10 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BizPlans;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PayRelated.Part;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Products;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PromoUnit.UnitCustoms;
 
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;

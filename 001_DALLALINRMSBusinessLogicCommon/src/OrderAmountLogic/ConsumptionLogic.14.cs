@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALLALIN.RMS.BusinessLogicCommon.CalculateMoneysLogic;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.OrderLogic;
-using DALLALIN.RMS.BusinessLogicCommon.Util;
-using DALLALIN.RMS.BusinessLogicCommon.VModels;
-using DALLALIN.RMS.Infrastructure.Extensions;
-using DALLALIN.RMS.Util.Extensions;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

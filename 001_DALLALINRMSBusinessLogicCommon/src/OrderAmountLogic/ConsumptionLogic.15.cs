@@ -2,7 +2,6 @@ using System.Data;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Models;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

@@ -2,10 +2,7 @@ using Newtonsoft.Json;
 using OpenAuth.Utils;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BankingCardLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Models;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PayPations;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic

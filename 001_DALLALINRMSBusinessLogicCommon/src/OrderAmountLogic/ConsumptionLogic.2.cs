@@ -1,16 +1,12 @@
 using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionRule;
-using DALLALIN.RMS.BusinessLogicCommon.Entities.FlowTask.PackageParams;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
-using DALLALIN.RMS.BusinessLogicCommon.ExtensionUtils;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ViewModels.ExtraVModels.ItemPromoRefundCouponExtra;
 using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;

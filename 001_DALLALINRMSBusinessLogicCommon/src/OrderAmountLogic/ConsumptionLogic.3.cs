@@ -1,15 +1,10 @@
 using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
-using DALLALIN.RMS.BusinessLogicCommon.Common;
-using DALLALIN.RMS.BusinessLogicCommon.Common.CommonCode;
-using DALLALIN.RMS.BusinessLogicCommon.Common.CommonConstant;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.PriceTypes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

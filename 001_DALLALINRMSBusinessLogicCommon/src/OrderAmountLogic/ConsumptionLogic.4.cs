@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALLALIN.RMS.BusinessLogicCommon.Constants;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
-using DALLALIN.RMS.BusinessLogicCommon.Helpers;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels.Manual;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

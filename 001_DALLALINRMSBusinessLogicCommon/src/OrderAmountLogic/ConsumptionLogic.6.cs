@@ -2,7 +2,6 @@ using A;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.SchemeModels;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

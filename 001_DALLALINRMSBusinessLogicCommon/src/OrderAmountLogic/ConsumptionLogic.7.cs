@@ -1,14 +1,8 @@
 using MessagePack;
-using DALLALIN.RMS.BusinessLogicCommon.Common.Utils;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Extras;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
-using DALLALIN.RMS.BusinessLogicCommon.Menu;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Ext;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.Orders;
-using DALLALIN.RMS.BusinessLogicCommon.Promotions;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

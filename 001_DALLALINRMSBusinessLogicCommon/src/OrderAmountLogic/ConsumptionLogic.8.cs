@@ -1,21 +1,9 @@
-using DALLALIN.Oss.Dto.RestRequest;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.AuxiliaryEntities;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.AuxiliaryEntities.Extensions;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DomainInterfaces;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Activity;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.FreeDish;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Setting;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.RequestExtras;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Unified;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Unified.Selector;
-using DALLALIN.RMS.BusinessLogicCommon.TenantBusiness.RmsTenant.Rta;
 using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 using System.Data;

@@ -3,15 +3,11 @@ using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Member;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.MemberSetting;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
-using DALLALIN.RMS.BusinessLogicCommon.ExceptionUtiles;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ConsumptionEntity;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.PromoValidation;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.SharedUtiles.Utiles;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 

@@ -4,7 +4,6 @@ using System;
 using Compare;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BankingCardLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

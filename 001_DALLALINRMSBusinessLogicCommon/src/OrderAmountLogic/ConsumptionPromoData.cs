@@ -5,7 +5,6 @@ using Compare;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Tools;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

@@ -1,11 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
-using DALLALIN.RMS.BusinessLogicCommon.ExtensionMethods;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Params;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Results;
-using DALLALIN.RMS.BusinessLogicCommon.PromotionLogic;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Serialization;

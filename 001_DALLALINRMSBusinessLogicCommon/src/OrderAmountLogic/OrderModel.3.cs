@@ -5,8 +5,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Models.ShopSetting;
-using DALLALIN.RMS.BusinessLogicCommon.Models.Table;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic

@@ -1,11 +1,6 @@
 #region
 
-using DALLALIN.RMS.BusinessLogicCommon.Authentication;
-using DALLALIN.RMS.BusinessLogicCommon.Caches;
-using DALLALIN.RMS.BusinessLogicCommon.Constants;
-using DALLALIN.RMS.BusinessLogicCommon.DBServices;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.LogServices;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic

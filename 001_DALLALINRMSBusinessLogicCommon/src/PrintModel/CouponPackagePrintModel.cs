@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.CouponPackage;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {

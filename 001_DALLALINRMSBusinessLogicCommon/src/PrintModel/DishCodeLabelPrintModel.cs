@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.DishCodeLabel;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.HardwareDevice;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel

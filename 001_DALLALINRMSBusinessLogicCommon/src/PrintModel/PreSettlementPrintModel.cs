@@ -1,8 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.CommonLib;
-using DALLALIN.RMS.CommonLib.Utilities;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Extensions;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.Services;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 

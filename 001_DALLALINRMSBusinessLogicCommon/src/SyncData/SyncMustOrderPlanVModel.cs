@@ -1,5 +1,4 @@
 using System;
-using DALLALIN.RMS.CommonClassLibrary.Entitys.Enums;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.SyncData

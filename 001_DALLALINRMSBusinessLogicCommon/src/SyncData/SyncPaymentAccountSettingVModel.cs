@@ -1,4 +1,3 @@
-using DALLALIN.RMS.CommonClassLibrary.Entitys.Enums;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.SyncData

@@ -1,6 +1,3 @@
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ParamModel.Activity;
-using DALLALIN.RMS.Models.ResponseModel.Activity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

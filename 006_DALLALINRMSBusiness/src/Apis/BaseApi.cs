@@ -3,14 +3,9 @@ using System.Reflection;
 using System.Text;
 using Flurl.Http;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Business.Apis.Responses;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Settings;
 
 namespace DALLALIN.RMS.Business.Apis;
 

@@ -1,7 +1,3 @@
-using DALLALIN.RMS.Business.BusinessLogic;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Booking;
 
 namespace DALLALIN.RMS.Business.Apis;
 

@@ -1,12 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.Common.Extentions;
-using DALLALIN.RMS.Common.Log;
 using DALLALIN.RMS.Enums.Coupon;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel.Coupon;
-using DALLALIN.RMS.Models.ResponseModel.Coupon;
 
 namespace DALLALIN.RMS.Business.Apis
 {

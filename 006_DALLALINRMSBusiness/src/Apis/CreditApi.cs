@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models.ViewModels.Credit;
 
 namespace DALLALIN.RMS.Business.Apis
 {

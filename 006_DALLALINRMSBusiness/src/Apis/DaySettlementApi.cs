@@ -1,5 +1,3 @@
-using DALLALIN.RMS.Business.Base;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 
 namespace DALLALIN.RMS.Business.Apis;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DALLALIN.RMS.Models.ViewModels.Deposit;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,7 +1,3 @@
-using DALLALIN.RMS.Common.Extenssions;
-using DALLALIN.RMS.Models.Models.Base;
-using DALLALIN.RMS.Models.ParamModel.Member;
-using DALLALIN.RMS.Models.ResponseModel.Member;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

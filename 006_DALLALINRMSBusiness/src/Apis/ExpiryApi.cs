@@ -1,9 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
-using DALLALIN.RMS.Common.Extenssions;
-using DALLALIN.RMS.Models.Models.Base;
-using DALLALIN.RMS.Models.ParamModel.Expiry;
-using DALLALIN.RMS.Models.ResponseModel.Expiry;
-using DALLALIN.RMS.Models.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Caching.Distributed;
-using DALLALIN.RMS.Common.Cache;
-using DALLALIN.RMS.Common.Constants;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.ViewModels.Handover;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,7 +1,3 @@
-using DALLALIN.RMS.Common.Cache;
-using DALLALIN.RMS.Common.Constants;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.ViewModels.Invoice;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,17 +1,6 @@
 using System.Net.Http.Json;
 using Polly;
-using DALLALIN.RMS.Business.Caches;
-using DALLALIN.RMS.Models.ParamModel;
-using DALLALIN.RMS.Models.ParamModel.Member;
-using DALLALIN.RMS.Models.ResponseModel;
-using DALLALIN.RMS.Models.ResponseModel.Member;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
-using DALLALIN.RMS.Models.ViewModels.Member;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models.ResponseModel.DeductionCoupon;
-using DALLALIN.RMS.Models.ResponseModel.Coupon;
-using DALLALIN.RMS.Models.ParamModel.Coupon;
 
 namespace DALLALIN.RMS.Business.Apis;
 

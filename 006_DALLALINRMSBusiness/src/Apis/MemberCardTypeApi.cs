@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Models.ResponseModel.Member;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,10 +1,3 @@
-using DALLALIN.RMS.Models.Channel.LX;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ResponseModel.Kds;
-using DALLALIN.RMS.Models.ViewEntitys;
-using DALLALIN.RMS.Models.ViewModels.Stat;
-using DALLALIN.RMS.Models.ViewModels.Wx;
 
 namespace DALLALIN.RMS.Business.Apis
 {

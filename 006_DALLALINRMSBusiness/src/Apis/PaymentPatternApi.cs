@@ -1,5 +1,3 @@
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Pay;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,6 +1,4 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Print;
 
 namespace DALLALIN.RMS.Business.Apis
 {

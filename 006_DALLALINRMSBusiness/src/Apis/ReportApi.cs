@@ -1,7 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models.ParamModel.Report;
-using DALLALIN.RMS.Models.ResponseModel;
-using DALLALIN.RMS.Models.ResponseModel.Report;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,6 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.SecondScreen;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.ShopConfig;
 
 namespace DALLALIN.RMS.Business.Apis
 {

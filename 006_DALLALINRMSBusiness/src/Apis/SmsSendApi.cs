@@ -1,8 +1,5 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.BusinessLogicCommon.ApiPublicModel;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Enums;
 
 namespace DALLALIN.RMS.Business.Apis
 {

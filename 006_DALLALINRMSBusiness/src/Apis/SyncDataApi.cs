@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Models.ViewModels.SyncData.Upload;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,8 +1,5 @@
-using DALLALIN.RMS.Business.Attributes;
 using System;
 using System.Threading.Tasks;
-using DALLALIN.RMS.Models.ParamModel.ThirdPlatform.ThirdCoupon;
-using DALLALIN.RMS.Models.ResponseModel.ThirdPlatform.ThirdCoupon;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.Apis
 {

@@ -1,7 +1,4 @@
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Models.ParamModel.ThirdPlatform.ThirdTakeout;
-using DALLALIN.RMS.Models.ResponseModel.ThirdPlatform.ThirdTakeout;
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,7 +1,3 @@
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel.TicketOut;
-using DALLALIN.RMS.Models.ResponseModel.TicketOut;
-using DALLALIN.RMS.Models.ViewModels.Print;
 using System;
 using System.Collections.Generic;
 using System.Linq;

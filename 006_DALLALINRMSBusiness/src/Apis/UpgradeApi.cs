@@ -1,6 +1,3 @@
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ParamModel.Upgrade;
-using DALLALIN.RMS.Models.ResponseModel.Upgrade;
 using System;
 using System.Threading.Tasks;
 

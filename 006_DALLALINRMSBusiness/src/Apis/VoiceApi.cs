@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Models.ParamModel.Voice;
 using System;
 using System.Threading.Tasks;
 

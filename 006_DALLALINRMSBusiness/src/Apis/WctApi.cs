@@ -1,23 +1,3 @@
-using DALLALIN.RMS.Models.ApiEnum;
-using DALLALIN.RMS.Models.Models;
-using DALLALIN.RMS.Models.ParamModel.CP;
-using DALLALIN.RMS.Models.ParamModel.GarteniaTemp;
-using DALLALIN.RMS.Models.ParamModel.Lables;
-using DALLALIN.RMS.Models.ParamModel.Route;
-using DALLALIN.RMS.Models.ParamModel.SeparationConvey;
-using DALLALIN.RMS.Models.ParamModel.Sprays;
-using DALLALIN.RMS.Models.ParamModel.Weigh;
-using DALLALIN.RMS.Models.ParamModel.Wct;
-using DALLALIN.RMS.Models.ParamModel.WeighUpload;
-using DALLALIN.RMS.Models.ResponseModel.CP;
-using DALLALIN.RMS.Models.ResponseModel.GarteniaTemp;
-using DALLALIN.RMS.Models.ResponseModel.Lables;
-using DALLALIN.RMS.Models.ResponseModel.Route;
-using DALLALIN.RMS.Models.ResponseModel.SeparationConvey;
-using DALLALIN.RMS.Models.ResponseModel.Sprays;
-using DALLALIN.RMS.Models.ResponseModel.Weigh;
-using DALLALIN.RMS.Models.ResponseModel.Wct;
-using DALLALIN.RMS.Models.ResponseModel.WeighUpload;
 
 namespace DALLALIN.RMS.Business.Apis
 {

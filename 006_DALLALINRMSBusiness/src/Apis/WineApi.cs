@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models.ViewModels.Wine;
 using System.Threading.Tasks;
 
 namespace DALLALIN.RMS.Business.Apis

@@ -1,7 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 
 

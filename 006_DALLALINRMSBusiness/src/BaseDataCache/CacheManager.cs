@@ -1,8 +1,5 @@
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Concurrent;
 using System.Runtime.Caching;
 

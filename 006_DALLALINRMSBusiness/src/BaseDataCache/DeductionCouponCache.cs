@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.DeductionCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

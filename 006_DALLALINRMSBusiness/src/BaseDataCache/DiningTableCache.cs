@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.BaseDataCache

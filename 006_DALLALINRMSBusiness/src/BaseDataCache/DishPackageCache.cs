@@ -1,5 +1,3 @@
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Dish;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

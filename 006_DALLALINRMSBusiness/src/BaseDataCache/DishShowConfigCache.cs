@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Setting;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models.Entitys;
 using DALLALIN.RMS.Business.Infrastructure;
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

@@ -1,7 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,4 @@
-using DALLALIN.RMS.Business.DataAccess;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Models;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

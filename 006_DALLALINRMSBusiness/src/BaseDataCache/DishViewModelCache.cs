@@ -1,8 +1,5 @@
 using Microsoft.IdentityModel.Tokens;
-using DALLALIN.RMS.Business.DataAccess;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.Entitys;
 using System;
 using System.Collections.Generic;
 using System.Linq;

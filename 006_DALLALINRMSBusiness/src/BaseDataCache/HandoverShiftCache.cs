@@ -1,5 +1,3 @@
-using DALLALIN.RMS.Business.DataAccess;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

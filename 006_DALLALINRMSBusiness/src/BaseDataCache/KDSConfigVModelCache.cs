@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
-using DALLALIN.RMS.Business.DataAccess;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Setting;
-using DALLALIN.RMS.Common.Extends;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.Business.BaseDataCache

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Setting;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;

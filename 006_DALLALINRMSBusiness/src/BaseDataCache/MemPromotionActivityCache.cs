@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

@@ -3,7 +3,6 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Generic;
 using System.Linq;
 

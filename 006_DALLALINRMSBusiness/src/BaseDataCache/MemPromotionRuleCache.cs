@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionRule;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

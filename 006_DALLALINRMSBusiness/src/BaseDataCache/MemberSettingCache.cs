@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.MemberSetting;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Setting;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Generic;
 using System.Reflection.Emit;
 

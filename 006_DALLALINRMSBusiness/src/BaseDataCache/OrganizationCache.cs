@@ -1,5 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Models.ViewModels.Dish;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.Business.BaseDataCache

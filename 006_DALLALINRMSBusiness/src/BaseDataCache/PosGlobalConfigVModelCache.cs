@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.POS;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
 using System;
 using System.Collections.Generic;
 using System.Text;

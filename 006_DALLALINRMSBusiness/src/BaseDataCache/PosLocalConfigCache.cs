@@ -1,6 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.POS;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Configs;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

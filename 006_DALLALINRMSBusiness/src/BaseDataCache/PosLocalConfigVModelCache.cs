@@ -1,7 +1,4 @@
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Configs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

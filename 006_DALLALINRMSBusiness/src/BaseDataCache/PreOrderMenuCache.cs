@@ -1,6 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.PreOrderMenu;
 using System;
 using System.Collections.Generic;
 using System.Linq;

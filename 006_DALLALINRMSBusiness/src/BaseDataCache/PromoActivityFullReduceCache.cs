@@ -1,6 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.Common.Extends;
 using DALLALIN.RMS.Common;
 using SqlSugar;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
 using SqlSugar;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionRule;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.BaseDataCache;
 

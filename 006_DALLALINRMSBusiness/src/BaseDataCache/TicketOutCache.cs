@@ -1,7 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel.TicketOut;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {

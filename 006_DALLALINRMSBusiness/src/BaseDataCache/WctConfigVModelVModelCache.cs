@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Utility;
 using DALLALIN.SCM.Models.DataModel;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,5 @@
-using DALLALIN.RMS.BusinessLogicCommon.Const;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Models.ConsumptionModels;
-using DALLALIN.RMS.BusinessLogicCommon.Models.ConsumptionModels.Hall;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.ResponseModels;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.ConsumptionModels;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Public;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Common;

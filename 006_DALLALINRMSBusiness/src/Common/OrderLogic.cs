@@ -1,22 +1,9 @@
 using System.Linq.Expressions;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Helper;
 using DALLALIN.RMS.Business.Services;
-using DALLALIN.RMS.BusinessLogicCommon.Const;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Models.ConsumptionModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.ResponseModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extentions;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.ConsumptionModels;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Public;
-using DALLALIN.RMS.Models.ResDtos.Common;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 using ConsumptionService = DALLALIN.RMS.Business.Services.ConsumptionService;
 

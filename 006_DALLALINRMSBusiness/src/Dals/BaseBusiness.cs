@@ -6,17 +6,12 @@ using System.Data.Common;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using MySqlConnector;
-using DALLALIN.RMS.Common.Exceptions;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
-using DALLALIN.RMS.Models.Entitys;
 using System.Linq;
-using DALLALIN.RMS.Common.Extends;
 using DbType = SqlSugar.DbType;
 using System.Collections.Concurrent;
-using DALLALIN.RMS.Common.Log;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Log.LogConfig;
 namespace DALLALIN.RMS.Business.Dals
 {
     /// <summary>

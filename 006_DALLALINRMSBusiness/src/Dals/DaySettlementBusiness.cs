@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Dals;

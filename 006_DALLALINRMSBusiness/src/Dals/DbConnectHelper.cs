@@ -1,12 +1,4 @@
 using MySqlConnector;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.File;
-using DALLALIN.RMS.Common.FileOps;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Platforms;
-using DALLALIN.RMS.Models.HispDto;
-using DALLALIN.RMS.Models.Item;
 using SqlSugar;
 using System;
 using System.Net;

@@ -1,7 +1,4 @@
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using System.Data;
 using System.Reflection;
 using SqlSugar;

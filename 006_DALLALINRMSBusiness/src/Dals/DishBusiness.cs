@@ -1,8 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums.Dish;
-using DALLALIN.RMS.Models.ViewModels.Dish;
 using System.Diagnostics;
 
 namespace DALLALIN.RMS.Business.Dals;

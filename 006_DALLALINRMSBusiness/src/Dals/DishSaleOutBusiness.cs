@@ -1,15 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Configs;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Models.Business.Invoice;
-using DALLALIN.RMS.Models.Models.Business.Print;
-using DALLALIN.RMS.Models.Responses.Business;
-using DALLALIN.RMS.Models.Responses.Business.Stall;
-using DALLALIN.RMS.Models.Responses.Business.Statistics;
-using DALLALIN.RMS.Models.ViewModels.Requests.Business.DishFlavor;
 using SqlSugar;
 using SqlSugar.Extensions;
 using System;

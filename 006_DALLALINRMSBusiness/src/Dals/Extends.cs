@@ -1,5 +1,4 @@
 using MySqlConnector;
-using DALLALIN.RMS.Common.Extends;
 
 namespace DALLALIN.RMS.Business.Dals;
 

@@ -1,14 +1,6 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.BusinessLogicCommon.CacheProvider;
-using DALLALIN.RMS.BusinessLogicCommon.Helper;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Singleton;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helper;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Models;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums.System;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

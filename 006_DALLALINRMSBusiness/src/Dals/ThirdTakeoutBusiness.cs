@@ -4,9 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.ThirdTakeout;
-using DALLALIN.RMS.Common.Log;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Dals

@@ -1,9 +1,5 @@
 using DALLALIN.RMS.Business.BaseDataCache;
-using DALLALIN.RMS.CloudRequest;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ResponseModel.TicketOut;
-using DALLALIN.RMS.Models.UIModel.SYS;
 using SqlSugar;
 using DALLALIN.RMS.Business.Infrastructure;
 

@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using System;

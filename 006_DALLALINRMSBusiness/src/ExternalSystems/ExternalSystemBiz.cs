@@ -1,15 +1,9 @@
 using Evt.Framework.Common;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Business.Consumption;
 using DALLALIN.RMS.Business.ExternalSystems;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
-using DALLALIN.RMS.BusinessLogicCommon.Consumption;
-using DALLALIN.RMS.BusinessLogicCommon.Verification;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Config;
-using DALLALIN.RMS.Multilanguage;
 using System;
 using System.Collections.Generic;
 using System.Data;

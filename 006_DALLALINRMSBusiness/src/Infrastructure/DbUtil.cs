@@ -1,11 +1,8 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using MySql.Data.MySqlClient;
-using DALLALIN.RMS.Business.CompositeService;
-using DALLALIN.RMS.Business.CompositeService.RestaurantSync;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.DES;
 using System;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Platforms;
 using System;
 using System.Net;
 using System.Net.NetworkInformation;

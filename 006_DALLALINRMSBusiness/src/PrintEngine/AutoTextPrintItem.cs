@@ -1,6 +1,5 @@
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.BusinessLogicCommon.Utilities;
 using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business.PrintEngine

@@ -1,6 +1,5 @@
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Print.PreIncome;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

@@ -4,7 +4,6 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;
-using DALLALIN.RMS.BusinessLogicCommon.Utilities;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Print.Canteen;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

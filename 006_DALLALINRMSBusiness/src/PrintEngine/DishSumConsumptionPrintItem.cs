@@ -1,6 +1,5 @@
 using DALLALIN.RMS.DTO.DataModel;
 using System.Linq;
-using DALLALIN.RMS.DTO.Print.Canteen;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

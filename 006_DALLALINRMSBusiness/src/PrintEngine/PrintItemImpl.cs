@@ -7,8 +7,6 @@ using System.Net.Sockets;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.SendPrints;
-using DALLALIN.RMS.Infrastructure.Lang;
 using DALLALIN.RMS.Print;
 
 namespace DALLALIN.RMS.Business.PrintEngine

@@ -4,25 +4,14 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using Evt.Framework.Common.Log;
-using DALLALIN.RMS.DataAccess;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.JsonModel;
 using DALLALIN.RMS.DTO.Member;
-using DALLALIN.RMS.DTO.Table;
-using DALLALIN.RMS.DTO.BookOrder;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.DTO.Area;
-using DALLALIN.RMS.DTO.Shift;
-using DALLALIN.RMS.DTO.BizApp;
-using DALLALIN.RMS.Data.DataModel.Const;
-using DALLALIN.RMS.Data.DataModel.JsonModel;
-using DALLALIN.RMS.JsonModel.Member;
-using DALLALIN.RMS.BLL;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using DALLALIN.RMS.Business.ClientRequest.Infrastructure.ApiSecurity;
-using DALLALIN.RMS.Business.ClientRequest.Models;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Logs;
-using DALLALIN.RMS.Business.Security;
 using DALLALIN.RMS.Infrastructure;
 
 

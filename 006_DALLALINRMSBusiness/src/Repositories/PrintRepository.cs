@@ -1,6 +1,5 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.ViewModels;

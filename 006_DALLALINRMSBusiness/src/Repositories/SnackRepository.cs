@@ -1,7 +1,5 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;

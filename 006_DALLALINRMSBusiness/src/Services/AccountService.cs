@@ -1,14 +1,8 @@
-using DALLALIN.RMS.BusinessLogicCommon.JwtAuth.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
-using DALLALIN.RMS.Common.Extends;
 using DishOperationConfig = DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.RolePermissionVModel.DishOperationConfig;
 
 namespace DALLALIN.RMS.Business.Services

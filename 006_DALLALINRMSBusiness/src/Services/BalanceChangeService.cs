@@ -1,16 +1,6 @@
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ParamModel.Member;
-using DALLALIN.RMS.Models.ResponseModel.Member;
-using DALLALIN.RMS.Models.ViewModels;
 using Polly.Wrap;
 using Newtonsoft.Json;
 

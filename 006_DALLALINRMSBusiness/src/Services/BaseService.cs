@@ -1,5 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Extend;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
@@ -8,16 +7,6 @@ using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Attributes;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Logger;
-using DALLALIN.RMS.Common.Mapper;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
-using DALLALIN.RMS.Models.ViewModels.OrdersManage;
 using SqlSugar;
 using System.Reflection;
 

@@ -1,32 +1,21 @@
 using MySqlConnector;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Exceptions;
-using DALLALIN.RMS.Business.Interface;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Print.Interface;
 using System;
 using System.Data;
 
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Interface;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
  
 using System.Linq;
 using System.Threading.Tasks;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
 using Flurl;
 using Flurl.Http;
 using System.Collections.Concurrent;
  
-using DALLALIN.RMS.Business.Actuator;
 using SqlSugar; 
 
 

@@ -3,35 +3,12 @@ using System.Data;
 using Newtonsoft.Json;
 using SqlSugar;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.Card;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.Pos;
-using DALLALIN.RMS.BusinessLogicCommon.Extends;
-using DALLALIN.RMS.BusinessLogicCommon.Models.Dishes;
-using DALLALIN.RMS.BusinessLogicCommon.Models.Member;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Revoke;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.SupplyOrder;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ResultModels;
-using DALLALIN.RMS.BusinessLogicCommon.Tools.Excel;
-using DALLALIN.RMS.BusinessLogicCommon.Models.Card;
-using DALLALIN.RMS.Common.Convert;
-using DALLALIN.RMS.Common.Expressions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Logs;
-using DALLALIN.RMS.DataCaches;
-using DALLALIN.RMS.DataCaches.CacheContainers;
 using DALLALIN.RMS.Enums;
-using DALLALIN.RMS.Models.Entitys;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Print.ExtendModels;
-using DALLALIN.RMS.UnionLib;
-using DALLALIN.RMS.UnionLib.Models;
-using DALLALIN.RMS.UnionLib.Models.GroupCoupon;
-using DALLALIN.RMS.UnionLib.Models.GroupCoupon.Responses;
 
 namespace DALLALIN.RMS.Business.Services
 {

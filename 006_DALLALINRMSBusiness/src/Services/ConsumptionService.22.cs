@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.LogicFactory.POS;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using SqlSugar;
 

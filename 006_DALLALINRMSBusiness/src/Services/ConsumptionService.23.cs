@@ -1,15 +1,7 @@
 using Newtonsoft.Json;
-using DALLALIN.RMS.Business.Configs;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.Cache;
-using DALLALIN.RMS.Business.Services.BusinessRuleService;
-using DALLALIN.RMS.Business.Services.StorageServices;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon;
 using SqlSugar;
@@ -19,8 +11,6 @@ using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.Business.Services.BusinessRuleService.SetServiceFeeRule;
-using DALLALIN.RMS.Business.Services.BusinessRuleService.StartServiceFeeRule;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Business.Services

@@ -8,24 +8,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ShopCartVModels;
-using DALLALIN.RMS.Common.Constants;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extensions;
-using DALLALIN.RMS.Common.Infrastructure;
-using DALLALIN.RMS.Common.Infrastructure.PollyPolicies;
-using DALLALIN.RMS.Common.Infrastructure.Serilog;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.DataAccess.DataAccess;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.ApiModels.OrderModels;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Options;
-using DALLALIN.RMS.Models.RequestModels.PDA;
-using DALLALIN.RMS.Models.RequestModels.POS;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
-using DALLALIN.RMS.Models.ViewModels.Deposit;
 
 using SqlSugar;
 

@@ -1,12 +1,6 @@
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.Handover;
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extensions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Deposit;
 using SqlSugar;
 using System;
 using System.Linq;

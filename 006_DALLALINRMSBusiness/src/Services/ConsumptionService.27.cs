@@ -4,51 +4,20 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.Context;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.ExchangeCalculator.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Processors;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.DataAccess.Dal;
-using DALLALIN.RMS.Business.Exchange.CouponExchange;
-using DALLALIN.RMS.Business.Managers;
 using DALLALIN.RMS.Business.Services.Print;
-using DALLALIN.RMS.Common.Config;
-using DALLALIN.RMS.Common.Constants;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Exts;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel;
-using DALLALIN.RMS.Models.ParamModel.Order;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Deposit;
-using DALLALIN.RMS.Models.ViewModels.Orders;
-using DALLALIN.RMS.Models.ViewModels.Promos.Promotion;
-using DALLALIN.RMS.Models.ViewModels.RetailGoods;
-using DALLALIN.RMS.Models.ViewModels.Settlement;
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Business.Exchange.IntegralExchange;
 
 using DallalinOrderModel = DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.OrderModel;
 using DallalinAccount = DALLALIN.RMS.Models.Entitys.Account;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Depotitys;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Stageds;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Stageds.StagedVModels;
 
 using SqlSugar;
-using DALLALIN.RMS.Business.Exchange.GiftExchange;
 using System.Collections.Concurrent;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.IntegrateCoupon;
-using DALLALIN.RMS.Business.IntegrateCoupon;
 
 
 namespace DALLALIN.RMS.Business.Services;

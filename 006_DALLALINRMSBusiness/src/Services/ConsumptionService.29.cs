@@ -1,27 +1,12 @@
 using System.Linq.Expressions;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Services.BusinessPrint;
-using DALLALIN.RMS.Business.Services.ConsumptionServiceExtend;
 using DALLALIN.RMS.Business.Services.Print;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.Entitys.Common;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.IntegratedPayment;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.PosDeviceExtendLoginSetting;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.KitchenReceipt;
-using DALLALIN.RMS.BusinessLogicCommon.VModels;
-using DALLALIN.RMS.BusinessLogicCommon.VModels.PosTableAndOrder;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

@@ -1,31 +1,13 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Services.ConvertLogicBiz;
-using DALLALIN.RMS.Business.Services.OrderLogicBiz;
-using DALLALIN.RMS.Business.Services.Pos;
 using DALLALIN.RMS.Business.Services.Print;
-using DALLALIN.RMS.Business.System.Caching;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.DataHandleModels;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Print;
-using DALLALIN.RMS.BusinessLogicCommon.ReportModels;
-using DALLALIN.RMS.Business.Services.Report_Biz;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Constant;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.RequestModel;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 using System.Text.Json;
-using DALLALIN.RMS.Business.Services.Rms.Report;
 
 namespace DALLALIN.RMS.Business.Services;
 

@@ -1,8 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

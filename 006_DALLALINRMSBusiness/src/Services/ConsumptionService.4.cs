@@ -5,14 +5,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Entities.Constants;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums.Common;
-using DALLALIN.RMS.Models.Enums.Pos;
-using DALLALIN.RMS.Models.Enums.System;
-using DALLALIN.RMS.Models.ViewModels.Sys;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services;

@@ -1,18 +1,10 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessLogicEntity;
-using DALLALIN.RMS.BusinessLogicCommon.Exception;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ReturnValModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 using System.Linq.Expressions;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessLogicLife;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessLogicType;
 
 namespace DALLALIN.RMS.Business.Services
 {

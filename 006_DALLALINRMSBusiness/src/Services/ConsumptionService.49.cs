@@ -1,14 +1,6 @@
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Common;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Services;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.GenericEntityServiceTask.Extensions;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Sys;
-using DALLALIN.RMS.Models.ViewModel;
 using SqlSugar;
 using System;
 using System.Linq;

@@ -1,20 +1,11 @@
 using System.Text.RegularExpressions;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.Dal.OrderAmountDal;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.Business.Services.Handover;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.RetryAndFallback;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

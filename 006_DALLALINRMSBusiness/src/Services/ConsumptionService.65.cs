@@ -6,26 +6,11 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Models.Print;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Attributes;
-using DALLALIN.RMS.Common.DataCache.Dish;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.ObjectConvert;
-using DALLALIN.RMS.Common.ObjectMapping;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewRequests;
-using DALLALIN.RMS.Models.ViewRequests.TradingStatistics;
-using DALLALIN.RMS.Models.ViewRequests.TradingStatistics.Args.Sales;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

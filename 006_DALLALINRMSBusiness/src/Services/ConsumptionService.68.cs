@@ -1,23 +1,11 @@
-using DALLALIN.RMS.Business.CommonLogic;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Extensions;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Services.Printing;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams.OnlineOrderPay;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.RestClient.Request;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModels;
-using DALLALIN.RMS.Models.Sync;
-using DALLALIN.RMS.Models.ViewModels;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Print.Enums;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

@@ -3,14 +3,9 @@ using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessEvents;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ViewModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Print.Model;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services;

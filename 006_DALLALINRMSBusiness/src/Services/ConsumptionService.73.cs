@@ -12,19 +12,8 @@ using DALLALIN.RMS.Business.Services.BarcodePay;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
-using DALLALIN.RMS.BusinessLogicCommon.Services;
-using DALLALIN.RMS.BusinessLogicCommon.ViewModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Business;
-using DALLALIN.RMS.Models.DTOs;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ViewModels;
 
 namespace DALLALIN.RMS.Business.Services
 {

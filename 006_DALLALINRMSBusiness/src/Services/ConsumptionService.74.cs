@@ -4,11 +4,8 @@ using DALLALIN.RMS.Business.Dals;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 using System;
-using DALLALIN.RMS.Common.Exceptions;
 
 namespace DALLALIN.RMS.Business.Services
 {

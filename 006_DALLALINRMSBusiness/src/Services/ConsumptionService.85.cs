@@ -4,11 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel.ThirdPlatform.ThirdCoupon;
-using DALLALIN.RMS.Models.ResponseModel.ThirdPlatform.ThirdCoupon;
 
 namespace DALLALIN.RMS.Business.Services
 {

@@ -2,16 +2,10 @@ using Flurl.Http;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Extentions;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.String;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
 using SqlSugar;
 using DALLALIN.RMS.Common;
 

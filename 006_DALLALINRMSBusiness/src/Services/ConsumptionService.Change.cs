@@ -1,13 +1,6 @@
-using DALLALIN.RMS.Business.Services.Consumption;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.ShopCartLogic;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Member;
-using DALLALIN.RMS.Models.ViewModels.Packaging;
 using SqlSugar;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.Common.Extends;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

@@ -1,8 +1,5 @@
-using DALLALIN.RMS.Business.Services.Consumption;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using SqlSugar;
-using DALLALIN.RMS.Models.ViewModels.Magazines;
-using DALLALIN.RMS.Models.Vos.GrantRule;
 
 namespace DALLALIN.RMS.Business.Services
 {

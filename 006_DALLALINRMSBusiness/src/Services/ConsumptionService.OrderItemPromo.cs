@@ -1,10 +1,6 @@
-using DALLALIN.RMS.Business.Services.Consumption;
-using DALLALIN.RMS.BusinessLogicCommon.ActivityScreenLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.ShopCartLogic;
-using DALLALIN.RMS.Common.Extends;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

@@ -1,9 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.ShopCartLogic;
-using DALLALIN.RMS.BusinessLogicCommon.ShopCartLogic.VModel;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Vos.OrderInfo;
-using DALLALIN.RMS.Models.ViewModels.Packaging;
 
 namespace DALLALIN.RMS.Business.Services
 {

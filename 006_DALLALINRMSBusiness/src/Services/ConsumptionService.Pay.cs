@@ -1,30 +1,13 @@
-using DALLALIN.RMS.Business.Services.Pay;
 using SqlSugar;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums.Order;
 using DALLALIN.RMS.Business.Services.BarcodePay;
-using DALLALIN.RMS.Models.Requests;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Consumption;
-using DALLALIN.RMS.Models.ViewModels.Pay;
-using DALLALIN.RMS.Models.ViewModels.OnlinePay;
-using DALLALIN.RMS.Models.Enums.Pay;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.Print;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Business.Services.Pay.ToAccount;
-using DALLALIN.RMS.BusinessLogicCommon.ToAccountPay.ToMemberPay;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Tasks;
-using DALLALIN.RMS.Business.Services.Pay.ScanCodePay;
 using static Newtonsoft.Json.Formatting;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Models.Entitys.Cashier;
 
 namespace DALLALIN.RMS.Business.Services
 {

@@ -1,17 +1,7 @@
 using DALLALIN.RMS.Business.Common;
-using DALLALIN.RMS.Business.Services.Consumption;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.ShopCartLogic;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Net;
-using DALLALIN.RMS.Common.Tasks;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ViewModels.Alipay;
-using DALLALIN.RMS.Models.ViewModels.Pay;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

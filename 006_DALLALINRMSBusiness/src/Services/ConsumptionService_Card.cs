@@ -1,20 +1,8 @@
 using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.BusinessLogicCommon.Extentions;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.OrderModels;
-using DALLALIN.RMS.BusinessLogicCommon.ResponseModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extentions;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ErpModels.ProRequest;
-using DALLALIN.RMS.Models.Public;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.TypeExtentions.Conversion;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services;

@@ -1,10 +1,4 @@
-using DALLALIN.RMS.BusinessLogicCommon.ResponseModels;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services;

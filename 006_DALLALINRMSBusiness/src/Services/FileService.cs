@@ -1,8 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helper;
-using DALLALIN.RMS.Common.Image;
-using DALLALIN.RMS.Common.Log;
 using Flurl.Http;
 using System;
 using System.IO;

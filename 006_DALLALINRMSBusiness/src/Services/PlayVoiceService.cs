@@ -1,7 +1,5 @@
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,9 +1,4 @@
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Entitys.Enums;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services

@@ -1,15 +1,5 @@
-using DALLALIN.RMS.BusinessLogicCommon.Print;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Configs;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.HttpApiClient;
-using DALLALIN.RMS.Common.SnowFlake;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.ET7.CateringManage;
-using DALLALIN.RMS.Models.ViewModels.PreOrderMenu;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
 using SqlSugar;

@@ -5,13 +5,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entities;
-using DALLALIN.RMS.Models.Vo.DownPro;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 using System.Linq;
 

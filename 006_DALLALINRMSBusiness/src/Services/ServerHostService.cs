@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.POS;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Configs;
-using DALLALIN.RMS.Common.Log;
 
 namespace DALLALIN.RMS.Business.Services
 {

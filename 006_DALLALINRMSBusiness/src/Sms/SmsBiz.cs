@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
-using DALLALIN.RMS.Resources;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.SMS;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using Garlavex.Framework.Common;
-using DALLALIN.RMS.SmsResource;
-using DALLALIN.RMS.Business.SmsResource;
 using System.Data;
 
 namespace DALLALIN.RMS.Business.Sms

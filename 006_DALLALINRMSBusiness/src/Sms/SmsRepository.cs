@@ -1,8 +1,6 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO.SMS;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;
 using System.Collections.Generic;

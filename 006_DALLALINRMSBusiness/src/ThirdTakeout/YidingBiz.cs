@@ -2,7 +2,6 @@ using MySql.Data.MySqlClient;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.ViewModels.ThirdTakeout.Yiding.YidingBookOrderForUpdateVModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System;

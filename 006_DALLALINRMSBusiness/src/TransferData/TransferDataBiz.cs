@@ -1,12 +1,8 @@
-using DALLALIN.RMS.DTO.API.Request;
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
-using DALLALIN.RMS.DTO.API.Response;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;

@@ -1,6 +1,5 @@
 using MySqlConnector;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Log;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

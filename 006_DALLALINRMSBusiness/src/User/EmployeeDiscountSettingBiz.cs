@@ -1,8 +1,5 @@
-using DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.API.Request;
-using DALLALIN.RMS.DTO.API.Response;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Infrastructure;

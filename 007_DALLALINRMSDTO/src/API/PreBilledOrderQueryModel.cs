@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.DTO.API
 {

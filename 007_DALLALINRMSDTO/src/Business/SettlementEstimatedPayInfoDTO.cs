@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.InfraStructure.Common;
 using Garlavex.Framework.Common;
 
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.Local;
-using DALLALIN.RMS.BusinessLogicCommon.Settlement;
-using DALLALIN.RMS.DTO.DataModel.Pay.PayStru;
 
 namespace DALLALIN.RMS.DTO.Business
 {

@@ -1,7 +1,6 @@
 using System;
 using Garlavex.Framework.DataAccess;
 using Garlavex.Framework.Common;
-using DALLALIN.RMS.BusinessLogicCommon.DishApplyInfo;
 using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.DTO.DataModel

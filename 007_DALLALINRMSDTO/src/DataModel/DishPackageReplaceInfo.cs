@@ -5,8 +5,6 @@ using Evt.Framework.DataAccess;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Infrastructure.Util.Exceptions;
-using DALLALIN.RMS.Infrastructure.Util.Logs;
 
 namespace DALLALIN.RMS.DTO.DataModel
 {

@@ -4,7 +4,6 @@ using Evt.Framework.Common;
 using System.ComponentModel.DataAnnotations;
 using DALLALIN.RMS.DTO.Common;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Infrastructure.Enums;
 
 namespace DALLALIN.RMS.DTO.DataModel
 {

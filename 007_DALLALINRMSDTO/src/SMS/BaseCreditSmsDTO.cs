@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.Definition;
 
 namespace DALLALIN.RMS.DTO.SMS
 {

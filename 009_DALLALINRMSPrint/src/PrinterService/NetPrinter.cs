@@ -1,7 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using System.Net.Mail;
 using System.Net.Sockets;
 

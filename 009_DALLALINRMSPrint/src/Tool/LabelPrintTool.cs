@@ -1,7 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Print.PrintModel;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;

@@ -8,8 +8,6 @@ using System.Timers;
 using HidSharp;
 using HidSharp.Reports;
 using HidSharp.Reports.Input;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
 namespace DALLALIN.RMS.Print.UsbHid;
 /// <summary>
 /// Scanning state is static, so every instance shares one device, stream, timer and callback.

@@ -1,17 +1,9 @@
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.ApiModel;
 using DALLALIN.RMS.DTO.ViewModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Excel;
-using DALLALIN.RMS.Business.Report;
-using DALLALIN.RMS.Services.Interface.ISales;
-using DALLALIN.RMS.Image;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Services.Interface;
-using DALLALIN.RMS.Services.Interface.IBook;
-using DALLALIN.RMS.Services.Interface.IUserApp;
 using DALLALIN.RMS.Services.RabbitMQ;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;

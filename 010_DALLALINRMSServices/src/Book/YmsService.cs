@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DALLALIN.RMS.BusinessLogicCommon.ExceptionAdvice;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels.ThirdTakeout.Yms;
@@ -13,7 +12,6 @@ using Evt.Framework.Common;
 using DALLALIN.RMS.Business.ThirdTakeout;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Extensions;
 using System.Linq;
 
 namespace DALLALIN.RMS.Services.Book

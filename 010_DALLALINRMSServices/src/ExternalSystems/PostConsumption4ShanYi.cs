@@ -9,7 +9,6 @@ using DALLALIN.RMS.Business.ExternalSystems;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

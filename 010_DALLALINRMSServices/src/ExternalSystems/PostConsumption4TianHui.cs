@@ -8,7 +8,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business;
 using System.IO;
-using DALLALIN.RMS.Infrastructure.WebUtil;
 using DALLALIN.RMS.Infrastructure;
 
 namespace DALLALIN.RMS.Services.ExternalSystems

@@ -12,7 +12,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Services.ExternalSystems.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

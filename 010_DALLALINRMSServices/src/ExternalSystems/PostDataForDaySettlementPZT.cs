@@ -6,9 +6,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Business;
 
-using DALLALIN.RMS.Infrastructure.BusinessData;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Services;
 using DALLALIN.RMS.Services.ExternalSystems;
@@ -17,7 +15,6 @@ using Evt.Framework.Common;
 using Sybase.Data.AseClient;
 using System.Transactions;
 
-using DALLALIN.RMS.Business.Dao.Sales;
 using Newtonsoft.Json;
 using System.IO;
 

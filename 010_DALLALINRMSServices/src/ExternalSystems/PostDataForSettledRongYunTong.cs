@@ -1,7 +1,6 @@
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Services.ExternalSystems.RongYunTong;
 using System;
 using System.IO;
 using System.Threading.Tasks;

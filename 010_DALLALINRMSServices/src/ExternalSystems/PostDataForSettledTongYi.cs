@@ -2,7 +2,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Services.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using System;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -9,7 +9,6 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Business.Infrastructure;
 using System.Net;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using System;
 using System.Web.Http.Controllers;
 using System.IO;

@@ -4,12 +4,10 @@ using System.Linq;
 using System.Net.Http;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.VoucherTemplate;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.Settlement;
 using DALLALIN.RMS.Infrastructure;
 using ConsumptionInfo = DALLALIN.RMS.DTO.DataModel.ConsumptionInfo;
 

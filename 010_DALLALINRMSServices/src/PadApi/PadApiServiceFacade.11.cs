@@ -8,7 +8,6 @@ using Garlavex.Framework.DataAccess.Extensions;
 using Garlavex.Framework.Common;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.API;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using Garlavex.Framework.Service.Models;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
@@ -18,7 +17,6 @@ using DALLALIN.RMS.BusinessLogicCommon;
 using MySql.Data.MySqlClient;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.DTO.API.ApiPackageDishInfoViewModel;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -15,16 +15,12 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Utils;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.DTO.API.DataModel;
 
 using RabbitMQ.Client;
 using RabbitMQ.Client.Exceptions;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
-using DALLALIN.RMS.Business.Redis;
-using DALLALIN.RMS.Business.Redis.Model;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Config;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
@@ -34,7 +30,6 @@ using AopSdk.Request;
 using System.Windows.Forms;
 using JHF;
 using System.Xml.Serialization;
-using DALLALIN.RMS.BusinessLogicCommon.Serialize;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -9,18 +9,11 @@ using DALLALIN.RMS.DTO.API.QueryModels;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
-using DALLALIN.RMS.DTO.POSSystem;
-using DALLALIN.RMS.DTO.Print;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.Cache;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Infrastructure.Util.ObjCopy;
-using DALLALIN.RMS.DTO.Common.Models;
-using DALLALIN.RMS.DTO.API.QueryModel;
-using DALLALIN.RMS.DTO.Common.Constraint;
 using System.Transactions;
 using DALLALIN.RMS.BusinessLogicCommon;
 

@@ -6,19 +6,15 @@ using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.Business;
 using Evt.Framework.Common;
 using System.Net.Http;
-using DALLALIN.RMS.Business.PrintManagement;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.Infrastructure.Print;
-using DALLALIN.RMS.Infrastructure.Cryptography;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Data;
 using LeShuaPay;
 using Newtonsoft.Json;
 using System.Web;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.ESC;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

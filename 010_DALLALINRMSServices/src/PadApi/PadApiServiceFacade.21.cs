@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Resources;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Consumption;
 using DALLALIN.RMS.DTO.API;
@@ -14,8 +13,6 @@ using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using Evt.Framework.DataAccess;
-using DALLALIN.RMS.Business.Wu.LeShua;
-using DALLALIN.RMS.Business.Wu.JiangHuFu;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -5,7 +5,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.Compute;
 using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -14,18 +14,11 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.Common;
 using System.Transactions;
-using DALLALIN.RMS.Business.QueryObjectModel;
-using DALLALIN.RMS.Services.OrderService;
-using DALLALIN.RMS.Business.Exceptions;
 using System.Data;
 using System.Data.SqlClient;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.FiscalPrinter;
-using DALLALIN.RMS.POSPrinter.Common;
 using DALLALIN.RMS.Infrastructure.Util;
-using DALLALIN.RMS.Infrastructure.POSSystem;
-using DALLALIN.RMS.Services.Common;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

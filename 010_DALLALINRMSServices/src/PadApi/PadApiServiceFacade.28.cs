@@ -7,16 +7,12 @@ using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.BusinessLogicCommon.Managers;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Managers;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.LCSCreateClient;
 using LeShuaPay;
 #region WXSK
 using WxPayAPI;
-using DALLALIN.RMS.Infrastructure.WX;
 
 #endregion
 

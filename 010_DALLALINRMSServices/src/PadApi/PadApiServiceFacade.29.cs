@@ -4,9 +4,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
-using DALLALIN.RMS.DTO.ConstData;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.MPOS;
 using DALLALIN.RMS.Infrastructure;
 
 using System;

@@ -1,18 +1,11 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.UseCases;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.DTO.Dt;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.Elm;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Services.CheckoutSubSystem;
-using DALLALIN.RMS.Services.Core.Internal;
-using DALLALIN.RMS.Services.OtherSubSystem;
 using DALLALIN.RMS.Services.PadApi;
-using DALLALIN.RMS.Services.SyncAccountSubSystem;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
@@ -22,15 +15,6 @@ using System.Linq;
 using System.Transactions;
 using Evt.Framework.DataAccess;
 using Evt.Framework.DataAccess.Cache;
-using DALLALIN.RMS.DTO.Data.Enums;
-using DALLALIN.RMS.DTO.Data.Models;
-using DALLALIN.RMS.DTO.Enums;
-using DALLALIN.RMS.DTO.Ext.Enums;
-using DALLALIN.RMS.DTO.Lakala;
-using DALLALIN.RMS.DTO.LeShuaPlay;
-using DALLALIN.RMS.DTO.ROM.Infrastructure;
-using DALLALIN.RMS.Infrastructure.Utility;
-using DALLALIN.RMS.Services.LakalaPlay;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -12,18 +12,10 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
-using DALLALIN.RMS.DTO.API.Request;
 using DALLALIN.RMS.DTO.CloudPOS;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.BusinessDataModel;
-using DALLALIN.RMS.DTO.DataModel.BusinessDataModel.PrintData;
-using DALLALIN.RMS.DTO.Frontend;
-using DALLALIN.RMS.DTO.Printing;
-using DALLALIN.RMS.DTO.Printing.PolyWAI;
-using DALLALIN.RMS.DTO.Printing.PolyWAI.Data;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using DALLALIN.RMS.Print;
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -1,10 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.DA;
-using DALLALIN.RMS.DA.HTTP;
-using DALLALIN.RMS.DA.Procedure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
-using DALLALIN.RMS.DTO.API.Member;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
@@ -14,7 +10,6 @@ using System.Linq;
 using System.Net.Http;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Configuration;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -1,6 +1,4 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.API;
-using DALLALIN.RMS.Business.BusinessLogic;
 using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
@@ -8,8 +6,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.PedestalService.Common.DataTransferObject;
-using DALLALIN.RMS.Services.BaseHandler;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi;
 

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using DALLALIN.RMS.BusinessLogicCommon.Enum;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Enums.Enums;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
-using DALLALIN.RMS.DTO.DataModel.ConsolidateModels;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

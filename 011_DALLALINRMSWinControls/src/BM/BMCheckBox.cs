@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.Utils;
 using System.Drawing;
 
 namespace DALLALIN.RMS.WinControls.BM

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.Utils;
 using System.Collections.Generic;
 using System.Drawing;
 

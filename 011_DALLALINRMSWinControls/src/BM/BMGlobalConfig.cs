@@ -2,7 +2,6 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.Common;
 using System.Windows.Forms;
 using System.Drawing;
-using DALLALIN.RMS.Infrastructure.CommonStruct;
 
 namespace DALLALIN.RMS.WinControls.BM
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
-using DALLALIN.RMS.Infrastructure.BMSystem;
 using DALLALIN.RMS.Infrastructure;
 
 namespace DALLALIN.RMS.WinControls.BM

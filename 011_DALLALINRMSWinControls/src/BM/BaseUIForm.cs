@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.BMSystem;
 using DALLALIN.RMS.Skins.ControlStyles;
 using System.ComponentModel;
 using System.Drawing;

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using DALLALIN.RMS.WinControls;
 using System.Drawing;
-using DALLALIN.RMS.Infrastructure.CommonStruct;
-using DALLALIN.RMS.Infrastructure.BMSystem;
 using DALLALIN.RMS.Skins.ControlStyles;
 using Evt.Framework.Common;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evt.Framework.Common;
 using DALLALIN.RMS.PrintModel.ROM;
-using DALLALIN.RMS.Business.Member.BLL;
-using DALLALIN.RMS.Business.ROM.BLL;
 using DALLALIN.RMS.Infrastructure;
 
 

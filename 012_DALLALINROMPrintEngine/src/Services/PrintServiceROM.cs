@@ -1,5 +1,4 @@
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.ROM.BLL;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.Entities.BussinesModel;

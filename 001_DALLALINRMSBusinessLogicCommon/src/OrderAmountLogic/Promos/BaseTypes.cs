@@ -6,8 +6,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Vouchers;
-using DALLALIN.RMS.Domain.Enums;
 using DALLALIN.RMS.Enums.Coupon;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -5,7 +5,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberActivity;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.V1;
 using MessagePack;
 using Mapster;
 using System;

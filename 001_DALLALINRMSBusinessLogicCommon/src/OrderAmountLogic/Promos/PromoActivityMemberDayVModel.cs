@@ -9,7 +9,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using Mapster;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 {

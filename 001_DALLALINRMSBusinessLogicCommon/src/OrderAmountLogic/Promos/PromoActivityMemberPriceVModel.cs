@@ -11,7 +11,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using Mapster;
-using DALLALIN.RMS.BusinessLogicCommon.Products.DataModels;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 

@@ -1,15 +1,7 @@
-using DALLALIN.RMS.BusinessLogicCommon.DataDef;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
-using DALLALIN.RMS.BusinessLogicCommon.JobHelper;
-using DALLALIN.RMS.BusinessLogicCommon.JobHelper.LocalComboMap;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.PromoRule;
-using DALLALIN.RMS.BusinessLogicCommon.PromotionBizLogic.VModels;
-using DALLALIN.RMS.BusinessLogicCommon.ThirdPartySendHelper;
-using DALLALIN.RMS.BusinessLogicCommon.Tools;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Framework.OrderItems;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 

@@ -1,15 +1,8 @@
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
-using DALLALIN.RMS.BusinessLogicCommon.DataDef;
-using DALLALIN.RMS.BusinessLogicCommon.DbEntities;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
-using DALLALIN.RMS.BusinessLogicCommon.JobHelper;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.PromoRule;
-using DALLALIN.RMS.BusinessLogicCommon.PromotionBizLogic.VModels;
-using DALLALIN.RMS.BusinessLogicCommon.Tools;
-using DALLALIN.RMS.BusinessLogicCommon.WebApiHelper.VModels.OMS;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,8 +3,6 @@ using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
-using DALLALIN.RMS.Coupon.Enums;
-using DALLALIN.RMS.Domain.Enums.Dish;
 using System;
 using System.Collections.Generic;
 using System.Linq;

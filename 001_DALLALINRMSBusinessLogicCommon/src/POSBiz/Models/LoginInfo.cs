@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.RolePermissionVModel;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz.Saleout
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz.Saleout
 {

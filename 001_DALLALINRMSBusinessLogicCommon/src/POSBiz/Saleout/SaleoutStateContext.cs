@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System;

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.BusinessLogicCommon.Extension;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel.Member;
 

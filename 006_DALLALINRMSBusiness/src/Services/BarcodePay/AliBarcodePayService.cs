@@ -1,9 +1,5 @@
 using JHFPay;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Enums.Pay;
-using DALLALIN.RMS.Models.ViewModels.Pay;
 using System;
 using System.Threading.Tasks;
 

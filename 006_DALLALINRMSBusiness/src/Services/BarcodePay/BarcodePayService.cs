@@ -1,8 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Com;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.Services.BarcodePay;
 

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Models.ViewModels.Pay;
 using System.Threading.Tasks;
 
 namespace DALLALIN.RMS.Business.Services.BarcodePay

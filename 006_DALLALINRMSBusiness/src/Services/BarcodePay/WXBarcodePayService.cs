@@ -1,11 +1,5 @@
 using JHFPay;
 using DALLALIN.RMS.Business.Common;
-using DALLALIN.RMS.Business.Interface;
-using DALLALIN.RMS.Business.Services.Pay;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Enums.Pay;
-using DALLALIN.RMS.Models.ViewModels.Pay;
 using System;
 using System.Threading.Tasks;
 

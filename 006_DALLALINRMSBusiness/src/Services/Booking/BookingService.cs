@@ -1,7 +1,5 @@
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Models.ViewModels.Booking;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

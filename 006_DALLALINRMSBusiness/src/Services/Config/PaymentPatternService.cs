@@ -1,9 +1,5 @@
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Pay;
 using System;
 using System.Threading.Tasks;
 

@@ -2,10 +2,6 @@ using System;
 using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.ShopConfig;
 
 namespace DALLALIN.RMS.Business.Services.Config
 {

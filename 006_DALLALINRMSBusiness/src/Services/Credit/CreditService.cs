@@ -4,14 +4,6 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.Services.BarcodePay;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Credit;
 using Polly;
 
 namespace DALLALIN.RMS.Business.Services.Credit

@@ -1,7 +1,4 @@
 using System.Collections.Concurrent;
-using DALLALIN.RMS.BusinessLogicCommon.DeviceConfig;
-using DALLALIN.RMS.BusinessLogicCommon.Print;
-using DALLALIN.RMS.BusinessLogicCommon.SyncService;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement
 {

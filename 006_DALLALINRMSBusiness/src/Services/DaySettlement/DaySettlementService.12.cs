@@ -1,15 +1,7 @@
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entities.Cache;
-using DALLALIN.RMS.Models.Entities.DaySettlement;
-using DALLALIN.RMS.Models.Entities.DishCategory;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 using DALLALIN.RMS.Business.Infrastructure;
 using SqlSugar;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.DailySettlementPrintModel;
 using DALLALIN.RMS.Business.Services.Print;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Models.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Handover;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement;

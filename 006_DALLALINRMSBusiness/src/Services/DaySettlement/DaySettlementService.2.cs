@@ -2,21 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DALLALIN.RMS.BusinessLogicCommon.Managers;
 using DALLALIN.RMS.Business.Services;
 using DALLALIN.RMS.BusinessLogicCommon.Utils;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 using SqlSugar;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Model;
-using DALLALIN.RMS.Common.Core;
-using DALLALIN.RMS.BusinessLogicCommon.Base;
-using DALLALIN.RMS.BusinessLogicCommon.ViewModel;
-using DALLALIN.RMS.Common.Helper;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.BusinessLogicCommon.UseCases;
-using DALLALIN.RMS.BusinessLogicCommon.BusiPeripheral;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Handover;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement

@@ -1,12 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.DailySettlementPrintModel;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Handover;
-using DALLALIN.RMS.Business.Services.MerchantAppService;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Models;
-using DALLALIN.RMS.Models.RequestModels.DaySettlement;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement
 {

@@ -1,15 +1,5 @@
 using System.Collections.Immutable;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Business.Services.Image;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Entitys.Camera;
-using DALLALIN.RMS.Models.Entitys.SaleOrder;
-using DALLALIN.RMS.Models.QueryModels.CashierWorkbench;
-using DALLALIN.RMS.Models.QueryModels.DaySettlement;
-using DALLALIN.RMS.Models.QueryModels.GoodsSale;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement;

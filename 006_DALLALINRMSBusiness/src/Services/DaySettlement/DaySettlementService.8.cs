@@ -1,16 +1,9 @@
 using System.Data;
 using SqlSugar;
-using DALLALIN.RMS.BusinessLogicCommon.Infra;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Models.Infra;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Business.Services.DaySettlement.Models;
-using DALLALIN.RMS.Business.Services.Common;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
 using Exception = System.Exception;
 
 namespace DALLALIN.RMS.Business.Services.DaySettlement;

@@ -1,8 +1,5 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ViewModels.DaySettlement;
-using DALLALIN.RMS.Models.ViewModels.Handover;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,5 @@
-using DALLALIN.RMS.BusinessLogicCommon.Print;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ResponseModel;
-using DALLALIN.RMS.Models.ResponseModel.Expiry;
-using DALLALIN.RMS.Models.ParamModel.Expiry;
-using DALLALIN.RMS.Models.ViewModels;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -1,16 +1,8 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Services.Order;
 using DALLALIN.RMS.Business.Services.Print;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.Order;
-using DALLALIN.RMS.Models.ViewModels.Print;
-using DALLALIN.RMS.Models.ViewModels.Report;
 using SqlSugar;
 using System.Collections.Concurrent;
 

@@ -5,19 +5,10 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SqlSugar;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Models.WebApi;
 using DALLALIN.RMS.Business.Services.Print;
-using DALLALIN.RMS.Business.Services.Setting;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Handover;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Print;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Print.Details;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Enums.ComAndDic;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.Print;
 
 namespace DALLALIN.RMS.Business.Services.Handover
 {

@@ -4,35 +4,12 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Flurl.Http;
 using Newtonsoft.Json;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessParam.Handover;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessResult.Handover;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.ModelConvert.Handover;
-using DALLALIN.RMS.Business.Services.PaymentPattern;
-using DALLALIN.RMS.Common.Enums;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helper;
-using DALLALIN.RMS.Common.LogHelper;
 using System.Collections.Generic;
 using System.Linq;
-using DALLALIN.RMS.BusinessLogicCommon.BusinessParam.Print;
-using DALLALIN.RMS.BusinessLogicCommon.Config;
-using DALLALIN.RMS.Business.TemplateParse.Pages;
-using DALLALIN.RMS.BusinessLogicCommon.PrintBusiness;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Handover;
 using DALLALIN.RMS.BusinessLogicCommon.Utils;
-using DALLALIN.RMS.Common.Constants;
-using DALLALIN.RMS.Common.Helper.OnlineServe;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Business.Services.DataCacheService;
 using DALLALIN.RMS.Print;
-using DALLALIN.RMS.Print.PrintBase;
-using DALLALIN.RMS.Business.Services.DataBase;
-using DALLALIN.RMS.Models.Print;
-using DALLALIN.RMS.Models.ViewModels.Print;
-using DALLALIN.RMS.BusinessLogicCommon.Attributes;
 
 namespace DALLALIN.RMS.Business.Services.Handover
 {

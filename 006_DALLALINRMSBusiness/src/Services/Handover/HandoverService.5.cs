@@ -1,13 +1,6 @@
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Requests.Handover;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.PrinterSetting;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 

@@ -1,24 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon;
 using Infrastructure.Caching;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.BusinessLogicCommon.IPersistenceRepository;
-using DALLALIN.RMS.BusinessLogicCommon.IServices;
-using DALLALIN.RMS.BusinessLogicCommon.IServices.ICustomer;
-using DALLALIN.RMS.BusinessLogicCommon.IServices.IIntegratedTreatmentServices;
-using DALLALIN.RMS.BusinessLogicCommon.IServices.IKitchen;
-using DALLALIN.RMS.BusinessLogicCommon.IServices.IShift;
-using DALLALIN.RMS.BusinessLogicCommon.IServices.IStore;
-using DALLALIN.RMS.Common.Consts;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Models.Business;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.Monitoring;
-using DALLALIN.RMS.Models.ViewModels.Reports;
-using DALLALIN.RMS.Models.ViewModels.Shift;
-using DALLALIN.RMS.Models.ViewModels.Stroe;
-using DALLALIN.RMS.Models.ViewModels.Table;
 
 namespace DALLALIN.RMS.Business.Services.Handover;
 

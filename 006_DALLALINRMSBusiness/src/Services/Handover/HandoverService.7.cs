@@ -1,25 +1,7 @@
 using System.Linq.Expressions;
 using SqlSugar;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Infrastructure.Common.Command;
-using DALLALIN.RMS.Business.DataStatistics;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Models.Constants;
-using DALLALIN.RMS.Models.Dto;
-using DALLALIN.RMS.Models.Dto.Handover;
-using DALLALIN.RMS.Models.Dto.Member;
-using DALLALIN.RMS.Models.Dto.Pos;
-using DALLALIN.RMS.Models.Dto.Printer;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Entitys.DataStatistics;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.Exceptions;
-using DALLALIN.RMS.Models.Response.Googles;
-using DALLALIN.RMS.Models.ResultModel;
-using DALLALIN.RMS.Models.Dto.LocalDataApi;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.Rdm;
-using DALLALIN.RMS.Business.Extensions;
 using static DALLALIN.RMS.Business.Services.Handover.HandoverService;
 using HandoverPrintRequest = DALLALIN.RMS.Models.Dto.Printer.HandoverPrintRequest;
 

@@ -1,17 +1,6 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.BusinessLogicCommon.Utils.OnlyPrint;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Models;
-using DALLALIN.RMS.Models.DTos;
-using DALLALIN.RMS.Models.DTos.Handover;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.Enums.ConsumptionPay;
-using DALLALIN.RMS.Models.Enums.IntentionOrder;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.OnlyPrint;
 using SqlSugar;
 
 

@@ -1,6 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ViewModels.Handover;
 
 namespace DALLALIN.RMS.Business.Services.Handover;
 

@@ -1,33 +1,5 @@
-using DALLALIN.RMS.AiCenter.Api.Request;
-using DALLALIN.RMS.AiCenter.Api.Service;
-using DALLALIN.RMS.BusinessLogicCommon.Constant;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Consts;
-using DALLALIN.RMS.Models.Dtos.Net;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.Ext;
-using DALLALIN.RMS.Models.IModels.Hardware;
-using DALLALIN.RMS.Models.Request.Sync;
-using DALLALIN.RMS.Models.Response;
-using DALLALIN.RMS.Models.Response.CloudAPI;
-using DALLALIN.RMS.Models.Response.TriggerEvents;
-using DALLALIN.RMS.Models.ViewModels.Handover;
-using DALLALIN.RMS.Models.ViewModels.ISVM;
-using DALLALIN.RMS.Business.Db.BaseDb;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Business.Managers;
-using DALLALIN.RMS.Business.Services.Coupon;
-using DALLALIN.RMS.Business.Services.Hardware;
-using DALLALIN.RMS.Business.Services.MessagePush;
-using DALLALIN.RMS.Business.Services.Migrates;
-using DALLALIN.RMS.Business.Services.OnlineOrder;
-using DALLALIN.RMS.Business.Services.Order;
-using DALLALIN.RMS.Business.Services.Products;
-using DALLALIN.RMS.Business.Services.ThirdPart;
 using SqlSugar;
 using System;
 using System.Collections.Concurrent;
@@ -35,8 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Intrinsics.X86;
 using System.Threading.Tasks;
-using DALLALIN.IMP.AI.Models.Dto;
-using DALLALIN.RMS.Business.Services.PreOrder;
 
 namespace DALLALIN.RMS.Business.Services.Handover
 {

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Models.ViewModels.Invoice;
 
 namespace DALLALIN.RMS.Business.Services.Invoice
 {

@@ -2,21 +2,13 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ParamModel.Coupon;
-using DALLALIN.RMS.Models.ResponseModel.Coupon;
 using Polly;
 using SqlSugar;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Policy;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Coupon;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Activity;
-using DALLALIN.RMS.Models.ViewModels;
 
 namespace DALLALIN.RMS.Business.Services.MemberCard
 {

@@ -3,17 +3,7 @@ using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ParamModel.Member;
-using DALLALIN.RMS.Models.ResponseModel.Member;
-using DALLALIN.RMS.Models.ViewModels;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Common.SnowFlake;
 using System.Threading;
 
 namespace DALLALIN.RMS.Business.Services.MemberCard

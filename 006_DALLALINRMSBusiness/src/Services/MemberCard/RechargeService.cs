@@ -5,15 +5,6 @@ using DALLALIN.RMS.Business.Services.BarcodePay;
 using DALLALIN.RMS.Business.Services.Handover;
 using DALLALIN.RMS.Business.Services.Print;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Exceptions;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ParamModel.Member;
-using DALLALIN.RMS.Models.ResponseModel.Member;
-using DALLALIN.RMS.Models.ViewModels;
 using System.Threading;
 
 namespace DALLALIN.RMS.Business.Services.MemberCard;

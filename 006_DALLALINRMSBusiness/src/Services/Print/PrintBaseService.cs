@@ -3,11 +3,7 @@ using System.Data;
 using System.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using DALLALIN.RMS.Print.PrinterService;
-using DALLALIN.RMS.Print.PrinterService.Base;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services.Print

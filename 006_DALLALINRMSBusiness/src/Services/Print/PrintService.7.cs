@@ -1,15 +1,7 @@
-using DALLALIN.RMS.Models;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Business.Services.Orders;
 using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Common.Core.Net;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.RequestModel.Print;
-using DALLALIN.RMS.Models.ResponseModel.Coupon;
-using DALLALIN.RMS.Models.ViewModels.Coupon;
-using DALLALIN.RMS.Models.ViewModels.Print;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,12 +10,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.Models.ViewModels.Order;
-using DALLALIN.RMS.Print.Models;
-using DALLALIN.RMS.BusinessLogicCommon.Logic;
 using Flurl.Http;
-using DALLALIN.RMS.BusinessLogicCommon.Config;
-using DALLALIN.RMS.Models.RequestModel.Order;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
 namespace DALLALIN.RMS.Business.Services.Print

@@ -6,11 +6,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
-using DALLALIN.RMS.BusinessLogicCommon.PrintModel.BasePrintModel;
 using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Member;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.ResponseModel.Coupon;
-using DALLALIN.RMS.Models.ResponseModel.Member;
 
 namespace DALLALIN.RMS.Business.Services.Print
 {

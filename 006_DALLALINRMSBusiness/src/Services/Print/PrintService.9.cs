@@ -2,23 +2,11 @@ using Newtonsoft.Json;
 using DALLALIN.RMS.Business.BaseDataCache;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
-using DALLALIN.RMS.Business.Models.Print;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.Attributes;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Helpers.ObjectCopys;
-using DALLALIN.RMS.Common.Helpers.StringAndNumConvert;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.Enums.Print;
-using DALLALIN.RMS.Models.ViewModels.Print;
-using DALLALIN.RMS.Print.PrintInfos;
-using DALLALIN.RMS.Print.PrintInfos.Parameters;
-using DALLALIN.RMS.Print.Report;
-using DALLALIN.RMS.Print.Report.ReportMaster;
 using ProductMenu = DALLALIN.RMS.Business.Models.Print.ProductMenu;
 
 namespace DALLALIN.RMS.Business.Services.Print

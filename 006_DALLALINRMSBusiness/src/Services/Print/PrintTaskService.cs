@@ -1,15 +1,10 @@
-using DALLALIN.RMS.Common.Extensions;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Common.Log;
 using DALLALIN.RMS.Business.Infrastructure;
 using System.Collections.Concurrent;
-using DALLALIN.RMS.Business.Callback;
 using DALLALIN.RMS.Print.Tool;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrinterService;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.Models;
 using SystemPrinter = DALLALIN.RMS.Models.Entitys.Printer;
 
 

@@ -8,16 +8,10 @@ using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.Services;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.SnowFlake;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 using Newtonsoft.Json;
-using DALLALIN.RMS.Common.Exceptions;
 using DALLALIN.RMS;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Saleout;
-using DALLALIN.RMS.Models.ViewModels;
 using System.Linq;
 
 namespace DALLALIN.RMS.Business.Services.Saleout

@@ -3,24 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DALLALIN.RMS.Business.Dals;
-using DALLALIN.RMS.Common.Core;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Utils;
 
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.ParamModel.TakeNumber;
-using DALLALIN.RMS.Models.ViewModels.TakeNumber;
 using SqlSugar;
-using DALLALIN.RMS.Models.Enums.Order;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using DALLALIN.RMS.Models.Enums.System;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.MealPickupScreen;
-using DALLALIN.RMS.Models.ParamModel.Order;
 
 namespace DALLALIN.RMS.Business.Services.TakeNumber;
 

@@ -1,6 +1,4 @@
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Models.Enums;
-using DALLALIN.RMS.Models.ResponseModel.Upgrade;
 
 namespace DALLALIN.RMS.Business.Services.Upgrade 
 {

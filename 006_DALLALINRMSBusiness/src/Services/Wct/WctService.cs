@@ -1,9 +1,6 @@
 using DALLALIN.RMS.Business.Apis;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Common;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.ResponseModel.Wct;
-using DALLALIN.RMS.Models.ViewModels.Wct;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services.Wct

@@ -1,7 +1,4 @@
 using DALLALIN.RMS.Business.Apis;
-using DALLALIN.RMS.Common.Policy;
-using DALLALIN.RMS.Models.ViewModels;
-using DALLALIN.RMS.Models.ViewModels.Wine;
 using Polly;
 
 namespace DALLALIN.RMS.Business.Services.Wine;

@@ -1,9 +1,7 @@
-using DALLALIN.RMS.Models.Entitys;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
-using DALLALIN.RMS.Common.Extends;
 
 namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
 {

@@ -2,8 +2,6 @@ using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -3,12 +3,9 @@ using System.Linq;
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Models.Entitys;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Helpers;
-using DALLALIN.RMS.Common.Extends;
 
 namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
 {

@@ -1,8 +1,6 @@
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle

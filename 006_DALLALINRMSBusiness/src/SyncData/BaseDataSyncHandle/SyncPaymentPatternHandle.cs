@@ -1,6 +1,4 @@
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,33 +1,12 @@
 using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.BusinessLogicCommon.RedisDb;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Configuration;
-using DALLALIN.RMS.Common.Const;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Common.Redis;
-using DALLALIN.RMS.Common.Utils;
-using DALLALIN.RMS.Framework.Common.Utils;
-using DALLALIN.RMS.Models.Entitys;
-using DALLALIN.RMS.Models.Request.Check;
-using DALLALIN.RMS.Models.Request.IngoreRecode;
-using DALLALIN.RMS.Models.Response.BusinessQuery;
-using DALLALIN.RMS.Models.Response.BusinessQuery.BoExt;
-using DALLALIN.RMS.Models.Response.IngoreRecode;
-using DALLALIN.RMS.Models.Response.Report.HourReport;
-using DALLALIN.RMS.Models.Response.Report.NetOrder;
-using DALLALIN.RMS.Models.Response.Report.Order;
-using DALLALIN.RMS.Models.Response.Report.Order.StoreOrder;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using SqlSugar;
 using System.Collections.Generic;
-using DALLALIN.RMS.Models.Response.Check;
-using DALLALIN.RMS.Models.Response.Cashier;
-using DALLALIN.RMS.Models.Response.Dish;
 
 namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.UpgradeSql.Models;
 
 namespace DALLALIN.RMS.Business.UpgradeSql.Sqls
 {

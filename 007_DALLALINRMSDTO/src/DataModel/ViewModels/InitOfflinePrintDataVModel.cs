@@ -1,4 +1,3 @@
-using DALLALIN.RMS.DTO.DataModel.ViewModels.Print;
 using System.Collections.Generic;
 
 namespace DALLALIN.RMS.DTO.DataModel.ViewModels

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using DALLALIN.RMS.Infrastructure.Extensions;
 
 namespace DALLALIN.RMS.Services.ExternalSystems.MMY
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.WinControls.POS.Controls;
 
 namespace DALLALIN.RMS.WinControls.POS.Forms
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DALLALIN.RMS.WinControls.POS.Controls;
 
 
 namespace DALLALIN.RMS.WinControls.POS.Forms

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.WinControls.POS.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;

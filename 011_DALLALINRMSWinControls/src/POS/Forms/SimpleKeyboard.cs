@@ -3,7 +3,6 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Skins;
 using DALLALIN.RMS.Skins.ControlStyles;
 using DALLALIN.RMS.WinControls.Base;
-using DALLALIN.RMS.WinControls.POS.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

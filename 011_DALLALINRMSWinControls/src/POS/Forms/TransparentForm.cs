@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using System.Drawing;
-using DALLALIN.RMS.Skins.SkinHelper;
 using Microsoft.CSharp;
 using System.CodeDom.Compiler;
-using DALLALIN.RMS.Skins.SkinDelegateActive;
 
 namespace DALLALIN.RMS.WinControls.POS.Forms
 {

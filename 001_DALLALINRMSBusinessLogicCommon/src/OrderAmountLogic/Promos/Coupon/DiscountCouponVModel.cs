@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.Extensions;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
@@ -11,7 +10,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberActivity;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.jalritia.Extension.SmallUtil;
 using Peldetix.Core;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;

@@ -6,13 +6,9 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberActivity;
-using DALLALIN.RMS.BusinessLogicCommon.Enums.System;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.ObjectModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Entities;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Voucher;
 using System.Linq;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;

@@ -1,15 +1,12 @@
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.Constants;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Coupon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberActivity;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.AmountModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Item;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using DALLALIN.RMS.BusinessLogicCommon.ProductCatalog;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo;
 

@@ -1,5 +1,4 @@
 #nullable disable
-using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.ThirdPlatform.ThirdCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;

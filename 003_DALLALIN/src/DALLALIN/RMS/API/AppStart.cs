@@ -1,5 +1,4 @@
 using CommonsWin;
-using DALLALIN.RMS.DataAccess;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using System.Web;

@@ -23,7 +23,6 @@ using System.ServiceModel;
 using System.Web.Http;
 using System.Web.Http.Dispatcher;
 using System.Web.Http.SelfHost;
-using DALLALIN.RMS.API.Infrastructure.Dispatcher;
 using System.Security.Cryptography;
 using Evt.Framework.Common;
 using Newtonsoft.Json;
@@ -33,8 +32,6 @@ using System.Net;
 using DALLALIN.RMS.Services;
 using DALLALIN.RMS.Services.Book;
 using System.Timers;
-using DALLALIN.RMS.Infrastructure.SignalR;
-using DALLALIN.RMS.Services.Zkong;
 
 namespace DALLALIN.RMS.API
 {

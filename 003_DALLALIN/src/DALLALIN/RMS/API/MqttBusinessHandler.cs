@@ -8,7 +8,6 @@ using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Services;
-using DALLALIN.RMS.Services.Engine;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -2,8 +2,6 @@ using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle
 {

@@ -2,9 +2,6 @@ using DALLALIN.RMS.Business.Dals;
 using DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Common.Extends;
-using DALLALIN.RMS.Common.Log;
-using DALLALIN.RMS.Models.Entitys;
 using SqlSugar;
 
 namespace DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle;

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ZalvoLin.Api.Extend;
-using DALLALIN.RMS.Common.Extends;
 using DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.SyncData;
-using DALLALIN.RMS.Models.Entitys;
 
 namespace DALLALIN.RMS.Business.Services.SyncData.BaseDataSyncHandle
 {

@@ -7,7 +7,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Services;
-using DALLALIN.RMS.Services.Zkong;
 using System.Threading;
 using Evt.Framework.Common;
 using Newtonsoft.Json;

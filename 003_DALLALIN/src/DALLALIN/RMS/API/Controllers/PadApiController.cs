@@ -3,7 +3,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.Infrastructure;
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,17 +10,13 @@ using System.Web;
 using System.Web.Http;
 using System.Web.Http.ExceptionHandling;
 using DALLALIN.RMS.DTO.DataDTO;
-using DALLALIN.RMS.DTO.Print;
 using DALLALIN.RMS.Services.PadApi;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services;
-using DALLALIN.RMS.Services.PadApi.PadV2Requests;
-using DALLALIN.RMS.Services.PadApi.PadV2Responses;
 using Newtonsoft.Json;
-using DALLALIN.RMS.DTO.Reports;
 
 namespace DALLALIN.RMS.API.Controllers
 {

@@ -1,4 +1,3 @@
-using DALLALIN.SOLRITRA.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,6 +1,4 @@
-using DALLALIN.RMS.DataAccess;
 using DALLALIN.RMS.DTO;
-using DALLALIN.RMS.Models;
 using DALLALIN.RMS.Services;
 using System;
 using System.Web.SessionState;

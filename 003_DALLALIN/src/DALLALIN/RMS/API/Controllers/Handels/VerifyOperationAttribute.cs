@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Infrastructure.POSSystem;
 using System;
 
 namespace DALLALIN.RMS.API.Controllers.Handels

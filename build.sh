@@ -1,0 +1,50 @@
+#!/usr/bin/env bash
+# DALLALIN RMS: setup, build-and-test and start commands (see README.md).
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$(pwd)
+CONF=${CONFIGURATION:-Release}
+OUT=net48
+export MONO_IOMAP=all
+SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
+XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+
+setup() {
+    $SUDO apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus mariadb-server mosquitto >/dev/null
+    dotnet restore DALLALIN.RMS.sln
+}
+
+build() {
+    dotnet build DALLALIN.RMS.sln -c "$CONF" -nologo -v:q -clp:NoSummary
+}
+
+test() {
+    build
+    local xml=$ROOT/tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/results.xml
+    rm -f "$xml"
+    local rc=0
+    xvfb-run -a mono "$XUNIT" tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/DALLALIN.RMS.Tests.dll -xml "$xml" || rc=$?
+    python3 - "$xml" <<'PY'
+import sys, xml.etree.ElementTree as ET
+try:
+    a = ET.parse(sys.argv[1]).getroot().find("assembly")
+    print(f"{int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed")
+except Exception as e:
+    print("0 passed, 1 failed")
+PY
+    return $rc
+}
+
+start_sleep() {
+    mono 002_DALLALINSOLRITRASleep/bin/$CONF/$OUT/DALLALIN.SOLRITRA.Sleep.exe "$@"
+}
+
+cmd=${1:-}; shift || true
+case "$cmd" in
+    setup) setup ;;
+    build) build ;;
+    test) test ;;
+    sleep) start_sleep "$@" ;;
+    *) echo "usage: $0 setup|build|test|sleep N" >&2; exit 2 ;;
+esac

@@ -15,12 +15,26 @@ setup() {
     dotnet restore DALLALIN.RMS.sln
 }
 
+# MariaDB (database rmsxdb, user rms) and the MQTT broker on this machine, for the tests and the programs.
+services() {
+    if ! mysqladmin ping -h127.0.0.1 --silent 2>/dev/null; then
+        $SUDO service mariadb start >/dev/null || ($SUDO mysqld_safe >/dev/null 2>&1 &)
+        for i in $(seq 30); do mysqladmin ping -h127.0.0.1 --silent 2>/dev/null && break; sleep 1; done
+    fi
+    $SUDO mysql -uroot -e "CREATE DATABASE IF NOT EXISTS rmsxdb DEFAULT CHARACTER SET utf8mb4;
+        CREATE USER IF NOT EXISTS 'rms'@'localhost' IDENTIFIED BY 'rms';
+        CREATE USER IF NOT EXISTS 'rms'@'127.0.0.1' IDENTIFIED BY 'rms';
+        GRANT ALL PRIVILEGES ON *.* TO 'rms'@'localhost'; GRANT ALL PRIVILEGES ON *.* TO 'rms'@'127.0.0.1'; FLUSH PRIVILEGES;"
+    pgrep -x mosquitto >/dev/null || mosquitto -d
+}
+
 build() {
     dotnet build DALLALIN.RMS.sln -c "$CONF" -nologo -v:q -clp:NoSummary
 }
 
 test() {
     build
+    services
     local xml=$ROOT/tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/results.xml
     rm -f "$xml"
     local rc=0
@@ -44,7 +58,8 @@ cmd=${1:-}; shift || true
 case "$cmd" in
     setup) setup ;;
     build) build ;;
+    services) services ;;
     test) test ;;
     sleep) start_sleep "$@" ;;
-    *) echo "usage: $0 setup|build|test|sleep N" >&2; exit 2 ;;
+    *) echo "usage: $0 setup|build|services|test|sleep N" >&2; exit 2 ;;
 esac

@@ -770,7 +770,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 return;
             }
 
-            orderDishData.DishId = model.Dish.DishId;
+            orderDishData.DishId = (int)model.Dish.DishId;
             orderDishData.DishName = model.Dish.DishName;
             orderDishData.DishNum = dishNum;
             orderDishData.DishPortionsId = p.PortionsId;
@@ -849,11 +849,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             {
                 orderDishData.DishProperty = 5;
             }
-            else if (model.Dish.DishProperty == 2)
+            else if ((int)model.Dish.DishProperty == 2)
             {
                 orderDishData.DishProperty = 3;
             }
-            else if (model.Dish.DishProperty == 3)
+            else if ((int)model.Dish.DishProperty == 3)
             {
                 orderDishData.DishProperty = 4;
             }

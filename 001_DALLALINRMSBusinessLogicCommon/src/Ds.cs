@@ -75,6 +75,35 @@ static class Ds
         return LZ4Pickler.Pickle(f, LZ4Level.L00_FAST);
     }
 
+    /// <summary>
+    /// GZip 压缩
+    /// </summary>
+    public static byte[] Gzip(this byte[] f)
+    {
+        using (var output = new System.IO.MemoryStream())
+        {
+            using (var gzip = new System.IO.Compression.GZipStream(output, System.IO.Compression.CompressionMode.Compress))
+            {
+                gzip.Write(f, 0, f.Length);
+            }
+            return output.ToArray();
+        }
+    }
+
+    /// <summary>
+    /// GZip 解压，只接受 Gzip 写出的数据
+    /// </summary>
+    public static byte[] UnGzip(this byte[] f)
+    {
+        using (var input = new System.IO.MemoryStream(f))
+        using (var gzip = new System.IO.Compression.GZipStream(input, System.IO.Compression.CompressionMode.Decompress))
+        using (var output = new System.IO.MemoryStream())
+        {
+            gzip.CopyTo(output);
+            return output.ToArray();
+        }
+    }
+
     public static byte[] CompressString(string f)
     {
         var bytes = Encoding.UTF8.GetBytes(f);

@@ -1,6 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Basic;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.BusinessLogicCommon.Models.DishPriceModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using System.Text.Json;
@@ -279,13 +280,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 orderDishData.OrderUnitNum = 1;
             }
             orderDishData.PackageAddPrice = 0;
-            orderDishData.DishProperty = OrderDishProperty.Normal;
+            orderDishData.DishProperty = OrderDishProperty.None;
 
             orderDishData.ItemOriginPrice = spec.SalePrice;
             // Amount is unit price times quantity, rounded to 2 decimals, for example 12.35 × 1.5
             // = 18.525, which rounds to 18.53 or 18.52 depending on NumberHelper's rounding mode.
             // Origin and actual amounts start equal, and discounts change actual later.
-            orderDishData.ItemOriginAmount = orderDishData.ItemActualAmount = NumberHelper.Round(spec.SalePrice * dishNum, 2);
+            orderDishData.ItemOriginAmount = orderDishData.ItemActualAmount = LogicCommonUtil.ToFixed(spec.SalePrice * dishNum, 2);
 
             // Simple mode skips the type extra, the price extra and DishExtra, which leaves those
             // fields untouched on the line.
@@ -345,7 +346,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                     IsPrintPreSettleBill = model.Dish.Config.IsPrintPreBill,
                     ImgUrl = model.Dish.ThumbnailImageUrl,
                     IsMultiSpec = model.Dish.IsMultiSpec,
-                    EatMoreType = model.Dish.IsEatMore == 1 && model.Dish.EatMoreType == 1 ? EatMoreTypeEnum.MaxPriceInThisGroup : EatMoreTypeEnum.Normal,
+                    EatMoreType = model.Dish.IsEatMore == 1 && model.Dish.EatMoreType == 1 ? EatMoreTypeEnum.Main : EatMoreTypeEnum.Normal,
                     PackageChildOriginPrice = spec.SalePrice
                 });
             }
@@ -418,10 +419,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             //称重
             orderDishData.ConfirmWeightStatus = model.Dish.IsConfirmWeight == 1 ? OrderDishConfirmWeightType.NeedManualConfirmWeight : OrderDishConfirmWeightType.NotNeedConfirmWeight;
             orderDishData.PackageAddPrice = 0;
-            orderDishData.DishProperty = OrderDishProperty.Normal;
+            orderDishData.DishProperty = OrderDishProperty.None;
 
             orderDishData.ItemOriginPrice = spec.SalePrice;
-            orderDishData.ItemOriginAmount = orderDishData.ItemActualAmount = NumberHelper.Round(spec.SalePrice * dishNum, 2);
+            orderDishData.ItemOriginAmount = orderDishData.ItemActualAmount = LogicCommonUtil.ToFixed(spec.SalePrice * dishNum, 2);
 
             if (!isSimple)
             {
@@ -488,7 +489,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                     IsPrintPreSettleBill = model.Dish.Config.IsPrintPreBill,
                     ImgUrl = model.Dish.ThumbnailImageUrl,
                     IsMultiSpec = model.Dish.IsMultiSpec,
-                    EatMoreType = model.Dish.IsEatMore == 1 && model.Dish.EatMoreType == 1 ? EatMoreTypeEnum.MaxPriceInThisGroup : EatMoreTypeEnum.Normal
+                    EatMoreType = model.Dish.IsEatMore == 1 && model.Dish.EatMoreType == 1 ? EatMoreTypeEnum.Main : EatMoreTypeEnum.Normal
                 });
             }
 

@@ -443,10 +443,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
         {
             try
             {
-                return EmitMapper.ObjectMapperManager
-                    .DefaultInstance
-                    .GetMapper<T, T>(new EmitMapper.MappingConfiguration.DefaultMapConfig().DeepMap())
-                    .Map(obj);
+                return ObjectCopyUtil.DeepCloneByEmit(obj);
             }
             catch
             {

@@ -46,7 +46,7 @@ public static class MessagePackSerializerHelper
     /// </summary>
     /// <param name="bytes"></param>
     /// <returns></returns>
-    public static T MessagePackDeserialize<T>(byte[] bytes)
+    public static T MessagePackDeserialize<T>(this byte[] bytes)
     {
         // If reading with the current options throws, the data is read again with the other
         // resolver order.

@@ -52,7 +52,7 @@ public static class ObjectCopyUtil
     /// Any mapping error is swallowed, so a null result can mean either null input or a failed
     /// copy.
     /// </summary>
-    public static T DeepCloneByEmit<T>(T obj) where T : class
+    public static T DeepCloneByEmit<T>(this T obj) where T : class
     {
         if (obj == null) return null;
         try

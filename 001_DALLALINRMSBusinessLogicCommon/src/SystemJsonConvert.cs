@@ -27,12 +27,12 @@ public static class SystemJsonConvert
     /// <summary>
     /// Returns null when the JSON text is the literal null.
     /// </summary>
-    public static T? Deserialize<T>(string jsonData)
+    public static T? Deserialize<T>(this string jsonData)
     {
         return System.Text.Json.JsonSerializer.Deserialize<T>(jsonData, options);
     }
 
-    public static string Serialize<T>(T data)
+    public static string Serialize<T>(this T data)
     {
         return System.Text.Json.JsonSerializer.Serialize(data, options);
     }

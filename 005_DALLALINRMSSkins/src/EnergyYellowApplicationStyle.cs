@@ -804,7 +804,7 @@ namespace DALLALIN.RMS.Skins
             //预定
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Reserve,
+                ModuleName = POSModuleNames.Book,
                 BackgroundImg = EnergyYellowPOS.btn_yuding_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_yuding_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_yuding_disabled
@@ -813,7 +813,7 @@ namespace DALLALIN.RMS.Skins
             //会员管理
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Member,
+                ModuleName = POSModuleNames.MemberManagement,
                 BackgroundImg = EnergyYellowPOS.btn_huiygl_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_huiygl_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_huiygl_disabled
@@ -822,7 +822,7 @@ namespace DALLALIN.RMS.Skins
             //挂账管理
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.IOU,
+                ModuleName = POSModuleNames.CreditManagement,
                 BackgroundImg = EnergyYellowPOS.btn_guazgl_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guazgl_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guazgl_disabled
@@ -831,7 +831,7 @@ namespace DALLALIN.RMS.Skins
             //查单
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.BillQuery,
+                ModuleName = POSModuleNames.FindOrder,
                 BackgroundImg = EnergyYellowPOS.btn_chadan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_chadan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_chadan_disabled
@@ -840,7 +840,7 @@ namespace DALLALIN.RMS.Skins
             //收银
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Cashing,
+                ModuleName = POSModuleNames.Payment,
                 BackgroundImg = EnergyYellowPOS.btn_shouyin_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_shouyin_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_shouyin_disabled
@@ -849,7 +849,7 @@ namespace DALLALIN.RMS.Skins
             //报表查询
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.ReportQueries,
+                ModuleName = POSModuleNames.Report,
                 BackgroundImg = EnergyYellowPOS.btn_baobiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_baobiao_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_baobiao_disabled
@@ -858,7 +858,7 @@ namespace DALLALIN.RMS.Skins
             //本机设置
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.POSConfig,
+                ModuleName = POSModuleNames.Setting,
                 BackgroundImg = EnergyYellowPOS.btn_benjishezhi_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_benjishezhi_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_benjishezhi_disabled
@@ -867,7 +867,7 @@ namespace DALLALIN.RMS.Skins
             //超市
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Supermarket,
+                ModuleName = POSModuleNames.DaySettlement,
                 BackgroundImg = EnergyYellowPOS.btn_rijie_normal,
                 SelectedBackgroundImg =EnergyYellowPOS.btn_rijie_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_rijie_disabled
@@ -876,7 +876,7 @@ namespace DALLALIN.RMS.Skins
             //交班 
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Relieve,
+                ModuleName = POSModuleNames.Settlement,
                 BackgroundImg = EnergyYellowPOS.btn_jiaoban_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_jiaoban_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_jiaoban_disabled
@@ -894,7 +894,7 @@ namespace DALLALIN.RMS.Skins
             //注销
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Signout,
+                ModuleName = POSModuleNames.LogOut,
                 BackgroundImg = EnergyYellowPOS.btn_zhuxiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_zhuxiao_pressed_32,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_zhuxiao_disabled
@@ -903,7 +903,7 @@ namespace DALLALIN.RMS.Skins
             //切换快餐
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.SwithMode,
+                ModuleName = POSModuleNames.ChangeSnakeMode,
                 BackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_disabled
@@ -912,7 +912,7 @@ namespace DALLALIN.RMS.Skins
             //团体开台
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.Organzition,
+                ModuleName = POSModuleNames.GroupOpen,
                 BackgroundImg = EnergyYellowPOS.btn_tuantikaitai_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_tuantikaitai_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_tuantikaitai_disabled
@@ -921,7 +921,7 @@ namespace DALLALIN.RMS.Skins
             //挂账换框 
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.IOUSettle,
+                ModuleName = POSModuleNames.PayCreditBill,
                 BackgroundImg = EnergyYellowPOS.btn_guazhanghuankuang_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guazhanghuankuang_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guazhanghuankuang_disabled
@@ -930,7 +930,7 @@ namespace DALLALIN.RMS.Skins
             //修改密码 
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.ChangePassword,
+                ModuleName = POSModuleNames.EditPassword,
                 BackgroundImg = EnergyYellowPOS.btn_xiugaimima_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xiugaimima_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xiugaimima_disabled
@@ -939,7 +939,7 @@ namespace DALLALIN.RMS.Skins
             //锁屏 
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.LockScreen,
+                ModuleName = POSModuleNames.SaleOut,
                 BackgroundImg = EnergyYellowPOS.btn_guqing_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guqing_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guqing_disabled
@@ -957,7 +957,7 @@ namespace DALLALIN.RMS.Skins
             //积分兑换
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.MemberPointRedeem,
+                ModuleName = POSModuleNames.ScoreExchange,
                 BackgroundImg = EnergyYellowPOS.btn_jifenduihuan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_jifenduihuan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_jifenduihuan_disabled
@@ -966,7 +966,7 @@ namespace DALLALIN.RMS.Skins
             //下载平板 
             ModuleButtonStyles.Add(new ModuleButtonStyle()
             {
-                ModuleName = POSModuleNames.DownloadPAD,
+                ModuleName = POSModuleNames.DownLoadImage,
                 BackgroundImg = EnergyYellowPOS.btn_xiazaitup_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xiazaitup_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xiazaitup_disabled
@@ -988,91 +988,91 @@ namespace DALLALIN.RMS.Skins
                 FloorFuncItemButtonStyles.Clear();
             }
 
-            // Keeps only the items whose parent is RFBase, RFPageFunction or RFLoadMore. FindAll
+            // Keeps only the items whose parent is Navigation, CutManagement or More. FindAll
             // returns a new list, so the Add below changes only this filtered copy.
-            List<FuncItem> items = new FloorPageFuncSelfSetting().DataSouce.FindAll(f => f.Parent.Name == (int)RestaurantFunctions.RFBase
-            || f.Parent.Name == (int)RestaurantFunctions.RFPageFunction || f.Parent.Name == (int)RestaurantFunctions.RFLoadMore);
+            List<FuncItem> items = new FloorPageFuncSelfSetting().DataSouce.FindAll(f => f.Parent.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.Navigation
+            || f.Parent.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.CutManagement || f.Parent.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.More);
             // Sign-out is added by hand so the first Find below always succeeds. Every other Find
             // returns null when the setting lacks that function, leaving FucItemName null on that
             // style.
-            items.Add(new FuncItem(true) { Name = (int)RestaurantFunctions.RFSignout });
+            items.Add(new FuncItem(true) { Name = (int)FloorPageFuncSelfSetting.FloorFuncType.LogOut });
 
             // Sign-out uses the btn_zhuxiao images, the same ones as the Signout module button.
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFSignout),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.LogOut),
                 BackgroundImg = EnergyYellowPOS.btn_zhuxiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_zhuxiao_pressed_32,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_zhuxiao_disabled
             });
-            // Each style below pairs one RestaurantFunctions value with its images. The entries
+            // Each style below pairs one FloorFuncType value with its images. The entries
             // are not ordered by page position.
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReserveTable),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.Reservation),
                 BackgroundImg = EnergyYellowPOS.btn_yuding_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_yuding_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_yuding_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFSearchForBill),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.FindOrders),
                 BackgroundImg = EnergyYellowPOS.btn_chadan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_chadan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_chadan_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFCashier),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.PaymentUI),
                 BackgroundImg = EnergyYellowPOS.btn_shouyin_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_shouyin_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_shouyin_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReportQuery),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.Report),
                 BackgroundImg = EnergyYellowPOS.btn_baobiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_baobiao_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_baobiao_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFLocalConfig),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.LocalParameters),
                 BackgroundImg = EnergyYellowPOS.btn_benjishezhi_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_benjishezhi_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_benjishezhi_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFLoadMore),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.More),
                 BackgroundImg = EnergyYellowPOS.btn_genduo_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_genduo_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_genduo_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFSwitchMode),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.SnackUI),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFOpenGroupTable),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.GroupOpenTable),
                 BackgroundImg = EnergyYellowPOS.btn_tuantikaitai_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_tuantikaitai_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_tuantikaitai_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFChangePassword),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.ChangePassword),
                 BackgroundImg = EnergyYellowPOS.btn_xiugaimima_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xiugaimima_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xiugaimima_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFScreenLocking),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.SaleOutUI),
                 BackgroundImg = EnergyYellowPOS.btn_guqing_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guqing_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guqing_disabled
@@ -1081,21 +1081,21 @@ namespace DALLALIN.RMS.Skins
             // its normal and pressed images come from btn_banjichuda.
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFSupermarket),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.PrintKitBill),
                 BackgroundImg = EnergyYellowPOS.btn_banjichuda_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_banjichuda_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_benjishezhi_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFRelieve),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.CutManagement),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuan_disabled
             });
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFTransferTableHallArea),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.ShowDeskUI),
                 BackgroundImg = EnergyYellowPOS.btn_xshizuomin_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xshizuomin_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xshizuomin_disabled
@@ -1104,7 +1104,7 @@ namespace DALLALIN.RMS.Skins
             // button looks the same as an enabled one.
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFExpressLine),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.CrossDishMode),
                 BackgroundImg = EnergyYellowPOS.btn_huacai_yellow_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_huacai_yellow_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_huacai_yellow_normal
@@ -1113,7 +1113,7 @@ namespace DALLALIN.RMS.Skins
             // shown when the button is selected, and the normal image when it is disabled.
             FloorFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFTurntable),
+                FucItemName = items.Find(l => l.Name == (int)FloorPageFuncSelfSetting.FloorFuncType.SaveWineManager),
                 BackgroundImg = EnergyYellowPOS.btn_cj_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_cj_disabled,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_cj_normal
@@ -1139,11 +1139,11 @@ namespace DALLALIN.RMS.Skins
             // then appended to that same list object.
             List<FuncItem> items = new CashPageFuncSelfSetting().DataSouce;
             // Without this item, the sign-out Find just below would return null.
-            items.Add(new FuncItem(true) { Name = (int)RestaurantFunctions.RFSignout });
+            items.Add(new FuncItem(true) { Name = (int)CashPageFuncSelfSetting.CashFuncType.LogOut });
 
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFSignout),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.LogOut),
                 BackgroundImg = EnergyYellowPOS.btn_zhuxiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_zhuxiao_pressed_32,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_zhuxiao_disabled
@@ -1152,21 +1152,21 @@ namespace DALLALIN.RMS.Skins
             // style, because List.Find returns null when nothing matches.
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReReserveTable),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.Reservation),
                 BackgroundImg = EnergyYellowPOS.btn_yuding_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_yuding_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_yuding_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFBMRechargeForMember),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.MemberManagement),
                 BackgroundImg = EnergyYellowPOS.btn_huiygl_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_huiygl_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_huiygl_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReSearchForBill),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.FindOrders),
                 BackgroundImg = EnergyYellowPOS.btn_chadan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_chadan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_chadan_disabled
@@ -1175,56 +1175,56 @@ namespace DALLALIN.RMS.Skins
             // config on the floor page.
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReReportQuery),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.LocalParameters),
                 BackgroundImg = EnergyYellowPOS.btn_benjishezhi_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_benjishezhi_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_benjishezhi_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFMarketManage),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.DaySettlement),
                 BackgroundImg = EnergyYellowPOS.btn_rijie_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_rijie_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_rijie_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReRelieve),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.ShiftExchange),
                 BackgroundImg = EnergyYellowPOS.btn_jiaoban_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_jiaoban_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_jiaoban_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReLoadMore),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.More),
                 BackgroundImg = EnergyYellowPOS.btn_genduo_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_genduo_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_genduo_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReLoadSpMode),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.SnackUI),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReChangePassword),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.ChangePassword),
                 BackgroundImg = EnergyYellowPOS.btn_xiugaimima_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xiugaimima_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xiugaimima_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReScreenLocking),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.SaleOutUI),
                 BackgroundImg = EnergyYellowPOS.btn_guqing_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guqing_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guqing_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReTransferTableHallArea),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.ShowDeskUI),
                 BackgroundImg = EnergyYellowPOS.btn_xshizuomin_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_xshizuomin_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_xshizuomin_disabled
@@ -1233,28 +1233,28 @@ namespace DALLALIN.RMS.Skins
             // because both sit in the same place (see the Chinese note).
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()//大厅有个切换扫描模式功能，和切换界面按钮放在统一位置
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFLoadMode),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.CutManagement),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuan_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReExpressLine),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.FloorUI),
                 BackgroundImg = EnergyYellowPOS.btn_loumian_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_loumian_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_loumian_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFReCashOnHand),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.PowerCutPreSettle),
                 BackgroundImg = EnergyYellowPOS.btn_tingdianyujie_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_tingdianyujie_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_tingdianyujie_disabled
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFLadeByAmount),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.OpenCashBox),
                 BackgroundImg = EnergyYellowPOS.btn_kaiqianxiang_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_kaiqianxiang_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_kaiqianxiang_disabled
@@ -1263,14 +1263,14 @@ namespace DALLALIN.RMS.Skins
             // own images.
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFExpressLine),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.CrossDishMode),
                 BackgroundImg = EnergyYellowPOS.btn_huacai_yellow_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_huacai_yellow_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_huacai_yellow_normal
             });
             CashFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)RestaurantFunctions.RFTurntableOpera),
+                FucItemName = items.Find(l => l.Name == (int)CashPageFuncSelfSetting.CashFuncType.SaveWineManager),
                 BackgroundImg = EnergyYellowPOS.btn_cj_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_cj_disabled,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_cj_normal
@@ -1291,26 +1291,26 @@ namespace DALLALIN.RMS.Skins
                 CrossDishFuncItemButtonStyles.Clear();
             }
 
-            // No sign-out item is added here. RFSignout gets a non-null FucItemName only if the
+            // No sign-out item is added here. LoginOut gets a non-null FucItemName only if the
             // setting's data already contains it.
             List<FuncItem> items = new CrossDishFuncSelfSetting().DataSouce;
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFSystemConfig),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.LocalParameters),
                 BackgroundImg = EnergyYellowPOS.btn_benjishezhi_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_benjishezhi_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_benjishezhi_disabled
             });
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFSwitchMode),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.SnackUI),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuankuaican_disabled
             });
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFScreenLocking),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.SaleOutUI),
                 BackgroundImg = EnergyYellowPOS.btn_guqing_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_guqing_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_guqing_disabled
@@ -1319,7 +1319,7 @@ namespace DALLALIN.RMS.Skins
             // EnergyYellowPOS images.
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFExpressLine),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.ShowDeskUI),
                 BackgroundImg = PeacockBluePOS.btn_xshizuomin_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_xshizuomin_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_xshizuomin_disabled
@@ -1327,21 +1327,21 @@ namespace DALLALIN.RMS.Skins
             // Shares the btn_qiehuan images for the same reason as on the cashier page.
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()//大厅有个切换扫描模式功能，和切换界面按钮放在统一位置
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFLoadMode),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.CutManagement),
                 BackgroundImg = EnergyYellowPOS.btn_qiehuan_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_qiehuan_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_qiehuan_disabled
             });
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFReExpressLine),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.FloorUI),
                 BackgroundImg = EnergyYellowPOS.btn_loumian_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_loumian_pressed,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_loumian_disabled
             });
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFSignout),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.LoginOut),
                 BackgroundImg = EnergyYellowPOS.btn_zhuxiao_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_zhuxiao_pressed_32,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_zhuxiao_disabled
@@ -1351,7 +1351,7 @@ namespace DALLALIN.RMS.Skins
             // state.
             CrossDishFuncItemButtonStyles.Add(new FuncItemButtonStyle()
             {
-                FucItemName = items.Find(l => l.Name == (int)CrossDishFunctions.RFOrderDishMsgLog),
+                FucItemName = items.Find(l => l.Name == (int)CrossDishFuncSelfSetting.CrossDishFuncType.QueryCrossDish),
                 BackgroundImg = EnergyYellowPOS.btn_huacaijilu_normal,
                 SelectedBackgroundImg = EnergyYellowPOS.btn_huacaijilu_normal,
                 DisabledBackgroundImg = EnergyYellowPOS.btn_huacaijilu_disabled
@@ -1375,7 +1375,7 @@ namespace DALLALIN.RMS.Skins
             //基础资料
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.BasicInfo,
+                ModuleName = BMModuleNames.BasicData,
                 BackgroundImg = EnergyYellowBM.btn_jichuziliao_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_jichuziliao_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_jichuziliao_hover,
@@ -1384,7 +1384,7 @@ namespace DALLALIN.RMS.Skins
             //营业报表
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.OperationReport,
+                ModuleName = BMModuleNames.BusinessReport,
                 BackgroundImg = EnergyYellowBM.btn_yingyebaobiao_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_yingyebaobiao_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_yingyebaobiao_hover
@@ -1420,7 +1420,7 @@ namespace DALLALIN.RMS.Skins
             //短信管理
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.ShortMessage,
+                ModuleName = BMModuleNames.SMS,
                 BackgroundImg = EnergyYellowBM.btn_duanxin_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_duanxin_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_duanxin_hover
@@ -1429,7 +1429,7 @@ namespace DALLALIN.RMS.Skins
             //系统管理
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.System,
+                ModuleName = BMModuleNames.SystemSetting,
                 BackgroundImg = EnergyYellowBM.btn_xitongguanli_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_xitongguanli_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_xitongguanli_hover
@@ -1438,7 +1438,7 @@ namespace DALLALIN.RMS.Skins
             //显示闪打
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.ShanPrintQuery,
+                ModuleName = BMModuleNames.OnlinePrint,
                 BackgroundImg = EnergyYellowBM.btn_xianshanday_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_xianshanday_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_xianshanday_hover
@@ -1447,7 +1447,7 @@ namespace DALLALIN.RMS.Skins
             //功能节点控制
             BMModuleButtonStyles.Add(new BMModuleButtonStyle()
             {
-                ModuleName = BMModuleNames.FuncItemSetting,
+                ModuleName = BMModuleNames.POSFuncSetting,
                 BackgroundImg = EnergyYellowBM.btn_gongnengjdy_normal,
                 SelectedBackgroundImg = EnergyYellowBM.btn_gongnengjdy_pressed,
                 HoverBackgroundImg = EnergyYellowBM.btn_gongnengjdy_hover
@@ -1473,7 +1473,7 @@ namespace DALLALIN.RMS.Skins
             // equals its background, so the border does not show until the tile is selected.
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType = TableStateType.EmptyStyle,
+                TableStateType = TableStateType.Empty,
                 ForeColor = Color.FromArgb(0, 128, 117),
                 NumColor = Color.FromArgb(154, 100, 0),
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
@@ -1486,7 +1486,7 @@ namespace DALLALIN.RMS.Skins
             // Only the background turns orange, so the state stays recognisable.
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType = TableStateType.BusyStyle,
+                TableStateType = TableStateType.Taken,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(39, 170, 165),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1495,7 +1495,7 @@ namespace DALLALIN.RMS.Skins
 
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType =TableStateType.BookedStyle,
+                TableStateType =TableStateType.Preorder,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(207, 164, 86),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1504,7 +1504,7 @@ namespace DALLALIN.RMS.Skins
 
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType =TableStateType.ApplyMenuStyle,
+                TableStateType =TableStateType.Bill,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(58, 153, 197),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1513,7 +1513,7 @@ namespace DALLALIN.RMS.Skins
 
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType =TableStateType.CheckoutStyle,
+                TableStateType =TableStateType.CheckedOut,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(65, 191, 118),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1522,7 +1522,7 @@ namespace DALLALIN.RMS.Skins
 
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType = TableStateType.UnavailableStyle,
+                TableStateType = TableStateType.Disable,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(147, 151, 162),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1531,7 +1531,7 @@ namespace DALLALIN.RMS.Skins
 
             TableStateButtonStyles.Add(new TableStateButtonStyle()
             {
-                TableStateType = TableStateType.PayingStyle,
+                TableStateType = TableStateType.NoPreOrder,
                 SelectedBackColor = Color.FromArgb(205, 140, 38),
                 SelectedNumBorderColor = Color.FromArgb(148, 168, 152),
                 BackColor = Color.FromArgb(217, 209, 196),
@@ -1721,7 +1721,7 @@ namespace DALLALIN.RMS.Skins
             //空闲
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.Free,
+                Status = DiningTableStatusType.Empty,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(39, 170, 165)
             });
@@ -1729,7 +1729,7 @@ namespace DALLALIN.RMS.Skins
             //占用
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.Busy,
+                Status = DiningTableStatusType.Taken,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(39, 170, 165),
                 ForeColor = Color.FromArgb(50, 50, 50),
@@ -1737,11 +1737,11 @@ namespace DALLALIN.RMS.Skins
                 FontColor = Color.FromArgb(44, 44, 44)
             });
 
-            // Checkout looks the same as Free (teal background, white text). Busy adds further
+            // CheckedOut looks the same as Empty (teal background, white text). Taken adds further
             // text colours on the same teal.
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.Checkout,
+                Status = DiningTableStatusType.CheckedOut,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(39, 170, 165)
             });
@@ -1749,7 +1749,7 @@ namespace DALLALIN.RMS.Skins
             //已预定
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.Booked,
+                Status = DiningTableStatusType.Reservation,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(207, 164, 86)
             });
@@ -1757,7 +1757,7 @@ namespace DALLALIN.RMS.Skins
             //申请买单
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.ApplyMenu,
+                Status = DiningTableStatusType.Bill,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(65, 191, 118)
             });
@@ -1765,7 +1765,7 @@ namespace DALLALIN.RMS.Skins
             //无法订房
             DiningTableStyles.Add(new DiningTableStyle()
             {
-                Status = DiningTableStatusType.Unavailable,
+                Status = DiningTableStatusType.NoReservation,
                 TableNameOrCodeColor = Color.White,
                 BackColor = Color.FromArgb(147, 151, 162)
             });

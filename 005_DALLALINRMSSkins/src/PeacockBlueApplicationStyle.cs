@@ -764,28 +764,28 @@ namespace DALLALIN.RMS.Skins
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Emp,
+                ModuleName = POSModuleNames.MemberManagement,
                 BackgroundImg = PeacockBluePOS.btn_huiygl_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_huiygl_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_huiygl_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.TooTao,
+                ModuleName = POSModuleNames.CreditManagement,
                 BackgroundImg = PeacockBluePOS.btn_guazgl_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_guazgl_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_guazgl_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.RmbCard,
+                ModuleName = POSModuleNames.FindOrder,
                 BackgroundImg = PeacockBluePOS.btn_chadan_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_chadan_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_chadan_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Cash,
+                ModuleName = POSModuleNames.Payment,
                 BackgroundImg = PeacockBluePOS.btn_shouyin_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_shouyin_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_shouyin_disabled
@@ -799,21 +799,21 @@ namespace DALLALIN.RMS.Skins
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.SysSetting,
+                ModuleName = POSModuleNames.Setting,
                 BackgroundImg = PeacockBluePOS.btn_benjishezhi_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_benjishezhi_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_benjishezhi_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Checkups,
+                ModuleName = POSModuleNames.DaySettlement,
                 BackgroundImg = PeacockBluePOS.btn_rijie_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_rijie_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_rijie_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Handover,
+                ModuleName = POSModuleNames.Settlement,
                 BackgroundImg = PeacockBluePOS.btn_jiaoban_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_jiaoban_pressed ,
                 DisabledBackgroundImg = PeacockBluePOS.btn_jiaoban_disabled
@@ -827,28 +827,28 @@ namespace DALLALIN.RMS.Skins
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Logout,
+                ModuleName = POSModuleNames.LogOut,
                 BackgroundImg = PeacockBluePOS.btn_zhuxiao_big_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_zhuxiao_big_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_zhuxiao_big_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.SwitchFastMdl,
+                ModuleName = POSModuleNames.ChangeSnakeMode,
                 BackgroundImg = PeacockBluePOS.btn_qiehuankuaican_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_qiehuankuaican_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_qiehuankuaican_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.BanquetOpen,
+                ModuleName = POSModuleNames.GroupOpen,
                 BackgroundImg = PeacockBluePOS.btn_tuantikaitai_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_tuantikaitai_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_tuantikaitai_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.BackOpen,
+                ModuleName = POSModuleNames.PayCreditBill,
                 BackgroundImg = PeacockBluePOS.btn_guazhanghuankuang_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_guazhanghuankuang_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_guazhanghuankuang_disabled
@@ -856,7 +856,7 @@ namespace DALLALIN.RMS.Skins
 
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Password,
+                ModuleName = POSModuleNames.EditPassword,
                 BackgroundImg = PeacockBluePOS.btn_xiugaimima_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_xiugaimima_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_xiugaimima_disabled
@@ -864,28 +864,28 @@ namespace DALLALIN.RMS.Skins
             // The Unlocked module uses the guqing image set.
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.Unlocked,
+                ModuleName = POSModuleNames.SaleOut,
                 BackgroundImg = PeacockBluePOS.btn_guqing_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_guqing_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_guqing_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.VipValuecard,
+                ModuleName = POSModuleNames.MemberSendCard,
                 BackgroundImg = PeacockBluePOS.btn_huiyuanfaka_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_huiyuanfaka_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_huiyuanfaka_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.VipScore,
+                ModuleName = POSModuleNames.ScoreExchange,
                 BackgroundImg = PeacockBluePOS.btn_jifenduihuan_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_jifenduihuan_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_jifenduihuan_disabled
             });
             this.ModuleButtonStyles.Add(new ModuleButtonStyle
             {
-                ModuleName = POSModuleNames.DownHotTopic,
+                ModuleName = POSModuleNames.DownLoadImage,
                 BackgroundImg = PeacockBluePOS.btn_xiazaitup_normal,
                 SelectedBackgroundImg = PeacockBluePOS.btn_xiazaitup_pressed,
                 DisabledBackgroundImg = PeacockBluePOS.btn_xiazaitup_disabled
@@ -1314,7 +1314,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.基础资料,
+                ModuleName = BMModuleNames.BasicData,
                 BackgroundImg = PeacockBlueBM.btn_jichuziliao_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_jichuziliao_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_jichuziliao__hover,
@@ -1323,7 +1323,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.营业报表,
+                ModuleName = BMModuleNames.BusinessReport,
                 BackgroundImg = PeacockBlueBM.btn_yingyebaobiao_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_yingyebaobiao_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_yingyebaobiao_hover,
@@ -1332,7 +1332,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.财务管理,
+                ModuleName = BMModuleNames.Financial,
                 BackgroundImg = PeacockBlueBM.btn_caiwuguanli_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_caiwuguanli_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_caiwuguanli_hover,
@@ -1341,7 +1341,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.营销管理,
+                ModuleName = BMModuleNames.Marketing,
                 BackgroundImg = PeacockBlueBM.btn_yingxiaoguanli_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_yingxiaoguanli_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_yingxiaoguanli_hover,
@@ -1353,7 +1353,7 @@ namespace DALLALIN.RMS.Skins
             // these are the resource names as they stand.
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.点餐参数,
+                ModuleName = BMModuleNames.Print,
                 BackgroundImg = PeacockBlueBM.btn_dayinuanli_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_dayinuanli_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_dayinguanli_hover,
@@ -1362,7 +1362,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.短信,
+                ModuleName = BMModuleNames.SMS,
                 BackgroundImg = PeacockBlueBM.btn_duanxin_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_duanxin_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_duanxin_hover
@@ -1370,7 +1370,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.系统设置,
+                ModuleName = BMModuleNames.SystemSetting,
                 BackgroundImg = PeacockBlueBM.btn_xitongshezhi_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_xitongshezhi_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_xitongguanli_hover,
@@ -1379,7 +1379,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.闲闪日,
+                ModuleName = BMModuleNames.OnlinePrint,
                 BackgroundImg = PeacockBlueBM.btn_xianshanday_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_xianshanday_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_xianshanday_hover
@@ -1387,7 +1387,7 @@ namespace DALLALIN.RMS.Skins
 
             this.BMModuleButtonStyles.Add(new BMModuleButtonStyle
             {
-                ModuleName = BMModuleNames.功能剪贴云,
+                ModuleName = BMModuleNames.POSFuncSetting,
                 BackgroundImg = PeacockBlueBM.btn_gongnengjdy_normal,
                 SelectedBackgroundImg = PeacockBlueBM.btn_gongnengjdy_pressed,
                 HoverBackgroundImg = PeacockBlueBM.btn_gongnengjdy_hover
@@ -1421,7 +1421,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.Prepare,
+                TableStateType = TableStateType.Empty,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(58, 143, 136),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1429,7 +1429,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.Reservation,
+                TableStateType = TableStateType.Preorder,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(167, 133, 88),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1437,7 +1437,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.OtherPay,
+                TableStateType = TableStateType.CheckedOut,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(69, 129, 165),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1445,7 +1445,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.TempNotSettle,
+                TableStateType = TableStateType.Bill,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(146, 142, 78),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1453,7 +1453,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.UsingDining,
+                TableStateType = TableStateType.Taken,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(111, 114, 121),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1461,7 +1461,7 @@ namespace DALLALIN.RMS.Skins
             });
             this.TableStateButtonStyles.Add(new TableStateButtonStyle
             {
-                TableStateType = TableStateType.PredictDining,
+                TableStateType = TableStateType.NoPreOrder,
                 SelectedBackColor = Color.FromArgb(31, 187, 166),
                 SelectedNumBorderColor = Color.FromArgb(148, 168, 152),
                 BackColor = Color.FromArgb(42, 68, 85),
@@ -1631,14 +1631,14 @@ namespace DALLALIN.RMS.Skins
             }
 
 
-            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Prepared, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(58, 143, 136) });
+            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Bill, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(58, 143, 136) });
             this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Wait, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(58, 143, 136), ForeColor = Color.FromArgb(50, 50, 50), SelectedForeColor = Color.FromArgb(167, 167, 167), FontColor = Color.FromArgb(255, 255, 255) });
             this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Reservation, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(58, 143, 136) });
             this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.BackCash, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(167, 133, 88) });
             this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.JxTotalPriced, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(146, 142, 78) });
-            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.UsingDining, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(111, 114, 121) });
-            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Checkout, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(69, 129, 165) });
-            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Locked, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(151, 171, 155) });
+            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Taken, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(111, 114, 121) });
+            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.CheckedOut, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(69, 129, 165) });
+            this.DiningTableStyles.Add(new DiningTableStyle { Status = DiningTableStatusType.Stop, TableNameOrCodeColor = Color.White, BackColor = Color.FromArgb(151, 171, 155) });
 
 
             // Runs after all eight entries are added, so every table status gets the same

@@ -59,6 +59,14 @@ namespace DALLALIN.RMS.Business
 
         #region DataAccess
         /// <summary>
+        /// 本地库数据管理器
+        /// </summary>
+        protected static DataManager DataManager
+        {
+            get { return DbUtil.DataManager; }
+        }
+
+        /// <summary>
         /// Shared by all instances and keyed by type name, so the first DataManager passed for a
         /// type is the one kept; later dm arguments for that type are ignored.
         /// </summary>

@@ -1,7 +1,6 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
 using Newtonsoft.Json;
-using Metadata;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Linq;

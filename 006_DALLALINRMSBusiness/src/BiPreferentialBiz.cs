@@ -5,6 +5,7 @@ using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

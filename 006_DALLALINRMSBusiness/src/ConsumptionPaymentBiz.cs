@@ -13,6 +13,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -1,6 +1,7 @@
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

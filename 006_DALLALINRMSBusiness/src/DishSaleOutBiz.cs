@@ -13,6 +13,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Transactions;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -7,7 +7,6 @@ using MySql.Data.MySqlClient;
 using MySql.Data.Types;
 using Newtonsoft.Json;
 using Evt.Framework.Common;
-using Evt.Framework.Interface;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;

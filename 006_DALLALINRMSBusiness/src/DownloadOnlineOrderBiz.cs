@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using DALLALIN.RMS.DTO;
-using TALSALIA.EOP.DAL.Net;
 using MySql.Data.MySqlClient;
 using MySql.Data.Types;
 using DALLALIN.RMS.Infrastructure;

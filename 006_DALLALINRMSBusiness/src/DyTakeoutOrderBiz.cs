@@ -7,6 +7,7 @@ using System.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -14,6 +14,7 @@ using System.Text;
 using DALLALIN.RMS.Infrastructure.ORM;
 using System.Data;
 using System.Threading.Tasks;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

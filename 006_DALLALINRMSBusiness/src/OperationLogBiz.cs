@@ -10,6 +10,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -7,7 +7,6 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
 using Evt.Framework.DataAccess;
 using Evt.Framework.Common;
-using Evt.Framework.DataAccess.Repository;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;

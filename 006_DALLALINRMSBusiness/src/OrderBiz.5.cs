@@ -1,7 +1,6 @@
 using Evt.Framework.Common;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;

@@ -10,6 +10,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.DTO.DataModel.ViewModels.KDS;
 using DALLALIN.RMS.Business.Infrastructure;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -1,6 +1,5 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
-using Evt.Framework.Object;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
@@ -68,7 +67,7 @@ WHERE dish_num>0 AND  `extend_item_id` IN({0})  AND `extend_item_type` = 1 AND s
 GROUP BY extend_item_id;
 ", string.Join<long>(",", promotionDtlIds));
 
-            DataSet ds = DataManager.IData.ExecuteDataSet(sql, false);
+            DataSet ds = Infrastructure.DbUtil.DataManager.IData.ExecuteDataSet(sql, false);
             List<System.Tuple<long, decimal>> list = new List<Tuple<long, decimal>>();
             foreach (DataRow row in ds.Tables[0].Rows)
             {

@@ -4,7 +4,6 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
-using Evt.Framework.Object;
 
 namespace DALLALIN.RMS.Business
 {

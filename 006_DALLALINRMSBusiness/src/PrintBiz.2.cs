@@ -673,7 +673,7 @@ namespace DALLALIN.RMS.Business
         /// 返回分割线显示格式化数组
         /// </summary>
         /// <returns></returns>
-        public string[] GetSpliteFormatArray(PageWidthType pageWidthType = PageWidthType.mm80)
+        public string[] GetSpliteFormatArray(PageWidthType pageWidthType = PageWidthType.Width80)
         {
             // Each separator is cut to the byte width of the page, 80 mm by default.
             int length = PrtUnitl.GetByteLengthByPageWidth(pageWidthType);

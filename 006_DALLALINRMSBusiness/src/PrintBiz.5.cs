@@ -5,7 +5,6 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using Garlavex.Framework.Common;
 using Garlavex.Framework.DataAccess;
-using Garlavex.Framework.Utility;
 using Flurl.Http;
 using Newtonsoft.Json.Linq;
 using System;

@@ -18,8 +18,6 @@ namespace DALLALIN.RMS.Business
 {
     public partial class PrintBiz : BaseBiz
     {
-        private static readonly object obj = new object();
-
         /// <summary>
         /// 快餐抖音外卖结账小票数据
         /// </summary>
@@ -480,47 +478,10 @@ namespace DALLALIN.RMS.Business
                 formatSwapTable = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.换桌).ToString();
             }
 
-            viewModel.ParamSetting = new PrintParamSettingVModel()
-            {
-                FORMAT_CALL_UP_ALL = TryConvertUtil.ToInt(formatCallUpAll), //结账单
-                FORMAT_CHANGE_DISH_TABLE = TryConvertUtil.ToInt(formatChangeDishTable),//换菜
-                FORMAT_SWAP_TABLE = TryConvertUtil.ToInt(formatSwapTable), //换台
-
-                HideSubPackageDishOrgAmount = ppkv["HideSubPackageDishOrgAmount"].Equals("1"),
-                KIT_AUTO_PRINT_TABLE = (TryConvertUtil.ToInt(ppkv["kit_auto_print_table"], 1)).Equals(1),
-                KIT_SINGLE_DISHSERIALNO_BY_REAL_DISHNUM = ppkv["Kit_Single_DishSerialNo_By_Real_DishNum"].Equals("1"),
-                KIT_SINGLE_MULTI_TABLE = ppkv["kit_single_multi_table"].Equals("1"),
-                KIT_SINGLE_PACKAGE_DETAIL = ppkv["kit_single_package_detail"].Equals("1"),
-                KIT_SINGLE_RED_MULT_DISH = ppkv["kit_single_red_mult_dish"].Equals("1"),
-                KIT_SINGLE_WITH_NO_PACKAGE_MAIN = ppkv["kit_single_with_no_package_main"].Equals("1"),
-                KIT_TABLE_BILL_GROUP = TryConvertUtil.ToInt(ppkv["kit_table_bill_group"], 0),
-                KIT_TABLE_DISH_ADD = ppkv["kit_table_dish_add"].Equals("1"),
-                KIT_TABLE_DISH_RETURN = ppkv["kit_table_dish_return"].Equals("1"),
-                KIT_TABLE_NUMBER = TryConvertUtil.ToInt(ppkv["kit_table_number"], 1),
-                KIT_TABLE_PACKAGE_DETAIL = ppkv["kit_table_package_detail"].Equals("1"),
-                KIT_TABLE_PRINT_MONENT = TryConvertUtil.ToInt(ppkv["kit_table_print_monent"], 1),
-                KIT_TABLE_RETURN_ENABLE = ppkv["kit_table_return_enable"].Equals("1"),
-                KIT_TOTAL_GROUP = TryConvertUtil.ToInt(ppkv["kit_total_group"], 0),
-                KIT_TOTAL_MULTI_TABLE = ppkv["kit_total_multi_table"].Equals("1"),
-                KIT_TOTAL_PACKAGE_DETAIL = TryConvertUtil.ToInt(ppkv["kit_total_package_detail"], 1),
-                MergeTableBill = ppkv["MergeTableBill"].Equals("1"),
-                PackageSubDishOrderType = TryConvertUtil.ToInt(ppkv["PackageSubDishOrderType"], 0),
-                POS_BOOK_GROUP = TryConvertUtil.ToInt(ppkv["pos_book_group"], 0),
-                POS_BOOK_GROUP_MONEY_TYPE = TryConvertUtil.ToInt(ppkv["pos_book_group_money_type"], 1),
-                POS_COOK_WITH_PRICE = ppkv["pos_cook_with_price"].Equals("1"),
-                POS_DISH_ADD = ppkv["pos_dish_add"].Equals("1"),
-                POS_GROUP_DETAIL = TryConvertUtil.ToInt(ppkv["pos_group_detail"], 1) == 1,
-                POS_GROUP_MONEY_TYPE = TryConvertUtil.ToInt(ppkv["pos_group_money_type"], 1),
-                POS_PACKAGE_DETAIL = ppkv["pos_package_detail"].Equals("1"),
-                POS_PRINT_BY_DISH_OR_TYPE = ppkv["pos_print_by_dish_or_type"].Equals("1"),
-                POS_PRINT_GROUP = TryConvertUtil.ToInt(ppkv["pos_print_group"], 0),
-                POS_RETURN_DISH_DETAIL = ppkv["pos_return_dish_detail"].Equals("1"),
-                PRICECOOKING_PRINT_NEWLINE = TryConvertUtil.ToInt(ppkv["PRICECOOKING_PRINT_NEWLINE"], 0) == 1,//价格菜品数量是否分开打印
-                PRINT_BILL_TIMER_PRICE_SHOW = ppkv["PRINT_BILL_TIMER_PRICE_SHOW"] == "1",
-                PRINT_BILL_TIMER_UNIT_SHOW = ppkv["PRINT_BILL_TIMER_UNIT_SHOW"] == "1", //称重菜品打印是否品台价格单位
-                PRINT_DEFAULT_SHOP_NAME = !string.IsNullOrWhiteSpace(ppkv["PRINT_DEFAULT_SHOP_NAME"]) && ppkv["PRINT_DEFAULT_SHOP_NAME"] == "1", //单据抬头是否打印门店名称
-                PRINT_READYPAY_BILL_TYPE = TryConvertUtil.ToInt(ppkv["PRINT_READYPAY_BILL_TYPE"], 1)
-            };
+            viewModel.ParamSetting = GetPrintParamConfig();
+            viewModel.ParamSetting.FORMAT_CALL_UP_ALL = TryConvertUtil.ToInt(formatCallUpAll); //结账单
+            viewModel.ParamSetting.FORMAT_CHANGE_DISH_TABLE = TryConvertUtil.ToInt(formatChangeDishTable);//换菜
+            viewModel.ParamSetting.FORMAT_SWAP_TABLE = TryConvertUtil.ToInt(formatSwapTable); //换台
 
             viewModel.KitchenOfferGroups = new List<PosKitchenOfferGroupInfo>();
             // Each kitchen offer becomes its own group, and the group id is set equal to the offer
@@ -566,6 +527,55 @@ namespace DALLALIN.RMS.Business
                 viewModel.KitchenOfferGroups.Add(kitchenOfferGroup);
             }
             return viewModel;
+        }
+
+        /// <summary>
+        /// 打印参数（字典 PrtParameter）；单据格式未设置时为0，由调用方取默认格式
+        /// </summary>
+        public PrintParamSettingVModel GetPrintParamConfig()
+        {
+            PrtParameterKeyValueCollect ppkv = new PrtParameterKeyValueCollect();
+            return new PrintParamSettingVModel()
+            {
+                FORMAT_CALL_UP_ALL = TryConvertUtil.ToInt(ppkv["format_call_up_all"]), //结账单
+                FORMAT_CHANGE_DISH_TABLE = TryConvertUtil.ToInt(ppkv["format_change_dish_table"]),//换菜
+                FORMAT_SWAP_TABLE = TryConvertUtil.ToInt(ppkv["format_swap_table"]), //换台
+
+                HideSubPackageDishOrgAmount = ppkv["HideSubPackageDishOrgAmount"].Equals("1"),
+                KIT_AUTO_PRINT_TABLE = (TryConvertUtil.ToInt(ppkv["kit_auto_print_table"], 1)).Equals(1),
+                KIT_SINGLE_DISHSERIALNO_BY_REAL_DISHNUM = ppkv["Kit_Single_DishSerialNo_By_Real_DishNum"].Equals("1"),
+                KIT_SINGLE_MULTI_TABLE = ppkv["kit_single_multi_table"].Equals("1"),
+                KIT_SINGLE_PACKAGE_DETAIL = ppkv["kit_single_package_detail"].Equals("1"),
+                KIT_SINGLE_RED_MULT_DISH = ppkv["kit_single_red_mult_dish"].Equals("1"),
+                KIT_SINGLE_WITH_NO_PACKAGE_MAIN = ppkv["kit_single_with_no_package_main"].Equals("1"),
+                KIT_TABLE_BILL_GROUP = TryConvertUtil.ToInt(ppkv["kit_table_bill_group"], 0),
+                KIT_TABLE_DISH_ADD = ppkv["kit_table_dish_add"].Equals("1"),
+                KIT_TABLE_DISH_RETURN = ppkv["kit_table_dish_return"].Equals("1"),
+                KIT_TABLE_NUMBER = TryConvertUtil.ToInt(ppkv["kit_table_number"], 1),
+                KIT_TABLE_PACKAGE_DETAIL = ppkv["kit_table_package_detail"].Equals("1"),
+                KIT_TABLE_PRINT_MONENT = TryConvertUtil.ToInt(ppkv["kit_table_print_monent"], 1),
+                KIT_TABLE_RETURN_ENABLE = ppkv["kit_table_return_enable"].Equals("1"),
+                KIT_TOTAL_GROUP = TryConvertUtil.ToInt(ppkv["kit_total_group"], 0),
+                KIT_TOTAL_MULTI_TABLE = ppkv["kit_total_multi_table"].Equals("1"),
+                KIT_TOTAL_PACKAGE_DETAIL = TryConvertUtil.ToInt(ppkv["kit_total_package_detail"], 1),
+                MergeTableBill = ppkv["MergeTableBill"].Equals("1"),
+                PackageSubDishOrderType = TryConvertUtil.ToInt(ppkv["PackageSubDishOrderType"], 0),
+                POS_BOOK_GROUP = TryConvertUtil.ToInt(ppkv["pos_book_group"], 0),
+                POS_BOOK_GROUP_MONEY_TYPE = TryConvertUtil.ToInt(ppkv["pos_book_group_money_type"], 1),
+                POS_COOK_WITH_PRICE = ppkv["pos_cook_with_price"].Equals("1"),
+                POS_DISH_ADD = ppkv["pos_dish_add"].Equals("1"),
+                POS_GROUP_DETAIL = TryConvertUtil.ToInt(ppkv["pos_group_detail"], 1) == 1,
+                POS_GROUP_MONEY_TYPE = TryConvertUtil.ToInt(ppkv["pos_group_money_type"], 1),
+                POS_PACKAGE_DETAIL = ppkv["pos_package_detail"].Equals("1"),
+                POS_PRINT_BY_DISH_OR_TYPE = ppkv["pos_print_by_dish_or_type"].Equals("1"),
+                POS_PRINT_GROUP = TryConvertUtil.ToInt(ppkv["pos_print_group"], 0),
+                POS_RETURN_DISH_DETAIL = ppkv["pos_return_dish_detail"].Equals("1"),
+                PRICECOOKING_PRINT_NEWLINE = TryConvertUtil.ToInt(ppkv["PRICECOOKING_PRINT_NEWLINE"], 0) == 1,//价格菜品数量是否分开打印
+                PRINT_BILL_TIMER_PRICE_SHOW = ppkv["PRINT_BILL_TIMER_PRICE_SHOW"] == "1",
+                PRINT_BILL_TIMER_UNIT_SHOW = ppkv["PRINT_BILL_TIMER_UNIT_SHOW"] == "1", //称重菜品打印是否品台价格单位
+                PRINT_DEFAULT_SHOP_NAME = !string.IsNullOrWhiteSpace(ppkv["PRINT_DEFAULT_SHOP_NAME"]) && ppkv["PRINT_DEFAULT_SHOP_NAME"] == "1", //单据抬头是否打印门店名称
+                PRINT_READYPAY_BILL_TYPE = TryConvertUtil.ToInt(ppkv["PRINT_READYPAY_BILL_TYPE"], 1)
+            };
         }
     }
 }

@@ -1,7 +1,4 @@
 using Evt.Framework.Common;
-using Evt.Framework.DataAccess.Specifications;
-using HKPDW.RMS.ErrorCode;
-using HKPDW.RMS.Message.Cache;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.PrintEngine;

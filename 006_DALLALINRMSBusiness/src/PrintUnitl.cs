@@ -175,7 +175,7 @@ namespace DALLALIN.RMS.Business
         /// <param name="groupLineWay">分组界线</param>
         /// <returns></returns>
         public static Dictionary<GroupOrderDish, List<OrderDish>> GroupListOrderDish(List<OrderDish> listOrderDish, List<OrderDish> listAllOrderDish, PrintDishGroupType groupType, 
-                                                                                     PrintDishGroupTypeList groupDetailType, PrtGroupLineType groupLineWay = PrtGroupLineType.Line,
+                                                                                     PrintDishGroupTypeList groupDetailType, PrtGroupLineType groupLineWay = PrtGroupLineType.ShowLine,
                                                                                      bool isAutoCalcReturnDish = true, bool isPrintByDishOrType = false)
         {
             List<OrderDish> listNewOrderDish = new List<OrderDish>();
@@ -439,7 +439,7 @@ namespace DALLALIN.RMS.Business
         /// <param name="isPrintByDishOrType"></param>
         /// <returns></returns>
         public static (Dictionary<GroupOrderDish, List<OrderDish>>, Dictionary<long, Dictionary<GroupOrderDish, List<OrderDish>>>) GroupListOrderDishWithPackageDetail(List<OrderDish> listOrderDish, List<OrderDish> listAllOrderDish, PrintDishGroupType groupType,
-                                                                         PrintDishGroupTypeList groupDetailType, PrtGroupLineType groupLineWay = PrtGroupLineType.Line,
+                                                                         PrintDishGroupTypeList groupDetailType, PrtGroupLineType groupLineWay = PrtGroupLineType.ShowLine,
                                                                          bool isAutoCalcReturnDish = true, bool isPrintByDishOrType = false)
         {
             List<OrderDish> listNewOrderDish = new List<OrderDish>();

@@ -16,6 +16,7 @@ using DALLALIN.RMS.DTO.DataDTO;
 using System.IO;
 using System.Configuration;
 using Evt.Framework.Common;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

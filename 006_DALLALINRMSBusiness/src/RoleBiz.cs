@@ -9,6 +9,7 @@ using DALLALIN.RMS.Infrastructure.ORM;
 using System.Data;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -1,4 +1,3 @@
-using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Common;
 using DALLALIN.RMS.DTO;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Transactions;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Common;
-using Garlavex.Framework.DataCommon;
 using DALLALIN.RMS.Infrastructure;
 using static DALLALIN.RMS.DTO.Common.MessageDefine;
 using DALLALIN.RMS.DTO.Business;

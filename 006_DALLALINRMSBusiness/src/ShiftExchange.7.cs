@@ -4,8 +4,7 @@ using System.Data;
 using System.Linq;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.DTO.DataModel;
-using Utilities.Extensions;
-using Utilities.Language;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -6,12 +6,12 @@ using System.Data.Common;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {
-    public class ShiftExchange : BaseBiz
+    public partial class ShiftExchange : BaseBiz
     {
-        private int _floorId;
         /// <summary>
         /// Returns a join clause, not a WHERE clause: the caller appends it after the order table
         /// so rows from other floors drop out. Zero means all floors and adds nothing. The alias is

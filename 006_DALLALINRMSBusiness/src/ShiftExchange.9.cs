@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DALLALIN.RMS.DTO.DataDTO;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 #endregion
 

@@ -2,7 +2,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Business.Infrastructure;
 using System;
 using System.Collections.Generic;
-using Evt.Framework.Utility.Data;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.DTO.Business;
 using DALLALIN.RMS.Infrastructure;

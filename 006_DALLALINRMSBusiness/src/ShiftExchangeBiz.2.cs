@@ -1,6 +1,4 @@
 using Evt.Framework.Common;
-using Evt.Framework.DataAccess.Interface;
-using Evt.Framework.DataAccess.Query;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Business;

@@ -40,6 +40,14 @@ namespace DALLALIN.RMS.Business
         private TableBiz()
         {
         }
+
+        /// <summary>
+        /// 当前的就餐配置
+        /// </summary>
+        public static DiningConfigInfo DiningConfigInstance
+        {
+            get { return BusinessSettingBiz.Instance.GetDiningConfig(); }
+        }
         public SortIndexHelper<DiningTableInfo> SortIndexHelper
         {
             get

@@ -285,7 +285,7 @@ namespace DALLALIN.RMS.Business
     /// <summary>
     /// Newtonsoft-based serializer that MyGlobalFlurlHttpSettings uses for JSON bodies.
     /// </summary>
-    public class FlurlSerializer : ISerializer
+    public class FlurlSerializer : Flurl.Http.Configuration.ISerializer
     {
         public T Deserialize<T>(string source)
         {

@@ -4,6 +4,7 @@ using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Data;
 using System.Linq;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -55,6 +55,19 @@ namespace DALLALIN.RMS.Business
             Request(action, dic, 60, true);
         }
 
+        /// <summary>
+        /// 更新云端升级单状态
+        /// </summary>
+        public static void UpdateBillStatus(int billId, int status, int upgradeUserId)
+        {
+            string action = "UpdateBillStatus";
+            var dic = new Dictionary<string, string>();
+            dic.Add("billId", billId.ToString());
+            dic.Add("status", status.ToString());
+            dic.Add("upgradeUserId", upgradeUserId.ToString());
+            Request(action, dic, 15, true);
+        }
+
 
         /// <summary>
         /// 获取MD5加密后的门店秘钥

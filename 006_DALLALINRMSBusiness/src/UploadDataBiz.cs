@@ -12,6 +12,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {
@@ -169,7 +170,7 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// 填充dataset数据
         /// </summary>
-        private void FillUploadSingleTableData<T>(DataSet target, int dataSize) where T : Model, new()
+        private void FillUploadSingleTableData<T>(DataSet target, int dataSize) where T : Evt.Framework.DataAccess.Model, new()
         {
             // The field list comes from the repository, and the same list is used for the SELECT
             // column names. The resulting DataTable columns therefore follow the repository's

@@ -7,6 +7,7 @@ using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;
 using DALLALIN.RMS.DTO.DataModel;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -10,7 +10,6 @@ using MySql.Data.MySqlClient;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Web.Security;
 using Evt.Framework.DataAccess;
-using Evt.Framework.Common.Configure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DALLALIN.RMS.Infrastructure;

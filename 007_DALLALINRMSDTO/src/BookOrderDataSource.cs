@@ -1,4 +1,3 @@
-using LANVITOR.DALLALIN.Modules.Coupon.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using BusinessLogicCommon;
 using Evt.Framework.Common;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;

@@ -1,6 +1,5 @@
 namespace DALLALIN.RMS.Infrastructure
 {
-    using DALLALIN.RMS.Common;
     using System;
 
     public partial class BMSystem

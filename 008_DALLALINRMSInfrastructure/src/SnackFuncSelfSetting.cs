@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Infrastructure
             /// <summary>
             /// 功能类别
             /// </summary>
-            public SnackPageFuncSelfSetting.SnackOtherFunType FunType { get; set; }
+            public NewSnackPageFuncSelfSetting.SnackOrderDishFunType FunType { get; set; }
 
             /// <summary>
             /// 用于结账界面时，有效

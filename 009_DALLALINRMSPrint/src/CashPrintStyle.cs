@@ -831,9 +831,9 @@ namespace DALLALIN.RMS.Print
             row = new PrintRow();
             text = string.Empty;
             text += GetLeftStr(item.Deposit.DecimalFormat(), 12);
-            // Only ShopBookOrder prints as an in-store booking. Every other source type prints as
+            // Only an OffLine source prints as an in-store booking. Every other source type prints as
             // an online booking.
-            text += GetLeftStr(item.BookOrderType == OnlineOrderSourceType.ShopBookOrder ? "店内预订" : "线上预订", 20);
+            text += GetLeftStr(item.BookOrderType == OnlineOrderSourceType.OffLine ? "店内预订" : "线上预订", 20);
             row.AddCell(text);
             result.Add(row);
             return result;

@@ -91,22 +91,22 @@ namespace DALLALIN.RMS.Print
             // A call with exactly these five arguments resolves to this overload, because C#
             // prefers it over the one that leaves optional parameters out. The line flag is
             // therefore on here, while the overload below defaults it to off.
-            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.Normal, string.Empty, true,
-                                 fontSizeType, OverCutType.Cut, PrtFontColor.Default);
+            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.StringType, string.Empty, true,
+                                 fontSizeType, OverCutType.CutRight, PrtFontColor.Black);
         }
 
         public static MyPrintItem GetNormalItemRow(string title, string text, TextAlign textAlign,
                                                    int byteWidth, FontSizeType fontSizeType,
-                                                    OverCutType overCutType = OverCutType.Cut, bool enableLine = false)
+                                                    OverCutType overCutType = OverCutType.CutRight, bool enableLine = false)
         {
-            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.Normal, string.Empty, enableLine,
-                                 fontSizeType, overCutType, PrtFontColor.Default);
+            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.StringType, string.Empty, enableLine,
+                                 fontSizeType, overCutType, PrtFontColor.Black);
         }
 
         public static MyPrintItem GetNormalItemRow(string title, string text, TextAlign textAlign,
                                                    int byteWidth, FontSizeType fontSizeType, OverCutType overCutType, bool enableLine, PrtFontColor fontColor)
         {
-            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.Normal, string.Empty, enableLine,
+            return GetNormalItem(title, text, textAlign, byteWidth, DataFormatType.StringType, string.Empty, enableLine,
                                  fontSizeType, overCutType, fontColor);
         }
 
@@ -115,8 +115,8 @@ namespace DALLALIN.RMS.Print
         /// </summary>
         public static MyPrintItem GetNormalItemRow(string text, int byteWidth)
         {
-            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.Normal, string.Empty,
-                                 true, FontSizeType.Size1, OverCutType.Cut, PrtFontColor.Default);
+            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.StringType, string.Empty,
+                                 true, FontSizeType.Normal, OverCutType.CutRight, PrtFontColor.Black);
         }
 
         /// <summary>
@@ -124,39 +124,39 @@ namespace DALLALIN.RMS.Print
         /// </summary>
         public static MyPrintItem GetQRItemRow(string text, int byteWidth)
         {
-            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.QrCode, string.Empty,
-                                 true, FontSizeType.Size1, OverCutType.Cut, PrtFontColor.Default);
+            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.QRCode, string.Empty,
+                                 true, FontSizeType.Normal, OverCutType.CutRight, PrtFontColor.Black);
         }
 
         public static MyPrintItem GetLineItemRow(int byteWidth)
         {
             // The text starts empty and StringExpand.PadBRight fills it with '-' to byteWidth.
             string text = StringExpand.PadBRight("", byteWidth, '-');
-            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.Normal, string.Empty,
-                                 true, FontSizeType.Size1, OverCutType.Cut, PrtFontColor.Default);
+            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.StringType, string.Empty,
+                                 true, FontSizeType.Normal, OverCutType.CutRight, PrtFontColor.Black);
         }
 
         public static MyPrintItem GetLineItemRow(int byteWidth, PrtFontColor fontColor)
         {
             string text = StringExpand.PadBRight("", byteWidth, '-');
-            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.Normal, string.Empty,
-                                 true, FontSizeType.Size1, OverCutType.Cut, fontColor);
+            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.StringType, string.Empty,
+                                 true, FontSizeType.Normal, OverCutType.CutRight, fontColor);
         }
 
         /// <summary>
         /// An untitled left-aligned cell with the line flag off by default, for building a row from
         /// several cells.
         /// </summary>
-        public static MyPrintItem GetNormalItemCell(string text, int byteWidth, OverCutType overCutType = OverCutType.Cut, bool enableLine = false)
+        public static MyPrintItem GetNormalItemCell(string text, int byteWidth, OverCutType overCutType = OverCutType.CutRight, bool enableLine = false)
         {
-            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.Normal, string.Empty,
-                                 enableLine, FontSizeType.Size1, overCutType, PrtFontColor.Default);
+            return GetNormalItem(string.Empty, text, TextAlign.Left, byteWidth, DataFormatType.StringType, string.Empty,
+                                 enableLine, FontSizeType.Normal, overCutType, PrtFontColor.Black);
         }
 
-        public static MyPrintItem GetNormalItemCell(string text, int byteWidth, TextAlign textAlign, OverCutType overCutType = OverCutType.Cut, bool enableLine = false)
+        public static MyPrintItem GetNormalItemCell(string text, int byteWidth, TextAlign textAlign, OverCutType overCutType = OverCutType.CutRight, bool enableLine = false)
         {
-            return GetNormalItem(string.Empty, text, textAlign, byteWidth, DataFormatType.Normal, string.Empty,
-                                 enableLine, FontSizeType.Size1, overCutType, PrtFontColor.Default);
+            return GetNormalItem(string.Empty, text, textAlign, byteWidth, DataFormatType.StringType, string.Empty,
+                                 enableLine, FontSizeType.Normal, overCutType, PrtFontColor.Black);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Print
             // Size1 is stored as 9. Every other size is stored as its negated enum value, so an
             // enum value of 3 gives FontSize -3.
             decimal fontsize = 9m;
-            if (fontSizeType != FontSizeType.Size1)
+            if (fontSizeType != FontSizeType.Normal)
                 fontsize = -((int)fontSizeType);
             // Items built here always have an empty Prefix and Suffix and PrintEmpty set to 1.
             MyPrintItem item = new MyPrintItem()

@@ -10,7 +10,7 @@ namespace DALLALIN.RMS.Print
         /// <summary>
         /// 字体大小
         /// </summary>
-        private DALLALIN.RMS.DTO.FontSizeType fontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_Normal;
+        private DALLALIN.RMS.DTO.FontSizeType fontSizeType = DALLALIN.RMS.DTO.FontSizeType.Normal;
         private DALLALIN.RMS.DTO.TextAlign align;
         private PrtColor _fontColor;
 
@@ -84,37 +84,37 @@ namespace DALLALIN.RMS.Print
                 // not match and goes to the code branch.
                 if (FontSize == 18)
                 {
-                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleHeight;
+                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.DoubleWidth;
                     FontSize = 18;
                 }
                 else if (FontSize == 28)
                 {
-                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble;
+                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.ThreeWidth;
                     FontSize = 28;
                 }
                 else if (FontSize == 36)
                 {
-                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble2;
+                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FourHeightWidth;
                     FontSize = 36;
                 }
                 else if (FontSize == 10 || FontSize == 12 || FontSize == 16)
                 {
-                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_Normal;
+                    FontSizeType = DALLALIN.RMS.DTO.FontSizeType.Normal;
                 }
                 else
                 {
                     // Any other positive size is read as a FontSizeType code, truncated toward
                     // zero, so 2.7 is treated as code 2 and named sizes snap back to 18, 28 or 36.
                     FontSizeType = (DALLALIN.RMS.DTO.FontSizeType)(int)(Math.Abs(FontSize));
-                    if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleHeight)
+                    if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.DoubleWidth)
                     {
                         FontSize = 18;
                     }
-                    else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble)
+                    else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.ThreeWidth)
                     {
                         FontSize = 28;
                     }
-                    else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble2)
+                    else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FourHeightWidth)
                     {
                         FontSize = 36;
                     }
@@ -123,10 +123,10 @@ namespace DALLALIN.RMS.Print
                         // Only the double-height and double-width variants listed here keep their
                         // type; every other unmatched code falls back to normal, and all of them
                         // print at 9.
-                        if (FontSizeType != DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleHeight1 && FontSizeType != DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleWidth &&
-                            FontSizeType != DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleWidth1 && FontSizeType != DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleWidth2)
+                        if (FontSizeType != DALLALIN.RMS.DTO.FontSizeType.DoubleHeight && FontSizeType != DALLALIN.RMS.DTO.FontSizeType.DoubleHeightWidth &&
+                            FontSizeType != DALLALIN.RMS.DTO.FontSizeType.ThreeHeight && FontSizeType != DALLALIN.RMS.DTO.FontSizeType.ThreeHeightWidth)
                         {
-                            FontSizeType = DALLALIN.RMS.DTO.FontSizeType.FontSize_Normal;
+                            FontSizeType = DALLALIN.RMS.DTO.FontSizeType.Normal;
                         }
 
                         FontSize = 9;
@@ -139,15 +139,15 @@ namespace DALLALIN.RMS.Print
                 // value, so -2 and 2 select the same type.
                 FontSizeType = (DALLALIN.RMS.DTO.FontSizeType)(int)(Math.Abs(FontSize));
 
-                if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_DoubleHeight)
+                if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.DoubleWidth)
                 {
                     FontSize = 18;
                 }
-                else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble)
+                else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.ThreeWidth)
                 {
                     FontSize = 28;
                 }
-                else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FontSize_SuperDouble2)
+                else if (FontSizeType == DALLALIN.RMS.DTO.FontSizeType.FourHeightWidth)
                 {
                     FontSize = 36;
 

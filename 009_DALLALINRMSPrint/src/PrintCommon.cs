@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using LibUsbDotNet.DeviceNotify;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
@@ -31,7 +30,7 @@ namespace DALLALIN.RMS.Print
             if (printer == null) return new ActionMessage(false, "请指定打印机");
             switch (printer.PrinterType)
             {
-                case (int)PrintPortType.Driven:
+                case (int)PrintPortType.Driver:
                     //驱动打印
                     if (printer.IsOposDriver == 0)
                     {
@@ -61,7 +60,7 @@ namespace DALLALIN.RMS.Print
                         postOpos.Connect();
                         // Printing starts only when OPOS reports Normal after `Connect`; any other
                         // status ends the job with an error.
-                        if (postOpos.Status != PrinterStatus.Normal)
+                        if (postOpos.Status != PrinterStatus.OK)
                         {
                             LogUtil.Debug(string.Format("OPOS显示打印机不正常"));
                             return new ActionMessage(false, "打印机状态错误");
@@ -77,7 +76,7 @@ namespace DALLALIN.RMS.Print
                     }
                 // A Serial printer whose name does not start with COM is driven as a parallel
                 // (LPT) device.
-                case (int)PrintPortType.Serial:
+                case (int)PrintPortType.Port:
                     //芯片级打印
                     bool isComPort = printer.PrinterTypeName.StartsWith("COM", StringComparison.InvariantCultureIgnoreCase);
                     if (printer.IsTagPrint)
@@ -100,9 +99,9 @@ namespace DALLALIN.RMS.Print
                     }
                     return ParallelPrint(data, copies, printer);
 
-                // `PrintPortType.Parallel` is handled as a network printer: the name is used as
+                // `PrintPortType.NetPort` is handled as a network printer: the name is used as
                 // the address and `BaudRate` as the port.
-                case (int)PrintPortType.Parallel:
+                case (int)PrintPortType.NetPort:
                     if (printer.IsTagPrint)
                     {
                         if (string.IsNullOrWhiteSpace(printer.TagPageSize) || !printer.TagPageSize.Contains("*"))
@@ -330,7 +329,7 @@ namespace DALLALIN.RMS.Print
                                 int cellLen = cell.Txt.GetStringLen();
                                 int xMulti = 1;
                                 int yMulti = 1;
-                                if (cell.Fst == FontSizeType.Double || cell.Fst == FontSizeType.DoubleWidthHeight)
+                                if (cell.Fst == FontSizeType.DoubleHeight || cell.Fst == FontSizeType.DoubleHeightWidth)
                                 {
                                     // Double-height text needs a taller line, 52 instead of 30.
                                     // Each cell can raise `addHeight`, and a later cell in the
@@ -338,7 +337,7 @@ namespace DALLALIN.RMS.Print
                                     addHeight = 52;
                                     yMulti = 2;
                                 }
-                                if (cell.Fst == FontSizeType.DoubleWidth || cell.Fst == FontSizeType.DoubleWidthHeight)
+                                if (cell.Fst == FontSizeType.DoubleWidth || cell.Fst == FontSizeType.DoubleHeightWidth)
                                 {
                                     xMulti = 2;
                                     cellLen *= 2;
@@ -981,7 +980,7 @@ namespace DALLALIN.RMS.Print
                                         char fontSize;
                                         switch (row.Cl[i].Fst)
                                         {
-                                            case FontSizeType.Double:
+                                            case FontSizeType.DoubleHeight:
                                             case FontSizeType.ThreeHeight:
                                             case FontSizeType.FourHeightWidth:
                                                 {
@@ -995,7 +994,7 @@ namespace DALLALIN.RMS.Print
                                                     fontSize = 'W';
                                                     break;
                                                 }
-                                            case FontSizeType.DoubleWidthHeight:
+                                            case FontSizeType.DoubleHeightWidth:
                                                 {
                                                     fontSize = 'D';
                                                     break;
@@ -1193,11 +1192,11 @@ namespace DALLALIN.RMS.Print
             // contacted.
             if (printer.CheckPrintStart == 0)//不需要校验
             {
-                return new ActionMessage<PrinterStatus>(true, PrinterStatus.Normal);
+                return new ActionMessage<PrinterStatus>(true, PrinterStatus.OK);
             }
             switch (printer.PrinterType)
             {
-                case (int)PrintPortType.Driven:
+                case (int)PrintPortType.Driver:
                     if (printer.IsOposDriver == 1)
                     {
 
@@ -1209,9 +1208,9 @@ namespace DALLALIN.RMS.Print
                     }
                     else
                     {
-                        return new ActionMessage<PrinterStatus>(true, PrinterStatus.Normal);
+                        return new ActionMessage<PrinterStatus>(true, PrinterStatus.OK);
                     }
-                case (int)PrintPortType.Serial:
+                case (int)PrintPortType.Port:
                     bool iscomPort = printer.PrinterTypeName.StartsWith("COM", StringComparison.InvariantCultureIgnoreCase);
                     if (iscomPort)
                     {
@@ -1230,7 +1229,7 @@ namespace DALLALIN.RMS.Print
                         ParallelPrint pp = new ParallelPrint(printer.PrinterTypeName);
                         return pp.GetPrinterStatu(printer.PrinterBrand, 1500);
                     }
-                case (int)PrintPortType.Parallel:
+                case (int)PrintPortType.NetPort:
                     // The status check always uses port 9100 and a 3000 ms timeout, whatever
                     // `BaudRate` holds.
                     NetPrint netPrint = new NetPrint(printer.PrinterTypeName, 9100, 3000);
@@ -1238,7 +1237,7 @@ namespace DALLALIN.RMS.Print
                 // USB printers are always reported as Normal.
                 case (int)PrintPortType.Usb:
                     //不实现
-                    return new ActionMessage<PrinterStatus>(true, PrinterStatus.Normal);
+                    return new ActionMessage<PrinterStatus>(true, PrinterStatus.OK);
                 default:
                     LogUtil.Warn(string.Format("无法识别指定的打印机类型: {0}", EnumDescriptionAttribute.GetDescription((PrintPortType)printer.PrinterType)));
                     // Callers must handle a null result for an unknown printer type.
@@ -1330,7 +1329,7 @@ namespace DALLALIN.RMS.Print
                         // A size command is sent before every cell, whether or not it changed.
                         // Unlisted sizes fall back to normal size.
                         var cellFontSize = row.Cl[i].Fst;
-                        if (cellFontSize == FontSizeType.Double)
+                        if (cellFontSize == FontSizeType.DoubleHeight)
                         {
 
                             if (portPrint is UsbCommonPrint)
@@ -1355,7 +1354,7 @@ namespace DALLALIN.RMS.Print
 
                             }
                         }
-                        else if (cellFontSize == FontSizeType.DoubleWidthHeight)
+                        else if (cellFontSize == FontSizeType.DoubleHeightWidth)
                         {
                             if (portPrint is UsbCommonPrint)
                             {
@@ -1748,7 +1747,7 @@ namespace DALLALIN.RMS.Print
                                 portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(firstCommand));
                             }
                             var cellFontSize = row.Cl[i].Fst;
-                            if (cellFontSize == FontSizeType.Double)
+                            if (cellFontSize == FontSizeType.DoubleHeight)
                             {
                                 portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.DoubleHeightCommand));
                             }
@@ -1756,7 +1755,7 @@ namespace DALLALIN.RMS.Print
                             {
                                 portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.DoubleWidthCommand));
                             }
-                            else if (cellFontSize == FontSizeType.DoubleWidthHeight)
+                            else if (cellFontSize == FontSizeType.DoubleHeightWidth)
                             {
                                 portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.DoubleWidthHeightCommand));
                             }
@@ -1766,11 +1765,11 @@ namespace DALLALIN.RMS.Print
                             }
                             else if (cellFontSize == FontSizeType.ThreeHeightWidth)
                             {
-                                portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.ThreeWidthCommand));
+                                portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.ThreeHeightWidthCommand));
                             }
                             else if (cellFontSize == FontSizeType.ThreeWidth)
                             {
-                                portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.ThreeHeightWidthCommand));
+                                portPrint.Write(EscPosCommandHelper.ParseEscPosCommand(command.ThreeWidthCommand));
                             }
                             else if (cellFontSize == FontSizeType.FourHeightWidth)
                             {

@@ -39,7 +39,7 @@ namespace DALLALIN.RMS.Print
             {
                 Text = text,
                 Align = TextAlign.Left,
-                FontSizeType = DTO.FontSizeType.One,
+                FontSizeType = DTO.FontSizeType.Normal,
                 FontSize = PrinterGlobal.PrintFontSize
             };
             Cells.Add(model);
@@ -61,7 +61,7 @@ namespace DALLALIN.RMS.Print
             {
                 Text = text,
                 Align = align,
-                FontSizeType = FontSizeType.One,
+                FontSizeType = FontSizeType.Normal,
                 FontSize = PrinterGlobal.PrintFontSize
             });
         }

@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.Print
             {  
                 // This is recomputed on every read, so a change to DefaultShowType affects the
                 // next line built.
-                return PrtUnitl.GetByteLengthByPageWidth((DefaultShowType == 1)?PageWidthType.Style160:PageWidthType.Style120);
+                return PrtUnitl.GetByteLengthByPageWidth((DefaultShowType == 1)?PageWidthType.Width58:PageWidthType.Width76);
             }
         }
 
@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Print
             foreach (var txt in CutBRightStringArray(text, BytesOfLine))
             {
                 var row = new PrintRow();
-                row.AddCell(txt, TextAlign.Left, FontSizeType.Size1, PrinterGlobal.PrintFontSize);
+                row.AddCell(txt, TextAlign.Left, FontSizeType.Normal, PrinterGlobal.PrintFontSize);
                 rows.Add(row);
             }
             return rows;
@@ -195,7 +195,7 @@ namespace DALLALIN.RMS.Print
         /// <returns>文本行</returns>
         public PrintRow GetPrintRow(string text, TextAlign align)
         {
-            return GetPrintRow(text, align, FontSizeType.Size1, PrinterGlobal.PrintFontSize);
+            return GetPrintRow(text, align, FontSizeType.Normal, PrinterGlobal.PrintFontSize);
         }
 
         public PrintRow GetPrintRow(string text, TextAlign align, FontSizeType fontSizeType)
@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.Print
 
         public PrintRow GetPrintRow(string text, TextAlign align, float fontSize)
         {
-            return GetPrintRow(text, align, FontSizeType.Size1, fontSize);
+            return GetPrintRow(text, align, FontSizeType.Normal, fontSize);
         }
 
         /// <summary>
@@ -264,13 +264,13 @@ namespace DALLALIN.RMS.Print
             PrintRow row = new PrintRow();
             // The whole line is filled with c at the base font size.
             string txt = string.Empty.PadLeft(BytesOfLine, c);
-            row.AddCell(txt, TextAlign.Left, FontSizeType.Size1, PrinterGlobal.PrtFontSize);
+            row.AddCell(txt, TextAlign.Left, FontSizeType.Normal, PrinterGlobal.PrtFontSize);
             return row;
         }
 
         public PrintRow GetSidePrintRow(string leftText, string rightText)
         {
-            return GetSidePrintRow(leftText, rightText, FontSizeType.Size1);
+            return GetSidePrintRow(leftText, rightText, FontSizeType.Normal);
         }
       
 
@@ -433,17 +433,17 @@ namespace DALLALIN.RMS.Print
             var length = CommonUtil.GetStringLen(text);
             if (length < BytesOfLine)
             {
-                if (fontSizeType.Equals(FontSizeType.Size3) || fontSizeType.Equals(FontSizeType.Size4))
+                if (fontSizeType.Equals(FontSizeType.DoubleWidth) || fontSizeType.Equals(FontSizeType.DoubleHeightWidth))
                 {
                     //左边补充
                     text = text.PadLeft((DoubleFontBytesOfLine - length) / 2 + text.Length, emptyChar);
                 }
-                else if (fontSizeType.Equals(FontSizeType.Size6) || fontSizeType.Equals(FontSizeType.Size7))
+                else if (fontSizeType.Equals(FontSizeType.ThreeWidth) || fontSizeType.Equals(FontSizeType.ThreeHeightWidth))
                 {
                     //左边补充
                     text = text.PadLeft((ThreeFontBytesOfline - length) / 2 + text.Length, emptyChar);
                 }
-                else if (fontSizeType.Equals(FontSizeType.Size20))
+                else if (fontSizeType.Equals(FontSizeType.FourHeightWidth))
                 {
                     text = text.PadLeft((FourFontBytesOfline - length) / 2 + text.Length, emptyChar);
                 }
@@ -479,20 +479,20 @@ namespace DALLALIN.RMS.Print
             decimal curFontSize = 9m;
             switch (fontSize)
             {
-                case (decimal)FontSizeType.Size1:
-                case (decimal)FontSizeType.Size2:
-                case (decimal)FontSizeType.Size5:
+                case (decimal)FontSizeType.Normal:
+                case (decimal)FontSizeType.DoubleHeight:
+                case (decimal)FontSizeType.ThreeHeight:
                     curFontSize = 9m;
                     break;
-                case (decimal)FontSizeType.Size3:
-                case (decimal)FontSizeType.Size4:
+                case (decimal)FontSizeType.DoubleWidth:
+                case (decimal)FontSizeType.DoubleHeightWidth:
                     curFontSize = 18m;
                     break;
-                case (decimal)FontSizeType.Size6:
-                case (decimal)FontSizeType.Size7:
+                case (decimal)FontSizeType.ThreeWidth:
+                case (decimal)FontSizeType.ThreeHeightWidth:
                     curFontSize = 27m;
                     break;
-                case (decimal)FontSizeType.Size20:
+                case (decimal)FontSizeType.FourHeightWidth:
                     curFontSize = 36m;
                     break;
                 default:
@@ -570,7 +570,7 @@ namespace DALLALIN.RMS.Print
         /// <summary>
         ///  打印两端文字
         /// </summary>
-        protected string GetSideStr(string leftText, string rightText, decimal fontSize = (decimal)FontSizeType.Size1)
+        protected string GetSideStr(string leftText, string rightText, decimal fontSize = (decimal)FontSizeType.Normal)
         {
             int maxLen = BytesOfLine;
             maxLen = GetRealLenth(maxLen, fontSize);

@@ -32,7 +32,7 @@ namespace DALLALIN.RMS.Print
             {
                 KitchenOfferId = LocalTableKitchenOfferId,
                 OfferName = "[本地台单]",
-                PrintBillType = (int)DALLALIN.RMS.DTO.PrtBillType.LocalTable,
+                PrintBillType = (int)DALLALIN.RMS.DTO.PrtBillType.TableBill,
                 StatusCode = (int)DALLALIN.RMS.DTO.EntityStatus.Normal
             };
 
@@ -48,13 +48,13 @@ namespace DALLALIN.RMS.Print
             int byteCount = 32;
             switch (pageWidthType)
             {
-                case DALLALIN.RMS.DTO.PageWidthType.WidthType_58mm:
+                case DALLALIN.RMS.DTO.PageWidthType.Width58:
                     byteCount = 32;
                     break;
-                case DALLALIN.RMS.DTO.PageWidthType.WidthType_76mm:
+                case DALLALIN.RMS.DTO.PageWidthType.Width76:
                     byteCount = 40;
                     break;
-                case DALLALIN.RMS.DTO.PageWidthType.WidthType_A4:
+                case DALLALIN.RMS.DTO.PageWidthType.Width80:
                     byteCount = 48;
                     break;
             }
@@ -67,9 +67,9 @@ namespace DALLALIN.RMS.Print
         {
             // The 550 bill type looks only for a system format with page width 7; every other type
             // looks only for a system format at 58mm.
-            if (prtBillType == DALLALIN.RMS.DTO.PrtBillType.PrtBillType_550)
+            if (prtBillType == DALLALIN.RMS.DTO.PrtBillType.TagBill)
             {
-                var posPrintFormatMasterInfo = list.Find(o => o.IsSystem == (int)DALLALIN.RMS.DTO.DDYN.DDYN_Yes &&
+                var posPrintFormatMasterInfo = list.Find(o => o.IsSystem == (int)DALLALIN.RMS.DTO.LogicType.Yes &&
      o.PageWidthType == 7 && o.BillTypeNo == (int)prtBillType);
                 if (posPrintFormatMasterInfo != null)
                 {
@@ -79,8 +79,8 @@ namespace DALLALIN.RMS.Print
             }
             else
             {
-                var posPrintFormatMasterInfo = list.Find(o => o.IsSystem == (int)DALLALIN.RMS.DTO.DDYN.DDYN_Yes &&
-                 o.PageWidthType == (int)DALLALIN.RMS.DTO.PageWidthType.WidthType_58mm
+                var posPrintFormatMasterInfo = list.Find(o => o.IsSystem == (int)DALLALIN.RMS.DTO.LogicType.Yes &&
+                 o.PageWidthType == (int)DALLALIN.RMS.DTO.PageWidthType.Width58
                      && o.BillTypeNo == (int)prtBillType);
 
                 if (posPrintFormatMasterInfo != null)

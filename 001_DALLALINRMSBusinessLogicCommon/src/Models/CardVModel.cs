@@ -1,3 +1,4 @@
+using Mapster;
 using MessagePack;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
@@ -145,13 +146,13 @@ public class CardVModel
             DateTime? birthday_gregorian = Birthday;
             // For BirthdayType 2 the stored date is converted to the Gregorian calendar before
             // formatting; other types use the stored date as is.
-            if (BirthdayType == 2 && Birthday != null && Birthday > DateTime.UnixEpoch)
+            if (BirthdayType == 2 && Birthday != null && Birthday > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
             {
-                birthday_gregorian = Birthday.Value.ToGregorianCalendar();
+                birthday_gregorian = DateTimeCoreUtil.ToGregorianCalendar(Birthday.Value);
             }
 
             // Dates at or before the Unix epoch are treated as unset and give an empty string.
-            if (birthday_gregorian != null && birthday_gregorian > DateTime.UnixEpoch)
+            if (birthday_gregorian != null && birthday_gregorian > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
             {
                 // Month and day are zero-padded to two digits, for example March 5 becomes 03月05日.
                 birthday_temp = $"{(birthday_gregorian.Value.Month < 10 ? "0" + birthday_gregorian.Value.Month : birthday_gregorian.Value.Month)}月{(birthday_gregorian.Value.Day < 10 ? "0" + birthday_gregorian.Value.Day : birthday_gregorian.Value.Day)}日";
@@ -201,11 +202,11 @@ public class CardVModel
             DateTime? birthday_gregorian = Birthday;
             // Same conversion rule as the Gregorian string: the value passed on is always the
             // Gregorian date.
-            if (BirthdayType == 2 && Birthday != null && Birthday > DateTime.UnixEpoch)
+            if (BirthdayType == 2 && Birthday != null && Birthday > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
             {
-                birthday_gregorian = Birthday.Value.ToGregorianCalendar();
+                birthday_gregorian = DateTimeCoreUtil.ToGregorianCalendar(Birthday.Value);
             }
-            if (birthday_gregorian != null && birthday_gregorian > DateTime.UnixEpoch)
+            if (birthday_gregorian != null && birthday_gregorian > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
             {
                 chinaTimestr = DateTimeCoreUtil.GetChinaMonthAndDay(birthday_gregorian.Value);
             }
@@ -378,7 +379,7 @@ public class CardVModel
             {
                 return string.Empty;
             }
-            return Mobile.DecryptMobile();
+            return Ds.Securitemobile(Mobile);
         }
     }
 

@@ -7,6 +7,11 @@ public class DateTimeRange
     public DateTime EndTime { get; set; } // 结束时间
 
     /// <summary>
+    /// 时长（秒）
+    /// </summary>
+    public double Duration => (EndTime - BeginTime).TotalSeconds;
+
+    /// <summary>
     /// 返回时间区间
     /// </summary>
     public List<DateTime> RangeTime

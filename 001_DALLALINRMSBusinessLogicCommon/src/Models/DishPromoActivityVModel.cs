@@ -1,3 +1,4 @@
+using Mapster;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.Models;

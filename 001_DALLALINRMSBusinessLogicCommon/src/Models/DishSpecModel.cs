@@ -1,3 +1,4 @@
+using Mapster;
 namespace DALLALIN.RMS.BusinessLogicCommon.Models;
 
 /// <summary>
@@ -25,7 +26,7 @@ public class DishSpecModel
     public bool IsDefault { get; set; } = false;
 
     // 原始价格用于循环拷贝数据
-    [Mapster.AdaptMember(nameof(DishSpec.OriginPrice))]
+    [Mapster.AdaptMember(nameof(OriginPrice))]
     public decimal OriginPrice { get; set; } = 0;
 
     // 规格ID

@@ -2,7 +2,6 @@
 
 using System;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
-using KeeperHelper.KeeperAppHelper;
 using Newtonsoft.Json;
 using System.Text.Json;
 
@@ -52,7 +51,7 @@ public class GiftCardVModel
 
             // The 0.6 argument is passed to EncodeToStarString as the masking proportion used for
             // every card.
-            return CardFaceNo.EncodeToStarString(0.6);
+            return Ds.Desensitive(CardFaceNo, 0.6);
         }
     }
 

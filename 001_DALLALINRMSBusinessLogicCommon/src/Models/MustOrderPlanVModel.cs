@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using DataAccess.Model;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using DataAccess.Model;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;

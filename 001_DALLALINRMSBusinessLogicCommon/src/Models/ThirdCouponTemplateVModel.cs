@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using KeeperHelper.KeeperAppHelper;
 using Newtonsoft.Json;
 
 #endregion using
@@ -105,7 +104,7 @@ public class ThirdCouponTemplateVModel
             if (TimeConfig.IsUnavailableWeekDays)
             {
                 // Weekdays are joined with "、", for example days 1 and 3 produce "指定周1、3不可用".
-                listDescription.Add($"指定周{TimeConfig.UnavailableWeekDays.EncodeToComma("、")}不可用");
+                listDescription.Add($"指定周{Ds.DayOfWeekMapString(TimeConfig.UnavailableWeekDays, "、")}不可用");
             }
 
             if (TimeConfig.IsUnavailableDateRanges)

@@ -206,7 +206,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             // The name comes from the DepositType enum value. Changing DepositType changes this
             // name, and nothing else in this class stores it.
-            return DepositType.GetDisplayName();
+            return DepositType.GetDescription();
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using HelpersCommon;
 using MessagePack;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -8,7 +7,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
-using PromotionApiCommon.Enum;
 
 using ZstdSharp;
 using KellermanSoftware.CompareNetObjects;
@@ -122,7 +120,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             promoData.CouponTemplateId = coupon.TemplateRecordId;
             promoData.CouponTemplateName = coupon.TemplateName;
             promoData.CouponType = (int)coupon.CouponType;
-            coupon.GetConfigFunc = GetConfig;
+            coupon.GetConfigFunc = GetOrAddPromoConfig<object>;
             // Only the first coupon trade number on the bill is stored, so if several exist the
             // others are not kept on this record.
             promoData.RefreshExtraVm(new PromoExtraInfoVModel()
@@ -199,7 +197,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // The config accessor is attached before serializing so that anything reading config
             // during SerializePromoInfo works.
-            activity.GetConfigFunc = GetConfig;
+            activity.GetConfigFunc = GetOrAddPromoConfig<object>;
             promoData.RefreshExtraVm(new PromoExtraInfoVModel()
             {
                 PromoInfo = ConsumptionPromoData.SerializePromoInfo(activity)
@@ -221,7 +219,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 autoRoundoff.RoundoffAmount = promo.TotalPromoAmount;
             else if (results is PromoManualRoundoffVModel manualRoundoff)
                 manualRoundoff.RoundoffAmount = promo.TotalPromoAmount;
-            results.GetConfigFunc = GetConfig;
+            results.GetConfigFunc = GetOrAddPromoConfig<object>;
             results.ApplySortIndex = promo.SortIndex;
             return results;
         }

@@ -19,7 +19,7 @@ public partial class ConsumptionLogic
     /// </summary>
     /// <param name="orderedItems"></param>
     /// <param name="promotionType"></param>
-    private void AddManualItemPromotion(List<OrderItemData> orderedItems, ManualItemPromoDTO promotionType)
+    private void AddManualItemPromotion(List<OrderItemData> orderedItems, ManualItemDiscountParamVModel promotionType)
     {
         // The first ordered item seeds the promo's item fields; with an empty list it receives
         // null, and ItemNum below sums to 0.
@@ -714,7 +714,7 @@ public partial class ConsumptionLogic
         // An unknown order id yields 0; the fee is only computed and rounded, never added to the
         // order.
         var calcAmount = sourceOrder?.CalcServiceFee(plan) ?? 0;
-        return calcAmount.RoundAmount();
+        return calcAmount.ToFixed();
     }
 
     /// <summary>

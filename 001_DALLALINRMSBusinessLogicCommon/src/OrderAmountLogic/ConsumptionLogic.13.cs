@@ -330,7 +330,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                            && source.IsTakeOut == des.IsTakeOut
                            && source.WaiterId == des.WaiterId
                            && source.ItemOriginPrice == des.ItemOriginPrice
-                           && source.DishProperty == OrderDishProperty.Normal
+                           && source.DishProperty == OrderDishProperty.None
                            && source.FreeType == FreeType.None
                            && source.IsReturn == 0
                            && source.ItemNum + des.ItemNum < MAX_ORDER_ITEM_NUM

@@ -182,8 +182,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         // 33.33, 33.33 and 33.34 and 10.00 paid gives rates 0.3333, 0.3333 and
                         // 0.3334, so the shares are 3.33, 3.33 and 3.33.
                         decimal childRate = item.Order.TotalActualAmount / Consumption.TotalActualAmount;
-                        item.Order.PaidAmount = (childRate * totalPaidReconArmount).Round(2);
-                        item.Order.PaidIncomeAmount = (childRate * totalPaidReconInCome).Round(2);
+                        item.Order.PaidAmount = (childRate * totalPaidReconArmount).ToFixed(2);
+                        item.Order.PaidIncomeAmount = (childRate * totalPaidReconInCome).ToFixed(2);
                         item.Order.PaidPromoAmount = item.Order.PaidAmount - item.Order.PaidIncomeAmount;
                         totalPaidReconArmount -= item.Order.PaidAmount;
                         totalPaidReconInCome -= item.Order.PaidIncomeAmount;

@@ -626,7 +626,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="param"></param>
         public void SetItemManualDiscount(ManualItemDiscountParamVModel param)
         {
-            SetOrderItemManualDiscount(param);
+            SingleHandaleDiscount(param);
             CalcConsumptionAmount();
         }
 
@@ -636,7 +636,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="groupUniFlag"></param>
         public void CancelManualItemDiscount(string groupUniFlag)
         {
-            CancelManualDiscount(groupUniFlag);
+            ItemDiscountValueCancel(groupUniFlag);
             CalcConsumptionAmount();
         }
 
@@ -646,7 +646,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="groupUniFlag"></param>
         public void CancelManualItemReduce(string groupUniFlag)
         {
-            CancelManualReduce(groupUniFlag);
+            ItemReduceValue(groupUniFlag);
             CalcConsumptionAmount();
         }
 

@@ -1,4 +1,3 @@
-using A;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
@@ -77,7 +76,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                             // Under rule 0, the income part is the paid amount times the ratio,
                             // rounded to 2 places; e.g. 50.00 at 85% gives 42.50 income and 7.50
                             // discount. Other rules leave PaidPromoAmount unchanged.
-                            pay.PaidPromoAmount = pay.PaidAmount - (pay.PaidAmount * pay.PaymentPatternExtraVm.RealIncomeRatio / 100m).Round(2);
+                            pay.PaidPromoAmount = pay.PaidAmount - (pay.PaidAmount * pay.PaymentPatternExtraVm.RealIncomeRatio / 100m).ToFixed(2);
                         }
                         break;
                 }
@@ -134,7 +133,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                             // A fee's share comes from its origin amount minus the promos already
                             // on it, not from PayPromoAmount, and ItemType None is what later
                             // routes this entry to the fee dictionary.
-                            ItemPromoVModel feeItemPromo = new ItemPromoVModel { Id = feeMo.Id, ItemId = 0, ItemType = OrderDishItemType.None, Num = 1, Name = feeMo.FeeTypeName, PromoAmount = ((feeMo.OriginAmount - feeMo.GetItemTotalPromoAmount()) * shareRatio).Round(2), ItemProperty = OrderDishProperty.None };
+                            ItemPromoVModel feeItemPromo = new ItemPromoVModel { Id = feeMo.Id, ItemId = 0, ItemType = OrderDishItemType.None, Num = 1, Name = feeMo.FeeTypeName, PromoAmount = ((feeMo.OriginAmount - feeMo.GetItemTotalPromoAmount()) * shareRatio).ToFixed(2), ItemProperty = OrderDishProperty.None };
                             // Zero or negative fee shares are dropped, so a fee with nothing left
                             // never shows up in the promo list.
                             if (feeItemPromo.PromoAmount > 0)

@@ -59,7 +59,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 foreach (var f in mainFees)
                 {
                     // Fees take their rounded share before any sub-item does.
-                    var price = ((f.OriginAmount - f.PromoAmount) * shareRate).Round(2);
+                    var price = ((f.OriginAmount - f.PromoAmount) * shareRate).ToFixed(2);
                     if (price == 0)
                     {
                         continue;
@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     {
                         continue;
                     }
-                    var price = (moneyAmount * shareRate).Round(2);
+                    var price = (moneyAmount * shareRate).ToFixed(2);
                     // The price is already rounded to two places, so this skips shares that round
                     // to zero.
                     if (Math.Abs(price) < 0.0000001M)

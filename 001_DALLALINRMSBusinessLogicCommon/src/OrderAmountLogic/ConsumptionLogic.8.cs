@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 }
 
                 foreach (var p in chooseEvents) {
-                    p.GetConfigFunc = GenBusinessInfoFunc<object>;
+                    p.GetConfigFunc = GetOrAddPromoConfig<object>;
                 }
 
                 for (var num = 0; num < chooseEvents.Count; num++) {
@@ -190,7 +190,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                     if (!promo.IsUseEquitiesCard && string.IsNullOrWhiteSpace(promo.NotUseReason)) {
                         // Member activities need CardInfo; other types are checked without a card.
                         if (CardInfo is not null || promo.PType != OrderPromoType.MemberActivity) {
-                            promo.GetConfigFunc = GenBusinessInfoFunc<object>;
+                            promo.GetConfigFunc = GetOrAddPromoConfig<object>;
 
                             if (promo.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, _promoErrSkipDates)) {
                                 if (!chooseEvents.Any(b => b.Id != default && b.Id == promo.Id)) {

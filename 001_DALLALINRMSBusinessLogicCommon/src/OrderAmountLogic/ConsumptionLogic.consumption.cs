@@ -13,8 +13,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
 public partial class ConsumptionLogic
 {
-    [IgnoreMember]
-    private List<PromoBaseVModel> totalPromoActivites;
     /// <summary>
     /// 会员可用活动判断
     /// </summary>
@@ -261,7 +259,7 @@ public partial class ConsumptionLogic
         var maxUsableAmount = maxUsedScore / scoreUseRule.UseScore * scoreUseRule.CashOffsetAmount;
         // Rounded amount is capped at what is still due, TotalObligationAmount minus
         // PrepareAmount.
-        return Math.Min(maxUsableAmount.Round(), TotalObligationAmount - PrepareAmount); //不能超过优惠后的应收 
+        return Math.Min(maxUsableAmount.ToFixed(), TotalObligationAmount - PrepareAmount); //不能超过优惠后的应收 
     }
     /// <summary>
     /// 按金额获取积分使用的

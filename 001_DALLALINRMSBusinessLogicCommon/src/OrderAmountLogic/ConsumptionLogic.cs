@@ -1,6 +1,7 @@
 using MessagePack;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionRule;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
@@ -16,6 +17,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using TinyPinyin;
+using static DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionRule.DiscountOrderRuleConfig;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
@@ -121,7 +123,7 @@ public partial class ConsumptionLogic
                 if (Orders.Count == 1)
                     mainOrder = Orders.First();
                 else
-                    mainOrder = Orders.FirstOrDefault(a => !a.IsSmallGroup) ?? Orders.First();
+                    mainOrder = Orders.FirstOrDefault(a => a.Order.IsGroupMain == 1) ?? Orders.First();
             }
 
             return mainOrder;
@@ -246,7 +248,7 @@ public partial class ConsumptionLogic
     /// </summary>
     [IgnoreMember]
     public decimal AllowRefundDepositAmount =>
-        OrderFees.FirstOrDefault(a => a.IsDepositFee)?.OriginAmount ?? decimal.Zero;
+        OrderFees.FirstOrDefault(a => a.FeeType == OrderFeeType.DepositFee)?.OriginAmount ?? decimal.Zero;
 
     /// <summary>
     /// 优惠信息
@@ -340,11 +342,11 @@ public partial class ConsumptionLogic
     {
         if (MemberCoupons != null)
             foreach (var t in MemberCoupons)
-                t.GetConfigFunc = (a, b, c, d) => GetPromoEngineConfigValue(a, b, c, d);
+                t.GetConfigFunc = (a, b, c, d) => GetOrAddPromoConfig(a, b, c, d);
 
         if (totalPromoActivites != null)
             foreach (var t in totalPromoActivites)
-                t.GetConfigFunc = (a, b, c, d) => GetPromoEngineConfigValue(a, b, c, d);
+                t.GetConfigFunc = (a, b, c, d) => GetOrAddPromoConfig(a, b, c, d);
     }
 
     public CardDetailVModel CardInfo
@@ -386,14 +388,14 @@ public partial class ConsumptionLogic
     /// 是否存在支付
     /// </summary>
     [IgnoreMember]
-    public bool ExistsPay => Pays?.Any(a => a.PaymentState is ResState.Pending or ResState.Refund) ?? false;
+    public bool ExistsPay => Pays?.Any(a => a.Pay.PayStatus is PayStatus.Paying or PayStatus.PartRefund or PayStatus.Refund) ?? false;
 
     /// <summary>
     /// 实付金额
     /// </summary>
     [IgnoreMember]
-    public decimal PaidAmount => Pays?.Where(payItem => payItem.PaymentState == ResState.Confirm)
-        .Sum(payItem => payItem.ActualPrice) ?? 0;
+    public decimal PaidAmount => Pays?.Where(payItem => payItem.Pay.IsSuccessPay)
+        .Sum(payItem => payItem.Pay.PaidAmount) ?? 0;
 
     internal const int MAX_ORDER_ITEM_NUM = 999999;
 
@@ -420,15 +422,15 @@ public partial class ConsumptionLogic
     public static readonly string[] ConsumptionDepositDataProps;
 
     [IgnoreMember]
-    public bool ExistsTimeService => OrderFees?.Any(a => a.Is_Service) ?? false;
+    public bool ExistsTimeService => OrderFees?.Any(a => a.ServiceFeeType == ServiceFeePlanType.ByConsumptionTime) ?? false;
 
 
     /// <summary>
     /// 已经实际收到现金
     /// </summary>
     [IgnoreMember]
-    public decimal ReceivedAmount => Pays.Where(a => a.PaymentState == ResState.Confirm)
-        .Sum(a => a.GatheringAmount);
+    public decimal ReceivedAmount => Pays.Where(a => a.Pay.IsSuccessPay)
+        .Sum(a => a.Pay.PaidAmount);
 
     /// <summary>
     /// (按照先进先出法，计算出，下一次支付支付方式现金收招的支付金额，供预定计算使用)
@@ -440,8 +442,8 @@ public partial class ConsumptionLogic
     {
         // Only the listed payment IDs that are confirmed are summed. Each PaymentId goes through
         // Convert.ToInt64, so a value that cannot convert throws.
-        return Pays.Where(a => paymentId.Contains(Convert.ToInt64(a.PaymentId)))
-            .Where(a => a.PaymentState == ResState.Confirm).Sum(a => a.GatheringAmount);
+        return Pays.Where(a => paymentId.Contains(Convert.ToInt64(a.Pay.Id)))
+            .Where(a => a.Pay.IsSuccessPay).Sum(a => a.Pay.PaidAmount);
     }
 
     /// <summary>
@@ -510,7 +512,7 @@ public partial class ConsumptionLogic
     public List<OrderItemData> GetShopCartItems()
     {
         // Only NotSend items are included. Dishes already sent are left out.
-        return OrderItems.Where(a => a.ItemState == ItemState.NotSend).ToList();
+        return OrderItems.Where(a => a.IsShopCart).ToList();
     }
 
     /// <summary>
@@ -518,7 +520,7 @@ public partial class ConsumptionLogic
     /// </summary>
     public bool HasShopCartItem
     {
-        get { return Orders.Any(order => order.OrderItems.Any(a => a.ItemState == ItemState.NotSend)); }
+        get { return Orders.Any(order => order.OrderItems.Any(a => a.IsShopCart)); }
     }
 
     /// <summary>
@@ -541,18 +543,18 @@ public partial class ConsumptionLogic
         // A single order shows its items one-to-one. Merged orders are grouped by DishId, so the
         // same dish from different orders becomes one row.
         if (!IsGroupOrder)
-            return OrderItems.Select(a => (ShowOrderItemVModel)a).ToList();
+            return OrderItems.Select(a => new ShowOrderItemVModel { Id = a.GroupUniFlag, Item = a }).ToList();
 
         var showOrderItems = new List<ShowOrderItemVModel>();
-        var allDishes = OrderItems.GroupBy(a => a.DishId);
+        var allDishes = OrderItems.GroupBy(a => a.ItemId);
         foreach (var dishItems in allDishes)
         {
             // The cast result of the first item in each group is used as the row and is reset and
             // summed in SumDishItems. Fields not summed there, such as name, price and state, come
             // from that first item only.
-            var showSingleItem = (ShowOrderItemVModel)dishItems.First();
+            var showSingleItem = ObjectCopyUtil.DeepCloneByEmit(dishItems.First());
             SumDishItems(showSingleItem, dishItems.ToList());
-            showOrderItems.Add(showSingleItem);
+            showOrderItems.Add(new ShowOrderItemVModel { Id = showSingleItem.GroupUniFlag, Item = showSingleItem, OriginItems = dishItems.ToList() });
         }
 
         return showOrderItems;
@@ -593,7 +595,7 @@ public partial class ConsumptionLogic
     /// <summary>
     /// This sums FeeAmount over every fee where Is_Service is set, across all orders.
     /// </summary>
-    public decimal PrepareAmount => OrderFees?.Where(a => a.Is_Service).Sum(a => a.FeeAmount) ?? 0;
+    public decimal PrepareAmount => OrderFees?.Where(a => a.ServiceFeeType == ServiceFeePlanType.ByConsumptionTime).Sum(a => a.OriginAmount) ?? 0;
 
     public void RefundPays(List<ConsumptionPayVModel> payModels)
     {

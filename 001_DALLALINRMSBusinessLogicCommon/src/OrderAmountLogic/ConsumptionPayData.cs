@@ -1,7 +1,6 @@
 using MessagePack;
 using Newtonsoft.Json;
 using System;
-using Compare;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;

@@ -1,6 +1,5 @@
 using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
-using Compare;
 using Newtonsoft.Json;
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 {

@@ -1,7 +1,6 @@
 using MessagePack;
 using Newtonsoft.Json;
 using System;
-using Compare;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
@@ -301,7 +300,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                   // Base64-encoded. This makes it a plain string that can sit inside the JSON in
                   // ExtraInfo. Reading it back has to reverse all three steps in the opposite
                   // order: decode, decompress, unpack.
-                  return Convert.ToBase64String(MessagePackSerializerHelper.MessagePackSerialize(promo).Compress());
+                  return Convert.ToBase64String(MessagePackSerializerHelper.MessagePackSerialize(promo).Gzip());
             }
             #endregion
       } 

@@ -454,5 +454,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// 停止服务时间点（暂停时间的描述）
         /// </summary>
         public List<DateTimeRange> StopTime { get; set; } = new();
+
+        /// <summary>
+        /// 时长（秒）
+        /// </summary>
+        public double Duration => (EndTime - BeginTime).TotalSeconds;
     }
 }

@@ -60,11 +60,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         continue;
 
                     //子菜品金额分摊
-                    decimal subOriginAmount = subTotal == 0 ? 0 : (item.ItemNum * item.ItemOriginPrice * packageAmount / subTotal).To(2);
+                    decimal subOriginAmount = subTotal == 0 ? 0 : (item.ItemNum * item.ItemOriginPrice * packageAmount / subTotal).ToFixed(2);
 
                     // The unit price is rounded separately from the amount, so ItemNum * price may
                     // differ slightly from ItemOriginAmount.
-                    decimal itemPrice = (subOriginAmount / item.ItemNum).To(2);
+                    decimal itemPrice = (subOriginAmount / item.ItemNum).ToFixed(2);
 
                     item.ItemOriginPrice = itemPrice;
                     item.ItemOriginAmount = subOriginAmount;
@@ -94,11 +94,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             foreach (var item in listSubDishes)
             {
                 //子菜品金额分摊
-                decimal subOriginAmount = subTotal2 == 0 ? 0 : (item.ItemNum * item.DishConfig.PackageChildOriginPrice * packageAmount2 / subTotal2).To(2);
+                decimal subOriginAmount = subTotal2 == 0 ? 0 : (item.ItemNum * item.DishConfig.PackageChildOriginPrice * packageAmount2 / subTotal2).ToFixed(2);
 
                 // Unlike the YanXi branch there is no skip for ItemNum of zero here, so each
                 // sub-dish reaching this division is expected to have a non-zero count.
-                decimal itemPrice = (subOriginAmount / item.ItemNum).To(2);
+                decimal itemPrice = (subOriginAmount / item.ItemNum).ToFixed(2);
 
                 item.ItemOriginPrice = itemPrice;
                 item.ItemOriginAmount = subOriginAmount;

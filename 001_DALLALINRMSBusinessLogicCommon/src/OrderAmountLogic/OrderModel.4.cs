@@ -100,12 +100,12 @@ public partial class OrderModel
             var desc = new StringBuilder();
             var timeDesc = GetChargeTimeRangeDescription(itemTimes, isOverStopTimeReCalc);
             desc.Append(timeDesc);
-            desc.Append($"有效时长{chargeDuration.ToDurationText(true)}");
+            desc.Append($"有效时长{chargeDuration.SecondsToTimeString(true)}");
             // The pause is shown only when it lasts at least one full minute (60 or more), by
             // integer division.
             if (totalStopDuration / 60 > 0)
             {
-                desc.Append($"，暂停时长{totalStopDuration.ToDurationText(true)}");
+                desc.Append($"，暂停时长{totalStopDuration.SecondsToTimeString(true)}");
             }
 
             // The unit is raised to at least _minDurationUnit, which also keeps a zero
@@ -141,12 +141,12 @@ public partial class OrderModel
             if (chargeDuration < remainingFreeDuration) 
             {
                 //不满加收时长，不加收费用
-                desc.Append($"，不满{remainingFreeDuration.ToDurationText(true)}，不加收费用；");
+                desc.Append($"，不满{remainingFreeDuration.SecondsToTimeString(true)}，不加收费用；");
             }
             else
             {
                 chargeAmount = validUnit * item.Key.PriceUnit;
-                desc.Append($"，每{addChargeDuration.ToDurationText(true)}加收¥{item.Key.PriceUnit}，合计加收¥{chargeAmount}");
+                desc.Append($"，每{addChargeDuration.SecondsToTimeString(true)}加收¥{item.Key.PriceUnit}，合计加收¥{chargeAmount}");
             }
 
             totalAddChargeAmount += chargeAmount;
@@ -239,7 +239,7 @@ public partial class OrderModel
                     // differences are left in allItemIncomeAmount.
                     decimal s = item.ItemOriginAmount / allItemPaidAmount;
                     decimal promoAmount = fee.IncomeAmount * s;
-                    decimal a = promoAmount.Precision(2);
+                    decimal a = promoAmount.ToFixed(2);
                     if (a < 0.0000001M)
                     {
                         continue;

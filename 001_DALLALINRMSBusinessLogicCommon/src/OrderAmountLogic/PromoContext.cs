@@ -49,7 +49,7 @@ public class PromoContext
     /// <summary>
     ///     会员支付状态
     /// </summary>
-    public MemberPayStatus? MemberPayStatus
+    public MemberPayStatus MemberPayStatus
     {
         get;
         init;

@@ -237,7 +237,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             PayableAmount = consumption.PaidAmount.ToAmountString();
             PaymentAmountInfo= GetPayRecordData(orderLogic);
             // Only successful stored-value balance payments feed the card balance detail.
-            var PayRechargeInfos = orderLogic.Pays.Where(d => d.Pay.PaymentAccountType == (long)PaymentAccountType.BalancePay && d.Pay.PayStatus == PayStatus.PaySuccess)
+            var PayRechargeInfos = orderLogic.Pays.Where(d => d.Pay.PaymentAccountType == (long)OnlinePaymentAccountType.会员储值扣款 && d.Pay.PayStatus == PayStatus.PaySuccess)
                 .Select(d => d).ToList();
             // The list is created only when it is null, so entries already present are kept and
             // new ones are appended.

@@ -262,6 +262,31 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
         /// 0：居左、1：居中、2：居右     
         /// </summary>
         public int Align { get; set; } = 0;
+
+        /// <summary>
+        /// 字体宽度倍数
+        /// </summary>
+        public int FontSizeMagnification { get; set; }
+
+        /// <summary>
+        /// 字体高度倍数
+        /// </summary>
+        public int HeightMagnification { get; set; }
+
+        /// <summary>
+        /// 字间距
+        /// </summary>
+        public int WordSpacing { get; set; }
+
+        /// <summary>
+        /// 加粗 0：不加粗、1：加粗、2：加粗加黑
+        /// </summary>
+        public int Bold { get; set; }
+
+        /// <summary>
+        /// 宽度倍数
+        /// </summary>
+        public int LargeWidth { get; set; }
     }
 
 

@@ -71,5 +71,25 @@ namespace DALLALIN.RMS.Skins.ControlStyles
         /// 快餐结算界面支付方式区域
         /// </summary>
         SnackSettlePayment = 47,
+
+        /// <summary>
+        /// 普通按钮（无皮肤样式）
+        /// </summary>
+        Normal = 50,
+
+        /// <summary>
+        /// 直角按钮（无皮肤样式）
+        /// </summary>
+        Rectangle = 51,
+
+        /// <summary>
+        /// 确定按钮（无皮肤样式）
+        /// </summary>
+        OK = 52,
+
+        /// <summary>
+        /// 框型按钮（无皮肤样式）
+        /// </summary>
+        框型按钮 = 53,
     }
 }

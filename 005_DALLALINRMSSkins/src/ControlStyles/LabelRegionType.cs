@@ -50,5 +50,20 @@ namespace DALLALIN.RMS.Skins.ControlStyles
         /// </summary>
         Waitting = 13,//上菜等待区自身的菜
 
+        /// <summary>
+        /// 普通标签（无皮肤样式）
+        /// </summary>
+        Normal = 50,
+
+        /// <summary>
+        /// 提示信息（无皮肤样式）
+        /// </summary>
+        Message = 51,
+
+        /// <summary>
+        /// 文字与间隔（无皮肤样式）
+        /// </summary>
+        WordAndSpace = 52,
+
     }
 }

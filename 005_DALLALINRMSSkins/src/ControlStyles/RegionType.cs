@@ -97,5 +97,10 @@ namespace DALLALIN.RMS.Skins.ControlStyles
         /// 点菜界面功能按钮区域
         /// </summary>
         OrderDishFunc = 42,
+
+        /// <summary>
+        /// 普通区域（无皮肤样式）
+        /// </summary>
+        Normal = 50,
     }
 }

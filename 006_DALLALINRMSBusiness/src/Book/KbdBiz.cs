@@ -1,5 +1,4 @@
 using Garlavex.Framework.DataAccess;
-using Garlavex.Framework.DataAccess.Common;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.Business.Infrastructure;

@@ -94,19 +94,19 @@ namespace DALLALIN.RMS.Business.Infrastructure
                 {
                     string strModule = string.Empty;
                     //1，pos 2,rmk, 3--点菜宝服务, 4,BrowserPrint--浏览器打印服务
-                    if (_upgrade.ClientInfo.ClientType == ClientType.Pos)
+                    if (_upgrade.ClientInfo.ClientType == ClientType.POS)
                     {
                         strModule = "前台（POS）";
                     }
-                    else if (_upgrade.ClientInfo.ClientType == ClientType.Rmk)
+                    else if (_upgrade.ClientInfo.ClientType == ClientType.KitPrt)
                     {
                         strModule = "厨打中心";
                     }
-                    else if (_upgrade.ClientInfo.ClientType == ClientType.Dcb)
+                    else if (_upgrade.ClientInfo.ClientType == ClientType.DCB)
                     {
                         strModule = "点菜宝服务";
                     }
-                    else if (_upgrade.ClientInfo.ClientType == ClientType.BrowserPrint)
+                    else if (_upgrade.ClientInfo.ClientType == ClientType.ROMPrintService)
                     {
                         strModule = "浏览器打印服务";
                     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows;
-using Evt.Framework.Common.Log;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.Member;
@@ -702,7 +701,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="PrtBillType"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetTestBill(PrtBillType PrtBillType, long formatMasterId)
+        public PGrid GetTestBill(PrtBillType PrtBillType, long formatMasterId)
         {
             // Builds a preview grid from generated sample data for the given bill type. Unknown
             // types return null before any layout is built.
@@ -909,7 +908,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetPrintGrid(BaseDataSource dataSource, long formatMasterId)
+        public PGrid GetPrintGrid(BaseDataSource dataSource, long formatMasterId)
         {
            
             // Returns null for a non-positive format id or a null source, so callers may add null
@@ -917,7 +916,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             if (formatMasterId <= 0 || dataSource == null)
                 return null;
 
-            PrintEngine.PGrid grid = new PrintEngine.PGrid();
+            PGrid grid = new PGrid();
 
             PrintPage printPage = new PrintPage(formatMasterId, dataSource, false);
             return printPage.GetPrintGrid();
@@ -1053,9 +1052,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="listDataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public List<PrintEngine.PGrid> GetReadyPayBill(List<CashDataSource> listDataSource, long formatMasterId, MergeTablePrtType mergePrtType)
+        public List<PGrid> GetReadyPayBill(List<CashDataSource> listDataSource, long formatMasterId, MergeTablePrtType mergePrtType)
         {
-            List<PrintEngine.PGrid> listGrid = new List<PrintEngine.PGrid>();
+            List<PGrid> listGrid = new List<PGrid>();
             // Read once, so every table in this call uses the same grouping mode.
             int POS_PACKAGE_DETAIL_GROUP_TYPE = PrintSetting.Instance.PosPackageDetailGroupType;
             // NotPrt prints one combined bill. All prints one bill per table. Last prints only the
@@ -1169,7 +1168,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="listDataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetCashBill(List<CashDataSource> listDataSource, long formatMasterId)
+        public PGrid GetCashBill(List<CashDataSource> listDataSource, long formatMasterId)
         {
             //合并数据源
             CashDataSource dataSource = MergeCashDataSource(listDataSource);
@@ -1186,7 +1185,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
 
-        public PrintEngine.PGrid GetSendBill(SendBillDataSource dataSource, long formatMasterId)
+        public PGrid GetSendBill(SendBillDataSource dataSource, long formatMasterId)
         {
             // With takeout box printing turned off, the configured dish and unit pair is removed.
             // The setting is read as "dishId,unitId", and a line is dropped only when both match.
@@ -1223,7 +1222,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 foreach (PosKitchenOfferInfo offer in pBillKitList)
                 {
-                    PrintEngine.PGrid grid = GetSendBill(dataSource, offer.PrintFormatId);
+                    PGrid grid = GetSendBill(dataSource, offer.PrintFormatId);
                     KitPrtQueueInfo queueInfo = new KitPrtQueueInfo()
                     {
                         KitType = 11,
@@ -1279,7 +1278,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public  PrintEngine.PGrid GetRechargeBill(RechargeDataSource dataSource, long formatMasterId)
+        public  PGrid GetRechargeBill(RechargeDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
         } 
@@ -1292,9 +1291,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="listDataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public List<PrintEngine.PGrid> GetTagBill(List<TagDataSource> listDataSource, long formatMasterId)
+        public List<PGrid> GetTagBill(List<TagDataSource> listDataSource, long formatMasterId)
         {
-            List<PrintEngine.PGrid> list = new List<PrintEngine.PGrid>();
+            List<PGrid> list = new List<PGrid>();
             listDataSource.ForEach(
                 delegate(TagDataSource dataSource) {
                     // Tags skip filtering. All dishes go under one empty group key.
@@ -1314,7 +1313,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetBookOrderBill(BookOrderDataSource dataSource, long formatMasterId)
+        public PGrid GetBookOrderBill(BookOrderDataSource dataSource, long formatMasterId)
         {
             // By-dish-type order applies only when booking bills are not grouped. Each dish's type
             // sort index replaces its own SortIndex, which is set to 0, so the list is ordered by
@@ -1394,7 +1393,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetHuangOrderOrPreOrderDishBill(HuangOrderBillDataSource dataSource, long formatMasterId)
+        public PGrid GetHuangOrderOrPreOrderDishBill(HuangOrderBillDataSource dataSource, long formatMasterId)
         {
             Dictionary<GroupOrderDish, List<OrderDish>> dicOrderDish = new Dictionary<GroupOrderDish, List<OrderDish>>();
             // Uses the booking-bill group and money settings, not the POS ones.
@@ -1460,7 +1459,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetSettlementShiftBill(BaseDataSource dataSource, long formatMasterId)
+        public PGrid GetSettlementShiftBill(BaseDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
         }
@@ -1471,7 +1470,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetInoviceBill(InvoiceBillDataSource dataSource, long formatMasterId)
+        public PGrid GetInoviceBill(InvoiceBillDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
         }
@@ -1482,7 +1481,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetDailySummaryBill(BaseDataSource dataSource, long formatMasterId)
+        public PGrid GetDailySummaryBill(BaseDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
         }
@@ -1493,7 +1492,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetSaleSummaryBill(BaseDataSource dataSource, long formatMasterId)
+        public PGrid GetSaleSummaryBill(BaseDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
         }
@@ -1507,7 +1506,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitComBill(BaseDataSource dataSource, long formatMasterId)
+        public PGrid GetKitComBill(BaseDataSource dataSource, long formatMasterId)
         {
             return GetPrintGrid(dataSource, formatMasterId);
 
@@ -1521,7 +1520,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitTableBill(TableBillDataSource dataSource, long formatMasterId)
+        public PGrid GetKitTableBill(TableBillDataSource dataSource, long formatMasterId)
         {
             return GetKitComBill(dataSource, formatMasterId);
         }
@@ -1532,7 +1531,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitTotalBill(TotalBillDataSource dataSource, long formatMasterId)
+        public PGrid GetKitTotalBill(TotalBillDataSource dataSource, long formatMasterId)
         {
             return GetKitComBill(dataSource, formatMasterId);
         }
@@ -1544,7 +1543,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitSigelBill(SigelBillDataSource dataSource, long formatMasterId)
+        public PGrid GetKitSigelBill(SigelBillDataSource dataSource, long formatMasterId)
         {
             return GetKitComBill(dataSource, formatMasterId);
         }
@@ -1555,7 +1554,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// <param name="dataSource"></param>
         /// <param name="formatMasterId"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetCrossDishBill(CrossDishBillDataSource dataSource, long formatMasterId)
+        public PGrid GetCrossDishBill(CrossDishBillDataSource dataSource, long formatMasterId)
         {
             return GetKitComBill(dataSource, formatMasterId);
         }
@@ -1564,7 +1563,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// </summary>
         /// <param name="dataSource"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitSwapTableBill(BaseKitDataSource dataSource)
+        public PGrid GetKitSwapTableBill(BaseKitDataSource dataSource)
         {
             // The format id comes from settings, not from the caller.
             return GetKitComBill(dataSource, PrintSetting.Instance.FormatSwapTable);
@@ -1575,7 +1574,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// </summary>
         /// <param name="dataSource"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitMergeTableBill(BaseKitDataSource dataSource)
+        public PGrid GetKitMergeTableBill(BaseKitDataSource dataSource)
         {
             return GetKitComBill(dataSource, PrintSetting.Instance.FormatMergeTable);
         }
@@ -1585,7 +1584,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// </summary>
         /// <param name="dataSource"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetKitCallUpAllBill(BaseKitDataSource dataSource)
+        public PGrid GetKitCallUpAllBill(BaseKitDataSource dataSource)
         {
             return GetKitComBill(dataSource, PrintSetting.Instance.FormatCallUpAll);
         }
@@ -1595,7 +1594,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// </summary>
         /// <param name="dataSource"></param>
         /// <returns></returns>
-        public PrintEngine.PGrid GetChangeDishTable(BaseKitDataSource dataSource)
+        public PGrid GetChangeDishTable(BaseKitDataSource dataSource)
         {
             return GetKitComBill(dataSource, PrintSetting.Instance.FormatChangeDishTable);
         }

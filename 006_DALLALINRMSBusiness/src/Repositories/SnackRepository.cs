@@ -3,6 +3,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business.Repositories
 {

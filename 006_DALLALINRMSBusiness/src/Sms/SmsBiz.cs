@@ -8,6 +8,7 @@ using DALLALIN.RMS.DTO.SMS;
 using DALLALIN.RMS.Infrastructure;
 using Garlavex.Framework.Common;
 using System.Data;
+using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
 namespace DALLALIN.RMS.Business.Sms
 {

@@ -1,7 +1,6 @@
 using System;
 using Garlavex.Framework.DataAccess;
 using Garlavex.Framework.Common;
-using Garlavex.Framework.ExceptionHandle;
 
 
 namespace DALLALIN.RMS.DTO.DataModel

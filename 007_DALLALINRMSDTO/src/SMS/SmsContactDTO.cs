@@ -1,6 +1,5 @@
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Infrastructure;
-using Evt.Framework.Common.Retcode;
 
 namespace DALLALIN.RMS.DTO.SMS
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Com.Evt.Bll.Kitchen.Bll.Model;
-using Com.Evt.Bll.Kitchen.Model;
 
 namespace DALLALIN.RMS.DTO.ViewModels
 {

@@ -1,5 +1,3 @@
-using Com.Evt.Bll.Kitchen.Bll.Model;
-using Com.Evt.Bll.Kitchen.Model;
 using DALLALIN.RMS.DTO.ViewModels;
 
 namespace DALLALIN.RMS.DTO.ViewModels

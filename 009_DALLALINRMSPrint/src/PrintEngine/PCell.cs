@@ -85,24 +85,24 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     // width modes.
                     if (_fontSize == 18m)
                     {
-                        Fst = FontSizeType.DoubleWidth1;
+                        Fst = FontSizeType.DoubleWidth;
                         _fontSize = 18m;
                     }
                     else if (_fontSize == 28m)
                     {
-                        Fst = FontSizeType.TripleWidth;
+                        Fst = FontSizeType.ThreeWidth;
                         _fontSize = 28m;
                     }
                     else if (_fontSize == 36m)
                     {
-                        Fst = FontSizeType.QuadrupleWidth;
+                        Fst = FontSizeType.FourHeightWidth;
                         _fontSize = 36m;
                     }
                     else if (_fontSize == 10m
                         || _fontSize == 12m
                         || _fontSize == 16m)
                     {
-                        Fst = FontSizeType.NormalSize;
+                        Fst = FontSizeType.Normal;
                     }
                     else
                     {
@@ -110,27 +110,27 @@ namespace DALLALIN.RMS.Print.PrintEngine
                         // replaced by the preview size for that mode; unknown codes fall back to
                         // normal size 9.
                         Fst = (FontSizeType)Math.Abs(_fontSize);
-                        if (Fst == FontSizeType.DoubleWidth1)
+                        if (Fst == FontSizeType.DoubleWidth)
                         {
                             _fontSize = 18m;
                         }
-                        else if (Fst == FontSizeType.TripleWidth)
+                        else if (Fst == FontSizeType.ThreeWidth)
                         {
                             _fontSize = 28m;
                         }
-                        else if (Fst == FontSizeType.QuadrupleWidth)
+                        else if (Fst == FontSizeType.FourHeightWidth)
                         {
                             _fontSize = 36m;
                         }
-                        else if (Fst == FontSizeType.SmallFont
-                            || Fst == FontSizeType.Condensedfont
-                            || Fst == FontSizeType.CancelBold
-                            || Fst == FontSizeType.CancelCondensed)
+                        else if (Fst == FontSizeType.DoubleHeight
+                            || Fst == FontSizeType.DoubleHeightWidth
+                            || Fst == FontSizeType.ThreeHeight
+                            || Fst == FontSizeType.ThreeHeightWidth)
                         {
                             _fontSize = 9m;
                         }
                         else {
-                            Fst = FontSizeType.NormalSize;
+                            Fst = FontSizeType.Normal;
                             _fontSize = 9m;
                         }
                     }
@@ -140,15 +140,15 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     // Zero or negative input is read as a mode code by its absolute value, so -18
                     // and 18 do not behave alike: -18 is treated as code 18.
                     Fst = (FontSizeType)Math.Abs(_fontSize);
-                    if (Fst == FontSizeType.DoubleWidth1)
+                    if (Fst == FontSizeType.DoubleWidth)
                     {
                         _fontSize = 18m;
                     }
-                    else if (Fst == FontSizeType.TripleWidth)
+                    else if (Fst == FontSizeType.ThreeWidth)
                     {
                         _fontSize = 28m;
                     }
-                    else if (Fst == FontSizeType.QuadrupleWidth)
+                    else if (Fst == FontSizeType.FourHeightWidth)
                     {
                         _fontSize = 36m;
                     }

@@ -87,7 +87,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                 case DataFormatType.StringType:
                     strValue = value == null ? "" : value.ToString();
                     break;
-                case DataFormatType.DecimalNumberType:
+                case DataFormatType.DecimalType:
                     if (value != null && value.ToString() == "--")
                     {
                         strValue = value.ToString();
@@ -116,7 +116,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                         }
                     }
                     break;
-                case DataFormatType.DataTimeType:
+                case DataFormatType.DateType:
                     if (value == null || DateTime.Compare(TryConvertUtil.ToDateTime(value, DateTime.MinValue), DateTime.MinValue) <= 0)
                     {
                         strValue = "";
@@ -126,25 +126,25 @@ namespace DALLALIN.RMS.Print.PrintEngine
                         strValue = string.Format("{0:" + (dataFormat) + "}", value);
                     }
                     break;
-                case DataFormatType.FixStringType:
+                case DataFormatType.SplitLineType:
                     strValue = value == null ? "" : value.ToString();
                     break;
-                case DataFormatType.Picture:
+                case DataFormatType.PicType:
                     strValue = string.Empty;
                     break;
 
                 // Barcode, QR and control code values return at once as a single entry, with no
                 // title, cutting or padding, because they are not printed as text.
-                case DataFormatType.BarCodeImage:
+                case DataFormatType.BarcodeType:
                     strValue = value == null ? "" : value.ToString();
                     listResult.Add(strValue);
                     return listResult;
 
-                case DataFormatType.BarCodeQrImage:
+                case DataFormatType.QRCode:
                     strValue = value == null ? "" : value.ToString();
                     listResult.Add(strValue);
                     return listResult;
-                case DataFormatType.PrintEscCode:
+                case DataFormatType.PrintEsc:
                     // The flag prefix is how PRow.AddCell later marks the cell as PrintEsc. This
                     // case calls ToString on the value directly, so the value has to be non-null.
                     strValue = ESCCODEFLAG + value.ToString();
@@ -242,19 +242,19 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     // with N6 gives 10.
                     switch ((FontSizeType)(int)Math.Abs(fontSize))
                     {
-                        case FontSizeType.N1:
-                        case FontSizeType.N2:
-                        case FontSizeType.W1:
+                        case FontSizeType.Normal:
+                        case FontSizeType.DoubleHeight:
+                        case FontSizeType.ThreeHeight:
                             break;
-                        case FontSizeType.N3:
-                        case FontSizeType.N4:
+                        case FontSizeType.DoubleWidth:
+                        case FontSizeType.DoubleHeightWidth:
                             newInitByteLen = newInitByteLen / 2;
                             break;
-                        case FontSizeType.N6:
-                        case FontSizeType.N7:
+                        case FontSizeType.ThreeWidth:
+                        case FontSizeType.ThreeHeightWidth:
                             newInitByteLen = newInitByteLen / 3;
                             break;
-                        case FontSizeType.N20:
+                        case FontSizeType.FourHeightWidth:
                             newInitByteLen = newInitByteLen / 4;
                             break;
                         default:
@@ -270,7 +270,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     case OverCutType.CutRight:
                         listResult.Add(strPrt.CutBRightString(newInitByteLen));
                         break;
-                    case OverCutType.CutEnter:
+                    case OverCutType.ChangeLine:
                         // The separator here is the literal backslash text "\r\n" rather than a
                         // line break, since real line breaks were already split off above. Each
                         // part then wraps by byte width and can add several lines.
@@ -279,7 +279,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                             listResult.AddRange(s.CutBRightStringArray(newInitByteLen));
                         }
                         break;
-                    case OverCutType.Ignore:
+                    case OverCutType.ShowOmit:
                         listResult.Add(strPrt.FillRightOmit(newInitByteLen));
                         break;
                     default:
@@ -343,7 +343,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                 case DataFormatType.StringType:
                     isIgnore = (itemValue == null || string.IsNullOrWhiteSpace(itemValue.ToString()));
                     break;
-                case DataFormatType.DecimalNumberType:
+                case DataFormatType.DecimalType:
                     if (itemValue != null && itemValue.ToString() == "--")
                     {
                         isIgnore = false;
@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                         isIgnore = TryConvertUtil.ToDecimal(itemValue) == 0.00m;
                     }
                     break;
-                case DataFormatType.DataTimeType:
+                case DataFormatType.DateType:
                     if (itemValue == null || DateTime.Compare(TryConvertUtil.ToDateTime(itemValue, DateTime.MinValue), DateTime.MinValue) <= 0)
                     {
                         isIgnore = true;
@@ -365,18 +365,18 @@ namespace DALLALIN.RMS.Print.PrintEngine
                         isIgnore = string.IsNullOrWhiteSpace(itemValue.ToString());
                     }
                     break;
-                case DataFormatType.FixStringType:
+                case DataFormatType.SplitLineType:
                     isIgnore = (itemValue == null || string.IsNullOrWhiteSpace(itemValue.ToString()));
                     break;
-                case DataFormatType.Picture:
+                case DataFormatType.PicType:
                     isIgnore = (string.IsNullOrWhiteSpace(picPath));
                     break;
 
-                case DataFormatType.BarCodeImage:
+                case DataFormatType.BarcodeType:
                     isIgnore = itemValue == null || string.IsNullOrWhiteSpace(itemValue.ToString());
                     break;
 
-                case DataFormatType.BarCodeQrImage:
+                case DataFormatType.QRCode:
                     isIgnore = itemValue == null || string.IsNullOrWhiteSpace(itemValue.ToString());
                     break;
             }
@@ -408,16 +408,16 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     // CutPaper items are forced to the control code type before formatting, so
                     // their value goes out with the ESC flag. This changes the passed detail
                     // object.
-                    detailInfo.DataType = (int)DataFormatType.PrintEscCode;
+                    detailInfo.DataType = (int)DataFormatType.PrintEsc;
                 }
                 List<string> listPrtValue = GetPrtItemValue(detailInfo, itemValue);
                 string strBarCode = string.Empty;
                 string strQRCode = string.Empty;
-                if (detailInfo.DataType == (int)DataFormatType.BarCodeImage)
+                if (detailInfo.DataType == (int)DataFormatType.BarcodeType)
                 {
                     strBarCode = listPrtValue[0];
                 }
-                else if (detailInfo.DataType == (int)DataFormatType.BarCodeQrImage)
+                else if (detailInfo.DataType == (int)DataFormatType.QRCode)
                 {
                     // The QR cell takes the raw value rather than the formatted list. The value
                     // has to be non-null here, and a null ends in the catch below.
@@ -518,7 +518,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
         public void AddMyPrtItem(PGrid prtGrid, MyPrintItem myPrintItem)
         {
             List<string> listPrtValue = GetPrtItemValue(myPrintItem, myPrintItem.ItemValue);
-            if (myPrintItem.DataType == DataFormatType.BarCodeQrImage)
+            if (myPrintItem.DataType == DataFormatType.QRCode)
             {
                 // For QR items the byte width also fills the item width, and the raw value is
                 // passed as the QR code.
@@ -569,7 +569,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
         public void AddPrintTextRow(string text)
         {
             var printRow = new PRow();
-            printRow.AddCell(text, 9.0m, PrtFontColor.Deep, 30, 0);
+            printRow.AddCell(text, 9.0m, PrtFontColor.Red, 30, 0);
             // The header is put first so it prints above the content.
             rows.Insert(0, printRow);
         }
@@ -587,7 +587,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
             var printRow = new PRow();
             // The image cell uses a fixed size 12, width 30 and item width 20, and is added at the
             // end of the grid.
-            printRow.AddCell(string.Empty, (decimal)12, PrtFontColor.Weak, 30, 20, (int)TextAlign.Center,imgPath, string.Empty, string.Empty);
+            printRow.AddCell(string.Empty, (decimal)12, PrtFontColor.Black, 30, 20, (int)TextAlign.Center,imgPath, string.Empty, string.Empty);
             rows.Add(printRow);
         }
 
@@ -597,7 +597,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
         public void MakeGridRed()
         {
             // All cells get the Deep colour, which matches the method name.
-            Rl.ForEach(row => row.Cl.ForEach(cell => cell.Fc = PrtFontColor.Deep));
+            Rl.ForEach(row => row.Cl.ForEach(cell => cell.Fc = PrtFontColor.Red));
         }
 
         /// <summary>
@@ -608,28 +608,28 @@ namespace DALLALIN.RMS.Print.PrintEngine
         {
             switch (rePrintType)
             {
-                case RePrintType.Normal:
+                case RePrintType.None:
                     break;
                 case RePrintType.PrintAgain:
                     var printRow = new PRow();
-                    printRow.AddCell("*注: 此单为补打！*", 18.0m, PrtFontColor.Deep, 32, 0);
+                    printRow.AddCell("*注: 此单为补打！*", 18.0m, PrtFontColor.Red, 32, 0);
                     // Each notice goes in at index 0, so when several are added the last one ends
                     // up on top.
                     rows.Insert(0, printRow);
                     break;
-                case RePrintType.AutoPrint:
+                case RePrintType.AutoReprint:
                     var prtRow = new PRow();
-                    prtRow.AddCell("*注: 此单为重打！*", 18.0m, PrtFontColor.Deep, 32, 0);
+                    prtRow.AddCell("*注: 此单为重打！*", 18.0m, PrtFontColor.Red, 32, 0);
                     rows.Insert(0, prtRow);
                     break;
-                case RePrintType.ReprintByHand:
+                case RePrintType.Reprint:
                     var prtHandRow = new PRow();
-                    prtHandRow.AddCell("*注: 此单为历史重打！*", 18.0m, PrtFontColor.Deep, 32, 0);
+                    prtHandRow.AddCell("*注: 此单为历史重打！*", 18.0m, PrtFontColor.Red, 32, 0);
                     rows.Insert(0, prtHandRow);
                     break;
-                case RePrintType.BacUp:
+                case RePrintType.BackPrint:
                     var bacUpRow = new PRow();
-                    bacUpRow.AddCell("*注: 此单为备打！*", 18.0m, PrtFontColor.Deep, 32, 0);
+                    bacUpRow.AddCell("*注: 此单为备打！*", 18.0m, PrtFontColor.Red, 32, 0);
                     rows.Insert(0, bacUpRow);
                     break;
                 default:
@@ -663,7 +663,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                     return null;
                 }
 
-                RePrintType rePrintType = RePrintType.Normal;
+                RePrintType rePrintType = RePrintType.None;
 
                 // The flags are checked in turn and each true flag adds its own notice. With
                 // several set, the backup notice, added last, prints first.
@@ -675,20 +675,20 @@ namespace DALLALIN.RMS.Print.PrintEngine
 
                 if (isReprint)
                 {
-                    rePrintType = RePrintType.ReprintByHand;
+                    rePrintType = RePrintType.Reprint;
                     grid.AddRePrintTextRow(rePrintType);
                 }
 
                 if (isAutoReprint)
                 {
-                    rePrintType = RePrintType.AutoPrint;
+                    rePrintType = RePrintType.AutoReprint;
                     grid.AddRePrintTextRow(rePrintType);
                 }
 
                 if (isBackPrint)
                 {
-                    rePrintType = RePrintType.BacUp;
-                    grid.AddRePrintTextRow(RePrintType.BacUp);
+                    rePrintType = RePrintType.BackPrint;
+                    grid.AddRePrintTextRow(RePrintType.BackPrint);
                 }
 
                 return grid;

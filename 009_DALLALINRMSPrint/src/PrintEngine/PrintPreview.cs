@@ -104,17 +104,17 @@ namespace DALLALIN.RMS.Print.PrintEngine
                                     // e.g. Fs 12 on a 9pt panel draws at 12pt; the width modes
                                     // then override this with 2, 3 or 4 times the panel size.
                                     float fz = (float)cell.Fs * (pnlPrtPreview.Font.Size / 9);
-                                    if (cell.Fst == FontSizeType.DoubleWidth1
-                                        || cell.Fst == FontSizeType.DoubleWidth2)
+                                    if (cell.Fst == FontSizeType.DoubleWidth
+                                        || cell.Fst == FontSizeType.DoubleHeightWidth)
                                     {
                                         fz = defaultFz * 2;
                                     }
-                                    else if (cell.Fst == FontSizeType.TripleWidth
-                                        || cell.Fst == FontSizeType.TripleWidth2)
+                                    else if (cell.Fst == FontSizeType.ThreeWidth
+                                        || cell.Fst == FontSizeType.ThreeHeightWidth)
                                     {
                                         fz = defaultFz * 3;
                                     }
-                                    else if (cell.Fst == FontSizeType.QuadrupleWidth)
+                                    else if (cell.Fst == FontSizeType.FourHeightWidth)
                                     {
                                         fz = defaultFz * 4;
                                     }

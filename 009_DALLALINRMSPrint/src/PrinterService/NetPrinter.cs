@@ -1,4 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.Models.Entitys;
 using System.Net.Mail;
 using System.Net.Sockets;
 
@@ -51,7 +53,7 @@ namespace DALLALIN.RMS.Print.PrinterService
         /// </summary>
         public async Task<PrinterStatus> GetStatus(int timerOut = 5)
         {
-            var result = PrinterStatus.SUCCESS;
+            var result = PrinterStatus.Normal;
             // With the default of 5, the overall wait is 5000 ms.
             var timeoutCts = new CancellationTokenSource(timerOut * 1000);
 
@@ -72,7 +74,7 @@ namespace DALLALIN.RMS.Print.PrinterService
                         if (!_statusClient.Connected)
                         {
                             ErrorMsg = $"检测连接失败，端口:{PrinterInfo.NetTestPort}";
-                            return PrinterStatus.PRINTER_ERROR;
+                            return PrinterStatus.Fault;
                         }
 
                         _statusStream = _statusClient.GetStream();
@@ -96,20 +98,20 @@ namespace DALLALIN.RMS.Print.PrinterService
                             // both set is reported as PRINTER_UNKNOW_ERROR.
                             if (hasError)
                             {
-                                ErrorMsg = PrinterStatus.PRINTER_UNKNOW_ERROR.GetDescription();
-                                return PrinterStatus.PRINTER_UNKNOW_ERROR;
+                                ErrorMsg = PrinterStatus.Fault.GetDescription();
+                                return PrinterStatus.Fault;
                             }
                             if (coverOpened)
                             {
                                 ErrorMsg = "上盖打开";
-                                return PrinterStatus.PRINTER_ERROR;
+                                return PrinterStatus.Fault;
                             }
                         }
                     }
                     catch (Exception e)
                     {
                         ErrorMsg = $"状态检测异常";
-                        return PrinterStatus.PRINTER_ERROR;
+                        return PrinterStatus.Fault;
                     }
                     return result;
                 });
@@ -119,7 +121,7 @@ namespace DALLALIN.RMS.Print.PrinterService
             }
             catch (Exception)
             {
-                result = PrinterStatus.PRINTER_ERROR;
+                result = PrinterStatus.Fault;
                 ErrorMsg = $"连接超时";
             }
 
@@ -136,7 +138,7 @@ namespace DALLALIN.RMS.Print.PrinterService
             var timeoutCts = new CancellationTokenSource(5000);
             try
             {
-                var result = PrinterStatus.SUCCESS;
+                var result = PrinterStatus.Normal;
                 var task = Task.Run(() =>
                 {
                     int timeout = 3000;
@@ -152,7 +154,7 @@ namespace DALLALIN.RMS.Print.PrinterService
                             if (!_client.Connected)
                             {
                                 ErrorMsg = "连接失败";
-                                return PrinterStatus.OPEN_FAIL;
+                                return PrinterStatus.Offline;
                             }
 
                             _stream = _client.GetStream();
@@ -161,13 +163,13 @@ namespace DALLALIN.RMS.Print.PrinterService
                         {
                             LogUtil.Error($"打印机连接异常：{ex}");
                             ErrorMsg = "连接失败";
-                            return PrinterStatus.OPEN_FAIL;
+                            return PrinterStatus.Offline;
                         }
                     }
                     catch (Exception ex)
                     {
                         ErrorMsg = ex.Message;
-                        return PrinterStatus.PRINTER_ERROR;
+                        return PrinterStatus.Fault;
                     }
                     return result;
                 });
@@ -177,7 +179,7 @@ namespace DALLALIN.RMS.Print.PrinterService
             catch (Exception)
             {
                 ErrorMsg = "连接超时";
-                return PrinterStatus.PRINTER_ERROR;
+                return PrinterStatus.Fault;
             }
         }
 

@@ -1,5 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.Print.PrintModel;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -24,7 +26,7 @@ public class LabelPrintTool : BaseTool
 	/// </summary>
 	int dpi = 203;
 
-	PrinterPaperType _printerPaperType = PrinterPaperType.LabelPaper_40_30;
+	PrinterPaperType _printerPaperType = PrinterPaperType.Paper40x30;
 	/// <summary>
 	/// The default canvas is 30 mm wide and 40 mm high, the reverse of the 40x30 default paper
 	/// type, until SetPaperType is called. At 203 dpi: 30 mm gives 239 px, 40 mm gives 319 px.
@@ -44,37 +46,37 @@ public class LabelPrintTool : BaseTool
 		_printerPaperType = paperType;
 		switch (paperType)
 		{
-			case PrinterPaperType.LabelPaper_40_30:
+			case PrinterPaperType.Paper40x30:
 				//宽40 高30
 				w = 40;
 				h = 30;
 				break;
-			case PrinterPaperType.LabelPaper_30_40:
+			case PrinterPaperType.Paper30x40:
 				//宽30 高40
 				w = 30;
 				h = 40;
 				break;
-			case PrinterPaperType.LabelPaper_60_40:
+			case PrinterPaperType.Paper60x40:
 				//宽60 高40
 				w = 60;
 				h = 40;
 				break;
-			case PrinterPaperType.LabelPaper_40_60:
+			case PrinterPaperType.Paper40x60:
 				//宽40 高60
 				w = 40;
 				h = 60;
 				break;
-			case PrinterPaperType.LabelPaper_70_50:
+			case PrinterPaperType.Paper70x50:
 				//宽70 高50
 				w = 70;
 				h = 50;
 				break;
-			case PrinterPaperType.LabelPaper_50_70:
+			case PrinterPaperType.Paper50x70:
 				//宽50 高70
 				w = 50;
 				h = 70;
 				break;
-			case PrinterPaperType.Custom:
+			case PrinterPaperType.CustomPaper:
 				//自定义
 				w = BaseTicket?.PaperWidth ?? 0;
 				h = BaseTicket?.PaperHeight ?? 0;
@@ -140,9 +142,9 @@ public class LabelPrintTool : BaseTool
 	{
 		switch (row.RowType)
 		{
-			case LabelTicketRowType.Name://姓名
-			case LabelTicketRowType.Phone://电话
-			case LabelTicketRowType.IdNumber://身份证
+			case LabelTicketRowType.Value://姓名、电话、身份证等取数行
+			case LabelTicketRowType.TitleValue:
+			case LabelTicketRowType.FiedTitleValue:
 				// Rows with no content are dropped so nothing is drawn for them; rows of other
 				// types are always kept.
 				if (string.IsNullOrEmpty(row.Data))
@@ -150,8 +152,8 @@ public class LabelPrintTool : BaseTool
 					return null;
 				}
 				break;
-			case LabelTicketRowType.Qrcode://二维码
-			case LabelTicketRowType.Barcode://条形码
+			case LabelTicketRowType.QRCode://二维码
+			case LabelTicketRowType.BarCode://条形码
 				if (string.IsNullOrEmpty(row.Data))
 				{
 					return null;
@@ -221,8 +223,8 @@ public class LabelPrintTool : BaseTool
 			Height = row.Height,
 			Width = row.Width,
 			IsImage = row.RowType == LabelTicketRowType.Image,
-			IsBarcode = row.RowType == LabelTicketRowType.Barcode,
-			IsQrcode = row.RowType == LabelTicketRowType.Qrcode,
+			IsBarcode = row.RowType == LabelTicketRowType.BarCode,
+			IsQrcode = row.RowType == LabelTicketRowType.QRCode,
 			IsBase64Image = row.RowType == LabelTicketRowType.Base64Image,
 			PrintLocation = row.PrintLocation,
 			ExceedWidth = row.ExceedWidth,

@@ -8,6 +8,8 @@ using System.Timers;
 using HidSharp;
 using HidSharp.Reports;
 using HidSharp.Reports.Input;
+using DALLALIN.RMS.Infrastructure;
+using Timer = System.Timers.Timer;
 namespace DALLALIN.RMS.Print.UsbHid;
 /// <summary>
 /// Scanning state is static, so every instance shares one device, stream, timer and callback.

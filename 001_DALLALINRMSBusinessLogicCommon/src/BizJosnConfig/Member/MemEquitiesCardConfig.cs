@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Member
             /// <summary>
             /// 赠送时间
             /// </summary>
-            public TimeOnly GiveTime { get; set; }
+            public TimeSpan GiveTime { get; set; }
 
             /// <summary>
             /// 赠送周期
@@ -179,7 +179,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Member
             /// <summary>
             /// 赠送时间
             /// </summary>
-            public TimeOnly GiveTime { get; set; }
+            public TimeSpan GiveTime { get; set; }
 
             /// <summary>
             /// 赠送周期

@@ -17,6 +17,27 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams
         public DiscountType Type { get; set; }
 
         /// <summary>
+        /// 折扣对应单品手工折扣，减免对应单品手工减免
+        /// </summary>
+        public Enums.PromotionCode GetPromMotionCode()
+        {
+            return Type == DiscountType.Discount ? Enums.PromotionCode.POS_SINGLE_MANUAL_DISCOUNT : Enums.PromotionCode.POS_SINGLE_MANUAL_REDUCE;
+        }
+
+        public string GetPromoName()
+        {
+            return ConsumptionLogic.GetPromoName(GetPromMotionCode());
+        }
+
+        /// <summary>
+        /// 折扣率或减免金额
+        /// </summary>
+        public decimal GetPromoValue()
+        {
+            return DiscountOrAmount;
+        }
+
+        /// <summary>
         /// Members start at 1, so an unset value of 0 matches neither Discount nor Reduce.
         /// </summary>
         public enum DiscountType

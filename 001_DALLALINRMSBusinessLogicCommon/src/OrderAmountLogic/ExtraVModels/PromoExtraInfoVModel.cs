@@ -73,7 +73,7 @@ public class PromoExtraInfoVModel
             {
                 return null;
             }
-            return _promoInfoVm ??= CompressionHelper.Decompress(Convert.FromBase64String(PromoInfo)).MessagePackDeserialize<PromoBaseVModel>();
+            return _promoInfoVm ??= Convert.FromBase64String(PromoInfo).UnGzip().MessagePackDeserialize<PromoBaseVModel>();
         }
     }
 }

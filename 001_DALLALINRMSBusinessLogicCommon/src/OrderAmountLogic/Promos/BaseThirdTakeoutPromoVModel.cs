@@ -1,4 +1,3 @@
-using A;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
@@ -16,7 +15,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
     /// </summary>
     public abstract class BaseThirdTakeoutPromoVModel : PromoBaseSystemVModel
     {
-        internal override void Process(PromoContext ctx, PromoState state)
+        internal override void Apply(PromoContext ctx, PromoState state)
         {
             var promoItems = state.ItemAppliedAmount;
             // 收集全部可用的菜品
@@ -109,7 +108,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                             ItemType = OrderDishItemType.None,
                             Num = decimal.One,
                             Name = key.FeeTypeName,
-                            PromoAmount = ((key.OriginAmount - promoItems.GetValueOrDefault(key.Id)) * shareRate).ToPromoRound(2),
+                            PromoAmount = ((key.OriginAmount - promoItems.GetValueOrDefault(key.Id)) * shareRate).ToFixed(2),
 
                             ItemProperty = OrderDishProperty.None
                         };
@@ -124,7 +123,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 // 处理 菜品 相关的
                 foreach (var key in disbleItems)
                 {
-                    var createItemPromo = PromoBaseVModel.CreateItemPromo(key, promoItems,
+                    var createItemPromo = PromoBaseVModel.ItemCalcPromoValue(key, promoItems,
                             (new decimal(10) - (shareRate * new decimal(10))), decimal.Zero, false);
 
                     promoResult.AddRange(createItemPromo);
@@ -134,9 +133,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 // promoAmount.
                 if (shareAmount != decimal.Zero)
                 {
-                    PromoBaseVModel.RoundingLastPromoItem(disbleItems, promoItems, ref shareAmount, promoResult, true);
+                    PromoBaseVModel.ShareItemsLeftAmount(disbleItems, promoItems, ref shareAmount, promoResult, true);
                 }
-                PromoBaseVModel.RoundingLastPromoItem(items, promoAmount, promoResult, promoItems, decimal.Zero);
+                PromoBaseVModel.NotShareDirectlyToItem(items, promoAmount, promoResult, promoItems, decimal.Zero);
             }
             // Runs even when promoAmount is 0, so delivery-fee entries are still recorded.
             productPromoMaps[this].AddRange(promoResult);

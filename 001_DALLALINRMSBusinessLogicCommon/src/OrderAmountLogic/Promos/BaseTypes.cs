@@ -1,4 +1,3 @@
-using A;
 using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
@@ -224,7 +223,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
         private static PromoRelationType MapPolicyToRelation(GroupIntraPolicy policy) => policy switch
         {
-            GroupIntraPolicy.OncePerOrder or GroupIntraPolicy.OnceAmongGroup => PromoRelationType.Mutex,
+            GroupIntraPolicy.Mutex or GroupIntraPolicy.BestOnly => PromoRelationType.Mutex,
             _ => PromoRelationType.Stackable,
         };
     }

@@ -80,7 +80,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
                     // Main package nodes are left out, and feeding dishes only count when the
                     // reward config includes them.
-                    var itemPromoList = CalculatePromoItems(
+                    var itemPromoList = ItemCalcPromoValue(
                         item,
                         itemAppliedAmount,
                         subItems

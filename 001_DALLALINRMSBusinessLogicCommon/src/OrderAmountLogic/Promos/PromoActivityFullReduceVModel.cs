@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             return true;
         }
 
-        internal override void ApplyToState(PromoContext ctx, PromoState state)
+        internal override void Apply(PromoContext ctx, PromoState state)
         {
             if (!CheckScopeIsOk)
             {
@@ -254,7 +254,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             var rate = promoDishsSubtotal / validOrderItems;
             foreach (var item in validPromoItems)
             {
-                var itemPromoList = GetSubItemAndSelfAmounts(item, itemDic, new decimal(10) - (rate * new decimal(10)), decimal.Zero, false);
+                var itemPromoList = ItemCalcPromoValue(item, itemDic, new decimal(10) - (rate * new decimal(10)), decimal.Zero, false);
                 orgItemPromoList.AddRange(itemPromoList);
                 // Package main rows are excluded from the sum so that a package is not counted
                 // twice alongside its child rows.
@@ -265,9 +265,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             // the total matches promoDishsSubtotal.
             if (surplusAmount != decimal.Zero)
             {
-                ProportionalDispenseSurplusAmount(validPromoItems, itemDic, ref surplusAmount, orgItemPromoList, true);
+                ShareItemsLeftAmount(validPromoItems, itemDic, ref surplusAmount, orgItemPromoList, true);
             }
-            DirectAllocationItemPromo(orderItems, promoDishsSubtotal, orgItemPromoList, itemDic, decimal.Zero);
+            NotShareDirectlyToItem(orderItems, promoDishsSubtotal, orgItemPromoList, itemDic, decimal.Zero);
 
             promoItems[this].AddRange(orgItemPromoList);
             // Records this promotion against every affected item so that later promotions can

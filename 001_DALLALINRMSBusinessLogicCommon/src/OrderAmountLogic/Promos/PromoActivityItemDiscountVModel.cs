@@ -45,9 +45,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             _ => PromoRelationType.Shared,
         };
 
-        internal override void ApplyToOrder(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
-            base.ApplyToOrder(context, state);
+            base.Apply(context, state);
             if (!CheckScopeIsOk)
                 return;
 
@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                         // The main dish discount is spread over the set-meal children in
                         // proportion to promoAmount / ItemOriginAmount. This divides by zero if a
                         // main item has zero origin amount.
-                        var packageChildItems = PromoBaseVModel.GetPromoItemByGroup(promoAmount / item.ItemOriginAmount, itemAppliedAmount, promoAmount, applyNum, item.PackageChildItems);
+                        var packageChildItems = PromoBaseVModel.ItemCalcPromoAmount(promoAmount / item.ItemOriginAmount, itemAppliedAmount, promoAmount, applyNum, item.PackageChildItems);
                         promoItemGroup.AddRange(packageChildItems);
                     }
 
@@ -206,7 +206,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 // PromoValue is read as a ten-point rating, so the kept share is PromoValue * 0.1.
                 // With PromoValue 8, origin 100 and 2 of 4 units claimed: 2 * (100 - 80) / 4 =
                 // 10.00 off. It is prorated by ItemNum because originAmount covers the whole line.
-                var totalDiscountAmount = (totalAppliedNumOfProduct * (originAmount - applyRule.Setting.PromoValue * 0.1m * originAmount) / item.ItemNum).Round(2);
+                var totalDiscountAmount = (totalAppliedNumOfProduct * (originAmount - applyRule.Setting.PromoValue * 0.1m * originAmount) / item.ItemNum).ToFixed(2);
                 // Lines whose discount rounds to zero or less are left out and do not count
                 // against the limits.
                 if (totalDiscountAmount <= 0.00m)

@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
             // 过滤会员等级档位（卡 LevelId 匹配，0 表示通用）并取出当前会员等级的优惠档位
             var preferential = RewardConfig?.CardLevelRewardConfigs?
-                .FirstOrDefault(c => (c.CardLevelId == 0 || c.CardLevelId == cardInfo.LevelId) && c.EquityType != Enums.MemberActivity.PreferentialEquityType.None);
+                .FirstOrDefault(c => (c.CardLevelId == 0 || c.CardLevelId == cardInfo.LevelId) && c.EquityType != Enums.MemberActivity.PreferentialEquityType.NoPreferential);
             if (preferential == null)
             {
                 NotUseReason = "没有适用会员等级";
@@ -156,18 +156,18 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                     // Special price: what is left minus price times units. Example: 50 left, price
                     // 18, 2 units gives 14; a price above what is left gives a negative and the
                     // line is skipped.
-                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * itemCurrentNum).T2(2);
+                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * itemCurrentNum).ToFixed(2);
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.Discount)
                 {
                     // Discount is in tenths: 8 means pay 80%, so 50 left gives 10 off. It applies
                     // to the whole remaining amount, not just capped units.
-                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * 0.1M * itemTotalMaxAvailable).T2(2);
+                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * 0.1M * itemTotalMaxAvailable).ToFixed(2);
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.AmountReduce)
                 {
                     // A fixed cut per unit, not capped by the line's remaining amount.
-                    thisItemPromoAmount = (dishPreferential.PromoValue * itemCurrentNum).T2(2);
+                    thisItemPromoAmount = (dishPreferential.PromoValue * itemCurrentNum).ToFixed(2);
                 }
 
                 if (thisItemPromoAmount <= 0)
@@ -196,10 +196,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
         /// </summary>
         /// <param name="context"></param>
         /// <param name="state"></param>
-        internal override void DoJob(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             // The base call sets CheckScopeIsOk, which gates everything below.
-            base.DoJob(context, state);//先调用基类
+            base.Apply(context, state);//先调用基类
 
             if (!CheckScopeIsOk)
             {
@@ -250,7 +250,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                         // children by the same ratio.
                         var itemRatio = promoAmount / (item.ItemOriginAmount - promoItems.GetValueOrDefault(item.Id));
                         //这里只处理子菜，不需要处理子菜的子菜，因为这里的子菜，子菜的子菜已经被分摊了
-                        var packagePromoDatas = DoDistributePromoAmount(itemRatio, promoItems, promoAmount, num, item.PackageChildItems);
+                        var packagePromoDatas = ItemCalcPromoAmount(itemRatio, promoItems, promoAmount, num, item.PackageChildItems);
                         currentPromos.AddRange(packagePromoDatas);
                     }
 

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using A;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionActivity.Promotion;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
@@ -43,9 +42,9 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
             _ => PromoRelationType.Shared
         };
 
-    internal override void Settlement(PromoContext context, PromoState state)
+    internal override void Apply(PromoContext context, PromoState state)
     {
-        base.Settlement(context, state);
+        base.Apply(context, state);
 
         // The scope result is cached by CanApplyByScope. Settlement relies on it having run first.
         if (!CheckScopeIsOk)
@@ -101,7 +100,7 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
                     // The package reduction is spread over the child items at the same ratio as
                     // the reduction to the main item's remaining amount. For example, 20 off 100
                     // remaining gives a ratio of 0.2 per child.
-                    var promoPackageItems = PromoBaseVModel.GenChildItemPromoUnitPriceProrate(
+                    var promoPackageItems = PromoBaseVModel.ItemCalcPromoAmount(
                         promoAmount / (item.ItemOriginAmount - itemAppliedAmount.GetValueOrDefault(item.Id)),
                         itemAppliedAmount, promoAmount, promoNum, item.PackageChildItems);
                     list.AddRange(promoPackageItems);
@@ -140,7 +139,7 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
         // A level id of 0 matches every card level. The first matching entry wins, so
         // configuration order decides between a generic entry and a level-specific entry.
         var item = RewardConfig?.CardLevelRewardConfigs?.FirstOrDefault(t => (t.CardLevelId == 0 || t.CardLevelId == cardInfo.LevelId)
-                                                                    && t.EquityType != PreferentialEquityType.None);
+                                                                    && t.EquityType != PreferentialEquityType.NoPreferential);
         if (item == null)
         {
             NotUseReason = "没有适用会员等级";
@@ -262,20 +261,20 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
                 // A special price is a per-unit target price, so the reduction is the remaining
                 // amount minus price × num. For example, 100 left, price 30 and num 2 give 100 -
                 // 60 = 40.
-                promoAmount = (orderAmount - detailSetting.PromoValue * num).CalRoundPromotionAmount();
+                promoAmount = (orderAmount - detailSetting.PromoValue * num).ToFixed();
             }
             else if (detailSetting.PreferentialType == PreferentialType.Discount)
             {
                 // PromoValue is read as tenths, so 8 gives 0.8 of the remaining amount; with 100
                 // left the reduction is 100 - 8 * 0.1 * 100 = 20. The whole remaining amount is
                 // used, not a per-unit price times num.
-                promoAmount = (orderAmount - detailSetting.PromoValue * 0.1M * orderAmount).CalRoundPromotionAmount();
+                promoAmount = (orderAmount - detailSetting.PromoValue * 0.1M * orderAmount).ToFixed();
             }
             else if (detailSetting.PreferentialType == PreferentialType.AmountReduce)
             {
                 // A fixed reduction per unit: 5 × num 2 gives 10, whatever the remaining amount
                 // is.
-                promoAmount = (detailSetting.PromoValue * num).CalRoundPromotionAmount();
+                promoAmount = (detailSetting.PromoValue * num).ToFixed();
             }
             else
             {
@@ -487,7 +486,7 @@ public abstract class
 
     public override int ActivityType => Activity.ActivityType;
 
-    public override string ActivityTypeName => ((PromotionActivityType)Activity.ActivityType).GetDesc();
+    public override string ActivityTypeName => ((PromotionActivityType)Activity.ActivityType).GetDescription();
     public override string Name => Activity.ActivityName;
 
     public override OrderPromoType PType => OrderPromoType.MemberActivity;

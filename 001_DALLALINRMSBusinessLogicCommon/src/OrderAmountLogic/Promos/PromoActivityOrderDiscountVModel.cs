@@ -56,12 +56,12 @@ public class PromoActivityOrderDiscountVModel
             _                              => PromoRelationType.Shared,
         };
 
-    internal override void ApplyAppliedPromoToItems(
+    internal override void Apply(
         PromoContext context, PromoState state)
     {
         // The base class runs first, before any early return, so its work is done even when the
         // scope check failed.
-        base.ApplyAppliedPromoToItems(context, state);
+        base.Apply(context, state);
 
         // CheckScopeIsOk is only set by CanApplyByScope. If the scope check has not run, or it
         // failed, no items are mapped to this promotion.
@@ -99,7 +99,7 @@ public class PromoActivityOrderDiscountVModel
                         a.ItemType != OrderDishItemType.Feeding);
                 }
 
-                var promoItems = Calculate(
+                var promoItems = ItemCalcPromoValue(
                     item, appliedAmounts, targetItems, baseAmount, 0);
                 promoItemMaps[this].AddRange(promoItems);
 
@@ -137,12 +137,12 @@ public class PromoActivityOrderDiscountVModel
             // The key joins dish and spec, for example DataId 12 with SpecId 3 gives "12_3". The
             // order-item side must build the key in exactly the same format, or nothing matches.
             var excludeDishIds = dishConfigs
-                .Where(a => a.DataType == (int)PromotionDataType.Dish)
+                .Where(a => a.DataType == (int)DishDataType.ExcludeDish)
                 .Select(a => $"{a.DataId}_{a.SpecId}")
                 .ToHashSet();
 
             var excludeTypeIds = dishConfigs
-                .Where(a => a.DataType == (int)PromotionDataType.Type)
+                .Where(a => a.DataType == (int)DishDataType.ExcludeDishType)
                 .Select(a => a.DataId)
                 .ToList();
 
@@ -159,12 +159,12 @@ public class PromoActivityOrderDiscountVModel
         else
         {
             var includeDishIds = dishConfigs
-                .Where(a => a.DataType == (int)PromotionDataType.SelectDish)
+                .Where(a => a.DataType == (int)DishDataType.Dish)
                 .Select(a => $"{a.DataId}_{a.SpecId}")
                 .ToHashSet();
 
             var includeTypeIds = dishConfigs
-                .Where(a => a.DataType == (int)PromotionDataType.SelectType)
+                .Where(a => a.DataType == (int)DishDataType.DishType)
                 .Select(a => a.DataId)
                 .ToList();
 
@@ -258,10 +258,10 @@ public class PromoActivityOrderDiscountVModel
                 // && binds tighter than ||, so each pair of conditions forms one rule: a type
                 // match or a dish and spec match.
                 var isFind = dishConfigs.Any(
-                    a => a.DataType == (int)PromotionDataType.Type
+                    a => a.DataType == (int)DishDataType.ExcludeDishType
                         && a.DataId == productItem.ItemTypeExtraVm
                             .SmallDishTypeId
-                    || a.DataType == (int)PromotionDataType.Dish
+                    || a.DataType == (int)DishDataType.ExcludeDish
                         && a.DataId == productItem.ItemId
                         && a.SpecId == productItem.SpecId);
 
@@ -274,10 +274,10 @@ public class PromoActivityOrderDiscountVModel
             else
             {
                 var isFind = dishConfigs.Any(
-                    a => a.DataType == (int)PromotionDataType.SelectType
+                    a => a.DataType == (int)DishDataType.DishType
                         && a.DataId == productItem.ItemTypeExtraVm
                             .SmallDishTypeId
-                    || a.DataType == (int)PromotionDataType.SelectDish
+                    || a.DataType == (int)DishDataType.Dish
                         && a.DataId == productItem.ItemId
                         && a.SpecId == productItem.SpecId);
 

@@ -10,22 +10,22 @@ public static class PromoAmountSharer
 {
     public static List<ItemPromoVModel> ShareByRate(decimal rate, Dictionary<long, decimal> hasPromoMaps, decimal totalPromoAmount, decimal itemNum, IEnumerable<OrderItemData> items)
     {
-        return PromoBaseVModel.ShareByRate(rate, hasPromoMaps, totalPromoAmount, itemNum, items);
+        return PromoBaseVModel.ItemCalcPromoAmount(rate, hasPromoMaps, totalPromoAmount, itemNum, items);
     }
 
     public static List<ItemPromoVModel> CalcDiscountPromo(OrderItemData productItem, Dictionary<long, decimal> hasPromoMaps, decimal discount, decimal discountItemNum = 0m, bool checkSubItem = true)
     {
-        return PromoBaseVModel.CalcDiscountPromo(productItem, hasPromoMaps, discount, discountItemNum, checkSubItem);
+        return PromoBaseVModel.ItemCalcPromoValue(productItem, hasPromoMaps, discount, discountItemNum, checkSubItem);
     }
 
     public static List<ItemPromoVModel> CalcDiscountPromo(OrderItemData productItem, Dictionary<long, decimal> hasPromoMaps, IEnumerable<OrderItemData> canDiscountItems, decimal discount, decimal discountItemNum = 0m)
     {
-        return PromoBaseVModel.CalcDiscountPromo(productItem, hasPromoMaps, canDiscountItems, discount, discountItemNum);
+        return PromoBaseVModel.ItemCalcPromoValue(productItem, hasPromoMaps, canDiscountItems, discount, discountItemNum);
     }
 
     public static void HandlePackageMainPromo(List<OrderItemData> orderItems, decimal promoValue, List<ItemPromoVModel> itemPromos, Dictionary<long, decimal> hasPromoMaps, decimal itemNum = 0m)
     {
-        PromoBaseVModel.HandlePackageMainPromo(orderItems, promoValue, itemPromos, hasPromoMaps, itemNum);
+        PromoBaseVModel.NotShareDirectlyToItem(orderItems, promoValue, itemPromos, hasPromoMaps, itemNum);
     }
 
     /// <summary>
@@ -34,11 +34,11 @@ public static class PromoAmountSharer
     /// </summary>
     public static void FillShareAmountForItems(List<OrderItemData>? totalItems, Dictionary<long, decimal> hasPromoMaps, ref decimal leftShareAmount, List<ItemPromoVModel> itemPromos, bool clearPromoOnNoShare)
     {
-        PromoBaseVModel.FillShareAmountForItems(totalItems, hasPromoMaps, ref leftShareAmount, itemPromos, clearPromoOnNoShare);
+        PromoBaseVModel.ShareItemsLeftAmount(totalItems, hasPromoMaps, ref leftShareAmount, itemPromos, clearPromoOnNoShare);
     }
 
     public static void FillShareAmountForFees(List<OrderFeeData>? totalItems, Dictionary<long, decimal> hasPromoMaps, ref decimal leftShareAmount, List<ItemPromoVModel> itemPromos, bool clearPromoOnNoShare)
     {
-        PromoBaseVModel.FillShareAmountForFees(totalItems, hasPromoMaps, ref leftShareAmount, itemPromos, clearPromoOnNoShare);
+        PromoBaseVModel.ShareItemsLeftAmount(totalItems, hasPromoMaps, ref leftShareAmount, itemPromos, clearPromoOnNoShare);
     }
 }

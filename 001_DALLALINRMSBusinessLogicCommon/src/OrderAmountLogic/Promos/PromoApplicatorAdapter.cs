@@ -1,6 +1,8 @@
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
+using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 
 /// <summary>

@@ -91,7 +91,7 @@ public abstract class PromoBaseActivityVModel<TRewardConfig, TScopeConfig> : Pro
     /// <summary>
     /// 文本-活动类型名称（文本类型）
     /// </summary>
-    public override string ActivityTypeName => ((MemberActivity.PromotionActivityType)this.Activity.ActivityType).GetDescription();
+    public override string ActivityTypeName => ((Enums.MemberActivity.PromotionActivityType)this.Activity.ActivityType).GetDescription();
 
     /// <summary>
     /// 活动名称

@@ -26,6 +26,21 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
         public override OrderPromoType PType => OrderPromoType.System;
 
         /// <summary>
+        /// 抹零作用于整单，不按菜品筛选
+        /// </summary>
+        public override bool CanApply(OrderData order, IOrderItem item) => true;
+
+        /// <summary>
+        /// 抹零不受会员、渠道与日期范围限制
+        /// </summary>
+        public override bool CanApplyByScope(OrderData order, MemberPayStatus memberPayStatus, CardVModel cardInfo, List<DateTime> holidays) => true;
+
+        /// <summary>
+        /// 抹零由收银按抹零规则或手工添加，不随渠道自动生效
+        /// </summary>
+        public override bool IsAutoUse(ChannelType channelType) => false;
+
+        /// <summary>
         /// 抹零前订单金额
         /// </summary>
         public decimal OriginAmount { get; set; }

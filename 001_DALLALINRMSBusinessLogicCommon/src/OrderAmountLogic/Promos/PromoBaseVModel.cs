@@ -194,6 +194,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             this.PromoState = state;
         }
 
+        /// <summary>
+        /// 执行优惠：子类先调用基类，再按自身规则把优惠写入 state
+        /// </summary>
+        internal virtual void Apply(PromoContext context, PromoState state)
+        {
+            Init(context, state);
+        }
+
         public string GetPromotionTypeName()
         {
             switch (this.PromoCode)
@@ -210,7 +218,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                     return "满额优惠";
                 default:
                     // Codes not listed fall back to the enum description.
-                    return this.PromoCode.EnumDescription();
+                    return this.PromoCode.GetDescription();
             }
         }
 
@@ -378,7 +386,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 if (itemNum == -99)
                 {
                     curItemNum = item.ItemNum;
-                    itemPromoAmount = ((item.ItemOriginAmount - hasPromoMaps.GetValueOrDefault(item.Id)) * shareRate).Round(2);
+                    itemPromoAmount = ((item.ItemOriginAmount - hasPromoMaps.GetValueOrDefault(item.Id)) * shareRate).ToFixed(2);
                 }
                 else
                 {
@@ -387,7 +395,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                         curItemNum = item.ItemNum;
                     }
 
-                    itemPromoAmount = ((item.ItemOriginAmount - hasPromoMaps.GetValueOrDefault(item.Id)) * shareRate).Round(2);
+                    itemPromoAmount = ((item.ItemOriginAmount - hasPromoMaps.GetValueOrDefault(item.Id)) * shareRate).ToFixed(2);
                 }
 
                 allItemPromoAmount += itemPromoAmount;
@@ -480,7 +488,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             // promoValue is read in tenths: the result is the amount taken off, not what the guest
             // pays. Example: remaining 100.00 and promoValue 8 gives 100 - 80 = 20.00 off, so
             // shareRate below is 0.2.
-            var allPayAmount = (allPromoAmount - allPromoAmount * promoValue * 0.1M).Round(2);
+            var allPayAmount = (allPromoAmount - allPromoAmount * promoValue * 0.1M).ToFixed(2);
             if (allPayAmount <= 0)
             {
                 return new List<ItemPromoVModel>();

@@ -46,7 +46,7 @@ public class PromoManualFreeOrderVModel : PromoBaseSystemVModel
     /// Marks every non-returned dish's sub-items and every fee as fully reduced. Unlike the
     /// per-item rules, it does not check for mutex promotions already on the dish.
     /// </summary>
-    internal override void A(PromoContext context, PromoState state)
+    internal override void Apply(PromoContext context, PromoState state)
     {
         var items = context.OrderItems;
         var Fees = context.FeeItems;
@@ -83,12 +83,12 @@ public class PromoManualFreeOrderVModel : PromoBaseSystemVModel
                 // val / val is always 1, meaning a 100% reduction. For example, a total of 38.00
                 // gives 1.
                 decimal discount = (val) / (val);
-                all_promo_item.AddRange(PromoBaseVModel.A(discount, new Dictionary<long, decimal>(), val, -99m, dishItems));
+                all_promo_item.AddRange(PromoBaseVModel.ItemCalcPromoAmount(discount, new Dictionary<long, decimal>(), val, -99m, dishItems));
                 if (item.PackageFlag == OrderDishPackageFlag.Main)
                 {
                     // A package main row is given the full val as well, so it is recorded
                     // alongside its children.
-                    PromoBaseVModel.A(new List<OrderItemData>() { item }, val, all_promo_item, new Dictionary<long, decimal>(), 0);
+                    PromoBaseVModel.NotShareDirectlyToItem(new List<OrderItemData>() { item }, val, all_promo_item, new Dictionary<long, decimal>(), 0);
                 }
             }
         }

@@ -45,7 +45,7 @@ public class PromoManualItemFreeVModel : PromoBaseSystemVModel
     public List<string> OrderItemIds { get; set; } = new List<string>();
 
 
-    internal override void A(PromoContext context, PromoState state)
+    internal override void Apply(PromoContext context, PromoState state)
     {
         var items = context.OrderItems;
         var ProductPromoMaps = state.ProductPromoMaps;
@@ -96,10 +96,10 @@ public class PromoManualItemFreeVModel : PromoBaseSystemVModel
                 List<ItemPromoVModel> all_promo_item = new List<ItemPromoVModel>();
                 // Always 1, a full reduction of the dish's sub-items.
                 decimal discount = (val) / (val);
-                all_promo_item.AddRange(PromoBaseVModel.A(discount, new Dictionary<long, decimal>(), val, -99m, dishItems));
+                all_promo_item.AddRange(PromoBaseVModel.ItemCalcPromoAmount(discount, new Dictionary<long, decimal>(), val, -99m, dishItems));
                 if (item.PackageFlag == OrderDishPackageFlag.Main)
                 {
-                    PromoBaseVModel.A(new List<OrderItemData>() { item }, val, all_promo_item, new Dictionary<long, decimal>(), 0);
+                    PromoBaseVModel.NotShareDirectlyToItem(new List<OrderItemData>() { item }, val, all_promo_item, new Dictionary<long, decimal>(), 0);
                 }
 
                 PromoItems_dict[this].AddRange(all_promo_item);

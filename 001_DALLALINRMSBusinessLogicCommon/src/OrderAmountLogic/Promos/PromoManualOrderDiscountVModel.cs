@@ -6,7 +6,7 @@ using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.OrderAmountCalculate;
+
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 
@@ -32,7 +32,7 @@ public class PromoManualOrderDiscountVModel : PromoBaseSystemVModel
 
     public override string UniqueId { get => Def_UniqueId; set { } }
 
-    internal override void A(PromoContext context, PromoState state)
+    internal override void Apply(PromoContext context, PromoState state)
     {
         var items = context.OrderItems;
         var Fees = context.FeeItems;
@@ -108,7 +108,7 @@ public class PromoManualOrderDiscountVModel : PromoBaseSystemVModel
                 {
                     // The discount is worked out from what is left after earlier promotions, using
                     // state.ItemAppliedAmount. This means priority order changes the result.
-                    all_promo_item.AddRange(PromoBaseVModel.A(item, state.ItemAppliedAmount,(IEnumerable<OrderItemData>) list, PromoValue, 0));
+                    all_promo_item.AddRange(PromoBaseVModel.ItemCalcPromoValue(item, state.ItemAppliedAmount,(IEnumerable<OrderItemData>) list, PromoValue, 0));
                 }
             }
         }
@@ -124,7 +124,7 @@ public class PromoManualOrderDiscountVModel : PromoBaseSystemVModel
                     decimal val = item.OriginAmount - state.GetAppliedAmount(item.Id);
                     // The reduction is val times (1 − PromoValue × 0.1), rounded to 2 places. For
                     // example, a remainder of 20.00 with PromoValue 8 gives 20 − 16 = 4.00.
-                    decimal amt = (val - (val * PromoValue * 0.1m)).RoundEx_Manual(2);
+                    decimal amt = (val - (val * PromoValue * 0.1m)).ToFixed(2);
                     // A negative result occurs only when PromoValue is above 10. In that case the
                     // fee is skipped rather than raised.
                     if (amt < 0)

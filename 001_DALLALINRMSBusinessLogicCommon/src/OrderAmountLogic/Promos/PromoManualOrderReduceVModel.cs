@@ -29,7 +29,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
         /// </summary>
         public override int DefaultPriority { get => 5; }
 
-        internal override void Change(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             decimal canUsedAmount = 0;
             List<OrderItemData> usedItems = new List<OrderItemData>();
@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 foreach (var item in usedItems)
                 {
                     // Fill takes a ten-based rate, so proportion 0.25 becomes 7.5 (pay 75%).
-                    items.AddRange(PromoBaseVModel.Fill(item, promoItems, 10m - proportion * 10));
+                    items.AddRange(PromoBaseVModel.ItemCalcPromoValue(item, promoItems, 10m - proportion * 10));
                     // Remain drops by everything recorded for the item, including reductions
                     // applied before this promotion.
                     remain -= promoItems.GetValueOrDefault(item.Id) + items.Where(g => g.Id == item.Id).Sum(g => g.PromoAmount);
@@ -163,18 +163,18 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 {
                     // Rounding leftovers go to items first; the last flag lets items absorb the
                     // whole remainder only when no fee is eligible.
-                    Fill(usedItems, promoItems, ref remain, items, usedFees?.Count == 0);
+                    ShareItemsLeftAmount(usedItems, promoItems, ref remain, items, usedFees?.Count == 0);
                 }
 
                 //分摊误差
                 if (remain != 0 && usedFees?.Count > 0)
                 {
                     // Any remainder the items could not absorb is placed on the service fees.
-                    Fill(usedFees, promoItems, ref remain, items, true);
+                    ShareItemsLeftAmount(usedFees, promoItems, ref remain, items, true);
                 }
 
                 //分摊订单级优惠
-                Fill(itemList, promoAmount, items, promoItems);
+                NotShareDirectlyToItem(itemList, promoAmount, items, promoItems);
 
 
                 promoItemMaps[this].AddRange(items);

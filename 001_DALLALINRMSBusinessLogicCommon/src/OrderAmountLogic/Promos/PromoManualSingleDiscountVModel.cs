@@ -36,7 +36,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
         public override int DefaultPriority { get => 4; }
 
-        internal override void Change(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             var itemList = context.OrderItems;
 
@@ -97,7 +97,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 usedItems.AddRange(items.Where(it => it.ItemType == OrderDishItemType.PackingBox && it.DishConfig.IsManualDiscount));
 
                 //将该项总额进行均摊
-                var promo_items = PromoBaseVModel.Fill(it, promoItems, usedItems, PromoValue);
+                var promo_items = PromoBaseVModel.ItemCalcPromoValue(it, promoItems, usedItems, PromoValue);
                 if (promo_items != null)
                 {
                     foreach (var pro_it in promo_items)

@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
         /// </summary>
         /// <param name="context"></param>
         /// <param name="state"></param>
-        internal override void DoJob(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             var orderItems = context.OrderItems;
             var productPromoMaps = state.ProductPromoMaps;
@@ -173,7 +173,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 var itemRatio = itemReduce / dishTotal;
 
                 //按比例将优惠金额平摊到每个子菜上
-                var promoItemDatas = DoDistributePromoAmount(itemRatio, promoItems, itemReduce, -99, promoDishItems);
+                var promoItemDatas = ItemCalcPromoAmount(itemRatio, promoItems, itemReduce, -99, promoDishItems);
                 promotions.AddRange(promoItemDatas);
 
 
@@ -182,7 +182,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 {
                     // Runs after distribution because it sums the per-line shares already added to
                     // promotions.
-                    DoSummaryItemDatas([item], itemReduce, promotions, promoItems, 0);
+                    NotShareDirectlyToItem([item], itemReduce, promotions, promoItems, 0);
                 }
             }
 

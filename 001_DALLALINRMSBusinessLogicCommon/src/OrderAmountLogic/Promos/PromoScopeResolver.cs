@@ -1,4 +1,3 @@
-using A;
 using MessagePack;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;

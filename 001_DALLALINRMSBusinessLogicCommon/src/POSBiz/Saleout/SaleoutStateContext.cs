@@ -309,7 +309,7 @@ public sealed class SaleoutStateContext : IDisposable
         // Request limits need a positive RequestId; entries with zero or below never reach the
         // lookup.
         requestSaleoutMaps = currentSaleouts
-            .Where(x => x.ItemType == DishSaleOutItemType.Request && x.RequestId > 0)
+            .Where(x => x.ItemType == DishSaleOutItemType.Requests && x.RequestId > 0)
             .GroupBy(x => x.RequestId)
             .ToDictionary(g => g.Key, g => g.FirstOrDefault());
     }

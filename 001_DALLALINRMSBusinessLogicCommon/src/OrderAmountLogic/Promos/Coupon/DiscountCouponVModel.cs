@@ -10,7 +10,6 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums.MemberActivity;
 using DALLALIN.RMS.BusinessLogicCommon.Interfaces;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
-using Peldetix.Core;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
 
@@ -407,14 +406,14 @@ public class DiscountCouponVModel : ConsumeCouponVModel<CouponDiscountScopeRuleC
             // PreferentialDiscount is on a ten-point scale, so the deduction is the remainder
             // after the discount. For example, a discount of 8 on a remaining amount of 50.00
             // gives 50 - 0.8 * 50 = 10.00, rounded to two places.
-            var amount = (allSubPromoAmount - ((this.PromoRuleVm.PreferentialDiscount / 10) * allSubPromoAmount)).Round(2);
+            var amount = (allSubPromoAmount - ((this.PromoRuleVm.PreferentialDiscount / 10) * allSubPromoAmount)).ToFixed(2);
             var priceAmount = Math.Min(amount, availableMaxDeduction);
             // This is the discount ratio applied to every sub item. When the maximum amount caps
             // priceAmount, the ratio shrinks accordingly. allSubPromoAmount is known to be
             // positive here, so the division is safe from zero.
             var itemDiscount = priceAmount / allSubPromoAmount;
 
-            resultItemPromos.AddRange(PromoBaseVModel.BuildItemPromoInfo(itemDiscount, promoItems, allSubPromoAmount, itemNum, allSubItemsWhereFodod));
+            resultItemPromos.AddRange(PromoBaseVModel.ItemCalcPromoAmount(itemDiscount, promoItems, allSubPromoAmount, itemNum, allSubItemsWhereFodod));
 
             limitPreferentialNum -= itemNum;
 
@@ -427,7 +426,7 @@ public class DiscountCouponVModel : ConsumeCouponVModel<CouponDiscountScopeRuleC
             {
                 // Package main dishes get the uncapped amount rather than priceAmount, after their
                 // sub items were already built above.
-                SetPackageDishAmount([availableItem], amount, resultItemPromos, promoItems, decimal.Zero);
+                NotShareDirectlyToItem([availableItem], amount, resultItemPromos, promoItems, decimal.Zero);
             }
 
         }

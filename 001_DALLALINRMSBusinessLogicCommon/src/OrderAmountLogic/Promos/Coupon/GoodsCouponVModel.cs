@@ -159,7 +159,7 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
     /// <summary>
     /// 计算当前券命中的菜品优惠明细，并写入 <see cref="PromoState.PromoItemMaps"/> 与 <see cref="PromoState.ProductPromoMaps"/>。
     /// </summary>
-    internal override void CalculateMakePromoItems(PromoContext promoContext, PromoState promoState)
+    internal override void Apply(PromoContext promoContext, PromoState promoState)
     {
         if (!CheckScopeIsOk)
         {
@@ -371,7 +371,7 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
             // 已优惠金额
             var currentAmount = println.Sum(t => promoItemMaps2.GetValueOrDefault(t.Id));
             // 优惠金额
-            var calculateAmount = Utils.Round((originItemAmount - currentAmount) * ((decimal)curCanDeduction / (productItem.ItemNum - usedNum)), 2);
+            var calculateAmount = LogicCommonUtil.ToFixed((originItemAmount - currentAmount) * ((decimal)curCanDeduction / (productItem.ItemNum - usedNum)), 2);
             if (calculateAmount <= 0)
             {
                 continue;
@@ -382,13 +382,13 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
                 // spreads it over each sub item in proportion.
                 var rate = calculateAmount / (originItemAmount - currentAmount);
                 // 按比例生成菜品优惠明细
-                itemPromos.AddRange(ToItemPromos(rate, promoItemMaps2, calculateAmount,
+                itemPromos.AddRange(ItemCalcPromoAmount(rate, promoItemMaps2, calculateAmount,
                     curCanDeduction, println));
                 // For a package main row, the discount spread on its children is also mirrored
                 // onto the main row through ConvertPromo.
                 if (isPack)
                 {
-                    PromoBaseVModel.ConvertPromo(new List<OrderItemData>() { productItem }, calculateAmount, itemPromos,
+                    PromoBaseVModel.NotShareDirectlyToItem(new List<OrderItemData>() { productItem }, calculateAmount, itemPromos,
                         promoItemMaps2, curCanDeduction);
                 }
             }

@@ -211,7 +211,7 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
     /// </summary>
     /// <param name="context"></param>
     /// <param name="state"></param>
-    internal override void CalculatePromoAmount(PromoContext context, PromoState state)
+    internal override void Apply(PromoContext context, PromoState state)
     {
         if (!CheckScopeIsOk)
         {
@@ -276,7 +276,7 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
                 // The dish helper takes a discount rate on a 0–10 scale (10 means no discount), so
                 // the ratio is converted as 10 minus ratio times 10. With ratio 0.25 this passes
                 // 7.5.
-                var b = CalculatePromoAmount(dish, promoItems, 10 - (payratio * 10),0, false);
+                var b = ItemCalcPromoValue(dish, promoItems, 10 - (payratio * 10),0, false);
                 promoItemList.AddRange(b);
                 // Package main rows are left out of the running total so that the main dish and
                 // its children are not both subtracted from mainAmount.
@@ -289,17 +289,17 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             // there are no fees to absorb it.
             if (mainAmount != 0)
             {
-                ApportionAmountToDishes(applyDishes, promoItems, ref mainAmount, promoItemList, applyFees?.Count == 0);
+                ShareItemsLeftAmount(applyDishes, promoItems, ref mainAmount, promoItemList, applyFees?.Count == 0);
             }
 
             // Whatever the dishes could not absorb is pushed onto the service fees, so the total
             // of promoItemList matches promoAmount.
             if (mainAmount!=0 && applyFees?.Count > 0)
             {
-                ApportionAmountToFees(applyFees!, promoItems, ref mainAmount, promoItemList, true);
+                ShareItemsLeftAmount(applyFees!, promoItems, ref mainAmount, promoItemList, true);
             }
 
-            ApportionAmountToResult(items, promoAmount,promoItemList,promoItems, 0);
+            NotShareDirectlyToItem(items, promoAmount,promoItemList,promoItems, 0);
 
             result[this].AddRange(promoItemList);
             // Each discounted line is recorded in the reverse map as well. Later coupons read this

@@ -171,7 +171,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon
             return true;
         }
 
-        internal override void CalculatePayScript(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             if (!CheckScopeIsOk)
             {
@@ -378,7 +378,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon
                 foreach (var item in group.Items)
                 {
                     var subItems = new List<OrderItemData>();
-                    OrderModel.GetItemAllSubItems(subItems, item, includeOrigin: false, excludeSelfItem: false);
+                    OrderModel.GetItemAllSubItems(subItems, item, false, false);
 
                     var applyItems = subItems.Where(i => i.PackageFlag != OrderDishPackageFlag.Main);
                     if (!PromoRuleVm.IsHaveFeedingDish)
@@ -395,7 +395,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon
                     }
 
                     //计算优惠金额
-                    var itemDiscountAmout = (itemSumPrice - ((PromoRuleVm.PreferentialDiscount * (decimal).1) * itemSumPrice)).SimpleRound2();
+                    var itemDiscountAmout = (itemSumPrice - ((PromoRuleVm.PreferentialDiscount * (decimal).1) * itemSumPrice)).ToFixed();
 
                     //优惠金额不得大于订单可优惠的金额
                     var availableAmount = Math.Min(itemDiscountAmout, maxPreferentialAmount);
@@ -405,14 +405,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon
                     // Spreads the capped amount by ratio. For example, a base of 100 with discount
                     // 8 gives 100 − 0.8 × 100 = 20, capped at 15, so the ratio is 0.15 across
                     // applyItems.
-                    itemPromoVModel.AddRange(PromoBaseVModel.FromItemArray(promoRatio, promoItems, itemSumPrice, -99, applyItems));
+                    itemPromoVModel.AddRange(PromoBaseVModel.ItemCalcPromoAmount(promoRatio, promoItems, itemSumPrice, -99, applyItems));
 
                     maxPreferentialAmount -= availableAmount;
                     // For a set-meal main line, the uncapped discount is also recorded against the
                     // main line itself.
                     if (item.PackageFlag == OrderDishPackageFlag.Main)
                     {
-                        PromoBaseVModel.AddPromoItemModelPayAmount([item], itemDiscountAmout, itemPromoVModel, promoItems, 0);
+                        PromoBaseVModel.NotShareDirectlyToItem([item], itemDiscountAmout, itemPromoVModel, promoItems, 0);
                     }
                 }
             }

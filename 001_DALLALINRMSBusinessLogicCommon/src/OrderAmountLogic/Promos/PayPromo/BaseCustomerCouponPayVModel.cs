@@ -3,6 +3,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -212,14 +213,14 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         {
             this.PayData.PaidAmount = amount;
             this.PayData.TotalPaidAmount = amount;
-            this.PayData.PaidIncomeAmount = (couponInfo.BasicConfig.CouponCost * counts).RoundDecimal(2);
+            this.PayData.PaidIncomeAmount = (couponInfo.BasicConfig.CouponCost * counts).ToFixed(2);
             this.PayData.PaidPromoAmount = amount - this.PayData.PaidIncomeAmount;
             this.PayData.CouponExtraVm.UsedCouponNum = counts;
-            this.PayData.CouponCostPrice = couponInfo.BasicConfig.CouponCost.RoundDecimal(2);
-            this.PayData.CouponChargePrice = (couponInfo.BasicConfig.ServiceCharge * couponInfo.BasicConfig.CouponCost / 100m).RoundDecimal(2);
+            this.PayData.CouponCostPrice = couponInfo.BasicConfig.CouponCost.ToFixed(2);
+            this.PayData.CouponChargePrice = (couponInfo.BasicConfig.ServiceCharge * couponInfo.BasicConfig.CouponCost / 100m).ToFixed(2);
             this.PayData.CouponCostAmount = this.PayData.CouponCostPrice * counts;
             this.PayData.CouponChargeAmount = this.PayData.CouponChargePrice * counts;
-            this.PayData.CouponFaceAmount = couponInfo.BasicConfig.FaceValue.RoundDecimal(2);
+            this.PayData.CouponFaceAmount = couponInfo.BasicConfig.FaceValue.ToFixed(2);
             this.PayData.CouponExtraVm.DeductionItems = itemPromos;
             if (itemPromos.Count > 0)
             {
@@ -478,16 +479,16 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             // Income is the voucher's cost per voucher used, and the rest of the deducted amount
             // counts as promotion. Example: deduct 50 with 2 vouchers costing 15 gives income 30
             // and promo 20.
-            this.PayData.PaidIncomeAmount = (couponInfo.BasicConfig.CouponCost * counts).RoundDecimal(2);
+            this.PayData.PaidIncomeAmount = (couponInfo.BasicConfig.CouponCost * counts).ToFixed(2);
             this.PayData.PaidPromoAmount = amount - this.PayData.PaidIncomeAmount;
             this.PayData.CouponExtraVm.UsedCouponNum = counts;
-            this.PayData.CouponCostPrice = couponInfo.BasicConfig.CouponCost.RoundDecimal(2);
+            this.PayData.CouponCostPrice = couponInfo.BasicConfig.CouponCost.ToFixed(2);
             // ServiceCharge is a percentage of the voucher cost. Example: cost 8 and charge 5
             // gives 0.40 per voucher.
-            this.PayData.CouponChargePrice = (couponInfo.BasicConfig.ServiceCharge * couponInfo.BasicConfig.CouponCost / 100m).RoundDecimal(2);
+            this.PayData.CouponChargePrice = (couponInfo.BasicConfig.ServiceCharge * couponInfo.BasicConfig.CouponCost / 100m).ToFixed(2);
             this.PayData.CouponCostAmount = this.PayData.CouponCostPrice * counts;
             this.PayData.CouponChargeAmount = this.PayData.CouponChargePrice * counts;
-            this.PayData.CouponFaceAmount = couponInfo.BasicConfig.FaceValue.RoundDecimal(2);
+            this.PayData.CouponFaceAmount = couponInfo.BasicConfig.FaceValue.ToFixed(2);
             this.PayData.CouponExtraVm.DeductionItems = itemPromos;
             if (itemPromos.Count > 0)
             {
@@ -617,7 +618,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 // 刚好大于
                 if (currentAmount >= maxCounts) break;
                 var currentMaxCount = Math.Min((int)entry.ItemNum, maxCounts - currentAmount);
-                var new2amount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * currentMaxCount / entry.ItemNum).RoundDecimal(2);
+                var new2amount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * currentMaxCount / entry.ItemNum).ToFixed(2);
                 if (new2amount > 0)
                 {
                     var item2promo = new ItemPromoVModel()
@@ -699,7 +700,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                     Name = serviceFee.FeeTypeName,
                     Num = 1m,
                     ItemProperty = OrderDishProperty.None,
-                    PromoAmount = ((serviceFee.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(serviceFee.Id)) * shareAmount).RoundDecimal(2),
+                    PromoAmount = ((serviceFee.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(serviceFee.Id)) * shareAmount).ToFixed(2),
                     IsPayCoupon = true
                 };
                 serviceFee.BizExtraVm.DeductionCouponAmount += item2promo.PromoAmount;
@@ -715,7 +716,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 // child lines and the main row gets the sum of its children's shares.
                 var sum = availableItemsSub.Sum(item5Amount);
                 if (sum <= 0) continue;
-                var currentShareAmount = (sum * shareAmount).RoundDecimal(2);
+                var currentShareAmount = (sum * shareAmount).ToFixed(2);
                 if (availableItemsSub.Any() && entry.ItemOriginAmount > 0)
                 {
                     var itempromos = new List<ItemPromoVModel>();
@@ -790,7 +791,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         var currentAmount = 0m;
         foreach (var entry in availableItems)
         {
-            var itemAmount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * shareAmount).RoundDecimal(2);
+            var itemAmount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * shareAmount).ToFixed(2);
             currentAmount += itemAmount;
             if (itemAmount == 0)
                 continue;
@@ -804,7 +805,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 Num = counts * entry.MultipleNum,
                 Name = entry.ItemName,
                 ItemProperty = entry.DishProperty,
-                PromoAmount = itemAmount.RoundDecimal(2)
+                PromoAmount = itemAmount.ToFixed(2)
             });
             entry.BizExtraVm.PayCouponAmount += itemAmount;
         }

@@ -20,6 +20,11 @@ public abstract class BasePayPromoVModel : PromoBaseVModel
     public override string Name => PayData.PaymentSubName;
 
     public override long EquitiesCardId => 0;
+
+    /// <summary>
+    /// 支付优惠的唯一标识由创建时赋值
+    /// </summary>
+    public override string UniqueId { get; set; }
     /// <summary>
     /// Never auto-applied on any channel.
     /// </summary>

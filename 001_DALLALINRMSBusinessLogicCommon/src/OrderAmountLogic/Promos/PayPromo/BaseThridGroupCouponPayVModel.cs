@@ -37,7 +37,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
         /// Runs on the live context. The working fields are bound to the shared state, so the item
         /// and product maps written here are seen by promos that run later.
         /// </summary>
-        internal override void ApplyPromo(PromoContext context, PromoState state)
+        internal override void Apply(PromoContext context, PromoState state)
         {
             orderItems = context.OrderItems;
             orderFees = context.FeeItems;
@@ -368,7 +368,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                         // 2/3 = 53.33 before W().
                         var bestDiscount = (itemTotalAmount - paidTotalAmount) * (bestDishUseCount / (item.ItemNum - paymentDishNum));
 
-                        bestDiscount = bestDiscount.W();
+                        bestDiscount = bestDiscount.ToFixed();
                         if (bestDiscount > 0)
                         {
                             //计算这些菜品应该的优惠权重比
@@ -376,13 +376,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                             var proportion = bestDiscount / (itemTotalAmount - paidTotalAmount);
                             if (subItems.Any())
                             {
-                                deductionItemResults.AddRange(PromoBaseVModel.CalculateItemPromoAmounts(proportion, itemPromoAmountMaps, bestDiscount, bestDishUseCount,
+                                deductionItemResults.AddRange(PromoBaseVModel.ItemCalcPromoAmount(proportion, itemPromoAmountMaps, bestDiscount, bestDishUseCount,
                                     subItems));
                                 if (item.PackageFlag == OrderDishPackageFlag.Main)
                                 {
                                     // For a set meal, the main item's total is checked against the
                                     // parts so that they add up to bestDiscount.
-                                    PromoBaseVModel.VerifyItemDeductionAmounts([item], bestDiscount, deductionItemResults, itemPromoAmountMaps, bestDishUseCount);
+                                    PromoBaseVModel.NotShareDirectlyToItem([item], bestDiscount, deductionItemResults, itemPromoAmountMaps, bestDishUseCount);
                                 }
                             }
 
@@ -486,16 +486,16 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
             {
                 PayData.PaidAmount = deductionAmount;
                 PayData.TotalPaidAmount = deductionAmount;
-                PayData.PaidIncomeAmount = (Coupon.SalePrice * couponCount).W();
+                PayData.PaidIncomeAmount = (Coupon.SalePrice * couponCount).ToFixed();
                 PayData.PaidPromoAmount = deductionAmount - PayData.PaidIncomeAmount;
                 PayData.ThirdCouponExtraVm.UsedCouponNum = couponCount;
 
-                PayData.CouponCostPrice = Coupon.SalePrice.W();
-                PayData.CouponChargePrice = Coupon.ServiceCharge.W();
+                PayData.CouponCostPrice = Coupon.SalePrice.ToFixed();
+                PayData.CouponChargePrice = Coupon.ServiceCharge.ToFixed();
                 PayData.CouponCostAmount = PayData.CouponCostPrice * couponCount;
                 PayData.CouponChargeAmount = PayData.CouponChargePrice * couponCount;
 
-                PayData.CouponFaceAmount = Coupon.FaceAmount.W();
+                PayData.CouponFaceAmount = Coupon.FaceAmount.ToFixed();
 
 
                 PayData.ThirdCouponExtraVm.DeductionItems = dishs;
@@ -545,7 +545,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                     break;
                 }
 
-                decimal maxDiscount = (item.ItemOriginAmount - (itemPromoAmountMaps.GetValueOrDefault(item.Id))).W();
+                decimal maxDiscount = (item.ItemOriginAmount - (itemPromoAmountMaps.GetValueOrDefault(item.Id))).ToFixed();
                 decimal itemDiscount = maxDiscount;
                 //不能超过剩余可抵扣金额
                 itemDiscount = Math.Min(maxCanUseAmount, itemDiscount);
@@ -735,7 +735,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                             ItemType = OrderDishItemType.None,
                             Num = 1,
                             Name = temp.FeeTypeName,
-                            PromoAmount = ((temp.OriginAmount - (itemPromoAmountMaps.GetValueOrDefault(temp.Id))) * allWeightRate).W(),
+                            PromoAmount = ((temp.OriginAmount - (itemPromoAmountMaps.GetValueOrDefault(temp.Id))) * allWeightRate).ToFixed(),
                             ItemProperty = OrderDishProperty.None,
                             IsPayCoupon = true
                         };
@@ -749,7 +749,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 {
                     // The share is passed as 10 minus ten times the rate. For a rate of 0.5 that
                     // gives 5.
-                    var threeCouponPromoVModels = PromoBaseVModel.CalculateItemPromoAmounts(item, itemPromoAmountMaps, 10M - allWeightRate * 10, 0, false);
+                    var threeCouponPromoVModels = PromoBaseVModel.ItemCalcPromoValue(item, itemPromoAmountMaps, 10M - allWeightRate * 10, 0, false);
                     //将券均化到菜品上
                     //剩余金额，还是需要各个优惠不同的进行计算
                     canUseItems.AddRange(threeCouponPromoVModels);
@@ -764,16 +764,16 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 // the whole order add up to couponAmount.
                 if (leftAmount != 0)
                 {
-                    PromoBaseVModel.VerifyItemDeductionAmounts(aimItems, itemPromoAmountMaps, ref leftAmount, canUseItems,
+                    PromoBaseVModel.ShareItemsLeftAmount(aimItems, itemPromoAmountMaps, ref leftAmount, canUseItems,
                         fees?.Count == 0);
                 }
 
                 if (leftAmount != 0 && fees?.Count > 0)
                 {
-                    PromoBaseVModel.VerifyItemDeductionAmounts(fees, itemPromoAmountMaps, ref leftAmount, canUseItems, true);
+                    PromoBaseVModel.ShareItemsLeftAmount(fees, itemPromoAmountMaps, ref leftAmount, canUseItems, true);
                 }
 
-                PromoBaseVModel.VerifyItemDeductionAmounts(orderItems, couponAmount, canUseItems, itemPromoAmountMaps, 0);
+                PromoBaseVModel.NotShareDirectlyToItem(orderItems, couponAmount, canUseItems, itemPromoAmountMaps, 0);
             }
 
             if (couponAmount <= 0 || couponCounts <= 0)
@@ -795,16 +795,16 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 PayData.PaidAmount = deductionAmount;
                 PayData.TotalPaidAmount = deductionAmount;
 
-                PayData.PaidIncomeAmount = (Coupon.SalePrice * couponCount).W();
+                PayData.PaidIncomeAmount = (Coupon.SalePrice * couponCount).ToFixed();
                 PayData.PaidPromoAmount = deductionAmount - PayData.PaidIncomeAmount;
                 PayData.ThirdCouponExtraVm.UsedCouponNum = couponCount;
-                PayData.CouponCostPrice = Coupon.SalePrice.W();
-                PayData.CouponChargePrice = Coupon.ServiceCharge.W();
+                PayData.CouponCostPrice = Coupon.SalePrice.ToFixed();
+                PayData.CouponChargePrice = Coupon.ServiceCharge.ToFixed();
                 PayData.CouponCostAmount = PayData.CouponCostPrice * couponCount;
                 PayData.CouponChargeAmount = PayData.CouponChargePrice * couponCount;
 
 
-                PayData.CouponFaceAmount = Coupon.FaceAmount.W();
+                PayData.CouponFaceAmount = Coupon.FaceAmount.ToFixed();
 
                 PayData.ThirdCouponExtraVm.DeductionItems = dishs;
                 if (dishs.Count > 0)
@@ -862,8 +862,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
             foreach (OrderItemData subItem in subItems)
             {
                 // Example: part open 30, share 0.4 gives 12 before W().
-                var offerPrice = ((subItem.ItemOriginAmount - (itemPromoAmountMaps.GetValueOrDefault(subItem.Id))) * itemProportion).W();
-                payAmount = payAmount + offerPrice.W();
+                var offerPrice = ((subItem.ItemOriginAmount - (itemPromoAmountMaps.GetValueOrDefault(subItem.Id))) * itemProportion).ToFixed();
+                payAmount = payAmount + offerPrice.ToFixed();
                 // Parts that would get zero are left out of the results but still count toward
                 // payAmount.
                 if (offerPrice == 0)
@@ -881,7 +881,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                     Num = couponCount * subItem.MultipleNum,
                     Name = subItem.ItemName,
                     ItemProperty = subItem.DishProperty,
-                    PromoAmount = offerPrice.W()
+                    PromoAmount = offerPrice.ToFixed()
                 });
                 subItem.BizExtraVm.PayCouponAmount += offerPrice;
             }

@@ -1,0 +1,27 @@
+namespace DALLALIN.RMS.BusinessLogicCommon.Enums;
+
+/// <summary>
+/// 菜品属性
+/// </summary>
+public enum DishPropertyType
+{
+    /// <summary>
+    /// 普通菜品
+    /// </summary>
+    Common = 0,
+
+    /// <summary>
+    /// 组合套餐
+    /// </summary>
+    GroupPackageDish = 1,
+
+    /// <summary>
+    /// 临时套餐
+    /// </summary>
+    TempPackageDish = 2,
+
+    /// <summary>
+    /// 宴席套餐
+    /// </summary>
+    YanXiPackageDish = 3
+}

@@ -1,0 +1,190 @@
+using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
+
+namespace DALLALIN.RMS.BusinessLogicCommon.Models;
+
+/// <summary>
+/// 菜品基础信息（点菜取价使用）
+/// </summary>
+public class DishModel
+{
+    public long DishId { get; set; }
+
+    public string DishName { get; set; }
+
+    public string DishSerial { get; set; }
+
+    public string DishAlias { get; set; }
+
+    public long DishTypeId { get; set; }
+
+    public int SortIndex { get; set; }
+
+    /// <summary>
+    /// 菜品属性（套餐类型）
+    /// </summary>
+    public DishPropertyType DishProperty { get; set; }
+
+    /// <summary>
+    /// 是否套餐
+    /// </summary>
+    public bool IsPackageDish { get; set; }
+
+    /// <summary>
+    /// 套餐子菜分类，大于0为套餐子菜
+    /// </summary>
+    public int PackageCategory { get; set; }
+
+    /// <summary>
+    /// 是否全部售卖渠道 0-否 1-是
+    /// </summary>
+    public int IsAllSaleChannels { get; set; }
+
+    /// <summary>
+    /// 售卖渠道（ChannelType 值，逗号分隔）
+    /// </summary>
+    public string SaleChannels { get; set; }
+
+    public int IsTemporary { get; set; }
+
+    public int IsConfirmWeight { get; set; }
+
+    public int IsRateDiscount { get; set; }
+
+    public int IsManualDiscount { get; set; }
+
+    public int IsCurrentPrice { get; set; }
+
+    public int IsMultiSpec { get; set; }
+
+    public int IsEatMore { get; set; }
+
+    public int EatMoreType { get; set; }
+
+    public decimal TaxRate { get; set; }
+
+    public long UnitId { get; set; }
+
+    public string UnitName { get; set; }
+
+    /// <summary>
+    /// 是否双单位 0-否 1-是
+    /// </summary>
+    public int IsDoubleUnit { get; set; }
+
+    public long OrderUnitId { get; set; }
+
+    public string OrderUnitName { get; set; }
+
+    /// <summary>
+    /// 点单单位与计价单位的换算率
+    /// </summary>
+    public int UnitWeightRate { get; set; }
+
+    public long IncomeSubjectId { get; set; }
+
+    public string IncomeSubjectName { get; set; }
+
+    public long DepartmentId { get; set; }
+
+    public string DepartmentName { get; set; }
+
+    public string ThumbnailImageUrl { get; set; }
+
+    /// <summary>
+    /// 是否加料菜品 0-否 1-是
+    /// </summary>
+    public int IsFeedingDish { get; set; }
+
+    /// <summary>
+    /// 起售份数
+    /// </summary>
+    public decimal SaleMinCount { get; set; }
+
+    /// <summary>
+    /// 累加份数
+    /// </summary>
+    public decimal SaleAddCount { get; set; }
+
+    /// <summary>
+    /// 菜品扩展配置
+    /// </summary>
+    public DishConfigVModel Config { get; set; } = new DishConfigVModel();
+}
+
+/// <summary>
+/// 菜品分类
+/// </summary>
+public class DishTypeModel
+{
+    public long DishTypeId { get; set; }
+
+    public string DishTypeName { get; set; }
+
+    /// <summary>
+    /// 大类Id
+    /// </summary>
+    public long ParentId { get; set; }
+
+    /// <summary>
+    /// 大类名称
+    /// </summary>
+    public string BigDishTypeName { get; set; }
+}
+
+/// <summary>
+/// 菜品及其分类、规格
+/// </summary>
+public class DishViewModel
+{
+    public DishModel Dish { get; set; }
+
+    public DishTypeModel DishType { get; set; }
+
+    /// <summary>
+    /// 规格
+    /// </summary>
+    public List<DishSpecViewModel> Specs { get; set; } = new List<DishSpecViewModel>();
+
+    /// <summary>
+    /// 份量（单位）
+    /// </summary>
+    public List<DishPortionsMappingViewModel> Portions { get; set; } = new List<DishPortionsMappingViewModel>();
+}
+
+/// <summary>
+/// 菜品份量
+/// </summary>
+public class DishPortionsMappingViewModel
+{
+    public int PortionsId { get; set; }
+
+    public string PortionsName { get; set; }
+
+    public string PortionsSerial { get; set; }
+
+    public int IsDefault { get; set; }
+
+    public int SortIndex { get; set; }
+}
+
+/// <summary>
+/// 会员卡（取会员价、会员折扣使用）
+/// </summary>
+public class MemberCardModel
+{
+    /// <summary>
+    /// 会员优惠方式 1-会员折扣 2-会员价
+    /// </summary>
+    public int CouponType { get; set; }
+
+    /// <summary>
+    /// 会员类型（位标志）
+    /// </summary>
+    public int MemberType { get; set; }
+
+    /// <summary>
+    /// 卡等级Id
+    /// </summary>
+    public int CardLevelId { get; set; }
+}

@@ -11,7 +11,7 @@ XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
 setup() {
     $SUDO apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus mariadb-server mosquitto >/dev/null
+    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus fonts-wqy-microhei mariadb-server mosquitto >/dev/null
     dotnet restore DALLALIN.RMS.sln
 }
 

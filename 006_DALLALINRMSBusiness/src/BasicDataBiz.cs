@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using static DALLALIN.RMS.DTO.DictionaryDataKeys;
 
 namespace DALLALIN.RMS.Business
 {

@@ -7,6 +7,7 @@ using System.Runtime.Caching;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Business.Infrastructure;
 using System.Transactions;
+using static DALLALIN.RMS.DTO.DictionaryDataKeys;
 
 namespace DALLALIN.RMS.Business
 {

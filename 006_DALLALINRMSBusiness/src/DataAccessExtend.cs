@@ -356,6 +356,27 @@ namespace DALLALIN.RMS.Business
             return Update(model, ParseFields(fields));
         }
 
+        /// <summary>
+        /// 按条件修改指定字段（逗号分隔，属性名或字段名），值取自实体
+        /// </summary>
+        public int Update(T model, ConditionCollection cc, string fields)
+        {
+            var list = ParseFields(fields);
+            if (list.Count == 0)
+            {
+                return 0;
+            }
+            ParameterCollection pc;
+            string where = BuildWhere(cc, out pc);
+            for (int i = 0; i < list.Count; i++)
+            {
+                pc.Add("@u" + i, ToDbValue(list[i].Property.GetValue(model, null)));
+            }
+            string sql = string.Format("UPDATE `{0}` SET {1}{2}", _tableName,
+                string.Join(",", list.Select((f, i) => "`" + f.FieldName + "`=@u" + i)), where);
+            return DBManager.IData.ExecuteNonQuery(sql, pc);
+        }
+
         public int Update(List<T> list)
         {
             int count = 0;

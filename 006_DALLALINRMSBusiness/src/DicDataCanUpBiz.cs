@@ -8,6 +8,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
+using static DALLALIN.RMS.DTO.DictionaryDataKeys;
 namespace DALLALIN.RMS.Business
 {
     public class DicDataCanUpBiz : BaseBiz

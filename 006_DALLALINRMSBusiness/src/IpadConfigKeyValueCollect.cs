@@ -1,6 +1,7 @@
 using DALLALIN.RMS.DTO;
 using System;
 using System.Collections.Generic;
+using static DALLALIN.RMS.DTO.DictionaryDataKeys;
 
 namespace DALLALIN.RMS.Business
 {

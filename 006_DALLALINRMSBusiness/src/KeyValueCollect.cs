@@ -10,6 +10,7 @@ using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using Newtonsoft.Json;
+using static DALLALIN.RMS.DTO.DictionaryDataKeys;
 
 namespace DALLALIN.RMS.Business
 {

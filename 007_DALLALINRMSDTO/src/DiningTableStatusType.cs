@@ -68,6 +68,61 @@ namespace DALLALIN.RMS.DTO
         [EnumDescription("已称重")]
         HasConfirmWeight = 9,
 
+        /// <summary>
+        /// 付款中
+        /// </summary>
+        [EnumDescription("付款中")]
+        Paying = 10,
+
+        /// <summary>
+        /// 清台申请中
+        /// </summary>
+        [EnumDescription("清台申请中")]
+        LgoutApplySwitching = 11,
+
+        /// <summary>
+        /// 等待
+        /// </summary>
+        [EnumDescription("等待")]
+        Wait = 12,
+
+        /// <summary>
+        /// 退现
+        /// </summary>
+        [EnumDescription("退现")]
+        BackCash = 13,
+
+        /// <summary>
+        /// 计时总价
+        /// </summary>
+        [EnumDescription("计时总价")]
+        JxTotalPriced = 14,
+
+        /// <summary>
+        /// 空闲（同空台）
+        /// </summary>
+        Free = Empty,
+
+        /// <summary>
+        /// 占用（同开台）
+        /// </summary>
+        Busy = Taken,
+
+        /// <summary>
+        /// 清台（同空台）
+        /// </summary>
+        Clear = Empty,
+
+        /// <summary>
+        /// 未清理（同已结账，脏台）
+        /// </summary>
+        Unoccupied = CheckedOut,
+
+        /// <summary>
+        /// 待清理（同已结账，脏台）
+        /// </summary>
+        PendingClean = CheckedOut,
+
 
 
         /// <summary>

@@ -35,10 +35,10 @@ namespace DALLALIN.RMS.Infrastructure
         {
             get
             {
-                // For these three screens the data source is _funcList itself. For the others it
+                // For these screens the data source is _funcList itself. For the others it
                 // is rebuilt on every get as the children of all areas, with Parent set to the
                 // owning area.
-                if (this is MenuPageFuncSelfSetting || this is NewFloorPageFuncSelfSetting || this is NewOrderDishPageFuncSelfSetting)
+                if (this is MenuPageFuncSelfSetting || this is NewFloorPageFuncSelfSetting)
                 {
                     _dataSouce = _funcList;
                     return _dataSouce;
@@ -490,7 +490,7 @@ namespace DALLALIN.RMS.Infrastructure
                     });
                 }
             }
-            else if (ui == FuncUI.Cashier)
+            else if (ui == FuncUI.Cash)
             {
                 var cashier = dataSource.Find(o => o.Name == (int)CashPageFuncSelfSetting.CashFuncType.More);
                 if (cashier != null)

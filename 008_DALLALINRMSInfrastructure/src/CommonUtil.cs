@@ -120,15 +120,11 @@ namespace DALLALIN.RMS.Infrastructure
 
         #region 文本
         /// <summary>
-        /// 文本的显示宽度（字节）：单字节字符为1，中文等双字节字符为2
+        /// 文本的打印宽度（gb2312 字节数，中文为2）
         /// </summary>
         public static int GetStringLen(string text)
         {
-            if (string.IsNullOrEmpty(text))
-            {
-                return 0;
-            }
-            return text.Sum(c => c > 255 ? 2 : 1);
+            return text.BLength();
         }
 
         /// <summary>
@@ -256,7 +252,7 @@ namespace DALLALIN.RMS.Infrastructure
         #endregion
 
         #region JSON
-        public static string ToJSON(object obj)
+        public static string ToJSON(this object obj)
         {
             return JsonConvert.SerializeObject(obj);
         }
@@ -264,7 +260,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 序列化为 JSON，忽略循环引用，日期格式 yyyy-MM-dd HH:mm:ss
         /// </summary>
-        public static string ToJSON2(object obj)
+        public static string ToJSON2(this object obj)
         {
             return JsonConvert.SerializeObject(obj, new JsonSerializerSettings
             {

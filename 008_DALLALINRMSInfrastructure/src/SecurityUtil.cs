@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// UTF8 文本的 MD5，32位小写十六进制
         /// </summary>
-        public static string ConvertToMD5(string text)
+        public static string ConvertToMD5(this string text)
         {
             using (MD5 md5 = MD5.Create())
             {

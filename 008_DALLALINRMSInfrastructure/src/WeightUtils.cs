@@ -1,4 +1,3 @@
-using ChnCharInfo;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

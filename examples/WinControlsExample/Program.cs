@@ -34,10 +34,10 @@ namespace WinControlsExample
             _paging.Location = new Point(12, 88);
             _paging.Size = new Size(520, 130);
             _paging.BackColor = Color.FromArgb(60, 69, 76);
-            _paging.ItemZoomType = PagingContainerItemZoomType.FixedNumAndAutoSize;
+            _paging.ItemZoomType = PagingContainerItemZoomType.FixedSizeAndAutoNum;
             _paging.IsMultiRow = true;
-            _paging.DisplayRowCount = 2;
-            _paging.DisplayColumnCount = 5;
+            _paging.ItemDisplaySize = new Size(96, 54);
+            _paging.ItemMargin = new Padding(4, 4, 0, 0);
             _paging.ItemBackgroundColor = Color.FromArgb(56, 186, 184);
             _paging.ItemForeColor = Color.White;
             _paging.ItemClickBackColor = Color.FromArgb(0, 127, 116);

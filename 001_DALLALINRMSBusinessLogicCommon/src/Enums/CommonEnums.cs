@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using System.ComponentModel.DataAnnotations;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.Enums

@@ -5,6 +5,10 @@ namespace DALLALIN.RMS.Infrastructure.Util
     /// </summary>
     public enum CompressedType
     {
-        LZ4, GZip
+        LZ4, GZip,
+        /// <summary>
+        /// 数据本身已是 zip 文件，不再压缩
+        /// </summary>
+        Zip
     }
 }

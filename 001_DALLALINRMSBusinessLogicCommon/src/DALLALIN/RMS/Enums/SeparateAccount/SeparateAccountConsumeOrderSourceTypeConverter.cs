@@ -1,5 +1,6 @@
 using System;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
 namespace DALLALIN.RMS.Enums.SeparateAccount
 {

@@ -1,4 +1,4 @@
-namespace DALLALIN.RMS.BusinessLogicCommon.Enums;
+namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
 /// <summary>
 /// 支付方式类型;0-现金;1-刷卡-银行卡;2-刷卡-信用卡;3-微信;4-支付宝;5-会员储值;6-会员积分;9-挂账;10-抵扣金;12-第三方券（小于0表示全部）

@@ -1,4 +1,4 @@
-namespace DALLALIN.RMS.BusinessLogicCommon.Enums;
+namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 
 /// <summary>
 /// 交易状态

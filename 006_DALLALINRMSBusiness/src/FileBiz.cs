@@ -9,6 +9,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using DALLALIN.RMS.Infrastructure;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

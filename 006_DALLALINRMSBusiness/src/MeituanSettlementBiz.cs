@@ -4,6 +4,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -5,6 +5,7 @@ using DALLALIN.RMS.DTO.DataDTO;
 using System;
 using System.Collections.Generic;
 using System.Web;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

@@ -17,6 +17,7 @@ using System.IO;
 using System.Configuration;
 using Evt.Framework.Common;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

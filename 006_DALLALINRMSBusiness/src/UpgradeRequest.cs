@@ -8,6 +8,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Business
 {

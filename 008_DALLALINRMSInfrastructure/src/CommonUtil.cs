@@ -73,7 +73,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 是否全为数字
         /// </summary>
-        public static bool IsNumber(string value)
+        public static bool IsNumber(this string value)
         {
             return !string.IsNullOrEmpty(value) && value.All(c => c >= '0' && c <= '9');
         }

@@ -110,7 +110,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// </summary>
         /// <param name="rc"></param>
         /// <returns></returns>
-        public static GraphicsPath GetGraphicsPath(Rectangle rc, int r)
+        public static GraphicsPath GetGraphicsPath(this Rectangle rc, int r)
         {
             if (r > 0)
             {

@@ -40,6 +40,7 @@ namespace DALLALIN.RMS.Infrastructure
         }
 
         private const string LOG_DIR = "Log";
+        private const string SYSTEM_APPENDER = "SystemLog";
         private const string BIZ_LOGGER = "BizLog";
         private const string PRINT_LOGGER = "PrintLog";
         private static readonly object _lockObject = new object();
@@ -86,23 +87,32 @@ namespace DALLALIN.RMS.Infrastructure
                     Logger.SetConfig(configFile);
                     return;
                 }
+                // Only the appenders added here are replaced, so logging set up elsewhere in the
+                // process stays in place.
                 Hierarchy hierarchy = (Hierarchy)LogManager.GetRepository();
-                hierarchy.ResetConfiguration();
-                hierarchy.Root.AddAppender(CreateAppender("SystemLog", string.Empty, "%message%newline"));
+                ReplaceAppender(hierarchy.Root, CreateAppender(SYSTEM_APPENDER, string.Empty, "%message%newline"));
                 hierarchy.Root.Level = Level.All;
 
                 var bizLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(BIZ_LOGGER);
                 bizLogger.Additivity = false;
-                bizLogger.RemoveAllAppenders();
-                bizLogger.AddAppender(CreateAppender(BIZ_LOGGER, "Biz", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %message%newline"));
+                ReplaceAppender(bizLogger, CreateAppender(BIZ_LOGGER, "Biz", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %message%newline"));
 
                 var printLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(PRINT_LOGGER);
                 printLogger.Additivity = false;
-                printLogger.RemoveAllAppenders();
-                printLogger.AddAppender(CreateAppender(PRINT_LOGGER, "Print", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %-5level %message%newline"));
+                ReplaceAppender(printLogger, CreateAppender(PRINT_LOGGER, "Print", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %-5level %message%newline"));
 
                 hierarchy.Configured = true;
             }
+        }
+
+        private static void ReplaceAppender(log4net.Repository.Hierarchy.Logger logger, IAppender appender)
+        {
+            IAppender old = logger.RemoveAppender(appender.Name);
+            if (old != null)
+            {
+                old.Close();
+            }
+            logger.AddAppender(appender);
         }
 
         /// <summary>
@@ -119,7 +129,7 @@ namespace DALLALIN.RMS.Infrastructure
             appender.StaticLogFileName = false;
             appender.RollingStyle = RollingFileAppender.RollingMode.Date;
             appender.DatePattern = "'" + _systemType.ToString() + "_'yyyyMMdd'.log'";
-            appender.Encoding = Encoding.UTF8;
+            appender.Encoding = new UTF8Encoding(false);
             appender.LockingModel = new FileAppender.MinimalLock();
             appender.Layout = layout;
             appender.ActivateOptions();

@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Infrastructure
             return JsonConvert.SerializeObject(obj, DefaultJsonSetting.GetDefaultSetting());
         }
 
-        public static T DeserializeWithJSON<T>(string json)
+        public static T DeserializeWithJSON<T>(this string json)
         {
             if (string.IsNullOrWhiteSpace(json))
             {

@@ -1189,6 +1189,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
         }
 
+        /// <summary>
+        /// 是否计入订单汇总：未退的菜品（套餐子菜除外，由主菜汇总）和不挂在菜品下的加工项
+        /// </summary>
+        [CompareIgnore]
+        [Newtonsoft.Json.JsonIgnore]
+        [System.Text.Json.Serialization.JsonIgnore]
+        [Mapster.AdaptIgnore]
+        [MessagePack.IgnoreMember]
+        public bool IsSummaryProfit => IsReturn != 1 && PackageFlag != OrderDishPackageFlag.Child
+            && (ItemType == OrderDishItemType.Dish || ParentItemId == 0);
+
         [CompareIgnore]
         [Newtonsoft.Json.JsonIgnore]
         [System.Text.Json.Serialization.JsonIgnore]

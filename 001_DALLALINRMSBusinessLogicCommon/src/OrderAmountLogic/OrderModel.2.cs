@@ -23,12 +23,12 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 {
                     // For YuanJia and SubitemPrice the sub-dish price is taken from its configured
                     // child price before the split, so the weights below follow those prices.
-                    if (mainDish.DishConfig.PackageAmountApportionmentType == OrderDishPackageAmountApportionmentType.YuanJia ||
-                        mainDish.DishConfig.PackageAmountApportionmentType == OrderDishPackageAmountApportionmentType.SubitemPrice)
+                    if (mainDish.DishConfig.PackageAmountApportionmentType == (int)OrderDishPackageAmountApportionmentType.YuanJia ||
+                        mainDish.DishConfig.PackageAmountApportionmentType == (int)OrderDishPackageAmountApportionmentType.SubitemPrice)
                     {
                         item.ItemOriginPrice = item.DishConfig.PackageChildOriginPrice;
                     }
-                    else if (mainDish.DishConfig.PackageAmountApportionmentType == OrderDishPackageAmountApportionmentType.DishPrice
+                    else if (mainDish.DishConfig.PackageAmountApportionmentType == (int)OrderDishPackageAmountApportionmentType.DishPrice
                     && item.DishConfig.PackageSubShareRate > 0 && item.DishConfig.PackageSubShareRate < 100)
                     {
                         // Only rates strictly between 0 and 100 replace the price; other rates
@@ -210,21 +210,20 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 .GroupBy(o => o.ParentItemId)
                 .ToDictionary(o => o.Key, o => o.ToList());
             Dictionary<long, List<OrderItemData>> boxs = OrderItems
-                .Where(o => o.ItemType == OrderDishItemType.Box)
+                .Where(o => o.ItemType == OrderDishItemType.PackingBox)
                 .GroupBy(o => o.ParentItemId)
                 .ToDictionary(o => o.Key, o => o.ToList());
             Dictionary<long, List<OrderItemData>> subPackages = OrderItems
-                .Where(o => o.ItemType == OrderDishItemType.Dish && o.PackageFlag == OrderDishPackageFlag.Sub)
+                .Where(o => o.ItemType == OrderDishItemType.Dish && o.PackageFlag == OrderDishPackageFlag.Child)
                 .GroupBy(o => o.ParentItemId)
                 .ToDictionary(o => o.Key, o => o.ToList());
-            // Multi-eat sub-dishes are keyed by MultiMainId, not ParentItemId.
             Dictionary<long, List<OrderItemData>> mutils = OrderItems
-                .Where(o => o.ItemType == OrderDishItemType.Dish && o.MultiFlag == OrderDishMultiFlag.Sub)
-                .GroupBy(o => o.MultiMainId)
+                .Where(o => o.ItemType == OrderDishItemType.Dish && o.MultiFlag == OrderDishMultiFlag.Child)
+                .GroupBy(o => o.ParentItemId)
                 .ToDictionary(o => o.Key, o => o.ToList());
             Dictionary<long, List<OrderItemData>> cohereSubs = OrderItems
-                .Where(o => o.ItemType == OrderDishItemType.Dish && o.CohereFlag == OrderDishCohereFlag.Sub)
-                .GroupBy(o => o.CohereMainId)
+                .Where(o => o.ItemType == OrderDishItemType.Dish && o.CohereFlag == OrderDishCohereFlag.Child)
+                .GroupBy(o => o.ParentItemId)
                 .ToDictionary(o => o.Key, o => o.ToList());
 
             foreach (var orderItem in OrderItems)
@@ -282,7 +281,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 if (old.Id == mainItem.Id)
                     continue;
-                RemoveOderItemCall(old);
+                OrderItems.Remove(old);
             }
 
             mainItem.ItemName = packageMainItem.ItemName;
@@ -294,7 +293,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // Amounts are refreshed after the children are replaced so totals reflect the new
             // contents.
-            RefreshByItemChanged(mainItem);
+            BuildItemExtends();
         }
 
         internal void ChangeOrderItemSpec(long itemId, ChangeOrderItemSpecParamVModel specVm)
@@ -305,11 +304,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 throw new BusinessLogicException("要操作的项不存在");
             }
 
-            if (item.PackageFlag != OrderDishPackageFlag.Normal)
+            if (item.PackageFlag != OrderDishPackageFlag.None)
             {
                 throw new BusinessLogicException("套餐不允许修改规格");
             }
-            else if (item.MultiFlag != OrderDishMultiFlag.Normal)
+            else if (item.MultiFlag != OrderDishMultiFlag.None)
             {
                 throw new BusinessLogicException("一品多吃不允许修改规格");
             }
@@ -377,7 +376,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             //加料、做法选项变跟新
             item.RefreshMustRequestExtra(mustRequestExtraVm);
 
-            var mustRequestType = mustRequestExtraVm?.MustRequestTypes?.FirstOrDefault(o => o.RequestType == compItem.ItemTypeExtra);
+            var mustRequestType = mustRequestExtraVm?.MustRequestTypes?.FirstOrDefault(o => o.TypeId == compItem.RequestTypeId);
             // Capped request types only accept additions while the sum of MultipleNum for that
             // type stays within MaxNum; this path returns without recalculating the amount and
             // never removes the item.

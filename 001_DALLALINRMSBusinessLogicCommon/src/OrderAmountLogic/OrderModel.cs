@@ -93,7 +93,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             //计算菜品项目金额
             CalcOrderItemsAmount();
             //计算订单金额字段
-            RefreshOrderAmount();
+            RecalculateOrderAmount();
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 FeeList = OrderFees.Where(z => z.FeeType == OrderFeeType.ServiceFee)
                     .Select(z => new ServiceFeeExtraVModelDetail()
-                    { FeeId = z.FeeId, FeeName = z.FeeName, OriginAmount = z.OriginAmount }).ToList()
+                    { FeeName = z.FeeTypeName, OriginAmount = z.OriginAmount }).ToList()
             });
 
             // Only items flagged IsSummaryProfit feed the item totals and tax. Tax is rounded per
@@ -204,13 +204,12 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             //计算确认称重状态
             Order.DishConfirmWeightStatus = OrderDishConfirmWeightStatus.None;
-            // If any row is confirm-weight, one unconfirmed row makes the order PartConfirmWeight.
-            // With no confirm-weight rows, any stand-weight row makes it AllConfirmWeight.
-            // Otherwise the status stays None. The ConfirmWeightFlag check covers all rows, not
-            // only confirm-weight ones.
-            if (OrderItems.Any(z => z.WeighingMethod == RomWeighingMethod.ConfirmWeight))
+            // If any row still waits for its weight, one confirmed row makes the order
+            // PartConfirmWeight. With no waiting rows, any confirmed row makes it AllConfirmWeight.
+            // Otherwise the status stays None.
+            if (OrderItems.Any(z => z.ConfirmWeightStatus is OrderDishConfirmWeightType.WaitConfirmWeigh or OrderDishConfirmWeightType.NeedManualConfirmWeight))
             {
-                if (OrderItems.Any(z => z.ConfirmWeightFlag == 0))
+                if (OrderItems.Any(z => z.ConfirmWeightStatus == OrderDishConfirmWeightType.HasConfirmWeigh))
                 {
                     Order.DishConfirmWeightStatus = OrderDishConfirmWeightStatus.PartConfirmWeight;
                 }
@@ -219,19 +218,19 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     Order.DishConfirmWeightStatus = OrderDishConfirmWeightStatus.ConfirmWeight;
                 }
             }
-            else if (OrderItems.Any(z => z.WeighingMethod == RomWeighingMethod.StandWeight))
+            else if (OrderItems.Any(z => z.ConfirmWeightStatus == OrderDishConfirmWeightType.HasConfirmWeigh))
             {
                 Order.DishConfirmWeightStatus = OrderDishConfirmWeightStatus.AllConfirmWeight;
             }
 
             //计算待叫号
             Order.DishWaitCallStatus = OrderDishWaitCallStatus.None;
-            // If any row is fast food, one row with WaitCallStatus 0 makes the order PartCalled.
-            // Otherwise it is WaitCall. Orders with no fast-food rows but at least one item are
-            // AllCalled, and an empty order stays None.
-            if (OrderItems.Any(z => z.IsFastFood == 1))
+            // IsCallUp 1 marks a row held for calling and 2 a row already called. With held rows,
+            // one called row makes the order PartCalled, otherwise it is WaitCall. With no held
+            // rows, any called row makes it AllCalled, and otherwise it stays None.
+            if (OrderItems.Any(z => z.IsCallUp == 1))
             {
-                if (OrderItems.Any(z => z.WaitCallStatus == 0))
+                if (OrderItems.Any(z => z.IsCallUp == 2))
                 {
                     Order.DishWaitCallStatus = OrderDishWaitCallStatus.PartCalled;
                 }
@@ -240,7 +239,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     Order.DishWaitCallStatus = OrderDishWaitCallStatus.WaitCall;
                 }
             }
-            else if (OrderItems.Any(z => z.IsFastFood != 1))
+            else if (OrderItems.Any(z => z.IsCallUp == 2))
             {
                 Order.DishWaitCallStatus = OrderDishWaitCallStatus.AllCalled;
             }
@@ -348,7 +347,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     CalcItemExtendAmount(childItem);
                 }
 
-                CalcPackageItemAmount(packageItem);
+                RefreshSubPackages(packageItem);
             }
         }
 
@@ -547,7 +546,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 // Shares must be set after step one has filled ItemOriginAmount for every row, and
                 // before step four sums the children.
-                SetPackageAmountApportionment(packageItem, orderItems.Where(z => z.PackageFlag == OrderDishPackageFlag.Child && z.PackageParentId == packageItem.Id).ToList());
+                SetPackageAmountApportionment(packageItem, orderItems.Where(z => z.PackageFlag == OrderDishPackageFlag.Child && z.ParentItemId == packageItem.Id).ToList());
             }
 
             //第三步：按主菜ID分组计算配菜、加工费、打包费
@@ -609,7 +608,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     // child adds nothing to OriginAmount or CompOriginAmount.
                     var packageChildItems = orderItems.Where(item => item.IsReturn == 0 &&
                         item.PackageFlag == OrderDishPackageFlag.Child &&
-                        item.PackageParentId == packageItem.Id).ToList();
+                        item.ParentItemId == packageItem.Id).ToList();
                     packageItem.SubItemAmountVm.OriginAmount = 0.00M;
                     packageItem.SubItemAmountVm.CompOriginAmount = 0.00M;
                     packageItem.FeedingOriginAmount = decimal.Zero;

@@ -13,6 +13,18 @@ namespace DALLALIN.RMS.DTO.SMS
     public class SmsRelationTypeInfo : Model
     {
         /// <summary>
+        /// 列名
+        /// </summary>
+        public static class FieldsConst
+        {
+            public const string TypeId = "type_id";
+            public const string TypeSerial = "type_serial";
+            public const string TypeName = "type_name";
+            public const string TypeCategory = "type_category";
+            public const string StatusCode = "status_code";
+        }
+
+        /// <summary>
         /// 主键,类型ID 
         /// </summary>
         [TableMapping(FieldName = "type_id", PrimaryKey = true)]

@@ -152,6 +152,16 @@ namespace DALLALIN.RMS.Infrastructure.Definitions
         [EnumDescription("下载商品图片")]
         DownLoadImage = 28,
         /// <summary>
+        /// 服务器配置
+        /// </summary>
+        [EnumDescription("服务器配置")]
+        Sub_ServerConfig = 29,
+        /// <summary>
+        /// POS客户端设置
+        /// </summary>
+        [EnumDescription("POS客户端设置")]
+        Sub_POSClientSetting = 30,
+        /// <summary>
         /// 更多模块
         /// </summary>
         [EnumDescription("更多")]

@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 金额显示格式（两位小数）
         /// </summary>
-        public static string DecimalFormat(decimal value)
+        public static string DecimalFormat(this decimal value)
         {
             return ToFixedStr(value, 2);
         }

@@ -170,6 +170,11 @@ namespace DALLALIN.RMS.Infrastructure
         {
             Logger.Error(message, ex);
         }
+
+        public static void Error(Exception ex)
+        {
+            Logger.Error(ex.Message, ex);
+        }
         #endregion
 
         #region 业务日志、打印日志

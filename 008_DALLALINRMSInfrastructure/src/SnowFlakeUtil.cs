@@ -77,6 +77,14 @@ namespace DALLALIN.RMS.Infrastructure
             }
         }
 
+        /// <summary>
+        /// 生成新的ID（文本）
+        /// </summary>
+        public static string GetIdStr()
+        {
+            return GetId().ToString();
+        }
+
         private static long CurrentMillis()
         {
             return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;

@@ -155,9 +155,9 @@ namespace DALLALIN.RMS.WinControls
             }
 
             // Typed input: the character is appended only if RegexUtil.IsMatch accepts the result
-            // for EditRestrictionType. The caret always moves to the end.
+            // for ExPattern. The caret always moves to the end.
             var catchStr = this.Text + Convert.ToChar((int)m.WParam);
-            if (DALLALIN.RMS.Infrastructure.RegexUtil.IsMatch(ref catchStr, EditRestrictionType))
+            if (DALLALIN.RMS.Infrastructure.RegexUtil.IsMatch(ref catchStr, ExPattern))
             {
                 this.Text = catchStr;
             }

@@ -15,7 +15,7 @@ namespace DALLALIN.RMS.WinControls
     public class ExMaskedTextBox : MaskedTextBox
     {
 
-        private DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType.Default;
+        private DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType.None;
         /// <summary>
         /// 获取或设置当前的区域标识
         /// </summary>
@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.WinControls
                 // colors as they are.
                 this._skinStyle = DALLALIN.RMS.Skins.ApplicationStyle.Current.TextBoxStyles.FirstOrDefault(t => ((DALLALIN.RMS.Skins.ControlStyles.DefaultBodyOrDialogControlStyle)t).RegionType == this._regionType);
 
-                if (this._regionType != global::DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType.Default && this._skinStyle != null)
+                if (this._regionType != global::DALLALIN.RMS.Skins.ControlStyles.BodyOrDialogRegionType.None && this._skinStyle != null)
                 {
                     this.BackColor = _skinStyle.BackColor;
                     this.Font = _skinStyle.Font;

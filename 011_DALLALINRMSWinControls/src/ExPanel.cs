@@ -14,7 +14,7 @@ namespace DALLALIN.RMS.WinControls
     /// </summary>
     public class ExPanel : Panel
     {
-        DALLALIN.RMS.Skins.ControlStyles.RegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.Default;
+        DALLALIN.RMS.Skins.ControlStyles.RegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.None;
         DALLALIN.RMS.Skins.ControlStyles.ControlStyle _style;
         public DALLALIN.RMS.Skins.ControlStyles.RegionType RegionType
         {
@@ -26,7 +26,7 @@ namespace DALLALIN.RMS.WinControls
                 // current colors, but the panel is still invalidated.
                 this._style = DALLALIN.RMS.Skins.ApplicationStyle.Current.RegionStyles.FirstOrDefault(t => t.RegionType == this._regionType);
 
-                if (this._regionType != DALLALIN.RMS.Skins.ControlStyles.RegionType.Default && this._style != null)
+                if (this._regionType != DALLALIN.RMS.Skins.ControlStyles.RegionType.None && this._style != null)
                 {
                     this.BackColor = _style.BackColor;
                     this.ForeColor = _style.ForeColor;

@@ -220,7 +220,7 @@ namespace DALLALIN.RMS.WinControls
 	        _skinStyle =
 	            ApplicationStyle.Current.TextBoxStyles.FirstOrDefault(t => t.RegionType == _regionType);
 
-	        if (_regionType != BodyOrDialogRegionType.Unknow && _skinStyle != null)
+	        if (_regionType != BodyOrDialogRegionType.None && _skinStyle != null)
 	        {
 	            BackColor = _skinStyle.BackColor;
 	            Font = _skinStyle.Font;
@@ -252,7 +252,7 @@ namespace DALLALIN.RMS.WinControls
 	        {
 	            base.Enabled = value;
 
-	            if (_regionType != BodyOrDialogRegionType.Unknow && _skinStyle != null)
+	            if (_regionType != BodyOrDialogRegionType.None && _skinStyle != null)
 	            {
 	                if (!value)
 	                {
@@ -593,7 +593,7 @@ namespace DALLALIN.RMS.WinControls
                 var startPoint = new Point(0, 0);
                 // 转换客户坐标点到屏幕坐标点
                 // In Client to screen API
-                ClientToScreen(Handle, ref startPoint);
+                startPoint = PointToScreen(startPoint);
 
                 ShowVirtualKeyboard(startPoint);
 
@@ -694,7 +694,7 @@ namespace DALLALIN.RMS.WinControls
 				case InputType.Char:
 					lock (_synInput)
 					{
-                        SendMessage(this.Handle, WM_CHAR, input, 0);
+                        WinUser32.SendMessage(this.Handle, WM_CHAR, input, 0);
 					}
 					break;
 				case InputType.OK:

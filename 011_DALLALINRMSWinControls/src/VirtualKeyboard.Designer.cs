@@ -78,7 +78,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKeyBack.Name = "btnKeyBack";
-            this.btnKeyBack.PressEffect = ExButton.EffectType.Click;
+            this.btnKeyBack.PressEffect = 1;
             this.btnKeyBack.Size = new System.Drawing.Size(73, 49);
             this.btnKeyBack.TabIndex = 24;
             this.btnKeyBack.Tag = "delete";
@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKeyDot.Name = "btnKeyDot";
-            this.btnKeyDot.PressEffect = ExButton.EffectType.Click;
+            this.btnKeyDot.PressEffect = 1;
             this.btnKeyDot.Size = new System.Drawing.Size(73, 49);
             this.btnKeyDot.TabIndex = 23;
             this.btnKeyDot.Tag = ".";
@@ -156,7 +156,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey0.Name = "btnKey0";
-            this.btnKey0.PressEffect = ExButton.EffectType.Click;
+            this.btnKey0.PressEffect = 1;
             this.btnKey0.Size = new System.Drawing.Size(73, 49);
             this.btnKey0.TabIndex = 22;
             this.btnKey0.Tag = "0";
@@ -195,7 +195,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey9.Name = "btnKey9";
-            this.btnKey9.PressEffect = ExButton.EffectType.Click;
+            this.btnKey9.PressEffect = 1;
             this.btnKey9.Size = new System.Drawing.Size(73, 49);
             this.btnKey9.TabIndex = 21;
             this.btnKey9.Tag = "9";
@@ -234,7 +234,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey8.Name = "btnKey8";
-            this.btnKey8.PressEffect = ExButton.EffectType.Click;
+            this.btnKey8.PressEffect = 1;
             this.btnKey8.Size = new System.Drawing.Size(73, 49);
             this.btnKey8.TabIndex = 20;
             this.btnKey8.Tag = "8";
@@ -273,7 +273,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey7.Name = "btnKey7";
-            this.btnKey7.PressEffect = ExButton.EffectType.Click;
+            this.btnKey7.PressEffect = 1;
             this.btnKey7.Size = new System.Drawing.Size(73, 49);
             this.btnKey7.TabIndex = 19;
             this.btnKey7.Tag = "7";
@@ -312,7 +312,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey6.Name = "btnKey6";
-            this.btnKey6.PressEffect = ExButton.EffectType.Click;
+            this.btnKey6.PressEffect = 1;
             this.btnKey6.Size = new System.Drawing.Size(73, 49);
             this.btnKey6.TabIndex = 18;
             this.btnKey6.Tag = "6";
@@ -351,7 +351,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey5.Name = "btnKey5";
-            this.btnKey5.PressEffect = ExButton.EffectType.Click;
+            this.btnKey5.PressEffect = 1;
             this.btnKey5.Size = new System.Drawing.Size(73, 49);
             this.btnKey5.TabIndex = 17;
             this.btnKey5.Tag = "5";
@@ -390,7 +390,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey4.Name = "btnKey4";
-            this.btnKey4.PressEffect = ExButton.EffectType.Click;
+            this.btnKey4.PressEffect = 1;
             this.btnKey4.Size = new System.Drawing.Size(73, 49);
             this.btnKey4.TabIndex = 16;
             this.btnKey4.Tag = "4";
@@ -429,7 +429,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey3.Name = "btnKey3";
-            this.btnKey3.PressEffect = ExButton.EffectType.Click;
+            this.btnKey3.PressEffect = 1;
             this.btnKey3.Size = new System.Drawing.Size(73, 49);
             this.btnKey3.TabIndex = 15;
             this.btnKey3.Tag = "3";
@@ -468,7 +468,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey2.Name = "btnKey2";
-            this.btnKey2.PressEffect = ExButton.EffectType.Click;
+            this.btnKey2.PressEffect = 1;
             this.btnKey2.Size = new System.Drawing.Size(73, 49);
             this.btnKey2.TabIndex = 14;
             this.btnKey2.Tag = "2";
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnKey1.Name = "btnKey1";
-            this.btnKey1.PressEffect = ExButton.EffectType.Click;
+            this.btnKey1.PressEffect = 1;
             this.btnKey1.Size = new System.Drawing.Size(73, 49);
             this.btnKey1.TabIndex = 13;
             this.btnKey1.Tag = "1";
@@ -546,7 +546,7 @@ namespace DALLALIN.RMS.WinControls
         System.Drawing.Color.Red,
         System.Drawing.Color.White};
             this.btnSubmit.Name = "btnSubmit";
-            this.btnSubmit.PressEffect = ExButton.EffectType.Click;
+            this.btnSubmit.PressEffect = 1;
             this.btnSubmit.Size = new System.Drawing.Size(73, 44);
             this.btnSubmit.TabIndex = 25;
             this.btnSubmit.Tag = "";

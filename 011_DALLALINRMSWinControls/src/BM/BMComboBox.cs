@@ -7,7 +7,7 @@ namespace DALLALIN.RMS.WinControls.BM
     /// 下拉框
     /// </summary>
     [System.ComponentModel.ToolboxItem(true)]
-    public class BMComboBox : DALLALIN.RMS.WinControls.BM.ExComboBox
+    public class BMComboBox : DALLALIN.RMS.WinControls.ExComboBox
     {
         /// <summary>
         /// The property names must match the "Text" and "Value" strings given to DisplayMember and

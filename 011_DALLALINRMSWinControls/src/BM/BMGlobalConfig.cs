@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.WinControls.BM
         /// Process-wide, with Pad as the default. EditBMGridBaseMsg reads it to pick its
         /// design-time guides.
         /// </summary>
-        public static RMSType RMSType = RMSType.Pad;
+        public static RMSType RMSType = RMSType.RMS;
 
         /// <summary>
         /// 登录名

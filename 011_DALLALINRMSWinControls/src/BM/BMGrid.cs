@@ -14,6 +14,7 @@ using DALLALIN.RMS.Business;
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
 using System.Text.RegularExpressions;
+using DALLALIN.SOLRITRA.WinControls.BM;
 
 namespace DALLALIN.RMS.WinControls.BM
 {
@@ -82,7 +83,7 @@ namespace DALLALIN.RMS.WinControls.BM
         /// check-box columns are shown; column 0 is hidden by InitDgv. ColumnDic keys are offsets
         /// from this value.
         /// </summary>
-        private int _dataColBeginIndex = 1;
+        private int _dataColBeginIndex = 2;
 
         private int _beginRowNum = 1;
 

@@ -86,8 +86,8 @@ namespace DALLALIN.RMS.WinControls.BM
             this.btnNextRow.Visible = false;
             this.btnPrevRow.Visible = false;
 
-            // LAB forms replace all four frame colours with a single colour.
-            if (BMGlobalConfig.RMSType == RMSType.LAB)
+            // KCB forms replace all four frame colours with a single colour.
+            if (BMGlobalConfig.RMSType == RMSType.KCB)
             {
                 this.BORDER_COLOR = TryConvertUtil.ToColor("#16644C");
                 this.TITLE_START_COLOR = TryConvertUtil.ToColor("#16644C");
@@ -717,7 +717,7 @@ namespace DALLALIN.RMS.WinControls.BM
             this.btnMinimizeBox.Click += btnMinimizeBox_Click;
             this.btnMaximizeBox.Click += btnMaximizeBox_Click;
 
-            if (BMGlobalConfig.RMSType==RMSType.LAB)
+            if (BMGlobalConfig.RMSType==RMSType.KCB)
             {
                 this.btnClose.SetBitmap(Properties.Resources.kcb_close,
                  Properties.Resources.kcb_close_over_pop, Properties.Resources.kcb_close_over_pop, null, Properties.Resources.kcb_close_click);

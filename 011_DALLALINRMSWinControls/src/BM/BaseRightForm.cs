@@ -428,7 +428,7 @@ namespace DALLALIN.RMS.WinControls.BM
             }
         }
 
-        protected bool VerifyPower(Operation operation)
+        protected bool VerifyPower(BMSystem.Operation operation)
         {
             return true;
         }

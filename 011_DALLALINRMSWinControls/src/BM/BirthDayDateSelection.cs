@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Evt.Framework.Common;
+using DALLALIN.SOLRITRA.WinControls.BM;
 
 namespace DALLALIN.RMS.WinControls.BM
 {

@@ -48,8 +48,8 @@ namespace DALLALIN.RMS.WinControls.BM
             int vScrollValue = this.VerticalScroll.Value;
             if (IsDesignMode())
             {
-                // The Pad and PC branches draw the same guides. Any other RMSType draws none.
-                if (BMGlobalConfig.RMSType == Infrastructure.RMSType.Pad)
+                // Both RMS branches draw the same guides. Any other RMSType draws none.
+                if (BMGlobalConfig.RMSType == Infrastructure.RMSType.RMS)
                 {
                     Pen grayPen = new Pen(Color.FromArgb(90, 180, 180));
                     Pen redPen = new Pen(Color.FromArgb(214, 180, 180));
@@ -112,7 +112,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     return;
                 }
                 //添加PC下用于定位控件的虚线
-                else if (BMGlobalConfig.RMSType == Infrastructure.RMSType.PC)
+                else if (BMGlobalConfig.RMSType == Infrastructure.RMSType.RMS)
                 {
                     Pen grayPen = new Pen(Color.FromArgb(90, 180, 180));
                     Pen redPen = new Pen(Color.FromArgb(214, 180, 180));

@@ -44,7 +44,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 // region is Unknown, the control keeps whatever colours, fonts and images it
                 // already had.
                 _style = ApplicationStyle.Current.ComboxPopButtonStyles.FirstOrDefault(t => t.RegionType == _regionType);
-                if (_regionType != RegionType.Unknown && _style != null)
+                if (_regionType != RegionType.None && _style != null)
                 {
                     this.BackColor = _style.BackColor;
                     this.ForeColor = _style.ForeColor;

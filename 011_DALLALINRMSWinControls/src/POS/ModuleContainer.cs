@@ -216,12 +216,12 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
             }
             ModuleItem module = (ModuleItem)btn.Tag;
-            if (module.ModelType == ModuleType.Single)
+            if (module.ModelType == ModuleType.Function)
             {
                 btn.DownState = true;
                 this.OnItemClick(new ModuleContainerItemEventArgs(module.ModuleName));
             }
-            else if (module.ModelType == ModuleType.Personalized)
+            else if (module.ModelType == ModuleType.Group)
             {
                 this.moreBtn_MouseDown(sender, e);
             }
@@ -253,7 +253,7 @@ namespace DALLALIN.RMS.WinControls.POS
 
             // 更多 and 退出 are placed by the code below, never among the ordinary buttons. The order
             // follows the dictionary's enumeration order.
-            var dic = _dataSource.Where(t => t.Key.ModuleName != POSModuleNames.更多 && t.Key.ModuleName != POSModuleNames.退出).ToDictionary(k => k.Key, v => v.Value);
+            var dic = _dataSource.Where(t => t.Key.ModuleName != POSModuleNames.More && t.Key.ModuleName != POSModuleNames.LogOut).ToDictionary(k => k.Key, v => v.Value);
             _showItemCount = this.fplBody.Size.Width / (_itemSize.Width + ItemMargion.Left + ItemMargion.Right);
 
             /// 是否需要扣掉退出按钮的宽度
@@ -262,7 +262,7 @@ namespace DALLALIN.RMS.WinControls.POS
             /// 是否需要扣掉更多按钮的宽度
             bool containsMore = false;
 
-            if (_dataSource.Keys.ToList().Exists(k => k.ModuleName == POSModuleNames.退出))
+            if (_dataSource.Keys.ToList().Exists(k => k.ModuleName == POSModuleNames.LogOut))
             {
                 containsExit = true;
                 _showItemCount -= 1;
@@ -295,10 +295,10 @@ namespace DALLALIN.RMS.WinControls.POS
 
             if (containsMore)
             {
-                var more = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.更多);
+                var more = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.More);
                 if (more.Key != null)
                 {
-                    more.Key.ModelType = ModuleType.Personalized;
+                    more.Key.ModelType = ModuleType.Group;
                     more.Key.SubModules = moreItemDic.Keys.ToList();
                     var btn = CreateButton(more.Key);
                     buttons.Add(btn);
@@ -307,27 +307,27 @@ namespace DALLALIN.RMS.WinControls.POS
 
             // 设置 always gets these three fixed submenu entries. Its SubModules list is replaced on
             // every rebuild.
-            var setting = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.设置);
+            var setting = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.Setting);
 
             if (setting.Key != null)
             {
-                setting.Key.ModelType = ModuleType.Personalized;
+                setting.Key.ModelType = ModuleType.Group;
 
                 var subs = new Dictionary<ModuleItem, bool>();
-                subs.Add(new ModuleItem() { ModelType = ModuleType.Single, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.修改账户}, true);
-                subs.Add(new ModuleItem() { ModelType = ModuleType.Single, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.服务器配置 }, true);
-                subs.Add(new ModuleItem() { ModelType = ModuleType.Single, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.POS客户端设置 }, true);
+                subs.Add(new ModuleItem() { ModelType = ModuleType.Function, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.EditPassword}, true);
+                subs.Add(new ModuleItem() { ModelType = ModuleType.Function, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.Sub_ServerConfig }, true);
+                subs.Add(new ModuleItem() { ModelType = ModuleType.Function, Enable = true, ParentModule = setting.Key, ModuleName = POSModuleNames.Sub_POSClientSetting }, true);
                 setting.Key.SubModules =subs.Keys.ToList();
             }
            
             
             if (containsExit)
             {
-                var exit = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.退出);
+                var exit = _dataSource.FirstOrDefault(s => s.Key.ModuleName == POSModuleNames.LogOut);
 
                 if (exit.Key != null)
                 {
-                    exit.Key.ModelType = ModuleType.Single;
+                    exit.Key.ModelType = ModuleType.Function;
                     var btn = CreateButton(exit.Key);
                     buttons.Add(btn);
                 }
@@ -398,7 +398,7 @@ namespace DALLALIN.RMS.WinControls.POS
         private void frm_SelectedData(POSModuleNames selData)
         {
             // Picking 更多 itself leaves the popup open and raises nothing.
-            if (selData != POSModuleNames.更多)
+            if (selData != POSModuleNames.More)
             {
                 this.subForm.Visible = false;
                 this.OnItemClick(new ModuleContainerItemEventArgs(selData));

@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.WinControls.POS
             btn.Enabled = posModule.IsEnable;
             btn.EnabledSelectable = false;
             // Unknown entries still take a slot in the row but are hidden.
-            if (posModule.Name == POSModuleNames.Unknown)
+            if (posModule.Name == -1)
             {
                 btn.Visible = false;
             }

@@ -638,7 +638,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 // region, or a missing entry, leaves the current colours unchanged.
                 _skinStyle = ApplicationStyle.Current.PagingContainerStyles.FirstOrDefault(t => t.RegionType == _regionType);
 
-                if (_regionType != RegionType.Public)
+                if (_regionType != RegionType.None)
                 {
                     if (_skinStyle != null)
                     {
@@ -1665,6 +1665,7 @@ namespace DALLALIN.RMS.WinControls.POS
             //1.初始化每项的行列数和项大小
             switch (_itemZoomType)
             {
+                case PagingContainerItemZoomType.None:
                 case PagingContainerItemZoomType.FixedNumAndAutoSize:
                     {
                         _rowCount = _displayRowCount;
@@ -1719,7 +1720,7 @@ namespace DALLALIN.RMS.WinControls.POS
             }
 
             //2.确认行列数
-            if (_itemZoomType == PagingContainerItemZoomType.FixedNumAndAutoSize || _itemZoomType == PagingContainerItemZoomType.FixedNumAndFixedSize)
+            if (_itemZoomType == PagingContainerItemZoomType.None || _itemZoomType == PagingContainerItemZoomType.FixedNumAndAutoSize || _itemZoomType == PagingContainerItemZoomType.FixedNumAndFixedSize)
             {
                 _rowCount = _rowCount < 1 ? 1 : _rowCount;
                 _columnCount = _columnCount < 1 ? 1 : _columnCount;
@@ -1763,7 +1764,7 @@ namespace DALLALIN.RMS.WinControls.POS
             // The list is split into pages only when the records do not all fit in the grid, or
             // when OnlyOnePage asks for paging buttons anyway. Otherwise everything goes on a
             // single page.
-            if (_recordCount > tempTotalItemCount || _pageBtnStyle.PageBtnShowType == PagingContainerPageButtonShowType.OnlyOnePage)
+            if (_recordCount > tempTotalItemCount || _pageBtnStyle.PageBtnShowType == PagingContainerPageBtnShowType.Alway)
             {
                 //1.计算除了项显示或按钮显示的项个数
                 int showItemCountInPage = tempTotalItemCount;
@@ -1836,7 +1837,7 @@ namespace DALLALIN.RMS.WinControls.POS
 
                 // Paging buttons are created only when there is more than one page, or when
                 // OnlyOnePage is set. Extra buttons are always created.
-                if ((this._pageBtnStyle.PageBtnShowType == PagingContainerPageButtonShowType.OnlyOnePage) || this._pageCount > 1)
+                if ((this._pageBtnStyle.PageBtnShowType == PagingContainerPageBtnShowType.Alway) || this._pageCount > 1)
                 {
                     switch (this._pageBtnStyle.PageBtnType)
                     {
@@ -1903,7 +1904,7 @@ namespace DALLALIN.RMS.WinControls.POS
                         tempBtns.Add(exBtn);
                     });
 
-                    if (this.ExBtns.LocationType == ExBtn4BtnPagingCtrlLocationType.Before)
+                    if (this.ExBtns.LocationType == ExBtns4PagingContainerLocationType.BeforePageBtn)
                     {
                         // Extra buttons set to Before go ahead of the paging buttons. All other
                         // settings put them after.
@@ -1962,7 +1963,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 // there is more than one page, the control type is not Fixed, and the setup is not
                 // DefaultWhenCrossPageBorder combined with Previous/Next buttons.
                 if (_pageIndex > 0 && _pageControlType != PagingContainerPageControlType.Fixed &&
-                    (!(_pageControlType == PagingContainerPageControlType.DefaultWhenCrossPageBorder &&
+                    (!(_pageControlType == PagingContainerPageControlType.Auto &&
                     this._pageBtnStyle.PageBtnType == POSPageBtnType.PreviousAndNext)))
                 {
                     //跳转到首页
@@ -1996,7 +1997,7 @@ namespace DALLALIN.RMS.WinControls.POS
             {
                 // On the first page, Previous wraps to the last page under the same rule that Next
                 // uses.
-                if (this._pageIndex < _pageCount - 1 && _pageControlType != PagingContainerPageControlType.Fixed && (!(_pageControlType == PagingContainerPageControlType.DefaultWhenCrossPageBorder &&
+                if (this._pageIndex < _pageCount - 1 && _pageControlType != PagingContainerPageControlType.Fixed && (!(_pageControlType == PagingContainerPageControlType.Auto &&
                     this._pageBtnStyle.PageBtnType == POSPageBtnType.PreviousAndNext)))
                 {
                     //转到最后页
@@ -2068,7 +2069,7 @@ namespace DALLALIN.RMS.WinControls.POS
             else
             {
                 if (_pageIndex > 0 && _pageControlType != PagingContainerPageControlType.Fixed &&
-                    (!(_pageControlType == PagingContainerPageControlType.DefaultWhenCrossPageBorder &&
+                    (!(_pageControlType == PagingContainerPageControlType.Auto &&
                     this._pageBtnStyle.PageBtnType == POSPageBtnType.PreviousAndNext)))
                 {
                     //跳转到首页

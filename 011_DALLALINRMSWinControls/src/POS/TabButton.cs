@@ -32,7 +32,7 @@ namespace DALLALIN.RMS.WinControls.POS
         private int _topBorderWidth = 0;
         private int _rightBorderWidth = 0;
         private int _bottomBorderWidth = 0;
-        private POSReportTabStyle _itemStyle ;
+        private SelectedControlStyle _itemStyle ;
 
         private DALLALIN.RMS.Skins.ControlStyles.TabStyle _skinStyle;
         private TabStyle.TabControlType _tabType;
@@ -88,8 +88,8 @@ namespace DALLALIN.RMS.WinControls.POS
         [Description("选中项背景色")]
         public Color  SeletedTabBackColor
         {
-            get { return _itemStyle.SeletedBackColor; }
-            set { _itemStyle.SeletedBackColor = value; }
+            get { return _itemStyle.SelectedBackColor; }
+            set { _itemStyle.SelectedBackColor = value; }
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace DALLALIN.RMS.WinControls.POS
         private void ApplyStyle()
         {
             // NONE keeps the colours set through the properties or the designer.
-            if (_tabType != TabStyle.TabControlType.NONE && _skinStyle != null)
+            if (_tabType != TabStyle.TabControlType.None && _skinStyle != null)
             {
                 BackColor = _skinStyle.BackColor;
                 TabForeColor = _skinStyle.ForeColor;
@@ -291,7 +291,7 @@ namespace DALLALIN.RMS.WinControls.POS
 
             // Must run before any DataSource assignment, since creating tabs reads Font and
             // colours from this style.
-            _itemStyle = new POSReportTabStyle();
+            _itemStyle = new SelectedControlStyle();
 
             // The designer gets two sample tabs so the control is visible at design time.
             if (IsDesignMode())
@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.WinControls.POS
             _topBorderWidth = 0;
             _rightBorderWidth = 0;
 
-            if (_tabType == TabStyle.TabControlType.ITEM_BUTTON_STYLE)
+            if (_tabType == TabStyle.TabControlType.RptButtonTab)
             {
                 // Only this style draws a bottom line under the panel; other styles use
                 // FixedSingle label borders instead.
@@ -330,7 +330,7 @@ namespace DALLALIN.RMS.WinControls.POS
             }
 
             // Tabs fill the panel height minus the bottom border strip, e.g. a 30 pixel panel with
-            // ITEM_BUTTON_STYLE gives 28 pixel tabs so the 2 pixel line stays visible.
+            // RptButtonTab gives 28 pixel tabs so the 2 pixel line stays visible.
             _tabButtonSize.Height = pnlBody.Height - _bottomBorderWidth;
 
             pnlBody.Padding = new Padding(0, 0, 0, 0);
@@ -374,7 +374,7 @@ namespace DALLALIN.RMS.WinControls.POS
             // through TabButtonSize is overwritten.
             ctl.Size = new Size(_tabButtonSize.Width, pnlBody.Height - _bottomBorderWidth);
             ctl.Visible = true;
-            if (_tabType != TabStyle.TabControlType.ITEM_BUTTON_STYLE)
+            if (_tabType != TabStyle.TabControlType.RptButtonTab)
             {
                 ctl.BorderStyle = BorderStyle.FixedSingle;
             }

@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
             this.pnlTitle.Dock = System.Windows.Forms.DockStyle.Top;
             this.pnlTitle.Location = new System.Drawing.Point(0, 0);
             this.pnlTitle.Name = "pnlTitle";
-            this.pnlTitle.RegionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.Top;
+            this.pnlTitle.RegionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.Title;
             this.pnlTitle.Size = new System.Drawing.Size(442, 40);
             this.pnlTitle.TabIndex = 54;
             this.pnlTitle.Visible = false;

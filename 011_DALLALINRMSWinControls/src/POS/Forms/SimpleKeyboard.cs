@@ -171,7 +171,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 {
                     // Only Default checks the screen edges. Down, Up, Left and Right place the
                     // keyboard against the box without clamping.
-                    if (control.KeyboardPosition == KeyboardStartPosition.Default)
+                    if (control.KeyboardPosition == KeyboardStartPosition.Auto)
                     {
                         point.Y += target.Height + 1;
                         if (point.Y + Height > Screen.PrimaryScreen.Bounds.Height)
@@ -770,7 +770,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
 
         private ExButton[] arrNormalButton;
 
-        private DALLALIN.RMS.Skins.ControlStyles.RegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.PC;
+        private DALLALIN.RMS.Skins.ControlStyles.RegionType _regionType = DALLALIN.RMS.Skins.ControlStyles.RegionType.None;
         private SelectedControlStyle _skinStyle;
         [System.ComponentModel.Description("获取或设置当前的区域标识")]
         public DALLALIN.RMS.Skins.ControlStyles.RegionType RegionType
@@ -782,7 +782,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 _skinStyle = ApplicationStyle.Current.KeyboardStyles.FirstOrDefault(t => t.RegionType == this._regionType);
                 // The skin is applied only for a non-Default region with a matching style.
                 // _skinStyle is still stored for Default, and ShiftCharacter uses it.
-                if (this._regionType != RegionType.Default && _skinStyle != null)
+                if (this._regionType != RegionType.None && _skinStyle != null)
                 {
                     this.Font = _skinStyle.Font;
                     this.ForeColor = _skinStyle.ForeColor;

@@ -1,3 +1,5 @@
+using DALLALIN.RMS.WinControls.BM;
+
 namespace DALLALIN.SOLRITRA.WinControls.BM
 {
     partial class ChooseTheDate

@@ -22,7 +22,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
         {
             // Presets are computed once from this moment and are only refreshed by calling
             // InitCurrentDate again.
-            DateTime curDate = SOLRITRADateTime.Now;
+            DateTime curDate = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
             dicDate.Clear();
             dicDate.Add("自定义日期", Tuple.Create(curDate, curDate));
             dicDate.Add("昨天", Tuple.Create(curDate.AddDays(-1), curDate.AddDays(-1)));
@@ -43,7 +43,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
         }
         private bool IsCustom;
         private Dictionary<string, Tuple<DateTime, DateTime>> dicDate = new Dictionary<string, Tuple<DateTime, DateTime>>();
-        private DateTime minDate = SOLRITRADateTime.Now;
+        private DateTime minDate = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
         [System.ComponentModel.Browsable(true)]
         public DateTimePicker DtpStartDate
         {

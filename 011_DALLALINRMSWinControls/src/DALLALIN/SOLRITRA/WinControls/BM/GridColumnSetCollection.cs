@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DALLALIN.RMS.Infrastructure;
 
 namespace DALLALIN.SOLRITRA.WinControls.BM
 {

@@ -61,9 +61,9 @@ namespace DALLALIN.RMS.Business
                 return new DishImageViewModel()
                 {
                     DishId = d.DishId,
-                    BigImage = string.Format(imageUrl, (int)ImageFolderTypes.DishIpad, Path.GetFileName(i.Img1), "Img1"),
-                    MidImage = string.Format(imageUrl, (int)ImageFolderTypes.DishIpad, Path.GetFileName(i.Img2), "Img2"),
-                    SmallImage = string.Format(imageUrl, (int)ImageFolderTypes.DishIpad, Path.GetFileName(i.Img3), "Img3"),
+                    BigImage = string.Format(imageUrl, (int)UpLoadImgType.Dish, Path.GetFileName(i.Img1), "Img1"),
+                    MidImage = string.Format(imageUrl, (int)UpLoadImgType.Dish, Path.GetFileName(i.Img2), "Img2"),
+                    SmallImage = string.Format(imageUrl, (int)UpLoadImgType.Dish, Path.GetFileName(i.Img3), "Img3"),
                 };
             }).ToList();
             viewModelList.RemoveAll(o => o == null);
@@ -84,8 +84,8 @@ namespace DALLALIN.RMS.Business
             // Both logo types are always returned and share the same image; Path is empty when no
             // image row is found.
             return new List<MerchantLogoInfoViewModel>() { 
-                new MerchantLogoInfoViewModel(){LogoType=1,Path=imageItem == null ? string.Empty : string.Format(url, (int)ImageFolderTypes.MerchantLogo, Path.GetFileName(imageItem.Img1))},
-                new MerchantLogoInfoViewModel(){LogoType=2,Path=imageItem == null ? string.Empty : string.Format(url, (int)ImageFolderTypes.MerchantLogo, Path.GetFileName(imageItem.Img1))},
+                new MerchantLogoInfoViewModel(){LogoType=1,Path=imageItem == null ? string.Empty : string.Format(url, (int)UpLoadImgType.IpadLogo, Path.GetFileName(imageItem.Img1))},
+                new MerchantLogoInfoViewModel(){LogoType=2,Path=imageItem == null ? string.Empty : string.Format(url, (int)UpLoadImgType.IpadLogo, Path.GetFileName(imageItem.Img1))},
             };
         }
 
@@ -100,7 +100,7 @@ namespace DALLALIN.RMS.Business
                 string url = "?upLoadImgType={0}&imageName={1}&imageFolder=Img1";
                 // The folder type used here is DishIpad, not MerchantLogo as used by
                 // GetMerchantLogoImages.
-                url = imageItem == null ? string.Empty : string.Format(url, (int)ImageFolderTypes.DishIpad, Path.GetFileName(imageItem.Img1));
+                url = imageItem == null ? string.Empty : string.Format(url, (int)UpLoadImgType.Dish, Path.GetFileName(imageItem.Img1));
                 return url;
             }
             return string.Empty;

@@ -73,8 +73,8 @@ namespace DALLALIN.RMS.Business
         {
             ConditionCollection conditions = new ConditionCollection();
             // Both bounds are inclusive and compare dates only.
-            conditions.Add(new Condition("BusinessDate", "bdate", stratDate.Date, OperationType.GreaterEqual));
-            conditions.Add(new Condition("BusinessDate", "edate", endDate.Date, OperationType.LessEqual));
+            conditions.Add(new Condition("BusinessDate", "bdate", stratDate.Date, OperationType.GreaterThanOrEqual));
+            conditions.Add(new Condition("BusinessDate", "edate", endDate.Date, OperationType.LessThanOrEqual));
             conditions.Add(new Condition("StatusCode", 1));
             conditions.Add(new Condition("SettlementStatus", (int)DaySettlementStatus.Finished));
             return GetRepository<DaySettlementInfo>().ListModel(conditions);
@@ -83,10 +83,10 @@ namespace DALLALIN.RMS.Business
         public List<DaySettlementInfo> FindDaySettlementListByOperationTime(DateTime begin, DateTime end)
         {
             ConditionCollection conditions = new ConditionCollection();
-            conditions.Add(new Condition("CreatedOn", "bdate", begin.Date, OperationType.GreaterEqual));
+            conditions.Add(new Condition("CreatedOn", "bdate", begin.Date, OperationType.GreaterThanOrEqual));
             // The upper bound is midnight after the end day, so settlements created at any time on
             // the end day are included.
-            conditions.Add(new Condition("CreatedOn", "edate", end.Date.AddDays(1), OperationType.LessEqual));
+            conditions.Add(new Condition("CreatedOn", "edate", end.Date.AddDays(1), OperationType.LessThanOrEqual));
             conditions.Add(new Condition("StatusCode", 1));
             conditions.Add(new Condition("SettlementStatus", (int)DaySettlementStatus.Finished));
             return GetRepository<DaySettlementInfo>().ListModel(conditions);

@@ -474,7 +474,7 @@ FROM
             // equality condition.
             if (listOrderIds.Count > 1)
             {
-                cols.Add(new Condition("order_id", string.Join(",", listOrderIds.ToArray()), OperationType.IN));
+                cols.Add(new Condition("order_id", string.Join(",", listOrderIds.ToArray()), OperationType.In));
             }
             else
             {

@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business
 {

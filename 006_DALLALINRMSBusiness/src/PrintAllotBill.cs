@@ -9,6 +9,7 @@ using DALLALIN.RMS.Print.PrintEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon;
 using KitOfferInfo = DALLALIN.RMS.DTO.DataModel.KitOfferInfo;
 
 namespace DALLALIN.RMS.Business

@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Business
                 ConditionCollection cds = new ConditionCollection();
                 cds.Add(new Condition("DishId", model.DishId));
                 cds.Add(new Condition("OriginalKitchenOfferId", model.OriginalKitchenOfferId));
-                cds.Add(new Condition("KitchenOfferExtendId", model.KitchenOfferExtendId, OperationType.Unequal));
+                cds.Add(new Condition("KitchenOfferExtendId", model.KitchenOfferExtendId, OperationType.NotEqual));
 
                 if (GetRepository<PosKitchenOfferExtendInfo>().IsExists(cds))
                 {
@@ -209,7 +209,7 @@ namespace DALLALIN.RMS.Business
                 cds.Add(new Condition("DishId", model.DishId));
                 cds.Add(new Condition("OriginalKitchenOfferId", model.OriginalKitchenOfferId));
                 cds.Add(new Condition("ActionType", (int)ActionTypeEnum.NoPrint));
-                cds.Add(new Condition("KitchenOfferExtendId", model.KitchenOfferExtendId, OperationType.Unequal));
+                cds.Add(new Condition("KitchenOfferExtendId", model.KitchenOfferExtendId, OperationType.NotEqual));
 
                 if (GetRepository<PosKitchenOfferExtendInfo>().IsExists(cds))
                 {

@@ -10,6 +10,7 @@ using DALLALIN.RMS.Business.Repositories;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 
 namespace DALLALIN.RMS.Business
@@ -112,12 +113,12 @@ namespace DALLALIN.RMS.Business
             var condition = new ConditionCollection();
 		    // This condition is rebuilt on the next line, so only the combined name-and-id
 		    // condition below is used.
-		    condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId, OperationType.Not));
+		    condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId, OperationType.NotEqual));
             condition = new ConditionCollection();
             condition.Add(new Condition("format_name", model.FormatName));
             // The record being edited is excluded, so keeping its own name does not count as a
             // duplicate.
-            condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId, OperationType.Not));
+            condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId, OperationType.NotEqual));
             if (GetRepository<PosPrintFormatMasterInfo>().IsExists(condition))
             {
                 throw new BusinessException(string.Format("格式名称“{0}”已存在，请重新输入！", model.FormatName));

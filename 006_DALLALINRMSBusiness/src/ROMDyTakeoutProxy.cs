@@ -6,6 +6,7 @@ using DALLALIN.RMS.Infrastructure.ORM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult;
 
 namespace DALLALIN.RMS.Business
 {

@@ -7,6 +7,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;
+using static DALLALIN.RMS.DTO.DataModel.MtApiResult;
 
 namespace DALLALIN.RMS.Business
 {

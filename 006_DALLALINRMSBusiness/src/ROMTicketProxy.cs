@@ -4,6 +4,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;
+using DALLALIN.RMS.BusinessLogicCommon;
 namespace DALLALIN.RMS.Business
 {
     public class ROMTicketProxy : ROMBase

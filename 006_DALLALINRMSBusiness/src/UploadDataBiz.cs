@@ -12,7 +12,9 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using DALLALIN.RMS.BusinessLogicCommon;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using DALLALIN.Data.DataSetSurrogate;
 
 namespace DALLALIN.RMS.Business
 {

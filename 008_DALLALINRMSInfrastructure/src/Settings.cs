@@ -30,7 +30,16 @@ namespace DALLALIN.RMS.Infrastructure
                     {
                         if (_intance == null)
                         {
-                            _intance = LoadSetting(GetConfigFilePath());
+                            // A file that cannot be read is logged and replaced by empty settings.
+                            try
+                            {
+                                _intance = LoadSetting(GetConfigFilePath());
+                            }
+                            catch (Exception ex)
+                            {
+                                LogUtil.Error("读取Data\\Settings.config出错", ex);
+                                _intance = new Settings();
+                            }
                         }
                     }
                 }

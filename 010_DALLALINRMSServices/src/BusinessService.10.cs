@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Evt.Framework.Common;
-using Evt.Framework.Common.IO;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.PrintEngine;

@@ -1,10 +1,7 @@
 namespace DALLALIN.RMS.Services
 {
     using Evt.Framework.Common;
-    using Evt.Framework.Common.Helper;
     using Evt.Framework.DataAccess;
-    using Evt.Framework.Security;
-    using Evt.Framework.Security.Interface;
     using DALLALIN.RMS.Business;
     using DALLALIN.RMS.Business.Infrastructure;
     using DALLALIN.RMS.DTO;

@@ -1,6 +1,5 @@
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
-using FCServices.Model;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;

@@ -13,9 +13,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Web;
-using WebApi.Common;
-using EnumHelp = DALLALIN.RMS.Infrastructure.EnumHelper;
-using CoreEnum = DALLALIN.RMS.Infrastructure.Enums;
 using DALLALIN.RMS.Business;
 using System.Collections.Concurrent;
 

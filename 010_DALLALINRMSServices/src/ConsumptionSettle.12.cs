@@ -1,4 +1,3 @@
-using AopSdk;
 using JHFPay;
 using log4net;
 using LeShuaPay;

@@ -12,7 +12,6 @@ using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ProxyTwo.Model;
 
 namespace DALLALIN.RMS.Services
 {

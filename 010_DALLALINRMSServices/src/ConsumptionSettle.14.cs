@@ -9,7 +9,6 @@ using DALLALIN.RMS.DTO.DataModel;
 using System.Transactions;
 using DALLALIN.RMS.Print;
 using static DALLALIN.RMS.DTO.RMSConfigDTO;
-using Evt.Framework.Utility;
 using System.Windows.Forms;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;

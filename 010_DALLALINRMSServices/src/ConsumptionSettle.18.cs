@@ -2,7 +2,6 @@ using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using LeShuaPay;
 using Newtonsoft.Json;
-using PaymentSDKTestDemo;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.Member;
@@ -12,15 +11,6 @@ using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print;
-using RMSThirdSDK.JHF;
-using RMSThirdSDKUnion.RallaRel;
-using RMSThirdSDKUnion.RallaRel.Request;
-using RMSThirdSDKUnion.RallaRel.Response;
-using RMSThirdSDKUnion.JieLianAn;
-using RMSThirdSDKUnion.JieLianAn.Response;
-using RMSThirdSDKUnion.UnionPay;
-using RMSThirdSDKUnion.UnionPay.Request;
-using RMSThirdSDKUnion.XiQian;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,8 +18,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using BraraTiaSDK;
-using UnionPay = RMSThirdSDKUnion.UnionPay;
 
 namespace DALLALIN.RMS.Services
 {

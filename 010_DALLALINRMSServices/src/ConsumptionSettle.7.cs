@@ -13,7 +13,6 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business.Infrastructure;
 using System.Threading.Tasks;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using AopSdk;
 using RabbitMQ.Client.Impl;
 using System.Linq.Expressions;
 using System.Transactions;

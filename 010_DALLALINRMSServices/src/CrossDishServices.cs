@@ -1,4 +1,3 @@
-using Garlavex.Framework.DataAccess.Extensions;
 using MySql.Data.MySqlClient;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;

@@ -14,7 +14,6 @@ using Evt.Framework.Common;
 using System.Data;
 using System.Threading.Tasks;
 using System.Text;
-using DALLALIN.RMS.Business.Common;
 
 namespace DALLALIN.RMS.Services
 {

@@ -1,5 +1,4 @@
 using DALLALIN.RMS.Business;
-using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;

@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using Evt.Framework.Foundation;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;

@@ -11,6 +11,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.Business;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business.PrintEngine
 {

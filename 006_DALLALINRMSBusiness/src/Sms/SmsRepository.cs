@@ -218,7 +218,7 @@ namespace DALLALIN.RMS.Business.Sms
                 ConditionCollection children = new ConditionCollection();
                 children.Add(new Condition("TypeCategory", "TypeCategory1", (int)SmsTypeCategory.Sms, OperationType.RightLike));
                 //非默认类型
-                children.Add(new Condition("SmsType", (int)SmsType.Default, OperationType.Gt));
+                children.Add(new Condition("SmsType", (int)SmsType.Default, OperationType.GreaterThan));
                 cc.Add(children, Clause.Or);
                 //删除类型关系表
                 GetRepository<SmsRelationTypeInfo>().Delete(cc);
@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Business.Sms
         {
             ConditionCollection cc = new ConditionCollection();
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeSerial, serial));
-            cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeId, typeId, OperationType.Ne));
+            cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeId, typeId, OperationType.NotEqual));
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeCategory, (int)SmsTypeCategory.Sms));
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.StatusCode, (int)StatusCodeEnum.Common));
             return GetRepository<SmsRelationTypeInfo>().IsExists(cc);
@@ -327,7 +327,7 @@ namespace DALLALIN.RMS.Business.Sms
         public bool IsExistsUsefulSmsSerial(int templateCaseId, string serial, int typeId)
         {
             ConditionCollection cc = new ConditionCollection();
-            cc.Add(new Condition("template_case_id", templateCaseId, OperationType.Ne));
+            cc.Add(new Condition("template_case_id", templateCaseId, OperationType.NotEqual));
             cc.Add(new Condition(SmsTemplateCaseInfo.FieldsConst.TemplateCaseSerial, serial));
             cc.Add(new Condition(SmsTemplateCaseInfo.FieldsConst.TypeId, typeId));
             cc.Add(new Condition(SmsTemplateCaseInfo.FieldsConst.StatusCode, (int)StatusCodeEnum.Common));
@@ -412,7 +412,7 @@ namespace DALLALIN.RMS.Business.Sms
         {
             ConditionCollection cc = new ConditionCollection();
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeName, name));
-            cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeId, typeId, OperationType.Ne));
+            cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeId, typeId, OperationType.NotEqual));
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.TypeCategory, (int)SmsTypeCategory.Sms));
             cc.Add(new Condition(SmsRelationTypeInfo.FieldsConst.StatusCode, (int)StatusCodeEnum.Common));
             return GetRepository<SmsRelationTypeInfo>().IsExists(cc);

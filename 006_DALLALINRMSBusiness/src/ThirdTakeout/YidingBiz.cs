@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static DALLALIN.RMS.DTO.DataModel.ViewModels.ThirdTakeout.Yiding.YidingBookOrderForUpdateVModel;
 
 namespace DALLALIN.RMS.Business.ThirdTakeout
 {

@@ -16,7 +16,6 @@ using DALLALIN.RMS.DTO.DataModel.ViewModels.Book;
 using DALLALIN.RMS.Business;
 using System.Web;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using Evt.Framework.Common.Utility;
 
 namespace DALLALIN.RMS.Services.Book
 {

@@ -5,7 +5,6 @@ using System.Transactions;
 
 using Evt.Framework.Common;
 
-using AopSdk;
 using Newtonsoft.Json;
 
 using DALLALIN.RMS.DTO;
@@ -24,11 +23,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Exceptions;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
-using AopSdk.Response;
-using AopSdk.Domain;
-using AopSdk.Request;
 using System.Windows.Forms;
-using JHF;
 using System.Xml.Serialization;
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -6,8 +6,6 @@ using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using SmartPOS.Core.Config;
-using SmartPOS.Utils.Model.Const;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,7 +12,6 @@ using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.Services.PadApi;
 using Evt.Framework.Common;
-using Evt.Framework.Common.ORM;
 using System;
 using System.Collections.Generic;
 using System.Linq;

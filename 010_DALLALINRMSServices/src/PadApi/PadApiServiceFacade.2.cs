@@ -12,7 +12,6 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using Garlavex.Framework.Common;
-using Garlavex.Framework.Common.Resources;
 using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Business;

@@ -12,7 +12,7 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Infrastructure;
 using LeShuaPay;
 #region WXSK
-using WxPayAPI;
+using DALLALIN.RMS.Infrastructure.WxPayAPI;
 
 #endregion
 

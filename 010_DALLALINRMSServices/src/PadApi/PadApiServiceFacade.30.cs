@@ -12,7 +12,6 @@ using Evt.Framework.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.API;
 using Evt.Framework.DataAccess;
-using JHF;
 using MessagePack;
 using MessagePack.Formatters;
 using MessagePack.Resolvers;

@@ -17,7 +17,6 @@ using DALLALIN.RMS.Business;
 #if NETFRAMEWORK
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
-using LeShuaPay.Models;
 #endif
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
 using Evt.Framework.DataAccess;
-using Evt.Framework.DataAccess.Cache;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -5,10 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Http;
 using System.Threading.Tasks;
-using DbUserType;
-using DbVersionCompatibility.Helper;
 using Evt.Framework.Common;
-using Evt.Framework.Common.Extend;
 using Evt.Framework.DataAccess;
 using MessagePack;
 using MessagePack.Resolvers;
@@ -23,9 +20,7 @@ using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
-using DallalinRmsEvtDistribute;
 
-using static DALLALIN.RMS.Infrastructure.MTSChange.ChangeOptionForm;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

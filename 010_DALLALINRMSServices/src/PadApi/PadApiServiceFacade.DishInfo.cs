@@ -1,5 +1,4 @@
 using Evt.Framework.Common;
-using DALLALIN.RMS.Business.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.DTO;

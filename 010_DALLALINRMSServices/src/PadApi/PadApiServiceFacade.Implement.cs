@@ -1,4 +1,3 @@
-using Evt.ERM.Services.BillFormat;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.PrintEngine;

@@ -18,12 +18,10 @@ using System.Transactions;
 using Sybase.Data.AseClient;
 
 using DALLALIN.RMS.Infrastructure.Util;
-using com.shouuc.jhf.api.ResultBean;
 using DALLALIN.RMS.Print;
 
 using IShopBiz = DALLALIN.RMS.ServiceContracts.Business.IShopBiz;
 
-using AntData.ResourceModel.Tools.Export;
 
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -10,7 +10,6 @@ using System.Transactions;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Common;
 using DALLALIN.RMS.Infrastructure;
-using static DALLALIN.RMS.DTO.Common.MessageDefine;
 using DALLALIN.RMS.DTO.Business;
 using Flurl.Http;
 using Newtonsoft.Json;

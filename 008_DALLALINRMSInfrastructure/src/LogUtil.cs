@@ -90,8 +90,9 @@ namespace DALLALIN.RMS.Infrastructure
                 // Only the appenders added here are replaced, so logging set up elsewhere in the
                 // process stays in place.
                 Hierarchy hierarchy = (Hierarchy)LogManager.GetRepository();
-                ReplaceAppender(hierarchy.Root, CreateAppender(SYSTEM_APPENDER, string.Empty, "%message%newline"));
-                hierarchy.Root.Level = Level.All;
+                var systemLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(typeof(Logger).FullName);
+                systemLogger.Level = Level.All;
+                ReplaceAppender(systemLogger, CreateAppender(SYSTEM_APPENDER, string.Empty, "%message%newline"));
 
                 var bizLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(BIZ_LOGGER);
                 bizLogger.Additivity = false;

@@ -170,12 +170,12 @@ WHERE 1 = 1 {0}
                     ChangeOrderDishPrice(bargained.DiningOrderId, bargained.OrderDishId, bargained.PriceAfter, 0,
                         string.Empty, 0, OrderDishPriceType.帮忙砍价);
                 }
-                catch (BusinessException bex)
+                catch (Evt.Framework.Common.BusinessException bex)
                 {
                     LogUtil.Warn("处理砍价业务与线上冲突，将以线下为准：" + bex.Message);
                     errorMsg = bex.Message;
                 }
-                catch (MessageException mex)
+                catch (Evt.Framework.Common.MessageException mex)
                 {
                     LogUtil.Warn("处理砍价业务与线上冲突，将以线下为准：" + mex.Message);
                     errorMsg = mex.Message;

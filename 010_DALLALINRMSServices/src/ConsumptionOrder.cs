@@ -2179,7 +2179,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                         DbUtil.DataManager.CommitTransaction();
                     }
                 }
-                catch (BusinessException ex)
+                catch (Evt.Framework.Common.BusinessException ex)
                 {
                     // With enabledTran false the caller owns the transaction, so nothing is rolled
                     // back here.
@@ -2361,7 +2361,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
 
 
             }
-            catch (BusinessException ex)
+            catch (Evt.Framework.Common.BusinessException ex)
             {
                 if (useTran)
                 {

@@ -399,11 +399,11 @@ namespace DALLALIN.RMS.Services
                     }
                     if (MemberCardInfo == null) throw new BusinessException("会员卡不存在或已发生改变！");
                 }
-                catch (BusinessException b)
+                catch (Evt.Framework.Common.BusinessException b)
                 {
                     SetMemberCardError(memberCardId, b.Message);
                 }
-                catch (MessageException m)
+                catch (Evt.Framework.Common.MessageException m)
                 {
                     SetMemberCardError(memberCardId, m.Message);
                 }

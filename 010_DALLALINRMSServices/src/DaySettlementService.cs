@@ -13,6 +13,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Services.ExternalSystems;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services
 {

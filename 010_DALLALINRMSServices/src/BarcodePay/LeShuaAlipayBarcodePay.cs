@@ -1,6 +1,7 @@
 using System;
 using DALLALIN.RMS.DTO;
 using LeShuaPay;
+using PayStatus = LeShuaPay.PayStatus;
 using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Services.BarcodePay

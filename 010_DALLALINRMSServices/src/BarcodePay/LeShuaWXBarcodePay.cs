@@ -2,6 +2,7 @@ using System;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Business.Infrastructure;
 using LeShuaPay;
+using PayStatus = LeShuaPay.PayStatus;
 using DALLALIN.RMS.Infrastructure;
 
 namespace DALLALIN.RMS.Services.BarcodePay

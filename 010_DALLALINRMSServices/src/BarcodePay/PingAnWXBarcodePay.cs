@@ -2,6 +2,7 @@ using System;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using PingAnPay;
+using PayStatus = PingAnPay.PayStatus;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

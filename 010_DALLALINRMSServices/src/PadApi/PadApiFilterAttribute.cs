@@ -14,6 +14,7 @@ using System.Web.Http.Controllers;
 using System.Web.Http.Filters;
 using System.Reflection;
 using DALLALIN.RMS.DTO.API;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

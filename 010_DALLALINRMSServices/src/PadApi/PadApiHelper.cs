@@ -12,6 +12,7 @@ using System.Net;
 using System;
 using System.Web.Http.Controllers;
 using System.IO;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {
@@ -359,7 +360,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             object failedResult = null;
             LogUtil.Error("错误", ex);
-            if (ex is MessageException)
+            if (ex is Evt.Framework.Common.MessageException)
             {
                 failedResult = new
                 {
@@ -367,9 +368,9 @@ namespace DALLALIN.RMS.Services.PadApi
                     Message = ex.Message
                 };
             }
-            else if (ex is BusinessException)
+            else if (ex is Evt.Framework.Common.BusinessException)
             {
-                BusinessException be = ex as BusinessException;
+                Evt.Framework.Common.BusinessException be = ex as Evt.Framework.Common.BusinessException;
 
                 // 获取低级错误的描述
                 var errorMsg = ErrorHandler.GetErrorMessage(be.Message);
@@ -408,9 +409,9 @@ namespace DALLALIN.RMS.Services.PadApi
                     Message = ex.Message
                 };
             }
-            else if (ex is AuthorizationException)
+            else if (ex is Evt.Framework.Common.AuthorizationException)
             {
-                AuthorizationException aex = ex as AuthorizationException;
+                Evt.Framework.Common.AuthorizationException aex = ex as Evt.Framework.Common.AuthorizationException;
                 failedResult = new
                 {
                     ResultCode = ActionResultCode.Error,

@@ -297,7 +297,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (orderDishes.Exists(o => o.IsTemporary))
             {
                 //检查临时菜权限
-                CheckRole(Infrastructure.POSSystem.Operation.Settle.TemporaryChoice, "");
+                CheckRole(Infrastructure.POSSystem.Operation.临时菜名, "");
             }
 
             // Every submitted dish is set to the waiter from the request, overwriting the waiter
@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 var dishCount = orderDishes.Where(o => o.IsFreeDish == 1).Count().ToString();
                 if (Convert.ToInt32(dishCount) > 0)
                 {
-                    CheckRole(Infrastructure.POSSystem.Operation.Settle.FreeDish, "");
+                    CheckRole(Infrastructure.POSSystem.Operation.赠菜, "");
                     orderDishes.ForEach(o =>
                     {
                         if (o.IsFreeDish == 1)         //点免费菜

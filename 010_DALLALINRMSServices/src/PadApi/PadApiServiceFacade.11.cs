@@ -15,6 +15,7 @@ using DALLALIN.RMS.BusinessLogicCommon;
 using MySql.Data.MySqlClient;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using System.Web;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -27,6 +27,7 @@ using System.Security.Policy;
 using System.ServiceModel.Syndication;
 using System.Text;
 using System.Web;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

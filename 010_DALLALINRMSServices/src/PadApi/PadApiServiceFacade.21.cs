@@ -13,6 +13,7 @@ using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using Evt.Framework.DataAccess;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

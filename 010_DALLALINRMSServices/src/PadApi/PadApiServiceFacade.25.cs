@@ -359,7 +359,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 // Only an exceeded special-price quantity is turned into State 2; every other
                 // failure is thrown again.
-                if (ex is BusinessException && ex.Message.Contains("点取数量超出特价菜数量"))
+                if (ex is Evt.Framework.Common.BusinessException && ex.Message.Contains("点取数量超出特价菜数量"))
                 {
                     return new
                     {

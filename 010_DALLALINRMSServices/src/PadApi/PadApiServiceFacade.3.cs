@@ -20,6 +20,7 @@ using System.Text;
 using System.Threading;
 using System.Transactions;
 using System.Web.Http;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -15,6 +15,7 @@ using Evt.Framework.DataAccess;
 using MessagePack;
 using MessagePack.Formatters;
 using MessagePack.Resolvers;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -20,6 +20,7 @@ using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 
 namespace DALLALIN.RMS.Services.PadApi

@@ -11,6 +11,7 @@ using DALLALIN.RMS.Print.PrintEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.Services.PadApi;
 

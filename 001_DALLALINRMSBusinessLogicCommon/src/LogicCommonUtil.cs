@@ -164,6 +164,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon
         }
 
         /// <summary>
+        /// 按小数位向上取整，如 24.015 保留两位为 24.02
+        /// </summary>
+        public static decimal Ceiling(this decimal d, int s)
+        {
+            var factor = (decimal)Math.Pow(10, s);
+            return Math.Ceiling(d * factor) / factor;
+        }
+
+        /// <summary>
         /// null and DBNull return the default. Decimal and float values are truncated toward zero
         /// rather than parsed. Anything else is parsed from its string form, and the default is
         /// returned if parsing fails.

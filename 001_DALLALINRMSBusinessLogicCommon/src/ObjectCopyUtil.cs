@@ -49,6 +49,11 @@ public static class ObjectCopyUtil
 
 
     /// <summary>
+    /// 深拷贝（同 DeepCloneByEmit）
+    /// </summary>
+    public static T DeepClone<T>(T obj) where T : class => DeepCloneByEmit(obj);
+
+    /// <summary>
     /// Any mapping error is swallowed, so a null result can mean either null input or a failed
     /// copy.
     /// </summary>

@@ -447,6 +447,17 @@ namespace DALLALIN.RMS.Business
             return DBManager.IData.ExecuteNonQuery("DELETE FROM `" + _tableName + "`");
         }
 
+        /// <summary>
+        /// 按主键删除
+        /// </summary>
+        public int Delete(object id)
+        {
+            var pk = RequirePrimaryKey();
+            ParameterCollection pc = new ParameterCollection();
+            pc.Add("@pk", id);
+            return DBManager.IData.ExecuteNonQuery(string.Format("DELETE FROM `{0}` WHERE `{1}`=@pk", _tableName, pk.FieldName), pc);
+        }
+
         public int Delete(ConditionCollection cc)
         {
             ParameterCollection pc;

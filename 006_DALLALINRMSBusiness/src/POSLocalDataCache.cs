@@ -615,22 +615,22 @@ namespace DALLALIN.RMS.Business
                             {
                                 switch (dataKey)
                                 {
-                                    case (int)LocalDataType.Cookings:
+                                    case (int)LocalDataType.Cooking:
                                         _cookings = ConvertObject<List<RequestInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.CookingTypes:
+                                    case (int)LocalDataType.CookingType:
                                         _cookingTypes = ConvertObject<List<RequestTypeInfo>>(cacheData.Result);
                                         break;
                                     case (int)LocalDataType.DishTypeCookieMapping:
                                         _dishTypeCookieMapping = ConvertObject<List<DishTypeCookieMappingInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.Tables:
+                                    case (int)LocalDataType.DiningTable:
                                         _tables = ConvertObject<List<DiningTableInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.TableTypes:
+                                    case (int)LocalDataType.DiningTableType:
                                         _tableTypes = ConvertObject<List<DiningTableTypeInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.Dishes:
+                                    case (int)LocalDataType.Dish:
                                         _dishes = ConvertObject<List<DishInfo>>(cacheData.Result);
                                         // DishDic is rebuilt from the new list each time dishes
                                         // change. A duplicate DishId makes ToDictionary throw; the
@@ -644,10 +644,10 @@ namespace DALLALIN.RMS.Business
                                     case (int)LocalDataType.DishPortionsMapping:
                                         _dishPortionsMapping = ConvertObject<List<DishPortionsMappingInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.DishTypes:
+                                    case (int)LocalDataType.DishType:
                                         _dishTypes = ConvertObject<List<DishTypeInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.Floors:
+                                    case (int)LocalDataType.Floor:
                                         _floors = ConvertObject<List<FloorSettingInfo>>(cacheData.Result);
                                         // Floors are narrowed only when a client id is known and
                                         // the terminal has at least one bound floor. An empty or
@@ -664,40 +664,40 @@ namespace DALLALIN.RMS.Business
                                     case (int)LocalDataType.Reason:
                                         _reason = ConvertObject<List<ReasonInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.Users:
+                                    case (int)LocalDataType.User:
                                         _users = ConvertObject<List<UserInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.Staffes:
+                                    case (int)LocalDataType.Staff:
                                         _staffes = ConvertObject<List<StaffInfo>>(cacheData.Result);
                                         break;
                                     case (int)LocalDataType.DiningConfig:
                                         _diningConfig = ConvertObject<DiningConfigInfo>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.DishCookieMapping:
+                                    case (int)LocalDataType.DishCookieMappping:
                                         _dishCookieMapping = ConvertObject<List<DishCookieMappingInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.DictionaryList:
+                                    case (int)LocalDataType.DictionaryData:
                                         _dictionaryList = ConvertObject<List<DictionaryDataInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.TeaFees:
+                                    case (int)LocalDataType.TeaFee:
                                         _teaFees = ConvertObject<List<TeaFeeInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.BusinessTimespans:
+                                    case (int)LocalDataType.BusinessTimespan:
                                         _businessTimespans = ConvertObject<List<BusinessTimespanInfo>>(cacheData.Result);
                                         break;
                                     case (int)LocalDataType.PaymentType:
                                         _paymentTypes = ConvertObject<List<PaymentPatternInfo>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.SalePriceSchemes:
+                                    case (int)LocalDataType.SalePriceScheme:
                                         _salePriceSchemes = ConvertObject<List<SalePriceSchemeModel>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.SpecialPriceSchemes:
+                                    case (int)LocalDataType.SpecialPriceScheme:
                                         _specialPriceSchemes = ConvertObject<List<SpecialPriceSchemeModel>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.DiscountPriceSchemes:
+                                    case (int)LocalDataType.DiscountPriceScheme:
                                         _discountPriceSchemes = ConvertObject<List<DiscountPriceSchemeViewModel>>(cacheData.Result);
                                         break;
-                                    case (int)LocalDataType.MemberPriceSchemes:
+                                    case (int)LocalDataType.MemberPriceScheme:
                                         _memberPriceSchemes = ConvertObject<List<MemberPriceSchemeModel>>(cacheData.Result);
                                         break;
                                     case (int)LocalDataType.Holidays:

@@ -4,9 +4,12 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 using Evt.Framework.Common;
 using MySql.Data.MySqlClient;
+using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
@@ -371,6 +374,104 @@ namespace DALLALIN.RMS.Business
                 DbUtil.DataManager.RollbackTransaction();
                 LogUtil.Error("删除营业数据失败", ex);
                 throw;
+            }
+        }
+
+        #endregion
+
+        #region 基础数据批量下载
+
+        /// <summary>
+        /// 按数据类型（LocalDataType）取基础数据。客户端传入已有的版本，版本未变的只返回版本不返回数据；
+        /// 不认识的类型不返回。
+        /// </summary>
+        public Dictionary<int, CacheDataResult> BatchRequestCacheData(Dictionary<int, int> requestCacheDataType)
+        {
+            var result = new Dictionary<int, CacheDataResult>();
+            foreach (var item in requestCacheDataType)
+            {
+                object data = LoadLocalData((LocalDataType)item.Key);
+                if (data == null)
+                {
+                    continue;
+                }
+                int version = GetDataVersion(data);
+                result[item.Key] = new CacheDataResult()
+                {
+                    UpdatedKey = version,
+                    Result = version == item.Value ? null : data
+                };
+            }
+            return result;
+        }
+
+        private object LoadLocalData(LocalDataType dataType)
+        {
+            switch (dataType)
+            {
+                case LocalDataType.Cooking:
+                    return DishPracticeBiz.Instance.FindRequestInfoList();
+                case LocalDataType.CookingType:
+                    return DishPracticeCategoryBiz.Instance.FindRequestTypeList();
+                case LocalDataType.DishTypeCookieMapping:
+                    return DishPracticeBiz.Instance.FindDishTypeCookieMapping();
+                case LocalDataType.DishCookieMappping:
+                    return DishPracticeBiz.Instance.FindDishCookieMappingInfo();
+                case LocalDataType.DiningTable:
+                    return TableBiz.Instance.FindDiningTableList();
+                case LocalDataType.DiningTableType:
+                    return TableTypeBiz.Instance.FindDiningTableTypeList();
+                case LocalDataType.Dish:
+                    return DishBiz.Instance.FindAllDishList();
+                case LocalDataType.DishPortions:
+                    return DishDealBiz.Instance.FindDishPortionsList();
+                case LocalDataType.DishPortionsMapping:
+                    return DishBiz.Instance.FindDishPortionsMappingList();
+                case LocalDataType.DishType:
+                    return DishCategoryBiz.Instance.FindDishTypesList();
+                case LocalDataType.Floor:
+                    return FloorBiz.Instance.FindFloorList();
+                case LocalDataType.Reason:
+                    return ReasonBiz.Instance.FindReasonList();
+                case LocalDataType.User:
+                    return UserBiz.Instance.FindUserList();
+                case LocalDataType.Staff:
+                    return StaffBiz.Instance.FindStaffList();
+                case LocalDataType.DiningConfig:
+                    return BusinessSettingBiz.Instance.GetDiningConfig();
+                case LocalDataType.DictionaryData:
+                    return DictionaryDataBiz.Instance.FindDictionaryList();
+                case LocalDataType.TeaFee:
+                    return TeaFeeBiz.Instance.FindTeaFee();
+                case LocalDataType.BusinessTimespan:
+                    return BusinessTimeSpanBiz.Instance.FindBusinessTimespanList();
+                case LocalDataType.PaymentType:
+                    return PaymentPatternBiz.Instance.FindPaymentPatternList();
+                case LocalDataType.SalePriceScheme:
+                    return SpecialPriceSchemeBiz.Instance.SalePriceSchemes;
+                case LocalDataType.SpecialPriceScheme:
+                    return SpecialPriceSchemeBiz.Instance.SpecialPriceSchemes;
+                case LocalDataType.DiscountPriceScheme:
+                    return SpecialPriceSchemeBiz.Instance.DiscountPriceSchemes;
+                case LocalDataType.MemberPriceScheme:
+                    return SpecialPriceSchemeBiz.Instance.MemberPriceSchemes;
+                case LocalDataType.Holidays:
+                    return HolidaysSettingBiz.Instance.FindHolidaysSettingList();
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// 数据版本：数据JSON的MD5取前4字节，不为0（0 表示客户端还没有数据）
+        /// </summary>
+        private static int GetDataVersion(object data)
+        {
+            using (var md5 = MD5.Create())
+            {
+                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data)));
+                int version = BitConverter.ToInt32(hash, 0);
+                return version == 0 ? 1 : version;
             }
         }
 

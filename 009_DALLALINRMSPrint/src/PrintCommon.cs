@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.Print
                             // as it draws them, and the header and footer calls insert rows.
                             // Reusing `data` would leave the second copy empty or with stacked
                             // blank lines.
-                            PGrid tempData = ObjectCopyUtil.DeepCloneByEmit(data);
+                            PGrid tempData = BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(data);
                             DriverPrint<PGrid> drivenPrint = new DriverPrint<PGrid>(PrintPerPage, isNeedPrintMorePage, printer.Font);
 
                             // Header rows are inserted at index 0 and footer rows appended before

@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Print
         /// <returns></returns>
         public static DALLALIN.RMS.DTO.OrderDish ConvertToOrderDish(DALLALIN.RMS.DTO.DataModel.OrderDishInfo orderDishInfo)
         {
-            return DALLALIN.RMS.Infrastructure.Util.ObjectCopyUtil.CopyFrom<DALLALIN.RMS.DTO.DataModel.OrderDishInfo, DALLALIN.RMS.DTO.OrderDish>(orderDishInfo);
+            return DALLALIN.RMS.BusinessLogicCommon.ObjectCopyUtil.CopyFrom<DALLALIN.RMS.DTO.DataModel.OrderDishInfo, DALLALIN.RMS.DTO.OrderDish>(orderDishInfo);
         }
     }
 }

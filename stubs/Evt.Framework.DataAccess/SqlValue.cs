@@ -1,4 +1,4 @@
-// Replacement for the maker's Evt.Framework.DataAccess (converts values between entity properties, parameters and SQL text).
+// Replacement for the maker's Evt.Framework.DataAccess (parameter values and SQL literals for the data-change callback).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

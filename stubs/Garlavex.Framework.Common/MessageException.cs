@@ -12,9 +12,5 @@ namespace Garlavex.Framework.Common
         public MessageException(string message) : base(message)
         {
         }
-
-        public MessageException(string message, Exception innerException) : base(message, innerException)
-        {
-        }
     }
 }

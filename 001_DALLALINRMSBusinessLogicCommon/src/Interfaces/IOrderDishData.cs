@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Interfaces
         /// <summary>
         ///     点菜明细Id
         /// </summary>
-        int OrderDishId { get; set; }
+        long OrderDishId { get; set; }
 
         /// <summary>
         ///     对应菜谱Id
@@ -37,7 +37,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Interfaces
         /// <summary>
         ///     点菜单Id
         /// </summary>
-        int DiningOrderId { get; set; }
+        long DiningOrderId { get; set; }
 
         /// <summary>
         ///     菜单折扣 1 无折扣 当是反结账时 他是负值 算最终结账的折扣
@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Interfaces
         /// <summary>
         ///     创建的菜品的ID
         /// </summary>
-        int BelongOrderDishId { get; set; }
+        long BelongOrderDishId { get; set; }
 
         /// <summary>
         ///     点菜数量
@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Interfaces
         /// <summary>
         ///     被退的OrderdishId
         /// </summary>
-        int ReturnOrderDishId { get; set; }
+        long ReturnOrderDishId { get; set; }
 
         /// <summary>
         ///     退菜数量
@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Interfaces
         /// <summary>
         ///     结账方案Id
         /// </summary>
-        int DiningOrderLogId { get; set; }
+        long DiningOrderLogId { get; set; }
 
         /// <summary>
         ///     会员折减金额

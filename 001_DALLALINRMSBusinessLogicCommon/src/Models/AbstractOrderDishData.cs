@@ -11,7 +11,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Models
         /// <summary>
         ///     点菜明细Id
         /// </summary>
-        public int OrderDishId { get; set; }
+        public long OrderDishId { get; set; }
 
         /// <summary>
         ///     对应菜谱Id
@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Models
         /// <summary>
         ///     点菜单Id
         /// </summary>
-        public int DiningOrderId { get; set; }
+        public long DiningOrderId { get; set; }
 
         /// <summary>
         ///     菜单折扣 1 无折扣 当是反结账时 他是负值 算最终结账的折扣
@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Models
         /// <summary>
         ///     创建的菜品的ID
         /// </summary>
-        public int BelongOrderDishId { get; set; }
+        public long BelongOrderDishId { get; set; }
 
         /// <summary>
         ///     点菜数量
@@ -86,7 +86,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Models
         /// <summary>
         ///     被退的OrderdishId
         /// </summary>
-        public int ReturnOrderDishId { get; set; }
+        public long ReturnOrderDishId { get; set; }
 
         /// <summary>
         ///     退菜数量
@@ -161,7 +161,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Models
         /// <summary>
         ///     结账方案Id
         /// </summary>
-        public int DiningOrderLogId { get; set; }
+        public long DiningOrderLogId { get; set; }
 
         /// <summary>
         ///     会员折减金额

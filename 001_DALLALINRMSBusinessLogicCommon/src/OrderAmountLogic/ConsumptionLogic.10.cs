@@ -77,15 +77,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // restore step needs must be set before this line.
                 promoData.ExtraVm.PromoInfo = ConsumptionPromoData.SerializePromoInfo(activity);
                 promoData.RefreshExtraVm(promoData.ExtraVm);
-                // Comp-item and sub-item amounts are kept apart. With promo items of 3 (comp), 2
-                // (sub) and 1 (sub), CompItemPromoAmount is 3 and SubItemPromoAmount is 3.
-                promoData.CompItemPromoAmount = promoItems.Where(p => p.IsCompItem).Sum(p => p.Amount);
-                promoData.SubItemPromoAmount = promoItems.Where(p => !p.IsCompItem).Sum(p => p.Amount);
-                // This total adds the comp-item sum twice, once through CompItemPromoAmount and
-                // once through the inline sum. With the items above, ItemPromoAmount and
-                // TotalPromoAmount both come to 3 + 3 + 3 = 9.
-                promoData.TotalPromoAmount = promoData.ItemPromoAmount = promoData.CompItemPromoAmount + promoItems.Where(p => p.IsCompItem).Sum(p => p.Amount) +
-                                                           promoItems.Where(p => !p.IsCompItem).Sum(p => p.Amount);
+                // Comp-item (feeding, cooking, box) and sub-item amounts are kept apart. With
+                // promo items of 3 (comp), 2 (sub) and 1 (sub), CompItemPromoAmount is 3 and
+                // SubItemPromoAmount is 3.
+                promoData.CompItemPromoAmount = promoItems.Where(p => IsCompItem(p)).Sum(p => p.PromoAmount);
+                promoData.SubItemPromoAmount = promoItems.Where(p => !IsCompItem(p)).Sum(p => p.PromoAmount);
+                // The total is both parts, 3 + 3 = 6 with the items above.
+                promoData.TotalPromoAmount = promoData.ItemPromoAmount = promoData.CompItemPromoAmount + promoData.SubItemPromoAmount;
             }
         }
 
@@ -98,7 +96,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             // IsManual is 1 on a coupon record, so CastToPromoVM will restore the coupon with
             // IsManualApply set.
-            var promoData = CreateConsumptionPromoData(Consumption);
+            var promoData = ApplyPromoItem(Consumption);
             promoData.ActivityId = coupon.Id;
             promoData.ActivityName = coupon.Name;
             promoData.ActivityType = coupon.ActivityType;
@@ -134,7 +132,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public ConsumptionPromoData CreateOrderPromo(PromoBaseVModel activity)
         {
-            var promoData = CreateConsumptionPromoData(Consumption);
+            var promoData = ApplyPromoItem(Consumption);
             promoData.ActivityId = activity.Id;
             promoData.ActivityName = activity.Name;
             promoData.ActivityType = activity.ActivityType;
@@ -237,7 +235,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // The manual value is removed from every order first, and then the matching manual
                 // promo records are removed, so no record is left pointing at a group that no
                 // longer has its manual value.
-                order.RemoveItemManualValue(groupUniFlag);
+                order.ClearFreeTypeFromUniFlag(groupUniFlag);
             }
             ConsumptionPromos.RemoveAll(p =>
                 p.PromoType == OrderPromoType.Manual && string.IsNullOrEmpty(p.ItemGroupUniFlag) == false &&
@@ -280,11 +278,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     }
                 }
 
-                var order = Orders.FirstOrDefault(o => o.Id == orderItem.OrderId);
+                var order = Orders.FirstOrDefault(o => o.Order.Id == orderItem.OrderId);
                 // AddPresentItem returns the item that holds the present, and its GroupUniFlag is
                 // used as the grouping key. Several presented items that share a flag are grouped
                 // into one record.
-                var addedItem = order.AddPresentItem(orderItem, presentQuantity, out var _);
+                var addedItem = order.ResetItemNumGive(orderItem, presentQuantity, out var _);
                 var newGroupUniFlag = addedItem.GroupUniFlag;
                 if (presentItemInfos.TryGetValue(newGroupUniFlag, out var existingItems))
                 {
@@ -330,7 +328,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             ManualPresentParamVModel param,
             PromoManualItemFreeVModel vModel)
         {
-            var promoData = CreateConsumptionPromoData(Consumption);
+            var promoData = ApplyPromoItem(Consumption);
             promoData.ActivityId = FixedActivityData.POS_FREE.Id;
             promoData.ActivityName = FixedActivityData.POS_FREE.Name;
             promoData.ActivityType = FixedActivityData.POS_FREE.ActivityType;
@@ -453,28 +451,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     p.ItemGroupUniFlag == guid);
                 if (param.Type == DiscountType.Discount)
                 {
-                    var vModel = new PromoManualSingleDiscountVModel()
-                    {
-                        DiscountRate = param.DiscountOrAmount,
-                        AuthId = param.AuthId,
-                        AuthName = param.AuthName,
-                        OperatorId = param.OperatorId,
-                        OperatorName = param.OperatorName,
-                        ReasonId = param.ReasonId,
-                        ReasonName = param.ReasonName ?? "",
-                        UniqueId = string.Empty,
-                        PromoCode = PromotionCode.POS_SINGLE_MANUAL_DISCOUNT,
-                        PromoName = "手动单品折扣",
-                    };
-                    // The discount model is passed where a reduce model is expected. The record's
-                    // value is PromoValue, and DiscountRate is not copied across here.
-                    CreateSingleManualPromoRecord(items, vModel);
+                    AddManualItemPromotion(items, param);
                 }
                 else
                 {
                     // The reduction cap comes from the first item in the group, and an amount
                     // equal to the cap is allowed.
-                    var maxDiscount = GetFreeDishMaxDionout(items.FirstOrDefault(), false);
+                    var maxDiscount = CalcDishAmount(items.FirstOrDefault(), false);
                     if (param.DiscountOrAmount > maxDiscount)
                     {
                         // This check runs after the old record was already removed, so going over
@@ -482,21 +465,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         throw new BusinessLogicException($"此菜品最高减免金额为{maxDiscount}");
                     }
 
-                    var maxPresent = new PromoManualSingleReduceVModel()
-                    {
-                        OnlyOnce = false,
-                        AuthId = param.AuthId,
-                        PromoValue = param.DiscountOrAmount,
-                        AuthName = param.AuthName,
-                        OperatorId = param.OperatorId,
-                        OperatorName = param.OperatorName,
-                        UniqueId = string.Empty,
-                        PromoCode = PromotionCode.POS_SINGLE_MANUAL_REDUCE,
-                        PromoName = "菜品单品减免",
-                        ReasonId = param.ReasonId,
-                        ReasonName = param.ReasonName ?? "",
-                    };
-                    CreateSingleManualPromoRecord(items, maxPresent);
+                    CreateSingleManualPromoRecord(items, param);
                 }
             }
         }
@@ -504,42 +473,42 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// 创建单菜品折扣处理记录
         /// </summary>
         /// <param name="items"></param>
-        /// <param name="reduceModel"></param>
-        private void CreateSingleManualPromoRecord(List<OrderItemData> items, PromoManualSingleReduceVModel reduceModel)
+        /// <param name="param"></param>
+        private void CreateSingleManualPromoRecord(List<OrderItemData> items, ManualItemDiscountParamVModel param)
         {
             // The record is created against the first item's context, and ItemNum adds up the
             // quantities of the whole group.
-            var promoData = CreateConsumptionPromoData(Consumption, items.FirstOrDefault());
+            var promoData = ApplyPromoItem(Consumption, items.FirstOrDefault());
             promoData.ActivityId = FixedActivityData.POS_SINGLE_REDUCE.Id;
             promoData.ActivityName = FixedActivityData.POS_SINGLE_REDUCE.Name;
             promoData.ActivityType = FixedActivityData.POS_SINGLE_REDUCE.ActivityType;
             promoData.ActivityTypeName = FixedActivityData.POS_SINGLE_REDUCE.ActivityTypeName;
             promoData.PromoDimension = PromoDimensionType.Item;
-            promoData.PromoCode = reduceModel.PromoCode;
+            promoData.PromoCode = param.GetPromMotionCode();
             promoData.ItemPromoAmount = decimal.Zero;
-            promoData.PromoName = reduceModel.PromoName;
-            promoData.Reason = reduceModel.ReasonName ?? "";
-            promoData.ReasonId = reduceModel.ReasonId;
-            promoData.AuthId = reduceModel.AuthId;
-            promoData.AuthName = reduceModel.AuthName;
-            promoData.CreatedBy = reduceModel.OperatorId;
-            promoData.CreatedName = reduceModel.OperatorName;
+            promoData.PromoName = param.GetPromoName();
+            promoData.Reason = param.ReasonName ?? "";
+            promoData.ReasonId = param.ReasonId;
+            promoData.AuthId = param.AuthId;
+            promoData.AuthName = param.AuthName;
+            promoData.CreatedBy = param.OperatorId;
+            promoData.CreatedName = param.OperatorName;
             promoData.IsManual = 1;
             promoData.ItemBatchId = string.Empty;
             promoData.PromoType = OrderPromoType.Manual;
-            promoData.ItemNum = items.Sum(b => b.Num);
-            // A fresh id is generated for each record because the model's UniqueId is empty; the
-            // same id is written into the serialized model so that the two can be matched.
+            promoData.ItemNum = items.Sum(b => b.ItemNum);
+            // A fresh id is generated for each record; the same id is written into the serialized
+            // model so that the two can be matched.
             promoData.ActivityUniqueId = Guid.NewGuid().ToString("N");
 
             //整单唯一属性填充
             promoData.RefreshExtraVm(new PromoExtraInfoVModel()
             {
-                OriginValue = reduceModel.PromoValue.ToString(),
+                OriginValue = param.GetPromoValue().ToString(),
                 PromoInfo = ConsumptionPromoData.SerializePromoInfo(new PromoManualSingleReduceVModel
                 {
                     OrderItemIds = items.Select(b => b.UId).ToList(),
-                    PromoValue = reduceModel.PromoValue,
+                    PromoValue = param.GetPromoValue(),
                     UniqueId = promoData.ActivityUniqueId,
                 })
             });

@@ -23,7 +23,7 @@ public partial class ConsumptionLogic
     {
         // The first ordered item seeds the promo's item fields; with an empty list it receives
         // null, and ItemNum below sums to 0.
-        var promoItem = CreateOrderPromo(Consumption, orderedItems.FirstOrDefault());
+        var promoItem = ApplyPromoItem(Consumption, orderedItems.FirstOrDefault());
         promoItem.ActivityId = FixedActivityData.POS_SINGLE_DISCOUNT.Id;
         promoItem.ActivityName = FixedActivityData.POS_SINGLE_DISCOUNT.Name;
         promoItem.ActivityType = FixedActivityData.POS_SINGLE_DISCOUNT.ActivityType;
@@ -50,7 +50,7 @@ public partial class ConsumptionLogic
             OriginValue = promotionType.GetPromoValue().ToString(),
             PromoInfo = ConsumptionPromoData.SerializePromoInfo(new PromoManualSingleDiscountVModel()
             {
-                OrderItemIds = orderedItems.Select(k => k.ExtendId).ToList(),
+                OrderItemIds = orderedItems.Select(k => k.UId).ToList(),
                 PromoValue = promotionType.GetPromoValue(),
                 UniqueId = promoItem.ActivityUniqueId,
             })
@@ -163,7 +163,7 @@ public partial class ConsumptionLogic
     {
         //移除其他整单优惠
         ConsumptionPromos.RemoveAll(p => p.PromoCode is PromotionCode.POS_WHOLE_MANUAL_DISCOUNT or PromotionCode.POS_WHOLE_MANUAL_REDUCE);
-        var promoItem = CreateOrderPromo(Consumption);
+        var promoItem = ApplyPromoItem(Consumption);
         promoItem.ActivityId = FixedActivityData.POS_WHOLE_REDUCE.Id;
         promoItem.ActivityName = FixedActivityData.POS_WHOLE_REDUCE.Name;
         promoItem.ActivityType = FixedActivityData.POS_WHOLE_REDUCE.ActivityType;
@@ -195,9 +195,9 @@ public partial class ConsumptionLogic
             })
         });
         // The duplicate check runs after the earlier whole-order removal, so it only trips on a
-        // non-revoked reduce that was not matched by that removal; when it trips, the new promo is
-        // built but never added.
-        if (ConsumptionPromos.Any(p => p.PromoCode == promoItem.PromoCode && p.IsRevokePromo == 0))
+        // reduce that was not matched by that removal; when it trips, the new promo is built but
+        // never added.
+        if (ConsumptionPromos.Any(p => p.PromoCode == promoItem.PromoCode))
         {
             return;
         }
@@ -218,7 +218,7 @@ public partial class ConsumptionLogic
     {
         //移除所有整单优惠
         ConsumptionPromos.RemoveAll(p => p.PromoCode is PromotionCode.POS_WHOLE_MANUAL_DISCOUNT or PromotionCode.POS_WHOLE_MANUAL_REDUCE);
-        var promoItem = CreateOrderPromo(Consumption);
+        var promoItem = ApplyPromoItem(Consumption);
         promoItem.ActivityId = FixedActivityData.POS_WHOLE_DISCOUNT.Id;
         promoItem.ActivityName = FixedActivityData.POS_WHOLE_DISCOUNT.Name;
         promoItem.ActivityType = FixedActivityData.POS_WHOLE_DISCOUNT.ActivityType;
@@ -250,9 +250,8 @@ public partial class ConsumptionLogic
         });
 
         // Same late duplicate check as the reduce path: after the RemoveAll above, an existing
-        // non-revoked discount with this code blocks the new one, and the new promo is dropped
-        // silently.
-        if (ConsumptionPromos.Any(p => p.PromoCode == promoItem.PromoCode && p.IsRevokePromo == 0))
+        // discount with this code blocks the new one, and the new promo is dropped silently.
+        if (ConsumptionPromos.Any(p => p.PromoCode == promoItem.PromoCode))
         {
             return;
         }
@@ -328,9 +327,9 @@ public partial class ConsumptionLogic
         if (promotion == null)
             return;
 
-        // A non-revoked promo for the same activity blocks a second application, making repeated
-        // calls harmless.
-        if (ConsumptionPromos.Any(p => p.ActivityId == promotion.Id && p.IsRevokePromo == 0))
+        // A promo for the same activity (revoked ones are removed) blocks a second application,
+        // making repeated calls harmless.
+        if (ConsumptionPromos.Any(p => p.ActivityId == promotion.Id))
         {
             return;
         }
@@ -359,7 +358,7 @@ public partial class ConsumptionLogic
     //整单免，只有等额免支持
     internal void ManualOrderFree(FreeOrderParamVModel param)
     {
-        var promoItem = CreateOrderPromo(Consumption);
+        var promoItem = ApplyPromoItem(Consumption);
         promoItem.ActivityId = FixedActivityData.POS_FREE_ORDER.Id;
         promoItem.ActivityName = FixedActivityData.POS_FREE_ORDER.Name;
         promoItem.ActivityType = FixedActivityData.POS_FREE_ORDER.ActivityType;
@@ -422,7 +421,7 @@ public partial class ConsumptionLogic
         Consumption.BillDate = DateTime.Now;
         // Only cancel stamps end and bill times and recalculates totals; return keeps the existing
         // end and bill times and only updates ModifiedOn.
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: true);
+        CalcConsumptionAmount(forceCalcAmount: true);
     }
 
     /// <summary>
@@ -466,11 +465,11 @@ public partial class ConsumptionLogic
                 item.ReturnTime = System.DateTime.Now;
                 if (orderStatus == DiningOrderStatus.Canceled)
                 {
-                    item.ReturnType = ReturnDishType.ConsumeOrderCancel;
+                    item.ReturnType = (int)OrderDishReturnType.Cancel;
                 }
                 else
                 {
-                    item.ReturnType = ReturnDishType.ConsumeOrderReturn;
+                    item.ReturnType = (int)OrderDishReturnType.Return;
                 }
             }
         }
@@ -514,10 +513,10 @@ public partial class ConsumptionLogic
         }
         //执行拆菜
         var item = MainOrder.SplitOrderItem(groupUniFlag, splitNum);
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
         // The recalculation can rebuild the item list, so the split item is looked up again by
-        // ExtendId before its sub items are collected.
-        item = MainOrder.OrderItems.Where(p => p.ExtendId == item.ExtendId).FirstOrDefault();
+        // Id before its sub items are collected.
+        item = MainOrder.OrderItems.Where(p => p.Id == item.Id).FirstOrDefault();
         var list = new List<OrderItemData>();
         OrderModel.GetItemAllSubItemsCached(_subItemCache, list, item, false, false);
         return list;
@@ -547,7 +546,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.SetItemIsUrgent(groupUniKeys, isCancel);
+            order.UrgentItemBatch(groupUniKeys, isCancel);
         }
     }
 
@@ -558,7 +557,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.SetBatchItemsIsUrgent(groupUniKeys);
+            order.UrgentItemOne(groupUniKeys);
         }
     }
 
@@ -571,7 +570,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.SetItemWaitCall(groupUniKeys, isCancel);
+            order.CallUpBatch(groupUniKeys, isCancel);
         }
     }
 
@@ -583,7 +582,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.SetBatchItemsWaitCall(groupUniKeys);
+            order.CallUpItemOne(groupUniKeys);
         }
     }
 
@@ -596,7 +595,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.SetItemCallUp(groupUniKeys);
+            order.SoldoutBatch(groupUniKeys);
         }
     }
 
@@ -637,7 +636,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.CancelReturnOrderItem(groupUniKey);
+            order.ReturnItemUndo(groupUniKey);
         }
     }
 
@@ -647,10 +646,10 @@ public partial class ConsumptionLogic
     /// <param name="param">退菜参数</param>
     public void ReturnOrderItem(ReturnOrderItemParamVModel param)
     {
-        var item = OrderItems.FirstOrDefault(k => k.ExtendId == param.OrderItemId);
-        // Only weighed dishes that are not bound to a master item and not returned count toward
-        // this total, summed by weight.
-        decimal totalItemNum = OrderItems.Where(p => p.BindToMasterItem == null && p.IsReturn != 1 && p.DishConfig.PayType == PayType.ByWeight).Sum(p => p.ItemUnS8.GetWeight());
+        OrderItemData item;
+        // Only weighed dishes that are top-level and not returned count toward this total, summed
+        // by weight.
+        decimal totalItemNum = OrderItems.Where(p => p.ParentItemId == 0 && p.IsReturn != 1 && p.ConfirmWeightStatus != OrderDishConfirmWeightType.NotNeedConfirmWeight).Sum(p => p.ItemNum);
         // When the requested return quantities add up to that weight total, the whole table is
         // treated as returned.
         bool isReturnTable = param.ItemIdNumMaps.Values.Sum() == totalItemNum;
@@ -663,13 +662,13 @@ public partial class ConsumptionLogic
             {
                 throw new BusinessLogicException("退菜参数错误");
             }
-            item = OrderItems.FirstOrDefault(k => k.ExtendId == itemId);
+            item = OrderItems.FirstOrDefault(k => k.Id == itemId);
             if (item == null || item.IsReturn == 1)
             {
                 throw new BusinessLogicException("菜品不存在或已退菜");
             }
             var itemOrder = Orders.FirstOrDefault(k => k.OrderItems.Contains(item));
-            itemOrder.ReturnOrderItem(item, num, param, isReturnTable);
+            itemOrder.ReturnItemById(item, num, param, isReturnTable);
 
             //单品优惠：退菜后需重新计算单品优惠情况
             ConsumptionPromos.RemoveAll(static f => f.PromoCode == PromotionCode.POS_MANUAL_FREE);
@@ -677,7 +676,7 @@ public partial class ConsumptionLogic
 
         // One recalculation runs after all returns so that fees are computed on the final
         // discounted dishes.
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     #endregion
@@ -692,7 +691,7 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.ReminderOrderItem(groupUniKeys);
+            order.RemindBatch(groupUniKeys);
         }
     }
 
@@ -726,9 +725,9 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.RemoveOrderServiceFee(feeId);
+            order.RemoveOrderAdditionalFee(feeId);
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     /// <summary>
@@ -740,7 +739,7 @@ public partial class ConsumptionLogic
         {
             order.SetServiceFeeTimeStatus(status, feeId);
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     /// <summary>
@@ -752,7 +751,7 @@ public partial class ConsumptionLogic
         {
             order.SetServiceFeeTimeStatus(ServiceFeeTimeStatus.Stop, feeId, stopDuration);
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     /// <summary>
@@ -762,9 +761,9 @@ public partial class ConsumptionLogic
     {
         foreach (var order in Orders)
         {
-            order.ChangeServieFeeOriginAmount(feeId, param);
+            order.ChangeServiceFee(feeId, param);
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     /// <summary>
@@ -776,7 +775,7 @@ public partial class ConsumptionLogic
         {
             order.UpdateServiceFeeBeginTime(feeId, beginTime);
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
 
     /// <summary>
@@ -794,7 +793,7 @@ public partial class ConsumptionLogic
                 order.OrderFees.Add(orderFeeData);
             }
         }
-        CalcConsumptionAmount(snapDishData: false, calcPromoRule: false, calcDetailRule: false, forceCalcAmount: false);
+        CalcConsumptionAmount(forceCalcAmount: false);
     }
     #endregion
 
@@ -827,7 +826,7 @@ public partial class ConsumptionLogic
         {
             return false;
         }
-        return ConsumptionPromos?.Any(a => a.ActivityType == ActivityType.MemberPrice) == true;
+        return ConsumptionPromos?.Any(a => a.PromoCode == PromotionCode.ACTIVITE_MEMBER_PRICE) == true;
     }
 
     /// <summary>
@@ -840,7 +839,7 @@ public partial class ConsumptionLogic
         {
             return false;
         }
-        return ConsumptionPromos?.Any(a => a.ActivityId == PromoActivityTypeEnum.MemberDay.GetSystemActivityId()) == true;
+        return ConsumptionPromos?.Any(a => a.PromoCode == PromotionCode.ACTIVITE_MEMBER_DAY) == true;
     }
 
     /// <summary>
@@ -853,7 +852,7 @@ public partial class ConsumptionLogic
         {
             return 0;
         }
-        var activites = totalPromoActivites?.Where(p => p.Promo.ActivityType == ActivityType.MemberPrice);
+        var activites = totalPromoActivites?.Where(p => p.PromoCode == PromotionCode.ACTIVITE_MEMBER_PRICE);
         if (activites == null || !activites.Any())
             return 0;
 

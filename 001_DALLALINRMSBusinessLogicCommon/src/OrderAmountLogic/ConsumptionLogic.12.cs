@@ -35,7 +35,7 @@ public partial class ConsumptionLogic
         }
         /*--------------------准备准备工作------------------------*/
 
-        foreach (var itemShow in dishes.Where(m => m.Item.OrderDishSuitFlag != 1).OrderByDescending(m => m.Item.ModifiedTime)) //便历菜品
+        foreach (var itemShow in dishes.Where(m => m.Item.PackageFlag != OrderDishPackageFlag.Child).OrderByDescending(m => m.Item.CreatedOn)) //便历菜品
         {
             List<OrderItemPromoInfoVModel> resultPromos = new();
 
@@ -48,7 +48,7 @@ public partial class ConsumptionLogic
                     // The ids include the dish's sub-items, so a promotion recorded against a
                     // sub-item still counts as applying to the shown dish.
                     itemIds = GetItemsId(itemShow); //当前渲染方案下的菜品Id，如果是未合并，只包含当前菜品，如果合并了则包含所有原始菜品
-                    var ep = itemPromos.Where(m => itemIds.Contains(m.ItemId));
+                    var ep = itemPromos.Where(m => itemIds.Contains(m.Id));
                     if (ep.Any())  //如果当前优惠在当前菜品上优惠了任意数量的价格
                     {
                         // For a main dish, the portion count and amount are limited to the main
@@ -61,7 +61,7 @@ public partial class ConsumptionLogic
                             var mainDishIds = itemShow.IsMerge ?  //合并的菜品，实际包含的原始菜品这里计算
                                 itemShow.OriginItems.Select(m => m.Id).ToHashSet() :
                                 [itemShow.Item.Id];
-                            var itemNum = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.ItemNum);  //菜品份数
+                            var itemNum = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.Num);  //菜品份数
                             if (promo.PromoType == OrderPromoType.Coupon)  //是券
                             {
                                 // A coupon code used more than once on the same dish becomes one
@@ -87,7 +87,7 @@ public partial class ConsumptionLogic
                                 CouponGroupId = promo.ExtraVm?.CouponGroupId ?? 0,
                                 CouponNum = promo.PromoType == OrderPromoType.Coupon ? 1 : 0,
                                 ItemNum = itemNum,
-                                PromoAmount = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.PromoAmount),
+                                PromoAmount = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.PromoAmount),
                                 PromoValue = ep.FirstOrDefault().PromoValue,
                                 CouponType = promo.CouponType,
                             });
@@ -99,7 +99,7 @@ public partial class ConsumptionLogic
                             var mainDishIds = itemShow.IsMerge ?  //合并的菜品，实际包含的原始菜品这里计算
                                  itemShow.OriginItems.Select(m => m.Id).ToHashSet() :
                                  new HashSet<long> { itemShow.Item.Id };
-                            var itemNum = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.ItemNum);  //菜品份数
+                            var itemNum = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.Num);  //菜品份数
                             if (promo.PromoType == OrderPromoType.Coupon)  //是券
                             {
                                 var cp = resultPromos.FirstOrDefault(m => m.PromoCode == promo.PromoCode);  //是否已将券添加到结果中
@@ -139,7 +139,7 @@ public partial class ConsumptionLogic
                     {
                         //下了下面这个判断，正好处理了隐藏菜品的情况
                         itemIds = GetItemsId(itemShow);
-                        var ep = itemPromos.Where(m => itemIds.Contains(m.ItemId));
+                        var ep = itemPromos.Where(m => itemIds.Contains(m.Id));
                         if (ep.Any())  //优惠的菜品Id和当前渲染方案菜品Id有交集 存在优惠
                         {
                             if (itemShow.Item.PackageFlag == OrderDishPackageFlag.Main)//主菜才会发生的事
@@ -165,8 +165,8 @@ public partial class ConsumptionLogic
                                     ActivityName = "团购券",
                                     PromoCode = promoName,
                                     PromoType = OrderPromoType.PayGroupCoupon,
-                                    ItemNum = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.ItemNum),
-                                    PromoAmount = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.PromoAmount),
+                                    ItemNum = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.Num),
+                                    PromoAmount = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.PromoAmount),
                                     PromoValue = ep.FirstOrDefault().PromoValue,
                                 });
                             }
@@ -189,7 +189,7 @@ public partial class ConsumptionLogic
                                     ActivityName = "团购券",
                                     PromoCode = promoName,
                                     PromoType = OrderPromoType.PayGroupCoupon,
-                                    ItemNum = ep.Where(m => mainDishIds.Contains(m.ItemId)).Sum(m => m.ItemNum),
+                                    ItemNum = ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.Num),
                                     PromoAmount = ep.Sum(m => m.PromoAmount),
                                     PromoValue = ep.FirstOrDefault().PromoValue,
                                 });
@@ -258,7 +258,7 @@ public partial class ConsumptionLogic
         if (promoEngine == null)
             return false;
 
-        return promoEngine.IsAllowUsePromo(promo, out notUseReason);
+        return promoEngine.Test(promo, out notUseReason);
     }
     #endregion
 
@@ -282,25 +282,25 @@ public partial class ConsumptionLogic
             // Rule values not listed here add nothing, because the switch has no default.
             switch (item.Pay.PaymentPatternExtraVm.InvoiceRule)
             {
-                case (int)InvoiceRule.NotAllowInvoice: //不允许开具
+                case (int)RomPaymentInvoiceRule.None: //不允许开具
                 // These rules contribute zero, even though the money was paid.
-                case (int)InvoiceRule.NotFixedAmount: //金额不固定
+                case (int)RomPaymentInvoiceRule.MemberRecharge: //金额不固定
                     {
                         continue;
                     }
-                case (int)InvoiceRule.Cash:  //实际支付的金额
+                case (int)RomPaymentInvoiceRule.RealPay:  //实际支付的金额
                     {
                         result += item.Pay.PaidAmount;
                         break;
                     }
                 // Uses the income amount rather than the amount the customer paid. The two can
                 // differ, for example when a fee or discount sits between them.
-                case (int)InvoiceRule.IncomeAmount:  //实收
+                case (int)RomPaymentInvoiceRule.RealIncomeRule:  //实收
                     {
                         result += item.Pay.PaidIncomeAmount;
                         break;
                     }
-                case (int)InvoiceRule.MemberCardPrincipal: //会员储值本金
+                case (int)RomPaymentInvoiceRule.MemberPrincipa: //会员储值本金
                     {
                         // The principal rule applies only to member-card payments. Stored-value
                         // bonus is not invoiced, and other payment types with this rule add
@@ -311,7 +311,7 @@ public partial class ConsumptionLogic
                         }
                         break;
                     }
-                case (int)InvoiceRule.Credit: //挂账，餐后再开票的
+                case (int)RomPaymentInvoiceRule.CreditAmount: //挂账，餐后再开票的
                     {
                         // The credit rule counts only credit payments. Any other payment type set
                         // to this rule adds nothing.

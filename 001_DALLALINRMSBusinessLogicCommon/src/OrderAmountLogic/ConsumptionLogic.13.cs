@@ -324,14 +324,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                        && (source.FeedItems == null || source.FeedItems.Count == 0)
                        && (source.BoxItems == null || source.BoxItems.Count == 0)
                        && (source.CookItems == null || source.CookItems.Count == 0)
-                       && (des.FreeType == FreeType.None
+                       && (des.FreeType == FreeDishType.None
                            && des.IsReturn == 0
                            && source.IsTemp == 0
                            && source.IsTakeOut == des.IsTakeOut
                            && source.WaiterId == des.WaiterId
                            && source.ItemOriginPrice == des.ItemOriginPrice
                            && source.DishProperty == OrderDishProperty.None
-                           && source.FreeType == FreeType.None
+                           && source.FreeType == FreeDishType.None
                            && source.IsReturn == 0
                            && source.ItemNum + des.ItemNum < MAX_ORDER_ITEM_NUM
                            && source.IsMust == des.IsMust
@@ -340,14 +340,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                            && source.RemindCount == des.RemindCount
                            && source.UrgentRemindCount == des.UrgentRemindCount
                            && source.OlOrderId == des.OlOrderId
-                           && source.PackageFlag == PackageFlag.None
-                           && source.MultiFlag == MultiFlag.None
-                           && source.CohereFlag == CohereFlag.None
-                           && source.BuffetFlag == BuffetFlag.None
-                           && des.PackageFlag == PackageFlag.None
-                           && des.MultiFlag == MultiFlag.None
-                           && des.CohereFlag == CohereFlag.None
-                           && des.BuffetFlag == BuffetFlag.None)
+                           && source.PackageFlag == OrderDishPackageFlag.None
+                           && source.MultiFlag == OrderDishMultiFlag.None
+                           && source.CohereFlag == OrderDishCohereFlag.None
+                           && source.BuffetFlag == OrderDishBuffetFlag.None
+                           && des.PackageFlag == OrderDishPackageFlag.None
+                           && des.MultiFlag == OrderDishMultiFlag.None
+                           && des.CohereFlag == OrderDishCohereFlag.None
+                           && des.BuffetFlag == OrderDishBuffetFlag.None)
                        && source.ItemType == des.ItemType;
 
             // Terminal and creator are compared only on request, so by default dishes from
@@ -456,7 +456,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <returns></returns>
         public static List<OrderItemData> SplitOrderItem(OrderItemData originItem, decimal splitNum)
         {
-            return OrderModel.SplitOrderItem(originItem, splitNum);
+            return OrderModel.DeepCloneAndSet(originItem, splitNum);
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 return false;
             }
-            return pays.Any(t => t.IsCash == 1 || t.IsNeedOpenBox == 1);
+            return pays.Any(t => t.PaymentPatternType == PaymentPatternType.Cash || t.PaymentPatternExtraVm.IsAllowCashbox == 1);
         }
 
         /// <summary>
@@ -502,13 +502,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // Only the first refund trade is read; its Details list decides which vouchers are
             // checked.
-            var refundCouponInfo = bizExtra.GroupCouponTradeExtraInfo?.FirstOrDefault(c => c.TradeType == GroupCouponTradeType.Refund)?.Details;
+            var refundCouponInfo = bizExtra.GroupCouponTradeExtraInfo?.FirstOrDefault(c => c.BizType == (int)ThirdPlatformGroupCouponVerifyBizType.RevokeGroupCoupoon)?.Details;
             if (refundCouponInfo == null)
             {
                 return;
             }
 
-            var refundCouponDetails = bizExtra.GroupCouponTradeExtraInfo.Where(c => c.TradeType != GroupCouponTradeType.Refund)
+            var refundCouponDetails = bizExtra.GroupCouponTradeExtraInfo.Where(c => c.BizType != (int)ThirdPlatformGroupCouponVerifyBizType.RevokeGroupCoupoon)
                 .SelectMany(c => c.Details);
             // Only vouchers present both in the first refund trade and in some non-refund trade
             // are reconciled; a refund detail with no matching verification is ignored.
@@ -519,7 +519,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // a commission of 0.
             foreach (GroupCouponVerfityDetailVModel coupon in resultCoupons)
             {
-                var item = bizExtra.ThirdCouponReconciledInfo.FirstOrDefault(t => t.CouponNum == coupon.CouponNo);
+                var item = bizExtra.ThirdCouponReconciledInfo.FirstOrDefault(t => t.CouponCode == coupon.Code);
                 if (item == null)
                 {
                     flag = false;

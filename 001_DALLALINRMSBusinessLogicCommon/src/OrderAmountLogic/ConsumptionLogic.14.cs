@@ -16,17 +16,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             newConsumption.ReturnStatus = (int)ReturnStatus.未退菜;
 
             // Without any returned quantity the status always stays at not returned.
-            if (newOrderItems.Count(x => x.ReturnQty > 0) > 0)
+            if (newOrderItems.Count(x => x.IsReturn == 1) > 0)
             {
                 // Full return needs every unreturned line to have no ordered quantity and the
                 // actual amount to be exactly zero. If the quantities are all zero but the amount
                 // is not, the status stays at not returned.
-                if (newOrderItems.Where(x => x.ReturnQty <= 0).All(x => x.OrderedQty <= 0)
+                if (newOrderItems.Where(x => x.IsReturn != 1).All(x => x.ItemNum <= 0)
                     && newConsumption.TotalActualAmount == 0)
                 {
                     newConsumption.ReturnStatus = (int)ReturnStatus.全部退完;
                 }
-                else if (newOrderItems.Where(x => x.ReturnQty <= 0).Any(x => x.OrderedQty > 0))
+                else if (newOrderItems.Where(x => x.IsReturn != 1).Any(x => x.ItemNum > 0))
                 {
                     newConsumption.ReturnStatus = (int)ReturnStatus.部分退菜;
                 }
@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <returns></returns>
         private bool IsGoupBuyingPromo(PromoBaseVModel p)
         {
-            return p.PType == OrderPromoType.PromoActivity && ConsumptionPromos.Exists(o => o.AssetsId == p.AssetsId) &&
+            return p.PType == OrderPromoType.PromoActivity && ConsumptionPromos.Exists(o => o.ActivityId == p.Id) &&
                    p.EquitiesCardId == 0;
         }
 

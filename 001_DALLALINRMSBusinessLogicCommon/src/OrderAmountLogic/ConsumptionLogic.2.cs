@@ -36,7 +36,7 @@ public partial class ConsumptionLogic
 
         foreach (var memberCoupon in by)
         {
-            var promoType = GetCouponDiscountType(memberCoupon);
+            var promoType = GetPromoDiscountTypeForConfigLevel(memberCoupon);
             // 0 表示未配置（不调用 func，保留 PromoBaseVModel 默认实现）
             int order = priorityMap.GetValueOrDefault(promoType, 0);
             // A priority of 0 or below counts as unset, and the coupon's own priority function is
@@ -105,6 +105,7 @@ public partial class ConsumptionLogic
     /// <summary>
     ///     选取合单 或 单单点菜计算的 主订单对象。
     /// </summary>
+    [IgnoreMember]
     public OrderModel SelectedOrder
     {
         get
@@ -153,6 +154,7 @@ public partial class ConsumptionLogic
     /// <summary>
     ///     购物车批量保存菜的桌台名称（合单的时候有意义, 为了向下兼容，菜可能只保存到A或B桌台）
     /// </summary>
+    [IgnoreMember]
     public string GroupShopCartSaveDishTables =>
         GroupOrderedIds is null or { Count: 0 } ? "全部桌台" : string.Join(",", Orders.Where(p => GroupOrderedIds.Contains(p.Order.Id)).Select(p => p.Order.DisplayTableName));
 
@@ -212,21 +214,20 @@ public partial class ConsumptionLogic
 
         if (removeDishes.Count > 0)
         {
-            var removeKeys = removeDishes.Select(a => a.MergeKey);
+            var removeKeys = removeDishes.Select(a => a.GroupUniFlag);
             var groupOrderIds = GroupOrderedIds;
             foreach (var item in Orders)
             {
-                // Orders outside the new range lose their cart copies by MergeKey. When the range
-                // is null, every order falls through to the copy step below.
+                // Orders outside the new range lose their cart copies by GroupUniFlag. When the
+                // range is null, every order falls through to the copy step below.
                 if (groupOrderIds != null && !groupOrderIds.Contains(item.Order.Id))
                 {
-                    item.OrderItems.RemoveAll(q => removeKeys.Contains(q.MergeKey));
+                    item.OrderItems.RemoveAll(q => q.IsShopCart && removeKeys.Contains(q.GroupUniFlag));
                     continue;
                 }
 
-                // CopyShopCartItems skips items an order already holds with the same
-                // TransactionType and MergeKey, so orders that were already in range get no
-                // duplicates.
+                // CopyShopCartItems skips cart items an order already holds with the same
+                // GroupUniFlag, so orders that were already in range get no duplicates.
                 var itemsNew = CopyShopCartItems(removeDishes, item, IsGroupOrder);
                 if (itemsNew.Count > 0)
                 {
@@ -262,10 +263,10 @@ public partial class ConsumptionLogic
 
         foreach (var item in newItems)
         {
-            // Matching needs both TransactionType and MergeKey, so the same dish under another
-            // transaction type is still copied.
+            // A cart copy of the same line (same GroupUniFlag) already in the order is not copied
+            // again.
             if (!order.OrderItems.Any(a =>
-                    a.TransactionType == item.TransactionType && a.MergeKey.Equals(item.MergeKey)))
+                    a.IsShopCart && a.GroupUniFlag == item.GroupUniFlag))
             {
                 item.IsShopCart = true;
                 item.OrderId = order.Order.Id;
@@ -303,7 +304,7 @@ public partial class ConsumptionLogic
         this.promoActivityDetailMaps = promoActivityDetailMaps;
         this.autoRoundoffRule = autoRoundoffRule;
         promoPriorityRule = promoActivities.PromoPriorityRule;
-        var ruleConfig = promoActivities.OrderRuleConfig;
+        var ruleConfig = orderRuleConfig = promoActivities.OrderRuleConfig;
 
         // 判断是否有外部优先级规则（UI设置 或 item级别规则）
         _hasExternalPriorityRule = (ruleConfig?.DiscountOrders != null && ruleConfig.DiscountOrders.Count > 0)
@@ -328,7 +329,7 @@ public partial class ConsumptionLogic
         // before this call.
         DealPromoMutexRules();
 
-        _settlementHolidays = promoActivities.Holidays ?? [];
+        PromoTimePoints = promoActivities.Holidays ?? [];
 
         CalcConsumptionAmount();
     }
@@ -360,7 +361,7 @@ public partial class ConsumptionLogic
         {
             foreach (var promo in totalPromoActivites)
             {
-                var promoCode = GetCouponDiscountType(promo);
+                var promoCode = GetPromoDiscountTypeForConfigLevel(promo);
                 // Every promo and coupon gets its group id reset. A type not listed in
                 // discountOrders goes to group 0.
                 promo.PromoGroupId = discountTypeToGroup.GetValueOrDefault(promoCode, 0);
@@ -371,7 +372,7 @@ public partial class ConsumptionLogic
         {
             foreach (var coupon in MemberCoupons)
             {
-                var code = GetCouponDiscountType(coupon);
+                var code = GetPromoDiscountTypeForConfigLevel(coupon);
                 coupon.PromoGroupId = discountTypeToGroup.GetValueOrDefault(code, 0);
             }
         }
@@ -432,7 +433,7 @@ public partial class ConsumptionLogic
         Consumption.OrderIds = string.Join(",", Orders.Select(t => t.Order.Id).ToList());
         // The flagged main order is used if there is one, otherwise the first order. An empty
         // Orders list makes mainOrder null and throws below.
-        var mainOrder = Orders.FirstOrDefault(x => x.IsMainOrder) ?? Orders.FirstOrDefault();
+        var mainOrder = Orders.FirstOrDefault(x => x.Order.IsGroupMain == 1) ?? Orders.FirstOrDefault();
 
         Consumption.MainOrderId = mainOrder.Order.Id;
         // The people count adds up all joined orders, while the type, property and source fields
@@ -463,9 +464,9 @@ public partial class ConsumptionLogic
     /// <param name="forceCalcAmount">强制计算(POS保存后台订单时，已结算的情况下也强制计算)</param>
     public void CalcConsumptionAmount(bool onlyCalPromo = false, bool ignoreAutoRoundoff = false, bool ignoreCalPromo = false, bool forceCalcAmount = false)
     {
-        // A consumption at or past ExecuteStatusZf is not recalculated unless forced. Only the
+        // A consumption at or past Bill (settled) is not recalculated unless forced. Only the
         // item extends are rebuilt, so stored amounts stay as they are.
-        if (Consumption.ConsumptionStatus >= ConsumptionExecStatus.ExecuteStatusZf && !forceCalcAmount)
+        if (Consumption.ConsumptionStatus >= DiningOrderStatus.Bill && !forceCalcAmount)
         {
             foreach (var order in Orders)
             {
@@ -477,7 +478,7 @@ public partial class ConsumptionLogic
 
         foreach (var order in Orders)
         {
-            order.RefreshExtendProp();
+            order.CalcOrderItemsAmount();
         }
 
         // The sub-item cache is cleared before any pricing, so a previous pass cannot supply stale
@@ -517,9 +518,9 @@ public partial class ConsumptionLogic
         }
         else
         {
-            // On a ledger bill the earlier actual prices are kept and only the final prices are
-            // derived.
-            CalcFinalPrice();
+            // On a ledger bill the earlier promo records are kept and only the item promo amounts
+            // are derived from them.
+            SetOrderItemPromoAmounts();
         }
 
         // onlyCalPromo stops here, before order totals, rounding and consumption totals are
@@ -528,20 +529,19 @@ public partial class ConsumptionLogic
         {
             foreach (var order in Orders)
             {
-                order.SumDishOriginAmount();
-                order.RefreshShopCartAmountAndCount();
+                order.CalcOrderAmount();
+                order.RecalculateOrderAmount();
             }
 
             //精算的订单外面已经自动抹零过了，这里不用处理
             if (!ignoreAutoRoundoff && Consumption.OrderProperty != OrderPropertyType.ThirdTakeout)
             {
-                AutoRoundoff();
+                CreateAutoRoundoff();
             }
 
             // The round-off runs before the consumption totals are summed, so the totals include
             // its adjustment.
-            RefreshConsumptionAmount();
-            SetConsumptionShopCartAmountAndCount();
+            CalcConsumptionInfo();
         }
     }
 
@@ -555,7 +555,7 @@ public partial class ConsumptionLogic
         {
             order.BuildItemExtends();
         }
-        SetConsumptionShopCartAmountAndCount();
+        CalcConsumptionInfo();
     }
 
     #endregion

@@ -20,7 +20,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         private void CalcConsumptionInfo()
         {
-            PrepareOrderModels();
+            Orders.ForEach(item => item.BuildItemExtends());
 
             //计算子账单金额
             Orders.ForEach((item) =>
@@ -39,10 +39,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             //账单汇总
             Orders.ForEach((item) =>
             {
-                item.CalcOrderSummaryAmount();
-                item.CalcOrderPayPromoAmount();
-                item.CalcOrderOpenRedPacketAmount();
-                item.CalcOriginalTaxAmount();
+                item.RecalculateOrderAmount();
             });
 
             //重置账单账单金额，准备重新计算
@@ -68,21 +65,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             Consumption.ItemPayPromoAmount = 0;
             Consumption.TotalPromoAmount = 0;
             Consumption.OverflowIncomeAmount = 0;
+            Consumption.PrepareAmount = 0;
             Consumption.IsReconciliation = (int)YesOrNo.No;
             // An end time at or before MinDateTime means the bill is still open, so the duration
             // counts as zero.
             Consumption.TotalMinutes = Consumption.EndTime <= MinDateTime ? 0 :
                 (int)(Consumption.EndTime - Consumption.BeginTime).TotalMinutes;
-            Consumption.Remark = string.Join(",", Orders.SelectMany(item => item.Order.Remark));
+            Consumption.Remark = string.Join(",", Orders.SelectMany(item => item.Order.RemakList));
 
             Consumption.RefreshExtra(new ServiceFeeExtraVModel
             {
-                FeeList = Orders.SelectMany(item => item.OrderFees.Select(fee => new ServiceFeeExtraVModelDetail
-                {
-                    OrderId = fee.OrderId,
-                    Snapshot = fee.FeeSnapshot,
-                })).GroupBy(item => (item.OrderId, item.Snapshot.SphereId))
-                .Select(item => item.Select(detail => detail).FirstOrDefault()).ToList(),
+                FeeList = Orders.SelectMany(item => item.Order.ServiceFeeExtraVm?.FeeList ?? new List<ServiceFeeExtraVModelDetail>()).ToList(),
             });
 
             // The main order is flagged here and every other sub-bill is cleared in the loop, so
@@ -112,15 +105,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 Consumption.ServicePayPromoAmount += item.Order.ServicePayPromoAmount;
                 Consumption.ItemPayPromoAmount += item.Order.ItemPayPromoAmount;
                 Consumption.OverflowIncomeAmount += item.Order.OverflowIncomeAmount;
-                // PrepareAmount is not in the reset list above, so it keeps adding onto its
-                // existing value each time this runs.
                 Consumption.PrepareAmount += item.Order.PrepareAmount;
                 if (item.Order.Id != MainOrder.Order.Id)
                 {
                     item.Order.IsGroupMain = (int)YesOrNo.No;
                 }
 
-                item.Order.HasTimerCharge = item.OrderFees.Exists(i => i.ServiceFeeType == BillStatementFeeType.TimerCharge) ? (int)YesOrNo.Yes : (int)YesOrNo.No;
+                item.Order.HasTimerCharge = item.OrderFees.Exists(i => i.ServiceFeeType == ServiceFeePlanType.ByConsumptionTime) ? (int)YesOrNo.Yes : (int)YesOrNo.No;
                 item.Order.TotalMinutes = item.Order.EndTime <= MinDateTime ? 0 :
                     (int)(item.Order.EndTime - item.Order.BeginTime).TotalMinutes;
             }
@@ -144,9 +135,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             Consumption.ExceptionFlag = string.Join(",", exceptionFlag);
 
             //计算支付金额
-            var listPays = Pays.Where(item =>
-                item.Status != UseStatus.Deactivated &&
-                item.PayStatus == PayStatus.PaySucceed);
+            var listPays = Pays.Where(item => item.Pay.IsSuccessPay);
 
             // The bill counts as reconciled only when every pay record is, including deactivated
             // and failed ones. With no pays at all, All returns true.
@@ -155,14 +144,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 item.Order.IsReconciliation = Consumption.IsReconciliation;
             }
-            Consumption.PaidAmount = listPays.Sum(item => item.ActualAmount);
-            Consumption.PaidIncomeAmount = listPays.Sum(item => item.IncomeAmount);
+            Consumption.PaidAmount = listPays.Sum(item => item.Pay.PaidAmount);
+            Consumption.PaidIncomeAmount = listPays.Sum(item => item.Pay.PaidIncomeAmount);
             Consumption.PaidPromoAmount = Consumption.PaidAmount - Consumption.PaidIncomeAmount;
             // Only the first 12 successful payments go into the description.
             Consumption.PaidDesc = SystemJsonConvert.Serialize(listPays.Take(12).Select(item => new ConsumptionPaidDescVModel
             {
-                PayMethod = item.PayMethod,
-                ActualAmount = item.ActualAmount,
+                Name = item.Pay.PaymentName,
+                Amount = item.Pay.PaidAmount,
             }));
 
             // With a zero or negative bill total the share rates cannot be formed, so the
@@ -218,9 +207,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// </summary>
         private void CreateItemPlaySaleOrderPromo()
         {
-            foreach (var promo in ConsumptionPromos.Where(item => item.Status == UseStatus.Normal).ToList())
+            foreach (var promo in ConsumptionPromos.Where(item => string.IsNullOrEmpty(item.ExtraVm.PromoInfoVm?.NotUseReason)).ToList())
             {
-                OfferPromoToOrderItem(promo);
+                ApplyRoundOffPromo(promo);
             }
         }
 
@@ -249,11 +238,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 case AutoRoundOffRule.None:
                     Consumption.AutoRoundoffAmount = 0;
                     //清除之前自动抹零的优惠
-                    ConsumptionPromos.RemoveAll(item => item.PrivilegeWay == PromoPrivilegeWay.AutoRounding);
+                    ConsumptionPromos.RemoveAll(item => item.PromoCode == PromotionCode.POS_AUTO_ROUNDOFF);
                     break;
                 default:
                     //获取抹零的优惠明细
-                    var promo = listPromos.FirstOrDefault(item => item.PrivilegeWay == PromoPrivilegeWay.AutoRounding);
+                    var promo = listPromos.FirstOrDefault(item => item.PromoCode == PromotionCode.POS_AUTO_ROUNDOFF);
 
                     PromoAutoRoundoffVModel autoRoundoff = null;
                     if (promo != null)
@@ -261,18 +250,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         autoRoundoff = CastToPromoVM(promo) as PromoAutoRoundoffVModel;
                     }
 
-                    // The base is the sum of live dishes sold to the customer plus active service
-                    // fees with a positive apply-pay amount, taken before promotions.
-                    var totalActuallAmount = items.Where(item => //优惠前金额（包含自动抹零和扫码点餐优惠）
-                       item.WillComputeAmountFlag == (int)IsOrNot.Yes &&
-                                   item.IsSaleToCustomer == (int)YesOrNo.Yes &&
-                                   (item.RefundStatus == RefundStatus.Normal || item.RefundStatus == RefundStatus.CancelReturn))
-                             .Sum(item => item.ItemAmount)
-
-                            + fees.Where(item =>
-                               item.ApplyPayAmount > 0 &&
-                               item.FeeStatus == UseStatus.Normal)
-                            .Sum(item => item.ServiceFeeAmount);
+                    // The base is the actual amount of every sub-bill (summed dishes not returned
+                    // plus fees), taken after promotions and before rounding.
+                    var totalActuallAmount = Orders.Sum(item => item.Order.TotalActualAmount); //抹零前金额
 
 
                     var newRoundoff = RoundoffValue(autoRoundoffRule, totalActuallAmount);//计算出的新抹零
@@ -288,10 +268,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     if (autoRoundoff != null && autoRoundoff.OriginAmount == totalActuallAmount &&
                         autoRoundoff.RoundoffAmount == totalRoundoffFee)
                     {
-                        OfferPromoToOrderItem(promo);
+                        ApplyRoundOffPromo(promo);
                         break;
                     }
-                    ConsumptionPromos.RemoveAll(item => item.PrivilegeWay == PromoPrivilegeWay.AutoRounding);
+                    ConsumptionPromos.RemoveAll(item => item.PromoCode == PromotionCode.POS_AUTO_ROUNDOFF);
 
                     // No promo is created when nothing needs rounding off, such as when the total
                     // is already whole for this rule.
@@ -303,7 +283,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         autoRoundoff.RoundoffAmount = totalRoundoffFee;
                         autoRoundoff.OriginAmount = totalActuallAmount;
                         ConsumptionPromos.Add(addPromo);
-                        OfferPromoToOrderItem(addPromo);
+                        ApplyRoundOffPromo(addPromo);
                     }
                     break;
             }
@@ -356,7 +336,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             // Only a whole-bill manual round-off is replaced. The total is recalculated without it
             // so the limit check compares against the amount before the old round-off.
-            ConsumptionPromos.RemoveAll(item => item.PrivilegeWay == PromoPrivilegeWay.ManualRounding && item.Base.PromoMode == (int)PromoMode.Consumption);
+            ConsumptionPromos.RemoveAll(item => item.PromoCode == PromotionCode.POS_MANUAL_ROUNDOFF && item.PromoDimension == PromoDimensionType.WholeOrder);
             CalcConsumptionAmount(false, false, false, false);
             // The round-off may equal the total and bring it to zero, but may not go past it.
             if (param.Amount > Consumption.TotalActualAmount)
@@ -387,7 +367,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // The calculation runs on a clone so removing manual round-offs here does not change
             // the real bill.
             var clone = DeepCloneShallow();
-            clone.ConsumptionPromos.RemoveAll(item => item.PrivilegeWay == PromoPrivilegeWay.ManualRounding);
+            clone.ConsumptionPromos.RemoveAll(item => item.PromoCode == PromotionCode.POS_MANUAL_ROUNDOFF);
             clone.CalcConsumptionAmount(false, false, false, false);
             // The clone's PrepareAmount is subtracted, so the already pre-settled amount cannot be
             // rounded off.
@@ -400,7 +380,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         public Dictionary<string, decimal> GetManualAllowRoundoffAmounts()
         {
             var clone = DeepCloneShallow();
-            clone.ConsumptionPromos.RemoveAll(item => item.PrivilegeWay == PromoPrivilegeWay.ManualRounding);
+            clone.ConsumptionPromos.RemoveAll(item => item.PromoCode == PromotionCode.POS_MANUAL_ROUNDOFF);
             clone.CalcConsumptionAmount(false, false, false, false);
             var roundOffWays = new Dictionary<string, decimal>();
             var TotalActualAmount = clone.Consumption.TotalActualAmount;
@@ -412,7 +392,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 return new Dictionary<string, decimal>();
             }
-            var amount = TotalActualAmount.Round(2);
+            var amount = TotalActualAmount.ToFixed(2);
             // For 57.83 the options are 抹分 0.03, 抹角 0.83, 抹五角 0.33 and 抹元 7.83.
             roundOffWays.Add("抹分", TotalActualAmount - Math.Floor(amount * 10) / 10);//精确到角去掉
             // An option whose amount equals one already listed is skipped, so each amount appears
@@ -451,7 +431,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             var item = OrderItems.Where(item =>
                 item.GroupUniFlag == packageGroupUniFlag &&
-                item.ItemType == OrderItemType.PackageType);
+                item.PackageFlag == OrderDishPackageFlag.Main);
             if (item.Any())
             {
                 foreach (var packageItem in item)
@@ -461,7 +441,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     var childOrder = Orders.FirstOrDefault(order => order.OrderItems.Exists(o => o.Id == packageItem.Id));
                     // Each package instance gets its own deep copy of the new sub-items, so they
                     // share no objects.
-                    childOrder.PackageChange(packageItem.Id, ObjectCopyUtil.DeepCloneByEmit(packageItems));
+                    childOrder.ChangeOrderItemPackageMain(packageItem.Id, ObjectCopyUtil.DeepCloneByEmit(packageItems));
                 }
             }
             CalcConsumptionAmount(false, false, false, false);
@@ -482,7 +462,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // A dish-level entry matches when parent and object are both the dish id, or when its
             // object is this exact order item.
             var saleoutDish = listSaleOutDishes.Find(x => x.ObjectType == (int)SaleoutObjectType.Dish
-                                                    && ((x.ParentId == item.DishId && x.ObjectId == item.DishId) || x.ObjectId == item.Id));
+                                                    && ((x.ParentId == item.ItemId && x.ObjectId == item.ItemId) || x.ObjectId == item.Id));
             if (saleoutDish == null)
             {
                 return false;
@@ -490,9 +470,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // The deduction runs on a clone, so the real sold-out counter is not reduced by this
             // check.
             var tempSaleoutDish = saleoutDish.DeepCloneByEmit();
-            // Cart items with the same dish or the same SKU are counted together with this item's
+            // Cart items with the same dish or the same spec are counted together with this item's
             // quantity.
-            var qty = GetShopCartItems().Where(x => x.DishId == item.DishId || x.ItemSkuId == item.ItemSkuId)
+            var qty = GetShopCartItems().Where(x => x.ItemId == item.ItemId || x.SpecId == item.SpecId)
                                   .Sum(x => x.ItemNum);
             if (tempSaleoutDish.SubstractNum(DateTime.Now, item.ItemNum + qty, true).Item1)
             {
@@ -510,13 +490,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             var items = OrderItems.Where(item =>
                                    item.GroupUniFlag == groupUniFlag &&
-                                   item.ItemType == OrderItemType.NormalType);
+                                   item.ItemType == OrderDishItemType.Dish);
             if (items.Any())
             {
                 foreach (var item in items)
                 {
                     var childOrder = Orders.FirstOrDefault(order => order.OrderItems.Exists(o => o.Id == item.Id));
-                    childOrder.PackageChildItemChange(item.Id, param);
+                    childOrder.ChangeOrderItemSpec(item.Id, param);
                 }
             }
             CalcConsumptionAmount(false, false, false, false);
@@ -534,7 +514,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             var items = OrderItems.Where(item =>
                                     item.GroupUniFlag == itemGroupUniFlag &&
-                                    item.ItemType == OrderItemType.NormalType);
+                                    item.ItemType == OrderDishItemType.Dish);
             if (items.Any())
             {
                 foreach (var item in items)
@@ -543,7 +523,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     // The feeding item is looked up across the whole bill by its group flag. If
                     // none matches, feedItem is null and the next line throws.
                     var feedItem = OrderItems.FirstOrDefault(item => item.GroupUniFlag == feedingGroupUniFlag);
-                    childOrder.CalcFeedingNumber(item.Id, feedItem.Id, type, mustRequestExtraVm);
+                    childOrder.ChangeOrderItemFeedingNum(item.Id, feedItem.Id, type, mustRequestExtraVm);
                 }
             }
             CalcConsumptionAmount(false, false, false, false);
@@ -560,7 +540,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <exception cref="BusinessLogicException"></exception>
         public List<OrderItemData> AddOrderItemCookingOrFeeding(string groupUniFlag, OrderItemData compItem, DishMustRequestExtraVModel mustRequestExtraVm)
         {
-            return AddOrderItemCookingOrFeeding(groupUniFlag, new() { compItem }, mustRequestExtraVm);
+            return AddOrderItemCookingOrFeeding(groupUniFlag, new List<OrderItemData> { compItem }, mustRequestExtraVm);
         }
         /// <summary>
         /// 添加菜品做法或标签
@@ -571,15 +551,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <exception cref="BusinessLogicException"></exception>
         public List<OrderItemData> AddOrderItemCookingOrFeeding(string groupUniFlag, List<OrderItemData> compItems, DishMustRequestExtraVModel mustRequestExtraVm)
         {
-            // Any item charged as a dish SKU makes the whole call return null, and nothing is
-            // added.
-            if (compItems.Any(x => x.ChargeType == OrderItemChargeType.DishSku))
+            // Any item that is a dish rather than a cooking or feeding item makes the whole call
+            // return null, and nothing is added.
+            if (compItems.Any(x => x.ItemType == OrderDishItemType.Dish))
             {
                 return null;
             }
             var items = OrderItems.Where(item =>
                                    item.GroupUniFlag == groupUniFlag &&
-                                   item.ItemType == OrderItemType.NormalType);
+                                   item.ItemType == OrderDishItemType.Dish);
             if (items.Any())
             {
                 foreach (var item in items)
@@ -591,7 +571,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         // Every added copy gets a new snowflake id, so the same option added to
                         // several items never shares an id.
                         newCompItem.Id = GetSnowFlakeId();
-                        childOrder.CalcCookingOrFeeding(item.Id, newCompItem, mustRequestExtraVm);
+                        childOrder.AddOrderItemCookingOrFeedingBasic(item.Id, newCompItem, mustRequestExtraVm);
                     }
                 }
             }

@@ -21,14 +21,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             foreach (var (key, dt) in itemBoxMap)
             {
-                var orderItems = OrderItems.Where(p => p.RelatedDishId == key);
+                var orderItems = OrderItems.Where(p => p.GroupUniFlag == key);
                 if (orderItems.Any())
                 {
                     foreach (var item in orderItems)
                     {
                         var newItem = Orders.FirstOrDefault(f => f.Order.Id == item.OrderId);
                         var deepClone = dt.DeepCloneByEmit();
-                        newItem.AddShopCartPackingBox(item.Id, deepClone);
+                        newItem.AdjustOrderTypeAddToCart(item.Id, deepClone);
                     }
                 }
             }
@@ -191,9 +191,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var mainItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == groupUniFlag);
                 if (mainItem == null) continue;
-                // Only sub-items flagged IsNeedRequest are replaced. Other descendants of the main
+                // Only feeding and cooking sub-items are replaced. Other descendants of the main
                 // item are kept.
-                var currentChilds = OrderModel.GetItemAllSubItems(mainItem).Where(p => p.IsNeedRequest);
+                var currentChilds = OrderModel.GetItemAllSubItems(mainItem).Where(p => p.ItemType is OrderDishItemType.Feeding or OrderDishItemType.Cooking);
                 order.OrderItems.RemoveAll(p => currentChilds.Any(c => c.Id == p.Id));
 
                 var allItemRequests = itemRequests.DeepCloneByEmit();
@@ -231,7 +231,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             foreach (var order in Orders)
             {
-                order.ClearShopCart();
+                order.DeleteAllNotSubmitItem();
             }
             CalcConsumptionAmount();
         }
@@ -242,14 +242,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="groupUniFlag">菜品分组标识</param>
         public void RemoveShopCartPackingBox(string groupUniFlag)
         {
-            var items = OrderItems.Where(p => p.RelatedDishId == groupUniFlag);
+            var items = OrderItems.Where(p => p.GroupUniFlag == groupUniFlag);
             if (items.Any())
             {
                 foreach (var item in items)
                 {
                     // This throws if no order matches the item's OrderId, because the
                     // FirstOrDefault result is used directly.
-                    Orders.FirstOrDefault(p => p.Order.Id == item.OrderId).RemoveShopCartPackingBox(item.Id);
+                    Orders.FirstOrDefault(p => p.Order.Id == item.OrderId).ReSetTakeOut(item.Id);
                 }
             }
             CalcConsumptionAmount();
@@ -261,7 +261,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// </summary>
         public void RemoveAllShopCartPackingBox()
         {
-            MainOrder.RemoveAllShopCartPackingBox();
+            MainOrder.ReSetAllTakeOut();
             CalcConsumptionAmount();
         }
 
@@ -320,7 +320,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 foreach (var item in items)
                 {
                     var newItem = Orders.FirstOrDefault(f => f.Order.Id == item.OrderId);
-                    newItem.ChangeShopCartItemNum(item.Id, num);
+                    newItem.AddDishNumber(item.Id, num);
                 }
             }
             CalcConsumptionAmount();
@@ -343,7 +343,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     // The final true marks this as a shopping-cart change. ConfirmItemWeight
                     // instead passes each item's own IsShopCart, so it also works on lines that
                     // are already ordered.
-                    newItem.ChangeItemWeight(item.Id, itemNum, orderUnitNum, true);
+                    newItem.SetDishNumber(item.Id, itemNum, orderUnitNum, true);
                 }
             }
             CalcConsumptionAmount();
@@ -363,7 +363,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 foreach (var item in items)
                 {
                     var newItem = Orders.FirstOrDefault(f => f.Order.Id == item.OrderId);
-                    newItem.ChangeItemWeight(item.Id, itemNum, orderUnitNum, item.IsShopCart);
+                    newItem.SetDishNumber(item.Id, itemNum, orderUnitNum, item.IsShopCart);
                 }
             }
             CalcConsumptionAmount();
@@ -550,7 +550,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     foreach (var item in items)
                     {
                         var order = Orders.FirstOrDefault(f => f.Order.Id == item.OrderId);
-                        order.SetItemRemarks(item.Id, remarks);
+                        order.RemarkDishItem(item.Id, remarks);
                     }
                 }
             }
@@ -575,17 +575,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 {
                     // Feeding rules count total quantity. Example: two feed lines of 1 and 2 for
                     // the same dish give 3 toward MinNum.
-                    var num = item.FeedItems?.Where(p => p.ThirdDishId == type.RelationId)?.Sum(p => p.ItemNum) ?? 0;
+                    var num = item.FeedItems?.Where(p => p.RequestTypeId == type.TypeId)?.Sum(p => p.ItemNum) ?? 0;
                     if (num < type.MinNum)
                     {
                         return true;
                     }
                 }
-                else if (type.Type == RomRequestType.NoRequest)
+                else if (type.Type == RomRequestType.CommonRequest)
                 {
-                    // NoRequest rules count matching cook lines, not their quantities. A missing
-                    // list counts as 0, so any MinNum above 0 fails.
-                    var num = item.CookItems?.Where(p => p.ThirdDishId == type.RelationId)?.Count() ?? 0;
+                    // Plain request rules count matching cook lines, not their quantities. A
+                    // missing list counts as 0, so any MinNum above 0 fails.
+                    var num = item.CookItems?.Where(p => p.RequestTypeId == type.TypeId)?.Count() ?? 0;
                     if (num < type.MinNum)
                     {
                         return true;
@@ -606,7 +606,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="groupUniFlag"></param>
         public void CancelPresent(string groupUniFlag)
         {
-            CancelOrderItemPresent(groupUniFlag);
+            ItemManualValue(groupUniFlag);
             CalcConsumptionAmount();
         }
 
@@ -616,7 +616,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="param"></param>
         public void OrderItemPresent(ManualPresentParamVModel param)
         {
-            PresentOrderItem(param);
+            ExecManualPresent(param);
             CalcConsumptionAmount();
         }
 
@@ -660,7 +660,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // recalculated here.
             Consumption.EquitiesCardId = equitiesCard?.EquitiesCardId ?? 0;
             Consumption.EquitiesCardName = equitiesCard?.EquitiesName ?? string.Empty;
-            MainOrder.UseEquitiesCard(equitiesCard);
+            MainOrder.AnalysisCardToOrder(equitiesCard);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="groupUniFlag">整单改价的标记id为:FreeChangePrice</param>
         public List<OrderItemData> GetOrderItemByUniFlag(string groupUniFlag)
         {
-            return OrderItems.FindAll(t => t.ItemUniFlag == groupUniFlag);
+            return OrderItems.FindAll(t => t.GroupUniFlag == groupUniFlag);
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             // The filter is lazy and is read twice, by Any and by the loop, so OrderItems must not
             // change in between.
-            IEnumerable<OrderItemData> itemDatas = OrderItems.Where(t => t.ItemUniFlag == groupUniFlag);
+            IEnumerable<OrderItemData> itemDatas = OrderItems.Where(t => t.GroupUniFlag == groupUniFlag);
 
             if (itemDatas.Any())
             {
@@ -88,7 +88,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 {
                     // Each item must belong to an order in Orders; a missing order throws a
                     // NullReferenceException.
-                    Orders.FirstOrDefault(t => t.OrderId == item.OrderId)!.ChangeItemPrice(item.Id, priceExtra);
+                    Orders.FirstOrDefault(t => t.Order.Id == item.OrderId)!.ChangeOrderItemPrice(item.Id, priceExtra);
                 }
             }
 
@@ -102,8 +102,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 // Items whose order is not in Orders are skipped without error, unlike
                 // ChangeItemPrice.
-                OrderModel? order = Orders.FirstOrDefault(t => t.OrderId == item.OrderId);
-                order?.AutoChangeOriginalItemPrice(item.Id, price);
+                OrderModel? order = Orders.FirstOrDefault(t => t.Order.Id == item.OrderId);
+                order?.SetDishPrice(item.Id, price);
             }
         }
 
@@ -118,10 +118,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // whole-order discount; ConsumptionPromos must not be null here.
             return ConsumptionPromos!.Any(t =>
                     (
-                    t.PromoType == (int)PromotionType.ManualOrderAmountPreferential
-                    || t.PromoType == (int)PromotionType.ManualOrderPercentPreferential
-                    || t.PromoType == (int)PromotionType.AutoOrderAmountPreferential
-                    || t.PromoType == (int)PromotionType.AutoOrderPercentPreferential
+                    t.PromoCode == PromotionCode.POS_WHOLE_MANUAL_REDUCE
+                    || t.PromoCode == PromotionCode.POS_WHOLE_MANUAL_DISCOUNT
+                    || t.PromoCode == PromotionCode.ACTIVITE_FULL_REDUCE
+                    || t.PromoCode == PromotionCode.ACTIVITE_WHOLE_DISCOUNT
                     ));
         }
 
@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             // The amounts are recalculated straight after cancelling so the totals do not keep the
             // old discount.
-            CancelOrderManualDiscount();
+            ConsumptionPromos.RemoveAll(p => p.PromoCode is PromotionCode.POS_WHOLE_MANUAL_DISCOUNT or PromotionCode.POS_WHOLE_MANUAL_REDUCE);
 
             CalcConsumptionAmount();
         }
@@ -153,8 +153,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             });
             consumptionLogicCpy.CalcConsumptionAmount();
             // 获取当前最大值
-            ConsumptionPromoData? result = consumptionLogicCpy.ConsumptionPromos?.FirstOrDefault((t) => t.PromoType == (int)PromotionType.ManualOrderPercentPreferential);
-            // No ManualOrderPercentPreferential promo on the copy means nothing could be
+            ConsumptionPromoData? result = consumptionLogicCpy.ConsumptionPromos?.FirstOrDefault((t) => t.PromoCode == PromotionCode.POS_WHOLE_MANUAL_DISCOUNT);
+            // No whole-order manual discount promo on the copy means nothing could be
             // discounted, so the result is 0.
             if (result is null) return 0;
             return result.TotalPromoAmount;
@@ -200,16 +200,16 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // trial action changes items and promos on the copy.
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             consumptionLogicCpy.FreeWholeOrderItem(param);
-            consumptionLogicCpy.CalcConsumptionAmount(isConflict: true);
+            consumptionLogicCpy.CalcConsumptionAmount(onlyCalPromo: true);
             // Conflicts are the promos now on this order that the engine on the trial copy no
             // longer keeps in PromoOfItems; the receiver must stay the original, not the copy, or
             // the comparison would be against itself.
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
 
         private void FreeWholeOrderItem(FreeOrderParamVModel param)
         {
-            ApplyFreeOrder(param);
+            ManualOrderFree(param);
         }
 
         /// <summary>
@@ -220,8 +220,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             // No separate CalcConsumptionAmount follows here, unlike the other conflict checks;
             // the conflict recalculation is left to SetOrderManualDiscount through isConflict.
-            consumptionLogicCpy.SetOrderManualDiscount(val, isConflict: true);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            consumptionLogicCpy.SetOrderManualDiscount(val, onlyCalPromo: true);
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
         #endregion
 
@@ -234,8 +234,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             consumptionLogicCpy.SetItemManualDiscount(val);
-            consumptionLogicCpy.CalcConsumptionAmount(isConflict: true);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            consumptionLogicCpy.CalcConsumptionAmount(onlyCalPromo: true);
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
 
         /// <summary>
@@ -245,8 +245,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             consumptionLogicCpy.OrderItemPresent(val);
-            consumptionLogicCpy.CalcConsumptionAmount(isConflict: true);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            consumptionLogicCpy.CalcConsumptionAmount(onlyCalPromo: true);
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
 
 
@@ -257,8 +257,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             consumptionLogicCpy.ReturnOrderItem(val);
-            consumptionLogicCpy.CalcConsumptionAmount(isConflict: true);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            consumptionLogicCpy.CalcConsumptionAmount(onlyCalPromo: true);
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
         #endregion
 
@@ -271,8 +271,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             // The activity is tried without an equities card; the overload below applies the card
             // afterwards on the same copy.
-            consumptionLogicCpy.ManualUsePromoActivity(activityId, equitiesCard: null, isConflict: true);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            consumptionLogicCpy.ManualUsePromoActivity(activityId, equitiesCard: null, onlyCalPromo: true);
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
         /// <summary>
         /// 检索冲突
@@ -282,18 +282,18 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             ConsumptionLogic consumptionLogicCpy = DeepClone();
             // The activity is always tried with a null equities card first, and the given card is
             // applied on its own afterwards, so a null card only clears it on the copy.
-            consumptionLogicCpy.ManualUsePromoActivity(activityId, equitiesCard: null, isConflict: true);
+            consumptionLogicCpy.ManualUsePromoActivity(activityId, equitiesCard: null, onlyCalPromo: true);
             consumptionLogicCpy.UseEquitiesCard(equitiesCard);
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
 
         public List<string> CheckMemberPriceActivityPromoConflict(out long activityId)
         {
             activityId = 0;
 
-            // Only MemberPriceActivity entries are considered; a null TotalPromoActivites is
+            // Only member price activities are considered; a null TotalPromoActivites is
             // treated the same as an empty one and throws.
-            IEnumerable<PromoBaseVModel>? memberDayActivity = TotalPromoActivites?.Where(t => t.PromoType == PromoType.MemberPriceActivity);
+            IEnumerable<PromoBaseVModel>? memberDayActivity = TotalPromoActivites?.Where(t => t.PromoCode == PromotionCode.ACTIVITE_MEMBER_PRICE);
 
             if (memberDayActivity == null || !memberDayActivity.Any())
             {
@@ -319,11 +319,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
 
             ConsumptionLogic consumptionLogicCpy = DeepClone();
-            consumptionLogicCpy.ManualUsePromoActivity(curPromoActivity.Id, equitiesCard: null, isConflict: true);
+            consumptionLogicCpy.ManualUsePromoActivity(curPromoActivity.Id, equitiesCard: null, onlyCalPromo: true);
             // activityId is set only once an activity is found; on either exception the caller
             // sees the 0 assigned at the start.
             activityId = curPromoActivity.Id;
-            return CheckConflictResults(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
+            return ComparePromoData(ConsumptionPromos ?? new(), consumptionLogicCpy.PromoEngine?.PromoOfItems?.Keys.ToList() ?? new())?.Select(t => t.PromoName).ToList() ?? new();
         }
         #endregion
     }

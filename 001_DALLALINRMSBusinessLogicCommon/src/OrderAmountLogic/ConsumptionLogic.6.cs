@@ -29,7 +29,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
             foreach (var payMo in Pays)
             {
-                PayModelData pay = payMo.Pay;
+                ConsumptionPayData pay = payMo.Pay;
                 if (!pay.IsSuccessPay)
                 {
                     // Failed pays take no part in the split, and their amounts are cleared so that
@@ -85,7 +85,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 pay.PaidIncomeAmount = pay.PaidAmount - pay.PaidPromoAmount;
                 if (pay.PaidPromoAmount != 0)
                 {
-                    IEnumerable<OrderItemData> promoItems = items.Where(im => im.IsPayItemPromoAble()).Where(im => im.IsAllowPayPromo()); // 根据优惠菜品  减去该支付对应的原始金额(不做金额校验只做具体的菜品过滤)
+                    IEnumerable<OrderItemData> promoItems = items.Where(im => im.IsPayItemPromoAble()); // 根据优惠菜品  减去该支付对应的原始金额(不做金额校验只做具体的菜品过滤)
                     List<OrderItemData> totalItems = new List<OrderItemData>();
                     foreach (OrderItemData promoItem in promoItems)
                     {
@@ -100,16 +100,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     // pays over fees that allow a pay promo.
                     if (pay.PaymentPatternType == PaymentPatternType.MemberScorePay || pay.PaymentPatternType == PaymentPatternType.CashCoupon || pay.PaymentPatternType == PaymentPatternType.MeiTuanCoupon || pay.PaymentPatternType == PaymentPatternType.JingDongCoupon || pay.PaymentPatternType == PaymentPatternType.DouYinCoupon || pay.PaymentPatternType == PaymentPatternType.TaobaoCoupon)
                     {
-                        curFees = fees.Where(im => im.IsAllowMulPromo());
+                        curFees = fees.Where(im => im.FeeRuleVm?.ServiceFeePlan.AllowUseCoupon == 1);
                     }
                     else
                     {
-                        curFees = fees.Where(im => im.IsAllowPayFeePromo());
+                        curFees = fees.Where(im => im.IsDiscountFee);
                     }
-                    // The cutable total sums ItemPayPromoAmount and PayPromoAmount, which were
-                    // zeroed above and only grow from earlier successful pays in this loop, so the
-                    // first pay that reaches here sees zero and shares nothing.
-                    decimal totalCutableAmount = totalItems.Sum(im => im.ItemPayPromoAmount) + curFees.Sum(im => im.PayPromoAmount);
+                    // The cutable total is what the lines still carry after their earlier promos,
+                    // the same base each line's share below is taken from.
+                    decimal totalCutableAmount = totalItems.Sum(im => im.ItemOriginAmount - im.GetItemTotalPromoAmount()) + curFees.Sum(im => im.OriginAmount - im.GetItemTotalPromoAmount());
                     // The share is capped at what the lines can absorb, and shareRatio stays
                     // between 0 and 1 because both totals are positive when the next branch is
                     // taken.
@@ -159,7 +158,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                                     continue;
                                 }
                                 decimal shareDishAmount = neddPromoAmount * shareRatio;
-                                shareDishAmount = shareDishAmount.Round(2);
+                                shareDishAmount = shareDishAmount.ToFixed(2);
                                 // Rounding can bring a tiny share down to zero; such dishes are
                                 // skipped so they get no empty promo entry.
                                 if (shareDishAmount < 0.0000001m)
@@ -272,8 +271,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                                 // Every Payment entry already on the line is removed before this
                                 // pay's entries are added, so a line keeps Payment entries from
                                 // the latest pay that touched it only.
-                                list.RemoveAll(im => im.PromoType == PromoReplaceType.Payment);
-                                list.AddRange(promos.Select(im => new ItemPromoExtraVModel { PromoType = PromoReplaceType.Payment, PromoId = pay.Id, PromoAmount = im.PromoAmount }));
+                                list.RemoveAll(im => im.Type == (int)PromoReplaceType.Payment);
+                                list.AddRange(promos.Select(im => new ItemPromoExtraVModel { Name = pay.PaymentName, Type = (int)PromoReplaceType.Payment, TargetId = pay.Id, Amount = im.PromoAmount }));
                                 item.RefreshPromoExtra(list);
                             }
                         }
@@ -285,8 +284,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                             if (dicFeePromo.TryGetValue(fee.Id, out var promos))
                             {
                                 var list = fee.PromoExtraVm;
-                                list.RemoveAll(im => im.PromoType == PromoReplaceType.Payment);
-                                list.AddRange(promos.Select(im => new ItemPromoExtraVModel { PromoType = PromoReplaceType.Payment, PromoId = pay.Id, PromoAmount = im.PromoAmount }));
+                                list.RemoveAll(im => im.Type == (int)PromoReplaceType.Payment);
+                                list.AddRange(promos.Select(im => new ItemPromoExtraVModel { Name = pay.PaymentName, Type = (int)PromoReplaceType.Payment, TargetId = pay.Id, Amount = im.PromoAmount }));
                                 fee.RefreshPromoExtra(list);
                             }
                         }

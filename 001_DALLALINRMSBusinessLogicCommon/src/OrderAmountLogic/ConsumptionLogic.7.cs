@@ -30,7 +30,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             var promoInfo = CastToPromoVM(roundOffPromo);
             // These are deferred queries and are re-run at each use. Only the flags are filtered
             // on, so the amounts changed below do not alter which lines they return.
-            var mainItems = items.Where(o => o.IsDiscountItem && (o.ItemType == OrderDishItemType.Single || o.ItemType == OrderDishItemType.Children));
+            var mainItems = items.Where(o => o.IsDiscountItem && o.ItemType == OrderDishItemType.Dish && o.PackageFlag != OrderDishPackageFlag.Main);
             var mainFees = fees.Where(o => o.IsDiscountFee);
             List<OrderItemData> subItems = new();
             foreach (var itm in mainItems)
@@ -204,23 +204,23 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
                 // Entries are grouped by line Id, so a line with several entries gets all of them
                 // appended to its existing promotion records.
-                Dictionary<long, List<ItemPromoVModel>> allPromoItemMap = itemPromos.Where(o => o.IsItem).GroupBy(o => o.Id).ToDictionary(o => o.Key, o => o.ToList());
+                Dictionary<long, List<ItemPromoVModel>> allPromoItemMap = itemPromos.Where(o => o.ItemType != OrderDishItemType.None).GroupBy(o => o.Id).ToDictionary(o => o.Key, o => o.ToList());
                 foreach (var item in items)
                 {
                     if (allPromoItemMap.TryGetValue(item.Id, out var refPromos))
                     {
                         var promoExtra = item.PromoExtraVm;
-                        promoExtra.AddRange(refPromos.Select(CastToPromoExtraVM));
+                        promoExtra.AddRange(refPromos.Select(p => CastToPromoExtraVM(roundOffPromo, p)));
                         item.RefreshPromoExtra(promoExtra);
                     }
                 }
-                Dictionary<long, List<ItemPromoVModel>> allPromoFeeMap = itemPromos.Where(o => !o.IsItem).GroupBy(o => o.Id).ToDictionary(o => o.Key, o => o.ToList());
+                Dictionary<long, List<ItemPromoVModel>> allPromoFeeMap = itemPromos.Where(o => o.ItemType == OrderDishItemType.None).GroupBy(o => o.Id).ToDictionary(o => o.Key, o => o.ToList());
                 foreach (var fee in mainFees)
                 {
                     if (allPromoFeeMap.TryGetValue(fee.Id, out var refPromos))
                     {
                         var promoExtra = fee.PromoExtraVm;
-                        promoExtra.AddRange(refPromos.Select(CastToPromoExtraVM));
+                        promoExtra.AddRange(refPromos.Select(p => CastToPromoExtraVM(roundOffPromo, p)));
                         fee.RefreshPromoExtra(promoExtra);
                     }
                 }

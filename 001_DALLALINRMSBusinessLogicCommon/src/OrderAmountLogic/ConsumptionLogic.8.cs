@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
         {
             try {
                 //初始化错误记录容器
-                _promoErrSkipDates ??= [];
+                PromoTimePoints ??= [];
 
                 List<OrderItemData> itemVms = OrderItems;
                 List<OrderFeeData> feeVms = OrderFees;
@@ -44,7 +44,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 }
 
                 //涉及叠加，计算可享用促销
-                promoBaseVms = [.. promoBaseVms.OrderBy(pb => pb.Sort)];
+                promoBaseVms = [.. promoBaseVms.OrderBy(pb => pb.ApplySortIndex)];
 
                 // Reasons are cleared before recalculation so a reason from an earlier pass cannot
                 // block a promotion now.
@@ -60,11 +60,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 //已选优惠券
                 var chooseEvents = new List<PromoBaseVModel>();
 
-                // Only consumption promos with an empty reason are treated as already chosen; a
-                // null reason does not equal string.Empty and is excluded too.
-                chooseEvents = [.. from e in ConsumptionPromos where e.NotUseReason == string.Empty select ToPromoBaseVModel(e)];
+                // Only consumption promos whose stored promotion has no not-used reason are treated
+                // as already chosen.
+                chooseEvents = [.. from e in ConsumptionPromos where e.ExtraVm.PromoInfoVm != null && string.IsNullOrEmpty(e.ExtraVm.PromoInfoVm.NotUseReason) select ConvertToPromoVM(e)];
                 //会员选择的优惠券、购物券
-                var memberCoupons = GetMemberPayPromos();
+                var memberCoupons = GetPayPromos();
 
                 if (memberCoupons != null && memberCoupons.Count > 0) {
                     chooseEvents.AddRange(memberCoupons);
@@ -73,15 +73,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 //获取活动参与后支付完成情况
                 var memberPayStatus = MemberPayStatus.All;
 
-                var vPays = Pays.Where(p => p.PayType != Unified.PayType.RemainSale).ToArray();
+                var vPays = Pays.Where(p => p.Pay.IsSuccessPay).ToArray();
 
                 if (vPays.Length != 0) {
-                    // Payments of type RemainSale are ignored. A mix of member and non-member
-                    // payments gives PartPay; with no counted payments the status stays All.
-                    if (vPays.Any(pyay => pyay.VipPayFlog) && vPays.Any(pyay => !pyay.VipPayFlog))//部分会员支付
+                    // Only successful payments count. A mix of member and non-member payments gives
+                    // PartPay; with no counted payments the status stays All.
+                    if (vPays.Any(pyay => IsMemberPay(pyay)) && vPays.Any(pyay => !IsMemberPay(pyay)))//部分会员支付
                     {
                         memberPayStatus = MemberPayStatus.PartPay;
-                    } else if (vPays.All(p => p.VipPayFlog)) {
+                    } else if (vPays.All(p => IsMemberPay(p))) {
                         memberPayStatus = MemberPayStatus.All;
                     } else {
                         memberPayStatus = MemberPayStatus.None;
@@ -101,10 +101,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                     PromoBaseVModel promoBase = null;
 
                     if (promo.PType == OrderPromoType.Coupon) {
-                        // Coupons are matched by SourceId and everything else by Id; a default key
+                        // Coupons are matched by their coupon Id like everything else; a default key
                         // never matches, so a selection with an unset key keeps its original
                         // object.
-                        promoBase = promoBaseVms.FirstOrDefault(b => b.SourceId != default && b.SourceId == promo.SourceId);
+                        promoBase = promoBaseVms.FirstOrDefault(b => b.Id != default && b.Id == promo.Id);
                     } else {
                         promoBase = promoBaseVms.FirstOrDefault(b => b.Id != default && b.Id == promo.Id);
                     }
@@ -129,13 +129,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 foreach (var p in chooseEvents) {
                     p.NotUseReason = string.Empty;
 
-                    if (!p.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, _promoErrSkipDates)) {
+                    if (!p.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, PromoTimePoints)) {
                         vms.Add(p);
                     }
                 }
 
                 //主单可参与的限时促销
-                var mainActivities = promoBaseVms.Where(b => b.PromotionType == PromotionType.Activity).ToDictionary(b => b.Id, b => b);
+                var mainActivities = promoBaseVms.Where(b => b.PType is OrderPromoType.PromoActivity or OrderPromoType.MemberActivity).GroupBy(b => b.Id).ToDictionary(g => g.Key, g => g.First());
 
                 if (vms.Count > 0) {
                     //去除无法参与的促销记录，赋给原始提示
@@ -164,7 +164,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                         if (promo.IsUseEquitiesCard || promo.EquitiesCardId == Consumption.EquitiesCardId) {
                             //设置不可用活动的原因
                             if (string.IsNullOrWhiteSpace(promo.NotUseReason)) {
-                                if (promo.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, _promoErrSkipDates)) {
+                                if (promo.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, PromoTimePoints)) {
                                     // Skip promotions already chosen, so a manual choice is never
                                     // added twice.
                                     if (!chooseEvents.Any(b => b.Id != default && b.Id == promo.Id)) {
@@ -192,7 +192,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                         if (CardInfo is not null || promo.PType != OrderPromoType.MemberActivity) {
                             promo.GetConfigFunc = GetOrAddPromoConfig<object>;
 
-                            if (promo.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, _promoErrSkipDates)) {
+                            if (promo.CanApplyByScope(MainOrder.Order, memberPayStatus, CardInfo, PromoTimePoints)) {
                                 if (!chooseEvents.Any(b => b.Id != default && b.Id == promo.Id)) {
                                     if (promo.IsAutoUse(CurrentChannelType) && !revokeCardType) {
                                         chooseEvents.Add(promo);
@@ -214,19 +214,19 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
 
                 #region 计算限时促销活动（No ItemCopy）（已调用计算，叠加设置已完成）
 
-                // Only normal (non-refunded) dishes and fees are priced. Unless
+                // Only dishes not returned and fees not refunded are priced. Unless
                 // _skipItemCloneInPromoEngine is set, the engine gets clones, so order lines are
-                // changed only through ApplyPromoToItems.
-                List<IOrderItem> mainItems = _skipItemCloneInPromoEngine ? [.. OrderItems.Where(o => o.RefundType == RefundType.Normal).Select(m => m as IOrderItem), .. feeVms.Where(f => f.RefundType == RefundType.Normal).Select(f => f as IOrderItem)]
-                             : [.. OrderItems.Where(o => o.RefundType == RefundType.Normal).Select(m => m.DeepClone() as IOrderItem), .. feeVms.Where(f => f.RefundType == RefundType.Normal).Select(f => f.DeepClone() as IOrderItem)];
+                // changed only through CreatePromoRecord and SetOrderItemPromoAmounts.
+                List<IOrderItem> mainItems = _skipItemCloneInPromoEngine ? [.. OrderItems.Where(o => o.IsReturn != 1).Select(m => m as IOrderItem), .. feeVms.Where(f => f.IsPrepareAmountRefund != 1).Select(f => f as IOrderItem)]
+                             : [.. OrderItems.Where(o => o.IsReturn != 1).Select(m => m.DeepCloneByEmit() as IOrderItem), .. feeVms.Where(f => f.IsPrepareAmountRefund != 1).Select(f => f.DeepCloneByEmit() as IOrderItem)];
 
                 if (chooseEvents.Count > 0) {
                     //服务费的处理，优先需要处理计算
-                    HandleServiceFeePromos(chooseEvents);
+                    Orders.ForEach(order => order.CalculateServiceFee());
 
-                    // Engine order: TypeSort ascending, then the higher PromotionSubType first
-                    // within the same TypeSort.
-                    chooseEvents = [.. chooseEvents.OrderBy(pb => pb.TypeSort).ThenByDescending(e => e.PromotionSubType)];
+                    // Engine order: priority ascending, then the higher ApplySortIndex first within
+                    // the same priority.
+                    chooseEvents = [.. chooseEvents.OrderBy(pb => pb.GetPriority()).ThenByDescending(e => e.ApplySortIndex)];
 
                     foreach (var item in chooseEvents) {
                         SetActivityDetails(item);
@@ -234,7 +234,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
 
                     // The engine is built even with no choices (see the else branch), so
                     // promoEngine is never left from an earlier run.
-                    promoEngine = new(MainOrder.Order, mainItems, chooseEvents, CardInfo, _promoErrSkipDates, memberPayStatus, Pays.Where(p => p.PType == UnifiedPromotionType.CashCoupon || p.PType == UnifiedPromotionType.GroupCoupon), CurrentChannelType) {
+                    promoEngine = new(MainOrder.Order, mainItems, chooseEvents, CardInfo, PromoTimePoints, memberPayStatus, Pays.Where(p => p.Pay.IsSuccessPay), CurrentChannelType) {
                         Strategy = PromoStrategy
                     };
 
@@ -242,19 +242,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
 
                     var promoOfitem = promoEngine.PromoOfItems;
 
-                    var totalActivityIds = promoOfitem.Where(f => f.Key.PromotionType == PromotionType.Activity).Select(k => new ValuePair<long, string>(k.Key.Id, Consumption.SoftNo)).ToList();
-
-                    //清理已经使用的优惠券
-                    ConsumptionPromos.RemoveAll(a => Consumption.Calc.PromoActInfos.Select(c => c.ActId).Contains(a.Id));
+                    //清理不再适用的自动优惠
+                    ConsumptionPromos.RemoveAll(a => a.IsManual == 0 && !promoOfitem.Keys.Any(k => k.Id == a.ActivityId));
 
                     //优惠券验证，如果所有菜品分摊都未抵扣则证明优惠券不可用
-                    var coupons = ConsumptionPromos.Where(b => b.PromotionType == PromotionType.Coupon);
+                    var coupons = ConsumptionPromos.Where(b => b.PromoType == OrderPromoType.Coupon && !promoOfitem.Keys.Any(k => k.PType == OrderPromoType.Coupon && k.Id == b.ActivityId));
 
                     if (coupons.Any()) {
                         foreach (var coupon in coupons) {
                             var nullReason = "未抵扣到金额";
 
-                            if (chooseEvents.FirstOrDefault(c => c.SourceId != default && c.SourceId == coupon.SourceId)?.NotUseReason is string promoNullReason && !string.IsNullOrWhiteSpace(promoNullReason)) {
+                            if (chooseEvents.FirstOrDefault(c => c.Id != default && c.Id == coupon.ActivityId)?.NotUseReason is string promoNullReason && !string.IsNullOrWhiteSpace(promoNullReason)) {
                                 nullReason = promoNullReason;
                             }
 
@@ -267,7 +265,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
 
                             coupon.ExtraVm.PromoInfoVm.NotUseReason = nullReason;
 
-                            var thisCoupon = ConsumptionPromos.FirstOrDefault(e => e.SourceId != default && e.SourceId == coupon.SourceId);
+                            var thisCoupon = ConsumptionPromos.FirstOrDefault(e => e.ActivityId != default && e.ActivityId == coupon.ActivityId);
 
                             if (thisCoupon is not null) {
                                 thisCoupon.ExtraVm.PromoInfoVm.NotUseReason = nullReason;
@@ -280,9 +278,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
 
                     //按明细分摊
                     if (promoOfitem.Count > 0) {
-                        // Allocation lines are grouped by promo id, keeping only normal
-                        // (non-refunded) lines.
-                        promoIdAndPmis = promoOfitem.SelectMany(kvp => kvp.Value).Where(p => p.RefundType == RefundType.Normal).GroupBy(p => p.PromoId).ToDictionary(p => p.Key, g => g.ToList());
+                        // Allocation lines are grouped by promo id.
+                        promoIdAndPmis = promoOfitem.GroupBy(kvp => kvp.Key.Id).ToDictionary(g => g.Key, g => g.SelectMany(kvp => kvp.Value).ToList());
 
                         foreach (var activity in promoBaseVms) {
                             // When the engine returns several keys with the same Id, the first is
@@ -306,7 +303,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                                     cActivity.RealUsedNum = calCoupon.RealUsedNum;
                                 }
                             } else {
-                                var reasonVm = chooseEvents.FirstOrDefault(b => b.SourceId == activity.SourceId);
+                                var reasonVm = chooseEvents.FirstOrDefault(b => b.Id == activity.Id);
 
                                 activity.NotUseReason = reasonVm?.NotUseReason ?? string.Empty;
 
@@ -327,7 +324,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                         foreach (var (p, promoResult) in promoOfitem) {
                             if (promoResult?.Count > 0) {
                                 //将活动赋值
-                                ApplyPromoToItems(p, promoResult);
+                                CreatePromoRecord(p, promoResult);
                             }
                         }
                     } else {
@@ -353,7 +350,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                         }
                     }
                 } else {
-                    promoEngine = new(MainOrder.Order, mainItems, chooseEvents, CardInfo, _promoErrSkipDates, memberPayStatus, Pays.Where(p => p.PType == UnifiedPromotionType.CashCoupon || p.PType == UnifiedPromotionType.GroupCoupon), CurrentChannelType) {
+                    promoEngine = new(MainOrder.Order, mainItems, chooseEvents, CardInfo, PromoTimePoints, memberPayStatus, Pays.Where(p => p.Pay.IsSuccessPay), CurrentChannelType) {
                         Strategy = PromoStrategy
                     };
 
@@ -363,20 +360,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic {
                 #endregion 计算限时促销活动（No ItemCopy）（已调用计算，叠加设置已完成）
 
                 // Runs whether or not anything was chosen, before gift-dish cleanup.
-                AfterPromoCalculated();
+                SetOrderItemPromoAmounts();
 
-                //赠送菜品，判断此时是否拥有关联的活动促销，不存在时已经出菜，需移除
+                //赠送菜品，判断此时是否拥有关联的赠送优惠，不存在时取消赠送
                 foreach (var item in OrderItems) {
-                    // A gift dish is valid only while a consumption promo matches both its
-                    // FreePromoId and FreePromoSourceId; otherwise lines whose Ismemo points at it
-                    // are removed. The gift dish itself is not removed here.
-                    if (item.FreeType == FreeDishType.Present && !ConsumptionPromos.Any(a => a.Id == item.FreePromoId && a.SourceId == item.FreePromoSourceId)) {
-                        // The Where runs lazily over OrderItems while RemoveOrderItem may change
-                        // that list, so removal during enumeration may throw, which the catch
-                        // below only logs.
-                        foreach (var nitem in OrderItems.Where(i => i.Ismemo == item.Id)) {
-                            RemoveOrderItem(nitem);
-                        }
+                    // A gift dish stays free only while a manual present promo matches its
+                    // GroupUniFlag; otherwise the dish and its sub-items lose the free type.
+                    if (item.FreeType == FreeDishType.Present && !ConsumptionPromos.Any(a => a.PromoCode == PromotionCode.POS_MANUAL_FREE && a.ItemGroupUniFlag == item.GroupUniFlag)) {
+                        FixDishFreeType(item);
                     }
                 }
             } catch (Exception ex) {

@@ -2,6 +2,8 @@ using KellermanSoftware.CompareNetObjects;
 using MessagePack;
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
@@ -21,7 +23,7 @@ public partial class ConsumptionLogic
         List<BasePayPromoVModel> payPromos = new();
         // Only successful pays count, newest first, so the most recently created pay gets
         // ApplySortIndex 1 and older pays get higher indexes.
-        var activePays = Pays.Where(c => c.Pay.StatusCode.IsSuccess == true).OrderByDescending(c=>c.Pay.CreatedOn);
+        var activePays = Pays.Where(c => c.Pay.IsSuccessPay).OrderByDescending(c=>c.Pay.CreatedOn);
         if (activePays.Any())
         {
             // applyIndex only advances when a promo is actually added, so indexes stay consecutive
@@ -29,7 +31,7 @@ public partial class ConsumptionLogic
             int applyIndex = 1;
             foreach (var payConsump in activePays)
             {
-                switch (payConsump.Pay.PaymentAccountType)
+                switch ((PaymentAccountType)payConsump.Pay.PaymentAccountType)
                 {
                     //抵扣券
                     case PaymentAccountType.CustomerGoodsCoupon:
@@ -43,41 +45,41 @@ public partial class ConsumptionLogic
                     case PaymentAccountType.MeiTuanNiangJian:
                         // Third-party pays whose coupon type is neither voucher nor goods add
                         // nothing and use no index.
-                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponVoucher)
+                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Voucher)
                         {
                             payPromos.Add(new MeiTuanVoucherCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
-                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponGoods)
+                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Package)
                         {
                             payPromos.Add(new MeiTuanGoodsCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
                         break;
                     case PaymentAccountType.DouYin:
-                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponVoucher)
+                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Voucher)
                         {
                             payPromos.Add(new DouYinVoucherCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
-                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponGoods)
+                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Package)
                         {
                             payPromos.Add(new DouYinGoodsCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
                         break;
                     case PaymentAccountType.JingDong:
-                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponVoucher)
+                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Voucher)
                         {
                             payPromos.Add(new JingDongVoucherCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
-                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponGoods)
+                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Package)
                         {
                             payPromos.Add(new JingDongGoodsCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
                         break;
                     case PaymentAccountType.TaoBao:
-                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponVoucher)
+                        if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Voucher)
                         {
                             payPromos.Add(new TaoBaoVoucherCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
-                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == ThirdCouponType.CouponGoods)
+                        else if (payConsump.Pay.ThirdCouponExtraVm.CouponInfo.ThirdCouponType == (int)ThirdCouponType.Package)
                         {
                             payPromos.Add(new TaoBaoGoodsCouponPayVModel() { PayData = payConsump.Pay, ApplySortIndex = applyIndex++ });
                         }
@@ -106,33 +108,16 @@ public partial class ConsumptionLogic
                 {
                     continue;
                 }
-                // Only promo types ordered at or below DishDiscount are spread onto items and
-                // fees; later enum values are skipped, so reordering the PromoType enum changes
-                // which promos reach dish and fee amounts.
-                if (promo.PromoType > PromoType.DishDiscount)
+                // Payment coupon promos are skipped here: their discount reaches the lines as a
+                // payment promo, not as a dish or fee promo.
+                if (promo.PromoType is OrderPromoType.PayCashCoupon or OrderPromoType.PayGroupCoupon)
                 {
                     continue;
                 }
                 // Allocations are grouped per order item so that several rows for the same item in
-                // one promo end up in one list; entries with no item id (zero or less) are left to
-                // the fee pass below.
-                foreach (var (itemId, itemPromos) in promo.ExtraVm.PromoItems.Where(c => c.OrderItemId > 0).GroupBy(c => c.OrderItemId).ToDictionary(c => c.Key, c => c.Select(u => new ItemPromoExtraVModel()
-                {
-                    ActivityId = promo.ActivityId,
-                    PromoType = promo.PromoType,
-                    ThirdCouponRecordId = promo.ThirdCouponRecordId,
-                    TotalBaseAmount = promo.TotalAmount,
-                    IsThirdCoupon = promo.IsThirdCoupon,
-                    ThirdCouponType = promo.ThirdCouponType,
-                    Source1 = promo.Source1,
-                    SourceData1 = promo.SourceData1,
-                    TemplateId = promo.TemplateId,
-                    CardId = promo.CardId,
-                    OrderItemId = u.OrderItemId,
-                    PromoBaseAmount = u.PromoBaseAmount,
-                    Amount = u.AmountAllocation,
-                    CreatedOn = DateTime.Now,
-                })))
+                // one promo end up in one list; fee entries (item type None) are left to the fee
+                // pass below.
+                foreach (var (itemId, itemPromos) in promo.ExtraVm.PromoItems.Where(c => c.ItemType != OrderDishItemType.None).GroupBy(c => c.Id).ToDictionary(c => c.Key, c => c.Select(u => CastToPromoExtraVM(promo, u))))
                 {
                     // Items hit by more than one promo collect the entries of all of them, so the
                     // sum below covers every qualifying promo.
@@ -145,23 +130,7 @@ public partial class ConsumptionLogic
                         itemPromoMaps[itemId] = itemPromos.ToList();
                     }
                 }
-                foreach (var (feeId, feePromos) in promo.ExtraVm.PromoItems.Where(c => c.OrderFeeId > 0).GroupBy(c => c.OrderFeeId).ToDictionary(c => c.Key, c => c.Select(u => new ItemPromoExtraVModel()
-                {
-                    ActivityId = promo.ActivityId,
-                    PromoType = promo.PromoType,
-                    ThirdCouponRecordId = promo.ThirdCouponRecordId,
-                    TotalBaseAmount = promo.TotalAmount,
-                    IsThirdCoupon = promo.IsThirdCoupon,
-                    ThirdCouponType = promo.ThirdCouponType,
-                    Source1 = promo.Source1,
-                    SourceData1 = promo.SourceData1,
-                    TemplateId = promo.TemplateId,
-                    CardId = promo.CardId,
-                    OrderFeeId = u.OrderFeeId,
-                    PromoBaseAmount = u.PromoBaseAmount,
-                    Amount = u.AmountAllocation,
-                    CreatedOn = DateTime.Now,
-                })))
+                foreach (var (feeId, feePromos) in promo.ExtraVm.PromoItems.Where(c => c.ItemType == OrderDishItemType.None).GroupBy(c => c.Id).ToDictionary(c => c.Key, c => c.Select(u => CastToPromoExtraVM(promo, u))))
                 {
                     if (feePromoMaps.TryGetValue(feeId, out var feeExtras))
                     {
@@ -252,7 +221,7 @@ public partial class ConsumptionLogic
                 CouponId = coupon.DeductionCouponId,
                 CouponCounts = usedNum,
                 CouponName = coupon.CouponName,
-                StatusCode = StatusCode.Success,
+                StatusCode = 1,
                 PayStatus = PayStatus.PaySuccess,
                 BusinessExtra = SystemJsonConvert.Serialize(new PayBizExtraVModel()
                 {
@@ -262,7 +231,7 @@ public partial class ConsumptionLogic
                     }
                 }),
                 PaymentPatternType = PaymentPatternType.CashCoupon,
-                PaymentAccountType = coupon.CouponType == CustomerCouponType.GoodsCoupon ? (int)PaymentAccountType.CustomerGoodsCoupon : (int)PaymentAccountType.CustomerVoucherCoupon,
+                PaymentAccountType = coupon.CouponType == (int)DeductionCouponType.Goods ? (int)PaymentAccountType.CustomerGoodsCoupon : (int)PaymentAccountType.CustomerVoucherCoupon,
                 PaymentName = "抵扣券",
                 PaymentSubName = coupon.CouponName,
                 CreatedOn = DateTime.Now,
@@ -294,7 +263,7 @@ public partial class ConsumptionLogic
                 CouponId = coupon.ThirdCouponTemplateId,
                 CouponCounts = usedNum,
                 CouponName = coupon.ThirdCouponItemName,
-                StatusCode = StatusCode.Success,
+                StatusCode = 1,
                 PayStatus = PayStatus.PaySuccess,
                 BusinessExtra = SystemJsonConvert.Serialize(new PayBizExtraVModel()
                 {
@@ -323,7 +292,7 @@ public partial class ConsumptionLogic
         notUseReason = string.Empty;
         // Only coupons already in MemberCoupons can be checked; anything else is reported as out
         // of range or expired.
-        var couponObj = MemberCoupons.FirstOrDefault(c => c.ActivityId == couponId) as BaseCouponVModel;
+        var couponObj = MemberCoupons.FirstOrDefault(c => c.Id == couponId) as BaseCouponVModel;
         if (couponObj == null)
         {
             notUseReason = "不在可用范围内或已过期";
@@ -358,7 +327,7 @@ public partial class ConsumptionLogic
         // The check runs on a deep clone so that removing and re-applying the coupon leaves this
         // order unchanged.
         var newLogic = DeepClone();
-        var couponObj = newLogic.MemberCoupons.FirstOrDefault(c => c.ActivityId == couponId) as GoodsCouponVModel;
+        var couponObj = newLogic.MemberCoupons.FirstOrDefault(c => c.Id == couponId) as GoodsCouponVModel;
         if (couponObj == null)
         {
             notUseReason = "票券不存在";
@@ -391,7 +360,7 @@ public partial class ConsumptionLogic
     public bool CheckCanUseActivityPromo(long activityId, out string notUseReason)
     {
         notUseReason = string.Empty;
-        var activity = totalPromoActivites.FirstOrDefault(c => c.ActivityId == activityId);
+        var activity = totalPromoActivites.FirstOrDefault(c => c.Id == activityId);
         if (activity == null)
         {
             notUseReason = "活动不存在";
@@ -420,7 +389,7 @@ public partial class ConsumptionLogic
         // The equity card and the activity are applied to a clone, so this order stays unchanged
         // whatever the outcome.
         var newLogic = DeepClone();
-        var activity = newLogic.totalPromoActivites.FirstOrDefault(c => c.ActivityId == activityId);
+        var activity = newLogic.totalPromoActivites.FirstOrDefault(c => c.Id == activityId);
         if (activity == null)
         {
             notUseReason = "活动不存在";
@@ -438,7 +407,7 @@ public partial class ConsumptionLogic
     {
         notUseReason = string.Empty;
         // An activity that is already applied counts as usable, and the card is not applied again.
-        if (logic.ConsumptionPromos.Any(c => c.ActivityId == activity.ActivityId))
+        if (logic.ConsumptionPromos.Any(c => c.ActivityId == activity.Id))
         {
             return true;
         }

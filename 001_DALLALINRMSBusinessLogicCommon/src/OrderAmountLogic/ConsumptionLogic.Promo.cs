@@ -21,8 +21,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         public List<string> CheckMemberDayActivityPromoConflict(out long activityId)
         {
             activityId = 0; //会员日活动
-            var promoActivites = TotalPromoActivites?.Where(a => !a.IsCoupon) ?? [];
-            var memberDayActivites = promoActivites.Where(p => p is PromoActivityMemberDay);
+            var promoActivites = TotalPromoActivites?.Where(a => !a.IsUseEquitiesCard) ?? [];
+            var memberDayActivites = promoActivites.Where(p => p is PromoActivityMemberDayVModel);
             if (memberDayActivites == null || !memberDayActivites.Any())
             {
                 throw new BusinessLogicException("没有会员日活动");
@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             var promos = ConsumptionPromos ?? [];
             // These are the names of promotions now on the order that the clone no longer keeps
             // once the member-day activity is applied, which are the ones it would push out.
-            return ComparePromoData(promos, clone.PromoEngine?.PromoOfItems?.Keys.ToList() ?? []) ?.Select(d => d.Name)
+            return ComparePromoData(promos, clone.PromoEngine?.PromoOfItems?.Keys.ToList() ?? []) ?.Select(d => d.PromoName)
                 .ToList() ?? [];
         }
 
@@ -75,17 +75,12 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 return null;
             }
 
-            // An entry is kept only when no promotion in the trial result matches its source. A
-            // source that is neither a PromoBaseVModel nor an ItemPromoVModel is always kept.
+            // An entry is kept only when no promotion in the trial result is the same promotion
+            // (same type, id and unique id) as the one it was made from. An entry whose promotion
+            // cannot be read back is always kept.
             return newPromos.Where(d =>
             {
-                if (d.Source is PromoBaseVModel pModel && currentPromos.Any(cModel => cModel.SamePromoActivity(pModel)))
-                {
-                    return false;
-                }
-                else
-
-                if (d.Source is ItemPromoVModel iModel && currentPromos.Any(cModel => cModel.SameItemPromoActivity(iModel)))
+                if (d.ExtraVm.PromoInfoVm is PromoBaseVModel pModel && currentPromos.Any(cModel => cModel.PType == pModel.PType && cModel.Id == pModel.Id && cModel.UniqueId == pModel.UniqueId))
                 {
                     return false;
                 }
@@ -110,11 +105,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 {
                     throw new BusinessLogicException("操作失败，可减免金额不足");
                 }
-                SetOrderReduceDiscount(param);
+                ManualOrderReduce(param);
             }
             else
             {
-                SetOrderFixPrice(param);
+                ManualOrderDiscount(param);
             }
 
             CalcConsumptionAmount(onlyCalPromo);
@@ -130,7 +125,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // rather than once per activity.
             foreach (var item in activityIds)
             {
-                ClearActivityPromo(item);
+                RevokeActivityPromo(item);
             }
             CalcConsumptionAmount();
         }
@@ -169,7 +164,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public List<ConsumptionPromoData> GetOrderDishPromoSummary()
         {
-            var dishPromo = ConsumptionPromos.Where(v => v.PromoAmount > 0 && v.Source.OrderPromoType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderPromoType.ItemPromo).ToList();
+            var dishPromo = ConsumptionPromos.Where(v => v.TotalPromoAmount > 0 && v.PromoDimension == PromoDimensionType.Item).ToList();
             return dishPromo;
         }
 
@@ -180,9 +175,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         public List<ConsumptionPromoData> GetSettlePromoSummary()
         {
             //屏蔽整单备注优惠活动
-            var data = ConsumptionPromos.Where(v => v.PromoAmount > 0 && v.Source.OrderPromoType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderPromoType.SettlePromo)
-                  ?.GroupBy(v => v.Source.Name)?.Select(g => g.First())?.ToList();
-            // Grouping by source name keeps only the first entry for each name, so one activity
+            var data = ConsumptionPromos.Where(v => v.TotalPromoAmount > 0 && v.PromoDimension == PromoDimensionType.WholeOrder)
+                  ?.GroupBy(v => v.ActivityName)?.Select(g => g.First())?.ToList();
+            // Grouping by activity name keeps only the first entry for each name, so one activity
             // that spans several entries is listed once.
             return data ?? [];
         }
@@ -199,7 +194,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // order.
             var testModel = DeepClone();
 
-            foreach (var activity in testModel.totalPromoActivites.Where(a => !a.IsCoupon))
+            foreach (var activity in testModel.totalPromoActivites.Where(a => !a.IsUseEquitiesCard))
             {
                 string reason;
                 if (CheckCanUseActivityPromo(testModel, activity, out reason))
@@ -213,7 +208,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public int PromoActivityUsedCount()
         {
-            return totalPromoActivites.Count(a => UsedActivity(a));
+            return totalPromoActivites.Count(a => IsPromoActivityUsed(a.Id));
         }
 
         /// <summary>
@@ -222,12 +217,12 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <returns></returns>
         public List<PromoBaseVModel> GetPromoActivities()
         {
-            return totalPromoActivites.FindAll(a => !a.IsCoupon);
+            return totalPromoActivites.FindAll(a => !a.IsUseEquitiesCard);
         }
 
         public List<PromoBaseVModel> GetEquitiesCardPromoActivities()
         {
-            return totalPromoActivites.FindAll(a => a.IsCoupon);
+            return totalPromoActivites.FindAll(a => a.IsUseEquitiesCard);
         }
 
         public bool IsPromoActivityUsed(long activityId)
@@ -239,7 +234,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 return false;
             }
 
-            return ConsumptionPromos.Any(p => p.Source.ActivityId == activityId);
+            return ConsumptionPromos.Any(p => p.ActivityId == activityId);
         }
 
         public PromoBaseVModel? GetActivityById(long activityId)
@@ -268,7 +263,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             foreach (var item in activityIds)
             {
-                ManualUsePromoActivityInternal(item, equitiesCard);
+                ManualOrderFree(item, equitiesCard);
             }
 
             CalcConsumptionAmount(onlyCalPromo);
@@ -279,7 +274,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// </summary>
         public void FreeOrder(FreeOrderParamVModel param)
         {
-            SetOrderFree(param);
+            ManualOrderFree(param);
             CalcConsumptionAmount();
         }
 
@@ -337,9 +332,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <param name="consumptionPayVModel"></param>
         public void AddOrChangePay(ConsumptionPayVModel consumptionPayVModel)
         {
-            // Removing any pay with the same key first keeps one entry per key, so a change
+            // Removing any pay with the same Id first keeps one entry per pay, so a change
             // replaces the old pay instead of adding a second one.
-            Pays.RemoveAll(c => c.Pay?.Key == consumptionPayVModel.Pay.Key);
+            Pays.RemoveAll(c => c.Pay?.Id == consumptionPayVModel.Pay.Id);
             Pays.Add(consumptionPayVModel);
 
             CalcConsumptionAmount();
@@ -353,9 +348,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             foreach (var payment in payments)
             {
-                // Only pays whose key is already present are updated. Payments with unknown keys
+                // Only pays whose Id is already present are updated. Payments with unknown Ids
                 // are ignored and never added.
-                var model = Pays.FirstOrDefault(c => c.Pay.Key == payment.Key);
+                var model = Pays.FirstOrDefault(c => c.Pay.Id == payment.Id);
                 if (model != null)
                 {
                     model.Pay = payment;

@@ -22,7 +22,7 @@ public partial class ConsumptionLogic
         // Without a member card no member activity counts, so 0 is returned.
         if (CardInfo == null)
             return 0;
-        var activityList = totalPromoActivites?.Where(it => it.PromoCategory == PromoCategory.ACTIVITY);
+        var activityList = totalPromoActivites?.Where(it => it.PType == OrderPromoType.MemberActivity);
         if (activityList == null || !activityList.Any())
             return 0;
         foreach (var item in activityList)
@@ -39,7 +39,7 @@ public partial class ConsumptionLogic
     /// <returns></returns>
     public int HasUsedCouponPromo()
     {
-        return ConsumptionPromos.Count(it => it.PromoCategory == PromoCategory.COUPON);
+        return ConsumptionPromos.Count(it => it.PromoType == OrderPromoType.Coupon);
     }
 
     /// <summary>
@@ -103,9 +103,9 @@ public partial class ConsumptionLogic
             //会员消费例外验证开关判断
             if (memberConfig.IsPosConsumeExcludeAllNotPwdMember == true && logic.CardInfo.IsEmptyPwd)
                 return false;
-            if (memberConfig.IsPosConsumeExcludeByMemberTags && memberConfig.PosConsumeExcludeMemberTagIds?.Any(it => logic.CardInfo.MemberTags.Any(tag => tag.TagDataId == it)) == true)
+            if (memberConfig.IsPosConsumeExcludeByMemberTags && memberConfig.PosConsumeExcludeMemberTagIds?.Any(it => logic.CardInfo.TagIds?.Contains(it) == true) == true)
                 return false;
-            if (memberConfig.IsExcludeSpecifiedLoginType && memberConfig.ExcludeVerifyMemberLoginTypes?.Any(it => it == logic.CardInfo.OriginalInfo.LoginType) == true)
+            if (memberConfig.IsExcludeSpecifiedLoginType && memberConfig.ExcludeVerifyMemberLoginTypes?.Any(it => it == logic.MainOrder.Order.BusinessExtraVm?.MemberFrom) == true)
                 return false;
         }
         // Reaching here means verification is on and no exemption matched.
@@ -146,7 +146,7 @@ public partial class ConsumptionLogic
         {
             coupon.CurrentUsedNum = 0;
             coupon.RealUsedNum = 0;
-            ConsumptionPromos.RemoveAll(it => it.PromoCategory == PromoCategory.COUPON && it.PromoSource == coupon.Id);
+            ConsumptionPromos.RemoveAll(it => it.PromoType == OrderPromoType.Coupon && it.ActivityId == coupon.Id);
         }
         CalcConsumptionAmount();
     }
@@ -164,8 +164,8 @@ public partial class ConsumptionLogic
         testLogic.TryUseCoupon(coupons, true);
         // Conflicts are judged by comparing the current promos against the promo keys the clone's
         // engine actually applied after the trial.
-        return TestPromos(this.ConsumptionPromos ?? [],
-            testLogic.PromoEngine?.PromoOfItems?.Keys.ToList() ?? [])?.Select(r => r.PromoCode).ToList() ?? [];
+        return ComparePromoData(this.ConsumptionPromos ?? [],
+            testLogic.PromoEngine?.PromoOfItems?.Keys.ToList() ?? [])?.Select(r => r.PromoName).ToList() ?? [];
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ public partial class ConsumptionLogic
             promo.IsManual = 1;//手动确认的优惠
             // Any earlier promo from this coupon is dropped first, so a coupon never holds two
             // entries and a new count replaces the old one.
-            this.ConsumptionPromos.RemoveAll(it => it.PromoCategory == PromoCategory.COUPON && it.PromoSource == coupon.Id);
+            this.ConsumptionPromos.RemoveAll(it => it.PromoType == OrderPromoType.Coupon && it.ActivityId == coupon.Id);
             foreach (var item in ConsumptionPromos)
                 item.SortIndex++;
             this.ConsumptionPromos.Add(promo);
@@ -218,8 +218,8 @@ public partial class ConsumptionLogic
         coupon.RealUsedNum = realUsedNum;
         coupon.UnusedNum = unUsedNum;
 
-        return TestPromos(this.ConsumptionPromos ?? [],
-            testLogic.PromoEngine?.PromoOfItems?.Keys.ToList() ?? [])?.Select(r => r.PromoCode).ToList() ?? [];
+        return ComparePromoData(this.ConsumptionPromos ?? [],
+            testLogic.PromoEngine?.PromoOfItems?.Keys.ToList() ?? [])?.Select(r => r.PromoName).ToList() ?? [];
     }
     /// <summary>
     /// 获取实际使用的优惠券
@@ -227,8 +227,8 @@ public partial class ConsumptionLogic
     /// <returns></returns>
     public List<UseCouponParamVModel> GetUsedCoupons() 
     {
-        return this.ConsumptionPromos.Where(it => it.PromoCategory == PromoCategory.COUPON)
-            .Select(r => new UseCouponParamVModel() { Id = r.PromoSource, UseNum = r.ExtraVmModel < 1 ? 1 : r.ExtraVmModel }).ToList();
+        return this.ConsumptionPromos.Where(it => it.PromoType == OrderPromoType.Coupon)
+            .Select(r => new UseCouponParamVModel() { CouponId = r.ActivityId, UsedNum = r.CurrentUseNum < 1 ? 1 : r.CurrentUseNum }).ToList();
     }
     /// <summary>
     /// 获取积分使用的抵扣金额
@@ -243,7 +243,7 @@ public partial class ConsumptionLogic
             return decimal.Zero;
         if (!scoreUseRule.IsCashOffset || scoreUseRule.UseScore == 0 ||  scoreUseRule.CashOffsetAmount==decimal.Zero)//开关关闭或者比例为0
             return decimal.Zero;
-        var usedScoreAmount = this.Pays.Where(it => it.PaymentCode == CashierPayTypeEnum.SCORE && it.PayStatus == PayStatusEnum.SUCCESS).Sum(c => c.PayAmount);
+        var usedScoreAmount = this.Pays.Where(it => it.Pay.PaymentPatternType == PaymentPatternType.MemberScorePay && it.Pay.IsSuccessPay).Sum(c => c.Pay.UsedScore);
         var maxUsableScoreByUpperLimit = leftScore;
         if (scoreUseRule.IsCashOffsetUpperLimit)
         {
@@ -288,7 +288,7 @@ public partial class ConsumptionLogic
         if (scoreUseRule == null) return 0;
         if (!scoreUseRule.IsCashOffset || scoreUseRule.UseScore == 0 || scoreUseRule.CashOffsetAmount == decimal.Zero)//开关关闭或者比例为0
             return decimal.Zero;
-        var usedScoreAmount = this.Pays.Where(it => it.PaymentCode == CashierPayTypeEnum.SCORE && it.PayStatus == PayStatusEnum.SUCCESS).Sum(c => c.PayAmount);
+        var usedScoreAmount = this.Pays.Where(it => it.Pay.PaymentPatternType == PaymentPatternType.MemberScorePay && it.Pay.IsSuccessPay).Sum(c => c.Pay.UsedScore);
         var maxUsableScoreByUpperLimit = card.Score;
         if (scoreUseRule.IsCashOffsetUpperLimit)
         {
@@ -308,8 +308,8 @@ public partial class ConsumptionLogic
     {
         // Only one platform merchant discount is kept: any existing Meituan or Eleme one is
         // removed and amounts recalculated before the new one is built on them.
-        this.ConsumptionPromos.RemoveAll(it => it.PromoCategory == PromoCategory.ORDER
-            && (it.PromoCode == PromotionCode.MEITUAN_MERCHANT_PROMO||it.PromoCode == PromotionCode.ELEME_MERCHANT_PROMO));
+        this.ConsumptionPromos.RemoveAll(it => it.PromoDimension == PromoDimensionType.WholeOrder
+            && (it.PromoCode == PromotionCode.MEITUAN_MERCHANT_PROMO||it.PromoCode == PromotionCode.ELEME_PROMO));
         CalcConsumptionAmount();
         //计算整单优惠
         PromoBaseVModel promo;

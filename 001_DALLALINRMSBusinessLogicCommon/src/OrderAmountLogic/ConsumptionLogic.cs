@@ -142,16 +142,19 @@ public partial class ConsumptionLogic
     /// <summary>
     /// 会员优惠券
     /// </summary>
+    [IgnoreMember]
     public List<PromoBaseVModel> MemberCoupons { get; set; }
 
     /// <summary>
     /// 购物车服务员姓名
     /// </summary>
+    [IgnoreMember]
     public string ShopCartCommissStaffName { get; set; }
 
     /// <summary>
     /// 购物车服务员id
     /// </summary>
+    [IgnoreMember]
     public long ShopCartCommissStaffId { get; set; }
 
     private bool saveSwitch;
@@ -349,6 +352,7 @@ public partial class ConsumptionLogic
                 t.GetConfigFunc = (a, b, c, d) => GetOrAddPromoConfig(a, b, c, d);
     }
 
+    [IgnoreMember]
     public CardDetailVModel CardInfo
     {
         get
@@ -518,6 +522,7 @@ public partial class ConsumptionLogic
     /// <summary>
     /// 购物车中有无菜品
     /// </summary>
+    [IgnoreMember]
     public bool HasShopCartItem
     {
         get { return Orders.Any(order => order.OrderItems.Any(a => a.IsShopCart)); }
@@ -595,6 +600,7 @@ public partial class ConsumptionLogic
     /// <summary>
     /// This sums FeeAmount over every fee where Is_Service is set, across all orders.
     /// </summary>
+    [IgnoreMember]
     public decimal PrepareAmount => OrderFees?.Where(a => a.ServiceFeeType == ServiceFeePlanType.ByConsumptionTime).Sum(a => a.OriginAmount) ?? 0;
 
     public void RefundPays(List<ConsumptionPayVModel> payModels)

@@ -202,6 +202,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         public ServiceFeePlanType ServiceFeeType { get; set; }
 
         /// <summary>
+        /// 是否参与整单优惠（服务费方案允许整单折扣）
+        /// </summary>
+        [JsonIgnore]
+        [IgnoreMember, CompareIgnore]
+        [System.Text.Json.Serialization.JsonIgnore]
+        public bool IsDiscountFee => FeeRuleVm?.ServiceFeePlan.AllowOrderDiscount == 1;
+
+        /// <summary>
         /// Cache for BizExtra; cleared by RefreshBizExtra.
         /// </summary>
         private OrderFeeBizExtraVModel? _bizExtraVm;

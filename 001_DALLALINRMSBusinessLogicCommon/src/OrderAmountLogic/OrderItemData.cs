@@ -1200,6 +1200,26 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         public bool IsSummaryProfit => IsReturn != 1 && PackageFlag != OrderDishPackageFlag.Child
             && (ItemType == OrderDishItemType.Dish || ParentItemId == 0);
 
+        /// <summary>
+        /// 是否参与整单优惠（抹零）分摊：未退的菜品项
+        /// </summary>
+        [CompareIgnore]
+        [Newtonsoft.Json.JsonIgnore]
+        [System.Text.Json.Serialization.JsonIgnore]
+        [Mapster.AdaptIgnore]
+        [MessagePack.IgnoreMember]
+        public bool IsDiscountItem => IsReturn != 1;
+
+        /// <summary>
+        /// 是否按支付优惠分摊的顶层菜品：未退且不挂在其他菜品下
+        /// </summary>
+        public bool IsPayItemPromoAble() => IsReturn != 1 && ParentItemId == 0;
+
+        /// <summary>
+        /// 是否承担支付优惠：未退且不是套餐主菜（套餐金额由子菜承担）
+        /// </summary>
+        public bool IsAllowPayPromo() => IsReturn != 1 && PackageFlag != OrderDishPackageFlag.Main;
+
         [CompareIgnore]
         [Newtonsoft.Json.JsonIgnore]
         [System.Text.Json.Serialization.JsonIgnore]

@@ -293,7 +293,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // Amounts are refreshed after the children are replaced so totals reflect the new
             // contents.
-            BuildItemExtends();
+            CalcOrderItemsAmount();
         }
 
         internal void ChangeOrderItemSpec(long itemId, ChangeOrderItemSpecParamVModel specVm)

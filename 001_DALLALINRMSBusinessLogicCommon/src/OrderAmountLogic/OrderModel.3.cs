@@ -20,10 +20,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // The child is linked and its quantity set from the parent before any limit check, so
             // its quantity already follows the parent dish.
             compItem.ParentItemId = item.Id;
-            UpdateShopCartItem(compItem, item.ItemNum);
+            SetChangeFeedingOrCookingNum(compItem, item.ItemNum);
             compItem.OrderId = item.OrderId;
             item.RefreshMustRequestExtra(mustRequestExtraVm);
-            var typeItem = mustRequestExtraVm?.MustRequestTypes?.FirstOrDefault(p => p.RequestTypeId == compItem.ItemOrFeeTypeId);
+            var typeItem = mustRequestExtraVm?.MustRequestTypes?.FirstOrDefault(p => p.TypeId == compItem.RequestTypeId);
             if (typeItem != null)
             {
                 if (compItem.ItemType == OrderDishItemType.Cooking)
@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     // replaces the old one of the same type instead of counting against the limit.
                     if (typeItem.MinNum == typeItem.MaxNum && typeItem.MinNum == 1)
                     {
-                        var oldItem = item.CookItems?.Find(p => p.ItemOrFeeTypeId == compItem.ItemOrFeeTypeId);
+                        var oldItem = item.CookItems?.Find(p => p.RequestTypeId == compItem.RequestTypeId);
                         if (oldItem != null)
                         {
                             DeleteDishWithoutSaveRecord(oldItem, orderItems);
@@ -50,7 +50,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     else
                     {
                         long typeMaxNum = typeItem.MaxNum;
-                        int? hasNum = item.CookItems?.Where(p => p.ItemOrFeeTypeId == compItem.ItemOrFeeTypeId).Count();
+                        int? hasNum = item.CookItems?.Where(p => p.RequestTypeId == compItem.RequestTypeId).Count();
                         // Cooking options count one per entry. Example: MaxNum 2 with two already
                         // chosen gives 2 < 3, so it throws.
                         if (typeMaxNum < hasNum.GetValueOrDefault() + 1)
@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 if (compItem.ItemType == OrderDishItemType.Feeding)
                 {
                     decimal typeMaxNum = typeItem.MaxNum;
-                    decimal? hasNum = item.FeedItems?.Where(p => p.ItemOrFeeTypeId == compItem.ItemOrFeeTypeId).Sum(p => p.ItemNum);
+                    decimal? hasNum = item.FeedItems?.Where(p => p.RequestTypeId == compItem.RequestTypeId).Sum(p => p.ItemNum);
                     // Toppings count by quantity, not by entries. Example: MaxNum 3, 2 already on
                     // the dish, MultipleNum 2 gives 3 < 4, so it throws.
                     if (typeMaxNum < hasNum.GetValueOrDefault() + compItem.MultipleNum)
@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         internal void AdjustOrderTypeAddToCart(long itemId, OrderItemData item)
         {
-            var dish = OrderItems.FirstOrDefault(p => p.ItemId == itemId);
+            var dish = OrderItems.FirstOrDefault(p => p.Id == itemId);
             // Only dishes still in the cart can be switched to takeaway.
             if (dish == null || !dish.IsShopCart)
             {
@@ -127,10 +127,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // A snack order becomes AllPackage when every dish and box is takeaway, and also
                 // when none is.
                 var includePackage = OrderItems.Where(p =>
-                    !p.IsSystem && !(p.ItemType != OrderDishItemType.Dish &&
+                    p.IsMust != 1 && !(p.ItemType != OrderDishItemType.Dish &&
                                      p.ItemType != OrderDishItemType.PackingBox)).All(p => p.IsTakeOut == 1);
                 var excludePackage = OrderItems.Where(p =>
-                    !p.IsSystem && !(p.ItemType != OrderDishItemType.Dish &&
+                    p.IsMust != 1 && !(p.ItemType != OrderDishItemType.Dish &&
                                      p.ItemType != OrderDishItemType.PackingBox)).All(p => p.IsTakeOut == 0);
                 if (includePackage || excludePackage)
                 {
@@ -141,7 +141,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         internal void ReSetTakeOut(long itemId)
         {
-            var dish = OrderItems.FirstOrDefault(p => p.ItemId == itemId);
+            var dish = OrderItems.FirstOrDefault(p => p.Id == itemId);
             if (dish == null)
             {
                 return;
@@ -164,7 +164,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         internal void ReSetAllTakeOut()
         {
             foreach (var dish in OrderItems
-                         .Where(p => !p.IsSystem && (p.ItemType == OrderDishItemType.Dish ||
+                         .Where(p => p.IsMust != 1 && (p.ItemType == OrderDishItemType.Dish ||
                                                      p.ItemType == OrderDishItemType.PackingBox)).ToList())
             {
                 RemoveTackOut(dish);
@@ -212,7 +212,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public void RemoveShopCartItem(long itemId)
         {
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item == null)
             {
                 return;
@@ -233,7 +233,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <exception cref="BusinessLogicException"></exception>
         internal void RemarkDishItem(long itemId, List<string> newRemarks)
         {
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item == null)
             {
                 return;
@@ -266,7 +266,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <exception cref="BusinessLogicException"></exception>
         internal void AddDishNumber(long itemId, decimal number)
         {
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item == null)
             {
                 return;
@@ -306,7 +306,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <exception cref="BusinessLogicException"></exception>
         internal void SetDishNumber(long itemId, decimal number, decimal orderUnitNum,bool isShopCart)
         {
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item == null)
             {
                 return;
@@ -362,9 +362,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // flag and its child list.
                 if (item.CohereFlag == OrderDishCohereFlag.Child)
                 {
-                    if (OrderItems.Count(p1 => p1.CohereShopCartItemId == item.CohereShopCartItemId) == 0)
+                    if (OrderItems.Count(p1 => p1.ParentItemId == item.ParentItemId) == 0)
                     {
-                        var mainDish = OrderItems.FirstOrDefault(p => p.ItemId == item.CohereShopCartItemId);
+                        var mainDish = OrderItems.FirstOrDefault(p => p.Id == item.ParentItemId);
                         if (mainDish != null)
                         {
                             mainDish.CohereFlag = OrderDishCohereFlag.None;
@@ -375,7 +375,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
             if (item.CohereFlag == OrderDishCohereFlag.Main)
             {
-                var cohereChildItems = OrderItems.Where(p => p.CohereShopCartItemId == dish.ItemId).ToList();
+                var cohereChildItems = OrderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 // Children are deleted from last to first, each with its own sub-items. Deleting a
                 // child can change the main dish's state.
                 for (var i = cohereChildItems.Count() - 1; i >= 0; i--)
@@ -385,7 +385,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
             else if (item.MultiFlag == OrderDishMultiFlag.Main)
             {
-                var multiChildItems = OrderItems.Where(p => p.MultiShopCartItemId == dish.ItemId).ToList();
+                var multiChildItems = OrderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 for (var i = multiChildItems.Count() - 1; i >= 0; i--)
                 {
                     DeleteDish(multiChildItems[i]);
@@ -423,7 +423,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             if (item.CohereFlag == OrderDishCohereFlag.Main)
             {
-                var cohereChildItems = orderItems.Where(p => p.CohereShopCartItemId == dish.ItemId).ToList();
+                var cohereChildItems = orderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 foreach (var cohereChildItem in cohereChildItems)
                 {
                     DeleteDishWithoutSaveRecord(cohereChildItem, orderItems);
@@ -614,7 +614,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 throw new BusinessLogicException("价格必需大于0");
             }
 
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item.ItemType != OrderDishItemType.Dish)
             {
                 throw new BusinessLogicException("当前菜品类型不允许改价");
@@ -655,7 +655,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 throw new BusinessLogicException("价格必需大于0");
             }
 
-            var item = OrderItems.Find(temp => temp.ItemId == itemId);
+            var item = OrderItems.Find(temp => temp.Id == itemId);
             if (item.ItemType != OrderDishItemType.Dish)
             {
                 throw new BusinessLogicException("当前菜品类型不允许改价");
@@ -742,19 +742,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 return item;
             }
-            var tempItems = SplitItems(item, giveNum);
+            var tempItems = DeepCloneAndSet(item, giveNum);
 
             var giveItem = tempItems.FirstOrDefault();
             // Split parts go directly after the source item so they stay grouped in the list; the
             // first part takes the source's sort index.
             OrderItems.InsertRange(OrderItems.FindIndex(temp => temp.Id == item.Id) + 1, tempItems);
             giveItem.SortIndex = item.SortIndex;
-            // After the split, items that share the give item's parent and the source's father,
-            // and whose parent has no McOutline, are taken out of the list.
-            var limitDeleteItems = OrderItems
-                .Where(temp => temp.ParentItemData?.Id == giveItem.ParentItemData?.Id && temp.FatherItemId == item.FatherItemId && string.IsNullOrWhiteSpace(temp.ParentItemData?.McOutline))
-                .ToList();
-            limitDeleteItems.ForEach(limitItem => OrderItems.Remove(limitItem));
             success = true;
             return giveItem;
         }

@@ -1,4 +1,5 @@
 using System.Text;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 
@@ -98,7 +99,7 @@ public partial class OrderModel
             matchServiceTime.ServiceTimeChargeFlows.Add(chargeFlow);
             chargeFlow.Desciptions.Add("[加收时段]");
             var desc = new StringBuilder();
-            var timeDesc = GetChargeTimeRangeDescription(itemTimes, isOverStopTimeReCalc);
+            var timeDesc = GetChargeRangeTitle(itemTimes, isOverStopTimeReCalc);
             desc.Append(timeDesc);
             desc.Append($"有效时长{chargeDuration.SecondsToTimeString(true)}");
             // The pause is shown only when it lasts at least one full minute (60 or more), by
@@ -191,7 +192,7 @@ public partial class OrderModel
             item.ServiceIncomeAmount = 0;
             var promos = item.PromoExtraVm;
             //清空应用于订单项的折扣/优惠/服务段促销
-            promos.RemoveAll(x => x.Belong == Enums.ItemBelongType.OrderItem && x.IsServiceFeeInvolved);
+            promos.RemoveAll(x => x.Type == (int)PromoReplaceType.ServiceFee);
             item.RefreshPromoExtra(promos);
         }
         //单品菜可参与的服务费促销分摊
@@ -203,8 +204,8 @@ public partial class OrderModel
                 && fee.IncomeAmount > 0)
             {
                 //可参与促销分摊的单品菜明细（已应用折扣和优惠）
-                var mainItems = OrderItems.Where(x => x.ItemType == Enums.ItemType.Menu
-                    && x.ParentItemId == 0).Where(x => x.PromoExtraVm.Any(v => v.IsItemInvolved)).ToList();   
+                var mainItems = OrderItems.Where(x => x.ItemType == Enums.OrderDishItemType.Dish
+                    && x.ParentItemId == 0).Where(x => x.PromoExtraVm.Any(v => v.Type is (int)PromoReplaceType.Activity or (int)PromoReplaceType.Coupon)).ToList();   
                 var items = new List<OrderItemData>();
                 foreach(var mainItem in mainItems)
                 {
@@ -212,7 +213,7 @@ public partial class OrderModel
                     // The collected list from GetItemAllSubItems is filtered to menu items, so
                     // shares are spread over those entries.
                     GetItemAllSubItems(accessoryItems, mainItem, false, false);
-                    items.AddRange(accessoryItems.Where(x=>x.ItemType == Enums.ItemType.Menu));
+                    items.AddRange(accessoryItems.Where(x=>x.ItemType == Enums.OrderDishItemType.Dish));
                 }
 
                 var allItemPaidAmount = items.Sum(i => i.ItemOriginAmount);
@@ -264,7 +265,7 @@ public partial class OrderModel
                 // has a promo record. Otherwise the remainder stays unassigned.
                 if (allItemIncomeAmount != 0)
                 {
-                    var lastItem = items.LastOrDefault(i => i.ItemType == Enums.ItemType.Menu);
+                    var lastItem = items.LastOrDefault(i => i.ItemType == Enums.OrderDishItemType.Dish);
                     if (lastItem != null)
                     {
                         var itemPromo = itemPromos.FirstOrDefault(x => x.ItemId == lastItem.ItemId);
@@ -278,7 +279,7 @@ public partial class OrderModel
                 }
 
                 //计算主菜明细的折扣值
-                foreach (var mainItem in OrderItems.Where(x => x.ItemType == Enums.ItemType.Menu 
+                foreach (var mainItem in OrderItems.Where(x => x.ItemType == Enums.OrderDishItemType.Dish 
                     && x.ParentItemId == 0
                     && !itemPromos.Any(a=>a.Id == x.Id)))
                 {
@@ -312,7 +313,7 @@ public partial class OrderModel
                     if (groupItemPromos.TryGetValue(orderItem.Id, out var findItems))
                     {
                         var promos = orderItem.PromoExtraVm;
-                        promos.AddRange(findItems.Select(x => x));
+                        promos.AddRange(findItems.Select(x => new ItemPromoExtraVModel { Name = fee.FeeTypeName, Amount = x.PromoAmount, Type = (int)PromoReplaceType.ServiceFee, TargetId = fee.Id }));
                         orderItem.RefreshPromoExtra(promos);
                     }
                 }
@@ -327,7 +328,7 @@ public partial class OrderModel
                     if (groupFeePromos.TryGetValue(feeItem.Id, out var findItems))
                     {
                         var promos = feeItem.PromoExtraVm;
-                        promos.AddRange(findItems.Select(x => x));
+                        promos.AddRange(findItems.Select(x => new ItemPromoExtraVModel { Name = fee.FeeTypeName, Amount = x.PromoAmount, Type = (int)PromoReplaceType.ServiceFee, TargetId = fee.Id }));
                         feeItem.RefreshPromoExtra(promos);
                     }
                 }

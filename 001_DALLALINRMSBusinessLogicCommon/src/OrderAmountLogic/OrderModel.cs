@@ -105,7 +105,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             var summaryProfitItems = OrderItems.Where(z => z.IsSummaryProfit);
 
             // Every total is reset before summing, so running this twice gives the same result.
-            // PrepareAmount is not reset here.
+            Order.PrepareAmount = decimal.Zero;
             Order.FinalTaxAmount = decimal.Zero;
             Order.ItemActualAmount = decimal.Zero;
             Order.ItemIncomeAmount = decimal.Zero;

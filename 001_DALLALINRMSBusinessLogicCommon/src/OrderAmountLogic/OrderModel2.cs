@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 #endregion
 
@@ -41,29 +42,29 @@ public partial class OrderModel
                 break;
             //按消费比例
             case ServiceFeePlanType.ByConsumptionRatio: //消费占比
-                // Only items marked as Plus count towards the percentage base. The two filters
-                // below then take out either the ServiceFeeOnly items or the IsOffed items,
+                // Only top-level dishes count towards the percentage base. The two filters below
+                // then take out either the free and returned dishes or only the returned ones,
                 // depending on ValidDish.
-                List<OrderItemData> feeItems = OrderItems.Where(c => c.Plus == (int)PlusType.Plus).ToList();
+                List<OrderItemData> feeItems = OrderItems.Where(c => c.ItemType == OrderDishItemType.Dish && c.ParentItemId == 0).ToList();
                 //折后费用
-                if (plan.ServiceFeePlan.ValidDish == (int)ServiceFeePlanValidDish.Only)
+                if (plan.ServiceFeePlan.ValidDish == 1)
                 {
-                    feeItems = feeItems.Where(c => c.ServiceFeeOnly == (int)YesNoType.No).ToList();
+                    feeItems = feeItems.Where(c => c.FreeType == FreeDishType.None && c.IsReturn == (int)YesOrNo.No).ToList();
                 }
-                else if (plan.ServiceFeePlan.ValidDish != (int)ServiceFeePlanValidDish.Only)
+                else if (plan.ServiceFeePlan.ValidDish != 1)
                 {
-                    feeItems = feeItems.Where(c => c.IsOffed == (int)YesNoType.No).ToList();
+                    feeItems = feeItems.Where(c => c.IsReturn == (int)YesOrNo.No).ToList();
                 }
 
                 //计算收取的服务费
-                serviceFee = feeItems.Sum(c => c.Quantity * c.ActPrice) * plan.ServiceFeePlan.ServiceFeeAmount / 100;
+                serviceFee = feeItems.Sum(c => c.TotalActualAmount) * plan.ServiceFeePlan.ServiceFeeAmount / 100;
                 break;
             case ServiceFeePlanType.LowConsumption:
                 // The charge is the amount still missing from the minimum spend. If the minimum is
-                // 500 and the items not marked IsOffed total 420, the charge is 80. If the items
-                // reach or pass the minimum, the charge is 0.
-                decimal needPayFee = plan.ServiceFeePlan.ServiceFeeAmount - OrderItems.Where(c => c.IsOffed == (int)YesNoType.No)
-                    .Sum(c => c.Quantity * c.ActPrice); //按低消计费
+                // 500 and the dishes not returned total 420, the charge is 80. If the dishes reach
+                // or pass the minimum, the charge is 0.
+                decimal needPayFee = plan.ServiceFeePlan.ServiceFeeAmount - OrderItems.Where(c => c.ItemType == OrderDishItemType.Dish && c.ParentItemId == 0 && c.IsReturn == (int)YesOrNo.No)
+                    .Sum(c => c.TotalActualAmount); //按低消计费
                 serviceFee = needPayFee > 0 ? needPayFee : 0;
                 break;
             //按消费时长
@@ -90,10 +91,10 @@ public partial class OrderModel
         ServiceTimeRuleConfig rule = plan.ServiceFeePlan.TimeRuleVm;
         ServiceTimeRecord record = feeData.ServiceTimeRecord;
         DateTime now = DateTime.Now;
-        // This decides whether timing starts now. With Manually the record stays Uncharge until
+        // This decides whether timing starts now. With Manually the record stays None until
         // something else changes its status. OpenTable backdates the start to the order's
         // BeginTime.
-        if (feeData.ServiceTimeRecord.Status == ServiceFeeTimeStatus.Uncharge)
+        if (feeData.ServiceTimeRecord.Status == ServiceFeeTimeStatus.None)
         {
             switch (rule.EnableRule)
             {
@@ -121,10 +122,10 @@ public partial class OrderModel
             }
         }
 
-        // If the record is still Uncharge after applying the enable rule, no timing has started.
+        // If the record is still None after applying the enable rule, no timing has started.
         // The previously stored amount is returned unchanged, and no flows or TimeFeeExtra are
         // rebuilt.
-        if (feeData.ServiceTimeRecord.Status == ServiceFeeTimeStatus.Uncharge)
+        if (feeData.ServiceTimeRecord.Status == ServiceFeeTimeStatus.None)
         {
             return feeData.ServiceTimeRecord.Amount;
         }
@@ -139,7 +140,7 @@ public partial class OrderModel
                 DateTime? lastEndTime = feeData.ServiceTimeRecord.StopTimes.Last()?.EndTime;
                 if (lastEndTime.HasValue && lastEndTime <= now)
                 {
-                    SetServiceTimeRecordStatusAndBeginTime(ServiceFeeTimeStatus.Ruining, feeData, 0);
+                    CountDown(ServiceFeeTimeStatus.Ruining, feeData, 0);
                 }
             }
         }
@@ -171,7 +172,7 @@ public partial class OrderModel
             {
                 DateTime beginTime = beginDate.Add(kv.Key.BeginTime);
                 DateTime endTime1 = beginDate.Add(kv.Key.EndTime);
-                Tuple<DateTime, DateTime> timeRangeItem = GetInterSection(beginTime, endTime1, beginTime1, endTime);
+                Tuple<DateTime, DateTime> timeRangeItem = CalIntersectionRange(beginTime, endTime1, beginTime1, endTime);
                 if (timeRangeItem != null)
                 {
                     ServiceFeeTimeRange timeRange = new ServiceFeeTimeRange
@@ -184,7 +185,7 @@ public partial class OrderModel
                     {
                         // Pause ranges are clipped to the band on this day, so only pause time
                         // that falls inside the band is later subtracted from it.
-                        Tuple<DateTime, DateTime> stopRangeItem = GetInterSection(beginTime, endTime1, stopTime.BeginTime, stopTime.EndTime);
+                        Tuple<DateTime, DateTime> stopRangeItem = CalIntersectionRange(beginTime, endTime1, stopTime.BeginTime, stopTime.EndTime);
                         if (stopRangeItem != null)
                         {
                             timeRange.StopTime.Add(new DateTimeRange { BeginTime = stopRangeItem.Item1, EndTime = stopRangeItem.Item2 });
@@ -242,9 +243,9 @@ public partial class OrderModel
         }
 
         //是否加收
-        if (rule.AddChargeConfig.IsAddCharge == (int)YesNoType.Yes)
+        if (rule.AddChargeConfig.IsAddCharge == (int)YesOrNo.Yes)
         {
-            totalTimeFee += CalcAddFee(plan, record, rule, feeData.ServiceTimeRecord, isOverdue);
+            totalTimeFee += CalTimeRangeChargeFlows(plan, record, rule, feeData.ServiceTimeRecord, isOverdue);
         }
 
         record.Amount = totalTimeFee;
@@ -323,10 +324,10 @@ public partial class OrderModel
         StringBuilder desc = new StringBuilder();
         string rangeTitle = GetChargeRangeTitle(range, isOverdue);
         desc.Append(rangeTitle);
-        desc.Append($"有效时长{Global.GetDurationDescription(validChargeTime, true)}");
+        desc.Append($"有效时长{validChargeTime.SecondsToTimeString(true)}");
         if (totalStopLength > 60)
         {
-            desc.Append($"，暂停时长{Global.GetDurationDescription(totalStopLength, true)}");
+            desc.Append($"，暂停时长{totalStopLength.SecondsToTimeString(true)}");
         }
 
         int durationUnit = fixedPrice.DurationUnit; //计费时长
@@ -370,13 +371,13 @@ public partial class OrderModel
         // counted, but it is not added to the total in that case.
         if (validChargeTime < freeTime)
         {
-            desc.Append($"，不满{Global.GetDurationDescription(freeTime, true)}，不收费；");
+            desc.Append($"，不满{freeTime.SecondsToTimeString(true)}，不收费；");
         }
         else
         {
             decimal chargeFee = chargeTime * fixedPrice.PriceUnit;
             totalFee += chargeFee;
-            desc.Append($"，每{Global.GetDurationDescription(durationUnit, true)}收费¥{fixedPrice.PriceUnit}，合计收费¥{chargeFee}");
+            desc.Append($"，每{durationUnit.SecondsToTimeString(true)}收费¥{fixedPrice.PriceUnit}，合计收费¥{chargeFee}");
         }
 
         flow.Desciptions.Add(desc.ToString());
@@ -404,7 +405,7 @@ public partial class OrderModel
 
         List<List<ServiceFeeTimeRange>> dayRanges = new List<List<ServiceFeeTimeRange>>();
         //计次计费
-        if (tieredPrice.CircularRule == ServiceTimeCycleType.CurrentRangeCycle)
+        if (tieredPrice.CircularRule == (int)ServiceTimeCycleType.CurrentRangeCycle)
         {
             dayRanges.Add(range);
         }
@@ -439,7 +440,7 @@ public partial class OrderModel
                     //添加区间暂停时段
                     foreach (DateTimeRange stopTimeRange in rang.StopTime)
                     {
-                        Tuple<DateTime, DateTime> rangeTime = GetInterSection(rangeItem.BeginTime, rangeItem.EndTime, stopTimeRange.BeginTime, stopTimeRange.EndTime);
+                        Tuple<DateTime, DateTime> rangeTime = CalIntersectionRange(rangeItem.BeginTime, rangeItem.EndTime, stopTimeRange.BeginTime, stopTimeRange.EndTime);
                         if (rangeTime != null)
                         {
                             rangeItem.StopTime.Add(new DateTimeRange { BeginTime = rangeTime.Item1, EndTime = rangeTime.Item2 });
@@ -483,10 +484,10 @@ public partial class OrderModel
             StringBuilder desc = new StringBuilder();
             string rangeTitle = GetChargeRangeTitle(timeRange, isOverdue);
             desc.Append(rangeTitle);
-            desc.Append($"有效时长{Global.GetDurationDescription(validChargeTime, true)}");
+            desc.Append($"有效时长{validChargeTime.SecondsToTimeString(true)}");
             if (totalStopLength > 60)
             {
-                desc.Append($"，暂停时长{Global.GetDurationDescription(totalStopLength, true)}");
+                desc.Append($"，暂停时长{totalStopLength.SecondsToTimeString(true)}");
             }
 
             int freeTime = 0;
@@ -501,7 +502,7 @@ public partial class OrderModel
 
                 if (validChargeTime < freeTime)
                 {
-                    desc.Append($"计费{Global.GetDurationDescription(validChargeTime, true)}，不满{Global.GetDurationDescription(freeTime, true)}，不收费；");
+                    desc.Append($"计费{validChargeTime.SecondsToTimeString(true)}，不满{freeTime.SecondsToTimeString(true)}，不收费；");
                 }
                 else
                 {
@@ -514,7 +515,7 @@ public partial class OrderModel
                         itemLength = validChargeTime;
                     }
 
-                    desc.Append($"计费{Global.GetDurationDescription(itemLength, true)}，共¥{itemFee}；");
+                    desc.Append($"计费{itemLength.SecondsToTimeString(true)}，共¥{itemFee}；");
                     totalFee += itemFee;
                 }
 
@@ -528,12 +529,12 @@ public partial class OrderModel
                 }
             }
 
-            if (restTime > 0 && tieredPrice.ExceedIsCharge == (int)YesNoType.Yes)
+            if (restTime > 0 && tieredPrice.ExceedIsCharge == (int)YesOrNo.Yes)
             {
                 freeTime = rule.SubChargeFreeTime;
                 if (restTime < freeTime)
                 {
-                    desc.Append($"最后计费{Global.GetDurationDescription(restTime, true)}，不满{Global.GetDurationDescription(freeTime, true)}，不收费；");
+                    desc.Append($"最后计费{restTime.SecondsToTimeString(true)}，不满{freeTime.SecondsToTimeString(true)}，不收费；");
                 }
                 else
                 {
@@ -555,12 +556,12 @@ public partial class OrderModel
 
                     decimal chargeFee = totalChargeTimes * priceUnit;
                     totalFee += chargeFee;
-                    desc.Append($"最后计费{Global.GetDurationDescription(restTime, true)}，每{Global.GetDurationDescription(durationUnit, true)}收费¥{priceUnit}，共¥{chargeFee}；");
+                    desc.Append($"最后计费{restTime.SecondsToTimeString(true)}，每{durationUnit.SecondsToTimeString(true)}收费¥{priceUnit}，共¥{chargeFee}；");
                 }
             }
             else if (restTime > 60)
             {
-                desc.Append($"剩余{Global.GetDurationDescription(restTime, true)}，不收费；");
+                desc.Append($"剩余{restTime.SecondsToTimeString(true)}，不收费；");
             }
 
             //输出每段费用
@@ -624,14 +625,14 @@ public partial class OrderModel
             desc.Append(rangeTitle);
             if (totalStopLength / 60 > 0)
             {
-                desc.Append($"暂停时长 {Global.GetDurationDescription(totalStopLength, true)}，");
+                desc.Append($"暂停时长 {totalStopLength.SecondsToTimeString(true)}，");
             }
 
             // The comparison includes equality, so valid time exactly equal to the free time is
             // not charged.
             if (freeTime >= validChargeTime)
             {
-                desc.Append($"不满{Global.GetDurationDescription(freeTime, true)}，不收费；");
+                desc.Append($"不满{freeTime.SecondsToTimeString(true)}，不收费；");
             }
             else
             {

@@ -24,7 +24,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 throw new BusinessLogicException("已退菜品不允许拆菜");
             // Any confirm-weight status from StoreWeightNeedConfirm upward counts as weighed and
             // blocks splitting.
-            if (waitSplitItem.ConfirmWeightStatus >= ConfirmWeightStatus.StoreWeightNeedConfirm)
+            if (waitSplitItem.ConfirmWeightStatus >= OrderDishConfirmWeightType.WaitConfirmWeigh)
                 throw new BusinessLogicException("称重菜不允许拆菜");
 
             // ItemNum equal to num is refused as well, because a split must leave at least one
@@ -45,10 +45,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // The split-off item takes the source's SortIndex, so both sort to the same position.
             splitItem.SortIndex = waitSplitItem.SortIndex;
-            //将源菜品对应的服务费计时计算菜品设为拆分出来的菜品
-            OrderItems.Where(x => x.ExtraInfo.SourceGroupUniFlag == groupUniFlag)
-                .ToList()
-                .ForEach(x => x.ExtraInfo.SourceGroupUniFlag = groupUniFlag);
             return splitItem;
         }
 
@@ -236,8 +232,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 //退单个菜
                 var allReturnItems = OrderModel.DeepCloneAndSet(groupItem, returnNum);
-                //allReturnItems中包含了需要退菜的拆分菜为No.1的菜品，无需参与退菜逻辑
-                allReturnItems.RemoveAll(x => x.ExtraInfo.IsGroupStandNo);
 
                 foreach (var item in allReturnItems)
                 {
@@ -259,10 +253,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // The first remaining returned row takes the source's SortIndex, so it sorts
                 // beside the dish it came from.
                 nextItem.SortIndex = groupItem.SortIndex;
-
-                OrderItems.Where(x => x.ExtraInfo.SourceGroupUniFlag == groupItem.GroupUniFlag)
-                    .ToList()
-                    .ForEach(x => x.ExtraInfo.SourceGroupUniFlag = groupItem.GroupUniFlag);
             }
         }
 
@@ -297,7 +287,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public void CrossItems(CrossItemParamVModel param)
         {
-            var orderItems = OrderItems.Where(x => param.GroupUinikes.Contains(x.GroupUniFlag));
+            var orderItems = OrderItems.Where(x => param.ItemUniKeys.Contains(x.GroupUniFlag));
             // When no key matches, nothing is changed.
             if (!orderItems.Any())
             {
@@ -342,12 +332,12 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // the copy never shares ids with the source rows.
             ConsumptionLogic.SetNewItemId(newItems);
             newItem.ItemNum = num;
-            RefreshSubItemNum(newItem);
+            UpdateShopCartItem(newItem);
             // The source keeps the remainder. For example, 5 units split by 2 leaves the source at
             // 3 and the new group at 2, and each side's sub-items are rescaled by
             // RefreshSubItemNum.
             sourceItem.ItemNum -= num;
-            RefreshSubItemNum(sourceItem);
+            UpdateShopCartItem(sourceItem);
             GetItemAllSubItems(new List<OrderItemData>(), sourceItem, false, false);
             // Only the new rows get their origin amounts recomputed here, from the quantities just
             // set.
@@ -362,7 +352,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             return newItems;
         }
 
-        private void CalculateServiceFee()
+        internal void CalculateServiceFee()
         {
             foreach (var orderFee in OrderFees)
             {
@@ -473,30 +463,30 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     break;
                 //按消费金额比例
                 case ServiceFeePlanType.ByConsumptionRatio:
-                    var items = OrderItems.Where(x => x.ItemType == OrderDishItemType.Dish && x.ExtraInfo.IsChildItem == 0).ToList();
+                    var items = OrderItems.Where(x => x.ItemType == OrderDishItemType.Dish && x.ParentItemId == 0).ToList();
                     decimal baseAmount = 0;
                     // With ValidDish set to 1, only dishes that are neither free nor returned
                     // count toward the base.
                     if (serviceFeePlanVm.ServiceFeePlan.ValidDish == 1)
                     {
-                        items = items.Where(x => x.FreeType == FreeDishType.None && x.IsReturn == (int)IsReturn.NotReturn)
+                        items = items.Where(x => x.FreeType == FreeDishType.None && x.IsReturn == (int)YesOrNo.No)
                             .ToList();
                     }
                     else if (serviceFeePlanVm.ServiceFeePlan.ValidDish != 1)
                     {
-                        items = items.Where(x => (x.ActualPriceWithoutFlavor > 0 || (x.FreeType != FreeDishType.None && x.IsReturn != (int)IsReturn.NotReturn)))
+                        items = items.Where(x => (x.ItemActualAmount > 0 || (x.FreeType != FreeDishType.None && x.IsReturn != (int)YesOrNo.No)))
                             .ToList();
                     }
-                    // PricingType 0 uses ActualPrice. Any other value uses UnitAmount plus
-                    // ItemOption.
+                    // PricingType 0 uses the actual amount. Any other value uses the dish origin
+                    // amount plus its add-ons.
                     if (serviceFeePlanVm.ServiceFeePlan.PricingType == 0)
                     {
-                        baseAmount = items.Sum(x => x.ActualPrice);
+                        baseAmount = items.Sum(x => x.TotalActualAmount);
                     }
                     else
                     {
-                        baseAmount = items.Sum(x => x.UnitAmount);
-                        var itemOption = items.Sum(x => x.ItemOption);
+                        baseAmount = items.Sum(x => x.ItemOriginAmount);
+                        var itemOption = items.Sum(x => x.TotalOriginAmount - x.ItemOriginAmount);
                         baseAmount += itemOption;
                     }
                     // ServiceFeeAmount is a percentage here. For example, a base of 333 at 10
@@ -507,19 +497,19 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     break;
                 //最低消费
                 case ServiceFeePlanType.LowConsumption:
-                    var orderItems =OrderItems.Where(x => x.ItemType == OrderDishItemType.Dish && x.ExtraInfo.IsChildItem == 0).ToList();
+                    var orderItems =OrderItems.Where(x => x.ItemType == OrderDishItemType.Dish && x.ParentItemId == 0).ToList();
                     if (serviceFeePlanVm.ServiceFeePlan.PricingType == 0)
                     {
                         // The minimum-spend fee is the shortfall, never negative. For example, a
                         // minimum of 500 with 420 spent gives 80, and any spend of 500 or more
                         // gives 0.
-                        var dishAmt = serviceFeePlanVm.ServiceFeePlan.ServiceFeeAmount - orderItems.Sum(x => x.ActualPrice);
+                        var dishAmt = serviceFeePlanVm.ServiceFeePlan.ServiceFeeAmount - orderItems.Sum(x => x.TotalActualAmount);
                         fee.OriginAmount = dishAmt > 0 ? dishAmt : 0;
                     }
                     else
                     {
-                        var dishAmt = orderItems.Sum(x => x.UnitAmount);
-                        var optionAmt = orderItems.Sum(x => x.ItemOption);
+                        var dishAmt = orderItems.Sum(x => x.ItemOriginAmount);
+                        var optionAmt = orderItems.Sum(x => x.TotalOriginAmount - x.ItemOriginAmount);
                         var amt = serviceFeePlanVm.ServiceFeePlan.ServiceFeeAmount -
                                        ((dishAmt + optionAmt));
                         fee.OriginAmount = amt > 0 ? amt : 0;
@@ -529,7 +519,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 case ServiceFeePlanType.ByConsumptionTime:
                     // The time-based amount comes from the time record and is rounded up to 2
                     // decimals.
-                    fee.OriginAmount = CountDown(fee, serviceFeePlanVm).Ceiling(2);
+                    fee.OriginAmount = CalcTimeLengthServiceFee(fee, serviceFeePlanVm).Ceiling(2);
                     break;
             }
         }

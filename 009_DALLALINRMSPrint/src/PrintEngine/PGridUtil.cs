@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
         /// </summary>
         protected PRow CopyPrintRowStyle(PRow prtRow)
         {
-            PRow newPrtRow = ObjectCopyUtil.DeepCloneByEmit(prtRow);
+            PRow newPrtRow = BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(prtRow);
             newPrtRow.Cl.ForEach(cell => cell.Txt = "".PadBLeft(cell.Bn, ' '));
             return newPrtRow;
         }

@@ -37,6 +37,23 @@ namespace POSUpdater
         }
 
         /// <summary>
+        /// 写入客户端升级标志（upgrade_flag），客户端据此检查升级；错误只记日志
+        /// </summary>
+        internal static void SetUpgradeFlag(string upgradeFlag)
+        {
+            string connectionString = GetLocalHostConntectionString();
+            try
+            {
+                string cmdText = "UPDATE system_config SET `value`=@value where `key` = 'upgrade_flag'";
+                MySqlHelper.ExecuteNonQuery(connectionString, cmdText, new MySqlParameter("@value", upgradeFlag ?? string.Empty));
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("执行sql错误,connection string is :" + connectionString, ex);
+            }
+        }
+
+        /// <summary>
         /// Caches the connection string once it is read. An empty result is not cached, so the next
         /// call retries reading the service settings.
         /// </summary>

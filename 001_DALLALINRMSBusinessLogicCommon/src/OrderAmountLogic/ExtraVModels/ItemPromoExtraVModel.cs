@@ -1,8 +1,8 @@
 namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels
 {
     /// <summary>
-    /// Promotion applied to an item. Type selects how TargetId is read: 1 means an activity code, 2
-    /// means a coupon template id.
+    /// Promotion applied to an item. Type (PromoReplaceType) selects how TargetId is read: 1 means
+    /// an activity code, 2 a coupon template id, 3 a payment id and 4 a service fee id.
     /// </summary>
     public class ItemPromoExtraVModel
     {
@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels
         public decimal Amount { get; set; }
 
         /// <summary>
-        /// 类型,1是活动，2是优惠券
+        /// 类型,1是活动，2是优惠券，3是支付优惠分摊，4是服务费收入分摊
         /// </summary>
         public int Type { get; set; }
 

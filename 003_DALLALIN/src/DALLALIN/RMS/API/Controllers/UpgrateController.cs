@@ -101,6 +101,45 @@ namespace DALLALIN.RMS.API.Controllers
             return response;
         }
 
+        /// <summary>
+        /// 客户端升级包（升级目录下的 POS.zip、KitPrt.zip、DCB.zip、ROMPrintService.zip）。
+        /// 不带 gid 时返回文件；带 gid 时把文件存入 sys_update_file 并返回 ok，由客户端从数据库读取。
+        /// </summary>
+        [HttpGet]
+        [HttpPost]
+        public HttpResponseMessage GetUpgrate(int clientType, string folder, string gid = "")
+        {
+            string fileName = string.Empty;
+            switch ((ClientType)clientType)
+            {
+                case ClientType.POS: fileName = "POS.zip"; break;
+                case ClientType.KitPrt: fileName = "KitPrt.zip"; break;
+                case ClientType.DCB: fileName = "DCB.zip"; break;
+                case ClientType.ROMPrintService: fileName = "ROMPrintService.zip"; break;
+            }
+            string filePath = Path.Combine(folder ?? string.Empty, fileName);
+            if (string.IsNullOrEmpty(fileName) || !File.Exists(filePath))
+            {
+                return this.Request.CreateResponse(System.Net.HttpStatusCode.NotFound);
+            }
+
+            var response = this.Request.CreateResponse();
+            if (string.IsNullOrWhiteSpace(gid))
+            {
+                response.Content = new ByteArrayContent(File.ReadAllBytes(filePath));
+                response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                return response;
+            }
+
+            MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(DbUtil.DataManager.ConnectionString,
+                "INSERT INTO sys_update_file (gid, file_data, created_on) VALUES (@gid, @file_data, @created_on)",
+                new MySql.Data.MySqlClient.MySqlParameter("@gid", gid),
+                new MySql.Data.MySqlClient.MySqlParameter("@file_data", File.ReadAllBytes(filePath)),
+                new MySql.Data.MySqlClient.MySqlParameter("@created_on", RMSDateTime.Now));
+            response.Content = new StringContent("ok");
+            response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
+            return response;
+        }
 
         [HttpGet]
         [HttpPost]

@@ -51,7 +51,7 @@ public static class ObjectCopyUtil
     /// <summary>
     /// 深拷贝（同 DeepCloneByEmit）
     /// </summary>
-    public static T DeepClone<T>(T obj) where T : class => DeepCloneByEmit(obj);
+    public static T DeepClone<T>(this T obj) where T : class => DeepCloneByEmit(obj);
 
     /// <summary>
     /// Any mapping error is swallowed, so a null result can mean either null input or a failed
@@ -70,7 +70,7 @@ public static class ObjectCopyUtil
         }
     }
 
-    public static TResult CopyFrom<TSource, TResult>(TSource source)
+    public static TResult CopyFrom<TSource, TResult>(this TSource source)
         where TResult : class, new()
     {
         if (source is null) return default(TResult);
@@ -80,7 +80,7 @@ public static class ObjectCopyUtil
         return CopyFrom(source, info);
     }
 
-    public static TResult CopyFrom<TSource, TResult>(TSource source, TResult result)
+    public static TResult CopyFrom<TSource, TResult>(this TSource source, TResult result)
         where TResult : class
     {
         try

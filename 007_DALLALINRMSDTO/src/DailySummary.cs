@@ -330,6 +330,18 @@ namespace DALLALIN.RMS.DTO {
         /// 美团实收金额
         /// </summary>
         public Decimal MeituanSettleAmount { get; set; }
+        /// <summary>
+        /// 美团实收金额1
+        /// </summary>
+        public Decimal MeituanSettleAmount1 { get; set; }
+        /// <summary>
+        /// 美团实收金额2
+        /// </summary>
+        public Decimal MeituanSettleAmount2 { get; set; }
+        /// <summary>
+        /// 美团菜品金额（菜品结算价总和）
+        /// </summary>
+        public Decimal MeituanProductAmount { get; set; }
         #endregion
 
         #region 饿了么
@@ -362,6 +374,21 @@ namespace DALLALIN.RMS.DTO {
         /// 饿了么实收金额.
         /// </summary>
         public Decimal ElmSettleAmount { get; set; }
+
+        /// <summary>
+        /// 饿了么实收金额1.
+        /// </summary>
+        public Decimal ElmSettleAmount1 { get; set; }
+
+        /// <summary>
+        /// 饿了么实收金额2.
+        /// </summary>
+        public Decimal ElmSettleAmount2 { get; set; }
+
+        /// <summary>
+        /// 饿了么菜品金额（菜品结算价总和）.
+        /// </summary>
+        public Decimal ElmProductAmount { get; set; }
         #endregion
 
         #region 电话及微信外卖

@@ -17,6 +17,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using DALLALIN.RMS.Services;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {

@@ -1,3 +1,5 @@
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.BusinessLogicCommon;
 namespace DALLALIN.RMS.Services
 {
     using Evt.Framework.Common;

@@ -14,7 +14,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using ConfigKey = DALLALIN.RMS.BusinessLogicCommon.ConfigKey;
+using ConfigKey = DALLALIN.RMS.DTO.DictionaryDataKeys.OrderDishConfigKeys;
 
 namespace DALLALIN.RMS.Services
 {
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Services
             }
 
             var paramDal = new OrderDishConfigKeyValueCollect();
-            var Is_Max_Special_Num_PerTable = TryConvertUtil.ToInt(paramDal[ConfigKey.Is_Max_Special_Num_PerTable], 0) == 1;
+            var Is_Max_Special_Num_PerTable = TryConvertUtil.ToInt(paramDal[ConfigKey.IS_MAX_SPECIAL_NUM_PER_TABLE], 0) == 1;
             // Special-offer quantity in this request. Package and multi-dish children and TeaType
             // 1 lines are excluded. A PriceType 2 line counts its DishNum when IsConfirmWeight is
             // 1, and 1 otherwise. For example, a confirmed 2.5 weighed line plus a normal special
@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Services
             o.PriceType == 2 ? o.IsConfirmWeight == 1 ? o.DishNum : 1 : 0);
             if (Is_Max_Special_Num_PerTable && currentSpecialDishNum > 0)
             {
-                var specialDishMaxNum = TryConvertUtil.ToDecimal(paramDal[ConfigKey.Max_Special_Num_PerTable], decimal.Zero);
+                var specialDishMaxNum = TryConvertUtil.ToDecimal(paramDal[ConfigKey.MAX_SPECIAL_NUM_PER_TABLE], decimal.Zero);
                 //已点特价商品总数量
                 var hasOrderDish = onlineOrderDishList;
                 // For each table this computes the remaining allowance: the maximum minus the
@@ -262,7 +262,7 @@ namespace DALLALIN.RMS.Services
             }
 
             var lsPrtTicket = new List<LocalPrintReturnResult>();
-            var inputWaiterType = paramDal[ConfigKey.Input_Waiter_Type];
+            var inputWaiterType = paramDal[ConfigKey.INPUT_WAITER_TYPE];
             var listSqlCmd = new List<string>();
             var recordList = dataset.Tables[3];
             var listTempDishCount = PrintDishCountTemporaryBiz.Instance.GetPrintDishCountTemporarysByDataTable(recordList);

@@ -15,6 +15,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Transactions;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 
 namespace DALLALIN.RMS.Services

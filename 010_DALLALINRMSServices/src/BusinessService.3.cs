@@ -18,9 +18,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.User;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.Print;
-using ChannelIdEnum = DALLALIN.RMS.DTO.Enum.ChannelIdEnum;
-using BeginOrderResultType = DALLALIN.RMS.DTO.BeginOrderResultType;
-using MoveOrderType = DALLALIN.RMS.DTO.MoveOrderType;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

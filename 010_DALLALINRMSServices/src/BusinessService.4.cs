@@ -11,6 +11,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums.Print;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;
 using Evt.Framework.Common;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

@@ -9,6 +9,8 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Booking;
 
 // 业务服务
 namespace DALLALIN.RMS.Services

@@ -9,6 +9,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

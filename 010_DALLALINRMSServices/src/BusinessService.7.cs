@@ -9,6 +9,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using System.Data;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {
@@ -17,9 +18,6 @@ namespace DALLALIN.RMS.Services
     /// </summary>
     public partial class BusinessService : BaseService
     {
-        //实例字段
-        public static BusinessService Instance { get; }
-
         #region IBusinessService 成员
 
         #region 菜单管理 - 临时菜单操作

@@ -10,8 +10,6 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
-using StaffLoginResult = DALLALIN.RMS.DTO.StaffLoginResult;
-using BillData = DALLALIN.RMS.DTO.BillData;
 using System.Transactions;
 using Newtonsoft.Json;
 

@@ -15,6 +15,7 @@ using System.ServiceModel;
 using System.Web;
 using DALLALIN.RMS.Business;
 using System.Collections.Concurrent;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

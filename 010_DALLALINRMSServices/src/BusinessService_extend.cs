@@ -10,6 +10,7 @@ using DALLALIN.RMS.Infrastructure;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {

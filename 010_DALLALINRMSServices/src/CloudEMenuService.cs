@@ -15,6 +15,8 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services.PadApi;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using static DALLALIN.RMS.Services.PadApi.PadV2Requests;
+using System.Security.Authentication;
 
 namespace DALLALIN.RMS.Services
 {
@@ -482,7 +484,7 @@ namespace DALLALIN.RMS.Services
                         {
                         }
 
-                        return new bi<LoginInfo, int>(logininfo, enableEmenuVerify);
+                        return new Tuple<LoginInfo, int>(logininfo, enableEmenuVerify);
                     }
                 case RequestType.GetSystemConfigs:
                     return service.PadGetSystemConfigs();
@@ -727,7 +729,7 @@ namespace DALLALIN.RMS.Services
                             IsTagPrint = false,
                             Font = string.Empty
                         };
-                        PrintEngine.PGrid pGrid = LocalPrint.Instance.GetTestPrintGrid();
+                        Print.PrintEngine.PGrid pGrid = LocalPrint.Instance.GetTestPrintGrid();
                         LocalPrint.Instance.Print(pGrid, printerInfo);
                         return "ok";
                     }

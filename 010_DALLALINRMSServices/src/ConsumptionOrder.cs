@@ -12,6 +12,8 @@ using Garlavex.Framework.Common;
 using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.DTO.DataDTO;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Booking;
 
 namespace DALLALIN.RMS.Services
 {

@@ -14,7 +14,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using Evt.Framework.DataAccess;
 using Evt.Framework.Common;
-using DiningConfig = DALLALIN.RMS.BusinessLogicCommon.Models.DiningConfig;
+using DiningConfig = DALLALIN.RMS.DTO.DataModel.DiningConfigInfo;
 using System.Windows.Forms;
 using DALLALIN.RMS.Print;
 

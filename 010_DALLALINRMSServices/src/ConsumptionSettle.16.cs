@@ -9,6 +9,7 @@ using Garlavex.Framework.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

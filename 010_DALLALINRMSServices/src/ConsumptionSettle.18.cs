@@ -18,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

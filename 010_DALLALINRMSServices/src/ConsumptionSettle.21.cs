@@ -11,6 +11,7 @@ using Evt.Framework.Common;
 using System.Threading.Tasks;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using Evt.Framework.DataAccess;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

@@ -408,7 +408,7 @@ namespace DALLALIN.RMS.Services
             if (PrintBiz.Instance.GetPrintParamConfig().PRINT_BILL_TIMER_PRICE_SHOW && timeChargeItem.Offer.TimeMinuteUnit == 30)
             {
                 //台位包厢包场包，底价相同时，单价打印原价，台位时间计价以半小时为单位，否则全部×2
-                if (timeChargeItem.Offer.TimeChargeType == (int)TimingChargeService.TimingChargeType.FixedPackage && timeChargeItem.FeeType == TimingChargeService.TimingChargeFeeType.Offer)
+                if (timeChargeItem.Offer.TimeChargeType == (int)TimeChargeType.Package && timeChargeItem.FeeType == TimingChargeService.TimingChargeFeeType.Offer)
                 {
                     // A package setting that cannot be parsed is ignored and falls through to the
                     // doubled price.

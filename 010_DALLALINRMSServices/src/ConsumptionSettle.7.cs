@@ -18,6 +18,7 @@ using System.Linq.Expressions;
 using System.Transactions;
 using System.Security.Policy;
 using DALLALIN.RMS.Services.Book;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

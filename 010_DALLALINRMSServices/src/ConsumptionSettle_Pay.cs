@@ -9,16 +9,12 @@ using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {
     public partial class ConsumptionSettle : ConsumptionBase, ICloneable
     {
-        /// <summary>
-        /// 消费信息
-        /// </summary>
-        public ConsumptionInfo Consumption { get; set; }
-
         /// <summary>
         /// Works out how many times each coupon is consumed by this settlement. It returns one
         /// entry per coupon or third-party group-buy payment and also writes the count back to each

@@ -7,6 +7,7 @@ using System.Text;
 using DALLALIN.RMS.Infrastructure;
 using Garlavex.Framework.DataAccess;
 using MySql.Data.MySqlClient;
+using static DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult;
 
 namespace DALLALIN.RMS.Services
 {
@@ -82,12 +83,12 @@ namespace DALLALIN.RMS.Services
         /// <summary>
         /// 获取抖音订单个数
         /// </summary>
-        public OOrderResult.OOrderCount DouyinOrderGetAllOrderCount()
+        public DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult.OOrderResult.OOrderCount DouyinOrderGetAllOrderCount()
         {
             // The three lists of the tuple are new, cancelled and refund orders, in that order;
             // counts are taken from them, and reminders are always reported as zero.
             var result = ROMDyTakeoutProxy.Instance.DouyinOrderGetAllOrderCount();
-            return new OOrderResult.OOrderCount()
+            return new DALLALIN.RMS.DTO.DataDTO.Business.DyApiResult.OOrderResult.OOrderCount()
             {
                 UnprocessOrdersCount = result.Item1.Count,
                 UnreplyRemindersCount = 0,

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.DTO.DataDTO.Business;
 
 namespace DALLALIN.RMS.Services
 {

@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Net;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Services
 {

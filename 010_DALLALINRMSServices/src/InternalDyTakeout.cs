@@ -8,6 +8,7 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Infrastructure.Util;
 using System.Timers;
 using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

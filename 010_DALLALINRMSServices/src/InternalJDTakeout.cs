@@ -7,6 +7,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Timers;
+using static DALLALIN.RMS.DTO.DataModel.MtApiResult;
 
 namespace DALLALIN.RMS.Services
 {

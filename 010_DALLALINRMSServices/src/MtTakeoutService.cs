@@ -11,6 +11,8 @@ using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using Evt.Framework.Common;
 using Newtonsoft.Json;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {

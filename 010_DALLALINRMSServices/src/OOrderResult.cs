@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DALLALIN.RMS.DTO.DataDTO.Business;
 
 
 namespace DALLALIN.RMS.Services

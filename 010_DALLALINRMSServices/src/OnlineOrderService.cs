@@ -7,6 +7,8 @@ using DALLALIN.RMS.Infrastructure.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services
 {

@@ -11,6 +11,7 @@ using DALLALIN.RMS.Print.PrintEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

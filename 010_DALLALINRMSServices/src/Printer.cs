@@ -11,6 +11,8 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Print.PrintEngine;
+using DALLALIN.RMS.DTO.DataDTO;
+using DALLALIN.RMS.BusinessLogicCommon;
 namespace DALLALIN.RMS.Services
 {
     /// <summary>

@@ -6,6 +6,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Services.BarcodePay;
 using System;
 using System.Threading.Tasks;
+using DALLALIN.RMS.Business;
 
 namespace DALLALIN.RMS.Services
 {

@@ -13,6 +13,7 @@ using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Services.Book;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.DTO.API;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

@@ -9,6 +9,7 @@ using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Services.BarcodePay;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

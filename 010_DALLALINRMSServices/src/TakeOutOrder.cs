@@ -14,6 +14,7 @@ using System.Linq;
 using System.ServiceModel;
 using DALLALIN.RMS.DTO.WX;
 using static DALLALIN.RMS.Business.SystemBusinessStateBiz;
+using DALLALIN.RMS.DTO.DataDTO;
 
 namespace DALLALIN.RMS.Services
 {

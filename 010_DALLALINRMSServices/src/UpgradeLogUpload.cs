@@ -68,7 +68,7 @@ namespace DALLALIN.RMS.Services
                     {
                         if (list.Count > 0)
                         {
-                            UpgradeRequest.UploadBillLog(JsonConvert.SerializeObject(list.Select(o => new kz<int, string>(o.BillId, o.LogTxt)).ToList()));
+                            UpgradeRequest.UploadBillLog(JsonConvert.SerializeObject(list.Select(o => new Tuple<int, string>(o.BillId, o.LogTxt)).ToList()));
                             // Only rows that were read in this pass are marked, and only after
                             // UploadBillLog returns without throwing. If the upload throws, the
                             // rows stay at sync_status 0 and are read again on the next pass.

@@ -12,6 +12,7 @@ using Evt.Framework.Common;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Print;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services
 {

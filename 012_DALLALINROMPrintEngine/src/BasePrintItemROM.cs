@@ -53,15 +53,15 @@ namespace DALLALIN.ROM.PrintEngine
                 }
                 switch ((DataFormatType)_PrintFormatDetailInfo.DataType)
                 {
-                    case DataFormatType.Text:
+                    case DataFormatType.StringType:
                         ret = ReferenceEquals(this.Value, null) || string.IsNullOrWhiteSpace(this.Value.ToString());
                         break;
-                    case DataFormatType.Decimal:
+                    case DataFormatType.DecimalType:
                         // A decimal field counts as empty when it is zero, so a 0.00 amount is
                         // treated like a missing one.
                         ret = TryConvertUtil.ToDecimal(this.Value) == decimal.Zero;
                         break;
-                    case DataFormatType.Date:
+                    case DataFormatType.DateType:
                         // Values that do not convert to a date fall back to DateTime.MinValue and
                         // so count as empty.
                         if (this.Value == null || ConvertUtil.ToDateTime(this.Value, DateTime.MinValue).CompareTo(DateTime.MinValue) <= 0)
@@ -70,7 +70,7 @@ namespace DALLALIN.ROM.PrintEngine
                             ret = string.IsNullOrWhiteSpace(this.Value.ToString());
                         break;
                     // Images and unknown data types are never empty once Value is not null.
-                    case DataFormatType.Image:
+                    case DataFormatType.PicType:
                         break;
                     default:
                         break;

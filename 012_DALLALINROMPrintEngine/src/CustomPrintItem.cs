@@ -115,7 +115,7 @@ namespace DALLALIN.ROM.PrintEngine
             PrtLoopType rootLoopType = (PrtLoopType)area.LoopType;
             // Only root-loop areas and the three loop types get a Cell; for any other loop type
             // Cell stays null.
-            if (rootLoopType == PrtLoopType.RootLoop)
+            if (rootLoopType == PrtLoopType.None)
             {
                 // The page is not set yet during construction, so the PrintPage setter later
                 // pushes the real page into each child.
@@ -178,17 +178,17 @@ namespace DALLALIN.ROM.PrintEngine
             get
             {
                 // Text is the default, and only the Calculate branch switches it to Decimal.
-                base.PrintFormatDetailModel.DataType = (int)DataFormatType.Text;
+                base.PrintFormatDetailModel.DataType = (int)DataFormatType.StringType;
                 if (ReferenceEquals(this.PrintItem, null) || this.PrintFormatItemCustomDetails.Count == 0)
                 {
-                    base.PrintFormatDetailModel.DataType = (int)DataFormatType.Text;
+                    base.PrintFormatDetailModel.DataType = (int)DataFormatType.StringType;
                     return string.Empty;
                 }
                 else
                 {
                     if (this.PrintItem.CustomJoinType == (int)CustomJoinTypeEnum.Calculate)
                     {
-                        base.PrintFormatDetailModel.DataType = (int)DataFormatType.Decimal;
+                        base.PrintFormatDetailModel.DataType = (int)DataFormatType.DecimalType;
                         return this.CreateCustomRowAndCellForDecimalType();
                     }
                     else if (this.PrintItem.CustomJoinType == (int)CustomJoinTypeEnum.Splice)
@@ -243,13 +243,13 @@ namespace DALLALIN.ROM.PrintEngine
                         // suffix.
                         if (!custom.Cell.IsEmpty)
                         {
-                            if (custom.Cell.PrintFormatDetailModel.DataType == (int)DataFormatType.Date)
+                            if (custom.Cell.PrintFormatDetailModel.DataType == (int)DataFormatType.DateType)
                             {
                                 // The value was read before AutoText was applied; DataFormat is
                                 // used as a standard .NET format string, such as "yyyy-MM-dd".
                                 stringValue += ReferenceEquals(o, null) ? string.Empty : string.Format("{0:" + custom.CustomDetail.DataFormat + "}", o);
                             }
-                            else if (custom.Cell.PrintFormatDetailModel.DataType == (int)DataFormatType.Decimal)
+                            else if (custom.Cell.PrintFormatDetailModel.DataType == (int)DataFormatType.DecimalType)
                             {
                                 stringValue += ReferenceEquals(o, null) ? string.Empty : string.Format("{0:" + custom.CustomDetail.DataFormat + "}", o);
                             }

@@ -105,18 +105,18 @@ namespace DALLALIN.ROM.PrintEngine
                                 }
                             });
                             break;
-                        case PrtLoopType.ExchangeDish:
+                        case PrtLoopType.ExchangeDishLoop:
                             // The data source must be of the type matching the area's loop type;
                             // otherwise the cast gives null, reading its list throws, and the
                             // whole page fails with the wrapping BusinessException.
                             var memberCardExchangeDishDataSource = DataSource as MemberCardExchangeDishDataSource;
                             GetLoopPrintItem(dicGroupByPrtBillAreaNo[key], loopType, memberCardExchangeDishDataSource.DishList);
                             break;
-                        case PrtLoopType.MemberCardCreditPayDetailDataSource:
+                        case PrtLoopType.CreditDetailLoop:
                             var memberCardCreditPay = DataSource as MemberCardCreditPayDataSource;
                             GetLoopPrintItem(dicGroupByPrtBillAreaNo[key], loopType, memberCardCreditPay.CreditList);
                             break;
-                        case PrtLoopType.PaymentPatternDataSource:
+                        case PrtLoopType.PaymentPatternLoop:
                             // Payment methods come from the same credit-pay data source as the
                             // credit details.
                             var paymentPatternDataSource = DataSource as MemberCardCreditPayDataSource;
@@ -212,11 +212,11 @@ namespace DALLALIN.ROM.PrintEngine
                         }
                     }
                     return dele;
-                case PrtLoopType.ExchangeDish:
+                case PrtLoopType.ExchangeDishLoop:
                 // All three loop types share one delegate cache keyed by item type, since they
                 // call the same two-argument constructor.
-                case PrtLoopType.MemberCardCreditPayDetailDataSource:
-                case PrtLoopType.PaymentPatternDataSource:
+                case PrtLoopType.CreditDetailLoop:
+                case PrtLoopType.PaymentPatternLoop:
                     CreateLoopPrintItemDelegate loopDele;
                     if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out loopDele))
                     {

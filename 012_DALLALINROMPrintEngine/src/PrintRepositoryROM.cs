@@ -339,8 +339,8 @@ namespace DALLALIN.ROM.PrintEngine
         public int GetPrintFormatDetailSortIndex(int masterId, int defaultSort, int areaNo)
         {
             ConditionCollection conditions = new ConditionCollection();
-            conditions.Add(new Condition("Print_Format_Detail_Id", masterId, OperationType.Equal));
-            conditions.Add(new Condition("Default_Sort", defaultSort, OperationType.GreaterThan));
+            conditions.Add(new Condition("Print_Format_Master_Id", masterId, OperationType.Equal));
+            conditions.Add(new Condition("Default_Sort", defaultSort, OperationType.LessThanOrEqual));
             conditions.Add(new Condition("Bill_Area_No", areaNo, OperationType.Equal));
             var list = this.GetRepository<PrintFormatDetailModel>(DbUtil.DataManagers.RZB).ListModel(conditions);
             int sort = 1;

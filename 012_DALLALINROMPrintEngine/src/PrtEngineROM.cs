@@ -38,61 +38,61 @@ namespace DALLALIN.ROM.PrintEngine
             BaseDataSource dataSource = null;
             switch (PrtBillType)
             {
-                case PrtBillType.MemberCardIssuance:
+                case PrtBillType.CardSendBill:
                     {
                         MemberCardIssuanceDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardIssuanceDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardRecharge:
+                case PrtBillType.CardRechargeBill:
                     {
                         MemberCardRechargeDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardRechargeDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardAdjustBalance:
+                case PrtBillType.CardAdjustBalanceBill:
                     {
                         MemberCardAdjustBalanceDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardAdjustBalanceDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardAdjustScore:
+                case PrtBillType.CardAdjustScoreBill:
                     {
                         MemberCardAdjustScoreDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardAdjustScoreDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardExchangeDish:
+                case PrtBillType.DishExchangeBill:
                     {
                         MemberCardExchangeDishDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardExchangeDishDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardExchangeAmount:
+                case PrtBillType.AmountExchangeBill:
                     {
                         MemberCardExchangeAmountDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardExchangeAmountDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardRepair:
+                case PrtBillType.CardRepairBill:
                     {
                         MemberCardRepairDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardRepairDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardChange:
+                case PrtBillType.CardChangeBill:
                     {
                         MemberCardChangeDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardChangeDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardReturn:
+                case PrtBillType.CardReturnBill:
                     {
                         MemberCardReturnDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardReturnDataSource(formatMasterId);
                         dataSource = memberCard;
                         break;
                     }
-                case PrtBillType.MemberCardCreditPay:
+                case PrtBillType.CreditPayBill:
                     {
                         MemberCardCreditPayDataSource memberCard = DTO.TestMemberCardDataSource.GetMemberCardCreditPayDataSource(formatMasterId);
                         dataSource = memberCard;

@@ -7,10 +7,10 @@ using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DALLALIN.RMS.BusinessLogicCommon.Biz.BizCore;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
 {
@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                         {
                             return false;
                         }
-                        return f.OrderLogic.OrderItems.Any(n => n.ItemType == OrderDishItemType.Dish && (n.ItemName.Contains(keyword, StringComparison.OrdinalIgnoreCase) || n.ItemName.PinYin().Contains(keyword, StringComparison.OrdinalIgnoreCase)));
+                        return f.OrderLogic.OrderItems.Any(n => n.ItemType == OrderDishItemType.Dish && (n.ItemName.Contains(keyword, StringComparison.OrdinalIgnoreCase) || Ds.GetPinyinFirst(n.ItemName).Contains(keyword, StringComparison.OrdinalIgnoreCase)));
                     });
                 }
             }
@@ -454,7 +454,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
             foreach (var item in serviceFees)
             {
                 var serviceFee = item.ServiceFeePlan;
-                if (serviceFee.IsEnable == BoolIntType.NO)
+                if (serviceFee.IsEnable == (int)YesOrNo.No)
                 {
                     continue;
                 }
@@ -481,7 +481,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                 {
                     if (autoPlanType == 1)
                     {
-                        if (serviceFee.AutoAddOrder == BoolIntType.NO)
+                        if (serviceFee.AutoAddOrder == (int)YesOrNo.No)
                         {
                             continue;
                         }
@@ -489,14 +489,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                     }
                     else if (autoPlanType == 2)
                     {
-                        if (serviceFee.AutoAddOrder == BoolIntType.YES)
+                        if (serviceFee.AutoAddOrder == (int)YesOrNo.Yes)
                         {
                             continue;
                         }
                     }
                 }
 
-                if (serviceFee.IsAllDate == BoolIntType.NO)
+                if (serviceFee.IsAllDate == (int)YesOrNo.No)
                 {
                     if (serviceFee.ValidBeginDate > now || serviceFee.ValidEndDate < now)
                     {
@@ -504,7 +504,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                     }
                 }
 
-                if (serviceFee.IsAllDays == BoolIntType.NO)
+                if (serviceFee.IsAllDays == (int)YesOrNo.No)
                 {
                     if ((serviceFee.ValidDays ??= "").Split(",").ToList().Exists(f => f == day.ToString()) == false)
                     {
@@ -512,7 +512,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                     }
                 }
 
-                if (serviceFee.IsAllFloor == BoolIntType.NO)
+                if (serviceFee.IsAllFloor == (int)YesOrNo.No)
                 {
                     var ids = serviceFee.ValidFloorIdList;
                     if (ids.Contains(floorId.ToString()) == false)
@@ -521,7 +521,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz
                     }
                 }
 
-                if (serviceFee.IsAllTimespans == BoolIntType.NO)
+                if (serviceFee.IsAllTimespans == (int)YesOrNo.No)
                 {
                     List<TimeRange> times = Newtonsoft.Json.JsonConvert.DeserializeObject<List<TimeRange>>(serviceFee.ValidTimespans);
                     if (times.Exists(f => f.BeginTime <= time && f.EndTime >= time) == false)

@@ -5,6 +5,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using static DALLALIN.RMS.BusinessLogicCommon.PrintModel.BasePrintModel;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -16,6 +17,20 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
     public abstract class BasePrintModel
     {
         public abstract void SetPrintModelData();
+
+        /// <summary>
+        /// 没有自有字段的票据：打印数据为同类票据时取其操作员、页码、门店地址和电话
+        /// </summary>
+        protected void CopyBaseFields()
+        {
+            if (PrintData is BasePrintModel data && data.GetType() == GetType())
+            {
+                OperatorName = data.OperatorName;
+                PageNumber = data.PageNumber;
+                MerchantAddress = data.MerchantAddress;
+                Phone = data.Phone;
+            }
+        }
 
         public string PrintTime { get; set; }
 
@@ -156,9 +171,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                 DishIndex = $"{num}.",
                                 DishUnit = string.IsNullOrWhiteSpace(grid.UnitName) ? "" : "/" + grid.UnitName,
                                 PackageName = GetDishGridItemName(grid),
-                                PackagePrice = grid.ItemOriginPrice.FormatMoney(),
-                                PackageCount = grid.ItemNum.FormatMoney(),
-                                PackageAmount = grid.ItemOriginAmount.FormatMoney()
+                                PackagePrice = grid.ItemOriginPrice.ToNumberString(),
+                                PackageCount = grid.ItemNum.ToNumberString(),
+                                PackageAmount = grid.ItemOriginAmount.ToNumberString()
                             };
 
                             num++;
@@ -215,9 +230,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                         var dishGroup = new DishGridPrintModel()
                                         {
                                             PackageDishName = GetDishGridItemName(childGrid),
-                                            PackageDishPrice = childGrid.ItemOriginPrice.FormatMoneyDecimal(),
-                                            PackageDishCount = childGrid.ItemNum.FormatMoney(),
-                                            PackageDishAmount = childGrid.ItemOriginAmount.FormatMoneyDecimal()
+                                            PackageDishPrice = childGrid.ItemOriginPrice.ToNumberString(),
+                                            PackageDishCount = childGrid.ItemNum.ToNumberString(),
+                                            PackageDishAmount = childGrid.ItemOriginAmount.ToNumberString()
                                         };
                                         printModels.Add(dishGroup);
 
@@ -229,7 +244,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                         // detailed rows below, and the template chooses which
                                         // fields to show.
                                         List<string> remarks = childGrid.CookItems.Select(item => item.ItemName).ToList();
-                                        remarks.AddRange(childGrid.FeedItems.Select(item => $"{item.ItemName}*{item.ItemNum.FormatMoney()}"));
+                                        remarks.AddRange(childGrid.FeedItems.Select(item => $"{item.ItemName}*{item.ItemNum.ToNumberString()}"));
                                         remarks.AddRange(childGrid.RemakList);
                                         string remark = string.Join(",", remarks);
                                         // The combined remark row is added only when the remark
@@ -251,7 +266,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                             var cookGroup = new DishGridPrintModel()
                                             {
                                                 PackageCookName = cook.ItemName,
-                                                PackageCookPrice = cook.ItemOriginPrice.FormatMoneyDecimal(),
+                                                PackageCookPrice = cook.ItemOriginPrice.ToNumberString(),
                                                 PackageCookCount = "",
                                                 PackageCookAmount = ""
                                             };
@@ -262,8 +277,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                             var feedGroup = new DishGridPrintModel()
                                             {
                                                 PackageFeedName = feed.ItemName,
-                                                PackageFeedPrice = feed.ItemOriginPrice.FormatMoneyDecimal(),
-                                                PackageFeedCount = feed.ItemNum.FormatMoney(),
+                                                PackageFeedPrice = feed.ItemOriginPrice.ToNumberString(),
+                                                PackageFeedCount = feed.ItemNum.ToNumberString(),
                                                 PackageFeedAmount = ""
                                             };
                                             printModels.Add(feedGroup);
@@ -273,8 +288,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                             var packGroup = new DishGridPrintModel()
                                             {
                                                 PackagePackDishName = box.ItemName,
-                                                PackagePackDishPrice = box.ItemOriginPrice.FormatMoneyDecimal(),
-                                                PackagePackDishCount = box.ItemNum.FormatMoney(),
+                                                PackagePackDishPrice = box.ItemOriginPrice.ToNumberString(),
+                                                PackagePackDishCount = box.ItemNum.ToNumberString(),
                                                 PackagePackDishAmount = ""
                                             };
                                             printModels.Add(packGroup);
@@ -323,15 +338,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                     DishIndex = $"{num}.",
                                     DishUnit = string.IsNullOrWhiteSpace(childGrid.UnitName) ? "" : "/" + childGrid.UnitName,
                                     DishName = GetDishGridItemName(childGrid),
-                                    DishPrice = childGrid.ItemOriginPrice.FormatMoney(),
-                                    DishCount = childGrid.ItemNum.FormatMoney(),
-                                    DishAmount = childGrid.ItemOriginAmount.FormatMoney()
+                                    DishPrice = childGrid.ItemOriginPrice.ToNumberString(),
+                                    DishCount = childGrid.ItemNum.ToNumberString(),
+                                    DishAmount = childGrid.ItemOriginAmount.ToNumberString()
                                 };
                                 num++;
                                 printModels.Add(gridGroup);
 
                                 List<string> remarks = childGrid.CookItems.Select(item => item.ItemName).ToList();
-                                remarks.AddRange(childGrid.FeedItems.Select(item => $"{item.ItemName}*{item.ItemNum.FormatMoney()}"));
+                                remarks.AddRange(childGrid.FeedItems.Select(item => $"{item.ItemName}*{item.ItemNum.ToNumberString()}"));
                                 remarks.AddRange(childGrid.RemakList);
                                 string remark = string.Join(",", remarks);
                                 if (!string.IsNullOrWhiteSpace(remark))
@@ -348,7 +363,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                     var cookGroup = new DishGridPrintModel()
                                     {
                                         CookName = cook.ItemName,
-                                        CookPrice = cook.ItemOriginPrice.FormatMoneyDecimal(),
+                                        CookPrice = cook.ItemOriginPrice.ToNumberString(),
                                         CookCount = "",
                                         CookAmount = ""
                                     };
@@ -359,8 +374,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                     var feedGroup = new DishGridPrintModel()
                                     {
                                         FeedName = feed.ItemName,
-                                        FeedPrice = feed.ItemOriginPrice.FormatMoney(),
-                                        FeedCount = feed.ItemNum.FormatMoney(),
+                                        FeedPrice = feed.ItemOriginPrice.ToNumberString(),
+                                        FeedCount = feed.ItemNum.ToNumberString(),
                                         FeedAmount = ""
                                     };
                                     printModels.Add(feedGroup);
@@ -370,8 +385,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                     var packGroup = new DishGridPrintModel()
                                     {
                                         PackDishName = box.ItemName,
-                                        PackDishPrice = box.ItemOriginPrice.FormatMoney(),
-                                        PackDishCount = box.ItemNum.FormatMoney(),
+                                        PackDishPrice = box.ItemOriginPrice.ToNumberString(),
+                                        PackDishCount = box.ItemNum.ToNumberString(),
                                         PackDishAmount = ""
                                     };
                                     printModels.Add(packGroup);
@@ -399,9 +414,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                     DishIndex = $"{num}.",
                     DishUnit = string.IsNullOrWhiteSpace(dish.UnitName) ? "" : "/" + dish.UnitName,
                     ReturnDishName = GetDishGridItemName(dish),
-                    ReturnDishCount = dish.ItemNum.FormatMoney(),
-                    ReturnDishPrice = dish.ItemOriginPrice.FormatMoney(),
-                    ReturnDishAmount = dish.ItemOriginAmount.FormatMoney()
+                    ReturnDishCount = dish.ItemNum.ToNumberString(),
+                    ReturnDishPrice = dish.ItemOriginPrice.ToNumberString(),
+                    ReturnDishAmount = dish.ItemOriginAmount.ToNumberString()
                 };
                 num++;
                 printModels.Add(dishGroup);
@@ -536,14 +551,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             {
                 list.Add(new ServiceFeetPrintModel()
                 {
-                    ServiceFeeTotalAmount = serviceOriginAmount.FormatMoney()
+                    ServiceFeeTotalAmount = serviceOriginAmount.ToNumberString()
                 });
                 foreach (var item in serviceFees)
                 {
                     list.Add(new ServiceFeetPrintModel()
                     {
                         ServiceFeeName = item.FeeTypeName,
-                        ServiceFeeAmount = item.OriginAmount.FormatMoney()
+                        ServiceFeeAmount = item.OriginAmount.ToNumberString()
                     });
                 }
             }
@@ -570,32 +585,32 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                 var packingBoxAmount = packingBoxItems.Sum(m => m.ItemOriginAmount);
                 var depositFees = logic.OrderFees.Where(m => m.FeeType == OrderFeeType.DepositFee);
                 var depositAmount = depositFees.Sum(m => m.OriginAmount);
-                list.AddRange(new OrderAmountPrintModel()
+                list.Add(new OrderAmountPrintModel()
                 {
-                    OrderOriginAmount = consumption.TotalOriginAmount.FormatMoney(),
-                    OriginDishAmount = consumption.ItemOriginSaleAmount.FormatMoney(),
-                    PackingBoxAmount = packingBoxAmount == 0 ? "" : packingBoxAmount.FormatMoney()
+                    OrderOriginAmount = consumption.TotalOriginAmount.ToNumberString(),
+                    OriginDishAmount = consumption.ItemOriginSaleAmount.ToNumberString(),
+                    PackingBoxAmount = packingBoxAmount == 0 ? "" : packingBoxAmount.ToNumberString()
                 });
 
                 if (serviceFees.Count > 0)
                 {
-                    list.AddRange(new OrderAmountPrintModel()
+                    list.Add(new OrderAmountPrintModel()
                     {
-                        ServiceFeeTotalAmount = consumption.ServiceOriginAmount.FormatMoney(),
+                        ServiceFeeTotalAmount = consumption.ServiceOriginAmount.ToNumberString(),
                     });
                     foreach (var item in serviceFees)
                     {
-                        list.AddRange(new OrderAmountPrintModel()
+                        list.Add(new OrderAmountPrintModel()
                         {
                             ServiceFeeName = item.FeeTypeName,
-                            ServiceFeeAmount = item.OriginAmount.FormatMoney()
+                            ServiceFeeAmount = item.OriginAmount.ToNumberString()
                         });
                     }
                 }
                 // The deposit row is always appended, even when its amount is blank.
-                list.AddRange(new OrderAmountPrintModel()
+                list.Add(new OrderAmountPrintModel()
                 {
-                    BondAmount = depositAmount == 0 ? "" : depositAmount.FormatMoney()
+                    BondAmount = depositAmount == 0 ? "" : depositAmount.ToNumberString()
                 });
             }
             else if (data is OrderModel orderModel)
@@ -606,31 +621,31 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                 var packingBoxAmount = packingBoxItems.Sum(m => m.ItemOriginAmount);
                 var depositFees = orderModel.OrderFees.Where(m => m.FeeType == OrderFeeType.DepositFee);
                 var depositAmount = depositFees.Sum(m => m.OriginAmount);
-                list.AddRange(new OrderAmountPrintModel()
+                list.Add(new OrderAmountPrintModel()
                 {
-                    OrderOriginAmount = order.TotalOriginAmount.FormatMoney(),
-                    OriginDishAmount = order.ItemOriginSaleAmount.FormatMoney(),
-                    PackingBoxAmount = packingBoxAmount == 0 ? "" : packingBoxAmount.FormatMoney()
+                    OrderOriginAmount = order.TotalOriginAmount.ToNumberString(),
+                    OriginDishAmount = order.ItemOriginSaleAmount.ToNumberString(),
+                    PackingBoxAmount = packingBoxAmount == 0 ? "" : packingBoxAmount.ToNumberString()
                 });
 
                 if (serviceFees.Count > 0)
                 {
-                    list.AddRange(new OrderAmountPrintModel()
+                    list.Add(new OrderAmountPrintModel()
                     {
-                        ServiceFeeTotalAmount = order.ServiceOriginAmount.FormatMoney(),
+                        ServiceFeeTotalAmount = order.ServiceOriginAmount.ToNumberString(),
                     });
                     foreach (var item in serviceFees)
                     {
-                        list.AddRange(new OrderAmountPrintModel()
+                        list.Add(new OrderAmountPrintModel()
                         {
                             ServiceFeeName = item.FeeTypeName,
-                            ServiceFeeAmount = item.OriginAmount.FormatMoney()
+                            ServiceFeeAmount = item.OriginAmount.ToNumberString()
                         });
                     }
                 }
-                list.AddRange(new OrderAmountPrintModel()
+                list.Add(new OrderAmountPrintModel()
                 {
-                    BondAmount = depositAmount == 0 ? "" : depositAmount.FormatMoney()
+                    BondAmount = depositAmount == 0 ? "" : depositAmount.ToNumberString()
                 });
             }
             return list;
@@ -777,14 +792,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             {
                 list.Add(new OrderPromoPrintModel()
                 {
-                    PromoTotalAmount = logic.Consumption.TotalPromoAmountExcludeOther.FormatMoney()
+                    PromoTotalAmount = logic.Consumption.TotalPromoAmountExcludeOther.ToNumberString()
                 });
                 foreach (var item in promos)
                 {
                     list.Add(new OrderPromoPrintModel()
                     {
                         PromoName = item.PromoName,
-                        PromoAmount = item.TotalPromoAmount.FormatMoney()
+                        PromoAmount = item.TotalPromoAmount.ToNumberString()
                     });
                 }
             }
@@ -811,10 +826,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                     .Select(m => new PaymentRecord()
                     {
                         PaymentPatternName = m.Pay.PaymentName,
-                        PayAmount = m.Pay.PaidPromoAmount.FormatMoney()
+                        PayAmount = m.Pay.PaidPromoAmount.ToNumberString()
                     })
                     .ToList();
-                list.Insert(0, new PaymentRecord() { PayTotalAmount = consumption.PaidPromoAmount.FormatMoney() });
+                list.Insert(0, new PaymentRecord() { PayTotalAmount = consumption.PaidPromoAmount.ToNumberString() });
             }
 
             return list;
@@ -833,14 +848,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             decimal amount = refunds.Sum(m => m.RefundAmount);
             list.Add(new RefundPaymentRecord()
             {
-                PayTotalAmount = amount.FormatMoney()
+                PayTotalAmount = amount.ToNumberString()
             });
             foreach (var item in refunds)
             {
                 list.Add(new RefundPaymentRecord()
                 {
                     PaymentPatternName = item.PaymentName,
-                    PayAmount = item.RefundAmount.FormatMoney()
+                    PayAmount = item.RefundAmount.ToNumberString()
                 });
             }
             return list;
@@ -859,21 +874,21 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             decimal amount = payItems.Sum(m => m.PaidAmount);
             list.Add(new PaymentRecord()
             {
-                PayTotalAmount = amount.FormatMoney()
+                PayTotalAmount = amount.ToNumberString()
             });
             foreach (var item in payItems)
             {
                 PaymentRecord printModel = new PaymentRecord()
                 {
                     PaymentPatternName = item.PaymentName,
-                    PayAmount = item.PaidAmount.FormatMoney()
+                    PayAmount = item.PaidAmount.ToNumberString()
                 };
                 if (item.PaymentPatternType == PaymentPatternType.Credit)
                 {
                     // Credit payments take the credit record with BizType 1 and write customer,
                     // limit and remark details into PaymentExtInfo.
                     var creditExtraInfo = item.BizExtraInfo.CreditTradeExtraInfo.FirstOrDefault(m => m.BizType == 1);//挂账业务
-                    printModel.PaymentExtInfo = $"(挂账人：{creditExtraInfo.CustomerName}({creditExtraInfo.CustomerPhone});类型：{creditExtraInfo.CustomerType.GetEnumDesc()};本次挂账金额:{item.PaidAmount.FormatMoney()};已挂账金额:{creditExtraInfo.AfterPendingRepaymentAmount};剩余挂账额度：{creditExtraInfo.AfterRemainAmount.FormatMoney()};备注：{creditExtraInfo.Remark})";
+                    printModel.PaymentExtInfo = $"(挂账人：{creditExtraInfo.CustomerName}({creditExtraInfo.CustomerPhone});类型：{creditExtraInfo.CustomerType.GetDescription()};本次挂账金额:{item.PaidAmount.ToNumberString()};已挂账金额:{creditExtraInfo.AfterPendingRepaymentAmount};剩余挂账额度：{creditExtraInfo.AfterRemainAmount.ToNumberString()};备注：{creditExtraInfo.Remark})";
                 }
                 list.Add(printModel);
             }
@@ -898,10 +913,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                 MemberLevel = consumption.LevelName,
                 MemberPhone = consumption.MemberMobile,
                 MemberCardNo = consumption.CardNo,
-                TotalBalance = cardInfo.TotalMoney.FormatMoney(), // 总余额
-                GiveBalance = cardInfo.PresentMoney.FormatMoney(), // 赠送余额
-                SelfBalance = cardInfo.Money.FormatMoney(), // 自有余额
-                Score = cardInfo.Score.FormatMoney(), // 剩余积分
+                TotalBalance = cardInfo.TotalMoney.ToNumberString(), // 总余额
+                GiveBalance = cardInfo.PresentMoney.ToNumberString(), // 赠送余额
+                SelfBalance = cardInfo.Money.ToNumberString(), // 自有余额
+                Score = cardInfo.Score.ToNumberString(), // 剩余积分
             };
         }
 

@@ -1,6 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -286,9 +287,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // e.g. "少辣" + "快点" gives "少辣快点". Either part may be null, and that part then adds
             // nothing.
             this.Memo = this.DishMemo + this.OrderMemo;
-            this.DishPrice = orderItem.ItemOriginPrice.FormatAmount();
+            this.DishPrice = orderItem.ItemOriginPrice.ToNumberString();
             this.TableName = orderData.DisplayTableName;
-            this.DishNum = orderItem.ItemNum.FormatAmount();
+            this.DishNum = orderItem.ItemNum.ToNumberString();
             // The recipe code, origin, ingredient and promotion fields are always blank, so their
             // template rows print empty.
             this.RecipeCode = "";

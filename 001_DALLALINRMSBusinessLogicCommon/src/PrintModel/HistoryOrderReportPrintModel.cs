@@ -5,5 +5,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
     /// </summary>
     public class HistoryOrderReportPrintModel : BasePrintModel
     {
+        public override void SetPrintModelData() => CopyBaseFields();
     }
 }

@@ -1,5 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -72,17 +73,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // DishCountTotal and PriceTotal below enumerate OrderItems without a null check, so a
             // null list throws even though the line above tolerates it.
             DishItems = DishGridPrintModels(orderModel.OrderItems);
-            DishCountTotal = orderModel.OrderItems.Sum(b => b.ItemNum).ToDisplayString();
+            DishCountTotal = orderModel.OrderItems.Sum(b => b.ItemNum).ToNumberString();
 
             FlowNo = orderData.FlowNo;
             PeopleNum = orderData.PeopleNum.ToString();
             OrderMemo = orderData.RemakStr;
             BrandNo = orderData.BrandNo;
-            OrderType = orderData.OrderType.ToDescription();
+            OrderType = orderData.OrderType.GetDescription();
             TableNo = orderData.DisplayTableName;
             TicketOutName = TicketOutVModel.TicketOut.TicketOutName;
             // Uses original amounts, so the total is before any discount.
-            PriceTotal = orderModel.OrderItems.Sum(b => b.TotalOriginAmount).ToDisplayString();
+            PriceTotal = orderModel.OrderItems.Sum(b => b.TotalOriginAmount).ToNumberString();
             TakeNumber = orderData.SnackTakeNumber;
 
             #region 厨打单特有数据设定处理

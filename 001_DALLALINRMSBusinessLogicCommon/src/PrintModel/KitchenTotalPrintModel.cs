@@ -1,5 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -65,17 +66,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // The totals below are computed without a null check on OrderItems, so a null list
             // throws there.
             DishItems = DishGridPrintModels(orderModel.OrderItems);
-            DishCountTotal = orderModel.OrderItems.Sum(b => b.ItemNum).ToDisplayString();
+            DishCountTotal = orderModel.OrderItems.Sum(b => b.ItemNum).ToNumberString();
 
             FlowNo = orderData.FlowNo;
             BrandNo = orderData.BrandNo;
             PeopleNum = orderData.PeopleNum.ToString();
             OrderMemo = orderData.RemakStr;
-            OrderType = orderData.OrderType.ToDescription();
+            OrderType = orderData.OrderType.GetDescription();
             TableNo = orderData.DisplayTableName;
             TicketOutName = TicketOutVModel.TicketOut.TicketOutName;
             // Sums original amounts, giving the pre-discount price.
-            PriceTotal = orderModel.OrderItems.Sum(b => b.TotalOriginAmount).ToDisplayString();
+            PriceTotal = orderModel.OrderItems.Sum(b => b.TotalOriginAmount).ToNumberString();
             TakeNumber = orderData.SnackTakeNumber;
         }
     }

@@ -7,5 +7,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
     /// </summary>
     public class NoServeDishSumPrintModel : BasePrintModel
     {
+        public override void SetPrintModelData() => CopyBaseFields();
     }
 }

@@ -1,6 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 
@@ -339,7 +340,7 @@ public class PreSettlementPrintModel : BasePrintModel
         // The suffix is always appended, so a guest count of 0 prints "0人" rather than an empty
         // value.
         PeopleNum = consumption.PeopleNum + "人";
-        OrderType = consumption.OrderType.GetEnumDescription();
+        OrderType = consumption.OrderType.GetDescription();
         TableMemo = consumption.Remark;
         BanquetType = consumption.BanquetTypeName;
         // Reversal fields are set only when the bill was re-settled at least once. Otherwise they
@@ -361,7 +362,7 @@ public class PreSettlementPrintModel : BasePrintModel
         {
             // Example: three dish lines with quantities 2, 1 and 0.5 give "3.5", formatted with
             // the invariant culture.
-            DishCountTotal = prints.Sum(c => c.ItemNum).ToInvariant();
+            DishCountTotal = prints.Sum(c => c.ItemNum).ToNumberString();
             // One subtotal row is made per dish type name, summing actual amounts after discounts.
             // The repeated Dish filter matches what prints already holds. The amount uses the
             // current culture's ToString, unlike the invariant totals around it.
@@ -379,7 +380,7 @@ public class PreSettlementPrintModel : BasePrintModel
         OrderPromoAmount = GetOrderPromoAmountData(logic);
         // The payable amount is the whole consumption's outstanding obligation, not any single
         // order's paid amount.
-        PayableAmount = logic.TotalObligationAmount.ToInvariant();
+        PayableAmount = logic.TotalObligationAmount.ToNumberString();
         PaymentAmountInfo = GetPayRecordData(logic);
         MemberInfoData = GetMemberData(logic);
         OpenOrderTime = consumption.CreatedOn.ToString("yyyy-MM-dd HH:mm:ss");

@@ -1,6 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 
@@ -282,7 +283,7 @@ public class PreviewPrintModel : BasePrintModel
         // the pre-settlement bill.
         TableNo = od.DisplayTableName;
         MemberInfoData = GetMemberData(logic);
-        OrderType = od.OrderType.GetEnumDescription();
+        OrderType = od.OrderType.GetDescription();
         // "人" is always appended, so a missing or zero count still prints a value.
         PeopleNum = od.PeopleNum + "人";
         TableMemo = od.TableRemark;
@@ -298,18 +299,18 @@ public class PreviewPrintModel : BasePrintModel
         OpenOrderOperatorName = od.CreatedName;
         // The payable amount here is this order's paid amount, formatted with the invariant
         // culture. It is not the consumption obligation used on the bill.
-        PayableAmount = od.PaidAmount.ToInvariant();
+        PayableAmount = od.PaidAmount.ToNumberString();
 
         // Only dish-type lines count toward the quantity total. With none, DishCountTotal stays
         // null and the line is not filled.
         var q = order.OrderItems.Where(c => c.ItemType == OrderDishItemType.Dish);
         if (q.Any())
         {
-            DishCountTotal = q.Sum(c => c.ItemNum).ToInvariant();
+            DishCountTotal = q.Sum(c => c.ItemNum).ToNumberString();
         }
 
         // Uses the order's stored original sale amount rather than summing item prices here.
-        DishOriginAmount = od.ItemOriginSaleAmount.ToInvariant();
+        DishOriginAmount = od.ItemOriginSaleAmount.ToNumberString();
 
         OrderMemo = od.RemakStr;
         OrderAmountData = GetOrderAmountData(logic);

@@ -2,6 +2,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -136,7 +137,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             var orderModel = printData.OrderModel;
             var order = orderModel.Order;
             TableNo = order.DisplayTableName;
-            OrderType = order.OrderType.GetDesc();
+            OrderType = order.OrderType.GetDescription();
             PeopleNum = order.PeopleNum + "人";
             TableMemo = order.TableRemark;
             OrgName = order.ShopName;
@@ -156,14 +157,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             {
                 // Quantities are summed, not lines counted: two lines of 1.5 and 2 give a total of
                 // 3.5 before formatting.
-                DishCountTotal = tmpItems.Sum(b => b.ItemNum).Formate();
+                DishCountTotal = tmpItems.Sum(b => b.ItemNum).ToNumberString();
             }
             // Blank reasons are dropped before joining, so lines "cold" and "" and "late" print as
             // "cold、late"; with no reasons the result is an empty string.
             RefundDishReason = string.Join("、", tmpItems.Select(b => b.ReturnReason).Where(r => !string.IsNullOrWhiteSpace(r)));
 
             // Uses the order-level original sale amount, not a sum over the printed dish lines.
-            DishOriginAmount = order.ItemOriginSaleAmount.Formate();
+            DishOriginAmount = order.ItemOriginSaleAmount.ToNumberString();
         }
     }
 }

@@ -2,6 +2,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -146,7 +147,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             var orderModel = printData.OrderModel;
             var order = orderModel.Order;
             TableNo = order.DisplayTableName;
-            OrderType = order.OrderType.GetDesc();
+            OrderType = order.OrderType.GetDescription();
             PeopleNum = order.PeopleNum + "人";
             TableMemo = order.TableRemark;
             OrgName = order.ShopName;
@@ -164,7 +165,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             {
                 // Sums item quantities, so fractional amounts add up, for example 0.5 and 2 give
                 // 2.5.
-                DishCountTotal = tmpItems.Sum(b => b.ItemNum).Formate();
+                DishCountTotal = tmpItems.Sum(b => b.ItemNum).ToNumberString();
             }
 
             // Refund rows come from the order logic, not from the order model, so they reflect
@@ -173,7 +174,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // The order-level cancel reason is used here, unlike the returned-dish slip, which
             // joins per-line reasons.
             RefundOrderReason = order.CancelReason;
-            DishOriginAmount = order.ItemOriginSaleAmount.Formate();
+            DishOriginAmount = order.ItemOriginSaleAmount.ToNumberString();
             // BillDate is formatted unconditionally, so an order never checked out prints whatever
             // default value the field holds.
             BillDate = order.BillDate.ToString("yyyy-MM-dd HH:mm:ss");

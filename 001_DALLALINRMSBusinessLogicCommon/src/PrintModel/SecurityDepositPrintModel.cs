@@ -1,6 +1,7 @@
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -120,7 +121,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             PeopleNum = $"{orderModel.Order.PeopleNum}人";
             OrderNo = orderModel.Order.SerialNumber;
             DespositId = orderModel.Order.ConsumptionId;
-            PaymentAmount = payAmount.Formate();
+            PaymentAmount = payAmount.ToNumberString();
             // The operator shown is the order's waiter, not the logged-in user.
             OperatorName = orderModel.Order.WaiterName;
             OrderCreateTime = orderModel.Order.CreatedOn.ToString("yyyy-MM-dd HH:mm:ss");

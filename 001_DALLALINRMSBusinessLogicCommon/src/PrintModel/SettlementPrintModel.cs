@@ -5,6 +5,7 @@ using DALLALIN.RMS.BusinessLogicCommon.PrintModel.Member;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -15,10 +16,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
     {
         [TicketItemParam(10100, "票据名称", "基础信息", TicketCellType.Title,"结账单", "")]
         [TicketItemStyle(0, 0, 3, 1, 0, 1)]
-        public override string TicketName { get; set; }
+        public string TicketName { get; set; }
 
         [TicketItemParam(10200, "门店名称", "基础信息", TicketCellType.Value, "", "门店名称")]
-        public override string OrgName { get; set; }
+        public string OrgName { get; set; }
 
         [TicketItemParam(10300, "桌号", "基础信息", TicketCellType.TitleValue, "桌号：", "A1")]
         public string TableNo { get; set; }
@@ -96,7 +97,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
         public List<MemberRechargePrintModel.RechargeAmountInfo> RechargeConsumptionDetail { get; set; }
 
         [TicketItemParam(40100, "操作员", "底部信息", TicketCellType.TitleValue, "操作员：", "张三")]
-        public override string OperatorName { get => base.OperatorName; set => base.OperatorName = value; }
+        public new string OperatorName { get => base.OperatorName; set => base.OperatorName = value; }
         [TicketItemParam(40200, "开单人", "底部信息", TicketCellType.TitleValue, "开单人：", "李四")]
         public string OpenOrderOperatorName { get; set; }
 
@@ -110,7 +111,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
         public string CommissionStaffName { get; set; }
 
         [TicketItemParam(40600, "打印时间", "底部信息", TicketCellType.TitleValue, "打印时间：", "2025-08-20 18:50:33")]
-        public override string PrintTime => base.PrintTime;
+        public new string PrintTime => base.PrintTime;
         [TicketItemParam(40700, "自定义文本", "底部信息", TicketCellType.Title, "自定义文本：", "")]
         public string CustomText { get; set; }
 
@@ -154,15 +155,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // The DishMerge setting decides whether lines for the same dish are combined, split
             // into single units or left as they are. Either branch edits orderLogic.OrderItems in
             // place.
-            if (TicketOutVModel.TicketOut.DishMerge == (int)DishMergeType.Merge)
+            if (TicketOutVModel.TicketOut.DishMerge == (int)YesOrNo.Yes)
             {
                 for (int i = 0; i < orderDishList.Count; i++)
                 {
                     var firstItem = orderDishList[i];
-                    // Only later lines with the same item and spec are candidates, and packing-box
-                    // and seat-fee lines are never merged. The ToList snapshot lets the inner loop
+                    // Only later dish lines with the same item and spec are candidates, so
+                    // packing-box lines are never merged. The ToList snapshot lets the inner loop
                     // remove from orderDishList while iterating.
-                    foreach (var item in orderDishList.Where(b => b != firstItem && b.ItemId == firstItem.ItemId && b.SpecId == firstItem.SpecId && b.ItemId != (long)CustomItemType.PackingBox && b.ItemId != (long)CustomItemType.GuildSeatFee).ToList())
+                    foreach (var item in orderDishList.Where(b => b != firstItem && b.ItemId == firstItem.ItemId && b.SpecId == firstItem.SpecId && b.ItemType == OrderDishItemType.Dish).ToList())
                     {
                         // Matching item and spec alone is not enough;
                         // ConsumptionLogic.CanMergeItem has the final say.
@@ -179,7 +180,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                     }
                 }
             }
-            else if (TicketOutVModel.TicketOut.DishMerge == (int)DishMergeType.Split)
+            else if (TicketOutVModel.TicketOut.DishMerge == (int)YesOrNo.No)
             {
                 for (int i = 0; i < orderDishList.Count; i++)
                 {
@@ -225,7 +226,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // both keep their previous values, and DishTypeTotal stays null on a fresh model.
             if (dishItemList.Count > 0)
             {
-                DishCountTotal = dishItemList.Sum(d => d.ItemNum).ToAmountString();
+                DishCountTotal = dishItemList.Sum(d => d.ItemNum).ToNumberString();
                 // Subtotals are grouped by type name and sum each line's actual amount, not its
                 // origin amount.
                 DishTypeTotal= dishItemList.Where(d => d.ItemType == OrderDishItemType.Dish).GroupBy(d => d.ItemTypeName)
@@ -234,7 +235,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 
             OrderPromoAmount = GetOrderPromoAmountData(orderLogic);
             OrderMemo = consumption.Remark??"";
-            PayableAmount = consumption.PaidAmount.ToAmountString();
+            PayableAmount = consumption.PaidAmount.ToNumberString();
             PaymentAmountInfo= GetPayRecordData(orderLogic);
             // Only successful stored-value balance payments feed the card balance detail.
             var PayRechargeInfos = orderLogic.Pays.Where(d => d.Pay.PaymentAccountType == (long)OnlinePaymentAccountType.会员储值扣款 && d.Pay.PayStatus == PayStatus.PaySuccess)
@@ -254,24 +255,24 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                         RechargeConsumptionDetail.Add(new MemberRechargePrintModel.RechargeAmountInfo()
                         {
                             PreBalanceName = "消费前余额",
-                            PreGiveBalance = item.PreGiftAmount.ToAmountString(),
-                            PreSelfBalance = item.PrePrincipalAmount.ToAmountString(),
-                            PreTotalBalance = (item.PreGiftAmount + item.PrePrincipalAmount).ToAmountString(),
+                            PreGiveBalance = item.PreGiftAmount.ToNumberString(),
+                            PreSelfBalance = item.PrePrincipalAmount.ToNumberString(),
+                            PreTotalBalance = (item.PreGiftAmount + item.PrePrincipalAmount).ToNumberString(),
                             ChangeAmountName = "本次消费金额",
-                            ChangeGiveAmount = item.GiftPaidAmount.ToAmountString(),
-                            ChangeSelfAmount = item.PrincipalPaidAmount.ToAmountString(),
-                            ChangeTotalAmount = (item.PrincipalPaidAmount + item.GiftPaidAmount).ToAmountString(),
+                            ChangeGiveAmount = item.GiftPaidAmount.ToNumberString(),
+                            ChangeSelfAmount = item.PrincipalPaidAmount.ToNumberString(),
+                            ChangeTotalAmount = (item.PrincipalPaidAmount + item.GiftPaidAmount).ToNumberString(),
                             AfterBalanceName = "消费后余额",
-                            AfterGiveBalance = item.AfterGiftAmount.ToAmountString(),
-                            AfterSelfBalance = item.AfterPrincipalAmount.ToAmountString(),
-                            AfterTotalBalance = (item.AfterGiftAmount + item.AfterPrincipalAmount).ToAmountString(),
+                            AfterGiveBalance = item.AfterGiftAmount.ToNumberString(),
+                            AfterSelfBalance = item.AfterPrincipalAmount.ToNumberString(),
+                            AfterTotalBalance = (item.AfterGiftAmount + item.AfterPrincipalAmount).ToNumberString(),
                         });
                     }
 
                 }
             }
             
-            ActualPaymentAmount = consumption.TotalActualAmount.ToAmountString();
+            ActualPaymentAmount = consumption.TotalActualAmount.ToNumberString();
             OrderAmountData = GetOrderAmountData(orderLogic);
             PayPromoInfo = GetPayPromoData(orderLogic);
             MemberInfoData = GetMemberData(orderLogic);

@@ -3,6 +3,7 @@ using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 
@@ -228,7 +229,7 @@ public class TableBillPrintModel : BasePrintModel
         OpenOrderOperatorName = order.CreatedName;
         
         // 应付金额
-        PayableAmount = order.PaidAmount.Format2();
+        PayableAmount = order.PaidAmount.ToNumberString();
 
         // 菜品合计
         var dishItems = orderModel.OrderItems.Where(a => a.ItemType == OrderDishItemType.Dish).ToList();
@@ -240,11 +241,11 @@ public class TableBillPrintModel : BasePrintModel
         if (dishItems.Count > 0)
         {
             // 数量合计
-            DishCountTotal = dishItems.Sum(a => a.ItemNum).Format2();
+            DishCountTotal = dishItems.Sum(a => a.ItemNum).ToNumberString();
         }
         
         // 菜品原价
-        DishOriginAmount = dishItems.Sum(a => a.TotalOriginAmount).Format2();
+        DishOriginAmount = dishItems.Sum(a => a.TotalOriginAmount).ToNumberString();
         
         // 整单备注
         OrderMemo = order.RemakStr;

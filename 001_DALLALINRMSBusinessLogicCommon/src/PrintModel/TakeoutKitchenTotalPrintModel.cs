@@ -4,6 +4,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 
@@ -151,10 +152,10 @@ public class TakeoutKitchenTotalPrintModel : BasePrintModel
         DishItems = DishGridPrintModels(orderModel.OrderItems);
 
         // 数量合计
-        DishCountTotal = orderModel.OrderItems.Sum(a => a.ItemNum).Format2();
+        DishCountTotal = orderModel.OrderItems.Sum(a => a.ItemNum).ToNumberString();
         
         // 价格合计
-        PriceTotal = orderModel.OrderItems.Sum(a => a.TotalOriginAmount).Format2();
+        PriceTotal = orderModel.OrderItems.Sum(a => a.TotalOriginAmount).ToNumberString();
 
         // 整单备注
         OrderMemo = order.RemakStr;

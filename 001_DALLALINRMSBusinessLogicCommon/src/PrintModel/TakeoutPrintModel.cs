@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 {
@@ -136,7 +137,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // zero.
             if (dishItems.Any())
             {
-                DishCountTotal = (dishItems.Sum(x => x.ItemNum)).ToCurrencyString();
+                DishCountTotal = (dishItems.Sum(x => x.ItemNum)).ToNumberString();
             }
 
             OrderAmountData = GetOrderAmountData(consumption);
@@ -145,7 +146,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             OrderPromoAmount = GetOrderPromoAmountData(consumption);
 
             // 支付信息    
-            PaymentAmountInfo = [new PaymentRecord { PayTotalAmount = takeoutOrder.Order.TotalActualAmount.ToCurrencyString() }];
+            PaymentAmountInfo = [new PaymentRecord { PayTotalAmount = takeoutOrder.Order.TotalActualAmount.ToNumberString() }];
 
             // The platform order id is printed as its plain ToString form.
             PlatformOrderNumber = takeoutOrder.Order.ThirdOrderId.ToString();
@@ -201,14 +202,23 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
 
         public TicketItemParamAttribute(int id, string paramName, string paramGroupName, TicketCellType cellType,
             string title = "",
-            string simulatedData = "")
+            string value = "")
         {
             this.Id = id;
             this.ParamName = paramName;
             this.ParamGroupName = paramGroupName;
             this.CellType = cellType;
             this.Title = title;
-            this.SimulatedData = simulatedData;
+            this.SimulatedData = value;
+        }
+
+        /// <summary>
+        /// 分组名(outerCls)、标题(titleCol)、模拟数据(defaultValue)按名传入的写法
+        /// </summary>
+        public TicketItemParamAttribute(int id, string paramName, TicketCellType cellType = TicketCellType.Value,
+            string titleCol = "", string defaultValue = "", string outerCls = "")
+            : this(id, paramName, outerCls, cellType, titleCol, defaultValue)
+        {
         }
     }
 

@@ -183,7 +183,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             string _Cipher = AppId + timestamp + nonce + this.GetSHA256_B(body);
             var SHA256_E = HMAC.Create("HMACSHA256");
             SHA256_E.Key = Encoding.UTF8.GetBytes(AppKey);
-            return Convert.ToBase64String(SHA256_E.ComputeHash(_Cipher.ToBytes()));
+            return Convert.ToBase64String(SHA256_E.ComputeHash(Encoding.UTF8.GetBytes(_Cipher)));
         }
     }
 }

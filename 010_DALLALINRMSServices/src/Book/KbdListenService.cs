@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Services.Book
                             //如果即将接收到消息已经确认, 则需要在其他线程中向服务器反馈消息已经接收, 按照 RabbitMQ 的文档, 不建议在这个事件处理器中直接反馈, 而且反馈可能不成功
                             _channel.BasicAck(ea.DeliveryTag, false);
                         }
-                        byte[] bytes = ea.Body;
+                        byte[] bytes = ea.Body.ToArray();
                         msg = System.Text.Encoding.UTF8.GetString(bytes);
                         LogUtil.Info($"队列:{this.QueueName}收到MQ消息{msg}");
                         ReceiveData.Invoke(msg);

@@ -23,7 +23,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Security.Cryptography.X509Certificates;
 using DictionaryDataBiz = DALLALIN.RMS.Business.DictionaryDataBiz;
-using DictionaryDataList = DALLALIN.RMS.Business.DictionaryDataList;
 
 namespace DALLALIN.RMS.Services.Book
 {

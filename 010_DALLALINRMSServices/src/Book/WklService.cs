@@ -16,6 +16,7 @@ using DALLALIN.RMS.DTO.DataModel.ViewModels.Book;
 using DALLALIN.RMS.Business;
 using System.Web;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services.Book
 {

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Timer = System.Threading.Timer;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Services.Book
 {

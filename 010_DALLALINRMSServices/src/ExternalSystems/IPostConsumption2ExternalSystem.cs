@@ -1,4 +1,5 @@
 using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
+using DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

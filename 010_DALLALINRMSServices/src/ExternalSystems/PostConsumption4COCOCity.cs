@@ -4,6 +4,7 @@ using DALLALIN.RMS.Infrastructure;
 using System;
 using System.IO;
 using System.Text;
+using DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -6,6 +6,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;
 using Evt.Framework.Common;
+using DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -9,6 +9,7 @@ using DALLALIN.RMS.Business.ExternalSystems;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -9,6 +9,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Business;
 using System.IO;
 using DALLALIN.RMS.Infrastructure;
+using static DALLALIN.RMS.Infrastructure.WebUtil;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

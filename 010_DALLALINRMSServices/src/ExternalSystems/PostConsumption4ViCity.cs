@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

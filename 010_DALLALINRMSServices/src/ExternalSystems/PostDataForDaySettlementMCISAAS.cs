@@ -342,7 +342,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     // There is one name per business date, "yyyyMMdd_summary", so a second upload
                     // for the same date targets the same file.
                     var fileName = Path.Combine(filePath, consumptions.BusinessDate.ToString("yyyyMMdd") + "_summary");
-                    cm<string> model = JsonConvert.DeserializeAnonymousType(res, new cm<string>(""));
+                    var model = JsonConvert.DeserializeAnonymousType(res, new { code = "" });
                     // Only code "0000" counts as accepted. Any other code keeps the copy with the
                     // .err extension. A response that is not JSON throws and is logged instead.
                     if (model != null && model.code == "0000")
@@ -458,7 +458,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     }
 
                     var fileName = Path.Combine(filePath, consumptions.BusinessDate.ToString("yyyyMMdd") + "_orderlist");
-                    cm<string> model = JsonConvert.DeserializeAnonymousType(res, new cm<string>(""));
+                    var model = JsonConvert.DeserializeAnonymousType(res, new { code = "" });
                     if (model != null && model.code == "0000")
                     {
                         SerializerUtil.SerializeToFileWithJSON(jsonString, fileName + ".txt");
@@ -702,7 +702,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 {
                     // The separator is "&" when the URL already has a query, otherwise "?".
                     string separator = url.IndexOf("?") > -1 ? "&" : "?";
-                    url = url + separator + ToParamString(urlParams);
+                    url = url + separator + urlParams.ToParamString();
                 }
 
                 if (url.StartsWith("https", StringComparison.OrdinalIgnoreCase))
@@ -824,19 +824,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
             }
             return responseData;
-        }
-        private static string ToParamString(IDictionary<string, string> self)
-        {
-            if (self == null)
-                return string.Empty;
-
-            List<string> list = new List<string>();
-            foreach (KeyValuePair<string, string> current in self)
-            {
-                // Values are URL-encoded but keys are written as they are.
-                list.Add(string.Format("{0}={1}", current.Key, HttpUtility.UrlEncode(current.Value)));
-            }
-            return string.Join("&", list);
         }
         static bool CheckValidationResult(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors)
         {

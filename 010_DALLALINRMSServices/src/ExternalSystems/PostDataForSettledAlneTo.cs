@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using DataModel = DALLALIN.RMS.DTO.DataModel;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -6,7 +6,7 @@ using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
-using static DALLALIN.RMS.Services.KingdeeStarsService;
+using static DALLALIN.RMS.Services.ExternalSystems.KingdeeStarsService;
 
 namespace DALLALIN.RMS.Services.ExternalSystems
 {

@@ -29,4 +29,15 @@ namespace DALLALIN.RMS.Services.PadApi
             OperationName = operationName;
         }
     }
+
+    /// <summary>
+    /// 标记接口对应的请求模型名称及版本
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
+    public class ActionApiAttribute : Attribute
+    {
+        public string qmName { get; set; }
+
+        public int qmVersion { get; set; }
+    }
 }

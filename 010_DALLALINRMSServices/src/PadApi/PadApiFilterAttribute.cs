@@ -15,6 +15,7 @@ using System.Web.Http.Filters;
 using System.Reflection;
 using DALLALIN.RMS.DTO.API;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using System.Security.Authentication;
 
 namespace DALLALIN.RMS.Services.PadApi
 {
@@ -255,7 +256,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     return;
                 }
 
-                RightCheckResult rightResult = DALLALIN.RMS.Business.UserBiz.Instance.CheckUserRight(currUserInfo.StaffId, operationType);
+                CheckUserRightResultDTO rightResult = DALLALIN.RMS.Business.UserBiz.Instance.CheckUserRight(currUserInfo.StaffId, operationType);
                 if (rightResult.flag)
                 {
                     return;

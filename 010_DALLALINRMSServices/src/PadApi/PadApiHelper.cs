@@ -13,6 +13,7 @@ using System;
 using System.Web.Http.Controllers;
 using System.IO;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using System.Security.Authentication;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

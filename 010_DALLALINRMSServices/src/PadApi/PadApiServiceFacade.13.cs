@@ -9,6 +9,7 @@ using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

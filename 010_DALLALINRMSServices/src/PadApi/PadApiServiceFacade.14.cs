@@ -13,6 +13,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Infrastructure.Util;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

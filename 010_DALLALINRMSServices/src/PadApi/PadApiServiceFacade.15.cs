@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 
 namespace DALLALIN.RMS.Services.PadApi

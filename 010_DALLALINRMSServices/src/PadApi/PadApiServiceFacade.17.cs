@@ -29,6 +29,7 @@ using System.ServiceModel;
 using System.Runtime.Serialization.Json;
 using System.Transactions;
 using System.Windows.Forms;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -26,8 +26,6 @@ namespace DALLALIN.RMS.Services.PadApi
 {
     public partial class PadApiServiceFacade
     {
-        private HttpRequestMessage _request;
-
 
         public List<List<ApiPrintGridViewModel>> PreBilledOrder(PreBilledOrderQueryModel query, bool fromCloudPos = false)
         {

@@ -18,9 +18,8 @@ using DALLALIN.RMS.Business.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Business.Member;
 using RabbitMQ.Client;
-using CardServiceType = DALLALIN.RMS.DTO.DataModel.CardServiceType;
 using DALLALIN.RMS.Print;
-using BusinessSettingInfo = DALLALIN.RMS.DTO.BusinessSettingInfo;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {    
@@ -29,7 +28,7 @@ namespace DALLALIN.RMS.Services.PadApi
     /// the tablet sent with one taken from the current server data, and only sections whose
     /// fingerprints differ are filled in.
     /// </summary>
-    public class PadApiServiceFacade
+    public partial class PadApiServiceFacade
     {
         /// <summary>
         /// The request object is changed in place and sent back inside the response, so the tablet
@@ -542,7 +541,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // The request is serialized with the response so the updated fingerprints return to
             // the tablet in the same payload.
-            var responseStr = DALLALIN.RMS.Infrastructure.SerializerUtil.MessagePackSerialize(new PadV2Responses.GetBaseDataResponse()
+            var responseStr = MessagePackSerializerHelper.MessagePackSerialize(new PadV2Responses.GetBaseDataResponse()
             {
                 Request = request,
                 Response = response

@@ -28,6 +28,7 @@ using System.ServiceModel.Syndication;
 using System.Text;
 using System.Web;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

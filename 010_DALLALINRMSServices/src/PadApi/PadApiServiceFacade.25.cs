@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon;
 namespace DALLALIN.RMS.Services.PadApi
 {
     using Garlavex.Framework.Common;

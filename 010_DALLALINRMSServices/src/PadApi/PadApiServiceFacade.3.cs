@@ -21,6 +21,7 @@ using System.Threading;
 using System.Transactions;
 using System.Web.Http;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -16,6 +16,7 @@ using MessagePack;
 using MessagePack.Formatters;
 using MessagePack.Resolvers;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

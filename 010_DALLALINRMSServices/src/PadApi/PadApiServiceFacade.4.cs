@@ -10,13 +10,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ConsumptionOrder = DALLALIN.RMS.Business.ConsumptionOrder;
-using ConsumptionSettle = DALLALIN.RMS.Business.ConsumptionSettle;
+using ConsumptionOrder = DALLALIN.RMS.Services.ConsumptionOrder;
+using ConsumptionSettle = DALLALIN.RMS.Services.ConsumptionSettle;
 using DiningOrder = DALLALIN.RMS.Business.DiningOrder;
 using DALLALIN.RMS.Business;
 #if NETFRAMEWORK
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
+using DALLALIN.RMS.BusinessLogicCommon;
 #endif
 
 namespace DALLALIN.RMS.Services.PadApi
@@ -264,7 +265,7 @@ namespace DALLALIN.RMS.Services.PadApi
             response.ListSaleOutPortionsDishes = DishSaleOutBiz.Instance.FindAllDishSaleOutPortions();
             response.HangOrders = HangOrderDishBiz.Instance.GetByOrderId(orderId);
 
-            return Convert.ToBase64String(CompressUtil.CompressByZstd(SerializerUtil.MessagePackSerialize(response)));
+            return Convert.ToBase64String(CompressUtil.CompressByZstd(MessagePackSerializerHelper.MessagePackSerialize(response)));
         }
 
         /// <summary>

@@ -352,7 +352,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 ExistsUndoneDish = settle.ExistsUndoneDish,
                 FlagId = SnowFlakeUtil.GetId().ToString()
             };
-            return Convert.ToBase64String(CompressUtil.CompressByZstd(SerializerUtil.MessagePackSerialize(data, settleSerializerOptions)));
+            return Convert.ToBase64String(CompressUtil.CompressByZstd(MessagePackSerializerHelper.MessagePackSerialize(data, settleSerializerOptions)));
         }
 
         private string ToPadSettleDataJsonString_old(ConsumptionSettle settle)

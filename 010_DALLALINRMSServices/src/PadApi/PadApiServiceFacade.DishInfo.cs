@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
+using DALLALIN.RMS.Business;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -19,8 +19,8 @@ using Sybase.Data.AseClient;
 
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print;
+using DALLALIN.RMS.BusinessLogicCommon;
 
-using IShopBiz = DALLALIN.RMS.ServiceContracts.Business.IShopBiz;
 
 
 
@@ -28,9 +28,7 @@ namespace DALLALIN.RMS.Services.PadApi
 {
     public partial class PadApiServiceFacade
     {
-        private bool IsCloudPOSMode => (bool)GetAttributes("IsCloudPOSMode");
-
-        private System.Net.Http.HttpRequestMessage _request => (System.Net.Http.HttpRequestMessage)GetAttributes(OperationContext.HttpRequestMessageProperty);
+        private bool IsCloudPOSMode { get; set; }
 
         public object PadCheckClient(PadV2Requests.PadCheckClientRequest request)
         {
@@ -76,7 +74,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 source = source.FindAll(o => binderTableIds.Contains(o.DiningTableId));
             }
-            return Convert.ToBase64String(source.MessagePackSerialize().CompressByZstd());
+            return Convert.ToBase64String(CompressUtil.CompressByZstd(MessagePackSerializerHelper.MessagePackSerialize(source)));
         }
 
         public PadV2Responses.GetTableDetailInfoResponse GetTableDetailInfo(long orderId, int tableTypeId)

@@ -106,5 +106,18 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
             Assert.Equal(0m, logic.OrderItems.Single(i => i.Id == 2).ItemPromoAmount);
             Assert.Equal(64.8m, logic.Consumption.TotalActualAmount);
         }
+
+        [Fact]
+        public void StoredBillKeepsItsAmountsAndPromos()
+        {
+            var logic = Bill(Dish(1, "宫保鸡丁", 2, 38m));
+            logic.SetOrderManualDiscount(new ManualOrderDiscountParamVModel { Type = ManualOrderDiscountParamVModel.DiscountType.Reduce, DiscountOrAmount = 6m });
+
+            var stored = ConsumptionLogic.DeserializeAmountLogic(ConsumptionLogic.SerializeAmountLogic(logic));
+            stored.CalcConsumptionAmount();
+
+            Assert.Equal(70m, stored.Consumption.TotalActualAmount);
+            Assert.Equal(PromotionCode.POS_WHOLE_MANUAL_REDUCE, stored.ConsumptionPromos.Single().PromoCode);
+        }
     }
 }

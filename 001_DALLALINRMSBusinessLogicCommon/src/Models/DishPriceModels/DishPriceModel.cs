@@ -48,6 +48,11 @@ public class DishPriceModel
     public List<DishUnitModel> Units { get; set; } = new List<DishUnitModel>();
 
     /// <summary>
+    /// 菜品可参与的促销活动
+    /// </summary>
+    public List<DishPromoActivityVModel> PromoActivites { get; set; }
+
+    /// <summary>
     /// 规格当前是否可售及售价
     /// </summary>
     public DishSpecSaleResult GetSaleInfo(DishSpecModel spec)

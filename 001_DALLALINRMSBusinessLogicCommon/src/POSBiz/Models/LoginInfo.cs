@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.RolePermissionVModel;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models
 {

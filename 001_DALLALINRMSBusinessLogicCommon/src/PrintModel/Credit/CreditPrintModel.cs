@@ -1,5 +1,6 @@
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel.Credit
 {
@@ -172,7 +173,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel.Credit
             {
                 // The quantities are summed over Dish items only; for example, items with ItemNum
                 // 2 and 1.5 give the string for 3.5.
-                DishCountTotal = dishData.Sum(entry => entry.ItemNum).ToAmountString();
+                DishCountTotal = dishData.Sum(entry => entry.ItemNum).ToNumberString();
 
                 // Subtotals are grouped by ItemTypeName. They use plain ToString rather than
                 // ToAmountString, so their format can differ from the other amounts.
@@ -190,10 +191,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel.Credit
             OrderPromoAmount = GetOrderPromoAmountData(consumptionLogicData);
             // PayableAmount is taken from order.PaidAmount, and ActualPaymentAmount below is taken
             // from TotalActualAmount.
-            PayableAmount = order.PaidAmount.ToAmountString();
+            PayableAmount = order.PaidAmount.ToNumberString();
 
             PaymentAmountInfo = GetPayRecordData(consumptionLogicData);
-            ActualPaymentAmount = order.TotalActualAmount.ToAmountString();
+            ActualPaymentAmount = order.TotalActualAmount.ToNumberString();
             PayPromoInfo = GetPayPromoData(consumptionLogicData);
             MemberInfoData = GetMemberData(consumptionLogicData);
             OpenOrderTime = order.CreatedOn.ToString("yyyy-MM-dd HH:mm:ss");

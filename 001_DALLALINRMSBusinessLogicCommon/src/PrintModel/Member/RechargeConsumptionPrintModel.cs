@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.BusinessLogicCommon.Utils;
 
 namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel.Member;
 
@@ -74,10 +75,10 @@ public class RechargeConsumptionPrintModel : BasePrintModel
                 MemberName = card.MemberName,
                 MemberPhone = card.Mobile,
                 MemberLevel = card.LevelName,
-                TotalBalance = card.TotalMoney.ToDisplayString(),
-                GiveBalance = card.PresentMoney.ToDisplayString(),
-                SelfBalance = card.Money.ToDisplayString(),
-                Score = card.Score.ToDisplayString()
+                TotalBalance = card.TotalMoney.ToNumberString(),
+                GiveBalance = card.PresentMoney.ToNumberString(),
+                SelfBalance = card.Money.ToNumberString(),
+                Score = card.Score.ToNumberString()
             };
             // Replaced rather than appended to, so refilling the model does not duplicate rows.
             RechargeConsumptionDetail = new();
@@ -88,17 +89,17 @@ public class RechargeConsumptionPrintModel : BasePrintModel
                 RechargeConsumptionDetail.Add(new MemberRechargePrintModel.RechargeAmountInfo()
                 {
                     PreBalanceName = "消费前余额",
-                    PreGiveBalance = info.PreGiftAmount.ToDisplayString(),
-                    PreSelfBalance = info.PrePrincipalAmount.ToDisplayString(),
-                    PreTotalBalance = (info.PreGiftAmount + info.PrePrincipalAmount).ToDisplayString(),
+                    PreGiveBalance = info.PreGiftAmount.ToNumberString(),
+                    PreSelfBalance = info.PrePrincipalAmount.ToNumberString(),
+                    PreTotalBalance = (info.PreGiftAmount + info.PrePrincipalAmount).ToNumberString(),
                     ChangeAmountName = "本次消费金额",
-                    ChangeGiveAmount = info.GiftPaidAmount.ToDisplayString(),
-                    ChangeSelfAmount = info.PrincipalPaidAmount.ToDisplayString(),
-                    ChangeTotalAmount = (info.PrincipalPaidAmount + info.GiftPaidAmount).ToDisplayString(),
+                    ChangeGiveAmount = info.GiftPaidAmount.ToNumberString(),
+                    ChangeSelfAmount = info.PrincipalPaidAmount.ToNumberString(),
+                    ChangeTotalAmount = (info.PrincipalPaidAmount + info.GiftPaidAmount).ToNumberString(),
                     AfterBalanceName = "消费后余额",
-                    AfterGiveBalance = info.AfterGiftAmount.ToDisplayString(),
-                    AfterSelfBalance = info.AfterPrincipalAmount.ToDisplayString(),
-                    AfterTotalBalance = (info.AfterGiftAmount + info.AfterPrincipalAmount).ToDisplayString()
+                    AfterGiveBalance = info.AfterGiftAmount.ToNumberString(),
+                    AfterSelfBalance = info.AfterPrincipalAmount.ToNumberString(),
+                    AfterTotalBalance = (info.AfterGiftAmount + info.AfterPrincipalAmount).ToNumberString()
                 });
             }
         }

@@ -15,16 +15,18 @@ setup() {
     dotnet restore DALLALIN.RMS.sln
 }
 
-# MariaDB (database rmsxdb, user rms) and the MQTT broker on this machine, for the tests and the programs.
+# MariaDB (database rmsdb, the name the upgrade scripts check; user rms) and the MQTT broker on this machine, for the tests and the programs.
 services() {
     if ! mysqladmin ping -h127.0.0.1 --silent 2>/dev/null; then
         $SUDO service mariadb start >/dev/null || ($SUDO mysqld_safe >/dev/null 2>&1 &)
         for i in $(seq 30); do mysqladmin ping -h127.0.0.1 --silent 2>/dev/null && break; sleep 1; done
     fi
-    $SUDO mysql -uroot -e "CREATE DATABASE IF NOT EXISTS rmsxdb DEFAULT CHARACTER SET utf8mb4;
+    $SUDO mysql -uroot -e "CREATE DATABASE IF NOT EXISTS rmsdb DEFAULT CHARACTER SET utf8mb4;
         CREATE USER IF NOT EXISTS 'rms'@'localhost' IDENTIFIED BY 'rms';
         CREATE USER IF NOT EXISTS 'rms'@'127.0.0.1' IDENTIFIED BY 'rms';
         GRANT ALL PRIVILEGES ON *.* TO 'rms'@'localhost'; GRANT ALL PRIVILEGES ON *.* TO 'rms'@'127.0.0.1'; FLUSH PRIVILEGES;"
+    # The shop database's base schema and first rows; loading it again changes nothing.
+    mysql -urms -prms -h127.0.0.1 rmsdb < 003_DALLALIN/Data/schema.sql
     pgrep -x mosquitto >/dev/null || mosquitto -d
 }
 

@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using DALLALIN.RMS.DTO.DataDTO;
 
 namespace DALLALIN.RMS.Business
 {

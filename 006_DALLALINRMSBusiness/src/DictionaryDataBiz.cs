@@ -254,13 +254,13 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public string GetApiRunFlag()
         {
-            string sql = "SELECT data_value FROM dictionary_data WHERE status_code=1 AND data_type=" + (int)(DictionaryDataTypeEnums.系统) + " AND data_key='api_run_flag'";
+            string sql = "SELECT data_value FROM dictionary_data WHERE status_code=1 AND data_type=" + (int)(DictionaryDataTypeEnums.System) + " AND data_key='api_run_flag'";
             return TryConvertUtil.ToString(DbUtil.DataManager.IData.ExecuteScalar(sql), string.Empty);
         }
 
         public bool IsDCBOrderDishSaleOutContinue()
         {
-            string sql = "SELECT data_value FROM dictionary_data WHERE status_code=1 AND data_type="+(int)DictionaryDataTypeEnums.点菜宝+ " AND data_key='IsSaleOutContinue'";
+            string sql = "SELECT data_value FROM dictionary_data WHERE status_code=1 AND data_type="+(int)DictionaryDataTypeEnums.DCBSetting+ " AND data_key='IsSaleOutContinue'";
             return TryConvertUtil.ToString(DbUtil.DataManager.IData.ExecuteScalar(sql), string.Empty) == "1";
         }
 
@@ -268,7 +268,7 @@ namespace DALLALIN.RMS.Business
         {
             // Unlike the other lookups, this query has no status_code filter, so inactive rows
             // also match.
-            string sql = "SELECT data_value FROM dictionary_data WHERE data_type=" + (int)(DictionaryDataTypeEnums.系统) + " AND data_key='enable_online_pay_log'";
+            string sql = "SELECT data_value FROM dictionary_data WHERE data_type=" + (int)(DictionaryDataTypeEnums.System) + " AND data_key='enable_online_pay_log'";
             return TryConvertUtil.ToString(DbUtil.DataManager.IData.ExecuteScalar(sql), string.Empty);
         }
     }

@@ -14,6 +14,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Transactions;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using DALLALIN.RMS.DTO.ViewModel;
 
 namespace DALLALIN.RMS.Business
 {

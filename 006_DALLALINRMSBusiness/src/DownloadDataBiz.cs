@@ -12,6 +12,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.DTO;
 using System.Transactions;
+using DALLALIN.RMS.DTO.DataDTO;
 namespace DALLALIN.RMS.Business
 {
     public class DownloadDataBiz

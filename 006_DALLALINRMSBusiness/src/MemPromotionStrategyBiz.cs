@@ -6,6 +6,7 @@ using System.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using System;
+using DALLALIN.RMS.Business.MemberSYNService;
 
 namespace DALLALIN.RMS.Business
 {

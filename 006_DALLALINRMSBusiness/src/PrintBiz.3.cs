@@ -11,6 +11,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.PrintModel.ROM;
 
 
 namespace DALLALIN.RMS.Business

@@ -123,7 +123,7 @@ namespace DALLALIN.RMS.Business
                 }
 
                 //更新餐厅配置列表的启用失效端口配置项
-                DictionaryDataBiz.Instance.SetDictionaryItemByKey("EnableKds", resultModel.EnableKds ? "1" : "0", DictionaryDataTypeEnums.None, "");
+                DictionaryDataBiz.Instance.SetDictionaryItemByKey("EnableKds", resultModel.EnableKds ? "1" : "0", DictionaryDataTypeEnums.System, "");
                 //更新餐厅配置列表的启用百度自然语言配置项
                 Consts.EnableBaiduDaintinessVoice = resultModel.EnableBaiduDaintinessVoice;
                 //更新营销图片地址 

@@ -423,7 +423,7 @@ namespace DALLALIN.RMS.Business
                     return TableTypeBiz.Instance.FindDiningTableTypeList();
                 case LocalDataType.Dish:
                     return DishBiz.Instance.FindAllDishList();
-                case LocalDataType.DishPortions:
+                case LocalDataType.DishDeal:
                     return DishDealBiz.Instance.FindDishPortionsList();
                 case LocalDataType.DishPortionsMapping:
                     return DishBiz.Instance.FindDishPortionsMappingList();

@@ -1,3 +1,5 @@
+using DALLALIN.RMS.Infrastructure;
+
 namespace DALLALIN.RMS.Business
 {
     /// <summary>
@@ -5,9 +7,9 @@ namespace DALLALIN.RMS.Business
     /// </summary>
     public enum TradeType
     {
-        [Desc("支付")]
+        [EnumDescription("支付")]
         Pay,
-        [Desc("撤销支付")]
+        [EnumDescription("撤销支付")]
         CancelPay
     }
 }

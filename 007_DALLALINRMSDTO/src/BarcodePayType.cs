@@ -25,5 +25,24 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("云闪付二维码")]
         UnionPayBarcodePay = 131,
+
+        /// <summary>
+        /// 通联聚合支付
+        /// </summary>
+        [EnumDescription("通联支付")]
+        ALLIN = 132,
+
+        /// <summary>
+        /// 扫码聚合支付
+        /// </summary>
+        [EnumDescription("扫码支付")]
+        SAOMIAO = 133,
+
+        /// <summary>
+        /// 联动优势聚合支付
+        /// </summary>
+        [EnumDescription("联动支付")]
+        UM = 134,
+        JHFPay = 132,
     }
 }

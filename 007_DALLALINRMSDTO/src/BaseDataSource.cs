@@ -203,7 +203,7 @@ namespace DALLALIN.RMS.DTO
                 {
                     // Each split row is a deep copy of the summary row, so overwriting its count
                     // does not change the row already added to summaryList.
-                    var newItem = ObjectCopyUtil.DeepCloneByEmit(item);
+                    var newItem = BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(item);
                     // The count of the real-income row only includes source lines with nonzero
                     // actual income, so it can be smaller than the summary row's count. Example:
                     // three lines with counts 2, 1, 4 where only the first two have income give a
@@ -214,7 +214,7 @@ namespace DALLALIN.RMS.DTO
                 //虚收销售清单
                 if (item.SltPatternVritualAmount != decimal.Zero)
                 {
-                    var newItem = ObjectCopyUtil.DeepCloneByEmit(item);
+                    var newItem = BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(item);
                     // The count of the virtual row only includes lines whose amount differs from
                     // their actual income; one line can count toward both the real and the virtual
                     // row.

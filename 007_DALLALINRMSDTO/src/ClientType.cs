@@ -39,5 +39,6 @@ namespace DALLALIN.RMS.DTO
         /// 外部数据传输
         /// </summary>
         DataTransfer = 7,
+        SelfService = 8,
     }
 }

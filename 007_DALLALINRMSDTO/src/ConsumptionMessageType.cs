@@ -13,6 +13,8 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 服务
         /// </summary>
-        Service = 2
+        Service = 2,
+        KitchenMessage = 3,
+        OrganMessage = 4,
     }
 }

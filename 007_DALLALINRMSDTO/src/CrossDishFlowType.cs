@@ -29,5 +29,6 @@ namespace DALLALIN.RMS.DTO
         ///备餐制作上菜划单
         /// </summary>
         PrepareMakedCompleted = 4,
+        CookOnly = 5,
     }
 }

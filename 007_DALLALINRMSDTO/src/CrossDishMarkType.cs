@@ -42,6 +42,10 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("急")]
         UrgentQuickDish = 32,
+        Normal = 0,
+        CrossAll = 64,
+        FirstMark = 128,
+        WaitingTransfer = 256,
 
     }
 }

@@ -11,5 +11,6 @@ namespace DALLALIN.RMS.DTO
         Simple = 1,
         Summary = 2,
         Order = 3,
+        Detail = 4,
     }
 }

@@ -28,5 +28,6 @@ namespace DALLALIN.RMS.DTO
         /// 京东外卖
         /// </summary>
         JdTakeout = 10,
+        BaiduTakeout = 11,
     }
 }

@@ -120,16 +120,16 @@ namespace DALLALIN.RMS.DTO
 
                 switch (this.TypeFeeCalculateType)
                 {
-                    case TableTypeFeeCalculateType.ByTable:
+                    case TableTypeFeeCalculateType.Const:
                         // Per-table and per-person fees round to 2 places. Example: 12.345 shows
                         // as "12.35元" with MidpointRounding.ToEven in Math.Round, 12.345 gives
                         // 12.34.
                         str = Math.Round(TableTypeFee, 2) + "元";
                         break;
-                    case TableTypeFeeCalculateType.ByPerson:
+                    case TableTypeFeeCalculateType.PerPerson:
                         str = Math.Round(TableTypeFee, 2) + "元/人";
                         break;
-                    case TableTypeFeeCalculateType.ByTime:
+                    case TableTypeFeeCalculateType.Rate:
                         // Time-based fees are shown as a whole percentage. Example: 9.6 shows as
                         // "10 %".
                         str = Math.Round(TableTypeFee, 0) + " %";

@@ -18,6 +18,8 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 已结账
         /// </summary>
-        Over = 99
+        Over = 99,
+        Returned = 4,
+        Canceled = 3,
     }
 }

@@ -37,16 +37,16 @@ namespace DALLALIN.RMS.DTO
             {
                 string retStr = string.Empty;
                 //按桌计算
-                if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.Table)
+                if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.Const)
                 {
                     // Rounded only for display; DiningFee itself keeps full precision.
                     retStr = Math.Round(this.DiningFee, 2) + "元";
                 }
-                else if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.People)
+                else if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.PerPerson)
                 {
                     retStr = Math.Round(this.DiningFee, 2) + "元/人";
                 }
-                else if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.Percent)
+                else if (this.TypeFeeCalculateType == TableTypeFeeCalculateType.Rate)
                 {
                      // Percent mode rounds to a whole number, so 12.5 shows as 12 under the
                      // default banker's rounding.

@@ -23,6 +23,11 @@ namespace DALLALIN.RMS.DTO
         /// 多吃子项
         /// </summary>
         [EnumDescription("一品多吃子商品")]
-        DishMultiChild = 3
+        DishMultiChild = 3,
+        Package = 4,
+        Gift = 5,
+        CookDish = 6,
+        SpecialDish = 7,
+        CurrentNotCalculatedDish = 8,
     }
 }

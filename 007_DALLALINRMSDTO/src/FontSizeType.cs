@@ -73,5 +73,7 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("16号(驱动)")]
         Driver_16 = 16,
+        QuintupleHeight = 21,
+        QuintupleWidth = 22,
     }
 }

@@ -92,5 +92,7 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("数量修改")]
         ModifyDishNum = 15,
+        All = -1,
+        TableBill = 16,
     }
 }

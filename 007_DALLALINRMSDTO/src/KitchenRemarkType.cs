@@ -32,5 +32,8 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("加急催菜")]
         UrgentQuickDish = 8,
+        Printed = 16,
+        HangNamePrinted = 32,
+        WaitTake = 64,
     }
 }

@@ -16,5 +16,10 @@ namespace DALLALIN.RMS.DTO
         SunmiM1 = 5,
 
         SunmiV1 = 6,
+        NotMPOS = 0,
+        Ios = 7,
+        MessageBox = 8,
+        SoftPos = 9,
+        MPOS_DC68 = 10,
     }
 }

@@ -36,6 +36,9 @@ namespace DALLALIN.RMS.DTO
         /// 砍价
         /// </summary>
         [EnumDescription("砍价")]
-        CustomerChangePrice = 5
+        CustomerChangePrice = 5,
+        MemberPriceDish = 6,
+        SpecialPriceDish = 7,
+        IndependentChangePrice = 8,
     }
 }

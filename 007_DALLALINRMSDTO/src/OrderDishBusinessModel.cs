@@ -145,7 +145,7 @@ namespace DALLALIN.RMS.DTO
                 {
                     // Only the first authorizer record of the gift type supplies the reason; 0
                     // means none recorded.
-                    var operationAuthorizer = OperationAuthorizers.Find(o => o.OperationType == (int)FunctionPermissionType.赠菜);
+                    var operationAuthorizer = OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthoredType.Present);
                     if (operationAuthorizer != null)
                     {
                         return operationAuthorizer.OperationReasonId;
@@ -166,7 +166,7 @@ namespace DALLALIN.RMS.DTO
                 {
                     // Only the first authorizer record of the return type supplies the reason; 0
                     // means none recorded.
-                    var operationAuthorizer = OperationAuthorizers.Find(o => o.OperationType == (int)FunctionPermissionType.退菜);
+                    var operationAuthorizer = OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthoredType.Return);
                     if (operationAuthorizer != null)
                     {
                         return operationAuthorizer.OperationReasonId;
@@ -193,7 +193,7 @@ namespace DALLALIN.RMS.DTO
             {
                 desc = "已下单";
             }
-            if (OrderDishStatus == (int)OrderDishStatusEnum.Reject)
+            if (OrderDishStatus == (int)OrderDishStatusType.Done)
             {
                 desc = "已划单";
             }
@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.DTO
         {
             get
             {
-                return PriceType == (int)DishPriceType.SpecialOffer;
+                return PriceType == (int)BusinessLogicCommon.Enums.OrderDishPriceType.Special;
             }
         }
         /// <summary>
@@ -320,7 +320,7 @@ namespace DALLALIN.RMS.DTO
         {
             // Field copy into the common model; only properties the copy utility maps are carried
             // over.
-            return ObjectCopyUtil.CopyFrom<OrderDishViewModel, CommonLogicOrderDishView>(this); ;
+            return BusinessLogicCommon.ObjectCopyUtil.CopyFrom<OrderDishViewModel, CommonLogicOrderDishView>(this); ;
         }
         /// <summary>
         /// 优惠金额

@@ -66,7 +66,7 @@ namespace DALLALIN.RMS.DTO
             {
                 // The dish is cloned so the grouped view can be changed without touching the
                 // caller's list.
-                relation.Dish = Infrastructure.Util.ObjectCopyUtil.DeepClone<OrderDishViewModel>(info);
+                relation.Dish = BusinessLogicCommon.ObjectCopyUtil.DeepClone<OrderDishViewModel>(info);
                 relation.SubDishes = new List<OrderDishViewModel>();
                 List<OrderDishViewModel> subDishList = new List<OrderDishViewModel>();
                 if (info.IsMainPackage)
@@ -77,14 +77,14 @@ namespace DALLALIN.RMS.DTO
                 {
                     subDishList = dishes.GetMultiDishChildDishes(info.OrderDishId);
                 }
-                relation.SubDishes = Infrastructure.Util.ObjectCopyUtil.DeepClone<List<OrderDishViewModel>>(subDishList);
+                relation.SubDishes = BusinessLogicCommon.ObjectCopyUtil.DeepClone<List<OrderDishViewModel>>(subDishList);
                 // The ids are taken from the uncloned children, which have the same OrderDishId
                 // values as the clones.
                 subDishList.ForEach(o => listIds.Add(o.OrderDishId));
                 return relation;
             }
             // A plain dish becomes a group with an empty child list, never a null one.
-            relation.Dish = Infrastructure.Util.ObjectCopyUtil.DeepClone<OrderDishViewModel>(info);
+            relation.Dish = BusinessLogicCommon.ObjectCopyUtil.DeepClone<OrderDishViewModel>(info);
             relation.SubDishes = new List<OrderDishViewModel>();
             return relation;
         }

@@ -13,6 +13,8 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 下单完成
         /// </summary>
-        Done
+        Done,
+        Cancel = 3,
+        Crossed = 4,
     }
 }

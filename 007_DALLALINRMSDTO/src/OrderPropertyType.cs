@@ -14,5 +14,10 @@ namespace DALLALIN.RMS.DTO
         /// 快餐账
         /// </summary>
         Snack = 3,
+        Book = 2,
+        TakeOut = 4,
+        OnlineOrder = 5,
+        Payment = 6,
+        AXT = 7,
     }
 }

@@ -342,5 +342,7 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("停止计时方案")]
         StopTimerCharge = 745,
+        SetMemberCard = 218,
+        ReplacePaymentPattern = 505,
     }
 }

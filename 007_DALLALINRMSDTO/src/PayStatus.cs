@@ -29,6 +29,8 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 支付中
         /// </summary>
-        Paying = 6
+        Paying = 6,
+        Refund = 7,
+        RevokeWaiting = 8,
     }
 }

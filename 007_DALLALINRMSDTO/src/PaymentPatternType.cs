@@ -63,6 +63,10 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
          [EnumDescription("第三方支付")]
          [Remark("备注")]
-         ThirdPlatFormPay =128
+         ThirdPlatFormPay =128,
+         MemberCredit = 256,
+         Score = 512,
+         Other = 1024,
+         Interests = 2048,
     }
 }

@@ -29,6 +29,7 @@ namespace DALLALIN.RMS.DTO
         /// 按照出品部门分组
         /// </summary>
         [EnumDescription("按出品部分组")]
-        Department = 3
+        Department = 3,
+        SameDishSameCook = 4,
     }
 }

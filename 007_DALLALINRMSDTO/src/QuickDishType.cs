@@ -8,6 +8,7 @@ namespace DALLALIN.RMS.DTO
         //普通
         Normal = 1,
         //紧急
-        Urgent = 2
+        Urgent = 2,
+        ReminderWholeTable = 3,
     }
 }

@@ -66,5 +66,6 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("余额调整")]
         CardAdjustBalance = 8,
+        WithDraw = 8,
     }
 }

@@ -23,6 +23,29 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 快餐一步完成
         /// </summary>
-        SnackAutoSettle = 4
+        SnackAutoSettle = 4,
+        FoodPlatformOrder = 5,
+        MixSettle = 6,
+        Book = 7,
+        ReturnDish = 8,
+        Refund = 9,
+        Batch = 10,
+        OrderMode = 11,
+        SettleAfterMinimumChargeTurnMarketing = 12,
+        BeforePrepaidAmountTurnMarketing = 13,
+        SeparateTableSettleWithoutFee = 14,
+        SettleForReturnOrder = 15,
+        ModifyPayment = 16,
+        PayOrder = 17,
+        Special = 18,
+        Split = 19,
+        Abort = 20,
+        ToBeConfirmed = 21,
+        Enter = 22,
+        KFOnLine = 23,
+        Remittance = 24,
+        ContinueOrder = 25,
+        SelfOrder = 26,
+        PreSettle = 27,
     }
 }

@@ -12,6 +12,9 @@ namespace DALLALIN.RMS.DTO
         Room = 1,
         CustomerTake = 2,
         Send = 3,
-        ReturnOrder = 4
+        ReturnOrder = 4,
+        OnlineApp = 5,
+        GroupBuy = 6,
+        Reserve = 7,
     }
 }

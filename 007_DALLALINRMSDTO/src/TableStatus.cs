@@ -12,7 +12,9 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 停用
         /// </summary>
-        Stop
+        Stop,
+        Deleted = 3,
+        UnsettlementAccounts = 4,
     }
 
 }

@@ -17,6 +17,7 @@ namespace DALLALIN.RMS.DTO
         Over = 6,
         UserRejected = 7,
         MerchantConfirmedRejected = 8,
-        Cancelled = 9
+        Cancelled = 9,
+        Payment = 10,
     }
 }

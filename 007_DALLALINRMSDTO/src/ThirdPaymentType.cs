@@ -79,6 +79,18 @@ namespace DALLALIN.RMS.DTO
         /// 自定义的第三方支付
         /// </summary>
         [EnumDescription("自定义第三方支付")]
-        CustomPay = 100
+        CustomPay = 100,
+        None = 0,
+        Groupon = 4,
+        LeShua = 5,
+        JHFUnion = 6,
+        WechatPingan = 7,
+        LiandiCloudQr = 10,
+        Lklpay = 14,
+        ShouQianBaPay = 20,
+        WPCard = 21,
+        YhqTicket = 22,
+        LocalPayment = 23,
+        UnionAliPay = 24,
     }
 }

@@ -21,7 +21,8 @@ namespace DALLALIN.RMS.DTO
         /// 包段
         /// </summary>
         [EnumDescription("包段收费")]
-        Package = 3
+        Package = 3,
+        ReverseCalculateConsumption = 4,
         
     }
 }

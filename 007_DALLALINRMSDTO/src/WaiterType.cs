@@ -23,6 +23,10 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 菜品服务员
         /// </summary>
-        Dish = 4
+        Dish = 4,
+        CurrentLogin = 5,
+        FirstOrder = 6,
+        BeforeOrder = 7,
+        AfterOrder = 8,
     }
 }

@@ -37,6 +37,7 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 落位并开台
         /// </summary>
-        SwapBookTable = 8
+        SwapBookTable = 8,
+        ChangeYudingTable = 9,
     }
 }

@@ -21,6 +21,8 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// Value 5 is skipped; SwapTable is 6, unlike SwapTable in the upload type, which is 3.
         /// </summary>
-        SwapTable = 6
+        SwapTable = 6,
+        Unconfirmed = 7,
+        Change = 8,
     }
 }

@@ -23,5 +23,9 @@ public enum DishPropertyType
     /// <summary>
     /// 宴席套餐
     /// </summary>
-    YanXiPackageDish = 3
+    YanXiPackageDish = 3,
+    ChildDish = 4,
+    MealSetted = 5,
+    Weight = 6,
+    CouponDish = 7,
 }

@@ -13,5 +13,6 @@ public enum FreeDishType
     /// <summary>
     /// 赠送
     /// </summary>
-    Present = 1
+    Present = 1,
+    TicketPart = 3,
 }

@@ -17,6 +17,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Enums
         /// <summary>
         /// 兑换券
         /// </summary>
-        TicketExchange = 3
+        TicketExchange = 3,
+        FillUpMemberPrice = 4,
     }
 }

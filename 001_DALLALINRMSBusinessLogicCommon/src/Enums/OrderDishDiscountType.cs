@@ -28,5 +28,7 @@ public enum OrderDishDiscountType
     /// <summary>
     /// 茶位
     /// </summary>
-    CookTea = 4
+    CookTea = 4,
+    Manual = 5,
+    RatedHybirdDiscount = 6,
 }

@@ -23,5 +23,6 @@ public enum OrderDishPriceType
     /// <summary>
     /// 议价
     /// </summary>
-    Bargained = 5
+    Bargained = 5,
+    ModifyPrice = 4,
 }

@@ -12,6 +12,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Enums
         /// <summary>
         /// 外带包装盒
         /// </summary>
-        PackageBox = 3
+        PackageBox = 3,
+        TeaWithSize = 4,
+        Cooking = 5,
     }
 }

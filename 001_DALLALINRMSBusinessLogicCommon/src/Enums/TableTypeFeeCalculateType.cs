@@ -21,6 +21,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Enums
         /// <summary>
         /// 按时长计价
         /// </summary>
-        TimeCharges = 4
+        TimeCharges = 4,
+        MinTimeDrawInAdvance = 5,
     }
 }

@@ -18,7 +18,10 @@ public class DishModel
 
     public long DishTypeId { get; set; }
 
-    public int SortIndex { get; set; }
+    /// <summary>
+    /// 排序（可为小数，插在两项之间）
+    /// </summary>
+    public decimal SortIndex { get; set; }
 
     /// <summary>
     /// 菜品属性（套餐类型）
@@ -107,6 +110,96 @@ public class DishModel
     public decimal SaleAddCount { get; set; }
 
     /// <summary>
+    /// 菜品别名
+    /// </summary>
+    public string DishName2 { get; set; }
+
+    /// <summary>
+    /// 拼音缩写
+    /// </summary>
+    public string DishSpell { get; set; }
+
+    /// <summary>
+    /// 菜品介绍
+    /// </summary>
+    public string DishSummary { get; set; }
+
+    /// <summary>
+    /// 是否特色推荐
+    /// </summary>
+    public int IsSpecial { get; set; }
+
+    /// <summary>
+    /// 是否时价菜
+    /// </summary>
+    public int IsRandomPrice { get; set; }
+
+    /// <summary>
+    /// 成交提成类型 0：无提成 1：固定金额
+    /// </summary>
+    public int PushMoneyType { get; set; }
+
+    /// <summary>
+    /// 成交提成金额
+    /// </summary>
+    public decimal PushMoney { get; set; }
+
+    /// <summary>
+    /// 对应图库中的图片ID
+    /// </summary>
+    public int ImageId { get; set; }
+
+    /// <summary>
+    /// 该菜是否下发PAD
+    /// </summary>
+    public int IsSyncPad { get; set; }
+
+    /// <summary>
+    /// 该菜是否下发短信点菜宝
+    /// </summary>
+    public int IsSyncDCB { get; set; }
+
+    /// <summary>
+    /// 是否单品
+    /// </summary>
+    public int IsSingleOrder { get; set; }
+
+    /// <summary>
+    /// 是否修改数量
+    /// </summary>
+    public int IsModifyNum { get; set; }
+
+    /// <summary>
+    /// 是否启用
+    /// </summary>
+    public int IsEnable { get; set; }
+
+    /// <summary>
+    /// 是否收服务费
+    /// </summary>
+    public int IsServiceFee { get; set; }
+
+    /// <summary>
+    /// 是否允许积分
+    /// </summary>
+    public int AllowScore { get; set; }
+
+    /// <summary>
+    /// 是否启用最低消费 0：不启用，1：启用
+    /// </summary>
+    public int EnabledMinCharge { get; set; }
+
+    /// <summary>
+    /// 是否参与消费券抵扣 0不参与 1参与
+    /// </summary>
+    public int IsTicketPay { get; set; }
+
+    /// <summary>
+    /// 菜品餐盒费
+    /// </summary>
+    public decimal DishBoxPrice { get; set; }
+
+    /// <summary>
     /// 菜品扩展配置
     /// </summary>
     public DishConfigVModel Config { get; set; } = new DishConfigVModel();
@@ -130,6 +223,21 @@ public class DishTypeModel
     /// 大类名称
     /// </summary>
     public string BigDishTypeName { get; set; }
+
+    /// <summary>
+    /// 菜式编码
+    /// </summary>
+    public string DishTypeSerial { get; set; }
+
+    /// <summary>
+    /// 是否打印
+    /// </summary>
+    public int EnabledPrintTag { get; set; }
+
+    /// <summary>
+    /// 助记码
+    /// </summary>
+    public string MnemonicCode { get; set; }
 }
 
 /// <summary>

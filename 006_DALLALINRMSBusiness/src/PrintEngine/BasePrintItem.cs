@@ -131,15 +131,15 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     // Integer, image and unknown data types are never reported as empty.
                     switch ((DataFormatType)_PrintFormatDetailInfo.DataType)
                     {
-                        case DataFormatType.VarChar:
+                        case DataFormatType.StringType:
                             result = Value == null || string.IsNullOrWhiteSpace(Value.ToString());
                             break;
-                        case DataFormatType.Decimal:
+                        case DataFormatType.DecimalType:
                             // A decimal zero counts as empty, so zero amounts are treated like
                             // blanks.
                             result = (TryConvertUtil.ToDecimal(Value) == 0);
                             break;
-                        case DataFormatType.DateTime:
+                        case DataFormatType.DateType:
                             // A value that does not convert to a date falls back to
                             // DateTime.MinValue and so counts as empty.
                             if (Value == null || DateTime.Compare(TryConvertUtil.ToDateTime(Value, DateTime.MinValue), DateTime.MinValue) <= 0)
@@ -153,7 +153,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                             break;
                         case DataFormatType.Integeter:
                             break;
-                        case DataFormatType.Img:
+                        case DataFormatType.PicType:
                             break;
                         default:
                             break;

@@ -141,11 +141,11 @@ namespace DALLALIN.RMS.Business.PrintEngine
             // For a loop type whose context object is null, or one not listed below, exInfo is
             // still returned but Cell stays null.
             var _LoopType = (PrtLoopType)_area.LoopType;
-            if (_LoopType == PrtLoopType.Single)
+            if (_LoopType == PrtLoopType.None)
             {
                 exInfo.Cell = PrintPage.CreatePrintItem(_target, this.PrintPage, _LoopType, null);
             }
-            else if (_LoopType == PrtLoopType.PaymentPattern)
+            else if (_LoopType == PrtLoopType.PayPatternLoop)
             {
                 if (PaymentPatternPrt != null)
                 {
@@ -154,7 +154,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
                 }
             }
-            else if (_LoopType == PrtLoopType.OrderDish)
+            else if (_LoopType == PrtLoopType.OrderDishLoop)
             {
                 if (CurrentOrderDish != null)
                 {
@@ -162,7 +162,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
                 }
             }
-            else if (_LoopType == PrtLoopType.CashSummary)
+            else if (_LoopType == PrtLoopType.CashSummaryLoop)
             {
                 if (CashSummaryPrt != null)
                 {
@@ -170,7 +170,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
                 }
             }
-            else if (_LoopType == PrtLoopType.Deprtment)
+            else if (_LoopType == PrtLoopType.DepartmentSummaryLoop)
             {
                 if (DeprtmentPrt != null)
                 {
@@ -227,14 +227,14 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 // DataType is reset on every read, because the join type decides whether this item
                 // formats as a string or a decimal.
-                this.PrintFormatDetailInfo.DataType = (int)PrintDataType.String;
+                this.PrintFormatDetailInfo.DataType = (int)DataFormatType.StringType;
                 // With no item definition, or with no resolvable sub-items, the result is an empty
                 // string.
                 if (PrintItem == null || PrintFormatItemCustomDetails.Count == 0)
                     return string.Empty;
                 if (PrintItem.CustomJoinType == (int)CustomItemLoopType.horizontal)
                 {
-                    this.PrintFormatDetailInfo.DataType = (int)PrintDataType.Decimal;
+                    this.PrintFormatDetailInfo.DataType = (int)DataFormatType.DecimalType;
                     return CreateCustomRowAndCellForDecimalType();
                 }
                 if (PrintItem.CustomJoinType == (int)CustomItemLoopType.vertical)
@@ -278,9 +278,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
                             value = item.ReplaceText;
                         // Decimal and date cells use DataFormat as a composite format, so "0.00"
                         // turns 3.5 into "3.50".
-                        if (item.Cell.PrintFormatDetailInfo.DataType == (int)(PrintDataType.Decimal))
+                        if (item.Cell.PrintFormatDetailInfo.DataType == (int)(DataFormatType.DecimalType))
                             nText += value == null ? string.Empty : string.Format("{0:" + item.DataFormat + "}", value);
-                        else if (item.Cell.PrintFormatDetailInfo.DataType == (int)(PrintDataType.Date))
+                        else if (item.Cell.PrintFormatDetailInfo.DataType == (int)(DataFormatType.DateType))
                             nText += value == null ? string.Empty : string.Format("{0:" + item.DataFormat + "}", value);
                         else
                             nText += value == null ? string.Empty : value.ToString();

@@ -21,8 +21,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 // BillAreaNo is compared as text to the area code with "200" appended, e.g. area 1
                 // matches "1200".
-                if (printFormatDetailInfo.BillAreaNo.ToString() == ((int)PrintArea.Left).ToString() + 200 ||
-                    printFormatDetailInfo.BillAreaNo.ToString() == ((int)PrintArea.Right).ToString() + 200)
+                if (printFormatDetailInfo.BillAreaNo.ToString() == ((int)DALLALIN.RMS.DTO.PrtBillType.CashBill).ToString() + 200 ||
+                    printFormatDetailInfo.BillAreaNo.ToString() == ((int)DALLALIN.RMS.DTO.PrtBillType.ReadyPayBill).ToString() + 200)
                 {
                     // Only in those areas can the setting hide a package child's original amount
                     // as "--".

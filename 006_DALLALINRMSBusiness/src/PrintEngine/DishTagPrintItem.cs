@@ -166,7 +166,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                 return;
             }
             Value = "";
-            if (CurrentOrderDish.Dish.IsTemporary == (int)TrueOrFalse.True)
+            if (CurrentOrderDish.Dish.IsTemporary == (int)DALLALIN.RMS.DTO.LogicType.Yes)
             {
                 Value = "(临)";
             }

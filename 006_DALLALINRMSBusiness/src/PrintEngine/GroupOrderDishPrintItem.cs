@@ -64,19 +64,19 @@ namespace DALLALIN.RMS.Business.PrintEngine
                 // width by its magnification. For example, 48 / 3 = 16.
                 switch ((FontSizeType)(int)Math.Abs(fontSize))
                 {
-                    case FontSizeType.正常字体:
-                    case FontSizeType.非常大号:
-                    case FontSizeType.双倍高宽:
+                    case FontSizeType.Normal:
+                    case FontSizeType.ThreeHeight:
+                    case FontSizeType.DoubleHeightWidth:
                         break;
-                    case FontSizeType.上下放大一倍:
-                    case FontSizeType.左右放大一倍:
+                    case FontSizeType.DoubleHeight:
+                    case FontSizeType.DoubleWidth:
                         printFormatDetailInfoByteWidth /= 2;
                         break;
-                    case FontSizeType.三分之一:
-                    case FontSizeType.三倍高宽:
+                    case FontSizeType.ThreeWidth:
+                    case FontSizeType.ThreeHeightWidth:
                         printFormatDetailInfoByteWidth /= 3;
                         break;
-                    case FontSizeType.非常大三倍高宽:
+                    case FontSizeType.FourHeightWidth:
                         printFormatDetailInfoByteWidth /= 4;
                         break;
                 }
@@ -85,7 +85,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
             // Other line types leave Value unset, so it is then fetched from the data source under
             // GroupOrderDish.
-            if (group.GroupLineWay == PrtGroupLineType.沟通线)
+            if (group.GroupLineWay == PrtGroupLineType.ShowAmount)
             {
                 if (group.Money >= 0)
                 {
@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     Value = StringExpand.PadBSide(group.Name, printFormatDetailInfoByteWidth, '-');
                 }
             }
-            else if (group.GroupLineWay == PrtGroupLineType.替换)
+            else if (group.GroupLineWay == PrtGroupLineType.ShowLine)
             {
                 Value = StringExpand.PadBSide(group.Name, printFormatDetailInfoByteWidth, '-');
             }

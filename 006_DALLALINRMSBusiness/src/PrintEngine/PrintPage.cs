@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
@@ -140,7 +141,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
                         switch (loopType)
                         {
-                            case PrtLoopType.NoLoop:
+                            case PrtLoopType.None:
                                 dic[key].ForEach(o =>
                                 {
                                     IPrintItem printItem = PrintPage.CreatePrintItem(o, this, loopType, null);
@@ -148,7 +149,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                                     if (printItem != null) PrintItems.Add(printItem);
                                 });
                                 break;
-                            case PrtLoopType.OrderDish://获取菜式打印项
+                            case PrtLoopType.OrderDishLoop://获取菜式打印项
                                 // A caller-supplied dish builder takes over the whole dish area;
                                 // the built-in one runs only when none is set and a data source
                                 // exists.
@@ -161,43 +162,43 @@ namespace DALLALIN.RMS.Business.PrintEngine
                                 if (DataSource == null) break;
                                 GetDishPrintItem(dic[key]);
                                 break;
-                            case PrtLoopType.PaymentPatternPrt:
+                            case PrtLoopType.PayPatternLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.ListPaymentPattern);
                                 break;
-                            case PrtLoopType.CashShiftPatternNeedBack:
+                            case PrtLoopType.CashSummaryLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashSummaryList);
                                 break;
-                            case PrtLoopType.CashShiftPatternNotNeedBack:
+                            case PrtLoopType.CashRechargeAmountLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashRechargeList);
                                 break;
-                            case PrtLoopType.CashShiftPatternCredit:
+                            case PrtLoopType.CashCreditAmountLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashCreditList);
                                 break;
-                            case PrtLoopType.CashShiftPatternConsumption:
+                            case PrtLoopType.CashConsumptionAmountLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashConsumptionList);
                                 break;
-                            case PrtLoopType.CashSettlementList:
+                            case PrtLoopType.CashBookAmountLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashBookList);
                                 break;
-                            case PrtLoopType.CashDepartment:
+                            case PrtLoopType.DepartmentSummaryLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.DepartmentList);
                                 break;
-                            case PrtLoopType.DishTypeSale:
+                            case PrtLoopType.DishTypeLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.DrpDishTypeSaleList);
                                 break;
-                            case PrtLoopType.DishTypeSale2:
+                            case PrtLoopType.DishSmallTypeLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.DrpDishSmallTypeSaleList);
                                 break;
-                            case PrtLoopType.ReturnDishList:
+                            case PrtLoopType.DishReturnLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.ReturnDishList);
                                 break;
-                            case PrtLoopType.PersentDishList:
+                            case PrtLoopType.DishPresentLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.PersentDishList);
                                 break;
-                            case PrtLoopType.ReserveShiftPayment:
+                            case PrtLoopType.PreparePaymentLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.ListPreparePaymentPattern);
                                 break;
-                            case PrtLoopType.DirectCashDishSale:
+                            case PrtLoopType.DirectDishSaleLoop:
                                 // These cases cast DataSource to a concrete source type; with a
                                 // different source type the cast yields null, the member access
                                 // throws, and the whole initialisation fails as a
@@ -207,48 +208,48 @@ namespace DALLALIN.RMS.Business.PrintEngine
                                 break;
                             default:
                                 break;
-                            case PrtLoopType.WineEntryList:
+                            case PrtLoopType.WineStoreSaveDetailLoop:
                                 var ds1 = this.DataSource as WineStoreSaveDataSource;
                                 this.GetLoopPrintItem(dic[key], loopType, ds1.Details);
                                 break;
-                            case PrtLoopType.WineFetchList:
+                            case PrtLoopType.WineStoreFetchDetailLoop:
                                 var ds2 = this.DataSource as WineStoreFetchDataSource;
                                 this.GetLoopPrintItem(dic[key], loopType, ds2.Details);
                                 break;
-                            case PrtLoopType.PrepaidDepositItemList:
+                            case PrtLoopType.DepositPayLoop:
                                 {
                                     var dataSource1 = this.DataSource as DepositDataSource;
                                     this.GetLoopPrintItem(dic[key], loopType, dataSource1.Payments);
                                 }
                                 break;
-                            case PrtLoopType.CardTypeChargeSummary:
+                            case PrtLoopType.CardTypeChargeLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CardTypeChargeList);
                                 break;
-                            case PrtLoopType.CashShiftPatternFactNeedBack:
+                            case PrtLoopType.CashFactSummaryLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashFactSummaryList);
                                 break;
-                            case PrtLoopType.CashShiftPatternVritualNeedBack:
+                            case PrtLoopType.CashVritualSummaryLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashVritualSummaryList);
                                 break;
-                            case PrtLoopType.CashShiftPatternFactConsumption:
+                            case PrtLoopType.CashFactConsumptionLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashFactConsumptionList);
                                 break;
-                            case PrtLoopType.CashShiftPatternVritualConsumption:
+                            case PrtLoopType.CashVritualConsumptionLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CashVritualConsumptionList);
                                 break;
-                            case PrtLoopType.HoldRoomChargeInfo:
+                            case PrtLoopType.TimeChargeItmsLoop:
                                 {
                                     var dataSource2 = this.DataSource as CashDataSource;
                                     this.GetLoopPrintItem(dic[key], loopType, dataSource2.TimeChargeItems);
                                 }
                                 break;
-                            case PrtLoopType.CreditCustomerList:
+                            case PrtLoopType.CreditCustomerLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CreditCustomerList);
                                 break;
-                            case PrtLoopType.CreditMembertList:
+                            case PrtLoopType.CreditMemberLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource.CreditMemberList);
                                 break;
-                            case PrtLoopType.DiscountScheme:
+                            case PrtLoopType.DiscountSchemeLoop:
                                 this.GetLoopPrintItem(dic[key], loopType, this.DataSource?.DiscountSchemeList);
                                 break;
 
@@ -469,7 +470,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             // signatures differ; a type used both ways gets one entry in each.
             switch (prtLoopType)
             {
-                case PrtLoopType.NoLoop:
+                case PrtLoopType.None:
                     {
                         CreatePrintItemDelegate d;
                         // Double-checked lookup: the first read is unlocked for speed, the second
@@ -501,33 +502,33 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         }
                         return d;
                     }
-                case PrtLoopType.OrderDish:
-                case PrtLoopType.PaymentPatternPrt:
+                case PrtLoopType.OrderDishLoop:
+                case PrtLoopType.PayPatternLoop:
                 case PrtLoopType.BillDiscount:
-                case PrtLoopType.CashShiftPatternNeedBack:
-                case PrtLoopType.CashDepartment:
-                case PrtLoopType.DishTypeSale:
-                case PrtLoopType.ReturnDishList:
-                case PrtLoopType.PersentDishList:
-                case PrtLoopType.CashShiftPatternConsumption:
-                case PrtLoopType.CashShiftPatternNotNeedBack:
-                case PrtLoopType.CashShiftPatternCredit:
-                case PrtLoopType.CashSettlementList:
-                case PrtLoopType.ReserveShiftPayment:
-                case PrtLoopType.DirectCashDishSale:
-                case PrtLoopType.DishTypeSale2:
-                case PrtLoopType.WineEntryList:
-                case PrtLoopType.WineFetchList:
-                case PrtLoopType.CardTypeChargeSummary:
-                case PrtLoopType.CashShiftPatternFactNeedBack:
-                case PrtLoopType.CashShiftPatternVritualNeedBack:
-                case PrtLoopType.CashShiftPatternFactConsumption:
-                case PrtLoopType.CashShiftPatternVritualConsumption:
-                case PrtLoopType.PrepaidDepositItemList:
-                case PrtLoopType.HoldRoomChargeInfo:
-                case PrtLoopType.CreditCustomerList:
-                case PrtLoopType.CreditMembertList:
-                case PrtLoopType.DiscountScheme:
+                case PrtLoopType.CashSummaryLoop:
+                case PrtLoopType.DepartmentSummaryLoop:
+                case PrtLoopType.DishTypeLoop:
+                case PrtLoopType.DishReturnLoop:
+                case PrtLoopType.DishPresentLoop:
+                case PrtLoopType.CashConsumptionAmountLoop:
+                case PrtLoopType.CashRechargeAmountLoop:
+                case PrtLoopType.CashCreditAmountLoop:
+                case PrtLoopType.CashBookAmountLoop:
+                case PrtLoopType.PreparePaymentLoop:
+                case PrtLoopType.DirectDishSaleLoop:
+                case PrtLoopType.DishSmallTypeLoop:
+                case PrtLoopType.WineStoreSaveDetailLoop:
+                case PrtLoopType.WineStoreFetchDetailLoop:
+                case PrtLoopType.CardTypeChargeLoop:
+                case PrtLoopType.CashFactSummaryLoop:
+                case PrtLoopType.CashVritualSummaryLoop:
+                case PrtLoopType.CashFactConsumptionLoop:
+                case PrtLoopType.CashVritualConsumptionLoop:
+                case PrtLoopType.DepositPayLoop:
+                case PrtLoopType.TimeChargeItmsLoop:
+                case PrtLoopType.CreditCustomerLoop:
+                case PrtLoopType.CreditMemberLoop:
+                case PrtLoopType.DiscountSchemeLoop:
                     {
                         CreateLoopPrintItemDelegate d;
                         if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out d))
@@ -583,9 +584,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     // SecurityTitlePrintItem. Type.GetType without an assembly name only searches
                     // this assembly and mscorlib.
                     Type objectType = Type.GetType(nameSpace + "." + cloneFormatDetail.ItemCode + "PrintItem");
-                    if (prtLoopType == PrtLoopType.NoLoop)
+                    if (prtLoopType == PrtLoopType.None)
                     {
-                        printItem = ((CreatePrintItemDelegate)PrintPage.ObjectInstantiaterNew(objectType, PrtLoopType.NoLoop))(cloneFormatDetail) as IPrintItem;
+                        printItem = ((CreatePrintItemDelegate)PrintPage.ObjectInstantiaterNew(objectType, PrtLoopType.None))(cloneFormatDetail) as IPrintItem;
                     }
                     else
                     {
@@ -616,7 +617,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             List<IPrintItem> listPrintItem = new List<IPrintItem>();
             list.ForEach(o =>
             {
-                IPrintItem printItem = CreatePrintItem(o ,page, PrtLoopType.OrderDish, orderDish);
+                IPrintItem printItem = CreatePrintItem(o ,page, PrtLoopType.OrderDishLoop, orderDish);
 
                 if (printItem != null)
                 {

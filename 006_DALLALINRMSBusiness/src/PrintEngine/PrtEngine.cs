@@ -303,19 +303,19 @@ namespace DALLALIN.RMS.Business.PrintEngine
                 // cases leaves Money unchanged.
                 switch ((PrintGroupMoneyType)PrintSetting.Instance.PosPrtGroupMoneyType)
                 {
-                    case PrintGroupMoneyType.Rmb:
+                    case PrintGroupMoneyType.SumMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.DishSaleAmount;
                         }
                         break;
-                    case PrintGroupMoneyType.Acount:
+                    case PrintGroupMoneyType.SumAterDiscountMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.AfterDiscountAmount;
                         }
                         break;
-                    case PrintGroupMoneyType.Sprice:
+                    case PrintGroupMoneyType.SumBaseMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.DishOrgSaleAmount;
@@ -593,19 +593,19 @@ namespace DALLALIN.RMS.Business.PrintEngine
                 // Picks which group total becomes Money. Other enum values leave Money unchanged.
                 switch ((PrintGroupMoneyType)PrintSetting.Instance.PosPrtGroupMoneyType)
                 {
-                    case PrintGroupMoneyType.Rmb:
+                    case PrintGroupMoneyType.SumMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.DishSaleAmount;
                         }
                         break;
-                    case PrintGroupMoneyType.Acount:
+                    case PrintGroupMoneyType.SumAterDiscountMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.AfterDiscountAmount;
                         }
                         break;
-                    case PrintGroupMoneyType.Sprice:
+                    case PrintGroupMoneyType.SumBaseMoney:
                         foreach (GroupOrderDish key in dicOrderDish.Keys)
                         {
                             key.Money = key.DishOrgSaleAmount;
@@ -709,33 +709,33 @@ namespace DALLALIN.RMS.Business.PrintEngine
             BaseDataSource dataSource = null;
             switch (PrtBillType)
             {
-                case PrtBillType.OfferAcctBillNew:
+                case PrtBillType.CashBill:
                     {
                         CashDataSource dataCashSourc = TestDataSource.GetCashDataTestSource();
                         dataCashSourc.DicOrderDish = FilterOrderDishList(dataCashSourc.ListOrderDish);
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.OfferAcctBill:
+                case PrtBillType.ReadyPayBill:
                     {
                         CashDataSource dataCashSourc = TestDataSource.GetCashDataTestSource();
                         dataCashSourc.DicOrderDish = FilterOrderDishList(dataCashSourc.ListOrderDish);
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitSendOrderBill:
+                case PrtBillType.SendBill:
                     {
                         SendBillDataSource dataCashSourc = TestDataSource.GetSendBillDataTestSource();
                         dataCashSourc.DicOrderDish = FilterOrderDishList(dataCashSourc.ListOrderDish);
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitBillTag:
+                case PrtBillType.TagBill:
                     {
                         dataSource = TestDataSource.GetTagDataTestSource();
                         break;
                     }
-                case PrtBillType.KitTotalBill:
+                case PrtBillType.TotalBill:
                     {
                         TotalBillDataSource dataCashSourc = TestDataSource.GetTotalBillDataTestSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -753,7 +753,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitSigleBill:
+                case PrtBillType.SigleBill:
                     {
                         SigelBillDataSource cashSource = TestDataSource.GetSigelBillDataTestSource();
                         List<OrderDish> orderDishList = new List<OrderDish>();
@@ -768,7 +768,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = cashSource;
                         break;
                     }
-                case PrtBillType.KitCrossDish:
+                case PrtBillType.CrossDishBill:
                     {
                         CrossDishBillDataSource cashSource = TestDataSource.GetCrossDishDataTestSource();
                         List<OrderDish> orderDishList = new List<OrderDish>();
@@ -781,7 +781,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = cashSource;
                         break;
                     }
-                case PrtBillType.KitSwapTableBill:
+                case PrtBillType.SwapTableBill:
                     {
                         SwapTableBillDataSource dataCashSourc = TestDataSource.GetSwapTableBillDataTestSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -797,7 +797,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         break;
                     }
                 //厨打改菜
-                case PrtBillType.KitChangeDishTableBill:
+                case PrtBillType.ChangeDishTableBill:
                     {
                         ChangeDishTableBillDataSource dataCashSourc = TestDataSource.GetChangeDishTableBillDataSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -812,7 +812,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitCallUpAllBill:
+                case PrtBillType.CallUpAllBill:
                     {
                         CallUpAllBillDataSource dataCashSourc = TestDataSource.GetCallUpAllBillDataTestSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -827,7 +827,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitTableBill:
+                case PrtBillType.TableBill:
                     {
                         TableBillDataSource dataCashSourc = TestDataSource.GetTableBillDataTestSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -842,7 +842,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitBookOrderBill:
+                case PrtBillType.BookOrderBill:
                     {
                         BookOrderDataSource dataCashSourc = TestDataSource.GetBookOrderDataTestSource();
                         dataCashSourc.ListOrderDish = TestDataSource.GetOrderDishList();
@@ -857,23 +857,23 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         dataSource = dataCashSourc;
                         break;
                     }
-                case PrtBillType.KitSettlementShift:
+                case PrtBillType.SettlementShiftBill:
                     {
                         dataSource = TestDataSource.GetSettlementShiftDataSource();
                         break;
                     }
-                case PrtBillType.KitSaleSummaryBill:
+                case PrtBillType.DailySummaryBill:
                     {
                         dataSource = TestDataSource.GetDailySummaryDataSource();
                         break;
                     }
-                case PrtBillType.WineStoreBackReciept:
+                case PrtBillType.WineSaveStoreBill:
                     dataSource = TestDataSource.GetWineStoreSaveDataTestSource();
                     break;
-                case PrtBillType.WineStoreReciept:
+                case PrtBillType.WineFetchStoreBill:
                     dataSource = TestDataSource.GetWineFetchDataTestSource();
                     break;
-                case PrtBillType.RechargeReciept:
+                case PrtBillType.DepositBill:
                     dataSource = TestDataSource.GetDepositTestDataSouce();
                     break;
                 case PrtBillType.HuangOrderBill:
@@ -1035,7 +1035,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             if (source != null)
             {
                 paymentPatternFillQuota =
-                    source.ListPaymentPattern.Find(o => o.PaymentPatternType == PaymentPatternType.StorageValue
+                    source.ListPaymentPattern.Find(o => o.PaymentPatternType == PaymentPatternType.MemberCard
                                                         && !string.IsNullOrWhiteSpace(o.PaymentTypeRemark));
                 if (paymentPatternFillQuota != null)
                 {
@@ -1060,13 +1060,13 @@ namespace DALLALIN.RMS.Business.PrintEngine
             int POS_PACKAGE_DETAIL_GROUP_TYPE = PrintSetting.Instance.PosPackageDetailGroupType;
             // NotPrt prints one combined bill. All prints one bill per table. Last prints only the
             // table flagged isCurrentTable. Any other value returns an empty list.
-            if (mergePrtType == MergeTablePrtType.NotPrt)//合台时不打印子单
+            if (mergePrtType == MergeTablePrtType.PrtMergeTable)//合台时不打印子单
             {
                 CashDataSource dataSourceMerge = MergeCashDataSource(listDataSource, true);
 
                 listGrid.Add(GetPrintGrid(dataSourceMerge, formatMasterId));
             }
-            else if (mergePrtType == MergeTablePrtType.All)//合台时分单打印所有餐台
+            else if (mergePrtType == MergeTablePrtType.PrtEveryTable)//合台时分单打印所有餐台
             {
                 listDataSource.ForEach(
                     delegate(CashDataSource dataSource)
@@ -1088,7 +1088,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     }
                 );
             }
-            else if (mergePrtType == MergeTablePrtType.Last)//合台时只打印当前餐台
+            else if (mergePrtType == MergeTablePrtType.PrtSingleTable)//合台时只打印当前餐台
             {
                 listDataSource.ForEach(
                     delegate(CashDataSource dataSource)
@@ -1129,13 +1129,13 @@ namespace DALLALIN.RMS.Business.PrintEngine
             // Same three modes as GetReadyPayBill, but the sources come back without building
             // grids. The per-table branches always use flat grouping, whatever the package-detail
             // setting.
-            if (mergePrtType == MergeTablePrtType.NotPrt)//合台时不打印子单
+            if (mergePrtType == MergeTablePrtType.PrtMergeTable)//合台时不打印子单
             {
                 CashDataSource dataSourceMerge = MergeCashDataSource(listDataSource, true);
 
                 list.Add(dataSourceMerge);
             }
-            else if (mergePrtType == MergeTablePrtType.All)//合台时分单打印所有餐台
+            else if (mergePrtType == MergeTablePrtType.PrtEveryTable)//合台时分单打印所有餐台
             {
                 listDataSource.ForEach(
                     delegate(CashDataSource dataSource)
@@ -1147,7 +1147,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     }
                 );
             }
-            else if (mergePrtType == MergeTablePrtType.Last)//合台时只打印当前餐台
+            else if (mergePrtType == MergeTablePrtType.PrtSingleTable)//合台时只打印当前餐台
             {
                 listDataSource.ForEach(
                     delegate(CashDataSource dataSource)
@@ -1364,19 +1364,19 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 // Unlike the POS bills, Money here is summed from each group's dishes instead of
                 // read from the group key, and is never hidden with -1.
-                case PrintGroupMoneyType.Rmb:
+                case PrintGroupMoneyType.SumMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.SumMoney()); ;
                     }
                     break;
-                case PrintGroupMoneyType.Acount:
+                case PrintGroupMoneyType.SumAterDiscountMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.SumAterDiscountMoney());
                     }
                     break;
-                case PrintGroupMoneyType.Sprice:
+                case PrintGroupMoneyType.SumBaseMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.CalSumBaseMoney());
@@ -1427,19 +1427,19 @@ namespace DALLALIN.RMS.Business.PrintEngine
             switch ((PrintGroupMoneyType)PrintSetting.Instance.PosBookGroupMoneyType)
             {
                 // Money is summed over each group's dishes with the booking money type.
-                case PrintGroupMoneyType.Rmb:
+                case PrintGroupMoneyType.SumMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.SumMoney()); ;
                     }
                     break;
-                case PrintGroupMoneyType.Acount:
+                case PrintGroupMoneyType.SumAterDiscountMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.SumAterDiscountMoney());
                     }
                     break;
-                case PrintGroupMoneyType.Sprice:
+                case PrintGroupMoneyType.SumBaseMoney:
                     foreach (GroupOrderDish key in dicOrderDish.Keys)
                     {
                         key.Money = dicOrderDish[key].Sum(o => o.CalSumBaseMoney());

@@ -19,6 +19,7 @@ namespace DALLALIN.RMS.DTO.DataDTO
         /// <summary>
         /// 禁用菜品折扣和会员折扣
         /// </summary>
-        NotUseDishDiscount
+        NotUseDishDiscount,
+        MemberCard = 3,
     }
 }

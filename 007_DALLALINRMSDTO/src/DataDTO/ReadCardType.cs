@@ -15,7 +15,8 @@ namespace DALLALIN.RMS.DTO.DataDTO
         /// Set to 4 (1 shifted left by 2), so the card values stay distinct bits 1, 2 and 4 even
         /// though the enum has no Flags attribute.
         /// </summary>
-        [Description("电子卡")] VirtualCard = (1 << 2)
+        [Description("电子卡")] VirtualCard = (1 << 2),
+        Manual = 8,
     }
 
     /// <summary>

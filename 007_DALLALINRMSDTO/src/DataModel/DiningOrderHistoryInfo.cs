@@ -331,7 +331,7 @@ namespace DALLALIN.RMS.DTO.DataModel{
 
             // The result is a new DiningOrderInfo, so later edits to it do not change this history
             // row.
-            return ObjectCopyUtil.CopyFrom<DiningOrderHistoryInfo, DiningOrderInfo>(info);
+            return BusinessLogicCommon.ObjectCopyUtil.CopyFrom<DiningOrderHistoryInfo, DiningOrderInfo>(info);
         }
 
         /// <summary>

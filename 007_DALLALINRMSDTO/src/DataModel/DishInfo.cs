@@ -459,7 +459,7 @@ namespace DALLALIN.RMS.DTO.DataModel
                 DishId = this.DishId,
                 DishName = this.DishName,
                 DishName2 = this.DishName2,
-                DishProperty = this.DishProperty,
+                DishProperty = (BusinessLogicCommon.Enums.DishPropertyType)this.DishProperty,
                 DishSerial = this.DishSerial,
                 DishSpell = this.DishSpell,
                 DishSummary = this.DishSummary,

@@ -95,7 +95,8 @@ namespace DALLALIN.RMS.DTO.Member
         /// 已作废
         /// </summary>
         [EnumDescription("已作废")]
-        Cancel = 4
+        Cancel = 4,
+        Using = 1,
     }
 
     /// <summary>

@@ -142,5 +142,6 @@ namespace DALLALIN.RMS.DTO.SMS
         /// Template variables, value 2.
         /// </summary>
         Variables = 2,
+        BusinessAfter = 3,
     }
 }

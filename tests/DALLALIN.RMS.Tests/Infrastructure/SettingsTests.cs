@@ -12,11 +12,11 @@ namespace DALLALIN.RMS.Tests.Infrastructure
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Settings.config");
             File.WriteAllText(file, "<?xml version=\"1.0\"?><Settings>" +
-                "<DBConnectionString>server=127.0.0.1;port=3306;uid=rms;pwd=rms;database=rmsxdb</DBConnectionString>" +
+                "<DBConnectionString>server=127.0.0.1;port=3306;uid=rms;pwd=rms;database=rmsdb</DBConnectionString>" +
                 "<ShopID>S01</ShopID></Settings>");
 
             var loaded = Settings.LoadSetting(file);
-            Assert.Equal("server=127.0.0.1;port=3306;uid=rms;pwd=rms;database=rmsxdb", loaded.DBConnectionString);
+            Assert.Equal("server=127.0.0.1;port=3306;uid=rms;pwd=rms;database=rmsdb", loaded.DBConnectionString);
             Assert.Equal("S01", loaded.ShopID);
             Assert.Equal(string.Empty, loaded.HQDBConnectionString);
 

@@ -14,6 +14,7 @@ namespace DALLALIN.RMS.Tests.Updater
         readonly string _root = Path.Combine(Path.GetTempPath(), "rms-updater-" + Guid.NewGuid().ToString("N"));
         readonly string _db = "rms_test_upd_" + Guid.NewGuid().ToString("N").Substring(0, 12);
         readonly Dictionary<string, object[]> _registered = new Dictionary<string, object[]>();
+        readonly string _programDb = Settings.Intance.DBConnectionString;
 
         public ServerUpdaterTests()
         {
@@ -28,6 +29,8 @@ namespace DALLALIN.RMS.Tests.Updater
             Directory.CreateDirectory(Path.Combine(_root, "RMS", "Service", "Data"));
             File.WriteAllText(Path.Combine(_root, "RMS", "Service", "Data", "Settings.config"),
                 "<?xml version=\"1.0\"?><Settings><DBConnectionString>" + Server + "database=" + _db + "</DBConnectionString></Settings>");
+            // The updater's own Data\Settings.config names the same local database.
+            Settings.Intance.DBConnectionString = Server + "database=" + _db;
             Directory.CreateDirectory(Path.Combine(_root, "RMS", "POS"));
             File.WriteAllText(Path.Combine(_root, "RMS", "POS", "old.txt"), "old");
         }
@@ -91,6 +94,7 @@ namespace DALLALIN.RMS.Tests.Updater
 
         public void Dispose()
         {
+            Settings.Intance.DBConnectionString = _programDb;
             foreach (var app in _registered)
             {
                 if (app.Value[0] == null)

@@ -74,7 +74,7 @@ namespace DALLALIN.RMS.API
             {
                 LogUtil.Error("执行删除升级文件错误！", ex);
             }
-            SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.Ros);
+            SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.API);
             StartHttpServer();
         }
         private void StartHttpServer()

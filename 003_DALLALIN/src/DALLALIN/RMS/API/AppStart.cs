@@ -1,4 +1,3 @@
-using CommonsWin;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using System.Web;

@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.API
                 stopWatch.Stop();//停止监测
                 LogUtil.Info("服务启动，等待数据库连接耗时:" + stopWatch.ElapsedMilliseconds.ToString() + "毫秒");
                 stopWatch.Restart();
-                SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.Ros);
+                SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.API);
                 StartCheckSingleRun();
                 PrintBiz.Instance.PreheatKitPrint();
                 try

@@ -1,10 +1,11 @@
+extern alias formatting;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using System.Net.Http.Formatting;
+using formatting::System.Net.Http.Formatting;
 using System.Text;
 using System.Threading;
 using System.IO;
@@ -23,11 +24,13 @@ using System.ServiceModel;
 using System.Web.Http;
 using System.Web.Http.Dispatcher;
 using System.Web.Http.SelfHost;
+using DALLALIN.RMS.API.Infrastructure.Dispatcher;
 using System.Security.Cryptography;
 using Evt.Framework.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using DALLALIN.RMS.API.Upgrade;
+using AppRuntimes = DALLALIN.RMS.Infrastructure.Runtimes.AppRuntimes;
 using System.Net;
 using DALLALIN.RMS.Services;
 using DALLALIN.RMS.Services.Book;
@@ -299,7 +302,7 @@ namespace DALLALIN.RMS.API
                     // unchanged.
                     if(!string.IsNullOrEmpty(configFlag))
                     {
-                        DictionaryDataBiz.Instance.SetDictionaryItemByKey("api_run_flag", configFlag, DictionaryDataTypeEnums.TranmcHost);
+                        DictionaryDataBiz.Instance.SetDictionaryItemByKey("api_run_flag", configFlag, DictionaryDataTypeEnums.System);
                         HttpClientUtil.ServiceSigleFlag = configFlag;
                     }
                 }
@@ -1330,7 +1333,7 @@ namespace DALLALIN.RMS.API
         public static void ConfigureApi(HttpConfiguration config)
         {
             //*******全局默认JSON格式化器特殊时间处理***************//
-            var formatter = new JsonMediaTypeFormatter();
+            var formatter = new NewtonsoftJsonMediaTypeFormatter();
             var json = formatter.SerializerSettings;
             var timeCon = new IsoDateTimeConverter();
             // All DateTime values in API JSON use this format without a time zone, and the added

@@ -18,6 +18,7 @@ using Evt.Framework.DataAccess;
 using Evt.Framework.Common;
 using DALLALIN.RMS.Infrastructure.Util;
 using System.Threading.Tasks;
+using System.Security.Authentication;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.DTO.Common;
 
@@ -293,8 +294,8 @@ namespace DALLALIN.RMS.API
             }
             catch
             { }
-            requestTerminal.IP = Runtimes.AppRuntimes.CurrentIP;
-            requestTerminal.Code = Runtimes.AppRuntimes.CurrentMacAddress;
+            requestTerminal.IP = RMS.Infrastructure.Runtimes.AppRuntimes.CurrentIP;
+            requestTerminal.Code = RMS.Infrastructure.Runtimes.AppRuntimes.CurrentMacAddress;
             requestTerminal.TerminalId = PosComputerBiz.Instance.CreatePosComputerInfo(requestTerminal);
             return requestTerminal;
         }
@@ -476,7 +477,7 @@ namespace DALLALIN.RMS.API
                     var resultSerialize = string.Empty;
                     if (success != 0)
                     {
-                        resultSerialize = GzipHelper.GzipCompressStr(JsonConvert.SerializeObject(result, longConverter));
+                        resultSerialize = CompressUtil.ZipCompressString(JsonConvert.SerializeObject(result, longConverter));
                     }
                     var requestGuid = paramModel.RequestGuid;
                     if (requestGuid.Contains("/"))
@@ -543,7 +544,7 @@ namespace DALLALIN.RMS.API
                 }
                 if (log.ClientType == 0 || log.ClientType == 2)
                 {
-                    var RMSUploadLogService = new UploadLogService(ClientType.RMSAPI, log.LogDate, 0);
+                    var RMSUploadLogService = new UploadLogService(ClientType.API, log.LogDate, 0);
                     RMSUploadLogService.Start();
                 }
             }

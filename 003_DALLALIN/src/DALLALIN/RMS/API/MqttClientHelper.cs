@@ -86,7 +86,7 @@ namespace DALLALIN.RMS.API
 
                 if (string.IsNullOrWhiteSpace(host))
                 {
-                    var roUri = new Uri(ROMShopProxy.Instance.GetShopInfo(true, (int)ServerType.RMSCOREAPI).ROMUrl);
+                    var roUri = new Uri(ROMShopProxy.Instance.GetShopInfo(true).ROMUrl);
                     host = roUri.Host;
                     port = 1883;
                 }

@@ -18,13 +18,13 @@ namespace DALLALIN.RMS.API
             {
                 if (string.IsNullOrWhiteSpace(dataBaseFlag) && needWriteFlag)
                 {
-                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("api_run_flag", currentMachineFlag, DictionaryDataTypeEnums.Common, "");
+                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("api_run_flag", currentMachineFlag, DictionaryDataTypeEnums.System, "");
                 }
                 return true;
             }
             else
             {
-                Infrastructure.LogUtil.Error("API已经在其它电脑启动! " + dataBaseFlag);
+                RMS.Infrastructure.LogUtil.Error("API已经在其它电脑启动! " + dataBaseFlag);
                 return false;
             }
         }

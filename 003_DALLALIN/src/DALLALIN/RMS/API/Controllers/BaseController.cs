@@ -1,3 +1,4 @@
+extern alias formatting;
 using Evt.Framework.Common;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Infrastructure;
@@ -7,11 +8,13 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
 using System.Net.Http;
+using formatting::System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
 using System.Web.Http;
 using System.Web.Http.Controllers;
 using System.Web.Http.Filters;
+using DALLALIN.RMS.API.Handels;
 
 namespace DALLALIN.RMS.API.Controllers
 {
@@ -36,20 +39,20 @@ namespace DALLALIN.RMS.API.Controllers
             if ((data as DataTable) != null)
             {
                 var res = ConvertUtil.ConvertDataTableToList((data as DataTable));
-                result = new { ResultCode = ActionResultCode.Succeed, Data = res };
+                result = new { ResultCode = ActionResultCode.Success, Data = res };
             }
             else if ((data as DataSet) != null)
             {
                 var res = ConvertUtil.ConvertDataSetToDictionary((data as DataSet));
-                result = new { ResultCode = ActionResultCode.Succeed, Data = res };
+                result = new { ResultCode = ActionResultCode.Success, Data = res };
             }
             else if (data == null)
             {
-                result = new { ResultCode = ActionResultCode.Succeed, Data = "ok" };
+                result = new { ResultCode = ActionResultCode.Success, Data = "ok" };
             }
             else
             {
-                result = new { ResultCode = ActionResultCode.Succeed, Data = data };
+                result = new { ResultCode = ActionResultCode.Success, Data = data };
             }
 
             return result;
@@ -61,20 +64,20 @@ namespace DALLALIN.RMS.API.Controllers
             if ((data as DataTable) != null)
             {
                 var res = ConvertUtil.ConvertDataTableToList((data as DataTable));
-                result = new { ResultCode = ActionResultCode.Succeed, Data = res };
+                result = new { ResultCode = ActionResultCode.Success, Data = res };
             }
             else if ((data as DataSet) != null)
             {
                 var res = ConvertUtil.ConvertDataSetToDictionary((data as DataSet));
-                result = new { ResultCode = ActionResultCode.Succeed, Data = res };
+                result = new { ResultCode = ActionResultCode.Success, Data = res };
             }
             else if (data == null && typeof(T) == typeof(string))
             {
-                result = new { ResultCode = ActionResultCode.Succeed, Data = "ok" };
+                result = new { ResultCode = ActionResultCode.Success, Data = "ok" };
             }
             else
             {
-                result = new { ResultCode = ActionResultCode.Succeed, Data = data };
+                result = new { ResultCode = ActionResultCode.Success, Data = data };
             }
 
             return result;
@@ -92,7 +95,7 @@ namespace DALLALIN.RMS.API.Controllers
 
         protected object Confirm(string message)
         {
-            return new { ResultCode = ActionResultCode.Confirm, Data = message };
+            return new { ResultCode = ActionResultCode.WaitForClientConfirm, Data = message };
         }
 
         protected object UnVerified(string message)

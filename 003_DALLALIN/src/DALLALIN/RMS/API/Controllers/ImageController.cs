@@ -1,3 +1,4 @@
+extern alias formatting;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.DTO;
@@ -8,10 +9,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using formatting::System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Filters;
+using DALLALIN.RMS.API.Handels;
 
 namespace DALLALIN.RMS.API.Controllers
 {
@@ -52,7 +55,7 @@ namespace DALLALIN.RMS.API.Controllers
             string imageFolder = string.Empty;
             switch (upLoadImgType)
             {
-                case UpLoadImgType.Logo:
+                case UpLoadImgType.DoubleScreenLogo:
                     imageFolder = Path.Combine(_saveImageRoot, _logoImgPath);
                     break;
                 case UpLoadImgType.Print:
@@ -95,18 +98,18 @@ namespace DALLALIN.RMS.API.Controllers
             string rootFolder = null;
             switch (upLoadImgType)
             {
-                case UpLoadImgType.Logo:
+                case UpLoadImgType.DoubleScreenLogo:
                     imagesFolder = Path.Combine(_saveImageRoot, _logoImgPath);
                     break;
                 case UpLoadImgType.Print:
                     imagesFolder = Path.Combine(_saveImageRoot, _printImgPath);
                     break;
-                case UpLoadImgType.DishesCode:
-                case UpLoadImgType.DishesImage:
+                case UpLoadImgType.Dish:
+                case UpLoadImgType.IpadLogo:
                     rootFolder = Path.Combine(_saveImageRoot, _dishImgPath);
                     imagesFolder = Path.Combine(rootFolder, imageFolder);
                     break;
-                case UpLoadImgType.OEM:
+                case UpLoadImgType.OemLogo:
                     imagesFolder = _oemImgPath;
                     break;
                 default:
@@ -193,7 +196,7 @@ namespace DALLALIN.RMS.API.Controllers
 
                         switch (upLoadImgType)
                         {
-                            case UpLoadImgType.Logo:
+                            case UpLoadImgType.DoubleScreenLogo:
                                 imageFolder = Path.Combine(_saveImageRoot, _logoImgPath);
                                 break;
                             case UpLoadImgType.Print:

@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.API.Controllers
         {
             if (!string.IsNullOrEmpty(filePath))
             {
-                WebUtil.WebRequestUtil.DownLoadImage(filePath, ref status).Save(Path.Combine(imagePath, fileName));
+                WebUtil.WebRequestUtil.DownLoadImage(filePath, out status).Save(Path.Combine(imagePath, fileName));
             }
             IncreseProcessNum(1);
         }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.ExceptionHandling;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Services.PadApi;
 using DALLALIN.RMS.Business;
@@ -17,6 +16,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services;
 using Newtonsoft.Json;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.API.Controllers
 {

@@ -1,9 +1,11 @@
+extern alias formatting;
 using Newtonsoft.Json;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.IO;
 using System.Net.Http;
+using formatting::System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Web;

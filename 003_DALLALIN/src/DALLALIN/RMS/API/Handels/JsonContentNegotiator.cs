@@ -1,7 +1,8 @@
+extern alias formatting;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Formatting;
+using formatting::System.Net.Http.Formatting;
 using System.Net.Http.Headers;
 using System.Web;
 
@@ -10,9 +11,9 @@ namespace DALLALIN.RMS.API.Handels
 {
     public class JsonContentNegotiator : IContentNegotiator
     {
-        private readonly JsonMediaTypeFormatter _jsonFormatter;
+        private readonly NewtonsoftJsonMediaTypeFormatter _jsonFormatter;
 
-        public JsonContentNegotiator(JsonMediaTypeFormatter formatter)
+        public JsonContentNegotiator(NewtonsoftJsonMediaTypeFormatter formatter)
         {
             _jsonFormatter = formatter;
             ((Newtonsoft.Json.Serialization.DefaultContractResolver)_jsonFormatter.SerializerSettings.ContractResolver).IgnoreSerializableAttribute = true;

@@ -1,4 +1,5 @@
 using System;
+using static DALLALIN.RMS.Infrastructure.POSSystem;
 
 namespace DALLALIN.RMS.API.Controllers.Handels
 {

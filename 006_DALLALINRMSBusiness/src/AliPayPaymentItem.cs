@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.ThirdCustomPayment
+            if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 || PatternInfo.ThirdPaymentType !=
                 (int)PaymentPatternThirdType.Alipay)
             {
@@ -32,7 +32,7 @@ namespace DALLALIN.RMS.Business
         public override void RestoreFromPayment(DALLALIN.RMS.DTO.DataModel.ConsumptionPaymentInfo payment, DALLALIN.RMS.DTO.LoadROMDataType dataLoadType)
         {
             // DoNot copies only the base fields.
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
             }
@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Business
                 // Reset first so that a Live load never keeps a cache flag left over from an
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

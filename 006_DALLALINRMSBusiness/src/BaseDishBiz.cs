@@ -181,18 +181,18 @@ namespace DALLALIN.RMS.Business
                                 }
                             case DishKind.Pure:
                                 {
-                                    flag = o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.Pure;
+                                    flag = o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.NormalDish;
                                     break;
                                 }
                             case DishKind.Combo:
                                 {
-                                    flag = o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.Pure;
+                                    flag = o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.NormalDish;
                                     break;
                                 }
                             case DishKind.Normal:
                                 // Normal is the union of Pure and Combo, which reduces to
                                 // PackageCategory == 0, meaning any non-package dish.
-                                flag = (o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.Pure) || (o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.Pure);
+                                flag = (o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.NormalDish) || (o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.NormalDish);
                                 break;
                             default:
                                 break;
@@ -235,7 +235,7 @@ namespace DALLALIN.RMS.Business
                 {
                     isMatch = isMatch || dish.DishSerial.ToLower().IndexOf(key) >= 0;
                 }
-                if ((condition.KeyType & DishKeyType.Spell) == DishKeyType.Spell)
+                if ((condition.KeyType & DishKeyType.Code) == DishKeyType.Code)
                 {
                     isMatch = isMatch || dish.DishSpell.ToLower().IndexOf(key) >= 0;
                 }

@@ -157,7 +157,7 @@ namespace DALLALIN.RMS.Business
         public static IPaymentItem Create(PaymentPatternType patternType, int thirdPaymentType)
         {
             Type realType = null;
-            if (patternType == PaymentPatternType.团购类)
+            if (patternType == PaymentPatternType.ThirdPlatFormPay)
             {
                 if (thirdPaymentType == (int)CouponType.微信团购)
                 {
@@ -207,7 +207,7 @@ namespace DALLALIN.RMS.Business
                     realType = Type.GetType("DALLALIN.RMS.Business.CrossMerCardPaymentItem");
                 }
             }
-            else if (patternType == PaymentPatternType.第三方网银)
+            else if (patternType == PaymentPatternType.ThirdPlatFormPay)
             {
                 // A third-party bank type with a nonzero sub-type always maps to
                 // OnlineBankPaymentItem.

@@ -209,7 +209,7 @@ namespace DALLALIN.RMS.Business
         public static void RemoveNotSaleDishes(List<OrderDishViewModel> listDishes, bool removeSubPackageDish = true)
         {
             //移除已经暂停销售的菜品
-            List<DishPriceModel> dishesView = FindDishPriceViewList(null, TableTypeDishPriceType.TableTypeYouHui, RMSDateTime.Now, false, 0, 0);
+            List<DishPriceModel> dishesView = FindDishPriceViewList(null, TableTypeDishPriceType.Price1, RMSDateTime.Now, false, 0, 0);
             List<OrderDishViewModel> removeDishes = new List<OrderDishViewModel>();
             List<DishPortionsInfo> dishPortions = DishDealBiz.Instance.FindDishPortionsList();
             foreach (var dish in listDishes)
@@ -449,7 +449,7 @@ namespace DALLALIN.RMS.Business
                 LogUtil.Debug("计算订单会员积分V2，允许积分的结算方式金额:" + scorePaymentMoney.ToString());
 
                 //过滤特价菜和赠菜
-                dishes = dishes.FindAll(o => o.DishProperty != (int)OrderDishProperty.SpecialPrice && o.IsFreeDish != (int)YesOrNo.Yes);
+                dishes = dishes.FindAll(o => o.DishProperty != (int)DishProperty.SpecialDish && o.IsFreeDish != (int)YesOrNo.Yes);
 
                 var allowDishes = (from d in dishes
                                    from b in baseDishes
@@ -530,7 +530,7 @@ namespace DALLALIN.RMS.Business
             }
 
             //先过滤出没有赠菜的菜品列表
-            dishes = dishes.FindAll(o => o.DishProperty != (int)OrderDishProperty.SpecialPrice && o.IsFreeDish != (int)YesOrNo.Yes);
+            dishes = dishes.FindAll(o => o.DishProperty != (int)DishProperty.SpecialDish && o.IsFreeDish != (int)YesOrNo.Yes);
 
             #region 计算消费的出可获得积分
             //1.计算除去不计算积分的商品总金额外的消费金额	

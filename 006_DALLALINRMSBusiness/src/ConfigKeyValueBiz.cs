@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Business
 		{
 			get
 			{
-				return DictionaryDataTypeEnums.DCBSettings;
+				return DictionaryDataTypeEnums.DCBSetting;
 			}
 		}
 		protected override void SetListKey()
@@ -77,7 +77,7 @@ namespace DALLALIN.RMS.Business
 		{
 			get
 			{
-				return DictionaryDataTypeEnums.PrintCenterSettings;
+				return DictionaryDataTypeEnums.PrintCenterSetting;
 			}
 		}
 		protected override void SetListKey()
@@ -135,7 +135,7 @@ namespace DALLALIN.RMS.Business
 		{
 			get
 			{
-				return DictionaryDataTypeEnums.ReasonInputRequest;
+				return DictionaryDataTypeEnums.OrderDish;
 			}
 		}
 		protected override void SetListKey()
@@ -163,7 +163,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var IsLakalamPosKey = "IsLakalaMPosPay";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.PaymentConfig).Find(o => o.DataKey == IsLakalamPosKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == IsLakalamPosKey);
         if (dicInfo == null)
         {
           return false;
@@ -182,7 +182,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var AllowUseStoredPayKey = "AllowUseStoredPay";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == AllowUseStoredPayKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == AllowUseStoredPayKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -219,7 +219,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var ConsumptionSerialStartValueKey = "ConsumptionSerialStartValue";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == ConsumptionSerialStartValueKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == ConsumptionSerialStartValueKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return string.Empty;
@@ -242,7 +242,7 @@ namespace DALLALIN.RMS.Business
           return _waitCallUpDescption;
         }
         var WaitCallUpDescptionKey = "WaitCallUpDescption";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.ReasonInputRequest).Find(o => o.DataKey == WaitCallUpDescptionKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.OrderDish).Find(o => o.DataKey == WaitCallUpDescptionKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           _waitCallUpDescption = "等叫";
@@ -270,7 +270,7 @@ namespace DALLALIN.RMS.Business
           return _takeCalledDescption;
         }
         var TakeCalledDescptionKey = "TakeCalledDescption";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.ReasonInputRequest).Find(o => o.DataKey == TakeCalledDescptionKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.OrderDish).Find(o => o.DataKey == TakeCalledDescptionKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           _takeCalledDescption = "起菜";
@@ -297,7 +297,7 @@ namespace DALLALIN.RMS.Business
           return _returnDishDescption;
         }
         var ReturnDishDescptionKey = "ReturnDishDescption";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.ReasonInputRequest).Find(o => o.DataKey == ReturnDishDescptionKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.OrderDish).Find(o => o.DataKey == ReturnDishDescptionKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           _returnDishDescption = "退货";
@@ -319,7 +319,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var ReturnOrderDescptionKey = "ReturnOrderDescption";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.ReasonInputRequest).Find(o => o.DataKey == ReturnOrderDescptionKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.OrderDish).Find(o => o.DataKey == ReturnOrderDescptionKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "退单";
@@ -339,7 +339,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var TakeoutLunchBoxDishAndUnitIdKey = "TakeoutLunchBoxDishAndUnitId";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == TakeoutLunchBoxDishAndUnitIdKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == TakeoutLunchBoxDishAndUnitIdKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return string.Empty;
@@ -356,7 +356,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var GroupTicketAutoOrderDishKey = "GroupTicketAutoOrderDish";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == GroupTicketAutoOrderDishKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == GroupTicketAutoOrderDishKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return string.Empty;
@@ -375,7 +375,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var IsEableCanUseTicketDishAmountMaxDiscountKey = "IsEableCanUseTicketDishAmountMaxDiscount";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == IsEableCanUseTicketDishAmountMaxDiscountKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == IsEableCanUseTicketDishAmountMaxDiscountKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -396,7 +396,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var CanUseTicketDishAmountMaxDiscountKey = "CanUseTicketDishAmountMaxDiscount";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == CanUseTicketDishAmountMaxDiscountKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == CanUseTicketDishAmountMaxDiscountKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return 100;
@@ -413,7 +413,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var IntoStockIsSupplyDishNumberKey = "IntoStockIsSupplyDishNumber";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == IntoStockIsSupplyDishNumberKey);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == IntoStockIsSupplyDishNumberKey);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return string.Empty;
@@ -431,7 +431,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "OfflineOrderNumberPrefix";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg==ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg==ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "A";
@@ -449,7 +449,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "OfflineOrderNumberStart";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null)
         {
           return "1";
@@ -467,7 +467,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "EnableOrderNumberRandom";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "0";
@@ -485,7 +485,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "EnableCheckOpenJhf";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business7).Find(o => o.DataKey == key);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -503,7 +503,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "EnableSnackTakeNumberResetOnMax";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "0";
@@ -521,7 +521,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "SnackTakeNumberMaxNo";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "0";
@@ -538,7 +538,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "EnableInvoiceAmountBySaleIncome";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -556,7 +556,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "IsApplyMemberValidSms";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.SmsConfigKey).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Sms).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -573,7 +573,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "OnlineMiniPayBeforeOrderAutoSettle";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business7).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null)
         {
           return false;//默认关闭
@@ -590,7 +590,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "JWLSc";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "";
@@ -608,7 +608,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "JWLSecret";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.BusinessConfig).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return "";
@@ -625,7 +625,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "IsMemberModifyPhoneValidSms";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.SmsConfigKey).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Sms).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;
@@ -644,7 +644,7 @@ namespace DALLALIN.RMS.Business
       get
       {
         var key = "IsBookOrderOnlyCreatorModify";
-        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Business).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
+        var dicInfo = DictionaryDataBiz.Instance.FindDictionaryList(DictionaryDataTypeEnums.Config1001).Find(o => o.DataKey == key && o.CreatedOrg == ShopConfig.Instance.ShopOrg);
         if (dicInfo == null || string.IsNullOrWhiteSpace(dicInfo.DataValue))
         {
           return false;

@@ -217,7 +217,7 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
         public void PreparePayment(long[] orderIds, bool isPrepare)
         {
             if (orderIds == null || orderIds.Length == 0) return;
-            DiningOrderStatus newStatus = isPrepare ? DiningOrderStatus.PreSettle : DiningOrderStatus.UnSettle;
+            DiningOrderStatus newStatus = isPrepare ? DiningOrderStatus.Bill : DiningOrderStatus.Take;
             try
             {
                 DataManager.BeginTransaction();
@@ -228,7 +228,7 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
                     var order = OrderBiz.Instance.GetOrder(id);
                     if (order != null)
                     {
-                        if (order.OrderStatus == (int)DiningOrderStatus.Settled)
+                        if (order.OrderStatus == (int)DiningOrderStatus.Over)
                             throw new BusinessException("订单已结账，无法预结");
                         //更新桌台状态
                         TableStatusMappingBiz.Instance.UpdateTableStatus(id, order.DiningTableId
@@ -596,7 +596,7 @@ SELECT consumption_id FROM consumption_history WHERE consumption_id BETWEEN {min
             }
 
             //餐台
-            if (order.Order.OrderStatus == (int)DiningOrderStatus.Settled || order.Order.OrderProperty != (int)OrderPropertyType.Dinging)
+            if (order.Order.OrderStatus == (int)DiningOrderStatus.Over || order.Order.OrderProperty != (int)OrderPropertyType.Normal)
             {
                 var dt = TableBiz.Instance.GetDiningTableById(order.Order.DiningTableId);
                 DiningTableTypeInfo disinggTableTyle = new DiningTableTypeInfo();
@@ -776,7 +776,7 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
             // requested = 110 exceeds a limit of 100.
             if (per.DailyCutLimit > BLLAssit.RoleLimitValues.MinusOne)
             {
-                todayMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.CutOrFree);
+                todayMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.Cut);
 
                 if (todayMoney + freeMoney > per.DailyCutLimit)
                 {
@@ -795,7 +795,7 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
             if (per.MonthlyCutLimit > BLLAssit.RoleLimitValues.MinusOne
                 && per.MonthlyCutLimit < 999999M)
             {
-                todayMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.CutOrFree);
+                todayMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.Cut);
 
                 if (todayMoney + freeMoney > per.MonthlyCutLimit)
                 {

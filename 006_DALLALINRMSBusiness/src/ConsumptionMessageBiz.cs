@@ -92,7 +92,7 @@ WHERE m.`status_code` = 1 AND m.`message_type`=@message_type AND r.`terminal_cod
 
             // Order messages show their own text; other types take text and need_jump from the
             // call-out setting, defaulting need_jump to 0 when no setting matches.
-            if(type == ConsumptionMessageType.Order)
+            if(type == ConsumptionMessageType.KitchenMessage)
             {
             //消息类型为点菜确认的
             sql = @"SELECT 
@@ -164,7 +164,7 @@ LIMIT {0},{1}
                         TableName = diningTable != null ? diningTable.TableName : string.Empty,
                         TimeDesc = FormatTime(TryConvertUtil.ToDateTime(row["created_on"])),
                     };
-                    if(type == ConsumptionMessageType.Order)
+                    if(type == ConsumptionMessageType.KitchenMessage)
                     {
                         // Order messages always allow jumping; other types jump only when the
                         // call-out setting's content_type is 1.
@@ -240,7 +240,7 @@ LIMIT {0},{1}
                         ConsumptionMessageReaderId = 0,
                         CreatedOn = RMSDateTime.Now,
                         ReaderType = 1,
-                        StatusCode = (int)DataStatus.Normal,
+                        StatusCode = (int)DataStatus.Initial,
                         TerminalCode = terminalCode
                     };
 
@@ -307,7 +307,7 @@ LIMIT {0},{1}
                     OrderId = info.DiningOrderId,
                     ServiceTime = Consts.RMS_MinDate,
                     ServiceUserId = 0,
-                    StatusCode = (int)DataStatus.Normal
+                    StatusCode = (int)DataStatus.Initial
                 };
                 GetRepository<ConsumptionMessageInfo>().Create(messageInfo);
             }
@@ -336,7 +336,7 @@ LIMIT {0},{1}
                 OrderId = orderId,
                 ServiceTime = Consts.RMS_MinDate,
                 ServiceUserId = 0,
-                StatusCode = (int)DataStatus.Normal
+                StatusCode = (int)DataStatus.Initial
             };
             GetRepository<ConsumptionMessageInfo>().Create(messageInfo);
 

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Business
             // pay_status is Paying or Unknown count as current.
             string sql = string.Format(@"SELECT * FROM consumption_online_pay WHERE pay_status IN({0},{1}) 
 AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
-, (int)PayStatus.Paying, (int)PayStatus.Unknown, wholeOrderId, (int)payType);
+, (int)PayStatus.Paying, (int)PayStatus.PayStart, wholeOrderId, (int)payType);
 
             return GetRepository<ConsumptionOnlinePayInfo>().ListModelBySql(sql)
                 .FirstOrDefault();
@@ -72,7 +72,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
         {
             //获取线上支付方式
             List<int> onLinePaymentTypeIds = PaymentPatternBiz.Instance.FindAllPaymentPatternList()
-                .FindAll(x => x.PaymentPatternType == (int)FinancialType.BarcodePayForApp && new List<sbyte>() { (sbyte)BarcodePayType.WeChatForScanPay, (sbyte)BarcodePayType.AliPayForScanPay, (sbyte)BarcodePayType.JD }.Contains((sbyte)x.ThirdPaymentType))
+                .FindAll(x => x.PaymentPatternType == (int)FinancialType.BarcodePayForApp && new List<sbyte>() { (sbyte)BarcodePayType.WxBarcodePay, (sbyte)BarcodePayType.AliBarcodePay, (sbyte)BarcodePayType.UnionPayBarcodePay }.Contains((sbyte)x.ThirdPaymentType))
                 .Select(x => x.PaymentPatternId).ToList();
             // Returns false without querying when no pattern matches, so the IN list below is
             // never empty.
@@ -219,7 +219,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
                 ErrMsg = string.Empty,
                 RefundId = SnowFlakeUtil.GetId(),
                 RefundMoney = refundMoney,
-                RefundStatus = (int)RefundStatus.BeingAccessed,
+                RefundStatus = (int)RefundStatus.Start,
                 RefundTradeNo = Guid.NewGuid().ToString("N"),
                 StatusCode = (int)StatusCode.Valid,
                 TerminalId = terminalId,

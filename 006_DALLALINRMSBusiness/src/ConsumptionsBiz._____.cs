@@ -11,7 +11,7 @@ namespace DALLALIN.RMS.Business
         /// Fills the shift-handover totals on model; code filters only when above zero, so zero or
         /// a negative value keeps every consumption for that filter type.
         /// </summary>
-        private void GetConsumptionSummaryInfo(int code, FiterType ft, ReplaceShiftModel model)
+        private void GetConsumptionSummaryInfo(int code, FiterType ft, SettlementShiftDataSource model)
         {
             var consumptions = this._listConsumption;
             if (ft == FiterType.MemberCode)

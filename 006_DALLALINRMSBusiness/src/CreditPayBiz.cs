@@ -219,7 +219,7 @@ namespace DALLALIN.RMS.Business
                 ErrMsg = string.Empty,
                 RefundId = 0,
                 RefundMoney = refundMoney,
-                RefundStatus = (int)RefundStatus.Pending,
+                RefundStatus = (int)RefundStatus.Start,
                 RefundTradeNo = Guid.NewGuid().ToString("N"),
                 StatusCode = 1,
                 TerminalId = terminalId,

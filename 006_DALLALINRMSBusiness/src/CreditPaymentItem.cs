@@ -27,7 +27,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.CreditPayment)
+            if (PatternType != PaymentPatternType.Credit)
             {
                 throw new BusinessException("付款错误！");
             }
@@ -39,7 +39,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public override void RestoreFromPayment(ConsumptionPaymentInfo payment, LoadROMDataType dataLoadType)
         {
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
             }
@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Business
                 // Reset first so that a Live load never keeps a cache flag left over from an
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

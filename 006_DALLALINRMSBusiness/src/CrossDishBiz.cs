@@ -637,7 +637,7 @@ AND o.business_date>='{0}' AND o.business_date<='{1}'
             var sql = $@"select COUNT(od.order_dish_id) as COUNT from order_dish od
 inner join  cross_order_dish c on od.order_dish_id=c.order_dish_id and c.status_code=1
 where od.dining_order_id in(select dining_order_id from order_dish where order_dish_id={crossOrder.OrderDishId} and status_code=1) 
-and dish_mark&{(int)CrossDishMarkType.SWITCH_TABLE}={(int)CrossDishMarkType.SWITCH_TABLE}";//换台订单应只有1个商品需要划单
+and dish_mark&{(int)CrossDishMarkType.SwitchTable}={(int)CrossDishMarkType.SwitchTable}";//换台订单应只有1个商品需要划单
             var isPrinted = TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql));
             if (isPrinted <= 0)
             {
@@ -808,7 +808,7 @@ GROUP BY od.dish_portions_id,od.dish_id";
             var sql = $@"select COUNT(od.order_dish_id) as COUNT from order_dish od
 inner join  cross_order_dish c on od.order_dish_id=c.order_dish_id and c.status_code=1
 where od.dining_order_id in(select dining_order_id from order_dish where order_dish_id={crossOrder.OrderDishId} and status_code=1) 
-and dish_mark&{(int)CrossDishMarkType.MERGE_TABLE}={(int)CrossDishMarkType.MERGE_TABLE}";
+and dish_mark&{(int)CrossDishMarkType.SwitchTable}={(int)CrossDishMarkType.SwitchTable}";
             var isPrinted = TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql));
             if (isPrinted <= 0)
             {

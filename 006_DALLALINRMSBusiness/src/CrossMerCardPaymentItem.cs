@@ -20,7 +20,7 @@ namespace DALLALIN.RMS.Business
         {
             // Skips the base checks. It throws only when the pattern type is not
             // ThirdCustomPayment and the third-party type is also not this card type.
-            if (PatternType != PaymentPatternType.ThirdCustomPayment &&
+            if (PatternType != PaymentPatternType.ThirdPlatFormPay &&
                 PatternInfo.ThirdPaymentType != (int)PaymentPatternThirdType.Rongyaotong)
             {
                 throw new BusinessException("付款错误！");

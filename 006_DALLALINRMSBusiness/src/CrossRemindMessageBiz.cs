@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.Business
                         VALUES('{(int)messageDataType}','{messageDataId}','{MySqlHelper.EscapeString(messageText.Replace("[", ",").Replace("]", ","))}',NOW()) ;";
 
 			// Kitchen-only messages skip the POS table, so POS never plays them.
-			if (crossMsgType != CrossMsgType.ToKitchen)
+			if (crossMsgType != CrossMsgType.TakeUpDish)
 			{
 				DataManager.IData.ExecuteNonQuery(sql);
 			}

@@ -43,16 +43,16 @@ namespace DALLALIN.RMS.Business
             ConditionCollection collection = new ConditionCollection();
             switch (status)
             {
-                case CustomerCallStateEnum.Answered:
+                case CustomerCallStateEnum.Done:
                     collection.Add(new Condition("CallState", (int)status));
                     break;
-                case CustomerCallStateEnum.Waitting:
+                case CustomerCallStateEnum.Calling:
                     collection.Add(new Condition("CallState", (int)status));
                     break;
-                case CustomerCallStateEnum.Miss:
+                case CustomerCallStateEnum.Ingnore:
                    collection.Add(new Condition("CallState", (int)status));
                     break;
-                case CustomerCallStateEnum.Other:
+                case CustomerCallStateEnum.None:
                     collection.Add(new Condition("CallState", (int)status));
                     break;
                 case CustomerCallStateEnum.All:
@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.Business
                 return;
             }
             ConditionCollection wherecollection = new ConditionCollection();
-            wherecollection.Add(new Condition("CallState", (int)CustomerCallStateEnum.Waitting));
+            wherecollection.Add(new Condition("CallState", (int)CustomerCallStateEnum.Calling));
             wherecollection.Add(new Condition("CustomerTel", call.CustomerTel));
             CustomerCallInfo model = GetRepository<CustomerCallInfo>().GetModel(wherecollection, "*", new OrderBy() { FieldName = "CreatedOn", SortType = Evt.Framework.Common.SortTypeEnum.Desc });
             if (model != null)

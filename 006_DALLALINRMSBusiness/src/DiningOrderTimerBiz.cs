@@ -139,7 +139,7 @@ AND o.order_id = {0};", orderId);
             GetRepository<DiningOrderTimerInfo>().Create(model);
 
             var diningOrderInfo = OrderBiz.Instance.GetOrder(model.DiningOrderId);
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.添加计时方案, new OperationLogViewModelNew()
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddTimerCharge, new OperationLogViewModelNew()
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                 Operator = ServiceContext.Current.User.StaffId,
@@ -171,7 +171,7 @@ AND o.order_id = {0};", orderId);
             DbUtil.DataManager.IData.ExecuteNonQuery(sql);
 
             var diningOrderInfo = OrderBiz.Instance.GetOrder(model.DiningOrderId);
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.删除计时方案, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DelTimerCharge, new OperationLogViewModelNew
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                 Operator = ServiceContext.Current.User.StaffId,

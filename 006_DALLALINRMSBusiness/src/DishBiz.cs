@@ -448,15 +448,15 @@ WHERE img.image_type=11 AND img.status_code=1 AND d.status_code=1";
                 }
 
                 //3:商品附加属性
-                if (result && (dc.DishAddtionAttribute != DishAddtionAttributeType.不限))
+                if (result && (dc.DishAddtionAttribute != DishAddtionAttributeType.None))
                 {
                     // Attribute values other than the two handled here leave the result unchanged.
                     switch (dc.DishAddtionAttribute)
                     {
-                        case DishAddtionAttributeType.特价:
+                        case DishAddtionAttributeType.Specialty:
                             result = result && (dish.IsSpecial == 1);
                             break;
-                        case DishAddtionAttributeType.时价:
+                        case DishAddtionAttributeType.Random:
                             result = result && (dish.IsRandomPrice == 1);
                             break;
                     }

@@ -104,10 +104,10 @@ AND dt.status_code=1 ORDER BY sort_order ASC,dish_type_serial ASC
                 // unfiltered.
                 switch (type)
                 {
-                    case QueryTypeRange.Superior:
+                    case QueryTypeRange.Parent:
                         returnData = cache.FindAll(o => o.ParentId <= 0);
                         break;
-                    case QueryTypeRange.Subordinate:
+                    case QueryTypeRange.Child:
                         returnData = cache.FindAll(o => o.ParentId > 0);
                         break;
                 }

@@ -194,11 +194,11 @@ namespace DALLALIN.RMS.Business
             if (model.SaleOutType == 1)
             {
                 // 操作日志
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishSaleOut, new OperationLogViewModelNew { OperationDetail = "商品： " + dishName + " 沽清" });
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SaleOut, new OperationLogViewModelNew { OperationDetail = "商品： " + dishName + " 沽清" });
             }
             else
             {
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishSaleOut, new OperationLogViewModelNew { OperationDetail = string.Format("商品： {0} 沽清数量：{1}", dishName, model.Num) });
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SaleOut, new OperationLogViewModelNew { OperationDetail = string.Format("商品： {0} 沽清数量：{1}", dishName, model.Num) });
 
             }
             return model;
@@ -216,7 +216,7 @@ namespace DALLALIN.RMS.Business
             // fields on the model are not saved. The caller must set ModifiedBy and ModifiedOn.
             model.SyncStatus = 0;
             this.GetRepository<DishSaleOutInfo>().Update(model, condition, "Num,ModifiedBy,ModifiedOn,SyncStatus");
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishSaleOut, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SaleOut, new OperationLogViewModelNew
             {
                 OperationDetail = string.Format("商品： {0} 沽清数量：{1}", dishName, model.Num)
             });
@@ -254,7 +254,7 @@ namespace DALLALIN.RMS.Business
                 // below is written only on success.
                 throw new BusinessException("操作出现错误，" + ex.Message);
             }
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishSaleOutCancle, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CancelSaleOut, new OperationLogViewModelNew
             {
                 OperationDetail = "商品： " + dishSaleOutView.DishInfo.DishName + " 取消沽清，沽清用户: " +
                                   ServiceContext.Current.User.UserName
@@ -323,7 +323,7 @@ namespace DALLALIN.RMS.Business
             }
             // The clear log is written only after the transaction succeeds; on failure a
             // BusinessException has already been thrown.
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishSaleOutClear, new OperationLogViewModelNew { OperationDetail = "沽清清空" });
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ClearSaleOut, new OperationLogViewModelNew { OperationDetail = "沽清清空" });
 
         }
 

@@ -153,7 +153,7 @@ namespace DALLALIN.RMS.Business
             parameter.Add("@id", data.DataID);
             parameter.Add("@download_data", data.Data);
             parameter.Add("@time_consuming", data.TimeConsuming);
-            parameter.Add("@status", Convert.ToInt32(DataStatus.Downloaded));
+            parameter.Add("@status", Convert.ToInt32(DataStatus.Synchronized));
 
             DbUtil.DataManager.IData.ExecuteNonQuery(sql, parameter);
         }
@@ -165,7 +165,7 @@ namespace DALLALIN.RMS.Business
         {
             String sql = "select id,download_data from sync_download_data where `status` = @status order by time_stamp limit 1;";
             ParameterCollection parameter = new ParameterCollection();
-            parameter.Add("@status", Convert.ToInt32(DataStatus.Downloaded));
+            parameter.Add("@status", Convert.ToInt32(DataStatus.Synchronized));
 
             DataTable list = DbUtil.DataManager.IData.ExecuteDataTable(sql, parameter, false);
             if (list.Rows.Count == 0)
@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Business
         {
             String sql = "delete from sync_download_data where status=@status";
             ParameterCollection parameter = new ParameterCollection();
-            parameter.Add("@status", Convert.ToInt32(DataStatus.Submited));
+            parameter.Add("@status", Convert.ToInt32(DataStatus.Uploaded));
             DbUtil.DataManager.IData.ExecuteNonQuery(sql, parameter);
         }
 

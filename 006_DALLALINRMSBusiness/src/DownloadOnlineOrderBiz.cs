@@ -295,7 +295,7 @@ SELECT '{(int)VoiceMessageType.BOOK_ARRIVE}','{o.Book.OlOrderId}','{o.Book.Expec
 
                 // Only the third-party delivery record for this order id is updated. The write
                 // happens at once and is not part of the transaction.
-                if (o.Takeout.OrderStatus == (int)TakeoutOrderStatus.CancelAfterConfirm)
+                if (o.Takeout.OrderStatus == (int)TakeoutOrderStatus.MerchantConfirmedRejected)
                 {
                     var model = TakeoutDeliveryBiz.Instance.GetByThirdId((int)TakeoutThirdPartyPlatform.BaiduWaiMai, o.Takeout.OlOrderId.ToString());
                     if (model != null)

@@ -16,7 +16,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.FreePayment)
+            if (PatternType != PaymentPatternType.Free)
             {
                 throw new BusinessException("付款错误！");
             }

@@ -53,7 +53,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             // Passes when either the pattern type is ThirdCustomPayment or the third-party type is
             // a coupon type. It throws only when neither matches.
-            if (PatternType != PaymentPatternType.ThirdCustomPayment &&
+            if (PatternType != PaymentPatternType.ThirdPlatFormPay &&
                 !PaymentPatternBiz.Instance.IsThirdCouponPay(PatternInfo.ThirdPaymentType))
             {
                 throw new BusinessException("付款错误！");
@@ -141,7 +141,7 @@ namespace DALLALIN.RMS.Business
         public override void RestoreFromPayment(ConsumptionPaymentInfo payment, LoadROMDataType dataLoadType)
         {
             // DoNot copies only the base fields; the serial and the ticket are not restored.
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
             }
@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Business
                 // Reset first so that a Live load never keeps a cache flag left over from an
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

@@ -16,7 +16,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.Ipad;
+                return DictionaryDataTypeEnums.iPad;
             }
         }
 

@@ -140,7 +140,7 @@ namespace DALLALIN.RMS.Business
             catch (Exception ex)
             {
                 LogUtil.Error("获取KDS划单流程错误！", ex);
-                return CrossDishFlowType.OnlyCook;
+                return CrossDishFlowType.CookOnly;
             }
         }
 
@@ -289,7 +289,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             var sql = "SELECT cross_id FROM  kds_cross_order_dish WHERE order_dish_id IN(" + string.Join(",", orderDishIds) + ")";
             var crossIds = DataManager.IData.ExecuteDataTable(sql).AsEnumerable().Select(dr => TryConvertUtil.ToBigInt(dr[0])).ToList();
             var timeColumn = "modified_on";//更新时间
-            if (markType == CrossDishMarkType.RemindDish)
+            if (markType == CrossDishMarkType.QuickDish)
             {
                 timeColumn = "reminder_dish_time";//催菜时间
             }
@@ -297,11 +297,11 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             {
                 timeColumn = "return_dish_time";//退菜时间
             }
-            else if (markType == CrossDishMarkType.SwapTable)
+            else if (markType == CrossDishMarkType.SwitchDishTable)
             {
                 timeColumn = "switch_table_time";//换台时间
             }
-            else if (markType == CrossDishMarkType.UrgentDish)
+            else if (markType == CrossDishMarkType.UrgentQuickDish)
             {
                 timeColumn = "urgent_dish_time";//加急时间
             }
@@ -337,7 +337,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                 return;
             }
             var timeColumn = "modified_on";//更新时间
-            if (markType == CrossDishMarkType.RemindDish)
+            if (markType == CrossDishMarkType.QuickDish)
             {
                 timeColumn = "reminder_dish_time";//催菜时间
             }
@@ -345,11 +345,11 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             {
                 timeColumn = "return_dish_time";//退菜时间
             }
-            else if (markType == CrossDishMarkType.SwapTable)
+            else if (markType == CrossDishMarkType.SwitchDishTable)
             {
                 timeColumn = "switch_table_time";//换台时间
             }
-            else if (markType == CrossDishMarkType.UrgentDish)
+            else if (markType == CrossDishMarkType.UrgentQuickDish)
             {
                 timeColumn = "urgent_dish_time";//加急时间
             }
@@ -570,7 +570,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                 var newlyKds = new List<KdsCrossOrderDishInfo>();
                 foreach (var info in kdsCrossOrderDishInfos)
                 {
-                    if (info.CrossStatus == (int)CrossDishStatus.NotCross)
+                    if (info.CrossStatus == (int)CrossDishStatus.UnCross)
                     {
                         newlyKds.Add(info);
                     }
@@ -710,7 +710,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             }
             // Only dine-in orders are blocked after checkout; other order types can still be
             // revoked once finished.
-            if (order.OrderProperty == (int)ConsumptionOrderProperty.Consume && order.OrderStatus == (int)DiningOrderStatus.Finished)//就餐订单结账后不能操作
+            if (order.OrderProperty == (int)ConsumptionOrderProperty.Consume && order.OrderStatus == (int)DiningOrderStatus.Over)//就餐订单结账后不能操作
             {
                 throw new MessageException("订单已结账，不能操作！");
             }
@@ -741,7 +741,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                 }
 
                 var newKdsInfo = new KdsCrossOrderDishInfo();
-                newKdsInfo.CrossStatus = (int)CrossDishStatus.NotCross;
+                newKdsInfo.CrossStatus = (int)CrossDishStatus.UnCross;
                 newKdsInfo.CrossEndTime = RMSDateTime.MinValue;
                 newKdsInfo.CrossUser = 0;
                 newKdsInfo.TimeoutType = 0;
@@ -761,7 +761,7 @@ WHERE cross_id in ({2});";
                 // The minimum date is written as the end time to mark these records as not
                 // crossed.
                 var sql = string.Format(revokeSql,
-                    (int)CrossDishStatus.NotCross,
+                    (int)CrossDishStatus.UnCross,
                     RMSDateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"),
                     String.Join(",", crossIds));
 
@@ -802,7 +802,7 @@ WHERE cross_id in ({2});";
 
             // A record that is already uncrossed or deleted needs no change, so the method returns
             // quietly.
-            if (kdsCrossDishModel.CrossStatus == (int)CrossDishStatus.NotCross || kdsCrossDishModel.StatusCode == (int)StatusCodeEnum.Deleted)
+            if (kdsCrossDishModel.CrossStatus == (int)CrossDishStatus.UnCross || kdsCrossDishModel.StatusCode == (int)StatusCodeEnum.Deleted)
             {
                 return;
             }
@@ -819,7 +819,7 @@ WHERE cross_id in ({2});";
             {
                 throw new MessageException("要划的商品订单不存在，请刷新！");
             }
-            if (order.OrderProperty == (int)ConsumptionOrderProperty.Consume && order.OrderStatus == (int)DiningOrderStatus.Finished)//就餐订单结账后不能操作
+            if (order.OrderProperty == (int)ConsumptionOrderProperty.Consume && order.OrderStatus == (int)DiningOrderStatus.Over)//就餐订单结账后不能操作
             {
                 throw new MessageException("订单已结账，不能操作！");
             }
@@ -838,7 +838,7 @@ WHERE cross_id in ({2});";
                 }
                 // This resets the same fields as the order-dish revoke, but only for this one
                 // record.
-                kdsCrossDishModel.CrossStatus = (int)CrossDishStatus.NotCross;
+                kdsCrossDishModel.CrossStatus = (int)CrossDishStatus.UnCross;
                 kdsCrossDishModel.CrossEndTime = RMSDateTime.MinValue;
                 kdsCrossDishModel.CrossUser = 0;
                 kdsCrossDishModel.TimeoutType = 0;

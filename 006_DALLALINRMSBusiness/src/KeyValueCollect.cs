@@ -27,7 +27,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.OrderDishConfig;
+                return DictionaryDataTypeEnums.OrderDish;
             }
         }
 
@@ -1184,7 +1184,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.PrtParameter;
+                return DictionaryDataTypeEnums.PrtParaSet;
             }
         }
     }
@@ -1208,7 +1208,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.DataBaseBackup;
+                return DictionaryDataTypeEnums.DatabaseBackup;
             }
         }
     }
@@ -1225,7 +1225,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.Member;
+                return DictionaryDataTypeEnums.MemberSet;
             }
         }
 
@@ -1248,7 +1248,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.APIServiceConfig;
+                return DictionaryDataTypeEnums.APISetting;
             }
         }
 
@@ -1330,7 +1330,7 @@ namespace DALLALIN.RMS.Business
         {
             get
             {
-                return DictionaryDataTypeEnums.SmsConfig;
+                return DictionaryDataTypeEnums.Sms;
             }
         }
 

@@ -277,16 +277,16 @@ namespace DALLALIN.RMS.Business
                     switch ((KitchenPrintExtendActionType)extendInfo.ActionType)
                     {
                         //节点必打
-                        case KitchenPrintExtendActionType.NodeMustPrint:
+                        case KitchenPrintExtendActionType.Forbid:
                             // A NodeMustPrint setting is recorded as a Forbid extension.
                             Forbid(extendInfo, this.FloorArray);
                             break;
                         //节点转出
-                        case KitchenPrintExtendActionType.NodeMoveOut:
+                        case KitchenPrintExtendActionType.MoveOut:
                             MoveOut(extendInfo, this.FloorArray);
                             break;
                         //节点追加
-                        case KitchenPrintExtendActionType.NodeExtraToAdd:
+                        case KitchenPrintExtendActionType.ExtraAdd:
                             ExtraAdd(extendInfo, this.FloorArray);
                             break;
                         

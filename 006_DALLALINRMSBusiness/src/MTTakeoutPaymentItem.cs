@@ -15,7 +15,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.ThirdCustomPayment
+            if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 && PatternInfo.ThirdPaymentType !=
                 (int)PaymentPatternThirdType.MeituanTakeout)
             {

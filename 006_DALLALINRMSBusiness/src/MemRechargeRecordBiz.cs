@@ -158,11 +158,11 @@ WHERE r.consumption_id = {0} AND r.is_stored = 1 AND (pay.pay_status <> 3 OR r.r
             // Only self-service and POS terminals are supported. Any other terminal type returns
             // an empty list without touching the database.
             int isStore = 0;
-            if (terminalsType == TerminalsType.Self)
+            if (terminalsType == TerminalsType.Other)
             {
                 isStore = (int)terminalsType;
             }
-            else if (terminalsType == TerminalsType.Pos)
+            else if (terminalsType == TerminalsType.POS)
             {
                 isStore = (int)terminalsType;
             }
@@ -258,13 +258,13 @@ AND r.recharge_status>0 AND r.recharge_status IN (1,3)";
                 case (int)RechargeStatus.Failed://充值订单失败
                     return "失败";
                     
-                case (int)RechargeStatus.Process://已提交充值请求，待充值成功回调
+                case (int)RechargeStatus.PreRecharge://已提交充值请求，待充值成功回调
                     return "失败";
                
-                case (int)RechargeStatus.Complete://已充值成功收到回调
+                case (int)RechargeStatus.Successed://已充值成功收到回调
                     return "成功";
                     
-                case (int)RechargeStatus.NotSubmit: //未提交充值订单
+                case (int)RechargeStatus.Unknown: //未提交充值订单
                 default:
                     return "未知";
                     

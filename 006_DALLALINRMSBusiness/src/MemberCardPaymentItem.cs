@@ -25,7 +25,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.MemberCardCost)
+            if (PatternType != PaymentPatternType.MemberCard)
             {
                 throw new BusinessException("付款错误！");
             }
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Business
         public override void RestoreFromPayment(ConsumptionPaymentInfo payment, LoadROMDataType dataLoadType)
         {
             // DoNot restores the stored fields only, with no member trade lookup.
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
 
@@ -128,7 +128,7 @@ namespace DALLALIN.RMS.Business
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
 
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

@@ -179,7 +179,7 @@ namespace DALLALIN.RMS.Business
             {
                 // This table has only an onlinePaid flag, so every pay type other than OnlinePay
                 // is treated as offline.
-                if (payType == ThirdTakeoutPayType.OnlinePay)
+                if (payType == ThirdTakeoutPayType.PayOnline)
                 {
                     sql_elm.Append(" AND onlinePaid=1");
                 }
@@ -198,7 +198,7 @@ namespace DALLALIN.RMS.Business
             sql_cd.AppendFormat(" created_on>='{0}' AND created_on<='{1}' ", begin.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"));
             if (payType != null)
             {
-                if (payType == ThirdTakeoutPayType.OnlinePay)
+                if (payType == ThirdTakeoutPayType.PayOnline)
                 {
                     // In this table online payment is payType 2 and any other pay type is 1.
                     sql_cd.Append(" AND payType=2");
@@ -212,7 +212,7 @@ namespace DALLALIN.RMS.Business
             {
                 // For Accpected, rms_order_status uses >=, so later statuses also match; other
                 // statuses need an exact match.
-                if (orderStatus == ThirdTakeoutOrderStatus.Accpected)
+                if (orderStatus == ThirdTakeoutOrderStatus.DoneOrder)
                 {
                     sql_cd.Append($" AND rms_order_status>={(int)orderStatus}");
                 }
@@ -229,7 +229,7 @@ namespace DALLALIN.RMS.Business
             sql_weMall.AppendFormat(" created_on>='{0}' AND created_on<='{1}' ", begin.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"));
             if (orderStatus != null)
             {
-                if (orderStatus == ThirdTakeoutOrderStatus.Accpected)
+                if (orderStatus == ThirdTakeoutOrderStatus.DoneOrder)
                 {
                     sql_weMall.Append($" AND rms_order_status>={(int)orderStatus}");
                 }
@@ -254,7 +254,7 @@ namespace DALLALIN.RMS.Business
             sql_jd.AppendFormat(" created_on>='{0}' AND created_on<='{1}' ", begin.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"));
             if (payType != null)
             {
-                if (payType == ThirdTakeoutPayType.OnlinePay)
+                if (payType == ThirdTakeoutPayType.PayOnline)
                 {
                     sql_jd.Append($" AND order_pay_type=4"); // 在线支付 4
                 }

@@ -15,7 +15,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.BankCardPayment
+            if (PatternType != PaymentPatternType.BankCard
                 && PatternInfo.ThirdPaymentType ==
                 (int)PaymentPatternThirdType.BankCard)
             {

@@ -219,7 +219,7 @@ namespace DALLALIN.RMS.Business
             // monthly check below does have that cut-off.
             if (rolePermission.SingleReturnLimit > -1)
             {
-                usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.退菜限额);
+                usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.Return);
                 if (usedMoney + returnAmount > rolePermission.SingleReturnLimit)
                 {
                     result.flag = false;
@@ -236,7 +236,7 @@ namespace DALLALIN.RMS.Business
             // precisely, only -1 and below skip it.
             if (rolePermission.DailyReturnLimit > -1)
             {
-                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.退菜限额);
+                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.Return);
                 if (usedMoney + returnAmount > rolePermission.DailyReturnLimit)
                 {
                     result.flag = false;
@@ -249,7 +249,7 @@ namespace DALLALIN.RMS.Business
             }
             if (rolePermission.MonthlyReturnLimit > -1 && rolePermission.MonthlyReturnLimit < 999999)
             {
-                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.退菜限额);
+                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.Return);
                 if (usedMoney + returnAmount > rolePermission.MonthlyReturnLimit)
                 {
                     result.flag = false;
@@ -288,7 +288,7 @@ namespace DALLALIN.RMS.Business
             {
                 if (rolePermission.SingleFreeLimit > -1)
                 {
-                    usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.赠菜限额);
+                    usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.Free);
                     // In fixed-amount mode the amount already used on this order, the amount given
                     // earlier and this request are added together before comparing with the limit.
                     if (usedMoney + hasFreeMoney + freeMoney > rolePermission.SingleFreeLimit)
@@ -311,7 +311,7 @@ namespace DALLALIN.RMS.Business
 
                 // In percentage mode usedMoney and hasFreeMoney appear only in the message. The
                 // comparison below uses this request's freeMoney alone.
-                usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.赠菜限额);
+                usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, orderId, RolePermissionLimitType.Free);
                 if (freeMoney > totalRightFreeMoney)
                 {
                     result.flag = false;
@@ -345,7 +345,7 @@ namespace DALLALIN.RMS.Business
             var currentBusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate;
             if (rolePermission.DailyFreeLimit > -1 && rolePermission.DailyFreeLimit < 999999)
             {
-                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.赠菜限额);
+                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.Free);
                 // hasFreeMoney is added to the stored daily amount, so the caller's pending free
                 // amounts count against the limit.
                 if (usedMoney + hasFreeMoney + freeMoney > rolePermission.DailyFreeLimit)
@@ -360,7 +360,7 @@ namespace DALLALIN.RMS.Business
             }
             if (rolePermission.MonthlyFreeLimit > -1 && rolePermission.MonthlyFreeLimit < 999999)
             {
-                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.赠菜限额);
+                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.Free);
                 if (usedMoney + hasFreeMoney + freeMoney > rolePermission.MonthlyFreeLimit)
                 {
                     result.flag = false;
@@ -408,7 +408,7 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public DiningTableViewModel FindDiningOrderViewModelByOrderId(long diningOrderId)
         {
-            List<DiningTableViewModel> diningOrderVModels = this.FindDiningTableList(0, diningOrderId, 0, DiningTableStatusType.全部, false);
+            List<DiningTableViewModel> diningOrderVModels = this.FindDiningTableList(0, diningOrderId, 0, DiningTableStatusType.None, false);
             //如果有多个账单按照虚拟餐台号排序，小的在前 2016-3-25
             if (diningOrderVModels != null && diningOrderVModels.Count > 0)
                 return diningOrderVModels.OrderBy(o => o.VirtualTableSerial).FirstOrDefault();

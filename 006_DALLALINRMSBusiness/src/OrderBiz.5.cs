@@ -318,7 +318,7 @@ ORDER BY t1.sort_index,t1.table_serial,t1.table_name;";
                  order.Order.RepaymentCount++; 
 
                  //订单重置为未结单
-                 order.Order.OrderStatus = (int)DiningOrderStatus.Normal;
+                 order.Order.OrderStatus = (int)DiningOrderStatus.Take;
 
                  // Only the listed columns are written, so other fields on the order are left
                  // unchanged.

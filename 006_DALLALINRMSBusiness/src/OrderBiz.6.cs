@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Business
             // regardless of the setting.
             if (data.IsConfirmWeight == 1 || data.DishProperty == 2)
             {
-                return WeightDishRoundRule.NoRound;
+                return WeightDishRoundRule.None;
             }
 
             // A fresh configuration is read only when the caller passes none, so batch callers can
@@ -482,7 +482,7 @@ namespace DALLALIN.RMS.Business
             }
             else
             {
-                return WeightDishRoundRule.NoRound;
+                return WeightDishRoundRule.None;
             }
         }
 

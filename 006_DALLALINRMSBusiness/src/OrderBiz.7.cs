@@ -102,7 +102,7 @@ namespace DALLALIN.RMS.Business
 
     public TableTypeDishPriceType GetTableTypeDishPriceType(int tableTypeId)
     {
-      TableTypeDishPriceType tableTypeDishPriceType = TableTypeDishPriceType.Normal;
+      TableTypeDishPriceType tableTypeDishPriceType = TableTypeDishPriceType.Price;
       // A table type id of 0 or less, or one not found, falls back to Normal pricing.
       if (tableTypeId > 0)
       {
@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Business
       return ObjectCopyUtil.CopyFrom<OrderDishHistoryInfo, OrderDishInfo>(model);
     }
 
-    public void CreateReminderDish(long orderDishId, QuickDishType quickDishType = QuickDishType.催菜)
+    public void CreateReminderDish(long orderDishId, QuickDishType quickDishType = QuickDishType.Urgent)
     {
       LogUtil.WriteBizLog("催菜操作开始【商品明细ID：" + orderDishId.ToString() + "】");
       OrderDishInfo orderDish = this.GetOrderDish(orderDishId);
@@ -200,7 +200,7 @@ namespace DALLALIN.RMS.Business
       }
       DateTime now = RMSDateTime.Now;
       orderDish.DishReminderDate = now;
-      if (quickDishType == QuickDishType.催菜)
+      if (quickDishType == QuickDishType.Urgent)
       {
         orderDish.KitchenRemark = OrderBiz.UpdateOrderDishKitchenRemark((KitchenRemarkType)orderDish.KitchenRemark, KitchenRemarkType.催菜);
       }
@@ -217,7 +217,7 @@ namespace DALLALIN.RMS.Business
         // the flag into kitchen_remark, so earlier marks stay set. It uses 1 for 催菜 and 8 for 加急,
         // and it sets the date from the database clock (NOW()), not from RMSDateTime.Now.
         // orderDishId is a long, so formatting it into the string cannot inject text.
-        DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.IData.ExecuteNonQuery(string.Format("UPDATE order_dish SET dish_reminder_date=NOW(),kitchen_remark=kitchen_remark|{0} WHERE belong_order_dish_id='{1}' AND dish_property=2", (quickDishType == QuickDishType.催菜) ? 1 : 8, orderDishId));
+        DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.IData.ExecuteNonQuery(string.Format("UPDATE order_dish SET dish_reminder_date=NOW(),kitchen_remark=kitchen_remark|{0} WHERE belong_order_dish_id='{1}' AND dish_property=2", (quickDishType == QuickDishType.Urgent) ? 1 : 8, orderDishId));
       }
       LogUtil.WriteBizLog("催菜操作结束");
     }

@@ -528,7 +528,7 @@ WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_cod
                     return orderCalled;
                 }
 
-                if (type == KitchenRemarkType.Urge)
+                if (type == KitchenRemarkType.UrgentQuickDish)
                 {
                     return orderUrge;
                 }
@@ -542,17 +542,17 @@ WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_cod
                     types.Add(orderCalled);
                 }
 
-                if (((int)type & (int)KitchenRemarkType.Urge) == (int)KitchenRemarkType.Urge)
+                if (((int)type & (int)KitchenRemarkType.UrgentQuickDish) == (int)KitchenRemarkType.UrgentQuickDish)
                 {
                     types.Add(orderUrge);
                 }
 
-                if (((int)type & (int)KitchenRemarkType.Hurry) == (int)KitchenRemarkType.Hurry)
+                if (((int)type & (int)KitchenRemarkType.QuickDish) == (int)KitchenRemarkType.QuickDish)
                 {
                     types.Add("已催菜");
                 }
 
-                if (((int)type & (int)KitchenRemarkType.Press) == (int)KitchenRemarkType.Press)
+                if (((int)type & (int)KitchenRemarkType.QuickDish) == (int)KitchenRemarkType.QuickDish)
                 {
                     types.Add("已加急");
                 }

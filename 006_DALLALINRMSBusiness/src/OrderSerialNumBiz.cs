@@ -193,7 +193,7 @@ SELECT * FROM order_serial_number WHERE serial_number_type={0} AND serial_date='
         public string GenSnackTakeNumber()
         {
             DateTime businessDate = BusinessSettingBiz.Instance.CurrentBusinessDate;
-            SerialNumberType serialNumberType = SerialNumberType.SnackOrderTakeNo;
+            SerialNumberType serialNumberType = SerialNumberType.SnackTakeNumber;
             // The lock update and the select run in one batch, so the row is read only after the
             // lock is held.
             string query = string.Format(@"
@@ -270,7 +270,7 @@ SELECT * FROM order_serial_number WHERE serial_number_type={0} AND serial_date='
         public string GenOrderToPayNumber()
         {
             DateTime businessDate = BusinessSettingBiz.Instance.CurrentBusinessDate;
-            SerialNumberType serialNumberType = SerialNumberType.OrderToPayNumber;
+            SerialNumberType serialNumberType = SerialNumberType.OrderToPay;
             string query = string.Format(@"
 UPDATE translock SET `status`=1-`status` WHERE id=6;
 SELECT * FROM order_serial_number WHERE serial_number_type={0} AND serial_date='{1}'",

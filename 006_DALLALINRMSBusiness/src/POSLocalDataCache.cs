@@ -638,7 +638,7 @@ namespace DALLALIN.RMS.Business
                                         // and retries after the interval.
                                         DishDic = _dishes.ToDictionary(k => k.DishId, v => v);
                                         break;
-                                    case (int)LocalDataType.DishPortions:
+                                    case (int)LocalDataType.DishDeal:
                                         _dishPortions = ConvertObject<List<DishPortionsInfo>>(cacheData.Result);
                                         break;
                                     case (int)LocalDataType.DishPortionsMapping:

@@ -98,7 +98,7 @@ ORDER BY p.sort_index ASC
                 arrayList = base.GetRepository<PaymentPatternInfo>(null).ListModel(dt);
                 // Drops entries that are both Cross and JingDongGang before caching, so no lookup
                 // or filter built on this list ever returns them.
-                arrayList.RemoveAll(t => t.ThirdPaymentType == (int)ThirdPaymentType.JingDongGang && t.PaymentPatternType == (int)PaymentPatternType.Cross); // 移除京东
+                arrayList.RemoveAll(t => t.ThirdPaymentType == (int)ThirdPaymentType.JdTakeoutPay && t.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay); // 移除京东
                 base.SetCacheValue(arrayList);
             }
             return arrayList;
@@ -140,7 +140,7 @@ ORDER BY p.sort_index ASC
         /// <returns></returns>
         public PaymentPatternInfo GetDefaultUnionPay()
         {
-            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.Cross && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.UnionPay);
+            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.UnionPay);
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ ORDER BY p.sort_index ASC
         /// <returns></returns>
         public PaymentPatternInfo GetDefaultTicketPay()
         {
-            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.Coupon && o.IsSystem == 1);
+            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.IsSystem == 1);
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ ORDER BY p.sort_index ASC
         public List<PaymentPatternInfo> GetCrossMemberPaymentType()
         {
             // Only DouYin entries of type Cross count as cross-member payments here.
-            return this.FindPaymentPatternList().FindAll(t => t.StatusCode == 1 && t.PaymentPatternType == (int)PaymentPatternType.Cross && t.ThirdPaymentType == (int)ThirdPaymentType.DouYin);
+            return this.FindPaymentPatternList().FindAll(t => t.StatusCode == 1 && t.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && t.ThirdPaymentType == (int)ThirdPaymentType.DYQPay);
         }
 
         /// <summary>
@@ -223,8 +223,8 @@ ORDER BY p.sort_index ASC
         /// <returns></returns>
         public PaymentPatternInfo GetDefaultAliPay()
         {
-            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.Cross
-            && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.Alipay);
+            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay
+            && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.AliPay);
         }
 
         /// <summary>
@@ -233,8 +233,8 @@ ORDER BY p.sort_index ASC
         /// <returns></returns>
         public PaymentPatternInfo GetDefaultWxPay()
         {
-            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.Cross
-            && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.Wechat);
+            return FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay
+            && o.IsSystem == 1 && o.ThirdPaymentType == (int)ThirdPaymentType.WXPay);
         }
 
         /// <summary>
@@ -258,10 +258,10 @@ ORDER BY p.sort_index ASC
             // from int, returns false.
             var types = new List<ThirdPaymentType>
             {
-                ThirdPaymentType.MeiTuan,
-                ThirdPaymentType.DouYinCoupon,
-                ThirdPaymentType.DaZhongQuan,
-                ThirdPaymentType.SuperRecommend
+                ThirdPaymentType.MTPay,
+                ThirdPaymentType.DYQPay,
+                ThirdPaymentType.Groupon,
+                ThirdPaymentType.CustomPay
             };
 
             return types.Contains(thirdPaymentType);
@@ -288,7 +288,7 @@ ORDER BY p.sort_index ASC
             }
             // Only Cross patterns carry a meaningful third-party type, so any other pattern type
             // is never a third-party coupon whatever its ThirdPaymentType holds.
-            if (paymentPatternInfo.PaymentPatternType != (int)PaymentPatternType.Cross)
+            if (paymentPatternInfo.PaymentPatternType != (int)PaymentPatternType.ThirdPlatFormPay)
             {
                 return false;
             }
@@ -304,10 +304,10 @@ ORDER BY p.sort_index ASC
         {
             var types = new List<ThirdPaymentType>
             {
-                ThirdPaymentType.EleMe,
-                ThirdPaymentType.MeiTuanTakeOut,
-                ThirdPaymentType.DouYinTakeout,
-                ThirdPaymentType.KouBeiTakeout
+                ThirdPaymentType.ElmTakeoutPay,
+                ThirdPaymentType.MTTakeoutPay,
+                ThirdPaymentType.DyTakeoutPay,
+                ThirdPaymentType.CustomPay
             };
 
             return types.Contains(thirdPaymentType);
@@ -332,7 +332,7 @@ ORDER BY p.sort_index ASC
             }
             // Same rule as the coupon check: null or non-Cross patterns are never takeout
             // payments.
-            if (paymentPatternInfo.PaymentPatternType != (int)PaymentPatternType.Cross)
+            if (paymentPatternInfo.PaymentPatternType != (int)PaymentPatternType.ThirdPlatFormPay)
             {
                 return false;
             }

@@ -83,8 +83,8 @@ namespace DALLALIN.RMS.Business
             }
             if (currentPosComputerInfo != null)
             {
-                bindPrinterFloorIds = Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, 2, TerminalsType.PosMac);
-                bindTableIds = Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, 1, TerminalsType.PosMac);
+                bindPrinterFloorIds = Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, 2, TerminalsType.POS);
+                bindTableIds = Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, 1, TerminalsType.POS);
             }
 
             if (bindPrinterFloorIds == null)

@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon;
-using KitOfferInfo = DALLALIN.RMS.DTO.DataModel.KitOfferInfo;
+using KitOfferInfo = DALLALIN.RMS.DTO.DataModel.KitchenOfferInfo;
 
 namespace DALLALIN.RMS.Business
 {

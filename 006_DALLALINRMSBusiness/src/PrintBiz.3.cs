@@ -477,7 +477,7 @@ namespace DALLALIN.RMS.Business
             return idList;
         }
 
-        public List<PrintBillAreaVModel> FindPrintBillAreaList(PrtBillType prtBillType)
+        public List<PrintBillAreaVModel> FindPrintBillAreaList(DALLALIN.RMS.DTO.PrtBillType prtBillType)
         {
             return FindPrintBillAreaList().FindAll(o => o.PrintBillTypeNo == (int)prtBillType);
         }

@@ -16,7 +16,7 @@ namespace DALLALIN.RMS.Business
 
         private int _diningTableTypeId;
 
-        private BusinessLogicCommon.Enums.TableTypeDishPriceType _priceType = BusinessLogicCommon.Enums.TableTypeDishPriceType.Normal;
+        private BusinessLogicCommon.Enums.TableTypeDishPriceType _priceType = BusinessLogicCommon.Enums.TableTypeDishPriceType.Price;
 
         private bool _useSpecialPrice = true;
 

@@ -99,7 +99,7 @@ SELECT * FROM `ol_book_deposit` WHERE ol_order_id = '{0}' AND status_code=1 AND 
                     // directly by the dishes whose BelongOrderDishId points to it, so parents come
                     // before their children. The caller must pass a non-null dishes list, because
                     // items are appended to it.
-                    var subdishs = requests.FindAll(a => new int[] { (int)DishProperty.Combo, (int)DishProperty.ChoiceCombo, (int)DishProperty.SingleChoiceCombo }.Contains(a.DishProperty));
+                    var subdishs = requests.FindAll(a => new int[] { (int)DishProperty.Package, (int)DishProperty.DishMultiMain, (int)DishProperty.DishMultiChild }.Contains(a.DishProperty));
                     foreach (var item in subdishs)
                     {
                         dishes.Add(item);
@@ -668,7 +668,7 @@ AND b.`ol_order_id` IN({0}) AND b.order_status = 3";
                 {
                     Deposit = TryConvertUtil.ToDecimal(row[1], 0),
                     OlOrderId = TryConvertUtil.ToInt(row[0], 0),
-                    Source = (OnlineOrderSourceType)TryConvertUtil.ToInt(row[2], (int)OnlineOrderSourceType.WechatApp)
+                    Source = (OnlineOrderSourceType)TryConvertUtil.ToInt(row[2], (int)OnlineOrderSourceType.OnLine)
                 });
             }
             return list;
@@ -752,9 +752,9 @@ AND b.`ol_order_id` IN({0}) AND b.order_status = 3";
             parameters.Add("@beginDate", _beginOperationTime);
             parameters.Add("@endDate", _endOperationTime);
             //状态
-            if (currentSelectedStatus != BookStatusType.ALL)
+            if (currentSelectedStatus != BookStatusType.All)
             {
-                if (currentSelectedStatus == BookStatusType.PENDING)
+                if (currentSelectedStatus == BookStatusType.Normal)
                 {
                     whereSb.Append(" AND bo.order_status IN (1,5) ");
                 }
@@ -1061,9 +1061,9 @@ WHERE  od.ol_order_id={model.Order.OlOrderId}
             parameters.Add("@beginDate", _beginOperationTime);
             parameters.Add("@endDate", _endOperationTime);
             //状态
-            if (currentSelectedStatus != BookStatusType.ALL)
+            if (currentSelectedStatus != BookStatusType.All)
             {
-                if (currentSelectedStatus == BookStatusType.PENDING)
+                if (currentSelectedStatus == BookStatusType.Normal)
                 {
                     whereSb.Append(" AND bo.order_status IN (1,5) ");
                 }

@@ -548,12 +548,12 @@ SELECT DISTINCT(dish_id) FROM (
                 case RoleDishOperationType.Return:
                     roles = roles.FindAll(o => o.IsEnableBackPower == 1);
                     break;
-                case RoleDishOperationType.Free_ship:
+                case RoleDishOperationType.Give:
                     roles = roles.FindAll(o => o.IsEnableGivePower == 1);
                     break;
                 // Printing dishes uses the order power flag; any other operation type leaves the
                 // role list unfiltered.
-                case RoleDishOperationType.Print_the_dish:
+                case RoleDishOperationType.Order:
                     roles = roles.FindAll(o => o.IsEnableOrderPower == 1);
                     break;
             }
@@ -634,7 +634,7 @@ SELECT DISTINCT(dish_id) FROM (
                 case RolePermissionLimitType.Discount:
                     //菜品折扣
                     return this.GetMonthDishDiscountUsedMoney(loginName, null);
-                case RolePermissionLimitType.Consumption_return:
+                case RolePermissionLimitType.Return:
                     //消费退单退菜
                     sql = @"
 
@@ -658,7 +658,7 @@ AND  od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Gift_discount:
+                case RolePermissionLimitType.Discount:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -680,7 +680,7 @@ AND oa.status_code=1
 AND od.is_free_dish = 1
 AND od.dish_property<>2 #子商品排除";
                     break;
-                case RolePermissionLimitType.Free_order:
+                case RolePermissionLimitType.Free:
                     //挂账抹零
                     sql = @"
 SELECT manual_cut_money AS money
@@ -731,7 +731,7 @@ WHERE pp.payment_pattern_type = 16 AND cp.`authorizer`='{2}'
                 case RolePermissionLimitType.Discount:
                     //菜品折扣
                     return this.GeTodaytDishDiscountUsedMoney(loginName, null);
-                case RolePermissionLimitType.Consumption_return:
+                case RolePermissionLimitType.Return:
                     //消费退单退菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -744,7 +744,7 @@ AND  od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Gift_discount:
+                case RolePermissionLimitType.Discount:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -757,7 +757,7 @@ AND od.is_free_dish = 1
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Free_order:
+                case RolePermissionLimitType.Free:
                     //挂账抹零
                     sql = @"
 SELECT manual_cut_money AS money
@@ -883,7 +883,7 @@ AND od.normal_discount_amount <> 0
             {
                 case RolePermissionLimitType.Discount:
                     return this.GetOrderDishDiscountUsedUsedMoney(userId, orderId, null);
-                case RolePermissionLimitType.Consumption_return:
+                case RolePermissionLimitType.Return:
                     //消费退单退菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -896,7 +896,7 @@ AND od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Gift_discount:
+                case RolePermissionLimitType.Discount:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money

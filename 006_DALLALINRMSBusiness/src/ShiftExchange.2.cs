@@ -19,14 +19,14 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// Different->SaleReportDishQueryType->"当某一菜品选择不同规格时： 1、汇总合计 ：分开统计 2、统计明细 ：合并统计"
         /// </summary>
-        public DailyReportModel GetDailyReportModel(SaleReportDishQueryType saleReportDishQueryType)
+        public DailySummaryDataSource GetDailyReportModel(SaleReportDishQueryType saleReportDishQueryType)
         {
             OrderDishConfigKeyValueCollect dishConfigKeyValueCollect = new OrderDishConfigKeyValueCollect();
 
             //现金记账
             List<ShiftPattern> listCashFact = new List<ShiftPattern>();
             List<ShiftPattern> listCashVritual = new List<ShiftPattern>();
-            var model = new DailyReportModel()
+            var model = new DailySummaryDataSource()
             {
                 DrpTitle = "日汇总",
                 DrpBusinessDay = _businessDate.ToString("yyyy-MM-dd HH:mm:ss"),

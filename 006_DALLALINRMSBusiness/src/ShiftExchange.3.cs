@@ -16,7 +16,7 @@ namespace DALLALIN.RMS.Business
 		/// less means no filter; otherwise it is a cashier id, main category id, sub-category id or
 		/// department id, depending on saleReportStatisType.
 		/// </summary>
-		private List<DishSalesSummaryLine> GetDishTypeBusinessList(SaleReportDishQueryType saleReportDishQueryType = SaleReportDishQueryType.DishInOnlyCommon, SaleReportStatisType saleReportStatisType = SaleReportStatisType.ClassIIDish, int queryTypeId = 0, int saleDishGroupType = 1)
+		private List<DishSalesSummaryLine> GetDishTypeBusinessList(SaleReportDishQueryType saleReportDishQueryType = SaleReportDishQueryType.OnlyDish, SaleReportStatisType saleReportStatisType = SaleReportStatisType.DishSmallType, int queryTypeId = 0, int saleDishGroupType = 1)
 		{
 			List<OrderDishShitfExchangeDTO> list = this._listOrderDish;
 			// DishInOnlyRemark drops DishProperty 5, DishInOnlyCommon drops 2, and
@@ -25,7 +25,7 @@ namespace DALLALIN.RMS.Business
 			{
 				list = list.Where(d => d.DishProperty != 5).ToList();
 			}
-			else if (saleReportDishQueryType == SaleReportDishQueryType.DishInOnlyCommon)
+			else if (saleReportDishQueryType == SaleReportDishQueryType.OnlyDish)
 			{
 				list = list.Where(d => d.DishProperty != 2).ToList();
 			}
@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Business
 					case SaleReportStatisType.ClassIDish:
 						list6 = list6.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
-					case SaleReportStatisType.ClassIIDish:
+					case SaleReportStatisType.DishSmallType:
 						list6 = list6.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DepartmentId:
@@ -267,7 +267,7 @@ namespace DALLALIN.RMS.Business
 					case SaleReportStatisType.ClassIDish:
 						list7 = list7.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
-					case SaleReportStatisType.ClassIIDish:
+					case SaleReportStatisType.DishSmallType:
 						list7 = list7.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DepartmentId:

@@ -11,12 +11,12 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// 取得銷售明細
         /// </summary>
-        private void GetReturnMoneySummary(int code, FiterType ft, ReplaceShiftModel model)
+        private void GetReturnMoneySummary(int code, FiterType ft, SettlementShiftDataSource model)
         {
             var table = "dt_return_money";
             // The property name is taken from a lambda, so renaming SaleDetailModel updates this
             // string too, and model.List still finds the property.
-            var fieldName = MemberSharedMethods.GetPropertyStringName<ReplaceShiftModel>(m => m.SaleDetailModel);
+            var fieldName = MemberSharedMethods.GetPropertyStringName<SettlementShiftDataSource>(m => m.SaleDetailModel);
             var fvs = new FieldValues();
 
             // Only FiterType.ShiftID adds conditions, and code is read only in that case. Any
@@ -40,12 +40,12 @@ namespace DALLALIN.RMS.Business
             model.List(fieldName, data);
         }
 
-        private void GetReturnMoneySummary(int code, FiterType ft, DailyReportModel model)
+        private void GetReturnMoneySummary(int code, FiterType ft, DailySummaryDataSource model)
         {
             var table = "dt_return_money";
             // On the daily report, refunds go into IncomeList, the list the deposit overload below
             // also fills.
-            var fieldName = MemberSharedMethods.GetPropertyStringName<DailyReportModel>(m => m.IncomeList);
+            var fieldName = MemberSharedMethods.GetPropertyStringName<DailySummaryDataSource>(m => m.IncomeList);
             var fvs = new FieldValues();
 
             switch (ft)
@@ -63,11 +63,11 @@ namespace DALLALIN.RMS.Business
             model.List(fieldName, data);
         }
 
-        private void GetBookDownPaymentSummary(int code, FiterType ft, ReplaceShiftModel model)
+        private void GetBookDownPaymentSummary(int code, FiterType ft, SettlementShiftDataSource model)
         {
             // Deposits share the refund shape, so both go into the same report list.
             var table = "dt_book_down_payment";
-            var fieldName = MemberSharedMethods.GetPropertyStringName<ReplaceShiftModel>(m => m.SaleDetailModel);
+            var fieldName = MemberSharedMethods.GetPropertyStringName<SettlementShiftDataSource>(m => m.SaleDetailModel);
             var fvs = new FieldValues();
 
             switch (ft)
@@ -85,10 +85,10 @@ namespace DALLALIN.RMS.Business
             model.List(fieldName, data);
         }
 
-        private void GetBookDownPaymentSummary(int code, FiterType ft, DailyReportModel model)
+        private void GetBookDownPaymentSummary(int code, FiterType ft, DailySummaryDataSource model)
         {
             var table = "dt_book_down_payment";
-            var fieldName = MemberSharedMethods.GetPropertyStringName<DailyReportModel>(m => m.IncomeList);
+            var fieldName = MemberSharedMethods.GetPropertyStringName<DailySummaryDataSource>(m => m.IncomeList);
             var fvs = new FieldValues();
 
             switch (ft)

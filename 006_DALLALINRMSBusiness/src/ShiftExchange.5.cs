@@ -26,7 +26,7 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// 合计统计
         /// </summary>
-        private void GetConsumptionSummary(int code, FiterType ft, DailyReportModel model)
+        private void GetConsumptionSummary(int code, FiterType ft, DailySummaryDataSource model)
         {
             var tempConsumptions = _listConsumption;
             if (ft == FiterType.OperatorCode)

@@ -471,7 +471,7 @@ namespace DALLALIN.RMS.Business
                 filterType = FiterType.LoginName;
             }
 
-            DailyReportModel dailyReportModel = new DailyReportModel();
+            DailySummaryDataSource dailyReportModel = new DailySummaryDataSource();
             GetConsumptionSummary(userId, filterType, dailyReportModel);
             OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.POS_ShiftExchange, new OperationLogViewModelNew()
             {
@@ -524,9 +524,9 @@ dailyReportModel.DrpBillCount, CommonUtil.DecimalFormat(dailyReportModel.DrpFact
             _lastSettlementLogId = model.LastSettlementLogId;
         }
 
-        public ReplaceShiftModel GetReplaceShiftModel(ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
+        public SettlementShiftDataSource GetReplaceShiftModel(ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
         {
-            ReplaceShiftModel oResult = new ReplaceShiftModel();
+            SettlementShiftDataSource oResult = new SettlementShiftDataSource();
 
             // Logout queries by user id but with no filter, so it covers all bills like a full
             // clear.

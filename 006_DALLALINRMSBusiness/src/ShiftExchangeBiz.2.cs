@@ -70,7 +70,7 @@ namespace DALLALIN.RMS.Business
         /// 根据营业日期获取交班模型
         /// </summary>
         /// <returns></returns>
-        public ReplaceShiftModel GetReplaceShiftModel(DateTime businessDate, ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
+        public SettlementShiftDataSource GetReplaceShiftModel(DateTime businessDate, ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
         {
             var bizShift = new ShiftExchange(businessDate, true);
             var model = bizShift.GetReplaceShiftModel(type, userId, coumpuerId, printBillId);
@@ -82,7 +82,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         /// <param name="settlementId"></param>
         /// <returns></returns>
-        public ReplaceShiftModel GetReplaceShiftModel(long settlementId, ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
+        public SettlementShiftDataSource GetReplaceShiftModel(long settlementId, ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
         {
             ShiftExchange bizShift = new ShiftExchange(settlementId);
             // A lookup by an existing settlement ignores the terminal and user passed in. Both are
@@ -112,7 +112,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         /// <param name="businessDate"></param>
         /// <returns></returns>
-        public DailyReportModel GetDailyReportModel(DateTime beginBusinessDate, DateTime endBusinessDate, int businessTimespanId, int floorId, SaleReportDishQueryType saleReportDishQueryType, bool isDataManage = false, List<long> dataManageConsumptionIds = null)
+        public DailySummaryDataSource GetDailyReportModel(DateTime beginBusinessDate, DateTime endBusinessDate, int businessTimespanId, int floorId, SaleReportDishQueryType saleReportDishQueryType, bool isDataManage = false, List<long> dataManageConsumptionIds = null)
         {
             ShiftExchange bizShift = new ShiftExchange(beginBusinessDate, endBusinessDate, businessTimespanId, floorId, false, isDataManage, dataManageConsumptionIds);
             var model = bizShift.GetDailyReportModel(saleReportDishQueryType);
@@ -371,7 +371,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         /// <param name="shiftPatternList"></param>
         /// <param name="model"></param>
-        private void GetShiftPatternList(List<SettlementEstimatedPayInfo> shiftPatternList, ReplaceShiftModel model)
+        private void GetShiftPatternList(List<SettlementEstimatedPayInfo> shiftPatternList, SettlementShiftDataSource model)
         {
             if (shiftPatternList.Count > 0)
             {

@@ -16,7 +16,7 @@ namespace DALLALIN.RMS.Business
         public override void Validate()
         {
             base.Validate();
-            if (PatternType != PaymentPatternType.ShareSubscription)
+            if (PatternType != PaymentPatternType.Subscription)
             {
                 throw new BusinessException("付款错误！");
             }

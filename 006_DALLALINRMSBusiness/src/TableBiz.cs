@@ -270,7 +270,7 @@ namespace DALLALIN.RMS.Business
             if (locks.Exists(o => o.LockSessionId.Equals(ServiceContext.Current.User.LoginUserSessionId, StringComparison.CurrentCultureIgnoreCase)))
             {
                 //当前用户异地登录只能查看，无法点菜
-                if (!locks.Exists(o => o.LockOrderStatus == (int)LockOrderStatusType.DishView && o.LockSessionId != ServiceContext.Current.User.LoginUserSessionId))
+                if (!locks.Exists(o => o.LockOrderStatus == (int)LockOrderStatusType.Order && o.LockSessionId != ServiceContext.Current.User.LoginUserSessionId))
                 {
                     return null;
                 }

@@ -24,7 +24,7 @@ namespace DALLALIN.RMS.Business
         {
             base.Validate();
 
-            if (PatternType != PaymentPatternType.ThirdCustomPayment
+            if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 || PatternInfo.ThirdPaymentType !=
                 (int)PaymentPatternThirdType.UnionPay)
             {
@@ -35,7 +35,7 @@ namespace DALLALIN.RMS.Business
         public override void RestoreFromPayment(DALLALIN.RMS.DTO.DataModel.ConsumptionPaymentInfo payment, DALLALIN.RMS.DTO.LoadROMDataType dataLoadType)
         {
             // DoNot copies only the base fields; TransNo is not restored on either path.
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
             }
@@ -44,7 +44,7 @@ namespace DALLALIN.RMS.Business
                 // Reset first so that a Live load never keeps a cache flag left over from an
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

@@ -147,7 +147,7 @@ namespace DALLALIN.RMS.Business
                 if (dishes.Count == 1)
                 {
 
-                    int count = dishes.Count(o => o.DishProperty == (int)DishProperty.ComboFood);
+                    int count = dishes.Count(o => o.DishProperty == (int)DishProperty.Package);
                     if (count == dishes.Count)   //都是套餐菜品
                     {
                         dishes.ForEach(o => o.IsDoneOrder = false);

@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public override void Validate()
         {
-            if (PatternType != PaymentPatternType.CommodityVoucher)
+            if (PatternType != PaymentPatternType.Voucher)
             {
                 throw new BusinessException("付款错误！");
             }
@@ -99,7 +99,7 @@ namespace DALLALIN.RMS.Business
         public override void RestoreFromPayment(ConsumptionPaymentInfo payment, LoadROMDataType dataLoadType)
         {
             // DoNot copies only the base fields; the ticket is not loaded.
-            if (dataLoadType == LoadROMDataType.DoNot)
+            if (dataLoadType == LoadROMDataType.FromEmpty)
             {
                 base.RestoreFromPayment(payment);
             }
@@ -108,7 +108,7 @@ namespace DALLALIN.RMS.Business
                 // Reset first so that a Live load never keeps a cache flag left over from an
                 // earlier restore.
                 this.LoadROMDataFromCache = false;
-                if (dataLoadType == LoadROMDataType.Cache)
+                if (dataLoadType == LoadROMDataType.FromCache)
                 {
                     this.LoadROMDataFromCache = true;
 

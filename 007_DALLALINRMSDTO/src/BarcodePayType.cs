@@ -30,19 +30,19 @@ namespace DALLALIN.RMS.DTO
         /// 通联聚合支付
         /// </summary>
         [EnumDescription("通联支付")]
-        ALLIN = 132,
+        ALLIN = 133,
 
         /// <summary>
         /// 扫码聚合支付
         /// </summary>
         [EnumDescription("扫码支付")]
-        SAOMIAO = 133,
+        SAOMIAO = 134,
 
         /// <summary>
         /// 联动优势聚合支付
         /// </summary>
         [EnumDescription("联动支付")]
-        UM = 134,
+        UM = 135,
         JHFPay = 132,
     }
 }

@@ -10,6 +10,11 @@ namespace DALLALIN.RMS.DTO
     [Serializable, TableMapping(TableName = "consumption_payment_ticket_mapping")]
     public class ConsumptionPaymentTicketMappingInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption_payment_ticket_mapping";
+
 
         /// <summary>
         /// 支付消费券ID

@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.DTO
     public class OnlineOrderMappingInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "online_order_mapping";
+
+        /// <summary>
         /// 映射ID
         /// </summary>
         [TableMapping(FieldName = "online_order_mapping_id", PrimaryKey = true)]

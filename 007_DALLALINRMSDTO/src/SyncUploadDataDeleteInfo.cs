@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.DTO
     [TableMapping(TableName = "sync_upload_data_delete")]
     public class SyncUploadDataDeleteInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "sync_upload_data_delete";
+
         #region 属性
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.Services
                 // Each scan type is matched by pattern type 128 plus its own ThirdPaymentType: 2
                 // for WeChat, 1 for Alipay, 12 for UnionPay. Any other PayType returns null
                 // without throwing.
-                if (PayType == BarcodePayType.WxScan)
+                if (PayType == BarcodePayType.WxBarcodePay)
                 {
                     _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 2);
                     if (_paymentPattern == null)
@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                         throw new MessageException("未找到微信支付方式");
                     }
                 }
-                else if (PayType == BarcodePayType.AliScan)
+                else if (PayType == BarcodePayType.AliBarcodePay)
                 {
                     _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 1);
                     if (_paymentPattern == null)
@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Services
                         throw new MessageException("未找到支付宝支付方式");
                     }
                 }
-                else if (PayType == BarcodePayType.UnionScan)
+                else if (PayType == BarcodePayType.UnionPayBarcodePay)
                 {
                     _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 12);
                     if (_paymentPattern == null)
@@ -205,11 +205,11 @@ namespace DALLALIN.RMS.Services
                 // when cancelling failed.
                 if (!cancelError)
                 {
-                    UpdateOnlinePayInfo(payInfo, PayStatus.PayOut, string.Empty, payInfo.PaymentId, payInfo.ConsumptionId, payInfo.OrderWholeBillId);
+                    UpdateOnlinePayInfo(payInfo, PayStatus.PayCancel, string.Empty, payInfo.PaymentId, payInfo.ConsumptionId, payInfo.OrderWholeBillId);
                 }
                 else
                 {
-                    UpdateOnlinePayInfo(payInfo, PayStatus.PayCancelError, string.Empty, payInfo.PaymentId, payInfo.ConsumptionId, payInfo.OrderWholeBillId);
+                    UpdateOnlinePayInfo(payInfo, PayStatus.CancelError, string.Empty, payInfo.PaymentId, payInfo.ConsumptionId, payInfo.OrderWholeBillId);
                 }
             }
         }
@@ -254,26 +254,26 @@ namespace DALLALIN.RMS.Services
                             if (tempresult == OnlinePayResultStatus.UnKnow)
                             {
                                 //更新线上支付记录
-                                UpdateOnlinePayInfo(pay, PayStatus.PayError, "", pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId,result.ErrMsg);
+                                UpdateOnlinePayInfo(pay, PayStatus.PayFail, "", pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId,result.ErrMsg);
                             }
 
-                            new ConsumptionSettle(pay.OrderWholeBillId, LoadROMDataType.Full,"");
+                            new ConsumptionSettle(pay.OrderWholeBillId, LoadROMDataType.FromROM,"");
                             AbstactOnLinePay newPayment = null;
                             // Only the three scan platforms get a poller. For any other
                             // PayPlatform newPayment stays null, and the record is neither retried
                             // nor updated here.
-                            if (pay.PayPlatform == (int)BarcodePayType.AliScan)
+                            if (pay.PayPlatform == (int)BarcodePayType.AliBarcodePay)
                             {
-                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliScan, pay.MainTableId);
+                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliBarcodePay, pay.MainTableId);
                             }
-                            else if (pay.PayPlatform == (int)BarcodePayType.WxScan)
+                            else if (pay.PayPlatform == (int)BarcodePayType.WxBarcodePay)
                             {
-                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxScan, pay.MainTableId);
+                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, pay.MainTableId);
                             }
 
-                            if (pay.PayPlatform == (int)BarcodePayType.UnionScan)
+                            if (pay.PayPlatform == (int)BarcodePayType.UnionPayBarcodePay)
                             {
-                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionScan, pay.MainTableId);
+                                newPayment = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionPayBarcodePay, pay.MainTableId);
                             }
 
 
@@ -289,13 +289,13 @@ namespace DALLALIN.RMS.Services
                                 //重于次数大于100
                                 if (count >= 100)
                                 {
-                                    UpdateOnlinePayInfo(pay, PayStatus.PayCanceled, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, "已取消！");
+                                    UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, "已取消！");
                                     break;
                                 }
                                 //重试次数大于50
                                 else if (count > 50)
                                 {
-                                    UpdateOnlinePayInfo(pay, PayStatus.PayCanceled, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, "无法获取支付结账！");
+                                    UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, "无法获取支付结账！");
                                     break;
                                 }
 
@@ -325,7 +325,7 @@ namespace DALLALIN.RMS.Services
                 case OnlinePayResultStatus.SureUnPaid:
                     {
                         //更新线上支付记录
-                        UpdateOnlinePayInfo(pay, PayStatus.PayCanceled, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, result.ErrMsg);
+                        UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, result.ErrMsg);
                     }
                     break;
 
@@ -337,16 +337,16 @@ namespace DALLALIN.RMS.Services
                         LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线上结果：成功；付款金额：" + pay.TradeMoney);
                         try
                         {
-                            ConsumptionSettle settle = new ConsumptionSettle(pay.OrderWholeBillId, LoadROMDataType.Full, "");
+                            ConsumptionSettle settle = new ConsumptionSettle(pay.OrderWholeBillId, LoadROMDataType.FromROM, "");
 
                             // Re-reads the stored status before booking. Only PayWaiting, PayError
                             // or PayCanceled (or no stored row) continue; any other state means
                             // the result was already handled.
                             ConsumptionOnlinePayInfo payInfo = ConsumptionOnlinePayBiz.Instance.GetByOutTradeNo(pay.PaySerialNum);
                             //如果状态不对，则退出。如果已经生成消费记录，则退出
-                            if (payInfo != null && payInfo.PayStatus != (int)PayStatus.PayWaiting
-                                && payInfo.PayStatus != (int)PayStatus.PayError
-                                && payInfo.PayStatus != (int)PayStatus.PayCanceled)
+                            if (payInfo != null && payInfo.PayStatus != (int)PayStatus.Paying
+                                && payInfo.PayStatus != (int)PayStatus.PayFail
+                                && payInfo.PayStatus != (int)PayStatus.PayCancel)
                             {
                                 break;
                             }
@@ -356,7 +356,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 break;
                             }
-                            if (pay.PayPlatform == (int)BarcodePayType.AliScan)
+                            if (pay.PayPlatform == (int)BarcodePayType.AliBarcodePay)
                             {
                                 // If no Alipay item is found, the failure is logged and the next
                                 // read of payment.PaymentPattern throws. That exception is caught
@@ -467,7 +467,7 @@ namespace DALLALIN.RMS.Services
                                 Business.BasePaymentItem item;
 
                                 SettlePayment payment = null;
-                                if (pay.PayPlatform == (int)BarcodePayType.WxScan)
+                                if (pay.PayPlatform == (int)BarcodePayType.WxBarcodePay)
                                 {
                                     // WeChat uses ThirdPaymentType 2. Every other platform
                                     // reaching this branch is booked as UnionPay with type 12.
@@ -558,8 +558,8 @@ namespace DALLALIN.RMS.Services
                                     order_no = pay.PaySerialNum,
                                     pay_platform = 1,
                                     pay_trade_no = pay.TradeOrderNo,
-                                    pay_type = (pay.PayPlatform == (int)BarcodePayType.WxScan ? 2 :
-                                                (pay.PayPlatform == (int)BarcodePayType.AliScan ? 1 :
+                                    pay_type = (pay.PayPlatform == (int)BarcodePayType.WxBarcodePay ? 2 :
+                                                (pay.PayPlatform == (int)BarcodePayType.AliBarcodePay ? 1 :
                                                     3)),
                                     refund_pay_trade_no = string.Empty,
                                     shop_code = Business.Infrastructure.ShopConfig.Instance.ShopCode,
@@ -580,7 +580,7 @@ namespace DALLALIN.RMS.Services
                             // number of repeats.
                             if (ex.Message.Contains("订单状态已发生变化"))
                             {
-                                UpdateOnlinePayInfo(pay, PayStatus.PayCanceled, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, result.ErrMsg);
+                                UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, result.ErrMsg);
                             }
                             else
                             {
@@ -685,17 +685,17 @@ namespace DALLALIN.RMS.Services
             if (Regex.IsMatch(barcode, @"^1[0-9]\d{16,22}$"))
             {
                 LogUtil.Debug("扫码支付条码:" + barcode + ",识别为微信支付");
-                return BarcodePayType.WxScan;
+                return BarcodePayType.WxBarcodePay;
             }
             else if (Regex.IsMatch(barcode, @"^(2[5-9]|30)\d{14,22}$"))
             {
                 LogUtil.Debug("扫码支付条码:" + barcode + ",识别为支付宝支付");
-                return BarcodePayType.AliScan;
+                return BarcodePayType.AliBarcodePay;
             }
             else if (Regex.IsMatch(barcode, @"^(62)\d{17}$"))
             {
                 LogUtil.Debug("扫码支付条码:" + barcode + ",识别为云闪付支付");
-                return BarcodePayType.UnionScan;
+                return BarcodePayType.UnionPayBarcodePay;
             }
             LogUtil.Debug("扫码支付条码:" + barcode + "，无法识别所属支付方式");
             // A numeric code matching no pattern also returns 0, so callers must treat 0 as

@@ -52,7 +52,7 @@ namespace DALLALIN.RMS.Services
                     try
                     {
                         LogUtil.WriteBizLog("支付宝扫码开始支付：order_id=" + wholeBillId.ToString() + "；支付金额：" + totalObligationAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + info.PaySerialNum);
-                        result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.ROM, tableId);
+                        result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, tableId);
                         // Merchant data is saved when any one of the three values is present; it
                         // is skipped only when all three are empty.
                         if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
@@ -108,7 +108,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
                 callBackMethod(result);
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
                 return result;
             }
             catch (Exception ex)

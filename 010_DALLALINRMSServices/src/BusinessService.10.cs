@@ -95,11 +95,11 @@ namespace DALLALIN.RMS.Services
                         if (info.Order.DiningOrderId > 0)
                         {
                             diningOrderInfo = OrderBiz.Instance.GetOrder(info.Order.DiningOrderId);
-                            if (diningOrderInfo == null||diningOrderInfo.OrderStatus!=(int)OrderStatus.客人已入座)
+                            if (diningOrderInfo == null||diningOrderInfo.OrderStatus!=(int)DiningOrderStatus.Take)
                             {
                                 throw new BusinessException(string.Format("订单状态错误，订单ID：{0}，状态：{1}", info.Order.DiningOrderId, diningOrderInfo?.OrderStatus));
                             }
-                            if (diningOrderInfo.OrderProperty == (int)OrderProperty.快餐订单)
+                            if (diningOrderInfo.OrderProperty == (int)OrderPropertyType.Snack)
                             {
                                 throw new MessageException("快餐订单不能导入");
                             }
@@ -158,7 +158,7 @@ namespace DALLALIN.RMS.Services
                             if (fromLocal)
                             {
                                 List<DALLALIN.RMS.DTO.DiningTableViewModel> tableList = OrderBiz.Instance.FindDiningTable((int)info.Order.DiningTableId);
-                                if (tableList != null && tableList.Count > 0 && tableList[0].DiningTableStatus != DiningTableStatusType.用餐)
+                                if (tableList != null && tableList.Count > 0 && tableList[0].DiningTableStatus != DiningTableStatusType.Taken)
                                 {
                                     if (tableList.Exists(o => o.VirtualTableSerial == 0))
                                     {
@@ -249,7 +249,7 @@ namespace DALLALIN.RMS.Services
                             if (info.Payments != null && info.Payments.Count > 0)
                             {
                                 listOnlinePayItems = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(info.Payments,
-                                    diningOrderInfo.ConsumptionId, PaymentFromOnlineType.Weixin,false);
+                                    diningOrderInfo.ConsumptionId, PaymentFromOnlineType.OnlineAuto,false);
                                 if (listOnlinePayItems != null&& listOnlinePayItems.Count>0)
                                 {
                                     listOnlinePayItems.ForEach(t => t.CreatedBy = autoSettleStaffId);
@@ -393,7 +393,7 @@ namespace DALLALIN.RMS.Services
                                                             {
                                                                 PGrid pgridCash = PrtEngine.Instance.GetCashBill(cashDataSource, devConfig.CashBillFormat);
                                                                 LocalPrint.Instance.PrintPOS(
-                                                                    pgridCash, PrtBillType.结账单, devConfig);
+                                                                    pgridCash, PrtBillType.CashBill, devConfig);
                                                             }
                                                         }
                                                         catch (Exception e)

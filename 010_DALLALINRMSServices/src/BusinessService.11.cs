@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Services
                     // Any payment carrying a ticket id switches the import to the XA transaction
                     // below. The coupon status SQL runs on the RZB data manager, so only that
                     // transaction spans both databases.
-                    settledPayments = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(info.Payments, 0, PaymentFromOnlineType.ValueAdded);
+                    settledPayments = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(info.Payments, 0, PaymentFromOnlineType.OnlineAuto);
                     bool isUserTicket = false;
                     if (settledPayments.Count > 0)
                     {
@@ -190,7 +190,7 @@ namespace DALLALIN.RMS.Services
                             c.MemberId = memberInfo.MemberId;
                             ConsumptionBiz.Instance.UpdateConsumption(c, "MemberCardId,MemberId");
                         }
-                        mainOrder.Order.OrderSource = (int)OrderSource.OnlineFans;
+                        mainOrder.Order.OrderSource = (int)OrderSourceType.ScanOrderDish;
                         mainOrder.Order.SnackTakeNumber = info.Order.OrderNum;
                         mainOrder.Order.PeopleNum = (int)info.Order.PeopleNum;
                         mainOrder.Order.DiningRemark = info.Order.UserRemark;
@@ -198,13 +198,13 @@ namespace DALLALIN.RMS.Services
                         {
                             mainOrder.Order.DiningRemark = info.Order.DiningRemark;
                         }
-                        SnackOrderType SnackType = SnackOrderType.QCFetch;
+                        SnackOrderType SnackType = SnackOrderType.CustomerTake;
                         // Dishes with TeaType 3 are ignored when choosing the order type. If every
                         // remaining dish is takeaway, or only TeaType 3 dishes exist, All returns
                         // true and the order becomes takeout.
                         if (info.Dishes.Where(t => t.Dish.TeaType != 3).All(t => t.Dish.IsTakeaway == 1))
                         {
-                            SnackType = SnackOrderType.QCTakeOut;
+                            SnackType = SnackOrderType.Send;
                         }
                         mainOrder.Order.SnackType = (int)SnackType;
                         OrderBiz.Instance.UpdateOrder(mainOrder.Order, "OrderSource,SnackTakeNumber,PeopleNum,DiningRemark,SnackType");
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Services
                         {
                             OnlineNickName = info.Order.RealName,
                             OnlineOrderId = (int)info.Order.OlOrderId,
-                            OnlineOrderType = (int)OnlineOrderType.KF,
+                            OnlineOrderType = (int)OnlineOrderType.Order,
                             OrderId = orderId,//导入线上快餐订单时，订单ID和整单ID保持一致
                             OrderWholeBillId = orderId,
                             WXFansId = (int)info.Order.FansId,
@@ -267,7 +267,7 @@ namespace DALLALIN.RMS.Services
                             if (memberInfo.OnlyStorePayForCoupon == 1 && !set.IsUsedMemberCardPay)
                             {
                                 //如果使用了优惠券、储值优惠。
-                                if (settledPayments.Exists(o => o.PatternType == PaymentPatternType.Stored_Value) || settledPayments.Exists(o => o.PatternType == PaymentPatternType.CouponMember))
+                                if (settledPayments.Exists(o => o.PatternType == PaymentPatternType.MemberCard) || settledPayments.Exists(o => o.PatternType == PaymentPatternType.Voucher))
                                 {
                                     set.CancelMemberPreferential(false);
                                 }
@@ -275,7 +275,7 @@ namespace DALLALIN.RMS.Services
                             else if (memberInfo.OnlyStorePayForCoupon == 2 && !set.IsUsedMemberCardPay)
                             {
                                 //如果只允许储值支付，使用优惠券或储值会员折扣等
-                                if (settledPayments.Exists(o => o.PatternType == PaymentPatternType.Stored_Value))
+                                if (settledPayments.Exists(o => o.PatternType == PaymentPatternType.MemberCard))
                                 {
                                     set.CancelMemberPreferential(false);
                                 }
@@ -333,7 +333,7 @@ namespace DALLALIN.RMS.Services
                         // Only the last payment's combo type decides this. When it is
                         // OverlayOrDisorder and any discount, member or special preferential
                         // exists, the other preferentials are cancelled.
-                        if (info.Payments.Count > 0 && info.Payments.Last().DiscountComboType == OrderDiscountComboType.OverlayOrDisorder)
+                        if (info.Payments.Count > 0 && info.Payments.Last().DiscountComboType == OrderDiscountComboType.UseDishDiscount)
                         {
                             if (orderDishDetails.Sum(o => o.DiscountAmount) > 0 || orderDishDetails.Sum(o => o.MemberPreferentialAmount) > 0 ||
                                 orderDishDetails.Sum(o => o.SpecialPreferentialAmount) > 0)
@@ -473,7 +473,7 @@ namespace DALLALIN.RMS.Services
                                         {
                                             //生成报表并打印
                                             PGrid pGrid = PrtEngine.Instance.GetCashBill(dataSource, posConfig.CashBillFormat);
-                                            LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.Cash, posConfig);
+                                            LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.CashBill, posConfig);
                                         }
                                     }
                                     catch (Exception ex)
@@ -505,7 +505,7 @@ namespace DALLALIN.RMS.Services
                                                     //生成报表并打印
                                                     pGrids.ForEach(pGrid =>
                                                     {
-                                                        LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.Tag, posConfig);
+                                                        LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.TagBill, posConfig);
                                                     });
                                                 }
                                             }

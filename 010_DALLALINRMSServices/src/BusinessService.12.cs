@@ -168,7 +168,7 @@ WHERE 1 = 1 {0}
                     // The agreed price is written with the bargain price type, so it can be told
                     // apart from other manual price changes.
                     ChangeOrderDishPrice(bargained.DiningOrderId, bargained.OrderDishId, bargained.PriceAfter, 0,
-                        string.Empty, 0, OrderDishPriceType.帮忙砍价);
+                        string.Empty, 0, OrderDishPriceType.Bargained);
                 }
                 catch (Evt.Framework.Common.BusinessException bex)
                 {
@@ -259,7 +259,7 @@ WHERE 1 = 1 {0}
                             var dtTypeId = table?.DiningTableTypeId;
 
                             memberCardViewModel = MemberService.Instance.GetMemberInfoByCardId(t.CardId);
-                            var consumptionSettle = new ConsumptionSettle(t.DiningOrderId, LoadROMDataType.当前点餐信息, "");
+                            var consumptionSettle = new ConsumptionSettle(t.DiningOrderId, LoadROMDataType.FromROM, "");
                             try
                             {
                                 // Applying the card, creating the online order mapping and setting
@@ -268,7 +268,7 @@ WHERE 1 = 1 {0}
                                 // item.
                                 DbUtil.DataManager.BeginTransaction();
                                 //处理会员
-                                consumptionSettle.UseMemberCard(memberCardViewModel, UseMemberCouponType.AllMemberCoupon);
+                                consumptionSettle.UseMemberCard(memberCardViewModel, UseMemberCouponType.UseCoupon);
 
                                 // A mapping is created only for a real online order that has none
                                 // yet, so repeated polls don't add duplicates.

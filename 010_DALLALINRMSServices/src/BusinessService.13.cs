@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services
 
                     // For a missing or deleted order, payments already mapped are reported as
                     // repeated imports and the rest get the status error. No payment is recorded.
-                    if (order == null || order.OrderStatus == (int)OrderStatus.已删单)
+                    if (order == null || order.OrderStatus == (int)DiningOrderStatus.Canceled)
                     {
                         errorMessage = "订单状态错误";
                         payOrder.ForEach(o =>
@@ -103,7 +103,7 @@ namespace DALLALIN.RMS.Services
                     }
 
                     // Fast-food orders reject every payment without checking for earlier imports.
-                    if (order.OrderProperty == (int)OrderType.Fast)
+                    if (order.OrderProperty == (int)OrderPropertyType.Snack)
                     {
                         errorMessage = "快餐订单不能支付";
                         payOrder.ForEach(o =>
@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Services
                     {
                         List<IPaymentItem> list = new List<IPaymentItem>();
                         //转换为本地支持的付款格式
-                        list = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(effectivePayments, order.ConsumptionId, PaymentFromOnlineType.LocalDevice, true);
+                        list = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(effectivePayments, order.ConsumptionId, PaymentFromOnlineType.Offine, true);
                         bool hasTicket = false;
                         if (list.Count > 0)
                         {
@@ -291,7 +291,7 @@ namespace DALLALIN.RMS.Services
                             //会员操作
                             var onlinePay = effectivePayments.Last();
                             //判断付款类型 全部，会员 或 优惠
-                            if (onlinePay.DiscountComboType == OrderDiscountComboType.All)
+                            if (onlinePay.DiscountComboType == OrderDiscountComboType.UseDishDiscount)
                             {
                                 //是全部类型，则取消所有其他优惠
                                 if (consumptionSettle.Consumption.DiscountAmount > 0 || consumptionSettle.Consumption.MemberPreferentialAmount > 0 || consumptionSettle.Consumption.SpecialPreferentialAmount > 0)
@@ -353,14 +353,14 @@ namespace DALLALIN.RMS.Services
                                             //当不使用积分和余额时使用
                                             if (!list.Exists(o => o.PatternType == PaymentPatternType.Score))
                                             {
-                                                if (!list.Exists(o => o.PatternType == PaymentPatternType.MemberPoint))
+                                                if (!list.Exists(o => o.PatternType == PaymentPatternType.Score))
                                                 {
                                                     // For store-only coupon accounts, member coupons
                                                     // apply only when this import has no score or
                                                     // member-point payment. Every payment already on the
                                                     // consumption must also be a member coupon, or there
                                                     // must be none.
-                                                    if (consumptionSettle.UsedPaymentItems.Count == 0 || consumptionSettle.UsedPaymentItems.All(t => t.PatternType == PaymentPatternType.MemberCoupon))
+                                                    if (consumptionSettle.UsedPaymentItems.Count == 0 || consumptionSettle.UsedPaymentItems.All(t => t.PatternType == PaymentPatternType.Voucher))
                                                     {
                                                         usedMemberCoupon = true;
                                                     }
@@ -376,7 +376,7 @@ namespace DALLALIN.RMS.Services
                                                 // For store CRM accounts, member coupons apply when
                                                 // there is no score payment and every existing
                                                 // payment is a member coupon or member point.
-                                                if (consumptionSettle.UsedPaymentItems.Count == 0 || consumptionSettle.UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.MemberCoupon || t.PatternType == PaymentPatternType.MemberPoint) == consumptionSettle.UsedPaymentItems.Count)
+                                                if (consumptionSettle.UsedPaymentItems.Count == 0 || consumptionSettle.UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.Voucher || t.PatternType == PaymentPatternType.Score) == consumptionSettle.UsedPaymentItems.Count)
                                                 {
                                                     usedMemberCoupon = true;
                                                 }
@@ -387,14 +387,14 @@ namespace DALLALIN.RMS.Services
                                             // Under the strict setting, member coupons are applied
                                             // only if a member coupon is already among the new or
                                             // existing payments.
-                                            if (list.Exists(o => o.PatternType == PaymentPatternType.MemberCoupon) ||
-                                                consumptionSettle.UsedPaymentItems.Exists(t => t.PatternType == PaymentPatternType.MemberCoupon))
+                                            if (list.Exists(o => o.PatternType == PaymentPatternType.Voucher) ||
+                                                consumptionSettle.UsedPaymentItems.Exists(t => t.PatternType == PaymentPatternType.Voucher))
                                             {
                                                 usedMemberCoupon = true;
                                             }
                                         }
 
-                                        consumptionSettle.SetDiningOrderMemeber(member, usedMemberCoupon ? UseMemberCouponType.Yes : UseMemberCouponType.No);
+                                        consumptionSettle.SetDiningOrderMemeber(member, usedMemberCoupon ? UseMemberCouponType.UseCoupon : UseMemberCouponType.CancelCoupon);
                                     }
                                 }
                             }
@@ -459,7 +459,7 @@ namespace DALLALIN.RMS.Services
                                 {
                                     consumptionSettle.ReUseExchangeDishTicket();
                                 }
-                                consumptionSettle = new ConsumptionSettle(consumptionSettle.MainOrder.Order.OrderId, LoadROMDataType.AllDishes, "");
+                                consumptionSettle = new ConsumptionSettle(consumptionSettle.MainOrder.Order.OrderId, LoadROMDataType.FromROM, "");
                                 // The voice amount sums only the payments imported in this call,
                                 // matched by online payment id. It is read after the consumption
                                 // is reloaded.
@@ -540,7 +540,7 @@ namespace DALLALIN.RMS.Services
                                                                 if (billDataSource != null && billDataSource.Count > 0)
                                                                 {
                                                                     PGrid grid = PrtEngine.Instance.GetCashBill(billDataSource, deviceConfig.CashBillFormat);
-                                                                    LocalPrint.Instance.PrintPOS(grid, PrtBillType.CashierPrint, deviceConfig);
+                                                                    LocalPrint.Instance.PrintPOS(grid, PrtBillType.CashBill, deviceConfig);
                                                                 }
                                                             }
                                                             catch (Exception ee)

@@ -30,15 +30,15 @@ namespace DALLALIN.RMS.Services
             PaymentPatternInfo payPattern = null;
             // The payment platform picks the default payment pattern. Any other platform ends with
             // "payment method not found".
-            if ((int)pay.PayPlatform == (int)ThirdPatternId.Ali)
+            if ((int)pay.PayPlatform == (int)ThirdPaymentType.AliPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultAliPay();
             }
-            else if ((int)pay.PayPlatform == (int)ThirdPatternId.Wx)
+            else if ((int)pay.PayPlatform == (int)ThirdPaymentType.WXPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultWxPay();
             }
-            else if ((int)pay.PayPlatform == (int)ThirdPatternId.UnionPay)
+            else if ((int)pay.PayPlatform == (int)ThirdPaymentType.UnionPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultUnionPay();
             }
@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.Services
                     PaymentMoney = pay.TradeMoney,
                     PaymentTypeId = payPattern.PaymentPatternId,
                     Remark = pay.PaySerialNum,
-                    SaleIncome = payPattern.PaymentProperty == (int)PaymentProperty.Income ? pay.TradeMoney : decimal.Zero,
+                    SaleIncome = payPattern.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement ? pay.TradeMoney : decimal.Zero,
                     StatusCode = (int)PaymentStatus.Normal,
                 };
                 ConsumptionPaymentBiz.Instance.Add(pi);
@@ -124,8 +124,8 @@ namespace DALLALIN.RMS.Services
                     Consumption =
                     {
                         FullCutAmount = decimal.Zero,
-                        IsFreeServiceFee = (int) YesOrNoStatus.Yes,
-                        IsFreeMinCharge = (int) YesOrNoStatus.Yes,
+                        IsFreeServiceFee = (int) YesOrNo.Yes,
+                        IsFreeMinCharge = (int) YesOrNo.Yes,
                     }
                 };
                 settle.CalculateOrderProperty();
@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.Services
             var isTakeOut = order != null && order.OrderProperty == (int)OrderPropertyType.TakeOut;
             // Returns are allowed only on a current or marked order. Takeout orders skip this
             // status check.
-            if (order == null || order.OrderStatus != (int)DiningOrderStatus.Current && order.OrderStatus != (int)DiningOrderStatus.OrderMarked && !isTakeOut)
+            if (order == null || order.OrderStatus != (int)DiningOrderStatus.Take && order.OrderStatus != (int)DiningOrderStatus.Bill && !isTakeOut)
             {
                 throw new BusinessException("该餐台状态已发生变化。");
             }
@@ -220,11 +220,11 @@ namespace DALLALIN.RMS.Services
                 throw new BusinessException("此商品已" + ROMConfig.ReturnDishDescption + "！");
             }
 
-            if (info.IsFreeDish != (int)YesOrNoStatus.No)
+            if (info.IsFreeDish != (int)YesOrNo.No)
             {
                 throw new BusinessException("赠送或兑换的商品不能退");
             }
-            if (info.DishProperty == (int)DishPropertyType.SinglePackage)
+            if (info.DishProperty == (int)DishPropertyType.GroupPackageDish)
             {
                 throw new BusinessException("套餐中的菜不能退！");
             }
@@ -242,7 +242,7 @@ namespace DALLALIN.RMS.Services
             // worked out from their quantities. A full return and takeout orders skip this check.
             if (!isAllReturn && !isTakeOut)
             {
-                if (info.DishProperty == (int)DishPropertyType.Package)
+                if (info.DishProperty == (int)DishPropertyType.GroupPackageDish)
                 {
                     if (listReturnDish.Exists(d => d.IsConfirmWeight == (int)ConfirmWeightStatus.Unconfirmed))
                     {
@@ -289,7 +289,7 @@ namespace DALLALIN.RMS.Services
                 List<OrderDishRequestMappingInfo> needAddNewRequest = new List<OrderDishRequestMappingInfo>();
 
                 #region 是否退当前菜下所有规格
-                if (currentDish.DishProperty != (int)DishPropertyType.Package)
+                if (currentDish.DishProperty != (int)DishPropertyType.GroupPackageDish)
                 {
                     if (isAllReturn)
                     {
@@ -297,7 +297,7 @@ namespace DALLALIN.RMS.Services
                         // still open on this line.
                         returnRequest = CreateAllReturnDishRequest(currentDish.OrderDishId, orderRequests);
                     }
-                    else if (currentDish.DishProperty == (int)DishPropertyType.SinglePackage)
+                    else if (currentDish.DishProperty == (int)DishPropertyType.GroupPackageDish)
                     {
                         // Package child lines get no options on a partial return.
                         returnRequest = new List<OrderDishRequestMappingInfo>();
@@ -386,7 +386,7 @@ namespace DALLALIN.RMS.Services
                     });
                     o.Item1.CookingPrice = cookiePrice * -1;
                     o.Item1.OrderDishId = SnowFlakeUtil.GetId();
-                    if (o.Item1.DishProperty == (int)DishPropertyType.SinglePackage)
+                    if (o.Item1.DishProperty == (int)DishPropertyType.GroupPackageDish)
                     {
                         o.Item1.BelongOrderDishId = mainOrderDishId;
                         mainDishCookingPrice += o.Item1.CookingPrice;
@@ -394,7 +394,7 @@ namespace DALLALIN.RMS.Services
                     CalculateDishInfoAmount(o.Item1);
                     OrderBiz.Instance.AddOrderDish(o.Item1);
 
-                    if (o.Item1.DishProperty == (int)DishPropertyType.Package)
+                    if (o.Item1.DishProperty == (int)DishPropertyType.GroupPackageDish)
                     {
                         mainDish = o.Item1;
                         mainOrderDishId = o.Item1.OrderDishId;
@@ -403,7 +403,7 @@ namespace DALLALIN.RMS.Services
                     // Each return line records an authorisation entry for its original sale
                     // amount, with reason id 0 when no reason was found.
                     var amount = o.Item1.DishOrgSaleAmount;
-                    var data = OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.DishReturn, amount,
+                    var data = OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Return, amount,
                         authorizer, o.Item1.OrderDishId, decimal.Zero, amount, (int)(reason == null ? 0 : reason.ReasonId));
                     data.OrderDishId = o.Item1.OrderDishId;
                     OrderBiz.Instance.CreateOrderDishOperationAuthorizerInfo(data);
@@ -437,7 +437,7 @@ namespace DALLALIN.RMS.Services
                 {
                     DishSaleOutBiz.Instance.AddDishSaleOut(t.Item1.DishId,
                         t.Item1.DishPortionsId,
-                        t.Item1.IsConfirmWeight == (int)YesOrNoStatus.Yes ? (int)YesOrNoStatus.No : (int)YesOrNoStatus.Yes,
+                        t.Item1.IsConfirmWeight == (int)YesOrNo.Yes ? (int)YesOrNo.No : (int)YesOrNo.Yes,
                         Math.Abs(t.Item1.DishNum)
                        );
                 });
@@ -466,7 +466,7 @@ namespace DALLALIN.RMS.Services
             // line, and its quantity is shown as negative.
             createList.ForEach(o =>
             {
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Bill_Dish_Return, new OperationLogViewModelNew
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CancelDishes, new OperationLogViewModelNew
                 {
                     Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                     Operator = ServiceContext.Current.User.StaffId,
@@ -495,7 +495,7 @@ namespace DALLALIN.RMS.Services
                 var dish = order.Dishes.Find(o => o.OrderDishId == orderDishId);
                 // For a package, each child line is sent to the kitchen displays instead of the
                 // package line itself.
-                if (dish.DishProperty == (int)DishPropertyType.Package)
+                if (dish.DishProperty == (int)DishPropertyType.GroupPackageDish)
                 {
                     var packageChildDish = OrderDishExtend.GetPackageChildDishes(order.Dishes, dish.OrderDishId);
                     foreach (var vm in packageChildDish)
@@ -551,7 +551,7 @@ namespace DALLALIN.RMS.Services
         {
             List<OrderDishInfo> listReturnDish = new List<OrderDishInfo>();
             listReturnDish.Add(currentDish);
-            if (currentDish.DishProperty == (int)DishPropertyType.Package)
+            if (currentDish.DishProperty == (int)DishPropertyType.GroupPackageDish)
             {
                 listReturnDish.AddRange(dishList.GetPackageChildDishes(currentDish.OrderDishId));
             }

@@ -118,7 +118,7 @@ namespace DALLALIN.RMS.Services
 
                 if (isPrint)
                 {
-                    var kitOrderCollection = new KitOrderCollection(KitPrintType.PrintDishReturn);
+                    var kitOrderCollection = new KitOrderCollection(KitPrintType.ReturnDish);
 
                     // The kitchen slip lists the order-dish ids that InternalCreateDishReturn
                     // returned, which are the same ids placed in Results.
@@ -370,7 +370,7 @@ namespace DALLALIN.RMS.Services
                     OrderBiz.Instance.UpdateOrder(new DiningOrderInfo()
                     {
                         OrderId = orderId,
-                        OrderSource = (int)OrderSource.ROM_WechatOnline
+                        OrderSource = (int)OrderSourceType.ScanOrderDish
                     }, "OrderSource");
                     order = OrderBiz.Instance.GetOrder(orderId);
 
@@ -513,8 +513,8 @@ namespace DALLALIN.RMS.Services
                     // does not change onlineOrder.Card.
                     var card = ObjectCopyUtil.CopyFrom<MemberCardVModel, MemberCardViewModel>(onlineOrder.Card);
                     card.FansId = (int)onlineOrder.Order.FansId;
-                    var c = new ConsumptionSettle(order.OrderId, LoadROMDataType.Online);
-                    c.SetDiningOrderMemeber(card, UseMemberCouponType.NO, false);
+                    var c = new ConsumptionSettle(order.OrderId, LoadROMDataType.FromROM);
+                    c.SetDiningOrderMemeber(card, UseMemberCouponType.CancelCoupon, false);
                 }
 
                 #endregion

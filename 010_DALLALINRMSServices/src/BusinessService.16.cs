@@ -109,14 +109,14 @@ namespace DALLALIN.RMS.Services
                 {
                     // Allowing bill-while-ordering also accepts Settled orders. Otherwise an order
                     // must be Eating.
-                    if (item.OrderStatus != (int)DiningOrderStatus.Eating && item.OrderStatus != (int)DiningOrderStatus.Settled)
+                    if (item.OrderStatus != (int)DiningOrderStatus.Take && item.OrderStatus != (int)DiningOrderStatus.Over)
                     {
                         throw new BusinessException(msg);
                     }
                 }
                 else
                 {
-                    if (item.OrderStatus != (int)DiningOrderStatus.Eating)
+                    if (item.OrderStatus != (int)DiningOrderStatus.Take)
                     {
                         throw new BusinessException(msg);
                     }
@@ -302,7 +302,7 @@ namespace DALLALIN.RMS.Services
                     // The orders are locked before sold-out counts are checked and written. This
                     // keeps concurrent orders from reading the same stock. The status is left
                     // unchanged.
-                    ConsumptionOrder.LockOrder(order.OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Settled, DiningOrderStatus.Eating });
+                    ConsumptionOrder.LockOrder(order.OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Over, DiningOrderStatus.Take });
                 }
                 var mineSaleoutNum = new Dictionary<long, decimal>();
                 // mineSaleoutNum is filled here, but it is written only after the order SQL has

@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services
                     plog.BillId = orderIds[0];
                     plog.BillSerial = listOrder[0].SerialNumber;
                 }
-                DALLALIN.RMS.Business.OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.点菜, plog);
+                DALLALIN.RMS.Business.OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderDishes, plog);
                 // The weight log has its own try block so that a failure there cannot hide the
                 // already-written order log. Only dishes with IsConfirmWeight 3 are logged.
                 try
@@ -338,7 +338,7 @@ namespace DALLALIN.RMS.Services
                 string tableName = "桌台:" + DALLALIN.RMS.Business.TableBiz.Instance.GetDiningTableNameById(order.DiningTableId);
                 logData.Add(tableName);
                 list.ForEach(dish => logData.Add($"{dish.DishName}:{dish.DishNum}{DALLALIN.RMS.Business.DishDealBiz.Instance.GetPortionsNameById(dish.DishPortionsId)}"));
-                DALLALIN.RMS.Business.OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.餐台称重菜品, new DALLALIN.RMS.DTO.OperationLogViewModelNew()
+                DALLALIN.RMS.Business.OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishWeight, new DALLALIN.RMS.DTO.OperationLogViewModelNew()
                 {
                     Authorizer = authorizer,
                     BillId = order.OrderId,

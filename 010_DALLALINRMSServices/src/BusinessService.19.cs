@@ -145,12 +145,12 @@ namespace DALLALIN.RMS.Services
             var errorCode = "1090021";
             // Only a table in use or billed out, still holding the given order, may give up
             // dishes; any other state raises the same error code.
-            if (originalTable == null || originalTable.DiningTableStatus == DiningTableStatusType.CLEANING)
+            if (originalTable == null || originalTable.DiningTableStatus == DiningTableStatusType.CheckedOut)
             {
                 throw new BusinessException(errorCode);
             }
-            if (originalTable.DiningTableStatus != DiningTableStatusType.USING &&
-                originalTable.DiningTableStatus != DiningTableStatusType.BILLOUT)
+            if (originalTable.DiningTableStatus != DiningTableStatusType.Taken &&
+                originalTable.DiningTableStatus != DiningTableStatusType.Bill)
             {
                 throw new BusinessException(errorCode);
             }
@@ -162,12 +162,12 @@ namespace DALLALIN.RMS.Services
             var aimTable = OrderBiz.Instance.FindDiningTable(aimTableId, aimOrderId);
 
             errorCode = "1090022";
-            if (aimTable == null || aimTable.DiningTableStatus == DiningTableStatusType.CLEANING)
+            if (aimTable == null || aimTable.DiningTableStatus == DiningTableStatusType.CheckedOut)
             {
                 throw new BusinessException(errorCode);
             }
-            if (aimTable.DiningTableStatus != DiningTableStatusType.USING &&
-                aimTable.DiningTableStatus != DiningTableStatusType.BILLOUT)
+            if (aimTable.DiningTableStatus != DiningTableStatusType.Taken &&
+                aimTable.DiningTableStatus != DiningTableStatusType.Bill)
             {
                 throw new BusinessException(errorCode);
             }
@@ -184,7 +184,7 @@ namespace DALLALIN.RMS.Services
             }
 
             var sbSql = new StringBuilder();
-            var printCollection = new KitOrderCollection(KitPrintType.FIRST_KIT_PRINT);
+            var printCollection = new KitOrderCollection(KitPrintType.CreateDish);
 
             var kitCollection = printCollection.Add(originalOrderId, null, aimTable.TableName, false);
             var listOrderDishIds = new List<long>();
@@ -219,7 +219,7 @@ namespace DALLALIN.RMS.Services
                         throw new BusinessException("1090014");
                     }
                     
-                    if (currentDish.TeaType == TeaType.ISTinDish)
+                    if (currentDish.TeaType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
                     {
                         throw new MessageException("茶位不允许转台！");
                     }
@@ -256,9 +256,9 @@ namespace DALLALIN.RMS.Services
                     modifyDishNames.Add(currentDish.DishName + "(" + DishDealBiz.Instance.GetPortionsNameById(currentDish.DishPortionsId) + ")");
                     #region 添加未提示记录
 
-                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DISH, currentDish.DishId,
+                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish, currentDish.DishId,
                         $"商品[{currentDish.DishName}]由[{originalTable.TableName}]换到[{aimTable.TableName}]", "转台", aimOrderId,
-                        currentDish.OrderDishId, CrossMsgType.KDS_KDS,
+                        currentDish.OrderDishId, CrossMsgType.SwitchDishTable,
                         Newtonsoft.Json.JsonConvert.SerializeObject(new KdsMsgDataForSwitchDishTableVModel()
                         {
                             fromTableName = originalTable.TableName,//老台桌名
@@ -319,11 +319,11 @@ namespace DALLALIN.RMS.Services
                     ConsumptionSettle.ForceCreateConsumptionSync(aimTable.ConsumptionId);
                 }
 
-                CrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.CROSALL);
+                CrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.CrossAll);
 
                 KdsCrossDishBiz.Instance.SwapOrder(listOrderDishIds, aimTable);
 
-                KdsCrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.CROSALL);
+                KdsCrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.CrossAll);
 
                 // The kitchen ticket lists only the moved dish rows, headed with the target table
                 // name.
@@ -353,7 +353,7 @@ namespace DALLALIN.RMS.Services
             modifyLog = string.Format(modifyLog, originalTable.TableName, string.Join(",", modifyDishNames),
                 aimTable.TableName, aimTable.OrderSerialNumer);
 
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SAME_DINNER_SWITCH_DISH,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishTransferTable,
                 new OperationLogViewModelNew
                 {
                     BillId = originalTable.OrderId,
@@ -380,12 +380,12 @@ namespace DALLALIN.RMS.Services
             LogUtil.WriteBizLog("商品转台操作开始【商品明细ID:" + orderDishId.ToString() + "】");
             var originalTable = OrderBiz.Instance.FindDiningTable(originalTableId, originalOrderId);
             var errorCode = "1090021";
-            if (originalTable == null || originalTable.DiningTableStatus == DiningTableStatusType.CLEANING)
+            if (originalTable == null || originalTable.DiningTableStatus == DiningTableStatusType.CheckedOut)
             {
                 throw new BusinessException(errorCode);
             }
-            if (originalTable.DiningTableStatus != DiningTableStatusType.USING &&
-                originalTable.DiningTableStatus != DiningTableStatusType.BILLOUT)
+            if (originalTable.DiningTableStatus != DiningTableStatusType.Taken &&
+                originalTable.DiningTableStatus != DiningTableStatusType.Bill)
             {
                 throw new BusinessException(errorCode);
             }
@@ -397,12 +397,12 @@ namespace DALLALIN.RMS.Services
 
             errorCode = "1090022";
             var aimTable = OrderBiz.Instance.FindDiningTable(aimTableId, aimOrderId);
-            if (aimTable == null || aimTable.DiningTableStatus == DiningTableStatusType.CLEANING)
+            if (aimTable == null || aimTable.DiningTableStatus == DiningTableStatusType.CheckedOut)
             {
                 throw new BusinessException(errorCode);
             }
-            if (aimTable.DiningTableStatus != DiningTableStatusType.USING &&
-                aimTable.DiningTableStatus != DiningTableStatusType.BILLOUT)
+            if (aimTable.DiningTableStatus != DiningTableStatusType.Taken &&
+                aimTable.DiningTableStatus != DiningTableStatusType.Bill)
             {
                 throw new BusinessException(errorCode);
             }
@@ -415,14 +415,14 @@ namespace DALLALIN.RMS.Services
                 throw new BusinessException("1090014");
             }
             
-            if (currentDish.TeaType == TeaType.ISTinDish)
+            if (currentDish.TeaType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
             {
                 throw new MessageException("茶位不允许转台！");
             }
 
             // Unlike the batch move, a child dish of the BELONGSPearl tea type may be moved alone
             // here.
-            if (currentDish.BelongOrderDishId > 0 && currentDish.TeaType != TeaType.BELONGSPearl)
+            if (currentDish.BelongOrderDishId > 0 && currentDish.TeaType != DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Snack)
             {
                 throw new MessageException("子商品不允许转台！");
             }

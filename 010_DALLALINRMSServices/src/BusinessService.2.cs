@@ -243,7 +243,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                             FloorSettingId = dr["floor_id"].ToInt(),
                             GroupSerial = dr["group_serial"].ToInt(),
                             IsMainTable = dr["IsMainTable"].ToInt() == 1,
-                            OrderAmount = dr["type_fee_calculate_type"].ToInt() == (int)BusinessLogicCommon.Enums.TableTypeFeeCalculateType.PerBill ? dr["need_pay_amount"].ToDecimal() : dr["need_pay_amount"].ToDecimal() + dr["manual_cut_money"].ToDecimal() - dr["small_amount"].ToDecimal(),
+                            OrderAmount = dr["type_fee_calculate_type"].ToInt() == (int)BusinessLogicCommon.Enums.TableTypeFeeCalculateType.Const ? dr["need_pay_amount"].ToDecimal() : dr["need_pay_amount"].ToDecimal() + dr["manual_cut_money"].ToDecimal() - dr["small_amount"].ToDecimal(),
                             HasPayAmount = paymentDatas.ContainsKey(consumptionId) ? paymentDatas[consumptionId].Sum(t => t.Item3) : 0,
                             LastPayTime = paymentDatas.ContainsKey(consumptionId) ? paymentDatas[consumptionId].Where(m => m.Item4 > DateTime.MinValue).Max(m => m.Item4) : DateTime.MinValue,
                             NeedPayAmount = dr["need_pay_amount"].ToDecimal(),
@@ -432,7 +432,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                                 {
                                     info.BookOrder = res;
                                 }
-                                if (DiningTableStatusType.BOOK == info.DiningTableStatus && info.BookOrder != null)
+                                if (DiningTableStatusType.Reservation == info.DiningTableStatus && info.BookOrder != null)
                                 {
                                     info.PeopleNum = res.PeopleNum;
                                 }

@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Services
         private List<LocalPrintReturnResult> SingleChangeDishDiningTable(DiningTableViewModel originalTable, DiningTableViewModel aimTable, OrderDishInfo dish, bool isPrint, decimal singleTransferNum)
         {
             //打印、KDS对象
-            var kitOrderCollection = new KitOrderCollection(KitPrintType.CHANGEDISH);
+            var kitOrderCollection = new KitOrderCollection(KitPrintType.ChangeDishTable);
             //将修改内容一起打印
             var kitOrderInfo = kitOrderCollection.Add(originalTable.OrderId, null, aimTable.TableName);
 
@@ -98,8 +98,8 @@ namespace DALLALIN.RMS.Services
                             // partial move can be told apart from a move of the whole order.
                             var msg = "商品[" + vod.DishName + "]由[" + originalTable.TableName + "]换到[" + aimTable.TableName + "]";
                             CrossRemindMessageBiz.Instance.AddMessage(
-                                CrossRemindMessageDataType.SwitchDish, vod.DishId, msg, "转台", aimTable.OrderId,
-                                vod.OrderDishId, CrossMsgType.SWITCH_DISH, JsonConvert.SerializeObject(new  KdsMsgDataForSwitchDishTableVModel
+                                CrossRemindMessageDataType.Dish, vod.DishId, msg, "转台", aimTable.OrderId,
+                                vod.OrderDishId, CrossMsgType.SwitchDishTable, JsonConvert.SerializeObject(new  KdsMsgDataForSwitchDishTableVModel
                                             {
                                                 fromTableName = originalTable.TableName,
                                                 fromOrderId = originalTable.OrderId,
@@ -249,8 +249,8 @@ namespace DALLALIN.RMS.Services
                                 {
                                     var msg = "商品[" + kdsacrossdish.DishName + "]部分由[" + originalTable.TableName + "]换到[" + aimTable.TableName + "]";
                                     CrossRemindMessageBiz.Instance.AddMessage(
-                                        CrossRemindMessageDataType.SwitchDish, kdsacrossdish.DishId, msg, "转台", aimOrder.OrderId, kdsacrossdish.OrderDishId,
-                                        CrossMsgType.SWITCH_DISH,
+                                        CrossRemindMessageDataType.Dish, kdsacrossdish.DishId, msg, "转台", aimOrder.OrderId, kdsacrossdish.OrderDishId,
+                                        CrossMsgType.SwitchDishTable,
                                     JsonConvert.SerializeObject(new KdsMsgDataForSwitchDishTableVModel
                                     {
                                         fromTableName = originalTable.TableName,
@@ -325,12 +325,12 @@ namespace DALLALIN.RMS.Services
                     ConsumptionSettle.ForceCreateConsumptionSync(aimTable.ConsumptionId);
 
                 // 设置交叉提醒标志
-                CrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.Transfer);
+                CrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.SwitchDishTable);
                 // Re-assigns the kitchen-display rows of all moved or new dish ids to the target
                 // table, then marks them as transferred.
                 KdsCrossDishBiz.Instance.SwapOrder(listOrderDishIds, aimTable);
                 //设置交叉提醒标志(厨显)
-                KdsCrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.Transfer);
+                KdsCrossDishBiz.Instance.SetCrossDishMark(listOrderDishIds, CrossDishMarkType.SwitchDishTable);
                 // Attaches all affected dish ids to the slip before printing. The slip is printed
                 // only when isPrint is set; otherwise this method returns null.
                 kitOrderInfo.SetOrderDishIds(listOrderDishIds);//设置换首单的改单号码为合单单号
@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
             // The operation log is written outside the transaction, only after a successful
             // commit. The dish's portion name is shown in parentheses after its name.
             cacheMsg = string.Format(cacheMsg, originalTable.TableName, dish.DishName + "(" + DishDealBiz.Instance.GetPortionsNameById(dish.DishPortionsId) + ")", aimTable.TableName, aimTable.OrderSerialNumer);
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.TransferTable, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishTransferTable, new OperationLogViewModelNew
             {
                 BillId = originalTable.OrderId,
                 BillSerial = originalTable.OrderSerialNumer,
@@ -444,7 +444,7 @@ namespace DALLALIN.RMS.Services
                     OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.Discount);
                     // Removes the discount and free authorizations recorded for each dish, since
                     // neither applies any longer.
-                    OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.Free);
+                    OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.Present);
                 });
                 // When the caller supplies the transaction, the order total is not recomputed here
                 // and neither commit nor rollback runs. The caller must do both.
@@ -467,7 +467,7 @@ namespace DALLALIN.RMS.Services
             // The log records the first dish in updateDishes only, and uses its OrderDishId as the
             // bill id.
             content = String.Format(content, mainOd.DishName, mainOd.DishNum.ToFixDishNum(), Math.Abs(freeAmount));
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.FreeDish, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PresentDishes, new OperationLogViewModelNew
             {
                 BillId = mainOd.OrderDishId,
                 BillSerial = string.Empty,

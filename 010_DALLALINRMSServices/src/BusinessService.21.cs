@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services
             }
             var oldPrice = dish.SalePrice;
 
-            if (priceType == OrderDishPriceType.MemberPrice)
+            if (priceType == OrderDishPriceType.Member)
             {
                 dish.DishPriceOrg = dish.SpecialPrice = dish.MemberPrice = dish.SalePrice = price;
                 dish.Discount = 100;
@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.Services
             {
                 if (o.DishProperty != (int)PackageDishProperty.Children)
                 {
-                    if (priceType == OrderDishPriceType.MemberPrice)
+                    if (priceType == OrderDishPriceType.Member)
                     {
                         o.DishPriceOrg = o.SpecialPrice = o.MemberPrice = o.SalePrice = price;
                         o.Discount = 100;
@@ -123,7 +123,7 @@ namespace DALLALIN.RMS.Services
                 // The order totals are recomputed inside the same transaction, so the order amount
                 // never disagrees with the dish rows that were just written.
                 ConsumptionOrder.UpdateOrderAmount(dish.DiningOrderId);
-                if (priceType == OrderDishPriceType.MemberPrice)
+                if (priceType == OrderDishPriceType.Member)
                 {
                     // A member price clears both special and member price authorisation records
                     // before the new one is added, so one dish keeps at most one such record.
@@ -132,10 +132,10 @@ namespace DALLALIN.RMS.Services
                 }
                 else
                 {
-                    OrderBiz.Instance.DeleteOperationAuthorizers(dish.OrderDishId, OperationAuthoredType.DishPrice);
+                    OrderBiz.Instance.DeleteOperationAuthorizers(dish.OrderDishId, OperationAuthoredType.ChangePrice);
                     // The record is created as a special price and only switched to a plain price
                     // here, after the old plain price records are deleted.
-                    operationAuthorizerInfo.OperationType = (int)OperationAuthoredType.DishPrice; //改价
+                    operationAuthorizerInfo.OperationType = (int)OperationAuthoredType.ChangePrice; //改价
                 }
                 OrderBiz.Instance.AddOperationAuthorizers(operationAuthorizerInfo);
 
@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.Services
             // "桌台:A1,商品:Rice(Large)，销价:12->10".
             string content = string.Format("桌台:{3},商品:{0}，销价:{1}->{2}",
                 dish.DishName + "(" + dish.DishPortions + ")", oldPrice, price, TableBiz.Instance.GetDiningTableNameById(order.DiningTableId));
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Modifyingprice,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ChangeDishPrice,
                 new OperationLogViewModelNew
                 {
                     BillId = dish.OrderDishId,
@@ -178,7 +178,7 @@ namespace DALLALIN.RMS.Services
 
             DiningOrderInfo order = OrderBiz.Instance.GetOrder(orderId);
             // Only a normal order that has not been returned yet can be returned as a whole.
-            if (order == null || order.StatusCode != (int)OrderStatus.Normal || order.OrderStatus == (int)OrderStatus.OrderReturned)
+            if (order == null || order.StatusCode != (int)DiningOrderStatus.Take || order.OrderStatus == (int)DiningOrderStatus.Returned)
             {
                 throw new MessageException("订单状态已发生变化。");
             }
@@ -191,7 +191,7 @@ namespace DALLALIN.RMS.Services
 
             // Exchanged items block the whole return until their vouchers are removed, so nothing
             // is returned while one of them is still on the order.
-            if (allAllowReturnDish.Exists(o => o.IsFreeDish == (int)DishFreeType.ExchangeDish))
+            if (allAllowReturnDish.Exists(o => o.IsFreeDish == (int)IsFreeDishType.TicketExchange))
             {
                 throw new MessageException("存在兑换商品，不能" + ROMConfig.ReturnOrderDescption + "，请先删除兑换商品的票券。");
             }
@@ -211,7 +211,7 @@ namespace DALLALIN.RMS.Services
                 // failure in them is only logged and never rolls back or fails the return.
                 try
                 {
-                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Orderfailure, new OperationLogViewModelNew
+                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReturnOrder, new OperationLogViewModelNew
                     {
                         Authorizer = authorId,
                         BillId = order.OrderId,
@@ -228,7 +228,7 @@ namespace DALLALIN.RMS.Services
                     {
                         cheInfo = new PrtOrderCollection();
                         cheInfo.Add(orderId, toReturnDish.Select(o => o.OrderDishId).ToList());
-                        PrintService.Instance.PrintLocalTableBill(cheInfo, config, KitPrintType.Returndish, false);
+                        PrintService.Instance.PrintLocalTableBill(cheInfo, config, KitPrintType.ReturnDish, false);
                     }
                 }
                 catch (Exception ex)
@@ -265,7 +265,7 @@ namespace DALLALIN.RMS.Services
 
             // The member card is loaded only when a dish was filled up to member price; if the
             // lookup fails the return still goes on with a null card.
-            if (allowReturnDish.Exists(o => o.IsFreeDish == (int)DishFreeType.FillUpMemberPrice) && order.MemberCardId > 0)
+            if (allowReturnDish.Exists(o => o.IsFreeDish == (int)IsFreeDishType.FillUpMemberPrice) && order.MemberCardId > 0)
             {
                 try
                 {
@@ -278,7 +278,7 @@ namespace DALLALIN.RMS.Services
                 // The quantity still left on the dish, so the whole rest is returned in one step.
                 var dishNumRefund = dish.DishNum - dish.DishReturnCount;
                 //判断该菜品如果是赠菜,退所有的菜品订单。
-                if (dish.IsFreeDish != (int)DishFreeType.BuyPresent)
+                if (dish.IsFreeDish != (int)IsFreeDishType.Present)
                 {
                     List<OrderDishInfo> orderDishes = OrderBiz.Instance.GetOrderDishByOrderId(dish.DiningOrderId, false);  //订单菜品情况
                     OrderDishInfo currenorderDish = orderDishes.Find(t => t.OrderDishId == dish.OrderDishId);
@@ -307,7 +307,7 @@ namespace DALLALIN.RMS.Services
             }
             // Retail orders skip the cross-order step; for other orders the totals are recomputed
             // first so that step works on the amounts left after the returns.
-            if (order.OrderProperty != (int)OrderProperty.Retail)
+            if (order.OrderProperty != (int)OrderPropertyType.Snack)
             {
                 ConsumptionSettle consumptionSettle = ConsumptionOrder.UpdateOrderAmount(order.OrderId);
                 foreach (var dish in allowReturnDish) //退掉已经点的，但是主单没有的商品。
@@ -327,7 +327,7 @@ namespace DALLALIN.RMS.Services
             // the default config, not on the config passed to the caller.
             if (isPrint)
             {
-                KitOrderCollection kitOrders = new KitOrderCollection(KitPrintType.Returndish);
+                KitOrderCollection kitOrders = new KitOrderCollection(KitPrintType.ReturnDish);
                 kitOrders.Add(order.OrderId, toReturnDish.Select(m => m.OrderDishId).ToList(), "", false);
                 localResult = PrintBiz.Instance.PrintKitDishBill(kitOrders);
             }
@@ -358,7 +358,7 @@ namespace DALLALIN.RMS.Services
             var result = new List<OrderDishViewModel>();
             var orderDish = BusinessLogicBiz.OrderOneDish(dishModel, portion, dishNum, createdBy);//创建了点菜记录
             result.Add(orderDish);
-            if (orderDish.DishProperty == (int)PackageDishProperty.PackageDish)
+            if (orderDish.DishProperty == (int)DishPropertyType.GroupPackageDish)
             {
                 var packageDish = DishPackageBiz.Instance.Get(orderDish.DishId);
                 // A package with neither fixed dishes nor groups is ordered as a normal dish so it
@@ -367,7 +367,7 @@ namespace DALLALIN.RMS.Services
                     (packageDish.PackageGroupList == null || packageDish.PackageGroupList.Count == 0)))
                 {
                     LogUtil.Warn("套餐" + orderDish.DishName + "未找到子商品，系统自动转换成普通菜！");
-                    orderDish.DishProperty = (int)PackageDishProperty.Normal;
+                    orderDish.DishProperty = (int)DishPropertyType.Common;
                 }
                 else
                 {
@@ -399,7 +399,7 @@ namespace DALLALIN.RMS.Services
                             subOrderDish.DishPriceAdd = 0;
                             subOrderDish.BelongOrderDishId = orderDish.OrderDishId;
                             subOrderDish.DishRequestList = new List<OrderDishRequestMappingInfo>();
-                            subOrderDish.DishProperty = (int)PackageDishProperty.Children;
+                            subOrderDish.DishProperty = (int)DishPropertyType.ChildDish;
                             subOrderDish.PackageDishId = mustDish.PackageDish.PackageDishId;
                             subOrderDish.ReplacePackageDishId = 0;
                             subOrderDish.Discount = orderDish.Discount;//继承主菜单的折扣 checkdom2便捷多计算
@@ -434,7 +434,7 @@ namespace DALLALIN.RMS.Services
                                 subOrderDish.DishPriceAdd = 0;
                                 subOrderDish.BelongOrderDishId = orderDish.OrderDishId;
                                 subOrderDish.DishRequestList = new List<OrderDishRequestMappingInfo>();
-                                subOrderDish.DishProperty = (int)PackageDishProperty.Children;
+                                subOrderDish.DishProperty = (int)DishPropertyType.ChildDish;
                                 subOrderDish.PackageDishId = mustDish.PackageDish.PackageDishId;
                                 subOrderDish.ReplacePackageDishId = 0;
                                 subOrderDish.Discount = orderDish.Discount;//继承主菜单的折扣 checkdom2便捷多计算

@@ -151,14 +151,14 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                         var discountDetail = scheme.PriceSchemeDiscountDetails.Find(t => t.DishId == dishView.DishId && t.PortionsId == dishView.DishPortionsId);
                         if (discountDetail != null)
                         {
-                            OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.SpecialPriceScheme, true);
+                            OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.DiscountOffer, true);
                             discountDishes.Add(dishView);
                         }
                         else if (!isDishTypeSet)
                         {
                             // Rate 100 clears any earlier scheme discount from dishes the new
                             // scheme does not cover.
-                            OrderBiz.Instance.ApplyDiscount(ref dishView, 100, OrderDishDiscountType.SpecialPriceScheme, true);
+                            OrderBiz.Instance.ApplyDiscount(ref dishView, 100, OrderDishDiscountType.DiscountOffer, true);
                             discountDishes.Add(dishView);
                         }
                     }
@@ -177,12 +177,12 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                             var discountDetail = scheme.PriceSchemeDiscountDetails.Find(t => t.DishTypeId == dish.DishTypeId);
                             if (discountDetail != null)
                             {
-                                OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.SpecialPriceScheme, true);
+                                OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.DiscountOffer, true);
                                 discountDishes.Add(dishView);
                             }
                             else if (!isDishTypeSet)
                             {
-                                OrderBiz.Instance.ApplyDiscount(ref dishView, 100, OrderDishDiscountType.SpecialPriceScheme, true);
+                                OrderBiz.Instance.ApplyDiscount(ref dishView, 100, OrderDishDiscountType.DiscountOffer, true);
                                 discountDishes.Add(dishView);
                             }
                         }
@@ -232,7 +232,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                 {
                     // Only dishes whose discount came from the scheme get the scheme id, so dishes
                     // keeping another discount type are not tagged.
-                    if (o.DiscountType == (int)OrderDishDiscountType.SpecialPriceScheme)
+                    if (o.DiscountType == (int)OrderDishDiscountType.DiscountOffer)
                     {
                         o.DiscountSchemeId = discountSchemeId;
                     }
@@ -240,7 +240,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                 BatchUpdateDishDiscount(author, reasonId, copyCurrentOrderDishes, lastListDiscountDishes, discountSchemeId, orderIds);
                 
                 var consumption = ConsumptionBiz.Instance.Get(orderIds.FirstOrDefault());
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishipApply, new OperationLogViewModelNew()
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PaymentDiscount, new OperationLogViewModelNew()
                 {
                     BillId = consumption?.ConsumptionId ?? 0,
                     BillSerial = consumption?.SerialNumber,

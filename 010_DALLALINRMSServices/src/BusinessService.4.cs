@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                 return new CheckUserRightResultDTO() { flag = true };
             }
 
-            OrderDishDiscountType discountType = isRateDiscount ? OrderDishDiscountType.RatedHybirdDiscount : OrderDishDiscountType.ManualHybirdDiscount;
+            OrderDishDiscountType discountType = isRateDiscount ? OrderDishDiscountType.RatedHybirdDiscount : OrderDishDiscountType.Manual;
             if (isRateDiscount)
                 this.CalNoPaymentDiscount(ref discount, orderIds[0], dishes);
             // This is a trial run used only for the rights check. The real discount is applied to
@@ -69,7 +69,7 @@ namespace DALLALIN.RMS.Services
                 string tableNames = string.Join(",", diningOrder.Select(t => TableBiz.Instance.GetDiningTableNameById(t.DiningTableId)));
                 foreach (var item in diningOrder)
                 {
-                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderDiscount, new OperationLogViewModelNew()
+                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PaymentDiscount, new OperationLogViewModelNew()
                     {
                         BillId = item.ConsumptionId,
                         BillSerial = item.SerialNumber,

@@ -316,7 +316,7 @@ namespace DALLALIN.RMS.Services
         {
             // Only special price and member price changes are handled. Any other type returns null
             // with no change.
-            if (priceType != OrderDishPriceType.special_price && priceType != OrderDishPriceType.member_price)
+            if (priceType != OrderDishPriceType.Special && priceType != OrderDishPriceType.Member)
             {
                 return null;
             }
@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services
 
             // A member price cannot be applied to a given-away line (1), a coupon line (3), or a
             // dish that has been fully returned.
-            if (priceType == OrderDishPriceType.member_price)
+            if (priceType == OrderDishPriceType.Member)
             {
                 if (dish.IsFreeDish == 1)
                 {
@@ -412,7 +412,7 @@ namespace DALLALIN.RMS.Services
                     #region 赠菜处理
                     // Free single-package copies linked to this set meal get their children
                     // recalculated from the free copy's own values.
-                    foreach (var freeDish in allDishes.FindAll(t => t.IsFreeDish == (int)IsFreeDishType.赠菜 && t.DishProperty == (int)OrderDishType.SinglePackage && OrderDishExtend.GetPackageId(t) == dish.OrderDishId))
+                    foreach (var freeDish in allDishes.FindAll(t => t.IsFreeDish == (int)IsFreeDishType.Present && t.DishProperty == (int)DishPropertyType.GroupPackageDish && OrderDishExtend.GetPackageId(t) == dish.OrderDishId))
                     {
                         childDishes = OrderDishExtend.GetPackageChildDishes(allDishes, freeDish.OrderDishId);
 
@@ -433,7 +433,7 @@ namespace DALLALIN.RMS.Services
             // A special price replaces the original, sale, member and special prices together. A
             // member price changes only the sale price.
             dish.PriceType = (int)priceType;
-            if (priceType == OrderDishPriceType.special_price)
+            if (priceType == OrderDishPriceType.Special)
             {
                 dish.DishPriceOrg = dish.SalePrice = dish.MemberPrice = dish.SpecialPrice = price;
             }
@@ -456,7 +456,7 @@ namespace DALLALIN.RMS.Services
             }
 
             // A special price clears all discounts, so the new price is charged exactly.
-            if (priceType == OrderDishPriceType.special_price)
+            if (priceType == OrderDishPriceType.Special)
             {
                 dish.Discount = 100;
                 dish.MemberDiscount = 100;
@@ -470,15 +470,15 @@ namespace DALLALIN.RMS.Services
             // Any earlier authorizer entry of the same change type is removed first, so each dish
             // holds only one entry per type, with the price before the change kept as the original
             // price.
-            if (priceType == OrderDishPriceType.special_price)
+            if (priceType == OrderDishPriceType.Special)
             {
                 dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)OrderOperationAuthorizerType.改价);
-                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.改价, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
+                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.ChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
             }
             else
             {
                 dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)OrderOperationAuthorizerType.独立改价);
-                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.独立改价, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
+                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.IndependentChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
             }
 
             // Marks the in-memory order data as changed.

@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services
             var order = OrderBiz.Instance.GetOrder(dish.DiningOrderId);
             // The order must still exist with a nonzero status code and be in the Consuming or
             // Confirming state.
-            if (order == null || order.StatusCode == 0 || (order.OrderStatus != (int)OrderStatus.Consuming && order.OrderStatus != (int)OrderStatus.Confirming)) throw new BusinessException("商品或订单状态发生变化，操作失败！");
+            if (order == null || order.StatusCode == 0 || (order.OrderStatus != (int)DiningOrderStatus.Take && order.OrderStatus != (int)DiningOrderStatus.Bill)) throw new BusinessException("商品或订单状态发生变化，操作失败！");
             var mainDish = dishes.Find(o => o.OrderDishId == orderDishId);
 
             if (mainDish == null) throw new BusinessException("商品或订单状态发生变化，操作失败！");
@@ -241,7 +241,7 @@ namespace DALLALIN.RMS.Services
 
                 // The POS log is written after the commit, so a failure here does not undo the
                 // discount.
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Discount
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PaymentDiscount
                     , new OperationLogViewModelNew()
                     {
                         BillId = order.ConsumptionId

@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Services
                     throw new MessageException("买赠的菜不允许修改数量");
                 }
 
-                if (dish.IsFreeDish == (int)DishFreeType.兑换)
+                if (dish.IsFreeDish == (int)IsFreeDishType.TicketExchange)
                 {
                     throw new MessageException("已兑换的商品不能修改数量");
                 }
@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.Services
                 {
                     throw new MessageException("套餐的商品不能设置数量！");
                 }
-                if (dish.TeaType == (int)TeaType.茶位费)
+                if (dish.TeaType == (int)OrderDishTeaType.Tea)
                 {
                     throw new MessageException("茶位不能修改数量");
                 }
@@ -109,7 +109,7 @@ namespace DALLALIN.RMS.Services
                 }
                 // The special-price check runs on the already changed quantity. The quantity is
                 // restored before throwing so the temp menu keeps its prior state.
-                if (dish.PriceType == (int)OrderDishPriceType.特价菜 && !CheckSpecialDishNum(dish, orderId))
+                if (dish.PriceType == (int)OrderDishPriceType.Special && !CheckSpecialDishNum(dish, orderId))
                 {
                     dish.DishNum = beforNum;
                     string disName = string.IsNullOrWhiteSpace(dish.DishName2) ? dish.DishName : dish.DishName2;
@@ -274,12 +274,12 @@ namespace DALLALIN.RMS.Services
             // Acts as a toggle: gifted dishes are un-gifted and normal dishes are gifted. Other
             // free types, such as exchanged dishes, are left untouched and the message stays
             // empty.
-            if (dish.IsFreeDish == (int)DishFreeType.赠送)
+            if (dish.IsFreeDish == (int)IsFreeDishType.Present)
             {
                 CancelFreeDish(dish.OrderDishId, isDoneOrder, orderId,memberCard);
                 message = "取消赠送成功";
             }
-            else if(dish.IsFreeDish == (int)DishFreeType.正常)
+            else if(dish.IsFreeDish == (int)IsFreeDishType.None)
             {
                 //赠送时菜品份数
                 AddFreeDish(dish.OrderDishId, orderId, isDoneOrder, num, reasonId, author);
@@ -304,7 +304,7 @@ namespace DALLALIN.RMS.Services
             List<OrderDishViewModel> dishes = GetOrderDishes(orderId, false);
             dishes = dishes.FindAll(o => o.IsDoneOrder == isDoneOrder);
             var dish = dishes.Find(o => o.OrderDishId == orderDishId);
-            if (dish == null || dish.IsFreeDish == (int)DishFreeType.正常)
+            if (dish == null || dish.IsFreeDish == (int)IsFreeDishType.None)
             {
                 return;
             }
@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new BusinessException("1090017");
             }
-            if (!dish.IsDoneOrder && dish.TeaType == (int)TeaType.茶位费)
+            if (!dish.IsDoneOrder && dish.TeaType == (int)OrderDishTeaType.Tea)
             {
                 throw new BusinessException("未下单的茶位不允许赠送！");
             }
@@ -325,8 +325,8 @@ namespace DALLALIN.RMS.Services
             {
                 order = OrderBiz.Instance.GetOrder(orderId);
                 // Only orders that are opened or placed may be changed.
-                if (order == null || (order.OrderStatus != (int)OrderStatus.开台 && 
-                    order.OrderStatus != (int)OrderStatus.下单))
+                if (order == null || (order.OrderStatus != (int)DiningOrderStatus.Take && 
+                    order.OrderStatus != (int)DiningOrderStatus.Take))
                 {
                     throw new BusinessException("1090018");
                 }

@@ -126,7 +126,7 @@ namespace DALLALIN.RMS.Services
             {
                 if (fullGift)
                 {
-                    SetDishAllFree(dish, childDishes, IsFreeDishType.FullFreeDish, hasResettle);
+                    SetDishAllFree(dish, childDishes, IsFreeDishType.Present, hasResettle);
                     // The main dish goes first so it is handled together with its children and
                     // comes first in the pre-consumption data.
                     childDishes.Insert(0, dish);
@@ -136,9 +136,9 @@ namespace DALLALIN.RMS.Services
                         // Earlier cancel and gift authorisations are replaced, so each row keeps a
                         // single gift record for its full sale amount.
                         o.OperationAuthorizers.RemoveAll(t =>
-                            t.OperationType == (int)OperationAuthoredType.CancelDish ||
-                            t.OperationType == (int)OperationAuthoredType.FreeDish);
-                        o.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.FreeDish,
+                            t.OperationType == (int)OperationAuthoredType.Return ||
+                            t.OperationType == (int)OperationAuthoredType.Present);
+                        o.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Present,
                             sourceAmount, author, o.OrderDishId, 0, sourceAmount, reasonId));
                     });
 
@@ -155,16 +155,16 @@ namespace DALLALIN.RMS.Services
                 }
                 else
                 {
-                    var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.FullFreeDish);
+                    var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.Present);
                     newFreeDishes.ForEach(o => {
                         // A partial gift copy carries no cooking requests, so requests stay on the
                         // original row.
                         o.DishRequestList = new List<OrderDishRequestMappingInfo>();
                         var sourceAmount = o.DishSaleAmount;
                         o.OperationAuthorizers.RemoveAll(t =>
-                            t.OperationType == (int)OperationAuthoredType.CancelDish ||
-                            t.OperationType == (int)OperationAuthoredType.FreeDish);
-                        o.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.FreeDish,
+                            t.OperationType == (int)OperationAuthoredType.Return ||
+                            t.OperationType == (int)OperationAuthoredType.Present);
+                        o.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Present,
                             sourceAmount, author, o.OrderDishId, 0, sourceAmount, reasonId));
                     });
                     AddDishToOrderData(orderId, newFreeDishes, false, true);
@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Services
                     // new row.
                     if (!hasReturn)
                     {
-                        SetDishAllFree(dish, childDishes, IsFreeDishType.FullFreeDish, hasResettle);
+                        SetDishAllFree(dish, childDishes, IsFreeDishType.Present, hasResettle);
                         updateFreeDishes.Add(dish);
                         childDishes.ForEach(o =>
                         {
@@ -213,7 +213,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // When some units were returned, the remaining units are split off into a
                         // new free row, and the old row keeps only the returned units.
-                        var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.FullFreeDish);
+                        var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.Present);
                         var packageCookingPrice = 0.0M;
                         newFreeDishes.ForEach(o => {
                             if (o.DishRequestList != null)
@@ -283,7 +283,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // For a partial gift the free copy gets no requests, and the old rows are
                     // saved again with their reduced count and amounts.
-                    var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.FullFreeDish);
+                    var newFreeDishes = CreateFreeDish(num, dish, childDishes, IsFreeDishType.Present);
                     newFreeDishes.ForEach(o =>
                     {
                         o.DishRequestList = new List<OrderDishRequestMappingInfo>();
@@ -302,7 +302,7 @@ namespace DALLALIN.RMS.Services
                     // The source amount is taken before the discounts are reset: unreturned units
                     // × price + cooking price. For example, 2 × 18.00 + 4.00 = 40.00.
                     var sourceAmount = (o.DishNum - o.DishReturnCount) * o.DishPrice + o.CookingPrice;
-                    o.IsFreeDish = (int)IsFreeDishType.FullFreeDish;
+                    o.IsFreeDish = (int)IsFreeDishType.Present;
                     // A discount of 100 means no discount, so the gift is recorded against the
                     // full price and no discount scheme is left on the row.
                     o.Discount = 100;
@@ -316,7 +316,7 @@ namespace DALLALIN.RMS.Services
                     o.StatusCode = 1;                
                     o.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>()
                     {
-                        OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.FreeDish,
+                        OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Present,
                             sourceAmount, author, o.OrderDishId, o.DishSaleAmount, sourceAmount, reasonId)
                     };
                     OrderBiz.Instance.CalculateDishInfoAmount(o);
@@ -325,7 +325,7 @@ namespace DALLALIN.RMS.Services
                 updateFreeDishes.ForEach(o =>
                 {
                     var sourceAmount = (o.DishNum - o.DishReturnCount) * o.DishPrice + o.CookingPrice;
-                    o.IsFreeDish = (int)IsFreeDishType.FullFreeDish;
+                    o.IsFreeDish = (int)IsFreeDishType.Present;
                     o.Discount = 100;
                     o.MemberDiscount = 100;
                     o.NormalDiscount = 100;
@@ -336,7 +336,7 @@ namespace DALLALIN.RMS.Services
                     OrderBiz.Instance.CalculateDishInfoAmount(o);
                     o.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>()
                     {
-                        OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.FreeDish,
+                        OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Present,
                             sourceAmount, author, o.OrderDishId, o.DishSaleAmount, sourceAmount, reasonId)
                     };
                 });
@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
                         OrderBiz.Instance.UpdateOrderDish(o);
                         // Cancel authorisations are removed before the gift authorisation is
                         // added, so the row does not keep both.
-                        OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.CancelDish);
+                        OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.Return);
                         OrderBiz.Instance.AddOperationAuthorizers(o.OperationAuthorizers);
                     });
                     createFreeDishes.ForEach(o =>
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Services
 
                         // The parent is inserted before its children in this list, so the children
                         // are re-pointed to the new parent id before their own insert.
-                        if (o.DishProperty == (int)OrderDishProperty.Package)
+                        if (o.DishProperty == (int)OrderDishProperty.PackageDishMain)
                         {
                             createFreeDishes.GetPackageChildDishes(sourceId).ForEach(t =>
                             {
@@ -436,7 +436,7 @@ namespace DALLALIN.RMS.Services
                     dish.DishNum.ToFixDishNum(),
                     (Math.Abs(num * dish.DishPrice + dish.ActualCookingPrice)).ToFixedStr(2), tableName);
 
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.FreeDish,
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PresentDishes,
                     new OperationLogViewModelNew() { BillId = orderDishId, BillSerial = currentOrder == null ? string.Empty : currentOrder.SerialNumber, OperationDetail = memo, });
             }
 

@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services
             {
                 // Only lines made wholly free count, and set meal children are skipped so a set
                 // meal is counted once through its main line.
-                if (o.IsFreeDish == (int)IsFreeDishType.All)
+                if (o.IsFreeDish == (int)IsFreeDishType.Present)
                 {
                     if (!o.IsPackageDishChild || o.IsMainPackage)
                     {

@@ -81,9 +81,9 @@ namespace DALLALIN.RMS.Services
         /// <param name="isFindOnlineData">是否获取ROM在线数据</param>
         /// <param name="printBillId">要打印的单据ID</param>
         /// <returns></returns>
-        public ReplaceShiftModel GetReplaceShiftModel(DateTime businessDate, ShiftExchangeType type, int userId, int computerId, bool isFindOnlineData, long printBillId, bool mergeOtherOperator)
+        public SettlementShiftDataSource GetReplaceShiftModel(DateTime businessDate, ShiftExchangeType type, int userId, int computerId, bool isFindOnlineData, long printBillId, bool mergeOtherOperator)
         {
-            ReplaceShiftModel ds = ShiftExchangeBiz.Instance.GetReplaceShiftModel(businessDate, type, userId, computerId, printBillId);
+            SettlementShiftDataSource ds = ShiftExchangeBiz.Instance.GetReplaceShiftModel(businessDate, type, userId, computerId, printBillId);
             if (isFindOnlineData)
             {
                 FillShiftOnLineData(0, businessDate, type, userId, computerId, mergeOtherOperator, ds);
@@ -98,7 +98,7 @@ namespace DALLALIN.RMS.Services
 
         private static void FillShiftOnLineData(long settlementId, DateTime? businessDate, ShiftExchangeType type,
                                                 int userId, int computerId, bool mergeOtherOperator,
-            ReplaceShiftModel ds)
+            SettlementShiftDataSource ds)
         {
             ShiftQueryPModel query = new ShiftQueryPModel();
             query.SettlementId = settlementId;
@@ -112,12 +112,12 @@ namespace DALLALIN.RMS.Services
             // shift adds no filter. Any other type leaves the model without online data.
             switch (type)
             {
-                case ShiftExchangeType.Hand:
+                case ShiftExchangeType.Operator:
                     query.UserId = userId;
                     query.MergeOtherOperator = mergeOtherOperator;
                     ROMSettlementShiftProxy.Instance.FillShiftDataFromROM(query, new SettlementShiftDataAdapter(ds));
                     break;
-                case ShiftExchangeType.BusinessDate:
+                case ShiftExchangeType.PointInTime:
 
                     ROMSettlementShiftProxy.Instance.FillShiftDataFromROM(query, new SettlementShiftDataAdapter(ds));
                     break;
@@ -139,9 +139,9 @@ namespace DALLALIN.RMS.Services
         /// <param name="isFindOnlineData">是否获取ROM在线数据</param>
         /// <param name="printBillId">要打印的单据ID</param>
         /// <returns></returns>
-        public ReplaceShiftModel GetReplaceShiftModel(long settlementId, ShiftExchangeType type, int userId, int computerId, bool isFindOnlineData, long printBillId, bool mergeOtherOperator)
+        public SettlementShiftDataSource GetReplaceShiftModel(long settlementId, ShiftExchangeType type, int userId, int computerId, bool isFindOnlineData, long printBillId, bool mergeOtherOperator)
         {
-            ReplaceShiftModel ds = ShiftExchangeBiz.Instance.GetReplaceShiftModel(settlementId, type, userId, computerId, printBillId);
+            SettlementShiftDataSource ds = ShiftExchangeBiz.Instance.GetReplaceShiftModel(settlementId, type, userId, computerId, printBillId);
             if (isFindOnlineData)
             {
                 FillShiftOnLineData(settlementId, null, type, userId, computerId, mergeOtherOperator, ds);
@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.Services
             return ds;
         }
 
-        public DailyReportModel GetDailyReportModel(DateTime beginDate, DateTime endDate, int businessTimespanId,
+        public DailySummaryDataSource GetDailyReportModel(DateTime beginDate, DateTime endDate, int businessTimespanId,
                                                     int floorId, bool throwError,
                                                     SaleReportDishQueryType saleReportDishQueryType, out bool isRomOk)
         {
@@ -180,7 +180,7 @@ namespace DALLALIN.RMS.Services
                 ConsumtionFlowIdList = dataManageService.GetCurrentBusinessDateConsumptionIdList(BusinessSettingBiz.Instance.CurrentBusinessDate);
             }
 
-            DailyReportModel ds = ShiftExchangeBiz.Instance.GetDailyReportModel(beginDate,
+            DailySummaryDataSource ds = ShiftExchangeBiz.Instance.GetDailyReportModel(beginDate,
                                                                                 endDate,
                                                                                 businessTimespanId,
                                                                                 floorId,
@@ -273,7 +273,7 @@ namespace DALLALIN.RMS.Services
 
             // Only tea lines still holding a positive real quantity are handled, and only those
             // marked plainly free or not free. Lines in any other free state are left alone.
-            var lstDishes = listDishes.FindAll(d => d.TeaType == TeaType.IsTea
+            var lstDishes = listDishes.FindAll(d => d.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Tea
                                                      && (d.IsFreeDish == (int)IsFreeDishType.NotFree || d.IsFreeDish == (int)IsFreeDishType.Free)
                                                      && d.RealDishNum > 0);
 

@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services
                     List<OrderDishViewModel> list = order_dishes.Value;
                     // Package lines are left out of both the permission check and the amount. Only
                     // lines that are not packages are counted.
-                    List<OrderDishViewModel> userReturnDishes = list.FindAll(dish => dish.DishProperty != (int)DishPropertyType.Package);
+                    List<OrderDishViewModel> userReturnDishes = list.FindAll(dish => dish.DishProperty != (int)DishPropertyType.GroupPackageDish);
 
                     //菜品有退菜权限检测
                     List<int> canNotReturnId = RoleBiz.Instance.CheckReturnOrFreeDishPermission(author, userReturnDishes.Where(o => o.RealDishNum > 0).Select(t => t.DishId).ToList(), 1);
@@ -73,7 +73,7 @@ namespace DALLALIN.RMS.Services
                     // already returned on this order plus this request.
                     if (rolelimit.SingleReturnLimit > -1)
                     {
-                        usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, order_dishes.Key, RolePermissionLimitType.ReturnDish);
+                        usedMoney = RoleBiz.Instance.GetOrderUsedMoney(author, order_dishes.Key, RolePermissionLimitType.Return);
                         if (usedMoney + orderReturnAmount > rolelimit.SingleReturnLimit)
                         {
                             result.flag = false;
@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.Services
             // orders in this batch.
             if (rolelimit.DailyReturnLimit > -1.00M)
             {
-                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.ReturnDish);
+                usedMoney = RoleBiz.Instance.GetTodayUsedMoney(author, RolePermissionLimitType.Return);
                 if (usedMoney + needTotalMoney > rolelimit.DailyReturnLimit)
                 {
                     result.flag = false;
@@ -105,7 +105,7 @@ namespace DALLALIN.RMS.Services
             // Monthly limits of -1 or less, or 999999 and above, are treated as unlimited.
             if (rolelimit.MonthlyReturnLimit > -1.00M && rolelimit.MonthlyReturnLimit < 999999.00M)
             {
-                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.ReturnDish);
+                usedMoney = RoleBiz.Instance.GetMonthUsedMoney(author, RolePermissionLimitType.Return);
                 if (usedMoney + needTotalMoney > rolelimit.MonthlyReturnLimit)
                 {
                     result.flag = false;
@@ -178,7 +178,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                List<DiningOrderInfo> diningOrders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.Open);
+                List<DiningOrderInfo> diningOrders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.Take);
                 if (diningOrders.Count == 0)
                 {
                     return;

@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionSettle settle = new ConsumptionSettle(orderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.Quick;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 // The dishes were built before a till order existed, so they are attached to the
                 // new order id here.
                 Dishes.ForEach(o => o.DiningOrderId = orderId);
@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionSettle settle = new ConsumptionSettle(RMSOrder.OrderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.Quick;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 InitSettle(ref settle);
                 //消费数据额外信息的来源
                 settle.MainOrder.Order.OrderSource = 20;

@@ -540,7 +540,7 @@ namespace DALLALIN.RMS.Services
                         return "ok";
                     }
                 case RequestType.CheckAndRegisterTerminal:
-                    var TerminalsType = DALLALIN.RMS.DTO.TerminalsType.移动点菜工具;
+                    var TerminalsType = DALLALIN.RMS.DTO.TerminalsType.DCB;
                     var clientDeviceId = PadApiHelper.GetClientDeviceId(httpRequest);
                     try
                     {

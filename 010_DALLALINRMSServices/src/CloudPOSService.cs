@@ -119,7 +119,7 @@ namespace DALLALIN.RMS.Services
                     case CloudPOSMqttRequestType.FindFloors:
                         result = service.FindFloors();
                         break;
-                    case CloudPOSMqttRequestType.UnLockByMac:
+                    case CloudPOSMqttRequestType.ForceUnLockTable:
                         TableBiz.Instance.UnLockByMac(PadApiHelper.GetClientDeviceId(request));
                         break;
                     case CloudPOSMqttRequestType.GetAllNewMessageCount:
@@ -178,7 +178,7 @@ namespace DALLALIN.RMS.Services
                         }
                         break;
                     //保存点单数据
-                    case CloudPOSMqttRequestType.Order:
+                    case CloudPOSMqttRequestType.SaveOrderDishes:
                         verifyOperationRight(staff.StaffId, Operation.POINT_DISH);
                         data = JsonConvert.DeserializeObject<SaveOrderDishesQueryModel>(param.Param);
                         var orderIds = ((SaveOrderDishesQueryModel)data).ToArgmentOrderIds();
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Services
                         service.CleanUpTable((TableIdQueryModel)data);
                         break;
                     //台位预约
-                    case CloudPOSMqttRequestType.SaveTableBookInfo:
+                    case CloudPOSMqttRequestType.SaveTableBookByMPOS:
                         data = JsonConvert.DeserializeObject<MPOSBookModel>(param.Param);
                         service.SaveTableBookByMPOS((MPOSBookModel)data);
                         break;
@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Services
                         result = service.CheckModifyTableHeaderData((ModifyTableHeaderByMPOSQueryModel)data);
                         break;
                     //主单修改
-                    case CloudPOSMqttRequestType.ModifyTableHeader:
+                    case CloudPOSMqttRequestType.ModifyTableHeaderByMPOS:
                         verifyOperationRight(staff.StaffId, Operation.MODIFY_HEADER);
                         data = JsonConvert.DeserializeObject<ModifyTableHeaderByMPOSQueryModel>(param.Param);
                         service.ModifyTableHeaderByMPOS((ModifyTableHeaderByMPOSQueryModel)data);
@@ -245,19 +245,19 @@ namespace DALLALIN.RMS.Services
                         result = service.GetTableOrderLogList((TableOrderLogListParamModel)data);
                         break;
                     //账单打印
-                    case CloudPOSMqttRequestType.Bill:
+                    case CloudPOSMqttRequestType.PrintTableBillByMPOS:
                         verifyOperationRight(staff.StaffId, Operation.PRINT_BILL);
                         data = JsonConvert.DeserializeObject<PrintTableBillByMPOSQueryModel>(param.Param);
                         result = service.PrintTableBillByMPOS((PrintTableBillByMPOSQueryModel)data);
                         break;
                     //转台
-                    case CloudPOSMqttRequestType.TransferAccount:
+                    case CloudPOSMqttRequestType.ChangeOrderTable:
                         verifyOperationRight(staff.StaffId, Operation.TABLE_TRANSFER);
                         data = JsonConvert.DeserializeObject<ChangeOrderTableQueryModel>(param.Param);
                         result = service.MPosSwapTable((ChangeOrderTableQueryModel)data);
                         break;
                     //加台
-                    case CloudPOSMqttRequestType.AddOrderTables:
+                    case CloudPOSMqttRequestType.AddTableOrders:
                         verifyOperationRight(staff.StaffId, Operation.ADD_TABLE);
                         data = JsonConvert.DeserializeObject<AddTableOrdersQueryModel>(param.Param);
                         service.MposAddTableOrders((AddTableOrdersQueryModel)data);
@@ -289,7 +289,7 @@ namespace DALLALIN.RMS.Services
                         service.ConfirmWeightDishes((ConfirmWeightDishesQueryModel)data);
                         break;
                     //拆台
-                    case CloudPOSMqttRequestType.CutTable:
+                    case CloudPOSMqttRequestType.MPosCutTable:
                         verifyOperationRight(staff.StaffId, Operation.CUT_TABLE);
                         data = JsonConvert.DeserializeObject<MPosCutTableQueryModel>(param.Param);
                         service.MPosCutTable((MPosCutTableQueryModel)data);
@@ -300,12 +300,12 @@ namespace DALLALIN.RMS.Services
                         result = service.GetReasonList((ReasonType)(((ReasonListQueryModel)data).ReasonType));
                         break;
                     //赠送
-                    case CloudPOSMqttRequestType.ChangeSendState:
+                    case CloudPOSMqttRequestType.SetOrCanelFreeDish:
                         verifyOperationRight(staff.StaffId, Operation.PRESENT_DISH);
                         data = JsonConvert.DeserializeObject<SetOrCanelFreeDishQueryModel>(param.Param);
                         result = service.SetOrCanelFreeDish((SetOrCanelFreeDishQueryModel)data, Operation.PRESENT_DISH);
                         break;
-                    case CloudPOSMqttRequestType.CheckChangeSendState:
+                    case CloudPOSMqttRequestType.CheckSetOrCancelFreeDishRight:
                         verifyOperationRight(staff.StaffId, Operation.PRESENT_DISH);
                         data = JsonConvert.DeserializeObject<CheckSetOrCanelFreeDishRightQueryModel>(param.Param);
                         result = service.CheckSetOrCancelFreeDishRight((CheckSetOrCanelFreeDishRightQueryModel)data, Operation.PRESENT_DISH);
@@ -326,18 +326,18 @@ namespace DALLALIN.RMS.Services
                         result = service.GetReasonConfirm();
                         break;
                     //改菜价
-                    case CloudPOSMqttRequestType.ChangeDishPrice:
+                    case CloudPOSMqttRequestType.ChangeOrderDishPrice:
                         verifyOperationRight(staff.StaffId, Operation.MODIFY_PRICE);
                         data = JsonConvert.DeserializeObject<ChangeOrderDishPriceQueryModel>(param.Param);
                         service.ChangeOrderDishPrice((ChangeOrderDishPriceQueryModel)data);
                         break;
                     //起菜
-                    case CloudPOSMqttRequestType.TakeOrderDishByOrderDish:
+                    case CloudPOSMqttRequestType.TakeOrderDishes:
                         verifyOperationRight(staff.StaffId, Operation.DISH_TASKING);
                         data = JsonConvert.DeserializeObject<TakeOrderDishesQueryModel>(param.Param);
                         result = service.TakeOrderDishes((TakeOrderDishesQueryModel)data);
                         break;
-                    case CloudPOSMqttRequestType.GetOftenDiscountList:
+                    case CloudPOSMqttRequestType.GetOftenDiscounts:
                         string oftenDiscount = BusinessSettingBiz.Instance.GetDiningConfig().OftenDiscount;
                         List<string> discounts = new List<string>();
                         if (!string.IsNullOrWhiteSpace(oftenDiscount))
@@ -352,13 +352,13 @@ namespace DALLALIN.RMS.Services
                         result = service.SetDishDiscount((DishDiscountQueryModel)data);
                         break;
                     //获取会员支付信息
-                    case CloudPOSMqttRequestType.GetSpilltAmountByMemberDish:
+                    case CloudPOSMqttRequestType.CalculateMemberSettleAmount:
                         result = service.CalculateMemberSettleAmount((CalculateMemberSettleAmountQueryModel)JsonConvert.DeserializeObject<CalculateMemberSettleAmountQueryModel>(param.Param));
                         break;
-                    case CloudPOSMqttRequestType.UnlockTable:
+                    case CloudPOSMqttRequestType.UnLockTable:
                         TableBiz.Instance.UnLockTable(JsonConvert.DeserializeObject<LockTableForSettleQueryModel>(param.Param).WholeOrderId);
                         break;
-                    case CloudPOSMqttRequestType.UnlockTableByWholeOrderId:
+                    case CloudPOSMqttRequestType.UnLockTableByWholeOrderId:
                         verifyOperationRight(staff.StaffId, Operation.UNLOCK_TABLE);
                         TableBiz.Instance.UnLockTableByWholeOrderId(JsonConvert.DeserializeObject<LockTableForSettleQueryModel>(param.Param).WholeOrderId);
                         break;
@@ -372,18 +372,18 @@ namespace DALLALIN.RMS.Services
                     case CloudPOSMqttRequestType.GetPrepayBillQr:
                         result = service.GetPrepayBillQr(JsonConvert.DeserializeObject<GetPrepayBillQrQueryModel>(param.Param).OrderId);
                         break;
-                    case CloudPOSMqttRequestType.FinishOrderDish:
+                    case CloudPOSMqttRequestType.SetFinishOrderDish:
                         verifyOperationRight(staff.StaffId, Operation.FINISH_DISH);
                         service.SetFinishOrderDish(JsonConvert.DeserializeObject<OrderDishIdQueryModel>(param.Param));
                         break;
 
                     //获取预约台位信息
-                    case CloudPOSMqttRequestType.GetTableBookInfo:
+                    case CloudPOSMqttRequestType.FindTableBookOrderList:
                         var m = JsonConvert.DeserializeObject<FindTalbeBookOrderListQueryModel>(param.Param);
                         result = ReservationBiz.Instance.GetTableBookListByDate(m.BeginDate, m.EndDate, m.DiningTableId);
                         break;
                     //手机端预约台位
-                    case CloudPOSMqttRequestType.BookTable:
+                    case CloudPOSMqttRequestType.BookTableSeat:
                         result = service.BookTableSeat(JsonConvert.DeserializeObject<FindBookOrderQueryModel>(param.Param));
                         break;
                     //查询有限量的菜品
@@ -395,7 +395,7 @@ namespace DALLALIN.RMS.Services
                         result = service.DishSaleOut(JsonConvert.DeserializeObject<MPosDishSaleOutQueryModel>(param.Param));
                         break;
                     //手工抹零
-                    case CloudPOSMqttRequestType.SetSettleCutMoney:
+                    case CloudPOSMqttRequestType.SetManualCutMoney:
                         verifyOperationRight(staff.StaffId, Operation.HAND_FREE);
                         service.SetManualCutMoney(JsonConvert.DeserializeObject<SetManualCutMoneyQueryModel>(param.Param));
                         break;
@@ -511,7 +511,7 @@ namespace DALLALIN.RMS.Services
                         data = JsonConvert.DeserializeObject<PrintPreOrderDishQueryModel>(param.Param);
                         service.PrintPreOrderDish((PrintPreOrderDishQueryModel)data);
                         break;
-                    case CloudPOSMqttRequestType.GetSysTime:
+                    case CloudPOSMqttRequestType.HeartBeat:
                         var now = RMSDateTime.Now;
                         result = new
                         {

@@ -101,16 +101,16 @@ namespace DALLALIN.RMS.Services
             //判断是否是64位操作系统
             if (Environment.Is64BitOperatingSystem)
             {
-                if (key.GetSubKeyNames().Contains("Wow6432Node"))
+                if (key.GetSubKeyNames().Contains("Wow6432Node", StringComparer.OrdinalIgnoreCase))
                 {
                     key = key.OpenSubKey("Wow6432Node");
                 }
             }
             //判断是否有服务的注册表项
-            if (key.GetSubKeyNames().Contains("Cyterel"))
+            if (key.GetSubKeyNames().Contains("Cyterel", StringComparer.OrdinalIgnoreCase))
             {
                 subkey = key.OpenSubKey("Cyterel");
-                if (subkey.GetSubKeyNames().Contains("RMS_Service"))
+                if (subkey.GetSubKeyNames().Contains("RMS_Service", StringComparer.OrdinalIgnoreCase))
                 {
                     var thiKey = subkey.OpenSubKey("RMS_Service");
                     int isInstall;

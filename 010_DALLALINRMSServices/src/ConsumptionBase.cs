@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Services
             }
 
             // Deposits and timers are loaded only when the master bill is a booking.
-            if (orderMaster.Order.OrderProperty == (int)OrderPropertyType.预订单)
+            if (orderMaster.Order.OrderProperty == (int)OrderPropertyType.Book)
             {
                 var orders = list.Select(o => o.Order.BookOrderId).ToList();
                 List<BookDepositViewModel> listDeposits = ReservationBiz.Instance.GetOrderDeposit(orders);

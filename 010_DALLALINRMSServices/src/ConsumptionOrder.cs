@@ -82,7 +82,7 @@ namespace DALLALIN.RMS.Services
             {
                 // All() on an empty RelatedOrders returns true. The same holds for the status
                 // checks below.
-                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.WaitSettle);
+                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
             }
         }
 
@@ -93,7 +93,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.WaitSettleConfirm);
+                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
             }
         }
 
@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.WaitSettle || o.Order.OrderStatus == (int)DiningOrderStatus.WaitSettleConfirm);
+                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Bill || o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
             }
         }
 
@@ -137,7 +137,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return RelatedOrders.All(o => o.Order.OrderProperty == (int)OrderPropertyType.Ordinary);
+                return RelatedOrders.All(o => o.Order.OrderProperty == (int)OrderPropertyType.Normal);
             }
         }
 
@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Services
             CheckIsNotTakeUp();
 
             var dishes = EnterOrder.Dishes;
-            dishes = dishes.FindAll(o => o.TeaType == (int)DishTeaType.Tea);
+            dishes = dishes.FindAll(o => o.TeaType == (int)OrderDishTeaType.Tea);
             var isFreeDishes = dishes.GroupBy(d => new { d.DishId, d.DishPortionsId }).ToList();
             // The free-seat prompt applies only when some free tea row, not a return row, has a
             // net count greater than the new head count.
@@ -229,7 +229,7 @@ namespace DALLALIN.RMS.Services
             var cartDishes = GetShoppingCarDishes();
 
             //修改排位餐位的数量为人数
-            var oldPackageFees = cartDishes.FindAll(o => o.TeaType == (int)DishTeaType.Tea && !o.IsDoneOrder);
+            var oldPackageFees = cartDishes.FindAll(o => o.TeaType == (int)OrderDishTeaType.Tea && !o.IsDoneOrder);
             if (oldPackageFees != null && oldPackageFees.Count > 0)
             {
                 // Seat-fee rows in the cart that are not yet submitted follow the new head count
@@ -330,7 +330,7 @@ namespace DALLALIN.RMS.Services
 
                 // The lock is taken before any write, and it accepts both open and pre-billed
                 // states. A concurrently settled order fails here.
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.WaitSettle, DiningOrderStatus.WaitSettleConfirm });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill, DiningOrderStatus.Bill });
 
                 //处理切换主台的情形（下单后，通过修改主台功能切换了主台）
                 if (updateOrderInfo.IsMain == 0 && updateOrderInfo.GroupSerial > 0 && modifyTable.IsMainTable)
@@ -386,7 +386,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                 //处理消费记录内部市别（因为较正功能启用12和13，有些未下单消费记录处理）
                 sql = "UPDATE consumption SET business_timespan_id = '{0}' WHERE consumption_id = '{1}' AND consumption_status='{2}'";
-                sql = string.Format(sql, updateOrderInfo.BusinessTimespanId, updateOrderInfo.OrderId, (int)DiningOrderStatus.WaitSettle);
+                sql = string.Format(sql, updateOrderInfo.BusinessTimespanId, updateOrderInfo.OrderId, (int)DiningOrderStatus.Bill);
                 DbUtil.DataManager.IData.ExecuteNonQuery(sql);
 
                 //2.更新餐台信息
@@ -459,7 +459,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                     // Only seat-fee (tea-type) rows of this order are adjusted. Return rows are
                     // left out, because their quantities follow the original row.
-                    listDishes = listDishes.FindAll(o => o.DiningOrderId == updateOrderInfo.OrderId && o.TeaType == (int)DishTeaType.Tea && !(o.ReturnOrderDishId > 0));
+                    listDishes = listDishes.FindAll(o => o.DiningOrderId == updateOrderInfo.OrderId && o.TeaType == (int)OrderDishTeaType.Tea && !(o.ReturnOrderDishId > 0));
 
                     // Seat-fee counts are balanced per dish and portion. Free rows count first,
                     // and paid rows cover only the rest of the head count.
@@ -618,7 +618,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 {
                     // packageFee may be null when no seat-fee row has a positive count. The
                     // cross-dish calls receive that value unchanged.
-                    var packageFee = order1.Dishes.Find(o => o.TeaType == (int)DishTeaType.Tea && o.DishNum > decimal.Zero);
+                    var packageFee = order1.Dishes.Find(o => o.TeaType == (int)OrderDishTeaType.Tea && o.DishNum > decimal.Zero);
                     CrossOrderDish.ChangeCrossDishNum(packageFee);
                     KdsCrossOrderDish.ChangeCrossDishNum(packageFee, order1.Order);
                 }
@@ -656,7 +656,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                     }
 
                     //记录一下日志
-                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderUpdate,
+                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.TableHeading,
                                               new OperationLogViewModelNew()
                                               {
                                                   BillId = updateOrderInfo.OrderId,
@@ -721,7 +721,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                     OrderBiz.Instance.UpdateOrder(o.Order, "BusinessTimespanId");
                 });
 
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderUpdate,
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.TableHeading,
                       new OperationLogViewModelNew()
                       {
                           BillId = settle.Consumption.ConsumptionId,
@@ -772,8 +772,8 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
             var addOrderProperty = new AddOrderPropertyDTO
             {
-                orderSource = OrderSourceType.POS,
-                orderProperty = OrderPropertyType.Ordinary,
+                orderSource = OrderSourceType.None,
+                orderProperty = OrderPropertyType.Normal,
                 isCutTable = false,
                 MainTableId = 0,
                 MainOrder = EnterOrder.Order
@@ -790,7 +790,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 returnList.Add(o.OrderId);
             });
 
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddMoreTable,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddTable,
                                                 new OperationLogViewModelNew()
                                                 {
                                                     BillId = diningOrder.OrderId,
@@ -839,7 +839,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             }
 
             // The member pattern id and two further codes are sent as one comma-separated filter.
-            var validPayments = ((int)PaymentPatternType.Member).ToString() + "," + 8.ToString() + "," + 128.ToString();
+            var validPayments = ((int)PaymentPatternType.MemberCard).ToString() + "," + 8.ToString() + "," + 128.ToString();
             if (ConsumptionPaymentBiz.Instance.FindConsumptionPaymentList(EnterOrder.Order.WholeBillId, validPayments).Count() > 0)
             {
                 throw new BusinessException("存在付款记录或付款过的订单不能撤销开台");
@@ -867,7 +867,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             {
                 DbUtil.DataManager.BeginTransaction();
 
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.WaitSettle });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill });
 
                 //更新订单信息
                 EnterOrder.Order.StatusCode = 0;
@@ -923,7 +923,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             }
 
             //记录日志
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CancelOpen,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CancelTable,
                                                  new OperationLogViewModelNew()
                                                  {
                                                      BillId = OrderId,
@@ -1002,8 +1002,8 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
             var addOrderProperty = new AddOrderPropertyDTO
             {
-                orderSource = OrderSourceType.POS,
-                orderProperty = OrderPropertyType.Ordinary,
+                orderSource = OrderSourceType.None,
+                orderProperty = OrderPropertyType.Normal,
                 isCutTable = true
             };
 
@@ -1015,7 +1015,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             {
                 to = new ConsumptionOrder(returnOrders[0].OrderId, false);
 
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CutOpen,
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SplitTable,
                                                     new OperationLogViewModelNew()
                                                     {
                                                         BillId = returnOrders[0].OrderId,
@@ -1037,7 +1037,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
         public List<LocalPrintReturnResult> SwapTable(int aimTableId, bool isPrint, int timeChargeId = 0, bool isChangePrice = false)
         {
             LogUtil.WriteBizLog(string.Format("换台开始【原餐台：{0}；目标餐台：{1}】", this.TableId, aimTableId));
-            var kitOrderCollection = new KitOrderCollection(KitPrintType.ChangeTable);
+            var kitOrderCollection = new KitOrderCollection(KitPrintType.SwapTable);
             DiningTableViewModel newTable = null;
             var printResults = new List<LocalPrintReturnResult>();
             CheckIsNotTakeUp();
@@ -1049,7 +1049,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 //锁定要换的目标餐台
                 TableBiz.Instance.LockTableStatus(aimTableId);
                 //锁定要换的主台及餐台
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.WaitSettle, DiningOrderStatus.WaitSettleConfirm });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill, DiningOrderStatus.Bill });
 
                 //找到目标餐台信息，找到的是空台（虚拟空台可能找到多个）
                 newTable = OrderBiz.Instance.FindDiningTable(aimTableId).Find(o => o.VirtualTableSerial == 0);
@@ -1140,9 +1140,9 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                 // Cross-dish marks are cleared for the old table, and the kitchen display is moved
                 // to the new table's id and name.
-                CrossDishBiz.Instance.SetCrossDishMark(EnterOrder.Dishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.ClearOldMark);
+                CrossDishBiz.Instance.SetCrossDishMark(EnterOrder.Dishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.Normal);
                 KdsCrossDishBiz.Instance.SwapTable(EnterOrder.Dishes.Select(o => o.OrderDishId).ToList(), newTable.DiningTableId, newTable.TableName);
-                KdsCrossDishBiz.Instance.SetCrossDishMark(EnterOrder.Dishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.ClearOldMark);
+                KdsCrossDishBiz.Instance.SetCrossDishMark(EnterOrder.Dishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.Normal);
                 //更新账单信息
                 UpdateOrderAmount(OrderId);
 
@@ -1205,7 +1205,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             }
 
             //记录日志
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderChangeTable,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ChangeTable,
                                                  new OperationLogViewModelNew()
                                                  {
                                                      BillId = OrderId, //如果开了多台，会出现不准确的情况
@@ -1553,7 +1553,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             var listLog = new List<string>();
             listLog.Add(string.Format("将餐桌{0}并至{1}", string.Join("，", mergeTableName), cancelMergeTableWidthWholeOrderName));
             listLog.Add(string.Format("拆餐桌{0}", string.Join("，", cancelMergeTableName)));
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.MergeTable,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CombineTable,
                                                  new OperationLogViewModelNew()
                                                  {
                                                      OperationDetail = string.Join("；", listLog),
@@ -1581,7 +1581,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
         /// <param name="subTable"></param>
         private void CheckSubTableCanMerge(DiningOrderInfo subTable)
         {
-            if (subTable == null || (int)DiningOrderStatus.WaitSettle != subTable.OrderStatus)
+            if (subTable == null || (int)DiningOrderStatus.Bill != subTable.OrderStatus)
             {
                 throw new BusinessException("1060009"); //并台只能合并占台的餐桌
             }
@@ -1671,7 +1671,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             var mainDish = EnterOrder.Dishes.Find(o => o.OrderDishId == dish.BelongOrderDishId && o.IsMainPackage);
             var mainDishInfo = mainDish == null ? null : DishBiz.Instance.GetDish(mainDish.DishId);
 
-            if (mainDish == null || mainDishInfo == null || !(mainDishInfo.PackageCategory == (int)PackageCategoryType.ComplexPackage || mainDishInfo.PackageCategory == (int)PackageCategoryType.SpecialPackage))
+            if (mainDish == null || mainDishInfo == null || !(mainDishInfo.PackageCategory == (int)PackageCategoryType.Group || mainDishInfo.PackageCategory == (int)PackageCategoryType.Banquet))
             {
                 throw new MessageException("只能对临时套餐子商品操作");
             }
@@ -1687,7 +1687,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 DbUtil.DataManager.BeginTransaction();
 
                 dish.BelongOrderDishId = 0;
-                dish.DishProperty = (int)OrderDishType.Ordinary;
+                dish.DishProperty = (int)DishPropertyType.Common;
                 // The cooking price becomes the sum of its requests, and a request with a count of
                 // 0 counts once. Example: one request at 3 with count 2 and one at 5 with count 0
                 // give 6 + 5 = 11.
@@ -1745,7 +1745,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             {
                 throw new MessageException("只能选择普通商品操作");
             }
-            if (dish.DishProperty != (int)OrderDishType.Ordinary)
+            if (dish.DishProperty != (int)DishPropertyType.Common)
             {
                 throw new MessageException("只能选择普通商品操作");
             }
@@ -1779,13 +1779,13 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 var lastSubDishOrderDishId = allChildDishes.Count > 0 ? allChildDishes[allChildDishes.Count - 1].OrderDishId : mainDish.OrderDishId;
 
                 dish.BelongOrderDishId = mainDish.OrderDishId;
-                dish.DishProperty = (int)OrderDishType.TempPackage;
+                dish.DishProperty = (int)DishPropertyType.TempPackageDish;
                 dish.BelongOrderDishId = mainDish.OrderDishId;
                 dish.Discount = mainDish.Discount;
                 dish.MemberDiscount = mainDish.MemberDiscount;
                 dish.NormalDiscount = mainDish.NormalDiscount;
                 dish.ActualCookingPrice = dish.CookingPrice = (decimal)0.0;
-                dish.TeaType = (int)DishTeaType.Ordinary;
+                dish.TeaType = (int)OrderDishTeaType.Normal;
                 dish.ExtendItemId = (int)0;
                 allChildDishes.Add(dish);
 
@@ -1965,7 +1965,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 BusinessTimespanId = addOrder.businessTimespanId,
                 OrderProperty = (int)addOrderProperty.orderProperty,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
-                OrderStatus = (int)DiningOrderStatus.WaitSettle,
+                OrderStatus = (int)DiningOrderStatus.Bill,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                 StatusCode = (int)StatusCodeType.Enable,
                 TableCardNo = addOrder.tableCardNo,
@@ -2258,7 +2258,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
         private static void CreateOrderTimer(DiningOrderInfo order, int timerChargeId, bool isForceAutoTimeCharge = false)
         {
             //普通订单才需要计时服务
-            if (order.OrderProperty == (int)OrderPropertyType.Ordinary)
+            if (order.OrderProperty == (int)OrderPropertyType.Normal)
             {
                 var diningTable = TableBiz.Instance.GetDiningTableById(order.DiningTableId);
                 if (diningTable != null)
@@ -2318,12 +2318,12 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 CreatedBy = ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 BeginTime = RMSDateTime.Now,
-                OrderSource = (int)OrderSourceType.POS,
+                OrderSource = (int)OrderSourceType.None,
                 BusinessTimespanId = addOrder.businessTimespanId,
                 OrderProperty = (int)OrderPropertyType.Snack,
-                SnackType = (int)SnackType.HappenSnack,
+                SnackType = (int)SnackOrderType.Room,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
-                OrderStatus = (int)DiningOrderStatus.WaitSettle,
+                OrderStatus = (int)DiningOrderStatus.Bill,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                 StatusCode = (int)StatusCodeType.Enable,
                 TableCardNo = addOrder.tableCardNo
@@ -2449,7 +2449,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 UpdateOrderAmount(orderInfo.OrderId);
 
                 //记录日志
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishPriceRepair,
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ChangeDishPrice,
                                                      new OperationLogViewModelNew()
                                                      {
                                                          BillId = orderInfo.ConsumptionId, //如果开了多台，会出现不准确的情况
@@ -2484,14 +2484,14 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
 
             var addOrderProperty = new AddOrderPropertyDTO
             {
-                orderSource = OrderSourceType.POS,
-                orderProperty = OrderPropertyType.Ordinary,
+                orderSource = OrderSourceType.None,
+                orderProperty = OrderPropertyType.Normal,
                 isCutTable = false
             };
 
             var returnOrders = AddOrders(addOrderDTO, addOrderProperty, enabledTran);
 
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddOrder,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderDishes,
                                                 new OperationLogViewModelNew()
                                                 {
                                                     Authorizer = addOrderDTO.authorizer,
@@ -2533,7 +2533,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
             });
 
             var firstOrder = returnOrders[0];
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddOrder,
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.OrderDishes,
                                                 new OperationLogViewModelNew()
                                                 {
                                                     Authorizer = addOrder.authorizer,
@@ -2567,8 +2567,8 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
             };
             var addOrderProperty = new AddOrderPropertyDTO
             {
-                orderSource = OrderSourceType.POS,
-                orderProperty = OrderPropertyType.Ordinary,
+                orderSource = OrderSourceType.None,
+                orderProperty = OrderPropertyType.Normal,
                 MainTableId = diningTableIds.Count > 1 ? diningTableIds[0] : 0, //多台订单预约，设置第一台为主台
                 isCutTable = false
             };
@@ -2773,7 +2773,7 @@ AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AN
                 item.CreatedOn = RMSDateTime.Now;
 
                 //会员优惠金额帮独立计算
-                if (item.PatternType == PaymentPatternType.Member)
+                if (item.PatternType == PaymentPatternType.MemberCard)
                 {
                     var memberPayment = item as MemberCardPaymentItem;
                     // The member payment's principal is set from the incoming sale income before
@@ -2792,7 +2792,7 @@ AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AN
                 }
 
                 //备注如果是线上票券取第三方记录备注
-                if (item.PatternType == PaymentPatternType.Member)
+                if (item.PatternType == PaymentPatternType.MemberCard)
                 {
                     var onlinePayment = onlineOrderPayments.Find(o => (long)o.OrderTradePaymentId == item.OnlinePayOrderId);
                     if (onlinePayment != null)
@@ -2849,7 +2849,7 @@ AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AN
                     ConsumptionPaymentTicketMappingBiz.Instance.AddMappings(mapping);
                 }
 
-                if (item.PatternType == PaymentPatternType.Member)
+                if (item.PatternType == PaymentPatternType.MemberCard)
                 {
                     var memberPayment = item as MemberCardPaymentItem;
                     var tradeInfo = ConsumptionMemberTradeBiz.Instance.Create(copyModel.PaymentId, consumptionId, item, memberPayment.Card);

@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Services
 			SettlePayment patternSettlePayment = this.SelectedPayment;
 			if (isCheck)
 			{
-				if (payItem != null && patternSettlePayment.PatternType == PaymentPatternType.TenderCash && this.TotalObligationAmount <= 0m)
+				if (payItem != null && patternSettlePayment.PatternType == PaymentPatternType.Cash && this.TotalObligationAmount <= 0m)
 				{
 					throw new BusinessException("支付已足够，不能再付了");
 				}
@@ -43,11 +43,11 @@ namespace DALLALIN.RMS.Services
 				// A zero amount is allowed only for BizRelatedCoupon, for pattern type 128 with
 				// third payment type 8 or 9, or for tickets of pattern 1 or 5, whose value is
 				// worked out afterwards.
-				if (amount == 0m && patternSettlePayment.PatternType != PaymentPatternType.BizRelatedCoupon && (patternSettlePayment.PaymentPattern.PaymentPatternType != 128 || (patternSettlePayment.PaymentPattern.ThirdPaymentType != 8 && patternSettlePayment.PaymentPattern.ThirdPaymentType != 9)) && (payItem == null || payItem.TicketData == null || (payItem.TicketData.Pattern != 1 && payItem.TicketData.Pattern != 5)))
+				if (amount == 0m && patternSettlePayment.PatternType != PaymentPatternType.Voucher && (patternSettlePayment.PaymentPattern.PaymentPatternType != 128 || (patternSettlePayment.PaymentPattern.ThirdPaymentType != 8 && patternSettlePayment.PaymentPattern.ThirdPaymentType != 9)) && (payItem == null || payItem.TicketData == null || (payItem.TicketData.Pattern != 1 && payItem.TicketData.Pattern != 5)))
 				{
 					throw new MessageException("付款金额不能为0");
 				}
-				if (patternSettlePayment.PatternType == PaymentPatternType.BizRelatedCoupon && this.TotalObligationAmount <= 0m)
+				if (patternSettlePayment.PatternType == PaymentPatternType.Voucher && this.TotalObligationAmount <= 0m)
 				{
 					throw new MessageException("付款金额已足够");
 				}
@@ -85,8 +85,8 @@ namespace DALLALIN.RMS.Services
 			{
 				ConsumptionOrder.LockOrder(this.MainOrder.Order.OrderId, new List<DiningOrderStatus>
 				{
-					DiningOrderStatus.Submited,
-					DiningOrderStatus.Pushed
+					DiningOrderStatus.Take,
+					DiningOrderStatus.Take
 				});
 			}
 			IPaymentItem item = null;
@@ -147,19 +147,19 @@ namespace DALLALIN.RMS.Services
 				{
 					this.CheckOrders();
 					ConsumptionPaymentInfo paymentInfo = item.CreatePaymentInfo();
-					if (item.PatternType == PaymentPatternType.BizRelatedGuestCard)
+					if (item.PatternType == PaymentPatternType.MemberCard)
 					{
 						this.MemberCardPay(item, paymentInfo);
 					}
-					else if (item.PatternType == PaymentPatternType.TenderCredit)
+					else if (item.PatternType == PaymentPatternType.Credit)
 					{
 						this.CreditPayment(item, paymentInfo);
 					}
-					else if (item.PatternType == PaymentPatternType.BizRelatedCoupon)
+					else if (item.PatternType == PaymentPatternType.Voucher)
 					{
 						this.TicketPayment(item, paymentInfo);
 					}
-					else if (item.PatternType == PaymentPatternType.LeHuaPay)
+					else if (item.PatternType == PaymentPatternType.ThirdPlatFormPay)
 					{
 						if (PaymentPatternBiz.Instance.IsThirdCouponPay(item.PatternInfo))
 						{
@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Services
 								ConsumptionPaymentBiz.Instance.Add(paymentInfo);
 								((GrouponPaymentItem)item).TickMapping.PaymentId = paymentInfo.PaymentId;
 								ConsumptionPaymentTicketMappingBiz.Instance.AddMappings(((GrouponPaymentItem)item).TickMapping);
-								PreConsumptionService preConsumptionService = new PreConsumptionService((long)this.Consumption.ConsumptionId, new PreConsumptionStatus?(PreConsumptionStatus.NotTry), true);
+								PreConsumptionService preConsumptionService = new PreConsumptionService((long)this.Consumption.ConsumptionId, new PreConsumptionStatus?(PreConsumptionStatus.PreSubmit), true);
 								if (preConsumptionService != null && preConsumptionService.PreSubmitInfo != null)
 								{
 									preConsumptionService.SavePayMapping(paymentInfo.PaymentId, preConsumptionService.PreSubmitInfo);
@@ -196,11 +196,11 @@ namespace DALLALIN.RMS.Services
 					this.ConsumptionPayments.Add(paymentInfo);
 					// Ticket usage is recorded only after the payment row exists and is in
 					// ConsumptionPayments.
-					if (item.PatternType == PaymentPatternType.BizRelatedCoupon)
+					if (item.PatternType == PaymentPatternType.Voucher)
 					{
 						this.UseTicketPayment(item, paymentInfo, false);
 					}
-					if (item.PatternType == PaymentPatternType.LeHuaPay && PaymentPatternBiz.Instance.IsThirdCouponPay(item.PatternInfo) && item.TicketId > 0)
+					if (item.PatternType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(item.PatternInfo) && item.TicketId > 0)
 					{
 						this.UseTicketPayment(item, paymentInfo, false);
 					}
@@ -303,7 +303,7 @@ namespace DALLALIN.RMS.Services
 			{
 				return edited;
 			}
-			foreach (IPaymentItem paymentItem in this.UsedPaymentItems.FindAll((IPaymentItem p) => p.PatternType == PaymentPatternType.LeHuaPay && PaymentPatternBiz.Instance.IsThirdCouponPay(p.PatternInfo)))
+			foreach (IPaymentItem paymentItem in this.UsedPaymentItems.FindAll((IPaymentItem p) => p.PatternType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(p.PatternInfo)))
 			{
 				if (paymentItem.TicketPatternType == 1)
 				{
@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services
 				decimal amount = (tik.Pattern == 1 || tik.Pattern == 5) ? 0m : tik.Amt;
 				// If no system coupon pattern exists, the ticket is left out of the batch without
 				// an error.
-				SettlePayment patternSettlePayment = this.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.BizRelatedCoupon && o.PaymentPattern.IsSystem == 1);
+				SettlePayment patternSettlePayment = this.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.Voucher && o.PaymentPattern.IsSystem == 1);
 				if (patternSettlePayment != null)
 				{
 					this.SelectPaymentItem(patternSettlePayment);
@@ -380,7 +380,7 @@ namespace DALLALIN.RMS.Services
 						if (item.Item1.TicketData.Pattern == 1 || item.Item1.TicketData.Pattern == 5)
 						{
 							decimal ticketValue = 0.00m;
-							if (this.Mode == SettleMode.Quick)
+							if (this.Mode == SettleMode.FoodPlatformOrder)
 							{
 								ticketValue = this.ApplyWxTicketForSnack(item.Item1.TicketData, this.Dishes, fetchedDishPrices);
 							}

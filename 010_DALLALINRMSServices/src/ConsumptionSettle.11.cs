@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.Services
         {
             DiningConfig dArg = TableBiz.DiningConfigInstance;
             OrderDishConfigKeyValueCollect orderdishconfig = new OrderDishConfigKeyValueCollect();
-            DALLALIN.RMS.BusinessLogicCommon.Enums.WeightDishRoundRule weightDisRound = DALLALIN.RMS.BusinessLogicCommon.Enums.WeightDishRoundRule.Round;
+            DALLALIN.RMS.BusinessLogicCommon.Enums.WeightDishRoundRule weightDisRound = DALLALIN.RMS.BusinessLogicCommon.Enums.WeightDishRoundRule.Yuan;
             // Weighed-dish rounding defaults to Round. It switches to the configured
             // DISH_SMALL_AMOUNT_TYPE only when the small-amount setting is exactly "1".
             if (orderdishconfig["ENABLED_DISH_SMALL_AMOUNT"].Equals("1"))
@@ -347,14 +347,14 @@ namespace DALLALIN.RMS.Services
             // The stored payment is rebuilt into an item and wrapped in a one-item, unselected
             // SettlePayment, so that the normal clearing path can reverse it.
             IPaymentItem oldItem = BasePaymentItem.Create(oldcp);
-            oldItem.RestoreFromPayment(oldcp, LoadROMDataType.Consumption);
+            oldItem.RestoreFromPayment(oldcp, LoadROMDataType.FromROM);
             SettlePayment oPayment = new SettlePayment { IsSelected = false, PaymentPattern = oldItem.PatternInfo, Payments = new List<IPaymentItem>() };
             oPayment.Payments.Add(oldItem);
             ClearPaymentItemPay(oPayment, oldItem);
         }
         private void ThirdPlatFormPayment(IPaymentItem item, ConsumptionPaymentInfo payment)
         {
-            if (item.PatternType != PaymentPatternType.ThirdParty)
+            if (item.PatternType != PaymentPatternType.ThirdPlatFormPay)
             {
                 return;
             }
@@ -390,9 +390,9 @@ namespace DALLALIN.RMS.Services
                     throw new MessageException("获取票券支付方式失败！");
                 }
                 //是否是可以存储的状态
-                if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus != (int)TicketStatus.Saled)
+                if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus != (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Sale)
                 {
-                    if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus == (int)TicketStatus.Used)
+                    if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Used)
                     {
                         //判断是否跨门店使用类
                         int useOrg = ((VoucherPaymentItem)ticketItem).Ticket.OrgId;
@@ -404,7 +404,7 @@ namespace DALLALIN.RMS.Services
                             else throw new MessageException(string.Format("票券[消费号{0}]已被使用！", ((VoucherPaymentItem)ticketItem).Ticket.TicketConsumeNo));
                         }
                     }
-                    else if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus == (int)TicketStatus.Discarded)
+                    else if (((VoucherPaymentItem)ticketItem).Ticket.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Cancel)
                     {
                         throw new MessageException(string.Format("票券【消费号{0}】已被作废！", ((VoucherPaymentItem)ticketItem).Ticket.TicketConsumeNo));
                     }

@@ -50,7 +50,7 @@ namespace DALLALIN.RMS.Services
 			// used at the front desk.
 			if (paymentItem == null || paymentItem.OnlinePayOrderId <= 0)
 			{
-				if (model.UsageScenarios == (int)TicketUsageScenarios.VisaulAndBackground || model.UsageScenarios == (int)TicketUsageScenarios.BackGround)
+				if (model.UsageScenarios == (int)TicketUsageScenarios.UseAll || model.UsageScenarios == (int)TicketUsageScenarios.NotUseWXR)
 				{
 					throw new Evt.Framework.Common.MessageException(string.Format("{0} 该票券不允许前台使用！", model.TicketConsumeNo));
 				}
@@ -88,7 +88,7 @@ namespace DALLALIN.RMS.Services
 				}
 			}
 
-			if (model.TicketStatus == (int)TicketStatus.Obsoleted)
+			if (model.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Cancel)
 			{
 				throw new Evt.Framework.Common.MessageException(string.Format("已退款，票券【消费号{0}】不能使用！", model.TicketConsumeNo));
 			}
@@ -100,7 +100,7 @@ namespace DALLALIN.RMS.Services
 			if (model.ConsumptionId > 0)
 			{
 				//验证是否是其它消费使用
-				if (model.TicketStatus == (int)TicketStatus.AlreadyUsed)
+				if (model.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Used)
 				{
 					if (model.ConsumptionId != Consumption.ConsumptionId || model.OrgId != ShopConfig.Instance.ShopOrg)
 					{
@@ -118,7 +118,7 @@ namespace DALLALIN.RMS.Services
 					}
 				}
 				//验证是否在之前使用，没有结帐
-				if (!(model.TicketStatus == (int)TicketStatus.SelloutButNotUse || model.TicketStatus == (int)TicketStatus.AlreadyUsed))
+				if (!(model.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Sale || model.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Used))
 				{
 					if (model.ConsumptionId != Consumption.ConsumptionId || model.OrgId != ShopConfig.Instance.ShopOrg)
 					{
@@ -289,11 +289,11 @@ namespace DALLALIN.RMS.Services
 
 			#region 验证是否为堂食或者外卖
 
-			if (model.UsedType == (int)TicketUsedTypeEnum.DineIn && Mode == SettleMode.外送)
+			if (model.UsedType == (int)TicketUsedTypeEnum.DineIn && Mode == SettleMode.SnackSendDish)
 			{
 				throw new Evt.Framework.Common.BusinessException(string.Format("票券【{0}】只能应用于堂食", model.TicketConsumeNo));
 			}
-			else if (model.UsedType == (int)TicketUsedTypeEnum.Carry && Mode != SettleMode.外送)
+			else if (model.UsedType == (int)TicketUsedTypeEnum.Carry && Mode != SettleMode.SnackSendDish)
 			{
 				throw new Evt.Framework.Common.BusinessException(string.Format("票券【{0}】只能应用于外卖", model.TicketConsumeNo));
 			}
@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Services
 			{
 				if (__voucherModel.IsUsedOther == (int)TicketUsingMutexEnabled.Enable)
 				{
-					if (__voucherModel.MutexType == TicketUsingMutexType.BatchMutex)
+					if (__voucherModel.MutexType == TicketUsingMutexType.OtherPartial)
 					{
 						if (__voucherModel.MutexTicketTypeIds.Contains(model.TicketTypeId))
 						{
@@ -328,7 +328,7 @@ namespace DALLALIN.RMS.Services
 							}
 						}
 					}
-					else if (__voucherModel.MutexType == TicketUsingMutexType.CurrentMutex)
+					else if (__voucherModel.MutexType == TicketUsingMutexType.OtherAll)
 					{
 						if (__voucherModel.TicketTypeId != model.TicketTypeId)
 						{
@@ -340,7 +340,7 @@ namespace DALLALIN.RMS.Services
 			// Then this applies this ticket's own mutex rules against the used tickets.
 			if (model.IsUsedOther == (int)TicketUsingMutexEnabled.Enable)
 			{
-				if (model.MutexType == TicketUsingMutexType.BatchMutex)
+				if (model.MutexType == TicketUsingMutexType.OtherPartial)
 				{
 					// Batch mutex fails if either side lists the other's ticket type.
 					TickPaymentModel __voucherModel = __paymentTicketData.Find(o => o.MutexTicketTypeIds.Contains(model.TicketTypeId) || model.MutexTicketTypeIds.Contains(o.TicketTypeId));
@@ -349,7 +349,7 @@ namespace DALLALIN.RMS.Services
 						throw new Evt.Framework.Common.BusinessException(string.Format("票券【{0}】不能与票券【{1}】同时使用", model.TicketConsumeNo, __voucherModel.TicketConsumeNo));
 					}
 				}
-				else if (model.MutexType == TicketUsingMutexType.CurrentMutex)
+				else if (model.MutexType == TicketUsingMutexType.OtherAll)
 				{
 					// Current mutex fails if any used ticket is of a different type.
 					TickPaymentModel __voucherModel = __paymentTicketData.Find(o => o.TicketTypeId != model.TicketTypeId);
@@ -362,7 +362,7 @@ namespace DALLALIN.RMS.Services
 
 			if (isCheckedForSubmitSettle == false && model.IsUsedOther == (int)TicketUsingMutexEnabled.Enable)
 			{
-				if (model.MutexType == TicketUsingMutexType.BatchMutex)
+				if (model.MutexType == TicketUsingMutexType.OtherPartial)
 				{
 					TickPaymentModel __voucherModel = __paymentTicketData.Find(o => o.MutexTicketTypeIds.Contains(model.TicketTypeId));
 					if (__voucherModel != null)
@@ -370,7 +370,7 @@ namespace DALLALIN.RMS.Services
 						throw new Evt.Framework.Common.BusinessException(string.Format("票券【{0}】不能与票券【{1}】同时使用", model.TicketConsumeNo, __voucherModel.TicketConsumeNo));
 					}
 				}
-				else if (model.MutexType == TicketUsingMutexType.CurrentMutex)
+				else if (model.MutexType == TicketUsingMutexType.OtherAll)
 				{
 					TickPaymentModel __voucherModel = __paymentTicketData.Find(o => o.TicketTypeId != model.TicketTypeId);
 					if (__voucherModel != null)
@@ -404,7 +404,7 @@ namespace DALLALIN.RMS.Services
 						// Deposit items are taken regardless of ticket or third-party status. The
 						// other items must be external discount coupons with a ticket that count
 						// as third-party coupons.
-						List<IPaymentItem> __thirdCouponPayItems = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.保押金 || o.PatternType == PaymentPatternType.外部折扣券 && o.TicketId > 0 && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo));
+						List<IPaymentItem> __thirdCouponPayItems = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Subscription || o.PatternType == PaymentPatternType.Voucher && o.TicketId > 0 && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo));
 
 						decimal __ticketDishAmount = 0.00M;
 						__thirdCouponPayItems.ForEach(o =>
@@ -574,7 +574,7 @@ namespace DALLALIN.RMS.Services
 					OrderBiz.Instance.CalculateDishInfoAmount(t);
 				});
 				// In this mode the dish changes are not written back through UpdateOrderDish.
-				if (Mode != SettleMode.外卖外取)
+				if (Mode != SettleMode.SnackSendDish)
 				{
 					OrderBiz.Instance.UpdateOrderDish(__updateDishes.Select(d => (OrderDishInfo)d).ToList());
 				}

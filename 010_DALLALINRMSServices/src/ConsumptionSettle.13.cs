@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Services
                 // are added or split get prices that match this table.
                 var re = new ReFetchDishPrice(MemberCardInfo, MainOrder.Table.DiningTableTypeId, true);
                 decimal amount = 0.00M;
-                if (Mode == SettleMode.Snack)
+                if (Mode == SettleMode.SnackDining)
                 {
                     amount = ApplyWxTicketForSnack(ticket, Dishes, re);
                 }
@@ -192,7 +192,7 @@ namespace DALLALIN.RMS.Services
                         paymentInfo.ActuallyPayMoney = paymentInfo.PaymentMoney = dishes.FindAll(o=>o.DishProperty != 2).Where(o => o.CouponOfferId == ticket.TicketId).Sum(o => o.DishSaleAmount);
                         ConsumptionPaymentBiz.Instance.UpdateConsumptionPayment(paymentInfo,"ActuallyPayMoney,PaymentMoney");
                     }
-                    else if (Mode == SettleMode.Snack && Dishes.Exists(o => o.CouponOfferId == ticket.TicketId))
+                    else if (Mode == SettleMode.SnackDining && Dishes.Exists(o => o.CouponOfferId == ticket.TicketId))
                     {
                         paymentInfo.ActuallyPayMoney = paymentInfo.PaymentMoney = Dishes.FindAll(o => o.DishProperty != 2).Where(o => o.CouponOfferId == ticket.TicketId).Sum(o => o.DishSaleAmount);
                         ConsumptionPaymentBiz.Instance.UpdateConsumptionPayment(paymentInfo, "ActuallyPayMoney,PaymentMoney");
@@ -261,7 +261,7 @@ namespace DALLALIN.RMS.Services
                         {
                             // Never frees more units than the row holds or the ticket allows.
                             var count = Math.Min(dish.DishNum, exchangeDish.DishNum);
-                            var dishTuple = BusinessService.Instance.GetFreeDishes(dish.OrderDishId, dish.DiningOrderId, count, IsFreeDishType.CouponGift, dishes);
+                            var dishTuple = BusinessService.Instance.GetFreeDishes(dish.OrderDishId, dish.DiningOrderId, count, IsFreeDishType.TicketExchange, dishes);
                             if (dishTuple != null)
                             {
                                 // Split-off and new rows carry the original price, so the freed

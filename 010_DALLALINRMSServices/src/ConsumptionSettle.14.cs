@@ -69,7 +69,7 @@ namespace DALLALIN.RMS.Services
                             decimal sendNum = Math.Min(dish.DishNum, model.DishNum); // 赠送数量可能小于产品数量
                             
                             // 将赠送的免费菜更名
-                            BusinessService.Instance.GetFreeDishes(Convert.ToInt64(dish.OrderDishId), Convert.ToInt64(dish.DiningOrderId), sendNum, IsFreeDishType.微信卡券, dishes);
+                            BusinessService.Instance.GetFreeDishes(Convert.ToInt64(dish.OrderDishId), Convert.ToInt64(dish.DiningOrderId), sendNum, IsFreeDishType.TicketExchange, dishes);
                             // This runs again after GetFreeDishes, so a row already marked as free
                             // gets another "#" appended to its code each time.
                             orderDishViewModels.ForEach((o) => { o.DishCode += o.IsFreeDish == 1 ? "#" : ""; });
@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.Services
                             // from the first line and 1 from the second.
                             decimal num = model.DishNum - sendNum > o.DishNum ? o.DishNum : model.DishNum - sendNum;
                             sendNum += num;
-                            BusinessService.Instance.GetFreeDishes(Convert.ToInt64(o.OrderDishId), Convert.ToInt64(o.DiningOrderId), num, IsFreeDishType.微信卡券, dishes);
+                            BusinessService.Instance.GetFreeDishes(Convert.ToInt64(o.OrderDishId), Convert.ToInt64(o.DiningOrderId), num, IsFreeDishType.TicketExchange, dishes);
                         }
                     });
 
@@ -264,7 +264,7 @@ namespace DALLALIN.RMS.Services
                 else if (preferentialMemberCard.OnlyStorePayForCoupon == 1)
                 {
                     if ((payMemberCard == null && copySettle.UsedPaymentItems.Count == 0)
-                        || copySettle.UsedPaymentItems.Exists(t => t.PatternType != PaymentPatternType.会员卡))
+                        || copySettle.UsedPaymentItems.Exists(t => t.PatternType != PaymentPatternType.MemberCard))
                     {
                         canUseMemberPreferential = false;
                     }
@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Services
                 else if (preferentialMemberCard.OnlyStorePayForCoupon == 2)
                 {
                     if ((copySettle.UsedPaymentItems.Count == 0 && payMemberCard == null)
-                        || (copySettle.UsedPaymentItems.Count > 0 && copySettle.UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.会员卡 || t.PatternType == PaymentPatternType.日结客反充值) != copySettle.UsedPaymentItems.Count))
+                        || (copySettle.UsedPaymentItems.Count > 0 && copySettle.UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.MemberCard || t.PatternType == PaymentPatternType.MemberCard) != copySettle.UsedPaymentItems.Count))
                     {
                         canUseMemberPreferential = false;
                     }
@@ -281,7 +281,7 @@ namespace DALLALIN.RMS.Services
                 {
                     if (payMemberCard == null)
                     {
-                        if (!copySettle.UsedPaymentItems.Exists(t => t.PatternType == PaymentPatternType.会员卡))
+                        if (!copySettle.UsedPaymentItems.Exists(t => t.PatternType == PaymentPatternType.MemberCard))
                         {
                             canUseMemberPreferential = false;
                         }

@@ -27,15 +27,15 @@ namespace DALLALIN.RMS.Services
                     switch (useModule)
                     {
                         case SettleMode.MixSettle:
-                            if (p.PaymentPatternType == (int)PaymentPatternType.BankPay)
+                            if (p.PaymentPatternType == (int)PaymentPatternType.BankCard)
                             { continue; }
                             patterns.Add(p);
                             break;
-                        case SettleMode.SnackSettle:
+                        case SettleMode.SnackDining:
                             // Snack settle also excludes online tickets, vouchers and third-party
                             // pay of type 3. Mixed settle only excludes bank pay. Other modes
                             // accept every enabled, active pattern.
-                            if (p.IsOnlineTicket == 1 || p.PaymentPatternType == (int)PaymentPatternType.BankPay || p.PaymentPatternType == (int)PaymentPatternType.Voucher || (p.PaymentPatternType == (int)PaymentPatternType.ThirdPay && p.ThirdPaymentType == 3))
+                            if (p.IsOnlineTicket == 1 || p.PaymentPatternType == (int)PaymentPatternType.BankCard || p.PaymentPatternType == (int)PaymentPatternType.Voucher || (p.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && p.ThirdPaymentType == 3))
                             { continue; }
                             patterns.Add(p);
                             break;
@@ -142,7 +142,7 @@ namespace DALLALIN.RMS.Services
                     // skipped. Their quota check only runs when a payment item is passed in.
                     if (item == null)
                     {
-                        if (t.PatternType != PaymentPatternType.CreditPay)
+                        if (t.PatternType != PaymentPatternType.Credit)
                         { CheckPaymentItemAmount(t.Amount, o); }
                     }
                     else
@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.Services
                 }
             }
             //检查金额是否可以挂账
-            if (item.PatternType == PaymentPatternType.CreditPay)
+            if (item.PatternType == PaymentPatternType.Credit)
             {
                 item.Payments.ForEach(o =>
                 {
@@ -368,7 +368,7 @@ namespace DALLALIN.RMS.Services
             consumption.OriginalPayMoney = Consumption.ReSettleCount == 0 ? TotalPayableAmount : Consumption.OriginalPayMoney;
             consumption.ServiceFee = LastServiceFee;
             consumption.SourceServiceFee = ServiceFee;
-            if (Mode == SettleMode.SnackSettle || Mode == SettleMode.MixSettle)
+            if (Mode == SettleMode.SnackDining || Mode == SettleMode.MixSettle)
             {
                 // In snack and mixed settle, a service fee that was computed but charged as zero
                 // marks the bill as service-fee-free.
@@ -423,7 +423,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new MessageException("订单商品为空，不能结账。");
             }
-            if (this.Mode == SettleMode.SnackSettle)
+            if (this.Mode == SettleMode.SnackDining)
             {
 
                 // Snack settle allows no change at all, and it requires dishes even when empty
@@ -448,13 +448,13 @@ namespace DALLALIN.RMS.Services
             }
             // Outside snack settle the write-off must be strictly less than the amount it applies
             // to, so a bill cannot be written off to zero.
-            if (this.Mode != SettleMode.SnackSettle && Consumption.ManualCutMoney > 0 && TotalPayableAmountNotForManualCutAmount <= Consumption.ManualCutMoney)
+            if (this.Mode != SettleMode.SnackDining && Consumption.ManualCutMoney > 0 && TotalPayableAmountNotForManualCutAmount <= Consumption.ManualCutMoney)
             {
                 throw new MessageException("减免金额不能大于等于应收金额。");
             }
             UsedPaymentItems.ForEach(o =>
             {
-                if (o.PatternType == PaymentPatternType.CreditPay)
+                if (o.PatternType == PaymentPatternType.Credit)
                 {
                     var c = o as CreditPaymentItem;
                     if (c.Customer == null || c.Creditor == null)
@@ -473,7 +473,7 @@ namespace DALLALIN.RMS.Services
             // Vouchers and third-party coupon online payments may have been priced differently at
             // the front end. Each coupon's amount is recomputed against non-discount dish prices,
             // and the stored payment is updated to match when it differs.
-            var list = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher || (o.PatternType == PaymentPatternType.OnlinePay && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo)));
+            var list = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher || (o.PatternType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo)));
             if (list != null && list.Count > 0)
             {
                 var reFetchiDishPrice = new ReFetchDishPrice(MemberCardInfo, MainOrder.Table.DiningTableTypeId, true);
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services
             // Except for the multi-point takeaway snack type, the order's dishes are reloaded at
             // non-discount prices and re-added, so current promotion rules are reapplied instead
             // of prices derived from the coupon.
-            if (MainOrder.Order.SnackType != (int)SnackType.多点外卖)
+            if (MainOrder.Order.SnackType != (int)SnackOrderType.Send)
             {
                 //旧的逻辑有问题，根据微信优惠券计算出来的价格可能不符合最新的活动规则；需要先移除掉，再根据最新的可会规则重新计算
                 BusinessService bs = BusinessService.Instance;

@@ -29,7 +29,7 @@ namespace DALLALIN.RMS.Services
             if (Mode != SettleMode.Book)
                 return;
 
-            var items = PaymentItems.FindAll(o => o.PatternType == PaymentPatternType.PresentBook);
+            var items = PaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Subscription);
             if (items == null || items.Count <= 0)
             {
                 return;
@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void ModifyTakeoutOrder()
         {
-            if (MainOrder.Order.OrderProperty != OrderProperty.Takeout || MainOrder.Order.SnackType != (int)SnackType.Takeout)
+            if (MainOrder.Order.OrderProperty != (int)OrderPropertyType.TakeOut || MainOrder.Order.SnackType != (int)SnackOrderType.Send)
             {
                 throw new MessageException("订单类型不正确");
             }
@@ -197,21 +197,21 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public PrintGridDTO<long> SaveTakeoutOrder(int onlineOrderId, MemberCardViewModel memberCard, bool userTran, bool isThirdTakeout, out PrtOrderCollection prtOrderCollection)
         {
-            if (Mode != SettleMode.TakeOut)
+            if (Mode != SettleMode.SnackSendDish)
             {
                 throw new BusinessException("结账类型不正确");
             }
             // Stays null when CreateDiningOrderDish returns null.
             prtOrderCollection = null;
-            MainOrder.Order.OrderProperty = OrderProperty.Takeout;
-            MainOrder.Order.SnackType = (int)SnackType.Takeout;
+            MainOrder.Order.OrderProperty = (int)OrderPropertyType.TakeOut;
+            MainOrder.Order.SnackType = (int)SnackOrderType.Send;
             MainOrder.Order.BookOrderId = onlineOrderId;
             // A missing member card clears card, member and fans ids to 0.
             MainOrder.Order.MemberCardId = memberCard == null ? 0 : memberCard.MemberCardId;
             MainOrder.Order.MemberId = memberCard == null ? 0 : memberCard.MemberId;
             MainOrder.Order.OnlineFansId = memberCard == null ? 0 : memberCard.FansId;
 
-            Consumption.OrderProperty = OrderProperty.Takeout;
+            Consumption.OrderProperty = (int)OrderPropertyType.TakeOut;
 
             this.isNewSnackOrder = false;
             List<LocalPrintReturnResult> localPrintReturnResults = null;

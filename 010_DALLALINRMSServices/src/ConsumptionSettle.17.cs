@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services
 			}
 
 			// Only fast-food orders may be voided here.
-			if (consumption == null || consumption.OrderProperty != (int)OrderProperty.FastFood)
+			if (consumption == null || consumption.OrderProperty != (int)OrderPropertyType.Snack)
 			{
 				throw new MessageException("非快餐订单，不允许" + ROMConfig.ReturnDishDescption);
 			}
@@ -118,7 +118,7 @@ namespace DALLALIN.RMS.Services
 
 				// The order is marked ReturnDish while dishes are being returned; it is set to
 				// Settled once the bill is saved.
-				OrderBiz.Instance.UpdateOrderStatus(orderId, DiningOrderStatus.ReturnDish);
+				OrderBiz.Instance.UpdateOrderStatus(orderId, DiningOrderStatus.Returned);
 				//重新计算菜式实际销售金额
 				allDish.ForEach(t =>
 				{
@@ -128,7 +128,7 @@ namespace DALLALIN.RMS.Services
 
 				returnDishes = BusinessService.Instance.BatchReturnDishes(mainOrder, reasonId, authorId, allReturnDishes, needKitPrint);
 
-				ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, SettleMode.Normal, LoadROMDataType.NoData);
+				ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, SettleMode.Restaurant, LoadROMDataType.FromEmpty);
 
 				foreach (OrderDishInfo returnDish in allReturnDishes)
 				{
@@ -185,7 +185,7 @@ namespace DALLALIN.RMS.Services
 					// Payment items are rebuilt from the saved rows so their amounts can be
 					// totalled per payment pattern before the settle items are cleared.
 					IPaymentItem item = BasePaymentItem.Create(o);
-					item.RestoreFromPayment(o, LoadROMDataType.AllData);
+					item.RestoreFromPayment(o, LoadROMDataType.FromROM);
 					usedPaymentItems.Add(item);
 				});
 
@@ -203,11 +203,11 @@ namespace DALLALIN.RMS.Services
 					{
 						IPaymentItem d = o.Payments[i];
 						//会员及线上支付不可清除
-						if (d.PatternType == PaymentPatternType.Member || d.PatternType == PaymentPatternType.Online)
+						if (d.PatternType == PaymentPatternType.MemberCard || d.PatternType == PaymentPatternType.ThirdPlatFormPay)
 							return;
 
 						//辨别出优惠券的在支付方式已支付列表中移除
-						if (d.PatternType != PaymentPatternType.WeiXinCoupon)
+						if (d.PatternType != PaymentPatternType.Voucher)
 						{
 							//移除已分摊的金额
 							consumptionSettle.ClearPaymentItemPay(o, d);
@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.Services
 
 					// Coupon entries are not stepped back one by one; the whole list is emptied
 					// here after each ticket has been returned.
-					if (o.PatternType == PaymentPatternType.WeiXinCoupon)
+					if (o.PatternType == PaymentPatternType.Voucher)
 					{
 						o.Payments.Clear();
 					}
@@ -248,7 +248,7 @@ namespace DALLALIN.RMS.Services
 					{
 						SettlePayment sMatchPaymentItems = consumptionSettle.PaymentItems.Find(d => d.PaymentPattern.PaymentPatternId == o.Index);
 
-						if (sMatchPaymentItems == null || sMatchPaymentItems.PatternType == PaymentPatternType.Member || sMatchPaymentItems.PatternType == PaymentPatternType.WeiXinCoupon)
+						if (sMatchPaymentItems == null || sMatchPaymentItems.PatternType == PaymentPatternType.MemberCard || sMatchPaymentItems.PatternType == PaymentPatternType.Voucher)
 						{
 							// Member and coupon patterns are skipped here; members are reversed
 							// through HandleMemberPaymentReturn and coupons were handled above.
@@ -260,9 +260,9 @@ namespace DALLALIN.RMS.Services
 							consumptionSettle.SelectPaymentItem(sMatchPaymentItems);
 
 							#region 结账成功了，退单结账失败，
-							if (sMatchPaymentItems.PatternType == PaymentPatternType.Online)//使用的是微信等第三方扫码支付
+							if (sMatchPaymentItems.PatternType == PaymentPatternType.ThirdPlatFormPay)//使用的是微信等第三方扫码支付
 							{
-								if (sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Wexin || sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Ali || sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.LeShua || PaymentPatternBiz.Instance.IsThirdCouponPay(sMatchPaymentItems.PaymentPattern))//微信,支付宝,乐刷支付方式要单独判断：这些支付方式最好跟中心一致，通过退一部分金额再退一部分金额（也许），所以要将线上支付的退完
+								if (sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.WXPay || sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.AliPay || sMatchPaymentItems.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.LeShua || PaymentPatternBiz.Instance.IsThirdCouponPay(sMatchPaymentItems.PaymentPattern))//微信,支付宝,乐刷支付方式要单独判断：这些支付方式最好跟中心一致，通过退一部分金额再退一部分金额（也许），所以要将线上支付的退完
 								{
 									var onlinePayments = sMatchPaymentItems.Payments;
 									for (int i = 0; i < onlinePayments.Count; i++)
@@ -298,9 +298,9 @@ namespace DALLALIN.RMS.Services
 				// as one batch on the RZB database.
 				var usedPaymentItemInWechats =
 					consumptionSettle.UsedPaymentItems.FindAll(
-						p => p.PatternType == PaymentPatternType.Online
+						p => p.PatternType == PaymentPatternType.ThirdPlatFormPay
 						&& p.IsFromOnline != 0
-						&& p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.Wexin);
+						&& p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.WXPay);
 
 				if (usedPaymentItemInWechats != null && usedPaymentItemInWechats.Count > 0)
 				{
@@ -337,9 +337,9 @@ namespace DALLALIN.RMS.Services
 
 				var usedPaymentItemInAlis =
 					consumptionSettle.UsedPaymentItems.FindAll(
-						p => p.PatternType == PaymentPatternType.Online
+						p => p.PatternType == PaymentPatternType.ThirdPlatFormPay
 						&& p.IsFromOnline != 0
-						&& p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.Ali);
+						&& p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.AliPay);
 
 				if (usedPaymentItemInAlis != null && usedPaymentItemInAlis.Count > 0)
 				{
@@ -371,7 +371,7 @@ namespace DALLALIN.RMS.Services
 				}
 
 				var usedPaymentItemInLeshuas =
-					consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.Online
+					consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.ThirdPlatFormPay
 					&& p.IsFromOnline != 0 && p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.LeShua);
 
 				if (usedPaymentItemInLeshuas != null && usedPaymentItemInLeshuas.Count > 0)
@@ -406,9 +406,9 @@ namespace DALLALIN.RMS.Services
 
 				// Member payment reversals are collected here; the list is used after commit for
 				// the refund text messages.
-				List<HQMemberPaymentDTO> iHQMemberPaymentItemList = HandleMemberPaymentReturn(consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.Member), consumptionSettle.ConsumptionPayments, consumptionSettle.Consumption.ConsumptionId);
+				List<HQMemberPaymentDTO> iHQMemberPaymentItemList = HandleMemberPaymentReturn(consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.MemberCard), consumptionSettle.ConsumptionPayments, consumptionSettle.Consumption.ConsumptionId);
 
-				var mtTicketItems = consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.Online && p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.MTTicket);
+				var mtTicketItems = consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.ThirdPlatFormPay && p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.MTPay);
 				if (mtTicketItems != null && mtTicketItems.Count > 0)
 				{
 					foreach (IPaymentItem item in mtTicketItems)
@@ -424,7 +424,7 @@ namespace DALLALIN.RMS.Services
 					}
 				}
 
-				var yhqTicketItems = consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.Online && p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.YhqTicket);
+				var yhqTicketItems = consumptionSettle.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.ThirdPlatFormPay && p.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.YhqTicket);
 				if (yhqTicketItems != null && yhqTicketItems.Count > 0)
 				{
 					foreach (IPaymentItem item in yhqTicketItems)
@@ -527,7 +527,7 @@ namespace DALLALIN.RMS.Services
 				consumptionSettle.MainOrder.Order.NeedPayAmount = 0;
 				ConsumptionBiz.Instance.UpdateConsumption(consumption);
 
-				consumptionSettle.MainOrder.Order.OrderStatus = (int)DiningOrderStatus.Settled;
+				consumptionSettle.MainOrder.Order.OrderStatus = (int)DiningOrderStatus.Over;
 				OrderBiz.Instance.UpdateOrder(consumptionSettle.MainOrder.Order);
 
 				//重新生成现金支付

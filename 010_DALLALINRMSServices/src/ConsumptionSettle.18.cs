@@ -57,12 +57,12 @@ namespace DALLALIN.RMS.Services
             // OperatorSpecial items are the refund requests. ThirdPaymentType 2, 1 and 12 pick the
             // three channels that are split below. At most one item per channel is taken, because
             // Find returns the first match.
-            var wxReturn = parameter.PaymentItems.Find(o => o.PatternType == PaymentPatternType.OperatorSpecial && o.PatternInfo.ThirdPaymentType == 2);
+            var wxReturn = parameter.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PatternInfo.ThirdPaymentType == 2);
             var alReturn = parameter.PaymentItems.Find(o =>
-                                                    o.PatternType == PaymentPatternType.OperatorSpecial &&
+                                                    o.PatternType == PaymentPatternType.ThirdPlatFormPay &&
                                          o.PatternInfo.ThirdPaymentType == 1);
             IPaymentItem unionReturn =
-                parameter.PaymentItems.Find(o => o.PatternType == PaymentPatternType.OperatorSpecial && o.PatternInfo.ThirdPaymentType == 12);
+                parameter.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PatternInfo.ThirdPaymentType == 12);
 
             var wxPayment = new List<ConsumptionPaymentInfo>();
             var alPayment = new List<ConsumptionPaymentInfo>();
@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Services
             // involved. Otherwise a local transaction is used. The same flag picks commit and
             // rollback, so it must not change after this point.
             bool needXaDtc = consumption.MemberCardId > 0
-                     || parameter.PaymentItems.Exists(o => o.PatternType == PaymentPatternType.Meber)
+                     || parameter.PaymentItems.Exists(o => o.PatternType == PaymentPatternType.MemberCard)
                      || wxPayment.Exists(o => o.IsFromOnline > 0)
                      || alPayment.Exists(o => o.IsFromOnline > 0)
                      || parameter.PaymentItems.Exists(o => o.TicketId > 0);
@@ -195,13 +195,13 @@ namespace DALLALIN.RMS.Services
                 //订单退菜
                 returnDishResult = BusinessService.Instance.InternalCreateDishReturn(parameter.OrderId, parameter.OrderDishId, parameter.ReturnNum, parameter.ReasonId, parameter.Authorizer, null, false);
                 //反结完成将已完成的订单修改为就餐中
-                OrderBiz.Instance.UpdateOrderStatus(parameter.OrderId, DiningOrderStatus.Eating);
+                OrderBiz.Instance.UpdateOrderStatus(parameter.OrderId, DiningOrderStatus.Take);
                 var tempPayments = new List<ConsumptionPaymentInfo>();
                 // Member items are skipped because their card-balance rows are created elsewhere.
                 // OperatorSpecial items are skipped because they are refunds handled below.
                 parameter.PaymentItems.ForEach(o =>
                                                {
-                                                   if (o.PatternType == PaymentPatternType.Meber || o.PatternType == PaymentPatternType.OperatorSpecial)
+                                                   if (o.PatternType == PaymentPatternType.MemberCard || o.PatternType == PaymentPatternType.ThirdPlatFormPay)
                                                    {
                                                        return;
                                                    }
@@ -346,7 +346,7 @@ namespace DALLALIN.RMS.Services
                 #region 退款支付方式
                 if (needXaDtc)
                 {
-                    earlyAccount = HandleMemberPaymentReturn(parameter.PaymentItems.FindAll(p => p.PatternType == PaymentPatternType.Meber), cs.ConsumptionPayments, cs.Consumption.ConsumptionId);
+                    earlyAccount = HandleMemberPaymentReturn(parameter.PaymentItems.FindAll(p => p.PatternType == PaymentPatternType.MemberCard), cs.ConsumptionPayments, cs.Consumption.ConsumptionId);
 
                     #region 退款支付方式
                     // Refreshed after the member payment return, so the score is recalculated on
@@ -408,7 +408,7 @@ namespace DALLALIN.RMS.Services
 
                 // The order is set to Eating earlier and back to Settled here, inside the same
                 // transaction.
-                cs.MainOrder.Order.OrderStatus = (int)DiningOrderStatus.Settled;
+                cs.MainOrder.Order.OrderStatus = (int)DiningOrderStatus.Over;
 
                 OrderBiz.Instance.UpdateOrder(cs.MainOrder.Order);
 
@@ -543,7 +543,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // Kitchen return slips are printed only for the dish lines returned by this
                     // call.
-                    KitOrderCollection orderIdList = new KitOrderCollection(KitPrintType.SnackRetrunDish);
+                    KitOrderCollection orderIdList = new KitOrderCollection(KitPrintType.ReturnDish);
                     orderIdList.Add(orderInfo.OrderId, returnDishResult.Select(m => m.OrderDishId).ToList());
                     localPrintResult = PrintBiz.Instance.PrintKitDishBill(orderIdList);
                 }

@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services
 
             // Only member-card payments with a non-zero amount are refunded here. If none are
             // left, nothing is written and the list comes back empty.
-            returnPaymentItems = returnPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.MemberPayment && o.Amount != 0);
+            returnPaymentItems = returnPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.MemberCard && o.Amount != 0);
 
             if (returnPaymentItems == null || returnPaymentItems.Count == 0)
             {

@@ -44,7 +44,7 @@ namespace DALLALIN.RMS.Services
         }
 
         public ConsumptionSettle(long orderId)
-            : this(orderId, LoadROMDataType.FromLoacl, "")
+            : this(orderId, LoadROMDataType.FromCache, "")
         {
         }
 
@@ -53,7 +53,7 @@ namespace DALLALIN.RMS.Services
             ConsumptionSettle settle = new ConsumptionSettle(flag);
             // Third-party payments that are not local payments are removed from the quick-service
             // payment list.
-            settle.PaymentItems.RemoveAll(o => (o.PatternType == PaymentPatternType.ThirdPay) && (o.PaymentPattern.ThirdPaymentType != ThirdPaymentType.LocalPayment));
+            settle.PaymentItems.RemoveAll(o => (o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType != (int)ThirdPaymentType.LocalPayment));
             return settle;
         }
 
@@ -75,7 +75,7 @@ namespace DALLALIN.RMS.Services
             {
                 AllowEmptyConsumption = true;
                 EnterSettleTime = RMSDateTime.Now;
-                Mode = SettleMode.AtTable;
+                Mode = SettleMode.Restaurant;
                 InitData(orderId);
             }
             else
@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Services
                 }
                 //快餐单石料结账
                 EnterSettleTime = RMSDateTime.Now;
-                Mode = SettleMode.TakeAway;
+                Mode = SettleMode.SnackSendDish;
                 InitData(orderId);
             }
         }
@@ -216,7 +216,7 @@ namespace DALLALIN.RMS.Services
             {
                 SnackKeyValueCollect snackKeyValue = new SnackKeyValueCollect();
                 var table = TableBiz.Instance.GetDiningTableBySerial(snackKeyValue["snack_dining_table"]);
-                if (table == null || table.TableStatus ==(int) DiningTableStatusType.Invalid)
+                if (table == null || table.TableStatus ==(int) DiningTableStatusType.Stop)
                 {
                     throw new MessageException("定义的快餐餐台不存在或未启用!");
                 }
@@ -282,7 +282,7 @@ UPDATE dining_order SET status_code=0, consumption_id = '{1}',order_status='{2}'
         /// </summary>
         /// <param name="orderId"></param>
         /// <param name="model"></param>
-        public ConsumptionSettle(long orderId, SettleMode model, LoadROMDataType loadRomDataType = LoadROMDataType.FromLoacl)
+        public ConsumptionSettle(long orderId, SettleMode model, LoadROMDataType loadRomDataType = LoadROMDataType.FromCache)
         {
             LoadRomDataType = loadRomDataType;
             NeedSmall = true;
@@ -291,7 +291,7 @@ UPDATE dining_order SET status_code=0, consumption_id = '{1}',order_status='{2}'
             InitData(orderId);
 
             // Only table and QR-code settlements may end with an empty consumption.
-            if (model == SettleMode.AtTable || model == SettleMode.QRCode)
+            if (model == SettleMode.Restaurant || model == SettleMode.SnackAutoSettle)
             {
                 AllowEmptyConsumption = true;
             }
@@ -302,7 +302,7 @@ UPDATE dining_order SET status_code=0, consumption_id = '{1}',order_status='{2}'
 
             // A QR-code settlement must contain exactly one order, so more than one order is
             // rejected.
-            if (model == SettleMode.QRCode) //快餐只有1张单
+            if (model == SettleMode.SnackAutoSettle) //快餐只有1张单
             {
                 if (Orders.Count > 1)
                 {
@@ -324,7 +324,7 @@ UPDATE dining_order SET status_code=0, consumption_id = '{1}',order_status='{2}'
             ConsumptionCouponDetails = coupons;
             EnterOrder = orders[0];
             Mode = model;
-            LoadRomDataType = LoadROMDataType.FromRom;
+            LoadRomDataType = LoadROMDataType.FromROM;
             //从消费单中恢复付款方式
             RestorePaymentItem();
         }
@@ -393,7 +393,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
                     ConsumptionId = orderInfo.ConsumptionId,
                     DiningTableTypeId = table.DiningTableTypeId,
                     TableName = table.TableName,
-                    DiningTableStatus = DiningTableStatusType.Our
+                    DiningTableStatus = DiningTableStatusType.Taken
                 };
 
                 // A virtual table shows as "name-serial", for example "A1-2".
@@ -410,7 +410,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
             });
 
 
-            ConsumptionSettle settle = new ConsumptionSettle(cons[0], payments, coupons, diningOrders, SettleMode.AtTable) { NeedSmall = true };
+            ConsumptionSettle settle = new ConsumptionSettle(cons[0], payments, coupons, diningOrders, SettleMode.Restaurant) { NeedSmall = true };
             settle.CalculateOrderProperty();
             settle.RefreshAllAmount();
             // The member card is not re-read here, so the stored card on the consumption is kept.
@@ -468,7 +468,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
 
                 ConsumptionInfo c = GetConsumptionInfo();
 
-                c.SyncStatus = (int)SyncStatus.Init;
+                c.SyncStatus = (int)SyncStatus.No;
 
                 if (checkMemberCard)
                 {
@@ -537,7 +537,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
 
                 RefreshAllAmount();
 
-                var printInfos = PrintService.Instance.PrintKitDishBill(KitPrintType.DishNumAdd, orderDish.DiningOrderId, new List<long>() { orderDish.OrderDishId });
+                var printInfos = PrintService.Instance.PrintKitDishBill(KitPrintType.ModifyDishNum, orderDish.DiningOrderId, new List<long>() { orderDish.OrderDishId });
 
                 LocalPrint.Instance.PrintLocalKitBill(printInfos, DeviceConfig.Default);
 
@@ -672,10 +672,10 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
 
             // Take-away changes are kept in memory only. Other modes save the dishes, mark the
             // consumption for resync and recalculate the order amount before reloading.
-            if (this.Mode != SettleMode.TakeAway)
+            if (this.Mode != SettleMode.SnackSendDish)
             {
                 OrderBiz.Instance.UpdateOrderDish(orderDishs.Select(d=>(OrderDishInfo)d).ToList());
-                Consumption.SyncStatus = (int)SyncStatus.Init;
+                Consumption.SyncStatus = (int)SyncStatus.No;
                 ConsumptionBiz.Instance.UpdateConsumption(Consumption, "SyncStatus");
                 ConsumptionOrder.UpdateOrderAmount(MainOrder.Order.OrderId);
             }
@@ -699,27 +699,27 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
             //反查单的状态
             Orders.ForEach(order =>
             {
-                if (order.Order.OrderStatus == (int)OrderStatus.Settled)
+                if (order.Order.OrderStatus == (int)DiningOrderStatus.Over)
                 {
                     IsSettled = true;
-                    if (order.Order.OrderProperty == (int)OrderPropertyType.NatureCustomer)
+                    if (order.Order.OrderProperty == (int)OrderPropertyType.Normal)
                     {
-                        Mode = SettleMode.AtTable;
+                        Mode = SettleMode.Restaurant;
                     }
                     else if (order.Order.SnackType == (int)SnackPreSaleType.PrePay)//外卖
                     {
-                        Mode = SettleMode.TakeAway;
+                        Mode = SettleMode.SnackSendDish;
                     }
                     else
                     {
-                        Mode = SettleMode.QRCode;
+                        Mode = SettleMode.SnackAutoSettle;
                     }
                 }
             });
 
             // An unsettled take-away order reloads its dishes from the business service in place
             // of the local load.
-            if (Mode == SettleMode.TakeAway && IsSettled == false)
+            if (Mode == SettleMode.SnackSendDish && IsSettled == false)
             {
                 EnterOrder.Dishes = BusinessService.Instance.GetOrderDishes(MainOrder.Order.OrderId, true);
             }

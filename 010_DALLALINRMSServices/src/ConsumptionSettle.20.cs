@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                     continue;
                 }
                 //u79EFu5206u62B5u6263
-                if (p.PaymentPatternType == PaymentPatternType.Integral)
+                if (p.PaymentPatternType == PaymentPatternType.Score)
                 {
                     if (baseCashInfo == null)
                     {
@@ -61,7 +61,7 @@ namespace DALLALIN.RMS.Services
                         tickets.Add(item);
                 }
                 //u4F1Au5458u5B9Eu4F53u5361u652Fu4ED8
-                else if (p.PaymentPatternType == PaymentPatternType.EntityCard)
+                else if (p.PaymentPatternType == PaymentPatternType.MemberCard)
                 {
                     // Card records without a card id, with no card found, or whose card is not a
                     // stored-value card are dropped without a log.
@@ -94,13 +94,13 @@ namespace DALLALIN.RMS.Services
                     });
                 }
                 //u4E09u65B9u652Fu4ED8
-                else if (p.PaymentPatternType == PaymentPatternType.Third)
+                else if (p.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay)
                 {
                     // A Third pattern whose ThirdPaymentType matches none of the branches below
                     // leaves pay null and adds nothing.
                     IPaymentItem pay = null;
                     //U5FAEU4FE1
-                    if (p.ThirdPaymentType == ThirdPaymentType.WeixinPay)
+                    if (p.ThirdPaymentType == ThirdPaymentType.WXPay)
                     {
                         // Wallet and bank-card entries carry TicketId 0, so they cannot match a
                         // ticket in the coupon pass below.
@@ -176,7 +176,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.WaiMaiOrder)
+                    else if (p.ThirdPaymentType == ThirdPaymentType.MTTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -193,7 +193,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.WaiMaiEle)
+                    else if (p.ThirdPaymentType == ThirdPaymentType.ElmTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.JDWMPay)
+                    else if (p.ThirdPaymentType == ThirdPaymentType.JdTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -261,15 +261,15 @@ namespace DALLALIN.RMS.Services
                             // occurrence, not only a leading one.
                             pay.Remark = tick.TicketConsumeNo.Replace("MT", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.WaiMaiOrder)
+                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.MTTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("DY", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.WaiMaiEle)
+                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.ElmTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("JD", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.JDWMPay)
+                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.JdTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("ELM", "");
                         }
@@ -289,7 +289,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // Only tickets that are sold, or in use but not yet bound to a
                         // consumption, become vouchers; others are dropped.
-                        if ((tick.TicketStatus == TicketStatus.Using && tick.ConsumptionId == 0) || tick.TicketStatus == TicketStatus.Sold)
+                        if ((tick.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Using && tick.ConsumptionId == 0) || tick.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Sale)
                         {
                             var tickPay = new VoucherPaymentItem();
                             tickPay.PaymentId = SnowFlakeUtil.GetId();
@@ -361,7 +361,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // An order counts as timed if it has any timer record, stopped or not, or its
                     // table type charges by serve time.
-                    return o.OrderTimers.Count > 0 || o.Table.TypeFeeCalculateType == BusinessLogicCommon.Enums.TableTypeFeeCalculateType.ServeChargeTime;
+                    return o.OrderTimers.Count > 0 || o.Table.TypeFeeCalculateType == BusinessLogicCommon.Enums.TableTypeFeeCalculateType.TimeCharges;
                 });
             }
         }

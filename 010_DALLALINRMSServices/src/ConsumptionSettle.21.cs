@@ -23,15 +23,15 @@ namespace DALLALIN.RMS.Services
             var paymentInfo = allPatterns.Find(o => o.PaymentPatternId == selectedPayment.PaymentTypeId);
             // A null lookup result here throws a NullReferenceException, which is not a
             // MessageException, so the payment type id must exist in allPatterns.
-            if (paymentInfo.PaymentPatternType == (int)PaymentType.Ticket)
+            if (paymentInfo.PaymentPatternType == (int)PaymentPatternType.Voucher)
             {
                 throw new MessageException("票券不允许替换");
             }
-            if (paymentInfo.PaymentPatternType == (int)PaymentType.ThirdPartPay)
+            if (paymentInfo.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay)
             {
                 throw new MessageException("第三方支付不允许替换");
             }
-            if (paymentInfo.PaymentPatternType == (int)PaymentType.Deposit)
+            if (paymentInfo.PaymentPatternType == (int)PaymentPatternType.Subscription)
             {
                 throw new MessageException("订金不允许替换");
             }
@@ -44,8 +44,8 @@ namespace DALLALIN.RMS.Services
             bool multiDb = false;
             // Only member card and credit payments have balances to return before the payment row
             // is removed, and only these two types switch the work to the distributed transaction.
-            if ((paymentInfo.PaymentPatternType == (int)PaymentType.VipCard)
-                || (paymentInfo.PaymentPatternType == (int)PaymentType.Credit))
+            if ((paymentInfo.PaymentPatternType == (int)PaymentPatternType.MemberCard)
+                || (paymentInfo.PaymentPatternType == (int)PaymentPatternType.Credit))
             {
                 multiDb = true;
             }
@@ -55,15 +55,15 @@ namespace DALLALIN.RMS.Services
             {
                 PaymentPatternInfo onlinePayPatternInfo = null;
                 //替换的支付方式
-                if (payInfo.PayPlatform == (int)BarCodePayPatterns.ALiPay)
+                if (payInfo.PayPlatform == (int)ThirdPaymentType.AliPay)
                 {
                     onlinePayPatternInfo = PaymentPatternBiz.Instance.GetDefaultAliPay();
                 }
-                else if (payInfo.PayPlatform == (int)BarCodePayPatterns.WxPay)
+                else if (payInfo.PayPlatform == (int)ThirdPaymentType.WXPay)
                 {
                     onlinePayPatternInfo = PaymentPatternBiz.Instance.GetDefaultWxPay();
                 }
-                else if (payInfo.PayPlatform == (int)BarCodePayPatterns.UnionPay)
+                else if (payInfo.PayPlatform == (int)ThirdPaymentType.UnionPay)
                 {
                     onlinePayPatternInfo = PaymentPatternBiz.Instance.GetDefaultUnionPay();
                 }
@@ -108,7 +108,7 @@ namespace DALLALIN.RMS.Services
                 #region 处理支付方式
 
                 //如果支付方式是会员卡
-                if (paymentInfo.PaymentPatternType == (int)PaymentType.VipCard)
+                if (paymentInfo.PaymentPatternType == (int)PaymentPatternType.MemberCard)
                 {
                     var memberPayment = new MemberCardPaymentItem()
                     {
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Services
                     // payment change.
                     ReturnMemberCardPay(memberPayment, false);
                 }
-                else if (paymentInfo.PaymentPatternType == (int)PaymentType.Credit)//如果支付方式是挂账
+                else if (paymentInfo.PaymentPatternType == (int)PaymentPatternType.Credit)//如果支付方式是挂账
                 {
                     var paymentItem = new CreditPaymentItem()
                     {
@@ -164,7 +164,7 @@ namespace DALLALIN.RMS.Services
 
                 #region 支付内容
                 ConsumptionPaymentInfo newPayment = null;
-                if (payInfo.PayPlatform == (int)BarCodePayPatterns.ALiPay)
+                if (payInfo.PayPlatform == (int)ThirdPaymentType.AliPay)
                 {
                     var payItem = new AliPayPaymentItem
                     {
@@ -181,7 +181,7 @@ namespace DALLALIN.RMS.Services
                     };
                     newPayment = payItem.CreatePaymentInfo();
                 }
-                if (payInfo.PayPlatform == (int)BarCodePayPatterns.WxPay)
+                if (payInfo.PayPlatform == (int)ThirdPaymentType.WXPay)
                 {
                     var payItem = new WxPayPaymentItem
                     {
@@ -198,7 +198,7 @@ namespace DALLALIN.RMS.Services
                     };
                     newPayment = payItem.CreatePaymentInfo();
                 }
-                if (payInfo.PayPlatform == (int)BarCodePayPatterns.UnionPay)
+                if (payInfo.PayPlatform == (int)ThirdPaymentType.UnionPay)
                 {
                     var payItem = new UnionPayPaymentItem
                     {
@@ -228,7 +228,7 @@ namespace DALLALIN.RMS.Services
                 // replacement.
                 payInfo.PaymentId = newPayment.PaymentId;
                 payInfo.CheckStatus = (int)PayOnlineCheckStatus.Success;
-                payInfo.PayStatus = (int)PayStatus.Success;
+                payInfo.PayStatus = (int)PayStatus.PaySuccess;
 
                 // Only the listed columns are written, so the other fields of the online pay
                 // record keep their stored values.
@@ -522,7 +522,7 @@ namespace DALLALIN.RMS.Services
             ConsumptionBiz.Instance.SaveRepaymentConsumptionPay(repaymentConsumptionPays);
             #endregion
             #region 反结账记录
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.反结账, new OperationLogViewModelNew
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.RePayment, new OperationLogViewModelNew
             {
                 BillId = context.ConsumptionInfo.ConsumptionId,
                 BillSerial = context.ConsumptionInfo.SerialNumber,

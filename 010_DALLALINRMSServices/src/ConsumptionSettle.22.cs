@@ -441,39 +441,39 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         private static string GetOrderSource(int source)
         {
-            if (source == (int)OrderSourceEnum.ELM)
+            if (source == (int)OrderSourceType.ELETakeout)
             {
                 return "饿了么外卖";
             }
-            if (source == (int)OrderSourceEnum.MT)
+            if (source == (int)OrderSourceType.MTTakeout)
             {
                 return "美团外卖";
             }
-            if (source == (int)OrderSourceEnum.QR_CODE)
+            if (source == (int)OrderSourceType.ScanOrderDish)
             {
                 return "扫码点单";
             }
-            if (source == (int)OrderSourceEnum.WECHAT_MINI_APP)
+            if (source == (int)OrderSourceType.WxTakeout)
             {
                 return "微外卖";
             }
-            if (source == (int)OrderSourceEnum.TT)
+            if (source == (int)OrderSourceType.DyTakeout)
             {
                 return "抖音外卖";
             }
-            if (source == (int)OrderSourceEnum.JD)
+            if (source == (int)OrderSourceType.JdTakeout)
             {
                 return "京东外卖";
             }
-            if (source == (int)OrderSourceEnum.CD_POP)
+            if (source == (int)OrderSourceType.CanDaoOtherTakeout)
             {
                 return "餐道";
             }
-            if (source == (int)OrderSourceEnum.JW_PPOP)
+            if (source == (int)OrderSourceType.WeMallTakeout)
             {
                 return "聚微量";
             }
-            if (source == (int)OrderSourceEnum.BOOK_ORDER)
+            if (source == (int)OrderSourceType.WebSite)
             {
                 return "预订入座";
             }

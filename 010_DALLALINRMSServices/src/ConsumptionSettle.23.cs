@@ -411,7 +411,7 @@ namespace DALLALIN.RMS.Services
                 || (o.PatternType == PaymentPatternType.Cash)
                 || (o.PatternType == PaymentPatternType.Credit
                 //暂时支持微信、支付宝和收钱吧
-                && (o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Alipay || o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.WeChat ||o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.ShouQianBaPay))
+                && (o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.AliPay || o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.WXPay ||o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.ShouQianBaPay))
             ).ToList();
         }
 

@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Services
             {
                 switch (tableType.MinimumChargeType)
                 {
-                    case (int)TableTypeMinimumChargeType.Fixed:
+                    case (int)TableTypeMinimumChargeType.Const:
                         minimumChargeAmount = minimumChargeAmount + tableType.MinimumCharge;
                         break;
                     case (int)TableTypeMinimumChargeType.PerPerson:
@@ -274,13 +274,13 @@ namespace DALLALIN.RMS.Services
             {
                 switch (tableType.TypeFeeCalculateType)
                 {
-                    case (int)TableTypeFeeCalculateType.FixedPrice:
+                    case (int)TableTypeFeeCalculateType.Const:
                         serviceFeeAmount = serviceFeeAmount + tableType.TypeFee;
                         break;
                     case (int)TableTypeFeeCalculateType.PerPerson:
                         serviceFeeAmount = serviceFeeAmount + (peopleNum * tableType.TypeFee);
                         break;
-                    case (int)TableTypeFeeCalculateType.MenuPriceMultiply:
+                    case (int)TableTypeFeeCalculateType.Rate:
                         // This reset has no effect because serviceFeeAmount is still zero here.
                         // The percentage branch below runs in every case, so a null dishes list
                         // reaches dishes.FindAll.
@@ -321,7 +321,7 @@ namespace DALLALIN.RMS.Services
                         }
 
                         break;
-                    case (int)TableTypeFeeCalculateType.Timer: //计时收费
+                    case (int)TableTypeFeeCalculateType.TimeCharges: //计时收费
                         allowServiceFee = true;
                         break;
                 }

@@ -66,14 +66,14 @@ namespace DALLALIN.RMS.Services
                                 ip.FixedTicketNumber = o.FixedTicketNumber;
                                 try
                                 {
-                                    if (patternType == PaymentPatternType.饭票支付)
+                                    if (patternType == PaymentPatternType.Voucher)
                                     {
                                         // Meal-ticket payments are restored from the Slave source
                                         // when the bill is loaded from Master; ticket details are
                                         // then fetched from the ticket service in one batch below.
-                                        if (LoadRomDataType == LoadROMDataType.Master)
+                                        if (LoadRomDataType == LoadROMDataType.FromROM)
                                         {
-                                            ip.RestoreFromPayment(o, LoadROMDataType.Slave);
+                                            ip.RestoreFromPayment(o, LoadROMDataType.FromCache);
                                         }
                                         else
                                         {
@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.Services
                                     // A member-card restore failure does not abort the settlement:
                                     // the error is recorded against the card and the item is still
                                     // validated and added. Any other method rethrows.
-                                    if (ip.PatternType == PaymentPatternType.会员卡支付)
+                                    if (ip.PatternType == PaymentPatternType.MemberCard)
                                     {
                                         SetMemberCardError(o.MemberCardId, ex.Message);
                                     }
@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 catch (MessageException ex)
                                 {
-                                    if (ip.PatternType == PaymentPatternType.会员卡支付)
+                                    if (ip.PatternType == PaymentPatternType.MemberCard)
                                     {
                                         SetMemberCardError(o.MemberCardId, ex.Message);
                                     }
@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services
                                     // Non-business failures on a member card are reported as a
                                     // network error; for other methods the original exception is
                                     // rethrown with its stack intact.
-                                    if (ip.PatternType == PaymentPatternType.会员卡支付)
+                                    if (ip.PatternType == PaymentPatternType.MemberCard)
                                     {
                                         SetMemberCardError(o.MemberCardId, "网络异常");
                                     }
@@ -137,11 +137,11 @@ namespace DALLALIN.RMS.Services
 
                     }
 
-                    if (LoadRomDataType == LoadROMDataType.Master)
+                    if (LoadRomDataType == LoadROMDataType.FromROM)
                     {
                         // Collects the ticket ids of every meal-ticket item so they can be looked
                         // up in a single call.
-                        List<uint> tickIds = this.UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.饭票支付).Select(o => (uint)o.TicketId).ToList();
+                        List<uint> tickIds = this.UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher).Select(o => (uint)o.TicketId).ToList();
                         if (tickIds != null && tickIds.Count > 0)
                         {
                             List<TickPaymentModel> tickets = new List<TickPaymentModel>();
@@ -155,7 +155,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 LogUtil.Error("获取票券信息出错！", ex);
                             }
-                            this.UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.饭票支付).ForEach(o =>
+                            this.UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher).ForEach(o =>
                             {
                                 VoucherPaymentItem vip = (VoucherPaymentItem)o;
                                 TickPaymentModel tick = tickets.Find(t => t.TicketId == o.TicketId);
@@ -203,7 +203,7 @@ namespace DALLALIN.RMS.Services
                 // If the first method is the old WeChat interface or meal tickets and another
                 // exists, the second one is preselected instead. With a single method, the first
                 // is selected whatever its type.
-                if ((PaymentItems[0].PatternType == PaymentPatternType.微信支付_旧支付接口 || PaymentItems[0].PatternType == PaymentPatternType.饭票支付)
+                if ((PaymentItems[0].PatternType == PaymentPatternType.ThirdPlatFormPay || PaymentItems[0].PatternType == PaymentPatternType.Voucher)
                     && PaymentItems.Count > 1)
                 {
                     PaymentItems[1].IsSelected = true;
@@ -328,7 +328,7 @@ namespace DALLALIN.RMS.Services
 
             // Self-service orders (except on clones) and group-buy orders first recompute their
             // order amounts.
-            if (Mode == SettleMode.顾客自助点餐 && !IsClone || MainOrder.Order.SnackType == (int)SnackType.团购)
+            if (Mode == SettleMode.SelfOrder && !IsClone || MainOrder.Order.SnackType == (int)SnackOrderType.GroupBuy)
             {
                 this.CalculateOrderAmountBySnack();
             }
@@ -338,7 +338,7 @@ namespace DALLALIN.RMS.Services
             this.LastMinimumChargeOfFill = this.Orders.Sum(o => o.LastMinimumChargeOfFill);
             // In this mode service fees are summed from the orders only when none is set yet, so
             // an existing fee is kept.
-            if (Mode == SettleMode.打款)
+            if (Mode == SettleMode.Remittance)
             {
                 //打款情况下计算服务费
                 if (ServiceFee <= 0)
@@ -385,7 +385,7 @@ namespace DALLALIN.RMS.Services
 
             // Group-buy orders may go negative; every other order is floored at zero here and
             // again for the outstanding amount.
-            if (this.TotalPayableAmount < 0 && this.MainOrder.Order.SnackType != (int)SnackType.团购)
+            if (this.TotalPayableAmount < 0 && this.MainOrder.Order.SnackType != (int)SnackOrderType.GroupBuy)
             {
                 this.TotalPayableAmount = decimal.Zero;
             }
@@ -399,7 +399,7 @@ namespace DALLALIN.RMS.Services
 
             this.TotalObligationAmount = this.TotalPayableAmount - this.ReceivedAmount;
 
-            if (this.TotalObligationAmount < 0 && this.MainOrder.Order.SnackType != (int)SnackType.团购)
+            if (this.TotalObligationAmount < 0 && this.MainOrder.Order.SnackType != (int)SnackOrderType.GroupBuy)
             {
                 this.TotalObligationAmount = 0.00M;
             }
@@ -412,7 +412,7 @@ namespace DALLALIN.RMS.Services
 
             // Only during continued ordering on an unsettled bill, and only if the amount due
             // actually changed, is the consumption saved.
-            if (Mode == SettleMode.继续点餐 && !IsSettled && originalNeedPayAmount != this.Consumption.NeedPayAmount)
+            if (Mode == SettleMode.ContinueOrder && !IsSettled && originalNeedPayAmount != this.Consumption.NeedPayAmount)
             {
                 UpdateConsumption(true);
             }

@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Services
 
         private void CalculateTickPayment()
         {
-            var ticketPayments = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher || (o.PatternType == PaymentPatternType.Groupon && o.TicketId > 0 && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo)));
+            var ticketPayments = UsedPaymentItems.FindAll(o => o.PatternType == PaymentPatternType.Voucher || (o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.TicketId > 0 && PaymentPatternBiz.Instance.IsThirdCouponPay(o.PatternInfo)));
             if (ticketPayments == null || ticketPayments.Count == 0) return;
 
             // The dish-ticket amounts are taken off the payable total first, because those tickets
@@ -30,7 +30,7 @@ namespace DALLALIN.RMS.Services
             ticketPayments.ForEach(o =>
             {
                 if (o.TicketData == null) return;
-                if (o.TicketPatternType == (int)TicketPatternType.TicketDish || o.TicketPatternType == (int)TicketPatternType.ChangeTicketCondition1) ticketDishAmount += o.Amount;
+                if (o.TicketPatternType == (int)TicketPatternType.ExchangeDish || o.TicketPatternType == (int)TicketPatternType.ExchangeDishMoney) ticketDishAmount += o.Amount;
             });
 
             //总消费金额-券抵菜金额-未使用券抵菜的退单菜品金额
@@ -59,7 +59,7 @@ namespace DALLALIN.RMS.Services
             ticketPayments.ForEach(o =>
             {
                 //折扣券 计算支付金额
-                if (o.TicketPatternType == (int)TicketPatternType.DiscountTicket)
+                if (o.TicketPatternType == (int)TicketPatternType.Discount)
                 {
                     List<string> detailInfo = new List<string>();
                     decimal amount = 0M;
@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Services
             ticketPayments.ForEach(o =>
             {
                 //抵用券 计算支付金额
-                if (o.TicketPatternType == (int)TicketPatternType.VoucherTicket)
+                if (o.TicketPatternType == (int)TicketPatternType.ExchangeMoney)
                 {
                     // The number of times the threshold is met is floor(remaining /
                     // SpendingMoney), limited by PerOrderUseNum unless that is -1, which means no
@@ -171,7 +171,7 @@ namespace DALLALIN.RMS.Services
             ticketPayments.ForEach(o =>
             {
                 //代金券 计算支付金额
-                if (o.TicketPatternType == (int)TicketPatternType.CashTicket)
+                if (o.TicketPatternType == (int)TicketPatternType.ExchangeDishMoney)
                 {
                     //代金券金额大于等于需支付金额
                     if (o.FaceAmount > lastNeedPayAmount)
@@ -197,7 +197,7 @@ namespace DALLALIN.RMS.Services
             decimal totalAmount = 0M;
 
             //换菜券支付
-            List<IPaymentItem> exchangeTickets = ticketPayments.FindAll(o => o.TicketPatternType == (int)TicketPatternType.ChangeTicketCondition2);
+            List<IPaymentItem> exchangeTickets = ticketPayments.FindAll(o => o.TicketPatternType == (int)TicketPatternType.ExchangeDish);
             // With no exchange tickets, 0 is returned and the cap is left as it was.
             if (exchangeTickets == null || exchangeTickets.Count == 0) return totalAmount;
 
@@ -359,17 +359,17 @@ namespace DALLALIN.RMS.Services
 
             // The rounding step follows the rule type: 10, 1 or 0.1. The rule from config sets the
             // direction. Unknown types are returned unchanged.
-            if (config.CutChangeRuleType == (int)CutChangeRuleType.Integer) //舍整到10
+            if (config.CutChangeRuleType == (int)CutChangeRuleType.Ten) //舍整到10
             {
                 return ConsumtpionAmountLogicBiz.CalculateSmallAmount(amount, rule, 10);
             }
 
-            if (config.CutChangeRuleType == (int)CutChangeRuleType.ZeroPoint)//舍零到1
+            if (config.CutChangeRuleType == (int)CutChangeRuleType.Yuan)//舍零到1
             {
                 return ConsumtpionAmountLogicBiz.CalculateSmallAmount(amount, rule, 1);
             }
 
-            if (config.CutChangeRuleType == (int)CutChangeRuleType.ZeroPointOne) //舍零到0.1
+            if (config.CutChangeRuleType == (int)CutChangeRuleType.Angle) //舍零到0.1
             {
                 return ConsumtpionAmountLogicBiz.CalculateSmallAmount(amount, rule, 0.1M);
             }
@@ -383,7 +383,7 @@ namespace DALLALIN.RMS.Services
             {
                 try
                 {
-                    if (LoadRomDataType == LoadROMDataType.WebsockMember || LoadRomDataType == LoadROMDataType.WebsockMemberTicket)
+                    if (LoadRomDataType == LoadROMDataType.FromROM || LoadRomDataType == LoadROMDataType.FromROM)
                     {
                         MemberCardInfo = ROMDataCache.GetMemberCard(memberCardId);
                         if (MemberCardInfo == null)
@@ -495,7 +495,7 @@ namespace DALLALIN.RMS.Services
         #endregion
 
         #region MemberCard
-        public void UseMemberCard(MemberCardViewModel memberCard, UseMemberCouponType memberCouponType = UseMemberCouponType.All)
+        public void UseMemberCard(MemberCardViewModel memberCard, UseMemberCouponType memberCouponType = UseMemberCouponType.Auto)
         {
             if (memberCard == null)
             {
@@ -565,7 +565,7 @@ namespace DALLALIN.RMS.Services
                 // OnlyStorePayForCoupon rule, the member discount is cancelled. The member IDs are
                 // written only for cards that are not cross-shop, and the method returns before
                 // the order reload below.
-                if (useCouponType == UseMemberCouponType.MemberCoupon)
+                if (useCouponType == UseMemberCouponType.UseCoupon)
                 {
                     CancelMemberPreferential(useTran);
                     if (!memberCard.IsCrossMember(ShopConfig.Instance.ShopCode))
@@ -575,12 +575,12 @@ namespace DALLALIN.RMS.Services
                     MemberCardInfo = memberCard;
                     return;
                 }
-                else if (useCouponType == UseMemberCouponType.All)
+                else if (useCouponType == UseMemberCouponType.Auto)
                 {
                     if (memberCard.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCouponType.S)
                     {
                         //面值支付
-                        if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.All(t => t.PatternType == PaymentPatternType.Member))
+                        if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.All(t => t.PatternType == PaymentPatternType.MemberCard))
                         {
                             CancelMemberPreferential(useTran);
                             if (!memberCard.IsCrossMember(ShopConfig.Instance.ShopCode))
@@ -595,9 +595,9 @@ namespace DALLALIN.RMS.Services
                     {
                         //自定义券类保持一致
                         if (UsedPaymentItems.Count <= 0
-                            || UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.Member) <= 0
+                            || UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.MemberCard) <= 0
                             || UsedPaymentItems.Count(t => t.PatternType == PaymentPatternType.Voucher
-                            || t.PatternType == PaymentPatternType.Member) != UsedPaymentItems.Count)
+                            || t.PatternType == PaymentPatternType.MemberCard) != UsedPaymentItems.Count)
                         {
                             CancelMemberPreferential(useTran);
                             if (!memberCard.IsCrossMember(ShopConfig.Instance.ShopCode))
@@ -611,7 +611,7 @@ namespace DALLALIN.RMS.Services
                     else if (memberCard.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCouponType.A)
                     {
                         //第三方券类支持（支付方式{微信、支付宝、京东、银联二维码、海科融通}和挂账支付）
-                        if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.Any(t => t.PatternType == PaymentPatternType.Member))
+                        if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.Any(t => t.PatternType == PaymentPatternType.MemberCard))
                         {
                             CancelMemberPreferential(useTran);
                             if (!memberCard.IsCrossMember(ShopConfig.Instance.ShopCode))

@@ -80,7 +80,7 @@ namespace DALLALIN.RMS.Services
                     // 如果此菜折扣被强制修改为100%,去掉以前的授权
                     if (o.NormalDiscount == 100 && settle.Dishes.Exists(t => t.OrderDishId == o.OrderDishId && t.OperationAuthorizers != null && t.OperationAuthorizers.Count > 0))
                     {
-                        OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.ModifyDiscount);
+                        OrderBiz.Instance.DeleteOperationAuthorizers(o.OrderDishId, OperationAuthoredType.Discount);
                     }
                 });
             }
@@ -153,7 +153,7 @@ namespace DALLALIN.RMS.Services
             if (memberCard != null)
             {
                 string tableStr = string.Join(",", settle.Orders.Select(t => t.Table.TableName));
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.设置会员卡,
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SetMemberCard,
                     new OperationLogViewModelNew()
                     {
                         Authorizer = 0,
@@ -215,10 +215,10 @@ namespace DALLALIN.RMS.Services
 
                 // The new settle is loaded from the local database inside the transaction, so it
                 // sees the uncommitted bill.
-                newSettle = new ConsumptionSettle(billId, SettleMode.Special, LoadROMDataType.LocalDB);
+                newSettle = new ConsumptionSettle(billId, SettleMode.Special, LoadROMDataType.FromCache);
                 // Third-party items with a nonzero ThirdPaymentType are dropped from the reloaded
                 // settle.
-                newSettle.PaymentItems.RemoveAll(o => o.PatternType == PaymentPatternType.Third_Party_Payment && o.PaymentPattern.ThirdPaymentType != 0);
+                newSettle.PaymentItems.RemoveAll(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType != 0);
 
                 DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.CommitTransaction();
                 // Points upload starts only after commit and runs in the background; its failures

@@ -113,8 +113,8 @@ namespace DALLALIN.RMS.Services
                 // transaction.
                 ConsumptionOrder.LockOrder(EnterOrder.Order.OrderId, new List<DiningOrderStatus>
                 {
-                     DiningOrderStatus.Using,
-                     DiningOrderStatus.WaitForSettle
+                     DiningOrderStatus.Take,
+                     DiningOrderStatus.Bill
                 });
 
                 if (Mode != SettleMode.FoodPlatformOrder)
@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Services
                     order.Order.MemberId = consumption.MemberId;
                     order.Order.OrderStatus = 99;
                 });
-                if (Mode == SettleMode.FastFood)
+                if (Mode == SettleMode.SnackDining)
                 {
                     // Fast-food dishes are persisted only at settle time, without kitchen printing
                     // or their own transaction, so they join the transaction opened above.
@@ -165,9 +165,9 @@ namespace DALLALIN.RMS.Services
                     EnterOrder.Order.OrderDishCount = 1;
                 }
                 //判断订单是哪一种营业市别规则，目前有一天一单和员工班次（注：当日已结账的单，自动暂结重算时，不更新）
-                if (Mode == SettleMode.FastFood
+                if (Mode == SettleMode.SnackDining
                     || Mode == SettleMode.FoodPlatformOrder
-                    || Mode == SettleMode.FoodDelivery)
+                    || Mode == SettleMode.SnackSendDish)
                 {
                     // Fast-food, platform and delivery orders take the timespan current at the
                     // moment of settlement, when one exists; otherwise they keep whatever id they
@@ -179,7 +179,7 @@ namespace DALLALIN.RMS.Services
                     }
                 }
                 var systemStrategy = new SystemKeyValueCollect();
-                if (systemStrategy.OrderBusinessTimespanBelongRule() == OrderBusinessTimespanBelongRuleType.BelongBusinessTimespanByDefault)
+                if (systemStrategy.OrderBusinessTimespanBelongRule() == OrderBusinessTimespanBelongRuleType.ByCreateTime)
                 {
                     // Under the default rule this lookup's result is dereferenced without a null
                     // check, so a timespan must cover the current time.
@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Services
                     consumption.BusinessTimespanId = businessTimespan.BusinessTimespanId;
                     LogUtil.WriteBizLog(string.Format("消费单{0}[{1}]，根据结账时间自动更新营业市别:{2}", consumption.SerialNumber, consumption.ConsumptionId, businessTimespan.Name));
                 }
-                else if (systemStrategy.OrderBusinessTimespanBelongRule() == OrderBusinessTimespanBelongRuleType.BelongStaffBusinessTimespan)
+                else if (systemStrategy.OrderBusinessTimespanBelongRule() == OrderBusinessTimespanBelongRuleType.ByLoginChoose)
                 {
                     // Staff with no configured timespan resolve to 0, which leaves the
                     // consumption's timespan unchanged.
@@ -209,7 +209,7 @@ namespace DALLALIN.RMS.Services
                 //读取会员等级、保存积分
                 SettleConsumption();
 
-                if (Mode == SettleMode.Normal)
+                if (Mode == SettleMode.Restaurant)
                 {
                     //更改所有台桌状态
                     TableBiz.Instance.Settle(Orders.Select(o => o.Order).ToList());
@@ -221,7 +221,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // Ticket pattern 5 is the times ticket; only voucher payments of that pattern
                     // that carry TicketData are consumed by count here.
-                    if (usedPaymentItem.PatternType == PaymentPatternType.VoucherPayment && usedPaymentItem.TicketPatternType == 5 && usedPaymentItem.TicketData != null)
+                    if (usedPaymentItem.PatternType == PaymentPatternType.Voucher && usedPaymentItem.TicketPatternType == 5 && usedPaymentItem.TicketData != null)
                     {
                         timesTicketList.Add(usedPaymentItem.TicketData);
                     }
@@ -341,7 +341,7 @@ namespace DALLALIN.RMS.Services
                     result.KitchenPrintData = BusinessService.Instance.PrintKitBill(GetPrintOrderCollection(), IsKitchenPrint,
                         false);
                 }
-                else if (Mode != SettleMode.Normal) //快餐、快餐外卖等 结账不打印的话进行日志记录
+                else if (Mode != SettleMode.Restaurant) //快餐、快餐外卖等 结账不打印的话进行日志记录
                 {
                     LogUtil.WriteBizLog($"快餐单号:{consumption.SerialNumber},订单id:{consumption.ConsumptionId},下单不打印");
                 }
@@ -402,7 +402,7 @@ namespace DALLALIN.RMS.Services
                     LogUtil.Error("结账上传商场数据出现异常！", ex);
                 }
 
-                if (Mode == SettleMode.FastFood)
+                if (Mode == SettleMode.SnackDining)
                 {
                     SaveCurrentOrderToLoad();
                 }

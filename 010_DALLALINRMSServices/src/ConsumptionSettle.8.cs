@@ -124,7 +124,7 @@ namespace DALLALIN.RMS.Services
                             OperationAuthorizerId = SnowFlakeUtil.GetId(),
                             OperationBeforeValue = dish.DishSaleAmount,
                             OperationReasonId = reasonId,
-                            OperationType = (int)OperationTypeEnum.退菜,
+                            OperationType = (int)OperationAuthoredType.Return,
                             Operator = dish.CreatedBy,
                             OrderDishId = dish.OrderDishId,
                             StatusCode = 1
@@ -408,7 +408,7 @@ namespace DALLALIN.RMS.Services
                     foreach (OrderDishViewModel dishView in this.NotExistsPackageSubDishes
                                                                     .FindAll(o => o.ReturnOrderDishId > 0)) {
                         // 退菜
-                        OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationTypeEnum.退菜);
+                        OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthoredType.Return);
                         if (null != opAuth) {
                             exceptionInfos.Add(CreateOrderExceptionInfo(this, dishView, opAuth));
                         }
@@ -417,7 +417,7 @@ namespace DALLALIN.RMS.Services
             } else {
                 // 赠送
                 foreach (OrderDishViewModel dishView in this.NotExistsPackageSubDishes.FindAll(o => o.IsFreeDish == 1)) {
-                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationTypeEnum.赠送);
+                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthoredType.Present);
                     if (null != opAuth) {
                         exceptionInfos.Add(CreateOrderExceptionInfo(this, dishView, opAuth));
                     };
@@ -426,7 +426,7 @@ namespace DALLALIN.RMS.Services
                 List<OrderDishOperationAuthorizerInfo> dishDiscountOperations = new List<OrderDishOperationAuthorizerInfo>();
                 // 菜品优惠
                 this.NotExistsPackageSubDishes.FindAll(o => o.NormalDiscountAmount > 0).ForEach(o => {
-                    dishDiscountOperations.AddRange(o.OperationAuthorizers.FindAll(t => t.OperationType == (int)OperationTypeEnum.菜品优惠));
+                    dishDiscountOperations.AddRange(o.OperationAuthorizers.FindAll(t => t.OperationType == (int)OperationAuthoredType.Discount));
                 });
                 // 取最近的一次授权人
                 if (dishDiscountOperations.Count > 0) {
@@ -443,7 +443,7 @@ namespace DALLALIN.RMS.Services
                                                                     .FindAll(o => o.ReturnOrderDishId > 0)) {
 
                     // 退菜
-                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationTypeEnum.退菜);
+                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthoredType.Return);
                     if (null != opAuth) {
                         exceptionInfos.Add(CreateOrderExceptionInfo(this, dishView, opAuth));
                     }
@@ -456,7 +456,7 @@ namespace DALLALIN.RMS.Services
                         && o.ReturnOrderDishId == 0)) {
                     // For market-price dishes only the latest price change is recorded, taken as
                     // the one with the highest authorisation id.
-                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Where(t => t.OperationType == (int)OperationTypeEnum.修改时价)
+                    OrderDishOperationAuthorizerInfo opAuth = dishView.OperationAuthorizers.Where(t => t.OperationType == (int)OperationAuthoredType.ChangePrice)
                                                                                            .OrderByDescending(o => o.OperationAuthorizerId).FirstOrDefault();
 
                     if (null != opAuth) {

@@ -41,24 +41,24 @@ namespace DALLALIN.RMS.Services
             ConsumptionOnlinePayInfo onlinePayInfo = null;
             // Any third-party type not matched below keeps Alipay here. It then finds no pay
             // record and fails at the null check.
-            BarcodePayType payType = BarcodePayType.Alipay;
+            BarcodePayType payType = BarcodePayType.AliBarcodePay;
             //如果是微信
-            if (itemClone.PatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.WeiXin)
+            if (itemClone.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.WXPay)
             {
-                payType = BarcodePayType.Weixin;
-                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.Weixin);
+                payType = BarcodePayType.WxBarcodePay;
+                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.WxBarcodePay);
             }
             //是支付宝
-            else if (itemClone.PatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.AliPay)
+            else if (itemClone.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.AliPay)
             {
-                payType = BarcodePayType.Alipay;
-                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.Alipay);
+                payType = BarcodePayType.AliBarcodePay;
+                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.AliBarcodePay);
             }
             //是银联钱包
-            else if (itemClone.PatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.UnionPay)
+            else if (itemClone.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.UnionPay)
             {
-                payType = BarcodePayType.UnionPay;
-                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.UnionPay);
+                payType = BarcodePayType.UnionPayBarcodePay;
+                onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(itemClone.PaymentId, BarcodePayType.UnionPayBarcodePay);
             }
             if (onlinePayInfo == null)
                 throw new MessageException("未找到付款记录！");
@@ -87,7 +87,7 @@ namespace DALLALIN.RMS.Services
 
                 if (!onlyCreateRefundInfo)
                 {
-                    refundResult = BarcodePayService.BarCodePayRefund(onlinePayInfo.PaySerialNum, payType, refundInfo.RefundTradeNo, amount, onlinePayInfo.TradeMoney, PaymentAccountApplyScene.SelfPayWork, refundInfo.MainTableId);
+                    refundResult = BarcodePayService.BarCodePayRefund(onlinePayInfo.PaySerialNum, payType, refundInfo.RefundTradeNo, amount, onlinePayInfo.TradeMoney, PaymentAccountApplyScene.WindowsPOSRestaurant, refundInfo.MainTableId);
 
                     if (refundResult.Status == OnlinePayResultStatus.Success)
                     {
@@ -113,8 +113,8 @@ namespace DALLALIN.RMS.Services
                                             order_no = refundInfo.RefundTradeNo,
                                             pay_platform = 1,
                                             pay_trade_no = refundResult.TransactionId,
-                                            pay_type = onlinePayInfo.PayPlatform == (int)BarcodePayType.Weixin ? 2 :
-                                        onlinePayInfo.PayPlatform == (int)BarcodePayType.Alipay ? 1 : 3,
+                                            pay_type = onlinePayInfo.PayPlatform == (int)BarcodePayType.WxBarcodePay ? 2 :
+                                        onlinePayInfo.PayPlatform == (int)BarcodePayType.AliBarcodePay ? 1 : 3,
                                             refund_pay_trade_no = onlinePayInfo.TradeOrderNo,
                                             shop_code = RMS.Business.Infrastructure.ShopConfig.Instance.ShopCode,
                                             status_code = 1,
@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.Services
                                 ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Success, refundResult.TransactionId, "");
                                 var areStr = String.Join(",", Orders.Select(t => t.Table.TableName));
                                 ////记录日志
-                                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Refund_WXOrZFB, new OperationLogViewModelNew()
+                                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.RefundAmount, new OperationLogViewModelNew()
                                 {
                                     BillId = item.ConsumptionId,
                                     OperationDetail = String.Format("桌台:{0}, {1} 退款{2}", areStr,
@@ -155,7 +155,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // A gateway rejection is recorded on the refund before it is raised to the
                         // caller.
-                        ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Failed, refundResult.TransactionId, refundResult.ErrMsg);
+                        ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Fail, refundResult.TransactionId, refundResult.ErrMsg);
                         throw new MessageException(String.Format("退款失败：{0}", refundResult.ErrMsg));
                     }
                 }
@@ -170,7 +170,7 @@ namespace DALLALIN.RMS.Services
                 // onlyCreateRefundInfo is true, the record is left as created.
                 if (!onlyCreateRefundInfo && refundInfo != null)
                 {
-                    ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Failed, "", e.Message);
+                    ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Fail, "", e.Message);
                 }
                 throw e;
             }
@@ -184,27 +184,27 @@ namespace DALLALIN.RMS.Services
         {
             hasRetry = false;
             PaymentPatternInfo paymentPatternInfo = PaymentPatternBiz.Instance.GetById(pay.PaymentTypeId);
-            if (paymentPatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.WeiXin && paymentPatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.AliPay &&
-                paymentPatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.UnionPay)
+            if (paymentPatternInfo.ThirdPaymentType != (int)ThirdPaymentType.WXPay && paymentPatternInfo.ThirdPaymentType != (int)ThirdPaymentType.AliPay &&
+                paymentPatternInfo.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
                 return false;
 
             // Only offline scan-code payments are reconciled.
-            if (pay.IsFromOnline != (int)EnumNo.No)
+            if (pay.IsFromOnline != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No)
                 return false;
 
             if (onlinePayInfo == null)
             {
-                if (paymentPatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.WeiXin)
+                if (paymentPatternInfo.ThirdPaymentType == (int)ThirdPaymentType.WXPay)
                 {
-                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.Weixin);
+                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.WxBarcodePay);
                 }
-                else if (paymentPatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.AliPay)
+                else if (paymentPatternInfo.ThirdPaymentType == (int)ThirdPaymentType.AliPay)
                 {
-                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.Alipay);
+                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.AliBarcodePay);
                 }
-                else if (paymentPatternInfo.ThirdPaymentType == (int)PaymentPatternThirdPartyType.UnionPay)
+                else if (paymentPatternInfo.ThirdPaymentType == (int)ThirdPaymentType.UnionPay)
                 {
-                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.UnionPay);
+                    onlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetOrderOnLinePayInfoByPaymentId(pay.PaymentId, BarcodePayType.UnionPayBarcodePay);
                 }
             }
             if (onlinePayInfo == null)
@@ -228,13 +228,13 @@ namespace DALLALIN.RMS.Services
                     OnlinePayResult result = null;
                     // Only Alipay is queried as Alipay. Every other platform, UnionPay included,
                     // is queried as WeChat.
-                    if (onlinePayInfo.PayPlatform == (int)BarcodePayType.Alipay)
+                    if (onlinePayInfo.PayPlatform == (int)BarcodePayType.AliBarcodePay)
                     {
-                        result = BarcodePayService.RefundPayQuery(BarcodePayType.Alipay, onlinePayInfo.TradeOrderNo, onlinePayInfo.PaySerialNum, item.RefundTradeNo, PaymentAccountApplyScene.SelfPayWork, onlinePayInfo.MainTableId);
+                        result = BarcodePayService.RefundPayQuery(BarcodePayType.AliBarcodePay, onlinePayInfo.TradeOrderNo, onlinePayInfo.PaySerialNum, item.RefundTradeNo, PaymentAccountApplyScene.WindowsPOSRestaurant, onlinePayInfo.MainTableId);
                     }
                     else
                     {
-                        result = BarcodePayService.RefundPayQuery(BarcodePayType.Weixin, onlinePayInfo.TradeOrderNo, onlinePayInfo.PaySerialNum, item.RefundTradeNo, PaymentAccountApplyScene.SelfPayWork, onlinePayInfo.MainTableId);
+                        result = BarcodePayService.RefundPayQuery(BarcodePayType.WxBarcodePay, onlinePayInfo.TradeOrderNo, onlinePayInfo.PaySerialNum, item.RefundTradeNo, PaymentAccountApplyScene.WindowsPOSRestaurant, onlinePayInfo.MainTableId);
                     }
                     if (result.Status == OnlinePayResultStatus.Retry)
                     {
@@ -258,7 +258,7 @@ namespace DALLALIN.RMS.Services
                 decimal newPayMoney = onlinePayInfo.TradeMoney - allRefundMoeny;
                 // Sale income follows the payment money only for patterns whose PaymentProperty is
                 // Yes. Otherwise it is zero.
-                decimal newSaleMoney = paymentPatternInfo.PaymentProperty == (int)EnumNo.Yes ? newPayMoney : 0m;
+                decimal newSaleMoney = paymentPatternInfo.PaymentProperty == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes ? newPayMoney : 0m;
                 // The status is set to 0 when the amount reaches zero, otherwise 1.
                 string sql = @"UPDATE consumption_payment SET payment_money={0},actually_pay_money={0},sale_income={2},status_code = if(payment_money=0,0,1) WHERE payment_id={1}";
                 sql = String.Format(sql, newPayMoney, pay.PaymentId, newSaleMoney);
@@ -294,10 +294,10 @@ namespace DALLALIN.RMS.Services
 
             if (item.PatternType != PaymentPatternType.Other)
                 throw new MessageException("退款参数错误，付款方式类型非第三支付方式！");
-            if (item.PatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.AliPay && item.PatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.WeiXin &&
-                item.PatternInfo.ThirdPaymentType != (int)PaymentPatternThirdPartyType.UnionPay)
+            if (item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.AliPay && item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.WXPay &&
+                item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
                 throw new MessageException("退款参数错误，付款方式非支付宝或微信支付！");
-            if (item.IsFromOnline == (int)EnumNo.Yes)
+            if (item.IsFromOnline == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                 throw new MessageException("退款参数错误，付款非扫码支持！");
 
 
@@ -308,7 +308,7 @@ namespace DALLALIN.RMS.Services
 
                 //更新金额
                 item.FaceAmount = item.Amount = item.Amount - amount;
-                decimal newSaleMoney = item.PatternInfo.PaymentProperty == (int)EnumNo.Yes ? item.Amount : 0m;
+                decimal newSaleMoney = item.PatternInfo.PaymentProperty == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes ? item.Amount : 0m;
 
                 string sql = @"UPDATE consumption_payment SET payment_money={0},actually_pay_money={0},sale_income={2},status_code = if(payment_money=0,0,1) WHERE payment_id={1}";
                 sql = String.Format(sql, item.Amount, item.PaymentId, newSaleMoney);
@@ -416,7 +416,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void ReturnTicketPay(IPaymentItem item, bool useTran)
         {
-            if (item.PatternType != PaymentPatternType.Ticket)
+            if (item.PatternType != PaymentPatternType.Voucher)
             {
                 return;
             }
@@ -523,7 +523,7 @@ namespace DALLALIN.RMS.Services
                 var consumptions = ConsumptionBiz.Instance.GetConsumptionByOrderId(Consumption.ConsumptionId);
                 var payments = ConsumptionPaymentBiz.Instance.GetByConsumptionId(Consumption.ConsumptionId);
                 // A payment whose pattern cannot be found still counts as a non-voucher payment.
-                var allAmt = payments.Where(t => PaymentPatternBiz.Instance.GetById(t.PaymentTypeId)?.PaymentPatternType != (int)PaymentPatternType.Ticket).Sum(o => o.PaymentMoney);
+                var allAmt = payments.Where(t => PaymentPatternBiz.Instance.GetById(t.PaymentTypeId)?.PaymentPatternType != (int)PaymentPatternType.Voucher).Sum(o => o.PaymentMoney);
                 var ticketAmt = UsedPaymentItems.Where(t => t.IsTicketPay).Sum(t => t.Amount);
                 return consumptions.NeedPayAmount - allAmt - ticketAmt;
             }

@@ -221,7 +221,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return this.UsedPaymentItems.Exists(o => o.PatternType == PaymentPatternType.Card);
+                return this.UsedPaymentItems.Exists(o => o.PatternType == PaymentPatternType.MemberCard);
             }
         }
 
@@ -371,7 +371,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
             try
             {
                 string tableNames = string.Join(",", this.Orders.Select(t => t.Table.TableName));
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Discount, new OperationLogViewModelNew
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PaymentDiscount, new OperationLogViewModelNew
                 {
                     BillId = this.Consumption.ConsumptionId,
                     OperationDetail = "桌台:" + tableNames + ",取消所有折扣"
@@ -488,7 +488,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
             try
             {
                 string tableNames = string.Join(",", this.Orders.Select(t => t.Table.TableName));
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Discount, new OperationLogViewModelNew
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.PaymentDiscount, new OperationLogViewModelNew
                 {
                     BillId = this.Consumption.ConsumptionId,
                     OperationDetail = "桌台:" + tableNames + ",取消所有优惠"
@@ -614,7 +614,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
         {
             get
             {
-                return this.Orders.Exists(o => o.Dishes.Exists(t => t.TeaType == (int)TeaType.AalTure));
+                return this.Orders.Exists(o => o.Dishes.Exists(t => t.TeaType == (int)OrderDishTeaType.Tea));
             }
         }
 
@@ -627,7 +627,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
             {
                 // This also returns true when the bill has no tea dish at all, not only when every
                 // tea dish is free.
-                return !this.Dishes.Exists(o => (o.TeaType == (int)TeaType.AalTure && o.IsFreeDish == 0));
+                return !this.Dishes.Exists(o => (o.TeaType == (int)OrderDishTeaType.Tea && o.IsFreeDish == 0));
             }
         }
 
@@ -930,7 +930,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
                         o.ReturnOrderDishId == 0
                         && o.RealDishNum > 0
                         ).
-                    Exists(o => o.OrderDishStatus == (int)OrderDishStatus.DishOrder);
+                    Exists(o => o.OrderDishStatus == (int)OrderDishStatusType.Done);
             }
         }
 

@@ -69,7 +69,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         private void TicketPayment(IPaymentItem item, ConsumptionPaymentInfo payment)
         {
-            if (item.PatternType != PaymentPatternType.Ticket)
+            if (item.PatternType != PaymentPatternType.Voucher)
                 return;
             TicketPayment(new List<Tuple<IPaymentItem, ConsumptionPaymentInfo>>
             {

@@ -116,7 +116,7 @@ namespace DALLALIN.RMS.Services
             Settle.Consumption.ManualCutMoney = 0;
             Settle.Consumption.FullCutActivityId = 0;
 
-            Settle.Mode = SettleMode.Takeout;
+            Settle.Mode = SettleMode.SnackSendDish;
             _takeoutOrder = takeoutOrder;
             _organizationExtend = OrganizationBiz.Instance.GetCurrentOrganizationExtend();
             // With no extension record, freight and threshold read as null. GetValueOrDefault then
@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Services
             GiftDish.DiscountType = 0;
             GiftDish.CreatedBy = ServiceContext.Current.User.StaffId;
             GiftDish.CreatedOn = RMSDateTime.Now;
-            GiftDish.StatusCode = (byte)OrderDishStatus.Normal;
+            GiftDish.StatusCode = (byte)OrderDishStatusType.Undone;
             
 
             OrderBiz.Instance.CalculateDishInfoAmount(GiftDish);
@@ -472,7 +472,7 @@ namespace DALLALIN.RMS.Services
                     PrtEngine.Instance.SaveSendBillToPrtCenter(ds, tempSettle.MainOrder.Order.SerialNumber);
                 }
 
-                settle = new ConsumptionSettle(smallAmountSerialId, SettleMode.Snack, LoadROMDataType.SmallAmount);
+                settle = new ConsumptionSettle(smallAmountSerialId, SettleMode.SnackDining, LoadROMDataType.FromROM);
 
                 //事务提交
                 DbUtil.DataManager.CommitTransaction();

@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                     {
 
                         LogUtil.WriteBizLog("开始支付,支付金额：" + payAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + aliPay.CurrentPayInfo.PaySerialNum);
-                        result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.OnlineRecharge, 0);
+                        result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
                         // Any returned JHF merchant code or key is saved onto the pay record.
                         if (!string.IsNullOrWhiteSpace(result.JHFMerchantCode) || !string.IsNullOrWhiteSpace(result.JHFAesKey) || !string.IsNullOrEmpty(result.JHFPrivateKey))
                         {
@@ -102,7 +102,7 @@ namespace DALLALIN.RMS.Services
             {
                 // Results are looked up by PaySerialNum, so CurrentPayInfo must be set before this
                 // is called.
-                return BarcodePayService.BarCodeLoopQuery(this.CurrentPayInfo.PaySerialNum, this.BarcodePayType, PaymentAccountApplyScene.OnlineRecharge, 0);
+                return BarcodePayService.BarCodeLoopQuery(this.CurrentPayInfo.PaySerialNum, this.BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
             }
             catch (Exception ex)
             {

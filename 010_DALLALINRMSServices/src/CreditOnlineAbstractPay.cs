@@ -55,15 +55,15 @@ namespace DALLALIN.RMS.Services
         {
             // If PayType matches none of the three cases, PayPlatform is stored as 0.
             int onlinePayType = 0;
-            if (BarcodePayType == BarcodePayType.AliPay)
+            if (BarcodePayType == BarcodePayType.AliBarcodePay)
             {
                 onlinePayType = 1;
             }
-            else if (BarcodePayType == BarcodePayType.WxPay)
+            else if (BarcodePayType == BarcodePayType.WxBarcodePay)
             {
                 onlinePayType = 2;
             }
-            else if (BarcodePayType == BarcodePayType.UnionPay)
+            else if (BarcodePayType == BarcodePayType.UnionPayBarcodePay)
             {
                 onlinePayType = 12;
             }
@@ -72,7 +72,7 @@ namespace DALLALIN.RMS.Services
             {
                 TradeMoney = payAmount,
                 PaySerialNum = Guid.NewGuid().ToString().Replace("-", ""),
-                PayStatus = (int)PayStatus.New,
+                PayStatus = (int)PayStatus.PayStart,
                 SellerId = "",
                 StatusCode = 1,
                 TradeOrderNo = "",
@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Services
                         // leaves the status as it is and just polls again.
                         if (resultStatus == OnlinePayResultStatus.PaySuccessWaiting)
                         {
-                            pay.UpdateOnlinePayInfo(PayStatus.Waiting, "", result.ErrMsg);
+                            pay.UpdateOnlinePayInfo(PayStatus.Paying, "", result.ErrMsg);
                         }
                         if (pay.CurrentPayInfo != null)
                         {
@@ -162,12 +162,12 @@ namespace DALLALIN.RMS.Services
                             // stops at this check.
                             if (retryCount >= 100)
                             {
-                                pay.UpdateOnlinePayInfo(PayStatus.Error, result.TransactionId, "交易失败，如果有问题请重试");
+                                pay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "交易失败，如果有问题请重试");
                                 return;
                             }
                             else if (retryCount > 40)
                             {
-                                pay.UpdateOnlinePayInfo(PayStatus.Error, result.TransactionId, "交易失败，如果有问题请重试");
+                                pay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "交易失败，如果有问题请重试");
                                 return;
                             }
                             LogUtil.WriteBizLog(string.Format("第{0}次尝试获取扫码付款结果", retryCount));
@@ -187,7 +187,7 @@ namespace DALLALIN.RMS.Services
                 case OnlinePayResultStatus.PayError:
                 // AsyncPay is handled the same way as a failure and marked Error.
                 case OnlinePayResultStatus.AsyncPay:
-                    pay.UpdateOnlinePayInfo(PayStatus.Error, result.TransactionId, result.ErrMsg);
+                    pay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, result.ErrMsg);
                     break;
                 case OnlinePayResultStatus.PaySuccess:
                     LogUtil.WriteBizLog("支付标识：" + pay.CurrentPayInfo.PaySerialNum + "；线上结果：成功；付款金额：" + pay.CurrentPayInfo.TradeMoney.ToString());
@@ -199,10 +199,10 @@ namespace DALLALIN.RMS.Services
                         MemCreditOnlinePayInfo info1 = CreditPayBiz.Instance.GetByIdForUpdate(pay.CurrentPayInfo.MemCreditOnlinePayId);
                         // A row that is already Ok is not updated again. The trade log below is
                         // still written whenever logging is on.
-                        if (info1 != null && info1.PayStatus != (int)PayStatus.Ok)
+                        if (info1 != null && info1.PayStatus != (int)PayStatus.PaySuccess)
                         {
 
-                            pay.UpdateOnlinePayInfo(PayStatus.Ok, result.TransactionId, string.Empty);
+                            pay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
                             // Setting sync_status to 0 queues the row for sync again after the
                             // status change.
                             DbUtil.DataManager.IData.ExecuteNonQuery($"update mem_credit_online_pay set sync_status=0 where mem_credit_online_pay_id={pay.CurrentPayInfo.MemCreditOnlinePayId}");

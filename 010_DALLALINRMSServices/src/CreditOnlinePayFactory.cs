@@ -23,18 +23,18 @@ namespace DALLALIN.RMS.Services
             if (paymentInfo.ThirdPaymentType == 1)
             {
                 instance = new CreditAlipayPay();
-                instance.PayType = BarcodePayType.AliPay;
+                instance.PayType = BarcodePayType.AliBarcodePay;
             }
             else if (paymentInfo.ThirdPaymentType == 2)
             {
                 instance = new CreditWxPay();
-                instance.PayType = BarcodePayType.WxPay;
+                instance.PayType = BarcodePayType.WxBarcodePay;
 
             }
             else if (paymentInfo.ThirdPaymentType == 12)
             {
                 instance = new CreditUnionPay();
-                instance.PayType = BarcodePayType.UnionPay;
+                instance.PayType = BarcodePayType.UnionPayBarcodePay;
             }
             else
             {

@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services
             var dt = CrossDishBiz.Instance.FindCrossDishes(Mode,showOnlineOrderAfterScan, crossByOrderSaveDish);
             var list = ConvertFromDataTable(dt);
             //美团外卖配送时间
-            var takeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.MtTakeout).Select(t => t.OrderId).ToList();
+            var takeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.MTTakeout).Select(t => t.OrderId).ToList();
             if (takeoutOrderIds != null && takeoutOrderIds.Count > 0)
             {
                 var dtTakeoutList = MtTakeoutOrderBiz.Instance.QueryDeliveryTimeByIds(takeoutOrderIds);
@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Services
             }
 
             //饿了么外卖配送时间
-            var elmTakeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.ElmTakeout).Select(t => t.OrderId).ToList();
+            var elmTakeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.ELETakeout).Select(t => t.OrderId).ToList();
             if (elmTakeoutOrderIds != null && elmTakeoutOrderIds.Count > 0)
             {
                 var dtElmTakeoutList = ElmTakeoutOrderBiz.Instance.QueryDeliveryTimeByIds(elmTakeoutOrderIds);
@@ -70,7 +70,7 @@ namespace DALLALIN.RMS.Services
             }
 
             //抖音
-            var dyTakeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.DouyinTakeout).Select(t => t.OrderId).ToList();
+            var dyTakeoutOrderIds = list.Where(t => t.OrderSource == (int)OrderSourceType.DyTakeout).Select(t => t.OrderId).ToList();
             if (dyTakeoutOrderIds != null && dyTakeoutOrderIds.Count > 0)
             {
                 var dtDyTakeoutList = DyTakeoutOrderBiz.Instance.QueryDeliveryTimeByIds(dyTakeoutOrderIds);
@@ -111,7 +111,7 @@ namespace DALLALIN.RMS.Services
                 if (posComputerInfo != null)
                 {
                     //指定楼层
-                    var floorIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Floor, TerminalsType.Android);
+                    var floorIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Floor, TerminalsType.AndroidPAD);
                     if (floorIds != null && floorIds.Count > 0)
                     {
                         tables = tables.FindAll((l) => floorIds.Contains(l.FloorSettingId));
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Services
                     //指定餐桌
                     else
                     {
-                        var tableIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Table, TerminalsType.Android);
+                        var tableIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Table, TerminalsType.AndroidPAD);
                         if (tableIds != null)
                         {
                             tables = tables.FindAll((l) => tableIds.Contains(l.DiningTableId));
@@ -339,7 +339,7 @@ namespace DALLALIN.RMS.Services
 
                     // A wait-call dish restarts its timer at the mark time and is always stored as
                     // Normal, so the wait before the call never counts as a timeout.
-                    if (crossDishModel.IsWaitCall == (int)WaitCallStatus.WaitCallUp)
+                    if (crossDishModel.IsWaitCall == (int)OrderDishWaitCallStatus.WaitCall)
                     {
                         crossDishModel.CrossBeginTime = crossDishModel.CrossEndTime;
                         crossDishModel.TimeoutType = (int)CrossTimeoutType.Normal;
@@ -357,7 +357,7 @@ namespace DALLALIN.RMS.Services
                     // cross records reach its ordered DishNum.
                     if (CrossDishBiz.Instance.GetCrossedDishCount(orderDish.OrderDishId) >= orderDish.DishNum)
                     {
-                        orderDish.OrderDishStatus = (int)OrderDishStatus.Crossed;
+                        orderDish.OrderDishStatus = (int)OrderDishStatusType.Crossed;
                         OrderBiz.Instance.UpdateOrderDish(orderDish, "OrderDishStatus");
                     }
                     result = crossDishModel.CrossId;
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Services
                             string tableName = diningOrder.SnackTakeNumber;
                             // Mode 2 shows the table name instead of the snack take number, except
                             // for takeout orders.
-                            if (createTakeoutMealOffineType == 2 && diningOrder.OrderSource != (int)OrderSourceType.Takeout)
+                            if (createTakeoutMealOffineType == 2 && diningOrder.OrderSource != (int)OrderSourceType.WxTakeout)
                             {
                                 tableName = TableBiz.Instance.GetDiningTableById(diningOrder.DiningTableId)?.TableName;
                             }
@@ -414,7 +414,7 @@ namespace DALLALIN.RMS.Services
                     DisposeCrossDishFlow(newCrossedModel);
                     newCrossedModel.CrossEndTime = RMSDateTime.Now;
 
-                    if (newCrossedModel.IsWaitCall == (int)WaitCallStatus.WaitCallUp)
+                    if (newCrossedModel.IsWaitCall == (int)OrderDishWaitCallStatus.WaitCall)
                     {
                         newCrossedModel.CrossBeginTime = newCrossedModel.CrossEndTime;
                         newCrossedModel.TimeoutType = (int)CrossTimeoutType.Normal;
@@ -488,45 +488,45 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         private static void DisposeCrossDishFlow(CrossOrderDishInfo crossDishModel)
         {
-            if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Menu || crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Served)
+            if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.None || crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Completed)
             {
-                crossDishModel.CrossStatus = (int)CrossStatus.Crossed;
+                crossDishModel.CrossStatus = (int)CrossDishStatus.Crossed;
                 return;
             }
 
             var configValue = new SystemKeyValueCollect().CrossDishFlowType();
 
-            if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Cook)
+            if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Prepare)
             {
                 crossDishModel.PrepareEndTime = RMSDateTime.Now;
                 // UserCook and SystemDispatch have a produce step after cooking; other flow types
                 // go straight to Served.
-                if (configValue == CrossDishFlowType.UserCook || configValue == CrossDishFlowType.SystemDispatch)
+                if (configValue == CrossDishFlowType.PrepareMaked || configValue == CrossDishFlowType.PrepareMakedCompleted)
                 {
-                    crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Produce;
+                    crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Maked;
                 }
                 else
                 {
-                    crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Served;
+                    crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Completed;
                 }
             }
-            else if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Produce)
+            else if (crossDishModel.CurrentScene == (int)CrossDishFlowStatus.Maked)
             {
                 crossDishModel.MakedEndTime = RMSDateTime.Now;
-                crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Served;
+                crossDishModel.CurrentScene = (int)CrossDishFlowStatus.Completed;
 
                 // Leaving Produce marks the record only under UserCook; other flow types leave
                 // CrossStatus to a later step.
-                if (configValue == CrossDishFlowType.UserCook)
+                if (configValue == CrossDishFlowType.PrepareMaked)
                 {
-                    crossDishModel.CrossStatus = (int)CrossStatus.Crossed;
+                    crossDishModel.CrossStatus = (int)CrossDishStatus.Crossed;
                 }
             }
 
             // With no flow configured, any scene is marked crossed at once.
-            if (configValue == CrossDishFlowType.None)
+            if (configValue == CrossDishFlowType.NoFlow)
             {
-                crossDishModel.CrossStatus = (int)CrossStatus.Crossed;
+                crossDishModel.CrossStatus = (int)CrossDishStatus.Crossed;
             }
         }
 
@@ -562,7 +562,7 @@ namespace DALLALIN.RMS.Services
                 DisposeCrossDishFlow(newCrossedModel);
                 newCrossedModel.CrossEndTime = RMSDateTime.Now;
 
-                if (newCrossedModel.IsWaitCall == (int)WaitCallStatus.WaitCallUp)
+                if (newCrossedModel.IsWaitCall == (int)OrderDishWaitCallStatus.WaitCall)
                 {
                     newCrossedModel.CrossBeginTime = newCrossedModel.CrossEndTime;
                     newCrossedModel.TimeoutType = (int)CrossTimeoutType.Normal;
@@ -581,7 +581,7 @@ namespace DALLALIN.RMS.Services
                 crossDishModel.ReturnDishNum = 0;
                 // Subtracting the flag assumes HasReturn is set on this record; the return count
                 // above being nonzero is what guards this path.
-                crossDishModel.DishMark -= (int)CrossDishMarkType.HasReturn;
+                crossDishModel.DishMark -= (int)CrossDishMarkType.ReturnDish;
                 CrossDishBiz.Instance.Update(crossDishModel, "DishNum,ReturnDishNum,DishMark");
             }
             else
@@ -589,7 +589,7 @@ namespace DALLALIN.RMS.Services
                 DisposeCrossDishFlow(crossDishModel);
                 crossDishModel.CrossEndTime = RMSDateTime.Now;
 
-                if (crossDishModel.IsWaitCall == (int)WaitCallStatus.WaitCallUp)
+                if (crossDishModel.IsWaitCall == (int)OrderDishWaitCallStatus.WaitCall)
                 {
                     crossDishModel.CrossBeginTime = crossDishModel.CrossEndTime;
                     crossDishModel.TimeoutType = (int)CrossTimeoutType.Normal;
@@ -605,7 +605,7 @@ namespace DALLALIN.RMS.Services
 
                 if (CrossDishBiz.Instance.GetCrossedDishCount(orderDish.OrderDishId) >= orderDish.DishNum)
                 {
-                    orderDish.OrderDishStatus = (int)OrderDishStatus.Crossed;
+                    orderDish.OrderDishStatus = (int)OrderDishStatusType.Crossed;
                     OrderBiz.Instance.UpdateOrderDish(orderDish, "OrderDishStatus");
                 }
             }
@@ -637,7 +637,7 @@ namespace DALLALIN.RMS.Services
                 throw new MessageException("要划的商品订单不存在，请刷新！");
             }
 
-            if (diningOrder.OrderProperty == (int)OrderPropertyType.General && diningOrder.OrderStatus == (int)OrderStatus.Payed)
+            if (diningOrder.OrderProperty == (int)OrderPropertyType.Normal && diningOrder.OrderStatus == (int)DiningOrderStatus.Over)
             {
                 throw new MessageException("订单已结账，不能操作！");
             }
@@ -655,13 +655,13 @@ namespace DALLALIN.RMS.Services
 
                 // Undoing resets the record to not-marked and sets the order dish back to
                 // NotCrossed, whatever its other records hold.
-                crossModel.CrossStatus = (int)CrossStatus.NotCross;
+                crossModel.CrossStatus = (int)CrossDishStatus.UnCross;
                 crossModel.CrossEndTime = RMSDateTime.MinValue;
                 crossModel.CrossUser = 0;
                 crossModel.TimeoutType = 0;
                 CrossDishBiz.Instance.Update(crossModel, "CrossStatus,CrossEndTime,CrossUser,TimeoutType");
 
-                orderDish.OrderDishStatus = (int)OrderDishStatus.NotCrossed;
+                orderDish.OrderDishStatus = (int)OrderDishStatusType.Done;
                 OrderBiz.Instance.UpdateOrderDish(orderDish, "OrderDishStatus");
 
                 ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo()
@@ -693,7 +693,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var kitOrderCollection = new KitOrderCollection(KitPrintType.RecallDish);
+                var kitOrderCollection = new KitOrderCollection(KitPrintType.CrossDish);
                 var crossedDishInfo = CrossDishBiz.Instance.GetById(crossId);
 
                 if (crossedDishInfo == null)
@@ -744,7 +744,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new BusinessException("1090006");
             }
-            if (orderDish.OrderDishStatus == (int)OrderDishStatus.Crossed)
+            if (orderDish.OrderDishStatus == (int)OrderDishStatusType.Crossed)
             {
                 throw new BusinessException("1090001");
             }
@@ -757,7 +757,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new BusinessException("1090004");
             }
-            else if (diningOrder.OrderStatus != (int)OrderStatus.HaveOrder && diningOrder.OrderStatus != (int)OrderStatus.Paying)
+            else if (diningOrder.OrderStatus != (int)DiningOrderStatus.Take && diningOrder.OrderStatus != (int)DiningOrderStatus.Bill)
             {
                 throw new BusinessException("1090018");
             }
@@ -785,7 +785,7 @@ namespace DALLALIN.RMS.Services
                 {
                     foreach (var item in orderedCrossModels)
                     {
-                        if (item.CrossStatus == (int)CrossStatus.NotCross)
+                        if (item.CrossStatus == (int)CrossDishStatus.UnCross)
                         {
                             needCrossModelData.Add(item);
                         }
@@ -796,7 +796,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // Each record is forced to the Menu scene so DisposeCrossDishFlow marks it
                     // crossed at once, skipping the kitchen flow steps.
-                    item.CurrentScene = (int)CrossDishFlowStatus.Menu;
+                    item.CurrentScene = (int)CrossDishFlowStatus.None;
                     // Nested calls pass useTran false so all records commit or roll back together
                     // with the outer transaction.
                     CrossDish(item, GetTimeoutType(GetElapsedTime(item), level), item.DishNum,createTakeoutMealOffineType, false, false);
@@ -871,33 +871,33 @@ namespace DALLALIN.RMS.Services
                     var waitCallStatus = TryConvertUtil.ToInt(row["WaitCallStatus"], 0);
                     var dishMarkBuilder = new StringBuilder();
                     //呼起
-                    if (waitCallStatus == (int)WaitCallStatus.WaitCallUp)
+                    if (waitCallStatus == (int)OrderDishWaitCallStatus.WaitCall)
                     {
                         dishMarkBuilder.Append(ROMConfig.WaitCallUpDescption);
                     }
-                    else if (waitCallStatus == (int)WaitCallStatus.TakeCalled)
+                    else if (waitCallStatus == (int)OrderDishWaitCallStatus.AllCalled)
                     {
                         dishMarkBuilder.Append(ROMConfig.TakeCalledDescption);
                     }
 
                     int dishMark = TryConvertUtil.ToInt(row["DishMark"]);
                     //催菜
-                    if ((dishMark & (int)CrossDishMarkType.Remind) == (int)CrossDishMarkType.Remind)
+                    if ((dishMark & (int)CrossDishMarkType.QuickDish) == (int)CrossDishMarkType.QuickDish)
                     {
                         if (dishMarkBuilder.Length > 0) { dishMarkBuilder.Append("/"); }
                         dishMarkBuilder.Append("催菜");
                     }
-                    if ((dishMark & (int)CrossDishMarkType.HasTransfer) == (int)CrossDishMarkType.HasTransfer || (dishMark & (int)CrossDishMarkType.WaitingTransfer) == (int)CrossDishMarkType.WaitingTransfer)
+                    if ((dishMark & (int)CrossDishMarkType.SwitchDishTable) == (int)CrossDishMarkType.SwitchDishTable || (dishMark & (int)CrossDishMarkType.WaitingTransfer) == (int)CrossDishMarkType.WaitingTransfer)
                     {
                         if (dishMarkBuilder.Length > 0) { dishMarkBuilder.Append("/"); }
                         dishMarkBuilder.Append("转台");
                     }
-                    if ((dishMark & (int)CrossDishMarkType.HasReturn) == (int)CrossDishMarkType.HasReturn)
+                    if ((dishMark & (int)CrossDishMarkType.ReturnDish) == (int)CrossDishMarkType.ReturnDish)
                     {
                         if (dishMarkBuilder.Length > 0) { dishMarkBuilder.Append("/"); }
                         dishMarkBuilder.Append("退");
                     }
-                    if ((dishMark & (int)CrossDishMarkType.HasFinalSettlement) == (int)CrossDishMarkType.HasFinalSettlement)
+                    if ((dishMark & (int)CrossDishMarkType.Settled) == (int)CrossDishMarkType.Settled)
                     {
                         if (dishMarkBuilder.Length > 0) { dishMarkBuilder.Append("/"); }
                         dishMarkBuilder.Append("结");
@@ -979,18 +979,18 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             }
 
             var flowStatusConfig = new SystemKeyValueCollect().CrossDishFlowType();
-            var flowStatus = CrossDishFlowStatus.Menu;
+            var flowStatus = CrossDishFlowStatus.None;
             // The starting scene follows the flow type: UserControl starts at Produce, the
             // cook-first flows at Cook, and all others at Menu.
             switch (flowStatusConfig)
             {
-                case CrossDishFlowType.UserControl:
-                    flowStatus = CrossDishFlowStatus.Produce;
+                case CrossDishFlowType.MakedCompleted:
+                    flowStatus = CrossDishFlowStatus.Maked;
                     break;
-                case CrossDishFlowType.UserCook:
-                case CrossDishFlowType.UserProduce:
-                case CrossDishFlowType.SystemDispatch:
-                    flowStatus = CrossDishFlowStatus.Cook;
+                case CrossDishFlowType.PrepareMaked:
+                case CrossDishFlowType.PrepareCompleted:
+                case CrossDishFlowType.PrepareMakedCompleted:
+                    flowStatus = CrossDishFlowStatus.Prepare;
                     break;
             }
 
@@ -1001,11 +1001,11 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                 CrossBeginTime = (iswantcall ? Consts.RMS_MinDate : dish.CreatedOn),//当划单类型为待呼划时默认为最小时间
                 CrossEndTime = Consts.RMS_MinDate,
                 CrossId = SnowFlakeUtil.GetId(),
-                CrossStatus = (int)CrossStatus.NotCross,
+                CrossStatus = (int)CrossDishStatus.UnCross,
                 CrossUser = 0,
                 DishMark = (int)CrossDishMarkType.Normal,
                 DishNum = dish.DishNum - dish.DishReturnCount,
-                IsWaitCall = (iswantcall ? (int)WaitCallStatus.WaitCallUp : (int)WaitCallStatus.Normal),
+                IsWaitCall = (iswantcall ? (int)OrderDishWaitCallStatus.WaitCall : (int)OrderDishWaitCallStatus.None),
                 OrderDishId = dish.OrderDishId,
                 StatusCode = (int)CommonStatusCode.Enabled,
                 TimeoutType = (int)CrossTimeoutType.Normal,
@@ -1026,14 +1026,14 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             }
             else if (minutes >= config.WarnLevel1Time && minutes < config.WarnLevel2Time)
             {
-                return CrossTimeoutType.WainLevel1;
+                return CrossTimeoutType.Warn1;
             }
             else if (minutes >= config.WarnLevel2Time && minutes < config.WarnLevel3Time)
             {
-                return CrossTimeoutType.WainLevel2;
+                return CrossTimeoutType.Warn2;
             }
 
-            return CrossTimeoutType.WainLevel3;
+            return CrossTimeoutType.Warn3;
         }
 
         private static int GetElapsedTime(CrossOrderDishInfo model)
@@ -1077,12 +1077,12 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             // A single cross record for a sized tea or unconfirmed weigh dish is resized in place;
             // when nothing valid is left, it is disabled only if it has not been marked yet, so a
             // marked record survives.
-            if (crossedDishes.Count == 1 && (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)BooleanFlag.True))
+            if (crossedDishes.Count == 1 && (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)YesOrNo.Yes))
             {
                 var firstCrossDish = crossedDishes[0];
                 if (dishValidNum == 0)
                 {
-                    if (firstCrossDish.CrossStatus != (int)CrossStatus.NotCross)
+                    if (firstCrossDish.CrossStatus != (int)CrossDishStatus.UnCross)
                     {
                         return;
                     }
@@ -1099,7 +1099,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             }
 
             // Sized teas and unconfirmed weigh dishes with several records are not rebuilt.
-            if (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)BooleanFlag.True)
+            if (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)YesOrNo.Yes)
             {
                 return;
             }
@@ -1109,7 +1109,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             // of 3.
             foreach (var item in crossedDishes)
             {
-                if (item.CrossStatus == (int)CrossStatus.NotCross)
+                if (item.CrossStatus == (int)CrossDishStatus.UnCross)
                 {
                     item.StatusCode = 0;
                     CrossDishBiz.Instance.Update(item, "StatusCode");
@@ -1148,12 +1148,12 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
 
             // A single cross record for a sized tea or a dish whose weight is not confirmed takes
             // the whole returned count directly; the HasReturn mark is set only the first time.
-            if (crossedDishes.Count == 1 && (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)BooleanFlag.True))
+            if (crossedDishes.Count == 1 && (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)YesOrNo.Yes))
             {
                 var firstCrossDish = crossedDishes[0];
                 if (firstCrossDish.ReturnDishNum == 0)
                 {
-                    CrossDishBiz.Instance.SetCrossDishMark(firstCrossDish.CrossId, CrossDishMarkType.HasReturn);
+                    CrossDishBiz.Instance.SetCrossDishMark(firstCrossDish.CrossId, CrossDishMarkType.ReturnDish);
                 }
                 CrossDishBiz.Instance.UpdateReturnNum(firstCrossDish.CrossId, orderDishInfo.DishReturnCount);
                 return;
@@ -1161,7 +1161,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
 
             // Sized teas and unconfirmed weigh dishes with several cross records are left as they
             // are.
-            if (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)BooleanFlag.True)
+            if (orderDishInfo.TeaType == (int)OrderDishTeaType.TeaWithSize || orderDishInfo.IsConfirmWeight != (int)YesOrNo.Yes)
             {
                 return;
             }
@@ -1171,7 +1171,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             var returnedDishesNum = crossedDishes.Sum((o) => o.ReturnDishNum);
             var needReturnNum = orderDishInfo.DishReturnCount - returnedDishesNum;
             //优先把未划的退掉
-            var needSortCrossedDishes = crossedDishes.OrderBy(o => o.CrossStatus == (int)CrossStatus.NotCross).ThenByDescending(o => o.CreatedOn).ToList();
+            var needSortCrossedDishes = crossedDishes.OrderBy(o => o.CrossStatus == (int)CrossDishStatus.UnCross).ThenByDescending(o => o.CreatedOn).ToList();
             // Pass one spends the returned quantity on not-yet-marked records only, taking those
             // already partly returned first, so dishes already sent out keep their count where
             // possible.
@@ -1187,14 +1187,14 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                 // 2, ReturnDishNum 0 leaves need 1.
                 if (needReturnNum > item.DishNum - item.ReturnDishNum)
                 {
-                    CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.HasReturn);
+                    CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.ReturnDish);
                     CrossDishBiz.Instance.UpdateReturnNum(item.CrossId, item.DishNum);
                     needReturnNum -= item.DishNum - item.ReturnDishNum;
                 }
                 else
                 {
                     item.ReturnDishNum += needReturnNum;
-                    CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.HasReturn);
+                    CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.ReturnDish);
                     CrossDishBiz.Instance.UpdateReturnNum(item.CrossId, item.ReturnDishNum);
                     needReturnNum = 0;
                     break;
@@ -1222,7 +1222,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
 
                     if (item.ReturnDishNum == 0)
                     {
-                        CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.HasReturn);
+                        CrossDishBiz.Instance.SetCrossDishMark(item.CrossId, CrossDishMarkType.ReturnDish);
                     }
 
                     if (dynamicReturnNum > item.DishNum - item.ReturnDishNum)

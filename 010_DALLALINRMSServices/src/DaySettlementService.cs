@@ -224,8 +224,8 @@ namespace DALLALIN.RMS.Services
             daySettlementInfo.NextBusinessDate = nextBusinessDate;
             // The record starts in status Begin and is switched to Normal just before it is
             // inserted, so only a committed close leaves a Normal row.
-            daySettlementInfo.SettlementStatus = (Int16)SettlementStatus.Begin;
-            daySettlementInfo.SettlementType = isResettlement ? (Int16)SettlementType.Undo : (Int16)SettlementType.Daily;
+            daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Progressing;
+            daySettlementInfo.SettlementType = isResettlement ? (Int16)DaySettlementType.ReverseDaySettlement : (Int16)DaySettlementType.DaySettlement;
             daySettlementInfo.StatusCode = (Int16)DataCommonStatus.Valid;
             daySettlementInfo.ResettlementReasonId = reason == null ? 0 : reason.ReasonId;
 
@@ -338,7 +338,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
 
                 #region 插入日结记录及相关信息
 
-                daySettlementInfo.SettlementStatus = (Int16)SettlementStatus.Normal;
+                daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Over;
                 // Inserted inside the transaction, so a rollback also removes it. The Delete in
                 // the catch handler is an extra cleanup.
                 DaySettlementRepository.Instance.Create(daySettlementInfo);
@@ -490,11 +490,11 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
 
             if (isResettlement)
             {
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.日结_反日结, new OperationLogViewModelNew() { OperationDetail = "反日结操作：当前营业日期" + businessDate.ToString("yyyy-MM-dd") + "-->转入营业日期" + nextBusinessDate.ToString("yyyy-MM-dd") + " " });
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReDaySettlement, new OperationLogViewModelNew() { OperationDetail = "反日结操作：当前营业日期" + businessDate.ToString("yyyy-MM-dd") + "-->转入营业日期" + nextBusinessDate.ToString("yyyy-MM-dd") + " " });
             }
             else
             {
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.日结, new OperationLogViewModelNew() { OperationDetail = "日结操作" + (isAutoDaySettle ? "(自动日结)" : "") + "：当前营业日期 " + businessDate.ToString("yyyy-MM-dd") + "-->转入营业日期" + nextBusinessDate.ToString("yyyy-MM-dd") + " " });
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DaySettlement, new OperationLogViewModelNew() { OperationDetail = "日结操作" + (isAutoDaySettle ? "(自动日结)" : "") + "：当前营业日期 " + businessDate.ToString("yyyy-MM-dd") + "-->转入营业日期" + nextBusinessDate.ToString("yyyy-MM-dd") + " " });
             }
             LogUtil.WriteBizLog("日结结束");
             #endregion
@@ -628,10 +628,10 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
             daySettlementInfo.CreatedBy = ServiceContext.Current.User.StaffId;
             daySettlementInfo.CreatedOn = RMSDateTime.Now;
             daySettlementInfo.NextBusinessDate = nextBusinessDate;
-            daySettlementInfo.SettlementStatus = (Int16)SettlementStatus.Begin;
+            daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Progressing;
             // This is the parent Bulk record. Each closed day gets a Daily child record that
             // points to it through RelatedSettlementId.
-            daySettlementInfo.SettlementType = (Int16)SettlementType.Bulk;
+            daySettlementInfo.SettlementType = (Int16)DaySettlementType.BatchDaySettlement;
             daySettlementInfo.StatusCode = (Int16)DataCommonStatus.Valid;
             daySettlementInfo.RelatedSettlementId = 0;
             daySettlementInfo.SyncStatus = 0;
@@ -734,8 +734,8 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                     tempDaySettlementInfo.BusinessDate = businessDateList[dbTranscationIndex];
                     tempDaySettlementInfo.NextBusinessDate = businessDateList[dbTranscationIndex + 1];
 
-                    tempDaySettlementInfo.SettlementStatus = (Int16)SettlementStatus.Normal;
-                    tempDaySettlementInfo.SettlementType = (Int16)SettlementType.Daily;
+                    tempDaySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Over;
+                    tempDaySettlementInfo.SettlementType = (Int16)DaySettlementType.DaySettlement;
 
                     //记录主信息ID
                     tempDaySettlementInfo.RelatedSettlementId = daySettlementInfo.DaySettlementId;
@@ -760,7 +760,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                 #region 插入日结记录及相关信息
                 // The children are inserted before the parent, all inside the same transaction.
                 DaySettlementRepository.Instance.Create(daySettlementInfoList);
-                daySettlementInfo.SettlementStatus = (Int16)SettlementStatus.Normal;
+                daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Over;
                 DaySettlementRepository.Instance.Create(daySettlementInfo);
 
                 //插入之后
@@ -848,7 +848,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                 dates.Add(dr.ToString("yyyy-MM-dd"));
             }
             string message = "当前营业日期：" + businessDate.ToString("yyyy-MM-dd") + " | 转入营业日期：" + nextBusinessDate.ToString("yyyy-MM-dd") + " | 日结日期：" + string.Join(",", dates.ToArray());
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.批量日结, new OperationLogViewModelNew() { OperationDetail = message });
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.BatchDaySettlement, new OperationLogViewModelNew() { OperationDetail = message });
 
             #endregion
             LogUtil.WriteBizLog("批量日结结束");
@@ -889,7 +889,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                     {
                         Consumptions = ConsumptionBiz.Instance.GetCurrentConsumptions(),
                         Payments = ConsumptionPaymentBiz.Instance.GetCurrentPayments(),
-                        Orders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.已结账)
+                        Orders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.Over)
                     };
 
                 }
@@ -941,7 +941,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                     {
                         Consumptions = ConsumptionBiz.Instance.GetCurrentConsumptions(),
                         Payments = ConsumptionPaymentBiz.Instance.GetCurrentPayments(),
-                        Orders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.已结账),
+                        Orders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.Over),
                         OrderDishes = OrderBiz.Instance.FindOrderDish("dining_order_id,order_dish_id,dish_id,belong_order_dish_id,dish_portions_id,dish_num,dish_return_count,dish_name,is_free_dish,dish_property,dish_price,dish_price_org,discount_amount,dish_sale_amount,actual_income,false_income"),
                         BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                         OrderDishesData = new ExternalSystemBiz().GetCurrentBusinessDateConsumption4Sys()

@@ -263,7 +263,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionSettle settle = new ConsumptionSettle(orderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.Quick;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 // Dishes must carry the new order id before they are added, otherwise they are
                 // saved against no order.
                 Dishes.ForEach(o => o.DiningOrderId = orderId);
@@ -285,7 +285,7 @@ namespace DALLALIN.RMS.Services
                 // Only OrderStatus and DiningOrderId are written, so other columns of the stored
                 // platform order are not overwritten from this in-memory copy.
                 DyTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,DiningOrderId", string.Empty);
-                settle.MainOrder.Order.OrderSource = (int)OrderSource.DouyinTakeout;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.DyTakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.orderId.ToString();
                 settle.MainOrder.Order.SnackType = (int)TakeoutSnackTypeEnum.Repast;
                 settle.MainOrder.Order.SnackTakeNumber = DbOrder.Order.shopNumber;
@@ -349,14 +349,14 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void ToSettle()
         {
-            if (RMSOrder.OrderStatus != (int)OrderStatus.Closed)
+            if (RMSOrder.OrderStatus != (int)DiningOrderStatus.Over)
             {
                 ConsumptionSettle settle = new ConsumptionSettle(RMSOrder.OrderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.Quick;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 InitSettle(ref settle);
-                settle.MainOrder.Order.OrderSource = (int)OrderSource.DouyinTakeout;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.DyTakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.orderId.ToString();
                 settle.MainOrder.Order.SnackType = (int)TakeoutSnackTypeEnum.Repast;
                 settle.SubmitSettle(false);
@@ -381,7 +381,7 @@ namespace DALLALIN.RMS.Services
                 RmsOrderId = settle.EnterOrder.Order.OrderId,
                 StatusCode = (int)StatusCodeEnum.New,
                 ThirdOrderId = DbOrder.Order.orderId,
-                ThirdTakeoutType = (int)OrderSource.DouyinTakeout,
+                ThirdTakeoutType = (int)OrderSourceType.DyTakeout,
                 TakeoutDeliveryId = SnowFlakeUtil.GetId()//新的主键
             };
             //判重
@@ -555,10 +555,10 @@ namespace DALLALIN.RMS.Services
                             // order back rather than settling it.
                             OrderDishViewModel model = new OrderDishViewModel()
                             {
-                                DishProperty = (int)DishPropertyEnum.Normal,
+                                DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.Common,
                                 DishName = product.product_name,
                                 DishPortions = unitName,
-                                IsConfirmWeight = (int)BooleanEnum.False,
+                                IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                                 Discount = 100,
                                 MemberDiscount = 100,
                                 NormalDiscount = 100,
@@ -635,7 +635,7 @@ namespace DALLALIN.RMS.Services
             List<OrderDishViewModel> view = BusinessService.Instance.OrderDish(baseDish.ToDishPriceModel(), unitId, num);
             view.ForEach(dish =>
             {
-                dish.IsConfirmWeight = (int)BooleanEnum.False;
+                dish.IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No;
                 dish.Discount = 100;                  //折扣还是100
                 dish.MemberDiscount = 100;
                 dish.NormalDiscount = 100;

@@ -313,7 +313,7 @@ namespace DALLALIN.RMS.Services
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
                 // 快餐模式
-                settle.Mode = SettleMode.Sanck;
+                settle.Mode = SettleMode.FoodPlatformOrder;
 
                 // Each dish is stamped with the new snack order id before it is added, so the
                 // dishes saved by SaveTakeoutOrder belong to this order.
@@ -342,7 +342,7 @@ namespace DALLALIN.RMS.Services
                 ElmTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,DiningOrderId");
 
                 //收款完成
-                settle.MainOrder.Order.OrderSource = (int)OrderSource.ELMTakeout;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.ELETakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.Id.ToString();
                 settle.MainOrder.Order.SnackType = (int)SnackTypes.Takeout;
                 settle.MainOrder.Order.SnackTakeNumber = DbOrder.Order.DaySn.ToString();
@@ -420,17 +420,17 @@ namespace DALLALIN.RMS.Services
                     // OfficialRevenue uses the platform income figure. NotOfficialRevenue uses the
                     // absolute amount still owed, and NotRevenue records zero. With any other
                     // value, the sale income is not changed.
-                    if (eleTakeoutPay.PaymentProperty == PaymentProperty.OfficialRevenue)
+                    if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.CommissionSettlement)
                     {
                         //按支付金额录入
                         tempSetSsettle.Consumption.SaleIncome = DbOrder.Order.Income;
                     }
-                    else if (eleTakeoutPay.PaymentProperty == PaymentProperty.NotOfficialRevenue)
+                    else if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.NormalSettlement)
                     {
                         //记为赊账
                         tempSetSsettle.Consumption.SaleIncome = Math.Abs(tempSetSsettle.Consumption.NeedPayAmount);
                     }
-                    else if (eleTakeoutPay.PaymentProperty == PaymentProperty.NotRevenue)
+                    else if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.FreeOfSettlement)
                     {
                         //不计营收
                         tempSetSsettle.Consumption.SaleIncome = 0;
@@ -485,10 +485,10 @@ namespace DALLALIN.RMS.Services
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
                 //快餐模式
-                settle.Mode = SettleMode.Sanck;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 InitSettle(ref settle);
                 //收款完成
-                settle.MainOrder.Order.OrderSource = (int)OrderSource.ELMTakeout;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.ELETakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.Id.ToString();
                 settle.MainOrder.Order.SnackType = (int)SnackTypes.Takeout;
 
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services
                 DeliveryFee = settle.ServiceFee,
                 DeliveryManId = 0,
                 DeliveryStartTime = Consts.NullDateTime,
-                DeliveryStatus = (int)DeliveryStatus.NotStart,
+                DeliveryStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.PendingDelivery,
                 DeliveryTime = DbOrder.Order.DeliverTime,
                 RecipientAddress = DbOrder.Order.DeliveryPoiAddress,
                 RecipientName = DbOrder.Order.Consignee,
@@ -725,7 +725,7 @@ namespace DALLALIN.RMS.Services
                                 {
                                     var dishError = new OrderDishViewModel()
                                     {
-                                        DishProperty = DishPropertyValues.Normal,
+                                        DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.Common,
                                         DishName = "餐盒",
                                         DishPortions = "个",
                                         IsConfirmWeight = 1,
@@ -752,7 +752,7 @@ namespace DALLALIN.RMS.Services
                             temp.DishName = DishBox.DishName;
                             temp.DishId = DishBox.DishId;
                             temp.PackageDishId = 0;
-                            temp.DishProperty = DishPropertyValues.Normal;
+                            temp.DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.Common;
                             temp.DishNum = o.quantity;
 
                             temp.DishRequestList = new List<OrderDishRequestMappingInfo>();
@@ -789,7 +789,7 @@ namespace DALLALIN.RMS.Services
 
                                 // The first enabled dish in the favorable-package category is used
                                 // as the package shell. Without one, the order cannot be taken.
-                                var dishTemp = _baseDishes.Find(x => x.Dish.PackageCategory == (int)PackageCategory.FavorablePackage && x.Dish.IsEnable == 1);
+                                var dishTemp = _baseDishes.Find(x => x.Dish.PackageCategory == (int)PackageCategoryType.Group && x.Dish.IsEnable == 1);
                                 if (dishTemp == null)
                                 {
                                     throw new MessageException("饿了么接单失败，没有找到临时套餐商品，请添加临时套餐商品后再接单!");
@@ -804,7 +804,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 var unit = dishTemp.ToDishPriceModel()?.Units?.Find(z => z.IsDefault);
                                 var orderDish = BusinessLogicBiz.OrderOneDish(dishTemp.ToDishPriceModel(), unit, o.quantity);
-                                orderDish.DishProperty = DishPropertyValues.Package;
+                                orderDish.DishProperty = DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.GroupPackageDish;
                                 orderDish.DishPriceOrg = orderDish.SpecialPrice = orderDish.SalePrice = orderDish.MemberPrice = o.price;
                                 listDishes.Add(orderDish);
                                 //价钱处理
@@ -814,7 +814,7 @@ namespace DALLALIN.RMS.Services
                                     // Each child is linked to the package line. Its quantity is
                                     // multiplied by the combo quantity, so two combos each holding
                                     // one drink give two drinks.
-                                    orderDishs.ForEach(z => { z.BelongOrderDishId = orderDish.OrderDishId; z.DishProperty = DishPropertyValues.PackageChild; z.DishNum *= o.quantity; });
+                                    orderDishs.ForEach(z => { z.BelongOrderDishId = orderDish.OrderDishId; z.DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.ChildDish; z.DishNum *= o.quantity; });
                                     listDishes.AddRange(orderDishs);
                                 });
                                 continue;
@@ -879,7 +879,7 @@ namespace DALLALIN.RMS.Services
                     {
                         OrderDishViewModel retVM = new OrderDishViewModel()
                         {
-                            DishProperty = DishPropertyValues.Normal,
+                            DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.Common,
                             DishName = o.name,
                             DishPortions = dishPortions,
                             IsConfirmWeight = 1,

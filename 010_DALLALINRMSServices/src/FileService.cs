@@ -66,7 +66,7 @@ namespace DALLALIN.RMS.Services
         /// <param name="model">要上传的图片信息</param>
         public string UpLoadLogoImageFromRMSAPI(ImgUploadModel model)
         {
-            return UpLoadLocalAPIImage(model, UpLoadImgType.Logo);
+            return UpLoadLocalAPIImage(model, UpLoadImgType.IpadLogo);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.Services
                 string saveImagePath = string.Empty;
                 switch (upLoadImgType)
                 {
-                    case UpLoadImgType.Logo:
+                    case UpLoadImgType.IpadLogo:
                         saveImagePath = Path.Combine(_saveImageRoot, _logoImgPath);
                         break;
                     case UpLoadImgType.Print:
@@ -200,7 +200,7 @@ namespace DALLALIN.RMS.Services
             string saveImagePath = string.Empty;
             switch (upLoadImgType)
             {
-                case UpLoadImgType.Logo:
+                case UpLoadImgType.IpadLogo:
                     saveImagePath = Path.Combine(_saveImageRoot, _logoImgPath);
                     break;
                 case UpLoadImgType.Print:

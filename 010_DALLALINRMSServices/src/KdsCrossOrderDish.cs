@@ -93,12 +93,12 @@ namespace DALLALIN.RMS.Services
                                     // with a make step go to before-make, which auto make can then
                                     // pick up.
                                     if (flowType == CrossDishFlowType.CookOnly
-                                        || flowType == CrossDishFlowType.CookThenWork)
+                                        || flowType == CrossDishFlowType.PrepareMaked)
                                     {
                                         kdsCrossData.CurrentStage = Consts.RMS_KdsCrossDishFlowStatus_CookingDone_BeforeServing;
                                     }
-                                    else if (flowType == CrossDishFlowType.CookThenServeDone
-                                        || flowType == CrossDishFlowType.CookThenWorkThenServeDone)
+                                    else if (flowType == CrossDishFlowType.PrepareCompleted
+                                        || flowType == CrossDishFlowType.PrepareMakedCompleted)
                                     {
                                         kdsCrossData.CurrentStage = Consts.RMS_KdsCrossDishFlowStatus_CookingDone_BeforeMake;
                                     }
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Services
                                     // In the CookThenServeDone flow nothing follows making, so an
                                     // auto made entry is marked as not shown instead of being
                                     // passed.
-                                    if (flowType == CrossDishFlowType.CookThenServeDone)
+                                    if (flowType == CrossDishFlowType.PrepareCompleted)
                                     {
                                         kdsCrossData.StatusCode = Consts.RMS_KdsCrossDishFlowStatus_NotShow_Cancel;
                                     }
@@ -252,17 +252,17 @@ namespace DALLALIN.RMS.Services
             }
             CrossDishFlowType flowType = config.CrossDishFlowType;
             // XQZB is used when the flow type matches none of the cases below.
-            CrossDishFlowStatus defaultStage = CrossDishFlowStatus.XQZB;
+            CrossDishFlowStatus defaultStage = CrossDishFlowStatus.None;
             switch (flowType)
             {
                 case CrossDishFlowType.CookOnly:
                     {
-                        defaultStage = CrossDishFlowStatus.PrepareWorkAfterOrdering;
+                        defaultStage = CrossDishFlowStatus.Prepare;
                         break;
                     }
-                case CrossDishFlowType.CookThenWork:
-                case CrossDishFlowType.CookThenServeDone:
-                case CrossDishFlowType.CookThenWorkThenServeDone:
+                case CrossDishFlowType.PrepareMaked:
+                case CrossDishFlowType.PrepareCompleted:
+                case CrossDishFlowType.PrepareMakedCompleted:
                     {
                         defaultStage = CrossDishFlowStatus.Prepare;
                         break;
@@ -596,7 +596,7 @@ namespace DALLALIN.RMS.Services
                     KdsCrossOrderDishInfo firstDish = listByOrderDishId[0];
                     if (firstDish.ReturnDishNum == 0)
                     {
-                        KdsCrossDishBiz.Instance.SetCrossDishMark(firstDish.CrossId, CrossDishMarkType.IsReturnDish);
+                        KdsCrossDishBiz.Instance.SetCrossDishMark(firstDish.CrossId, CrossDishMarkType.ReturnDish);
                     }
                     KdsCrossDishBiz.Instance.UpdateReturnNum(firstDish.CrossId, orderDishInfo.DishReturnCount);
                     return;
@@ -647,7 +647,7 @@ namespace DALLALIN.RMS.Services
                     // with 1 returned and a remainder of 4 records 3 and leaves 2.
                     if (deltaNum > crossDish.DishNum-crossDish.ReturnDishNum)
                     {
-                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.IsReturnDish);
+                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.ReturnDish);
                         KdsCrossDishBiz.Instance.UpdateReturnNum(crossDish.CrossId, crossDish.DishNum);
                         deltaNum -= crossDish.DishNum - crossDish.ReturnDishNum;
                     }
@@ -656,7 +656,7 @@ namespace DALLALIN.RMS.Services
                         // The in-memory ReturnDishNum is raised before saving because the saved
                         // value is the new running total, not the increment.
                         crossDish.ReturnDishNum += deltaNum;
-                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.IsReturnDish);
+                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.ReturnDish);
                         KdsCrossDishBiz.Instance.UpdateReturnNum(crossDish.CrossId, crossDish.ReturnDishNum);
                         deltaNum = 0;
                         break;
@@ -683,7 +683,7 @@ namespace DALLALIN.RMS.Services
                     // mark.
                     if (crossDish.ReturnDishNum == 0)
                     {
-                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.IsReturnDish);
+                        KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.ReturnDish);
                     }
                     if (tmpNum > crossDish.DishNum - crossDish.ReturnDishNum)
                     {

@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Services
                 var settle = new ConsumptionSettle(orderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.QuickMel;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 // Dishes must point at the new snack order before they are added to the
                 // settlement.
                 Dishes.ForEach(o => o.DiningOrderId = orderId);
@@ -301,7 +301,7 @@ namespace DALLALIN.RMS.Services
 
                 MtTakeoutOrderBiz.Instance.Update(this.DbOrder, "OrderStatus,DiningOrderId");
 
-                settle.MainOrder.Order.OrderSource = (int)OrderSourceEnum.MeiTuan;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.MTTakeout;
                 settle.MainOrder.Order.SnackType = (int)SnackTypeEnum.HomeDelivery;
                 settle.MainOrder.Order.ThirdOrderId = this.DbOrder.MtOrderId.ToString();
                 settle.MainOrder.Order.SnackTakeNumber = this.DbOrder.DaySeq.ToString();
@@ -362,15 +362,15 @@ namespace DALLALIN.RMS.Services
         public void ToSettle(bool userTran = false)
         {
             // An order already checked out is left unchanged, so refunds do not settle it twice.
-            if (this.RMSOrder.OrderStatus != (int)OrderStatus.Checkout)
+            if (this.RMSOrder.OrderStatus != (int)DiningOrderStatus.Over)
             {
                 var settle = new ConsumptionSettle(this.RMSOrder.OrderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.QuickMel;
+                settle.Mode = SettleMode.FoodPlatformOrder;
                 this.InitSettle(ref settle);
 
-                settle.MainOrder.Order.OrderSource = (int)OrderSourceEnum.MeiTuan;
+                settle.MainOrder.Order.OrderSource = (int)OrderSourceType.MTTakeout;
                 settle.MainOrder.Order.SnackType = (int)SnackTypeEnum.HomeDelivery;
                 settle.MainOrder.Order.ThirdOrderId = this.DbOrder.MtOrderId.ToString();
                 settle.SubmitSettle(userTran);
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services
                 // the same order are serialized.
                 MtTakeoutOrderBiz.Instance.GetByMtOrderIdForUpdate(this.DbOrder.MtOrderId);
                 ConsumptionSettle.SubmitSettleBySnackReturnOrder(this.RMSOrder.OrderId, reasonId, ServiceContext.Current.User.StaffId, true);
-                this.DbOrder.OrderStatus = (int)TakeoutOrderStatus.Deleted;
+                this.DbOrder.OrderStatus = (int)TakeoutOrderStatus.Cancelled;
                 MtTakeoutOrderBiz.Instance.Update(this.DbOrder, "OrderStatus");
                 try
                 {
@@ -573,7 +573,7 @@ namespace DALLALIN.RMS.Services
                             dishInfo.Dish.DishName = o.food_name;
                             var unitInfo = dishInfo.ToDishPriceModel()?.Units?.Find(z => z.IsDefault);
                             var orderDish = BusinessLogicBiz.OrderOneDish(dishInfo.ToDishPriceModel(), unitInfo, o.quantity);
-                            orderDish.DishProperty = (int)OrderDishProperty.PackageDish;
+                            orderDish.DishProperty = (int)OrderDishProperty.PackageDishChild;
                             orderDish.MemberPrice = orderDish.SalePrice = orderDish.SpecialPrice = orderDish.DishPriceOrg = o.price;
                             listDishes.Add(orderDish);
                             o.sub_detail_list.ForEach(x =>
@@ -584,7 +584,7 @@ namespace DALLALIN.RMS.Services
                                     // Children are tied to the package through BelongOrderDishId,
                                     // which FixedDishes later uses to find and reprice them.
                                     z.BelongOrderDishId = orderDish.OrderDishId;
-                                    z.DishProperty = (int)OrderDishProperty.PackageChangeDish;
+                                    z.DishProperty = (int)OrderDishProperty.PackageDishChild;
                                 });
                                 listDishes.AddRange(dishs);
                             });

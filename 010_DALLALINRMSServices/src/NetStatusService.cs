@@ -41,12 +41,12 @@ namespace DALLALIN.RMS.Services
 
         #region 属性/字段
         const string BAIDUI = "www.baidu.com";
-        private static NetStatus _status = NetStatus.NetDisable;
+        private static NetStatus _status = NetStatus.Error;
         private static string _serverHostName = "";
         //连接状态的时间差范围。<_goodStatusTimeSpan 网络状态为良好，< _poorStatusTimeSpan一般
         private static int _goodStatusTimeSpan = 50;
         private static int _poorStatusTimeSpan = 200;
-        private static NetStatus _lastStatus = NetStatus.NetDisable;//上次状态
+        private static NetStatus _lastStatus = NetStatus.Error;//上次状态
         #endregion
 
         #region 更新服务器(Ping)URL
@@ -95,32 +95,32 @@ namespace DALLALIN.RMS.Services
                         // and anything slower counts as down, the same as a failed ping.
                         if (result.RoundtripTime < _goodStatusTimeSpan)
                         {
-                            _status = NetStatus.NetGood;
+                            _status = NetStatus.Good;
                         }
                         else if (result.RoundtripTime < _poorStatusTimeSpan)
                         {
-                            _status = NetStatus.NetPoor;
+                            _status = NetStatus.Poor;
                         }
                         else
                         {
-                            _status = NetStatus.NetDisable;
+                            _status = NetStatus.Error;
                         }
                     }
                     else
                     {
-                        _status = NetStatus.NetDisable;
+                        _status = NetStatus.Error;
                     }
                 }
                 else
                 {
-                    _status = NetStatus.NetDisable;
+                    _status = NetStatus.Error;
                 }
             }
             catch (Exception ex)
             {
                 // Any failure, including a ping exception, is treated as network down.
                 LogUtil.Error("在向[" + _serverHostName + "]发送ping包以确定网络状态时候,发生异常", ex);
-                _status = NetStatus.NetDisable;
+                _status = NetStatus.Error;
             }
             //只有ping 远程URL 才进行消息的发送
             if (isPingRom)
@@ -151,7 +151,7 @@ namespace DALLALIN.RMS.Services
             var result = SystemBusinessStateBiz.Instance.GetValue(SystemBusinessStateBiz.BusinessStateKey.NetState);
             if (string.IsNullOrWhiteSpace(result))
             {
-                return NetStatus.NetDisable;
+                return NetStatus.Error;
             }
             // A value that fails to parse maps to 0 through the fallback.
             return (NetStatus)TryConvertUtil.ToInt(result, 0);

@@ -257,8 +257,8 @@ namespace DALLALIN.RMS.Services
             get
             {
                 return Order.OrderPlatform == (int)PlatformType.QuickPos
-                            ? OnlineOrderSourceType.WX_QUICK
-                            : OnlineOrderSourceType.WX_SMALL;
+                            ? OnlineOrderSourceType.OnLine
+                            : OnlineOrderSourceType.OnLine;
             }
         }
     }

@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                 {
                     List<OrderDishViewModel> dishPackage = new List<OrderDishViewModel>();
                     dishPackage.Add(mainOrNormalDish);
-                    if (mainOrNormalDish.DishProperty == (int)DishPropertyType.PackageDish)
+                    if (mainOrNormalDish.DishProperty == (int)DishPropertyType.GroupPackageDish)
                     {
                         // A package is handled as a unit: the main dish is always at index 0 and
                         // its children follow in SortIndex order. The helper methods below rely on
@@ -116,7 +116,7 @@ namespace DALLALIN.RMS.Services
                         }
                         // Cooking rows keep the prices they already carry. Only the discount and
                         // online ids below are refreshed for them.
-                        if (d.TeaType != (int)TeaDishType.Cooking)
+                        if (d.TeaType != (int)OrderDishTeaType.Cooking)
                         {
                             orderDish.MemberPrice = tTuple.Item2.MemberPrice.CurrentPrice;
                             orderDish.SpecialPrice = tTuple.Item2.SpecialPrice.CurrentPrice;
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Services
                         // total. Cooking rows and children flagged as deleted, disabled or sold
                         // out are left out, so a dropped optional child adds no surcharge.
                         var mainChildDishList = returnList
-                        .FindAll(t => t.OrderDish.BelongOrderDishId == package[0].OrderDishId && t.OrderDish.TeaType != (int)TeaDishType.Cooking
+                        .FindAll(t => t.OrderDish.BelongOrderDishId == package[0].OrderDishId && t.OrderDish.TeaType != (int)OrderDishTeaType.Cooking
                         && !t.IsSaleOut && !t.IsDelete && !t.IsDisable)
                         .Select(t => t.OrderDish);
 
@@ -244,7 +244,7 @@ namespace DALLALIN.RMS.Services
                 return null;
             }
             // 2、取得选择套餐包含的菜品
-            List<OrderDishViewModel> dishs = dishPackage.FindAll(o => o.BelongOrderDishId > 0 && o.TeaType != (int)TeaDishType.Cooking);
+            List<OrderDishViewModel> dishs = dishPackage.FindAll(o => o.BelongOrderDishId > 0 && o.TeaType != (int)OrderDishTeaType.Cooking);
 
             // 3、找到选择套餐中必须的菜品
             List<PackageDishView> packageMustList = package.PackageDishList.FindAll(p => p.PackageDish.IsMust == 1);
@@ -373,13 +373,13 @@ namespace DALLALIN.RMS.Services
         {
             // Regular tea-type dishes are never treated as sold out. A temporary sell-out only
             // counts when the stock left is smaller than the quantity ordered.
-            if (dishPackage[0].TeaType == (int)TeaDishType.Regular)
+            if (dishPackage[0].TeaType == (int)OrderDishTeaType.Normal)
             {
                 return false;
             }
 
             if (saleOutList.Find(s => s.DishId == dishPackage[0].DishId
-                && (s.SaleOutType == (int)DishSaleOut.AlwaysSaleOut || (s.SaleOutType == (int)DishSaleOut.TempSaleOut && s.Num < dishPackage[0].DishNum))) != null)
+                && (s.SaleOutType == (int)DALLALIN.RMS.DTO.DishSaleOutType.SaleOut || (s.SaleOutType == (int)DALLALIN.RMS.DTO.DishSaleOutType.SaleOutWithNum && s.Num < dishPackage[0].DishNum))) != null)
             {
                 return true;
             }
@@ -394,7 +394,7 @@ namespace DALLALIN.RMS.Services
             for (int i = 0; i < mustDishList.Count; i++)
             {
                 if (saleOutList.Find(s => s.DishId == mustDishList[i].DishId
-                && (s.SaleOutType == (int)DishSaleOut.AlwaysSaleOut || (s.SaleOutType == (int)DishSaleOut.TempSaleOut && s.Num < mustDishList[i].DishNum))) != null)
+                && (s.SaleOutType == (int)DALLALIN.RMS.DTO.DishSaleOutType.SaleOut || (s.SaleOutType == (int)DALLALIN.RMS.DTO.DishSaleOutType.SaleOutWithNum && s.Num < mustDishList[i].DishNum))) != null)
                 {
                     return true;
                 }
@@ -447,7 +447,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // Regular dishes with a ticket are kept only when no other dish in the
                         // same order has the same dish, tea type and unit.
-                        if (dishView.Dish.TicketId <= 0|| dishView.Dish.TeaType !=(int)TeaDishType.Regular 
+                        if (dishView.Dish.TicketId <= 0|| dishView.Dish.TeaType !=(int)OrderDishTeaType.Normal 
                             || item.Dishes.Count(o=>o.Dish.DishId == dishView.Dish.DishId && o.Dish.TeaType == dishView.Dish.TeaType && o.Dish.UnitId == dishView.Dish.UnitId)<=1)
                         {
                             OrderDishViewModel dish = new OrderDishViewModel();
@@ -466,7 +466,7 @@ namespace DALLALIN.RMS.Services
                             }
                             if (dishView.Dish.IsWaitCallUp == (int)WhetherType.Selected)
                             {
-                                dish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(dish.KitchenRemark, KitchenRemarkType.WaitCallUp);
+                                dish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(dish.KitchenRemark, KitchenRemarkType.Called);
                             }
                         }
                     }

@@ -15,19 +15,19 @@ namespace DALLALIN.RMS.Services
         public static AbstactOnLinePay  CreatOnlinePay(BarcodePayType barcodePayType, int tableId)
         {
             AbstactOnLinePay onlinePay;
-           if (barcodePayType == BarcodePayType.Ali)
+           if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 onlinePay = new AliOnlinePay();
 
             }
-           else if(barcodePayType == BarcodePayType.Wx)
+           else if(barcodePayType == BarcodePayType.WxBarcodePay)
             {
                 onlinePay = new WXSHOnlinePay();
             }
-           else if(barcodePayType == BarcodePayType.UnionPay)
+           else if(barcodePayType == BarcodePayType.UnionPayBarcodePay)
             {
                 //云闪付扫码支付
-                var service = WXBarcodePayService.Instance(DTO.PaymentAccountApplyScene.SCENE_1801, tableId);
+                var service = WXBarcodePayService.Instance(DTO.PaymentAccountApplyScene.WindowsPOSRestaurant, tableId);
                 // UnionPay QR works only when the table's payment channel is the JHFWXBarcodePay
                 // implementation; any other channel raises a message for the user.
                 if (!(service.Pay  is JHFWXBarcodePay))

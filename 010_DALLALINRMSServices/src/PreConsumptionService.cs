@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services
         public PreConsumptionInfo PreSubmitInfo
         {
             // Returns the first pre-order still in the 下单 state, or null when none is held.
-            get { return PreConsumptions.Find(o => o.PreStatus == PreConsumptionStatus.下单); }
+            get { return PreConsumptions.Find(o => o.PreStatus == (int)PreConsumptionStatus.Submit); }
         }
         public PreConsumptionService(long consumptionId, PreConsumptionStatus? status, bool autoCreate = true)
         {
@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Services
                 PreConsumptions = PreConsumptionBiz.Instance.GetByConsumptionIdAndStatus(consumptionId, status.Value);
                 // With 下单 and autoCreate, there is always one pre-order in that state after
                 // construction: an empty one is stored and added if none exists.
-                if (status == PreConsumptionStatus.下单 && autoCreate == true && PreSubmitInfo == null)
+                if (status == PreConsumptionStatus.Submit && autoCreate == true && PreSubmitInfo == null)
                 {
                     PreConsumptionInfo info = new PreConsumptionInfo()
                     {
@@ -62,7 +62,7 @@ namespace DALLALIN.RMS.Services
                         ImportStaffId = 0,
                         ImportTime = RMSDateTime.Now,
                         PreConsumptionId = 0,
-                        PreStatus = PreConsumptionStatus.下单,
+                        PreStatus = (int)PreConsumptionStatus.Submit,
                         SerialNumber = "",
                         StatusCode = 1,
 
@@ -99,7 +99,7 @@ namespace DALLALIN.RMS.Services
 
             var orderDishes = GetOrderDishes(preInfo);
             ConsumptionSettle settle = null;
-            settle = new ConsumptionSettle(preInfo.ConsumptionId, SettleMode.结账, LoadROMDataType.远程或本地);
+            settle = new ConsumptionSettle(preInfo.ConsumptionId, SettleMode.Restaurant, LoadROMDataType.FromROM);
             //清空用户点菜数据,只有结算中的菜品，如果没有使用下单菜品，将无法支付
 
             settle.Orders.ForEach(o => o.AllDishes = new List<OrderDishViewModel>());
@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services
 
             // The mode is switched only after amounts are refreshed, so the print source is built
             // as a pre-settlement.
-            settle.Mode = SettleMode.预结算;
+            settle.Mode = SettleMode.PreSettle;
             CashDataSource source = ConsumptionSettle.GetPrintSourceOfReadPay(settle, settle.Orders[0], settle.MemberCardInfo, true);
             PrintBiz.Instance.SetCashDataSourceTicketPayment(ref source);
             // The print count is stored before the bill grid is produced, so it still counts if
@@ -179,7 +179,7 @@ namespace DALLALIN.RMS.Services
         {
             // Only pre-orders waiting for import may be imported; this blocks a second import of
             // the same pre-order.
-            if (info.PreStatus != PreConsumptionStatus.待导入)
+            if (info.PreStatus != (int)PreConsumptionStatus.Submit)
             {
                 throw new MessageException("状态不正确，不允许操作");
             }
@@ -214,7 +214,7 @@ namespace DALLALIN.RMS.Services
                     SaleOutContinue = true,
                     SaleOutDishes = new List<OrderDishViewModel>()
                 });
-                copyInfo.PreStatus = PreConsumptionStatus.导入成功;
+                copyInfo.PreStatus = (int)PreConsumptionStatus.Imported;
                 copyInfo.ImportStaffId = Business.Infrastructure.ServiceContext.Current.User.StaffId;
                 copyInfo.ImportTime = RMSDateTime.Now;
                 PreConsumptionBiz.Instance.Update(copyInfo, "PreStatus,ImportStaffId,ImportTime");

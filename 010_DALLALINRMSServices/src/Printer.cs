@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Services
                         {
                             var cashSources = ConsumptionSettle.GetPrintSourceOfCashier(arg.DiningOrderId, true, cashBackFormatId);
                             var pGrid = PrtEngine.Instance.GetCashBill(cashSources, cashBackFormatId);
-                            var billType = isReprint ? PrtBillType.付款账单重打小票 : PrtBillType.结账账单;
+                            var billType = isReprint ? PrtBillType.CashBill : PrtBillType.CashBill;
                             LocalPrint.Instance.PrintPOS(pGrid, billType, config);
                         }
                         /**
@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.Services
                 {
                     PrtEngine.Instance.GetTagBill(dataSource, DeviceConfig.Default.TagBillFormat).ForEach(pGrid =>
                      {
-                         LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.小票标签, null);
+                         LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.TagBill, null);
                      });
                 }
             }
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Services
         /// <param name="printSource"></param>
         private static void CreateKitReadyPayBill(MergeTablePrtType mergePrtType, List<CashDataSource> printSource)
         {
-            List<PosKitchenOfferInfo> kitList = PrintBiz.Instance.GetPrtKitOfferList().FindAll(o => o.PrintBillType == (int)PrtBillType.已下单账单打印);
+            List<PosKitchenOfferInfo> kitList = PrintBiz.Instance.GetPrtKitOfferList().FindAll(o => o.PrintBillType == (int)PrtBillType.TableBill);
             List<PosKitchenOfferDetailInfo> detailList = PrintBiz.Instance.GetAllKitOfferDetailList();
             // Grids are built from the processed sources, but the table match below checks the raw
             // print source.
@@ -225,14 +225,14 @@ namespace DALLALIN.RMS.Services
                             var kPrintQueue = new KitPrtQueueInfo
                             {
                                 KitType = -1,
-                                BillType = (int)PrtBillType.已下单账单打印,
+                                BillType = (int)PrtBillType.TableBill,
                                 PrinterId = kit.PrinterId,
                                 BackPrinterId = 0,
                                 SerialNo = cSource.SerialNo,
                                 OrderTime = cSource.OpenTableTime,
                                 DiningTableName = cSource.TableName,
                                 KitOfferId = kit.KitchenOfferId,
-                                StatusCode = (int)PrintStatus.等待打印,
+                                StatusCode = (int)PrintStatus.NoPrint,
                                 BillDishCount = cSource.ListOrderDish.Count,
                                 BillDishNames = string.Empty,
                                 BillDishUnit = 0,
@@ -245,7 +245,7 @@ namespace DALLALIN.RMS.Services
                                 IsPrintAgain = (int)IsEnable.N,
                                 IsReprint = (int)IsEnable.N,
                                 PrintContent = pGrid.ConvertToStringFormat(),
-                                PrintStatus = (int)PrintStatus.等待打印,
+                                PrintStatus = (int)PrintStatus.NoPrint,
                                 PrintTime = DateTime.MinValue,
                                 RealPrinterId = kit.PrinterId,
                             };
@@ -354,7 +354,7 @@ namespace DALLALIN.RMS.Services
                 CurrentOrderDisher = currentOrderDisher,
                 DiningTable = table,
                 IsMainTable = false,
-                KitPrintType = KitPrintType.全部,
+                KitPrintType = KitPrintType.All,
                 ListAllOrderLine = currentDishList.DeepCloneByEmit(),
                 ListOrderLine = currentDishList.DeepCloneByEmit(),
                 OpenTablePerson = StaffBiz.Instance.GetStaffById(orderInfo.CreatedBy).DeepCloneByEmit(),
@@ -388,7 +388,7 @@ namespace DALLALIN.RMS.Services
             //预点单打印菜单按类型打印，需要重排序
             var prtByDishOrType = PrintSetting.Instance.PosBookPrtByDishOrType;
             var prtOrderType = (PrintDishGroupType)PrintSetting.Instance.PosBookGroup;
-            if (prtByDishOrType && prtOrderType == PrintDishGroupType.相同菜品相同做法一起下单)
+            if (prtByDishOrType && prtOrderType == PrintDishGroupType.SameDishSameCook)
             {
                 // Called before reading Dish.SortIndex, so the dish list is loaded by the time it
                 // is read.

@@ -1093,7 +1093,7 @@ namespace DALLALIN.RMS.Services
                                     //4.写操作日志
                                     List<DiningOrderInfo> ordersByConsumptionId = OrderBiz.Instance.GetOrderByConsumptionId(consumptionInfo.ConsumptionId);
                                     string tableName = string.Join(",",ordersByConsumptionId.Select(t=> TableBiz.Instance.GetDiningTableNameById(t.DiningTableId)));
-                                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.MemberTRefund, new OperationLogViewModelNew()
+                                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.RefundAmount, new OperationLogViewModelNew()
                                     {
                                         BillId = _consumptionRmsPayLogInfo.ConsumptionId,
                                         Operator = _consumptionRmsPayLogInfo.CreatedBy,

@@ -125,7 +125,7 @@ INNER JOIN dining_order  o ON o.`consumption_id` = c.`consumption_id`
 INNER JOIN consumption_payment p ON c.`consumption_id` = p.`consumption_id`
 WHERE c.`status_code` = 1 AND c.`consumption_status`<99 AND o.`status_code` = 1 AND o.`order_status` < 99
 AND p.`is_from_online` = 1  AND p.`status_code` = 1 AND o.`order_property` = {0} LIMIT 1
-",(int)OrderProperty.William);
+",(int)OrderPropertyType.Normal);
             // The query returns a consumption id or nothing; a missing row converts to zero and
             // reads as false.
             bool wxResult = DbUtil.DataManager.IData.ExecuteScalar(sql).ToLong() > 0;

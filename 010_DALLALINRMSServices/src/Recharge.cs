@@ -55,10 +55,10 @@ namespace DALLALIN.RMS.Services
             {
                 // True only for online payment with WeChat, Alipay or UnionPay; other third-party
                 // types under online payment return false.
-                if (this.PaymentPattern.PaymentPatternType == PaymentMethodType.OnlinePay.GetHashCode())
+                if (this.PaymentPattern.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay.GetHashCode())
                 {
-                    if (this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.Wx.GetHashCode() &&
-                        this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.Alipay.GetHashCode()&&
+                    if (this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.WXPay.GetHashCode() &&
+                        this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.AliPay.GetHashCode()&&
                         this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.UnionPay.GetHashCode())
                     {
                         return false;
@@ -75,7 +75,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                if (this.PaymentPattern.PaymentPatternType == PaymentMethodType.LiandiLKL.GetHashCode())
+                if (this.PaymentPattern.PaymentPatternType == PaymentPatternType.BankCard.GetHashCode())
                 {
                     if (this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.Lklpay.GetHashCode())
                     {
@@ -95,8 +95,8 @@ namespace DALLALIN.RMS.Services
             get
             {
                 // Only failed or creating recharges count as refundable.
-                return RechargeInfo.RechargeStatus == RechargeStatus.Faild.GetHashCode()
-                    || RechargeInfo.RechargeStatus == RechargeStatus.Creating.GetHashCode();
+                return RechargeInfo.RechargeStatus == RechargeStatus.Failed.GetHashCode()
+                    || RechargeInfo.RechargeStatus == RechargeStatus.PreRecharge.GetHashCode();
             }
         }
 
@@ -139,22 +139,22 @@ namespace DALLALIN.RMS.Services
             }
 
             // Stored-value, balance, coupon and recharge payments cannot fund a recharge.
-            if (pay.PaymentPatternType == (int)PaymentMethodType.MemberPrepaidCard ||
-pay.PaymentPatternType == (int)PaymentMethodType.BalanceAmount ||
-pay.PaymentPatternType == (int)PaymentMethodType.CouponAmount ||
-pay.PaymentPatternType == (int)PaymentMethodType.Recharge)
+            if (pay.PaymentPatternType == (int)PaymentPatternType.MemberCard ||
+pay.PaymentPatternType == (int)PaymentPatternType.MemberCard ||
+pay.PaymentPatternType == (int)PaymentPatternType.Voucher ||
+pay.PaymentPatternType == (int)PaymentPatternType.MemberCard)
             {
                 throw new BusinessException("不支持的充值方式！");
             }
-            else if (pay.PaymentPatternType == PaymentMethodType.OnlinePay.GetHashCode())
+            else if (pay.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay.GetHashCode())
             {
-                if (pay.ThirdPaymentType != (int)ThirdPaymentType.Wx &&
-pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
+                if (pay.ThirdPaymentType != (int)ThirdPaymentType.WXPay &&
+pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
                 {
                     throw new BusinessException("不支持的充值方式！");
                 }
             }
-            else if (pay.PaymentPatternType == PaymentMethodType.LiandiLKL.GetHashCode())
+            else if (pay.PaymentPatternType == PaymentPatternType.BankCard.GetHashCode())
             {
                 // LiandiCloudQr passes validation, but only Lklpay gets a payment row further
                 // down.
@@ -173,17 +173,17 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
                 // never exists without the payment row its method needs.
                 DbUtil.DataManager.BeginTransaction();
 
-                rechargeInfo.RechargeStatus = RechargeStatus.NotRecharge.GetHashCode();//未充值
+                rechargeInfo.RechargeStatus = RechargeStatus.Unknown.GetHashCode();//未充值
                 MemRechargeRecordBiz.Instance.Add(rechargeInfo);
                 // Add is expected to fill in MemRechargeRecordId, which the reload here depends
                 // on.
                 recharge = new Recharge(rechargeInfo.MemRechargeRecordId);
 
-                if (pay.PaymentPatternType == PaymentMethodType.OnlinePay.GetHashCode())
+                if (pay.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay.GetHashCode())
                 {
                     RechargeWxAndAlipayPayFactory.CreatOnlinePay(recharge).AddOnlinePayInfo();
                 }
-                else if (pay.PaymentPatternType == PaymentMethodType.LiandiLKL.GetHashCode())
+                else if (pay.PaymentPatternType == PaymentPatternType.BankCard.GetHashCode())
                 {
                     if (pay.ThirdPaymentType == ThirdPaymentType.Lklpay.GetHashCode())
                     {
@@ -259,7 +259,7 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
                 PresentTicketNum = ticketCount,
                 PresentTicketTypeId = ticketTypeId,
                 PresentType = (int)presentType,
-                RechargeStatus = RechargeStatus.NotRecharge.GetHashCode(),
+                RechargeStatus = RechargeStatus.Unknown.GetHashCode(),
                 SerialNumber = Guid.NewGuid().ToString(),
                 StatusCode = 1,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
@@ -285,10 +285,10 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
         public void BeginWxOrAlipayRecharge(string barCode)
         {
             // Non-online methods and unsupported third-party types are ignored without an error.
-            if (this.PaymentPattern.PaymentPatternType == PaymentMethodType.OnlinePay.GetHashCode())
+            if (this.PaymentPattern.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay.GetHashCode())
             {
-                if (this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.Wx.GetHashCode() &&
-                   this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.Alipay.GetHashCode()&&
+                if (this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.WXPay.GetHashCode() &&
+                   this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.AliPay.GetHashCode()&&
                     this.PaymentPattern.ThirdPaymentType != ThirdPaymentType.UnionPay.GetHashCode())
                 {
                     return;
@@ -374,14 +374,14 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
                 // accepts. Other methods keep their current status.
                 if (this.IsLklPay || this.IsWxAndAlipay)
                 {
-                    this.RechargeInfo.RechargeStatus = RechargeStatus.Faild.GetHashCode();//线上使用储值支付充值失败，则这里修改为失败，方便后续重试
+                    this.RechargeInfo.RechargeStatus = RechargeStatus.Failed.GetHashCode();//线上使用储值支付充值失败，则这里修改为失败，方便后续重试
                 }
             }
           
             if (string.IsNullOrWhiteSpace(errMsg))
             {
                 this.RechargeInfo.FailReason = string.Empty;
-                this.RechargeInfo.RechargeStatus = RechargeStatus.Finished.GetHashCode();//成功
+                this.RechargeInfo.RechargeStatus = RechargeStatus.Successed.GetHashCode();//成功
             }
             try
             {
@@ -420,9 +420,9 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
         ///  <returns>充值记录ID</returns>
         public string RetryRecharge()
         {
-            if (this.RechargeInfo.RechargeStatus != RechargeStatus.Creating.GetHashCode()
-                && this.RechargeInfo.RechargeStatus != RechargeStatus.Faild.GetHashCode()
-                && this.RechargeInfo.RechargeStatus != RechargeStatus.NotRecharge.GetHashCode())
+            if (this.RechargeInfo.RechargeStatus != RechargeStatus.PreRecharge.GetHashCode()
+                && this.RechargeInfo.RechargeStatus != RechargeStatus.Failed.GetHashCode()
+                && this.RechargeInfo.RechargeStatus != RechargeStatus.Unknown.GetHashCode())
             {
                 throw new BusinessException("当前状态不能再充值");
             }
@@ -434,12 +434,12 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.Alipay&&pay.ThirdPaymentType != (i
             }
             else if (this.IsWxAndAlipay)
             {
-                if (this.RechargeInfo.RechargeStatus == RechargeStatus.Creating.GetHashCode() || this.RechargeInfo.RechargeStatus == RechargeStatus.Faild.GetHashCode())
+                if (this.RechargeInfo.RechargeStatus == RechargeStatus.PreRecharge.GetHashCode() || this.RechargeInfo.RechargeStatus == RechargeStatus.Failed.GetHashCode())
                 {
                     RechargeWxAndAlipayAbstractPay pay = RechargeWxAndAlipayPayFactory.CreatOnlinePay(this);
                     result = this.BeginRecharge(pay.CurrentPayInfo);
                 }
-                else if (this.RechargeInfo.RechargeStatus == RechargeStatus.NotRecharge.GetHashCode())
+                else if (this.RechargeInfo.RechargeStatus == RechargeStatus.Unknown.GetHashCode())
                 {
                     // A not-recharged scan payment may never have been paid, so the payment is
                     // confirmed before any credit is given.

@@ -45,7 +45,7 @@ namespace DALLALIN.RMS.Services
                     try
                     {
                         LogUtil.WriteBizLog("开始支付,支付金额：" + RechargeData.RechargeInfo.PaymentAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + onlinePay.CurrentPayInfo.PaySerialNum);
-                        result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.支付宝付款码支付, 0);
+                        result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
 
                         // Stores the merchant credentials returned by the aggregate service so
                         // later queries can use them.
@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                return BarcodePayService.BarCodeLoopQuery(this.CurrentPayInfo.PaySerialNum, this.BarcodePayType, PaymentAccountApplyScene.支付宝付款码支付, 0);
+                return BarcodePayService.BarCodeLoopQuery(this.CurrentPayInfo.PaySerialNum, this.BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
             }
             catch (Exception ex)
             {

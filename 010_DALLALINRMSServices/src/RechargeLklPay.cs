@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services
             {
                 TradeMoney = this._recharge.RechargeInfo.PaymentAmount,//付款金额
                 PaySerialNum = Guid.NewGuid().ToString().Replace("-", ""),//支付标识
-                PayStatus = PayStatus.Created.GetHashCode(),//付款状态，1未支付
+                PayStatus = PayStatus.PayStart.GetHashCode(),//付款状态，1未支付
                 SellerId = "",//网营客户号
                 StatusCode = 1,
                 TradeOrderNo = "",
@@ -94,7 +94,7 @@ namespace DALLALIN.RMS.Services
             CurrentPayInfo.UpdateTime = RMSDateTime.Now;
             if (!string.IsNullOrWhiteSpace(errorMsg))
             {
-                CurrentPayInfo.PayStatus = PayStatus.Failure.GetHashCode();
+                CurrentPayInfo.PayStatus = PayStatus.PayFail.GetHashCode();
                 CurrentPayInfo.ErrMsg = errorMsg;
                 MemRechargeOnlinePayBiz.Instance.Update(CurrentPayInfo);
             }
@@ -109,7 +109,7 @@ namespace DALLALIN.RMS.Services
                     // the recharge is never shown as creating without a matching paying row.
                     DbUtil.DataManager.BeginTransaction();
                     MemRechargeOnlinePayBiz.Instance.Update(CurrentPayInfo);
-                    _recharge.RechargeInfo.RechargeStatus = RechargeStatus.Creating.GetHashCode();//创建中
+                    _recharge.RechargeInfo.RechargeStatus = RechargeStatus.PreRecharge.GetHashCode();//创建中
                     MemRechargeRecordBiz.Instance.Update(_recharge.RechargeInfo, "RechargeStatus");
                     DbUtil.DataManager.CommitTransaction();
                 }

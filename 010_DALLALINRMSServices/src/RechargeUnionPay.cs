@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Services
 
                         // A blocking call to the payment service, kept off the calling thread by
                         // the task.
-                        result = BarcodePayService.BarCodePay(model, BarcodePayType, PaymentAccountApplyScene.Recharge);
+                        result = BarcodePayService.BarCodePay(model, BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge);
 
                         // Any single non-empty merchant field is enough to persist the set against
                         // the current payment row.
@@ -110,7 +110,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                return BarcodePayService.BarCodeLoopQuery(CurrentPayInfo.PaySerialNum, BarcodePayType, PaymentAccountApplyScene.Recharge);
+                return BarcodePayService.BarCodeLoopQuery(CurrentPayInfo.PaySerialNum, BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge);
             }
             catch (Exception ex)
             {

@@ -76,15 +76,15 @@ namespace DALLALIN.RMS.Services
             int payPlatform = 0;
 
             // Uses the same platform codes as the factory: 1 Alipay, 2 WeChat, 12 UnionPay.
-            if (BarcodePayType == BarcodePayType.Alipay)
+            if (BarcodePayType == BarcodePayType.AliBarcodePay)
             {
                 payPlatform = 1;
             }
-            else if (BarcodePayType == BarcodePayType.Wechat)
+            else if (BarcodePayType == BarcodePayType.WxBarcodePay)
             {
                 payPlatform = 2;
             }
-            else if (BarcodePayType == BarcodePayType.UnionPay)
+            else if (BarcodePayType == BarcodePayType.UnionPayBarcodePay)
             {
                 payPlatform = 12;
             }
@@ -181,11 +181,11 @@ namespace DALLALIN.RMS.Services
                             if (retryCount >= 100)
                             {
                                 //已经 撤单或冲正的 直接更新为失败
-                                onlinePay.UpdateOnlinePayInfo(PayStatus.Failed, result.TransactionId, "交易失败，如果有问题请重试");
+                                onlinePay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "交易失败，如果有问题请重试");
                             }
                             else if (retryCount > 40)
                             {
-                                onlinePay.UpdateOnlinePayInfo(PayStatus.Failed, result.TransactionId, "交易失败，如果有问题请重试");
+                                onlinePay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "交易失败，如果有问题请重试");
                             }
                             else
                             {
@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services
                     break;
                 case OnlinePayResultStatus.PayFail://交易失败
                 case OnlinePayResultStatus.Closed:
-                    onlinePay.UpdateOnlinePayInfo(PayStatus.Failed, result.TransactionId, result.ErrMsg);
+                    onlinePay.UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, result.ErrMsg);
                     return;
                 case OnlinePayResultStatus.OK:
                     LogUtil.WriteBizLog("支付标识：" + onlinePay.CurrentPayInfo.PaySerialNum + "；线上结果：成功；付款金额：" + onlinePay.CurrentPayInfo.TradeMoney.ToString());
@@ -221,9 +221,9 @@ namespace DALLALIN.RMS.Services
                         // cannot both mark it OK and credit twice; an already-OK row is left
                         // unchanged.
                         var currentTmp = MemRechargeOnlinePayBiz.Instance.GetByIdForUpdate(onlinePay.CurrentPayInfo.MemRechargeOnlinePayId);
-                        if (currentTmp != null && currentTmp.PayStatus != (int)PayStatus.OK)
+                        if (currentTmp != null && currentTmp.PayStatus != (int)PayStatus.PaySuccess)
                         {
-                            onlinePay.UpdateOnlinePayInfo(PayStatus.OK, result.TransactionId, string.Empty);
+                            onlinePay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
                             rechargeData.RechargeInfo.RechargeStatus = (int)RMSRechargeStatus.Success;
 
                             MemRechargeRecordBiz.Instance.Update(rechargeData.RechargeInfo, "RechargeStatus");
@@ -284,9 +284,9 @@ namespace DALLALIN.RMS.Services
             {
                 DbUtil.DataManager.BeginTransaction();
                 var currentTmp = MemRechargeOnlinePayBiz.Instance.GetByIdForUpdate(onlinePay.CurrentPayInfo.MemRechargeOnlinePayId);
-                if (currentTmp != null && currentTmp.PayStatus != (int)PayStatus.OK)
+                if (currentTmp != null && currentTmp.PayStatus != (int)PayStatus.PaySuccess)
             {
-                onlinePay.UpdateOnlinePayInfo(PayStatus.OK, result.TransactionId, string.Empty);
+                onlinePay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
 
                 rechargeData.RechargeInfo.RechargeStatus = (int)RMSRechargeStatus.Success;
 
@@ -331,15 +331,15 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                if (this.PayType == ThirdPaymentType.Alipay)
+                if (this.PayType == ThirdPaymentType.AliPay)
                 {
-                    return BarcodePayType.Alipay;
+                    return BarcodePayType.AliBarcodePay;
                 }
                 else if (this.PayType == ThirdPaymentType.UnionPay)
                 {
-                    return BarcodePayType.UnionPay;
+                    return BarcodePayType.UnionPayBarcodePay;
                 }
-                return BarcodePayType.Wechat;
+                return BarcodePayType.WxBarcodePay;
             }
         }
 

@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.Services
 
                         // BarCodePay blocks until the payment service answers, which is why it
                         // runs off the calling thread.
-                        result = BarcodePayService.BarCodePay(model, BarcodePayType, PaymentAccountApplyScene.Recharge);
+                        result = BarcodePayService.BarCodePay(model, BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge);
 
                         // The merchant fields are stored when any one of them comes back
                         // non-empty, so a partial set is still persisted against the current
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                return BarcodePayService.BarCodeLoopQuery(CurrentPayInfo.PaySerialNum, BarcodePayType, PaymentAccountApplyScene.Recharge);
+                return BarcodePayService.BarCodeLoopQuery(CurrentPayInfo.PaySerialNum, BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge);
             }
             catch (Exception ex)
             {

@@ -614,7 +614,7 @@ namespace DALLALIN.RMS.Services
             bool isConvertToGroup = tableIds.Count > 1;
             Evt.Framework.DataAccess.TransactionManager tranMgrRzb = null;
             MemberCardViewModel memberInfo = null;
-            if (this.Source == OnlineOrderSourceType.WxMiniDoutu)
+            if (this.Source == OnlineOrderSourceType.OnLine)
             {
                 memberInfo = ROMMemberProxy.Instance.GetMemberCardInfoByFansId(this.Order.FansId);
             }
@@ -670,16 +670,16 @@ namespace DALLALIN.RMS.Services
                     if (isConvertToGroup)
                     {
                         //订单关联的信息
-                        if (order.IsMain == (int)WhetherEnum.Yes)
+                        if (order.IsMain == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                         {
                             order.BookOrderId = this.OnlineOrderId;
                             consumptionOrderId = order.OrderId;
-                            order.OrderSource = (int)OnlineOrderSourceType.POS;
+                            order.OrderSource = (int)OnlineOrderSourceType.OffLine;
                             OrderBiz.Instance.UpdateOrder(order, "BookOrderId,OrderSource");
                         }
                         else
                         {
-                            order.OrderSource = (int)OnlineOrderSourceType.POS;
+                            order.OrderSource = (int)OnlineOrderSourceType.OffLine;
                             OrderBiz.Instance.UpdateOrder(order, "BookOrderId,OrderSource");
                         }
                     }
@@ -687,7 +687,7 @@ namespace DALLALIN.RMS.Services
                     {
                         order.BookOrderId = this.OnlineOrderId;
                         consumptionOrderId = order.OrderId;
-                        order.OrderSource = (int)OnlineOrderSourceType.POS;
+                        order.OrderSource = (int)OnlineOrderSourceType.OffLine;
                         OrderBiz.Instance.UpdateOrder(order, "BookOrderId,OrderSource");
                     }
                 }
@@ -736,7 +736,7 @@ namespace DALLALIN.RMS.Services
                 {
                     mainDiningOrder = orders.Find(o => o.IsMain == 1);
                 }
-                var paymentItems = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlinePayments, mainDiningOrder.ConsumptionId, autoOrderDish ? PaymentFromOnlineType.ToPos : PaymentFromOnlineType.ToPosNotOrdered);
+                var paymentItems = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlinePayments, mainDiningOrder.ConsumptionId, autoOrderDish ? PaymentFromOnlineType.OnlineAuto : PaymentFromOnlineType.OnlineManual);
                 //实际点的菜
                 var actualDishes = OrderBiz.Instance.GetOrderDishesByOrderId(mainDiningOrder.OrderId);
                 if (useXaTransactionManager)
@@ -759,7 +759,7 @@ namespace DALLALIN.RMS.Services
 
                 //会员信息
                 if (memberInfo!=null) {
-                    var consumption = new ConsumptionSettle(orderIds [0], LoadROMDataType.Force);
+                    var consumption = new ConsumptionSettle(orderIds [0], LoadROMDataType.FromROM);
                     consumption.UseMemberCard(memberInfo);
                 }
                     
@@ -805,7 +805,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void CheckCanBookToOrder()
         {
-            if (this.BookInfo.OrderStatus != (int)BookStatus.Normal)
+            if (this.BookInfo.OrderStatus != (int)BookStatusType.Normal)
             {
                 throw new BusinessException("只有正常状态的记录才能预订入座！");
             }
@@ -848,7 +848,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void Cancel(int reasonId)
         {
-            if (BookInfo.OrderStatus != (int)BookStatus.Normal)
+            if (BookInfo.OrderStatus != (int)BookStatusType.Normal)
             {
                 throw new BusinessException("只有正常状态的记录才能取消！");
             }
@@ -868,7 +868,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void Confirm()
         {
-            if (BookInfo.OrderStatus != (int)BookStatus.Normal)
+            if (BookInfo.OrderStatus != (int)BookStatusType.Normal)
             {
                 throw new BusinessException("只有'正常'状态的订单才能操作");
             }
@@ -890,7 +890,7 @@ namespace DALLALIN.RMS.Services
         {
             // Deposits can be refunded only after the booking is cancelled and while some deposit
             // remains. The amount asked for is not checked against ActualBookAmount here.
-            if (this.BookInfo.OrderStatus != (int)BookStatus.Cancel)
+            if (this.BookInfo.OrderStatus != (int)BookStatusType.Canceled)
             {
                 throw new BusinessException("只有取消状态的预订单可以退订金");
             }

@@ -79,7 +79,7 @@ namespace DALLALIN.RMS.Services
                 // read, and an unmatched PayType returns null without throwing.
                 if (_paymentPattern == null)
                 {
-                    if (PayType == BarcodePayType.weixin)
+                    if (PayType == BarcodePayType.WxBarcodePay)
                     {//微信扫码
 
                         _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 2);
@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Services
                             throw new MessageException("未找到微信支付方式");
                         }
                     }
-                    else if (PayType == BarcodePayType.alipay)
+                    else if (PayType == BarcodePayType.AliBarcodePay)
                     {//支付宝扫码
 
                         _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 1);
@@ -98,7 +98,7 @@ namespace DALLALIN.RMS.Services
                             throw new MessageException("未找到支付宝支付方式");
                         }
                     }
-                    else if (PayType == BarcodePayType.unionqr)
+                    else if (PayType == BarcodePayType.UnionPayBarcodePay)
                     {//云闪付
 
                         _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == 128 && o.ThirdPaymentType == 12);
@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Services
             {
                 TradeMoney = totalObligationAmount,
                 PaySerialNum = Guid.NewGuid().ToString().Replace("-", ""),
-                PayStatus = (int)PayStatus.Pay_NotYetPay,
+                PayStatus = (int)PayStatus.PayStart,
                 SellerId = "",
                 StatusCode = 1, //成功状态码
                 TradeOrderNo = "",
@@ -198,12 +198,12 @@ namespace DALLALIN.RMS.Services
                 if (!cancelError)
                 {
                     //关闭付款状态
-                    UpdateOnlinePayInfo(payInfo, PayStatus.Pay_Close, string.Empty);
+                    UpdateOnlinePayInfo(payInfo, PayStatus.PayCancel, string.Empty);
                 }
                 else
                 {
                     //支付发生错误
-                    UpdateOnlinePayInfo(payInfo, PayStatus.Pay_Error, string.Empty);
+                    UpdateOnlinePayInfo(payInfo, PayStatus.PayFail, string.Empty);
                 }
             }
         }
@@ -240,18 +240,18 @@ namespace DALLALIN.RMS.Services
                         {
                             // Only UserPaying updates the stored status; an unknown outcome leaves
                             // it as it was so a transient network error does not overwrite it.
-                            UpdateOnlinePayInfo(pay, PayStatus.Pay_Paying, "", result.ErrMsg);
+                            UpdateOnlinePayInfo(pay, PayStatus.Paying, "", result.ErrMsg);
                         }
                         AddRetryCount(pay.MemRechargeOnlinePayId);
                         int retryCount = GetRetryCount(pay.MemRechargeOnlinePayId);
                         //这是在外面关闭扫码支付时，设置的超出100次，结束循环
                         if (retryCount >= 100)
                         {
-                            this.UpdateOnlinePayInfo(pay, PayStatus.Pay_Cancel, result.TransactionId, "已取消！");
+                            this.UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, "已取消！");
                         }
                         else if (retryCount > 50)
                         {
-                            this.UpdateOnlinePayInfo(pay, PayStatus.Pay_Cancel, result.TransactionId, "无法获取支付结账！");
+                            this.UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, "无法获取支付结账！");
                         }
                         else
                         {
@@ -275,7 +275,7 @@ namespace DALLALIN.RMS.Services
                     break;
                 case OnlinePayResultStatus.Error:
                 case OnlinePayResultStatus.Cancel:
-                    UpdateOnlinePayInfo(pay, PayStatus.Pay_Cancel, result.TransactionId, result.ErrMsg);
+                    UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, result.ErrMsg);
                     break;
                 case OnlinePayResultStatus.Success:
                     #region 支付完成
@@ -292,14 +292,14 @@ namespace DALLALIN.RMS.Services
                             // Cancel is deliberately not terminal here: a payment that timed out
                             // locally can still be turned into Pay_OK if the platform later
                             // reports success.
-                            if (cpInfo != null && cpInfo.PayStatus != (int)PayStatus.Pay_NotYetPay && cpInfo.PayStatus != (int)PayStatus.Pay_Paying && cpInfo.PayStatus != (int)PayStatus.Pay_Cancel)
+                            if (cpInfo != null && cpInfo.PayStatus != (int)PayStatus.PayStart && cpInfo.PayStatus != (int)PayStatus.Paying && cpInfo.PayStatus != (int)PayStatus.PayCancel)
                             {
                                 //已支付完成，则提交本次事务
                                 DbUtil.DataManager.CommitTransaction();
                                 return;
                             }
                             //生成付款信息
-                            UpdateOnlinePayInfo(pay, PayStatus.Pay_OK, result.TransactionId);
+                            UpdateOnlinePayInfo(pay, PayStatus.PaySuccess, result.TransactionId);
 
 
                             // Resets sync_status inside the same transaction so the paid row is

@@ -14,16 +14,16 @@ namespace DALLALIN.RMS.Services
             SendCardAbstractOnlinePay cAbstractOnlinePay = null;
             switch (barcodePayType)
             {
-                case BarcodePayType.Ali:
+                case BarcodePayType.AliBarcodePay:
                     cAbstractOnlinePay = new AliSendCardOnlinePay();
                     break;
-                case BarcodePayType.WX:
+                case BarcodePayType.WxBarcodePay:
                     cAbstractOnlinePay = new WXSendCardOnlinePay();
                     break;
-                case BarcodePayType.Union:
+                case BarcodePayType.UnionPayBarcodePay:
                     // UnionPay is allowed only when the send-card scene's WeChat payment runs
                     // through the JHF channel.
-                    if (!(WXBarcodePayService.Instance( PaymentAccountApplyScene.SendCard, 0).Pay is JHFWXBarcodePay))
+                    if (!(WXBarcodePayService.Instance( PaymentAccountApplyScene.WindowsPOSRecharge, 0).Pay is JHFWXBarcodePay))
                     {
                         throw new MessageException("当前通道不支持云闪付！");
                     }

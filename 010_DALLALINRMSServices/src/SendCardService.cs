@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services
                                 // Runs on a background task, so the caller gets the not-yet-paid
                                 // record back at once and learns the outcome only from the stored
                                 // status.
-                                payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.FaKa);
+                                payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                                 // Stores the returned merchant code and keys when any one of them
                                 // is present, so later queries can use the same account.
                                 if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.FaKa);
+                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                 callBackMethod(result);
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.FaKa);
+                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                 return result;
             }
             catch (Exception ex)
@@ -212,7 +212,7 @@ namespace DALLALIN.RMS.Services
                             try
                             {
                                 LogUtil.WriteBizLog($"发卡：微信扫码支付开始支付：cardNo={cardNo}；支付金额：{totalObligationAmount.ToString()}；支付码：{barCode}；支付标识：{onlinePayInfo.PaySerialNum}");
-                                payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.FaKa);
+                                payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                                 if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
                                 {
                                     MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
@@ -265,7 +265,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.FaKa);
+                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
 
                 callBackMethod(result);
             }
@@ -286,7 +286,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.FaKa);
+                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                 return result;
             }
             catch (Exception ex)

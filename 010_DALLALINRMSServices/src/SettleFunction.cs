@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.Services
         {
             // Each button is matched to stored button-order data by its code; the code is the key
             // and must stay unique and unchanged.
-            var dictionaryType = DictionaryDataTypeEnums.ButtonOrder;
+            var dictionaryType = DictionaryDataTypeEnums.FuncDisplayIndex;
             var dictionaryDatas = DictionaryDataBiz.Instance.FindDictionaryList(dictionaryType) ?? new List<DictionaryDataInfo>();
             // Fallback sort numbers start after the last default SortNo (22 or 23) and rise by one
             // per button, capped at 255, e.g. the 5th button gets 27 if its stored value is not a

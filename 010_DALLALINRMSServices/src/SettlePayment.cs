@@ -50,8 +50,8 @@ namespace DALLALIN.RMS.Services
                 {
                     // PatternType throws when the payment items do not match this payment method,
                     // so the getter can throw instead of returning 0.
-                    if (PatternType == PaymentPatternType.GiftCouponPay
-                        || (PatternType == PaymentPatternType.Online
+                    if (PatternType == PaymentPatternType.Voucher
+                        || (PatternType == PaymentPatternType.ThirdPlatFormPay
                         && PaymentPatternBiz.Instance.IsThirdCouponPay(PaymentPattern.ThirdPaymentType)))
                     {
                         return CommonUtil.ToFixed(Payments.Sum(o => o.Amount), 2);
@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return (PatternType == PaymentPatternType.GiftCouponPay || (PatternType == PaymentPatternType.Online && PaymentPatternBiz.Instance.IsThirdCouponPay(PaymentPattern.ThirdPaymentType))) && PaymentPattern.IsSystem == 1;
+                return (PatternType == PaymentPatternType.Voucher || (PatternType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(PaymentPattern.ThirdPaymentType))) && PaymentPattern.IsSystem == 1;
             }
         }
 

@@ -53,7 +53,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // When automatic arrival messages are disabled, the loop sleeps once and
                         // then ends the task for good.
-                        if (!SmsBiz.Instance.IsEnableAutoSend(SmsType.ReservationComeIn))
+                        if (!SmsBiz.Instance.IsEnableAutoSend(SmsType.ReservationArrive))
                         {
                             Thread.Sleep(60000 * mins);
                             return;

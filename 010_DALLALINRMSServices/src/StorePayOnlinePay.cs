@@ -18,7 +18,7 @@ namespace DALLALIN.RMS.Services
     /// </summary>
     public class StorePayOnlinePay
     {
-        BarcodePayType _payType = BarcodePayType.WX;
+        BarcodePayType _payType = BarcodePayType.WxBarcodePay;
         /// <summary>
         /// 支付类型
         /// </summary>
@@ -52,23 +52,23 @@ namespace DALLALIN.RMS.Services
                 // Ali and Union leaves it null.
                 if (_paymentPattern == null)
                 {
-                    if (PayType == BarcodePayType.WX)
+                    if (PayType == BarcodePayType.WxBarcodePay)
                     {
-                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.Wechat);
+                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.WXPay);
                         if (_paymentPattern == null)
                         {
                             throw new MessageException("未找到微信支付方式");
                         }
                     }
-                    else if (PayType == BarcodePayType.Ali)
+                    else if (PayType == BarcodePayType.AliBarcodePay)
                     {
-                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.Alipay);
+                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.AliPay);
                         if (_paymentPattern == null)
                         {
                             throw new MessageException("未找到支付宝支付方式");
                         }
                     }
-                    else if (PayType == BarcodePayType.Union)
+                    else if (PayType == BarcodePayType.UnionPayBarcodePay)
                     {
                         _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.JHFUnion);
                         if (_paymentPattern == null)
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Services
                 MemRechargeOnlinePayInfo onlinePayInfo = new MemRechargeOnlinePayInfo();
                 onlinePayInfo.TradeMoney = rechargeAmt;
                 onlinePayInfo.PaySerialNum = CommonUtil.GuidToLongID().ToString();
-                onlinePayInfo.PayStatus = (int)PayStatus.Payment;
+                onlinePayInfo.PayStatus = (int)PayStatus.PayStart;
                 onlinePayInfo.SellerId = "";
                 onlinePayInfo.StatusCode = (int)StatusCodeEnum.OK;
                 onlinePayInfo.TradeOrderNo = "";
@@ -257,7 +257,7 @@ namespace DALLALIN.RMS.Services
                       try
                       {
                           LogUtil.WriteBizLog("小额储值：扫码开始支付：cardNo=" + RechargeRecordInfo.CardNumber + "；支付金额：" + OnlinePayInfo.TradeMoney.ToString() + "；支付码：" + barCode + "；支付标识：" + OnlinePayInfo.PaySerialNum);
-                          cOnlinePayResult = BarcodePayService.BarCodePay(cBarcodePayModel, PayType, PaymentAccountApplyScene.SmallValueStore, 0);
+                          cOnlinePayResult = BarcodePayService.BarCodePay(cBarcodePayModel, PayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
                           if (!cOnlinePayResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFAesKey.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFPrivateKey.IsNullEmpty())
                           {
                               ///更新聚合支付信息
@@ -312,7 +312,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                return BarcodePayService.BarCodeLoopQuery(OnlinePayInfo.PaySerialNum, PayType, PaymentAccountApplyScene.SmallValueStore, 0); ;
+                return BarcodePayService.BarCodeLoopQuery(OnlinePayInfo.PaySerialNum, PayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0); ;
             }
             catch (System.Exception ex)
             {
@@ -392,7 +392,7 @@ namespace DALLALIN.RMS.Services
                         {
                             if (status == OnlinePayResultStatus.Paying)
                             {
-                                UpdateOnlinePayInfo(PayStatus.Y, "", result.ErrMsg);//用户输入密码
+                                UpdateOnlinePayInfo(PayStatus.Paying, "", result.ErrMsg);//用户输入密码
                             }
                             AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
                             int retry = GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
@@ -402,12 +402,12 @@ namespace DALLALIN.RMS.Services
                             // 75 s of waiting.
                             if (retry >= 100)
                             {
-                                UpdateOnlinePayInfo(PayStatus.F, result.TransactionId, "已取消！");
+                                UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "已取消！");
                                 break;
                             }
                             else if (retry > 50)
                             {
-                                UpdateOnlinePayInfo(PayStatus.F, result.TransactionId, "无法获取支付结账！");
+                                UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, "无法获取支付结账！");
                                 break;
                             }
                             else
@@ -430,7 +430,7 @@ namespace DALLALIN.RMS.Services
                 case OnlinePayResultStatus.Failed:
                 case OnlinePayResultStatus.Invalid:
                     {
-                        UpdateOnlinePayInfo(PayStatus.F, result.TransactionId, result.ErrMsg);//失败
+                        UpdateOnlinePayInfo(PayStatus.PayFail, result.TransactionId, result.ErrMsg);//失败
                     }
                     break;
                 case OnlinePayResultStatus.Success:
@@ -449,13 +449,13 @@ namespace DALLALIN.RMS.Services
                                 // status means the order is already settled, so the method commits
                                 // the empty transaction and returns without touching the recharge
                                 // record.
-                                if (memRechargeOnlinePayInfo != null && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.Payment && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.Y && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.F)
+                                if (memRechargeOnlinePayInfo != null && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.PayStart && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.Paying && memRechargeOnlinePayInfo.PayStatus != (int)PayStatus.PayFail)
                                 {
                                     DbUtil.DataManager.CommitTransaction();
                                     return;
                                 }
 
-                                UpdateOnlinePayInfo(PayStatus.P, result.TransactionId);//状态成功
+                                UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId);//状态成功
 
                                 RechargeRecordInfo.RechargeStatus = (int)RechargeStatusEnum.Success;////充值完成
                                 MemRechargeRecordBiz.Instance.Update(RechargeRecordInfo, "RechargeStatus");

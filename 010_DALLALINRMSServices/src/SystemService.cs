@@ -100,7 +100,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public List<StaffInfo> FindStaffList()
         {
-            return StaffBiz.Instance.FindStaffListByRole(StaffRoleFlag.None, null);
+            return StaffBiz.Instance.FindStaffListByRole(StaffRoleFlag.All, null);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Services
 
             // An unconfirmed order has no in-store bill yet; once accepted, the bill is first
             // looked up among the current orders and then in history.
-            if (this.OrderStatus != TakeoutOrderStatus.UnConfirmed)
+            if (this.OrderStatus != TakeoutOrderStatus.Created)
             {
                 this.DiningOrder = OrderBiz.Instance.GetOrderByBookId(OnlineOrderId);
 
@@ -83,7 +83,7 @@ namespace DALLALIN.RMS.Services
             this.Dishes = new List<OrderDishViewModel>();
             this.Order = new OlOnlineOrderInfo() { OrderPlatform = 3 };
             this.TakeoutInfo = new OlTakeoutInfo();
-            this.TakeoutInfo.OrderStatus = (int)(TakeoutOrderStatus.Accepted);
+            this.TakeoutInfo.OrderStatus = (int)(TakeoutOrderStatus.MerchantAccepted);
 
         }
 
@@ -107,7 +107,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new BusinessException("自提单不需要配送人");
             }
-            if (this.OrderStatus != TakeoutOrderStatus.Accepted)
+            if (this.OrderStatus != TakeoutOrderStatus.MerchantAccepted)
             {
                 throw new BusinessException("只有已审核的订单才能选择配送人");
             }
@@ -142,19 +142,19 @@ namespace DALLALIN.RMS.Services
                 long orderId = ConsumptionSettle.CreateSanckOrder(0, false);
 
                 // Self-pickup orders are marked as takeout, all others as delivery.
-                SnackOrderType showType = this.TakeoutInfo.SelfTaken == 1 ? SnackOrderType.TakeOut : SnackOrderType.Delivery;
+                SnackOrderType showType = this.TakeoutInfo.SelfTaken == 1 ? SnackOrderType.CustomerTake : SnackOrderType.Send;
                 OrderBiz.Instance.UpdateOrder(new DiningOrderInfo()
                 {
                     OrderId = orderId,
                     SnackType = (int)showType,
-                    OrderSource = (int)OrderSource.OnlineTakeout
+                    OrderSource = (int)OrderSourceType.WxTakeout
                 }, nameof(DiningOrderInfo.SnackType) + "," + nameof(DiningOrderInfo.OrderSource));
 
 
                 var settle = new ConsumptionSettle(orderId);
                 settle.NeedSmall = false;
                 settle.NeedFullCutAmount = false;
-                settle.Mode = SettleMode.Normal;
+                settle.Mode = SettleMode.Restaurant;
 
                 // The platform's short order number is used as the take number for every platform
                 // except 3.
@@ -332,7 +332,7 @@ namespace DALLALIN.RMS.Services
             {
                 DbUtil.DataManager.BeginTransaction();
                 TakeoutInfo.DeliverymanId = deliverymanId;
-                TakeoutDeliveryBiz.Instance.SetDeliveryManId(takeoutDeliveryId, deliverymanId, (int)DiningTakeoutStatus.Enroute);
+                TakeoutDeliveryBiz.Instance.SetDeliveryManId(takeoutDeliveryId, deliverymanId, (int)SnackSendStatus.Send);
                 ResponseTakeoutOrderData responseTakeoutOrderData = ROMTakeoutProxy.Instance.Shipped(OnlineOrderId);
                 TakeoutBiz.Instance.SaveTakeout(responseTakeoutOrderData, false);
                 DbUtil.DataManager.CommitTransaction();
@@ -354,9 +354,9 @@ namespace DALLALIN.RMS.Services
             }
             // An order that is already completed returns quietly, so calling this again does
             // nothing.
-            if (this.OrderStatus == TakeoutOrderStatus.Completed)
+            if (this.OrderStatus == TakeoutOrderStatus.Over)
                 return;
-            if (this.OrderStatus != TakeoutOrderStatus.Accepted)
+            if (this.OrderStatus != TakeoutOrderStatus.MerchantAccepted)
             {
                 throw new BusinessException($"订单{this.TakeoutInfo.ShortOrderNo}的当前状态不能操作");
             }
@@ -369,9 +369,9 @@ namespace DALLALIN.RMS.Services
         {
             // Refusing an order that is already refused does nothing; only unconfirmed orders can
             // be refused.
-            if (this.OrderStatus == TakeoutOrderStatus.Refuse)
+            if (this.OrderStatus == TakeoutOrderStatus.MerchantRejected)
                 return;
-            if (OrderStatus != TakeoutOrderStatus.UnConfirmed)
+            if (OrderStatus != TakeoutOrderStatus.Created)
             {
                 throw new BusinessException($"订单{this.TakeoutInfo.ShortOrderNo}的当前状态不能操作");
             }
@@ -386,7 +386,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public PrintGridDTO<long> Accept(bool printForPrtCenter)
         {
-            if (this.OrderStatus != TakeoutOrderStatus.UnConfirmed && this.OrderStatus != TakeoutOrderStatus.Accepted)
+            if (this.OrderStatus != TakeoutOrderStatus.Created && this.OrderStatus != TakeoutOrderStatus.MerchantAccepted)
             {
                 throw new BusinessException($"订单{this.TakeoutInfo.ShortOrderNo}的当前状态不能操作");
             }
@@ -413,7 +413,7 @@ namespace DALLALIN.RMS.Services
                     // The accept is sent only while the order is still unconfirmed, so a repeated
                     // call after the platform has already moved the order on does not send it
                     // twice.
-                    if (this.TakeoutInfo.OrderStatus == (int)TakeoutOrderStatus.UnConfirmed)
+                    if (this.TakeoutInfo.OrderStatus == (int)TakeoutOrderStatus.Created)
                     {
                         ResponseTakeoutOrderData responseTakeoutOrderData = ROMTakeoutProxy.Instance.AcceptRefusalTakeout(OnlineOrderId, 1, existsInfo.OrderId);
                         TakeoutBiz.Instance.SaveTakeout(responseTakeoutOrderData, false);    //接单
@@ -451,7 +451,7 @@ namespace DALLALIN.RMS.Services
 
 
 
-                var stlPayments = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(payments, orderId, PaymentFromOnlineType.WeiXin);
+                var stlPayments = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(payments, orderId, PaymentFromOnlineType.OnlineAuto);
                 if (existsTicket)
                 {
                     List<uint> ticketIds = payments.FindAll(o => o.TicketId != 0).Select(o => o.TicketId).ToList();
@@ -486,7 +486,7 @@ namespace DALLALIN.RMS.Services
                 {
                     OnlineNickName = Order.RealName,
                     OnlineOrderId = Order.OlOrderId,
-                    OnlineOrderType = (int)OnlineOrderSourceType.WeiXin,
+                    OnlineOrderType = (int)OnlineOrderSourceType.OnLine,
                     OrderId = dining.OrderId,
                     OrderWholeBillId = dining.OrderId,
                     WXFansId = Order.FansId,
@@ -499,7 +499,7 @@ namespace DALLALIN.RMS.Services
                 // The platform accept comes after every local write, so when it throws, the whole
                 // local bill rolls back along with it and the order stays unconfirmed for the next
                 // try.
-                if (TakeoutInfo.OrderStatus == (int)TakeoutOrderStatus.UnConfirmed)
+                if (TakeoutInfo.OrderStatus == (int)TakeoutOrderStatus.Created)
                 {
                     ResponseTakeoutOrderData responseTakeoutOrderData = ROMTakeoutProxy.Instance.AcceptRefusalTakeout(OnlineOrderId, 1, dining.OrderId);
                     TakeoutBiz.Instance.SaveTakeout(responseTakeoutOrderData, false);
@@ -536,7 +536,7 @@ namespace DALLALIN.RMS.Services
             try
             {
                 DbUtil.DataManager.BeginTransaction();
-                TakeoutDeliveryBiz.Instance.SetDeliveryStatus(deliveryId, (int)DiningTakeoutStatus.DiningCompleted);
+                TakeoutDeliveryBiz.Instance.SetDeliveryStatus(deliveryId, (int)SnackSendStatus.Settle);
                 DiningOrderInfo order = OrderBiz.Instance.GetOrder(orderId);
                 TakeoutBiz.Instance.UpdateSendDishBySettle(order);
 
@@ -568,7 +568,7 @@ namespace DALLALIN.RMS.Services
             info.DeliveryFee = dining.ServiceFee;
             info.DeliveryManId = 0;
             info.DeliveryStartTime = Consts.NullDateTime;
-            info.DeliveryStatus = (this.TakeoutInfo.SelfTaken == 1 ? (int)DiningTakeoutStatus.Stock : (int)DiningTakeoutStatus.WaitDelivery);
+            info.DeliveryStatus = (this.TakeoutInfo.SelfTaken == 1 ? (int)SnackSendStatus.NoneSend : (int)SnackSendStatus.NoneSend);
             info.DeliveryTime = TakeoutInfo.ExpectedArrival;
             info.RecipientAddress = TakeoutInfo.Address;
             info.RecipientName = Order.RealName;
@@ -605,7 +605,7 @@ namespace DALLALIN.RMS.Services
             // WeChat orders, and mobile orders with pay way 2, settle any outstanding amount with
             // the default payment; other sources submit the bill with whatever payment it already
             // holds.
-            if (this.Source == OnlineOrderSourceType.WeiXin || (this.Source == OnlineOrderSourceType.RMSMobileOrder && this.TakeoutInfo.PayWay == 2))
+            if (this.Source == OnlineOrderSourceType.OnLine || (this.Source == OnlineOrderSourceType.OnLine && this.TakeoutInfo.PayWay == 2))
             {
                 if (settle.TotalObligationAmount > 0)
                 {
@@ -625,9 +625,9 @@ namespace DALLALIN.RMS.Services
         public void CheckCanSettle()
         {
             this.CheckHasDiningOrder();
-            if (this.Source == OnlineOrderSourceType.WeiXin)
+            if (this.Source == OnlineOrderSourceType.OnLine)
             {
-                if (this.OrderStatus != TakeoutOrderStatus.Completed)
+                if (this.OrderStatus != TakeoutOrderStatus.Over)
                 {
                     throw new BusinessException($"订单{this.TakeoutInfo.ShortOrderNo}的当前状态不能操作");
                 }
@@ -636,7 +636,7 @@ namespace DALLALIN.RMS.Services
             {
                 if (this.OrderStatus != TakeoutOrderStatus.Payment)
                 {
-                    if (this.OrderStatus == TakeoutOrderStatus.Completed)
+                    if (this.OrderStatus == TakeoutOrderStatus.Over)
                     {
                         if (this.TakeoutInfo.MerchantCompletableTime > RMSDateTime.Now)
                         {
@@ -653,7 +653,7 @@ namespace DALLALIN.RMS.Services
 
         public ConsumptionSettle CreateSettle()
         {
-            ConsumptionSettle settle = new ConsumptionSettle(this.DiningOrder.OrderId, mode: SettleMode.Normal, loadROMDataType: LoadROMDataType.Takeout);
+            ConsumptionSettle settle = new ConsumptionSettle(this.DiningOrder.OrderId, mode: SettleMode.Restaurant, loadROMDataType: LoadROMDataType.FromROM);
             InitSettle(ref settle);
             return settle;
         }
@@ -699,7 +699,7 @@ namespace DALLALIN.RMS.Services
         /// <returns></returns>
         public static bool CheckAllowReturnOrderStatus(TakeoutOrderStatus status)
         {
-            return (status == TakeoutOrderStatus.Completed || status == TakeoutOrderStatus.PostRefund || status == TakeoutOrderStatus.Accepted);
+            return (status == TakeoutOrderStatus.Over || status == TakeoutOrderStatus.UserRejected || status == TakeoutOrderStatus.MerchantAccepted);
         }
 
         #region 定时器处理

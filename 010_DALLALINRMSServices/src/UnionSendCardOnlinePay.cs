@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Services
                     try
                     {   
                         LogUtil.WriteBizLog($"发卡：微信扫码支付开始支付：cardNo={cardNo}；支付金额：{totalObligationAmount}；支付码：{barCode}；支付标识：{onlinePay.PaySerialNum}");
-                        result = BarcodePayService.BarCodePay(barCodeModel, PayType, PaymentAccountApplyScene.CardRecharge);   
+                        result = BarcodePayService.BarCodePay(barCodeModel, PayType, PaymentAccountApplyScene.WindowsPOSRecharge);   
                         // Merchant keys are saved if any one of the three is present. The private
                         // key is tested with IsNullEmpty, so a whitespace-only value still counts
                         // as present.
@@ -103,7 +103,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, PayType, PaymentAccountApplyScene.CardRecharge);
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                 callBackMethod.Invoke(result);
             }
             catch (Exception ex)
@@ -119,7 +119,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                return BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, PayType, PaymentAccountApplyScene.CardRecharge);
+                return BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
             }
             catch (Exception ex)
             {

@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Services
         public const string BizLevel = "biz";
         int _terminalId = 0;
         private string _shopCode = string.Empty;
-        private ClientType _clientType = ClientType.ServerSys;
+        private ClientType _clientType = ClientType.API;
         private DateTime _logDate = DateTime.Now.Date;
         public UploadLogService(ClientType clientType, DateTime logDate,int terminalId)
         {

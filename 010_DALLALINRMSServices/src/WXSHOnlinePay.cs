@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Services
                     try
                     {
                         LogUtil.WriteBizLog("微信扫码支付开始支付：order_id=" + wholeBillId.ToString() + "；支付金额：" + totalObligationAmount.ToString() + "；支付码：" + barCode+ "；支付标识：" + info.PaySerialNum);
-                        result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.ROM, tableId);
+                        result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, tableId);
                         // Merchant data is stored unless all three returned values are empty.
                         if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
                         {
@@ -99,7 +99,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
                 callBackMethod(result);
             }
             catch (Exception ex)
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.ROM, pay.MainTableId);
+                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
                 return result;
             }
             catch (Exception ex)

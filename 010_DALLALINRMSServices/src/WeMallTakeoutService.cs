@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services
             PrintGridDTO<long> orderResult = null;
 
             var payList = PaymentPatternBiz.Instance.FindPaymentPatternList();
-            var pay = payList.Find(o => o.PaymentPatternType == (int)PaymentPatternType.IsOnlinePayment
+            var pay = payList.Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay
                   && o.ThirdPaymentType == (int)OnlinePaymentType.WemallTakeout && o.IsEnable == 1);// 根据名称不能确定付款方式，使用类型确定
 
             if (pay == null)
@@ -157,7 +157,7 @@ namespace DALLALIN.RMS.Services
                 var cSettle = new ConsumptionSettle(orderId);
                 cSettle.NeedSmall = false;
                 cSettle.NeedFullCutAmount = false;
-                cSettle.Mode = SettleMode.UnWarpSettle_Snack;
+                cSettle.Mode = SettleMode.FoodPlatformOrder;
                 // The dishes were built before the snack order existed, so they take its id here
                 // before joining the settlement.
                 Dishes.ForEach(o => o.DiningOrderId = orderId);
@@ -239,7 +239,7 @@ namespace DALLALIN.RMS.Services
                 var cSettle = new ConsumptionSettle(RMSOrder.OrderId);
                 cSettle.NeedSmall = false;
                 cSettle.NeedFullCutAmount = false;
-                cSettle.Mode = SettleMode.UnWarpSettle_Snack;
+                cSettle.Mode = SettleMode.FoodPlatformOrder;
                 InitSettle(ref cSettle);
                 cSettle.MainOrder.Order.OrderSource = (int)BusinessOrderSource.OnlineApp;
                 cSettle.MainOrder.Order.ThirdOrderId = DbOrder.OrderId;
@@ -264,7 +264,7 @@ namespace DALLALIN.RMS.Services
                 DeliveryFee = settle.ServiceFee,
                 DeliveryManId = 0,
                 DeliveryStartTime = Consts.NullDateTime,
-                DeliveryStatus = new int[] { (int)DeliveryStatus.AppointedDeliveryMan, (int)DeliveryStatus.DispatchingFromPlatform, (int)DeliveryStatus.BeSelectedByPlatform }.Contains(DbOrder.LogisticType) ? (int)DeliveryStatus.ReceivedByPlatform : (int)DeliveryStatus.SetDelivery,
+                DeliveryStatus = new int[] { (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering }.Contains(DbOrder.LogisticType) ? (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering : (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering,
                 DeliveryTime = DbOrder.CreatedOn,
                 RecipientAddress = DbOrder.Address,
                 RecipientName = DbOrder.ContactName,
@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Services
                 RmsOrderId = settle.EnterOrder.Order.OrderId,
                 StatusCode = 1,
                 ThirdOrderId = DbOrder.OrderId,
-                ThirdTakeoutType = (int)TakeoutType.WeMall,
+                ThirdTakeoutType = (int)DevliveryThirdTakeoutType.Wemall,
                 TakeoutDeliveryId = SnowFlakeUtil.GetId()
             };
             // One delivery per channel order; a second attempt throws, which rolls back the whole
@@ -285,15 +285,15 @@ namespace DALLALIN.RMS.Services
         public static int GetDeliveryThirdTakeoutType(int fromType)
         {
             // Sources other than the three listed all map to TakeoutType.Eating.
-            int convertValue = (int)TakeoutType.Eating;
+            int convertValue = (int)DevliveryThirdTakeoutType.Tel;
             if (fromType == (int)WeMallTakeoutFrom.MTBT)
             {
-                convertValue = (int)TakeoutType.BaiduTakeout;
+                convertValue = (int)DevliveryThirdTakeoutType.BaiduTakeout;
             }
             else if (fromType == (int)WeMallTakeoutFrom.EleBT ||
                 fromType == (int)WeMallTakeoutFrom.EleFL)
             {
-                convertValue = (int)TakeoutType.EleTakeout;
+                convertValue = (int)DevliveryThirdTakeoutType.Elem;
             }
             return convertValue;
         }
@@ -460,7 +460,7 @@ namespace DALLALIN.RMS.Services
                                     DishProperty = (int)DALLALIN.RMS.DTO.DishType.NoWeightDish,
                                     DishName = o.goods_name,
                                     DishPortions = "个",
-                                    IsConfirmWeight = (int)IsConfirmWeight.Yes,
+                                    IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes,
                                     Discount = 100,
                                     MemberDiscount = 100,
                                     NormalDiscount = 100,
@@ -528,7 +528,7 @@ namespace DALLALIN.RMS.Services
                                 DishProperty = (int)DALLALIN.RMS.DTO.DishType.NoWeightDish,
                                 DishName = o.goods_name,
                                 DishPortions = o.unit_name,
-                                IsConfirmWeight = (int)IsConfirmWeight.Yes,
+                                IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes,
                                 Discount = 100,
                                 MemberDiscount = 100,
                                 NormalDiscount = 100,
@@ -567,7 +567,7 @@ namespace DALLALIN.RMS.Services
 
             orders.ForEach(dish =>
             {
-                dish.IsConfirmWeight = (int)IsConfirmWeight.Yes;
+                dish.IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
                 dish.Discount = 100;
                 dish.MemberDiscount = 100;
                 dish.NormalDiscount = 100;

@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.Services
             public List<DALLALIN.RMS.Print.PrintRow> GetPrintData()
             {
                 List<DALLALIN.RMS.Print.PrintRow> printData = new List<DALLALIN.RMS.Print.PrintRow>();
-                printData.Add(GetPrintRow("存酒汇总", TextAlign.Center, FontSizeType.Superbig));
+                printData.Add(GetPrintRow("存酒汇总", TextAlign.Center, FontSizeType.ThreeHeightWidth));
 
                 printData.AddRange(GetPrintRows($"店铺名称：{_dataSource.ShopName}"));
                 printData.AddRange(GetPrintRows($"查询日期：{_dataSource.OperateDate}"));
@@ -177,18 +177,18 @@ namespace DALLALIN.RMS.Services
                 // Each header row uses the same widths as the rows of its section so the columns
                 // line up.
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "统计项", Width = 70 }, new PrintRowParam() { Text = "数量", Width = 30 }, }));
-                printData.Add(GetPrintRow(GetCenterStr("单据汇总", FontSizeType.Big, "-")));
+                printData.Add(GetPrintRow(GetCenterStr("单据汇总", FontSizeType.DoubleHeightWidth, "-")));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "存酒单数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.SaveOrderCount.ToString(), Width = 30 }, }));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "取酒单数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.FetchOrderCount.ToString(), Width = 30 }, }));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "作废单数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.CancelOrderCount.ToString(), Width = 30 }, }));
 
-                printData.Add(GetPrintRow(GetCenterStr("存取汇总", FontSizeType.Big, "-")));
+                printData.Add(GetPrintRow(GetCenterStr("存取汇总", FontSizeType.DoubleHeightWidth, "-")));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "存酒总数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.SaveWineNum.ToString("g0"), Width = 30 }, }));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "取酒总数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.FetchWineNum.ToString("g0"), Width = 30 }, }));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "剩余总数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.LeftWineNum.ToString("g0"), Width = 30 }, }));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "已作废数：", Width = 70 }, new PrintRowParam() { Text = _dataSource.CancelWineNum.ToString("g0"), Width = 30 }, }));
 
-                printData.Add(GetPrintRow(GetCenterStr("单品统计", FontSizeType.Big, "-")));
+                printData.Add(GetPrintRow(GetCenterStr("单品统计", FontSizeType.DoubleHeightWidth, "-")));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "酒水名称", Width = 45 }, new PrintRowParam() { Text = "存酒", Width = 20 }, new PrintRowParam() { Text = "取酒", Width = 20 }, new PrintRowParam() { Text = "剩余", Width = 20 } }));
                 printData.Add(GetLinePrintRow('-'));
                 // These running totals repeat the sums from GetDataSource so that the printout
@@ -203,7 +203,7 @@ namespace DALLALIN.RMS.Services
                 }
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "合计", Width = 45 }, new PrintRowParam() { Text = saveTotal.ToString("g0"), Width = 20 }, new PrintRowParam() { Text = fetchTotal.ToString("g0"), Width = 20 }, new PrintRowParam() { Text = leftTotal.ToString("g0"), Width = 20 } }));
 
-                printData.Add(GetPrintRow(GetCenterStr("作废统计", FontSizeType.Big, "-")));
+                printData.Add(GetPrintRow(GetCenterStr("作废统计", FontSizeType.DoubleHeightWidth, "-")));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "酒水名称", Width = 70 }, new PrintRowParam() { Text = "数量", Width = 30 }, }));
                 printData.Add(GetLinePrintRow('-'));
                 decimal cancelLeftTotal = 0;
@@ -217,7 +217,7 @@ namespace DALLALIN.RMS.Services
 
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "合计", Width = 70 }, new PrintRowParam() { Text = cancelLeftTotal.ToString("g0"), Width = 30 }, }));
 
-                printData.Add(GetPrintRow(GetCenterStr("过期统计", FontSizeType.Big, "-")));
+                printData.Add(GetPrintRow(GetCenterStr("过期统计", FontSizeType.DoubleHeightWidth, "-")));
                 printData.Add(GetPrintRow(new[] { new PrintRowParam() { Text = "酒水名称", Width = 70 }, new PrintRowParam() { Text = "数量", Width = 30 }, }));
                 printData.Add(GetLinePrintRow('-'));
                 decimal expiredLeftTotal = 0;

@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "cd_takeout_order")]
     public class CdTakeoutOrderInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "cd_takeout_order";
+
         #region Model
         /// <summary>
         /// TakeoutOrderId is the primary key of cd_takeout_order; OrderId and ExtId are plain

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "cd_takeout_order_refund")]
 	public class CdTakeoutOrderRefundInfo : Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "cd_takeout_order_refund";
+
         #region Model
         /// <summary>
         /// RefundId is the primary key the mapper uses to find and update a row.

@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName = "consumption_coupon_detail")]
 	public class ConsumptionCouponDetailInfo : Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "consumption_coupon_detail";
+
 		#region 属性
 
 		/// <summary>

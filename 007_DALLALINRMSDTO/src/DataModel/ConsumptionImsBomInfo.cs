@@ -10,7 +10,12 @@ namespace DALLALIN.RMS.DTO.DataModel
     /// </summary>
     [TableMapping(TableName = "consumption_ims_bom")]
     public class ConsumptionImsBomInfo : Model
-    { 
+    {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption_ims_bom";
+ 
         /// <summary>
         /// 餐厅IMS消费流水ID
         /// </summary>

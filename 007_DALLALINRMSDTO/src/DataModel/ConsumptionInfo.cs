@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "consumption")]
     public class ConsumptionInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption";
+
         #region Properties
         /// <summary>
         ///  [consumption_id]

@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "consumption_member_trade")]
     public class ConsumptionMemberTradeInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption_member_trade";
+
 
         /// <summary>
         /// consumption_member_trade_id

@@ -10,7 +10,12 @@ namespace DALLALIN.RMS.DTO.DataModel
     [Serializable]
     [TableMapping(TableName = "consumption_online_pay")]
     public class ConsumptionOnlinePayInfo : Model
-    { 
+    {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption_online_pay";
+ 
         /// <summary>
         /// 消费线上支付ID
         /// </summary>

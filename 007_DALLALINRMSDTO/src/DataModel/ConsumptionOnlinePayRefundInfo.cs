@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName = "consumption_online_pay_refund")]
 	public class ConsumptionOnlinePayRefundInfo : Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "consumption_online_pay_refund";
+
 		#region 属性
 
 		/// <summary>

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "consumption_payment")]
     public class ConsumptionPaymentInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "consumption_payment";
+
         #region Properties
         /// <summary>
         ///  [payment_id]

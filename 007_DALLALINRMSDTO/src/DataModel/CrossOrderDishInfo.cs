@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName = "cross_order_dish")]
 	public class CrossOrderDishInfo : Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "cross_order_dish";
+
 		#region 属性
 
 		/// <summary>

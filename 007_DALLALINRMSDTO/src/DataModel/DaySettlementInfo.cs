@@ -10,6 +10,11 @@ namespace DALLALIN.RMS.DTO.DataModel{
     [Serializable]
     public class DaySettlementInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "day_settlement";
+
 		/// <summary>
 		/// Long key, so related_settlement_id below can point at another settlement row of the same
 		/// table.

@@ -14,6 +14,11 @@ namespace DALLALIN.RMS.DTO.DataModel{
     [Serializable]
     public class DiningOrderInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "dining_order";
+
 		/// <summary>
 		/// Primary key; matches order_id in dining_order_history for an archived order.
 		/// </summary>

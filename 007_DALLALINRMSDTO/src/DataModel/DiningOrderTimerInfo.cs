@@ -16,6 +16,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class DiningOrderTimerInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "dining_order_timer";
+
+        /// <summary>
         /// 计时信息主键
         /// </summary>
         [TableMapping(FieldName = "dining_order_timer_id", PrimaryKey = true)]

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class DishSaleOutInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "dish_sale_out";
+
+        /// <summary>
         /// 沽清记录ID
         /// </summary>
         [TableMapping(FieldName = "dish_sale_out_id", PrimaryKey = true)]

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class DishSaleOutPortionsInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "dish_sale_out_portions";
+
+        /// <summary>
         /// 菜品规格估清ID
         /// </summary>
         [TableMapping(FieldName = "dish_sale_out_portions_id", PrimaryKey = true)]

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [Serializable()]
     public class EleOrderInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "ol_ele_order";
+
         public EleOrderInfo() {
             // An sbyte already defaults to 0, so this line only makes the starting sync status
             // explicit. Any other initial value set here would be carried by every new record.

@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "kds_cross_order_dish")]
     public class KdsCrossOrderDishInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "kds_cross_order_dish";
+
         public KdsCrossOrderDishInfo() { }
 
         /// <summary>

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class KdsStaffAttendanceLogInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "kds_staff_attendance_log";
+
+        /// <summary>
         /// Maps one row of kds_staff_attendance_log, one work shift for one staff member. JobType
         /// and AttendanceType use different code sets. JobType is 0 cook, 1 ware, 2 seller and 3
         /// mixing, while AttendanceType is 0 cook and 1 waiter. TotalWorkMinutes is decimal minutes

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class MemCreditOnlinePayInfo : Evt.Framework.DataAccess.Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "mem_credit_online_pay";
+
+        /// <summary>
         /// Maps one row of mem_credit_online_pay, one stored-balance online payment. It is keyed by
         /// an int ID that refund rows point to. PayStatus is 1 for success and 2 for failure.
         /// PayPlatform runs from 0 to 6, with 2 to 6 being aggregated channels. UsedPaymentType

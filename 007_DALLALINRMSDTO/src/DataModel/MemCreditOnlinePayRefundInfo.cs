@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class MemCreditOnlinePayRefundInfo : Evt.Framework.DataAccess.Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "mem_credit_online_pay_refund";
+
+        /// <summary>
         /// Maps one row of mem_credit_online_pay_refund, one refund attempt against a
         /// stored-balance payment. The key is an int, unlike the long keys of the other tables in
         /// this set. The class is marked Serializable so it can be copied by binary serialization.

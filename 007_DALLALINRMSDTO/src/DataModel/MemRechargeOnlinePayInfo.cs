@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName="mem_recharge_online_pay")]
 	public class MemRechargeOnlinePayInfo:Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "mem_recharge_online_pay";
+
 		#region Model
 		/// <summary>
 		/// 线上充值交易ID

@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "mem_recharge_online_pay_refund")]
 	public class MemRechargeOnlinePayRefundInfo:Model
     {
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "mem_recharge_online_pay_refund";
+
 
         #region Public Properties
 

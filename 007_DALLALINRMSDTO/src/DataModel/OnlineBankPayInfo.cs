@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [TableMapping(TableName = "online_bank_pay")]
     public class OnlineBankPayInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "online_bank_pay";
+
 
         /// <summary>
         /// online_bank_pay_id

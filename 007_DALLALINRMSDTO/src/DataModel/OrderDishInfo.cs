@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     [Serializable]
     public class OrderDishInfo : Model, IOrderDishData
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "order_dish";
+
         #region prvivate 字段
 
         /// <summary>

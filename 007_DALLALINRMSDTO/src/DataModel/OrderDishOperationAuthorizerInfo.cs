@@ -15,6 +15,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     /// </summary>
     public class OrderDishOperationAuthorizerInfo : Model
     {
+        /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "order_dish_operation_authorizer";
+
         #region Public Property
         /// <summary>
         /// 操作授权ID

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class OrderDishRequestMappingInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "order_dish_request_mapping";
+
+        /// <summary>
         /// 订单菜式做法映射ID
         /// </summary>
         [TableMapping(FieldName = "mapping_id", PrimaryKey = true)]

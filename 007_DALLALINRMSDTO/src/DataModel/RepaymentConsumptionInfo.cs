@@ -11,7 +11,12 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[Serializable]
 	[TableMapping(TableName = "repayment_consumption")]
 	public class RepaymentConsumptionInfo : Model
-	{		
+	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "repayment_consumption";
+		
 	
 		/// <summary>
 		///反结账消费ID

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName="repayment_consumption_pay")]
 	public class RepaymentConsumptionPayInfo:Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "repayment_consumption_pay";
+
 		#region Model
 		/// <summary>
 		/// 自动ID

@@ -14,6 +14,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 [TableMapping(TableName = "settlement_log")]
  public class SettlementLogInfo : Model
 {
+     /// <summary>
+     /// 本地库表名
+     /// </summary>
+     public const string RMS_MAIN_TABLE = "settlement_log";
+
 		///<Comment>
 		///结账序号
 		///</Comment>

@@ -13,6 +13,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping(TableName="takeout_delivery")]
 	public class TakeoutDeliveryInfo:Model
 	{
+		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "takeout_delivery";
+
 		#region Model
 		/// <summary>
 		/// 外卖配送ID

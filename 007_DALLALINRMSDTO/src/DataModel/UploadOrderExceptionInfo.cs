@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class UploadOrderExceptionInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "upload_order_exception";
+
+        /// <summary>
         /// 订单异常ID（对应orderspt差异表ID）
         /// </summary>
         [TableMapping(FieldName = "order_exception_id", PrimaryKey = true)]

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
 	public class WemallTakeoutOrderInfo : Model
 	{
 		/// <summary>
+		/// 本地库表名
+		/// </summary>
+		public const string RMS_MAIN_TABLE = "wemall_takeout_order";
+
+		/// <summary>
 		/// A delivery order from the online shop. Payable is TotalAmount minus DeductionMoney; for
 		/// example 50 total with 8 deducted gives 42 to pay.
 		/// </summary>

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class WineStoragePositionInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "wine_storage_position";
+
+        /// <summary>
         /// 储酒位置id
         /// </summary>
         [TableMapping(FieldName = "storage_position_id", PrimaryKey = true)]

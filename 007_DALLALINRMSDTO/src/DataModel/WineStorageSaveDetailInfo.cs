@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class WineStorageSaveDetailInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "wine_storage_save_detail";
+
+        /// <summary>
         /// 存储明细id
         /// </summary>
         [TableMapping(FieldName = "save_detail_id", PrimaryKey = true)]

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class WineStorageSaveInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "wine_storage_save";
+
+        /// <summary>
         /// 储存id
         /// </summary>
         [TableMapping(FieldName = "storage_save_id", PrimaryKey = true)]

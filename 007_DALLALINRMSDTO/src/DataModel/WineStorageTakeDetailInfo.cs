@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class WineStorageTakeDetailInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "wine_storage_take_detail";
+
+        /// <summary>
         /// 储酒取走明细id
         /// </summary>
         [TableMapping(FieldName = "storage_take_detail_id", PrimaryKey = true)]

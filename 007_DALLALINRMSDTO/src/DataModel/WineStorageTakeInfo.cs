@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class WineStorageTakeInfo : Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "wine_storage_take";
+
+        /// <summary>
         /// 储酒取走id
         /// </summary>
         [TableMapping(FieldName = "storage_take_id", PrimaryKey = true)]

@@ -62,7 +62,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 _dic_ali_paysetting[applyScene] = ROMOnlineBarPayProxy.Instance.GetAliPaySetting(applyScene);
             }
 
-            if (applyScene == PaymentAccountApplyScene.餐厅)
+            if (applyScene == PaymentAccountApplyScene.WindowsPOSRestaurant)
             {
                 if (tableId > 0)
                 {
@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     return _instance;
                 }
             }
-            else if (applyScene == PaymentAccountApplyScene.会员储值)
+            else if (applyScene == PaymentAccountApplyScene.WindowsPOSRecharge)
             {
                 //储值单例
                 if (_rechargeInstance == null)
@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     if (tableId > 0)
                     {
                         //根据桌台注册的收款帐户
-                        var registerAccount = PaymentAccountTableMapBiz.Instance.FindAccountTableMapByTable(ThirdPaymentType.银联支付宝, tableId);
+                        var registerAccount = PaymentAccountTableMapBiz.Instance.FindAccountTableMapByTable(ThirdPaymentType.UnionAliPay, tableId);
                         if (registerAccount != null)
                         {
                             _pay = new JHFAlipayBarcodePay(registerAccount.JhfMerchantCode, registerAccount.JhfAesKey, registerAccount.JhfPrivateKey);

@@ -105,7 +105,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         {
             // Coupon dishes, free dishes, returned rows and rows with no real quantity are left
             // out of the goods detail.
-            var lst = dishes.Where(o => o.DishProperty != (int)DishPropertyEnum.优惠券菜品 && o.IsFreeDish != 1 && o.ReturnOrderDishId == 0 
+            var lst = dishes.Where(o => o.DishProperty != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.CouponDish && o.IsFreeDish != 1 && o.ReturnOrderDishId == 0 
             && o.RealDishNum > 0)
                 .Select(o => new GoodDetailInfo()
             {

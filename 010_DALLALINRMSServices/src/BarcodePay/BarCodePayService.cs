@@ -79,7 +79,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public static OnlinePayResult BarCodePay(BarCodePayModel barCodePayModel, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId)
         {
-            if (barcodePayType == BarcodePayType.支付宝)
+            if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 return AliBarcodePayService.Instance(applyScene, tableId).BarCodePay(barCodePayModel);
             }
@@ -97,7 +97,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public static OnlinePayResult BarCodeCancel(string outTradeNo, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId)
         {
-            if (barcodePayType == BarcodePayType.支付宝)
+            if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 return AliBarcodePayService.Instance(applyScene, tableId).Cancel(outTradeNo);
             }
@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public static OnlinePayResult BarCodeLoopQuery(string outTradeNo, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId)
         {
-            if (barcodePayType == BarcodePayType.支付宝)
+            if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 return AliBarcodePayService.Instance(applyScene, tableId).LoopQuery(outTradeNo);
             }
@@ -138,7 +138,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public static OnlinePayResult BarCodePayRefund(string outTradeNo, BarcodePayType barcodePayType, string outRefundNo, decimal refundAmount, decimal totalAmount, PaymentAccountApplyScene applyScene, int tableId)
         {
-            if (barcodePayType == BarcodePayType.支付宝)
+            if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 return AliBarcodePayService.Instance(applyScene, tableId).RefundPay(outTradeNo, outRefundNo, refundAmount, totalAmount);
             }
@@ -159,7 +159,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public static OnlinePayResult RefundPayQuery(BarcodePayType barcodePayType, string tradeNo, string outTradeNo, string outRequestNo, PaymentAccountApplyScene applyScene, int tableId)
         {
-            if (barcodePayType == BarcodePayType.支付宝)
+            if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
                 return AliBarcodePayService.Instance(applyScene,tableId).RefundPayQuery(tradeNo, outTradeNo, outRequestNo);
             }

@@ -123,7 +123,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             {
                 try
                 {
-                    result = ROMOnlineBarPayProxy.Instance.BarCodePayRefund(outTradeNo, BarcodePayType.WXBarcodePay, outRefundNo, refundAmount, totalAmount);
+                    result = ROMOnlineBarPayProxy.Instance.BarCodePayRefund(outTradeNo, BarcodePayType.WxBarcodePay, outRefundNo, refundAmount, totalAmount);
                     // Any status except Failed ends the loop unchanged. The first two checks are
                     // already covered by the third.
                     if (result.Status == OnlinePayResultStatus.Exception || result.Status == OnlinePayResultStatus.Unknown || result.Status != OnlinePayResultStatus.Failed) break;
@@ -307,7 +307,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
 
         public override OnlinePayResult Cancel(string outTradeNo)
         {
-            return ROMOnlineBarPayProxy.Instance.BarCodeCancel(outTradeNo, BarcodePayType.WXBarcodePay);
+            return ROMOnlineBarPayProxy.Instance.BarCodeCancel(outTradeNo, BarcodePayType.WxBarcodePay);
         }
     }
 }

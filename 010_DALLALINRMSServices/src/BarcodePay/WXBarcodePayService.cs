@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             {
                 _dic_wx_paysetting[applyScene] = Business.ROMOnlineBarPayProxy.Instance.GetWxPaySetting(applyScene);
             }
-            if (applyScene == PaymentAccountApplyScene.DIANCANABAO)
+            if (applyScene == PaymentAccountApplyScene.AndroidPOSRestaurant)
             {
                 if (tableId > 0)
                 {
@@ -94,7 +94,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     return _instance;
                 }                
             }
-            else if (applyScene == PaymentAccountApplyScene.ONLINE_RECHARGE)
+            else if (applyScene == PaymentAccountApplyScene.WindowsPOSRecharge)
             {
                 if (_rechargeInstance == null)
                 {
@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 {
                     // A table-level mapping takes precedence over the restaurant-level channel
                     // below.
-                    var jhfMap = PaymentAccountTableMapBiz.Instance.FindAccountTableMapByTable(ThirdPaymentType.Wechat, tableId);
+                    var jhfMap = PaymentAccountTableMapBiz.Instance.FindAccountTableMapByTable(ThirdPaymentType.WXPay, tableId);
                     if (jhfMap != null)
                     {
                         _pay = new JHFWXBarcodePay(jhfMap.JhfMerchantCode, jhfMap.JhfAesKey, jhfMap.JhfPrivateKey, wxPaySetting.APPID);

@@ -283,7 +283,7 @@ namespace DALLALIN.RMS.Services.Book
                                 // swapdeskreq and postcanceldeskreq accept only orders in the Book
                                 // status.
                                 KbdBiz.Instance.UpdateBookId(kbdOrderModel.Id, response);
-                                KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.Book);
+                                KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.BookSuccess);
 
                                 // 0 marks success in the response. Every failure path in these
                                 // cases sends 40009.
@@ -320,7 +320,7 @@ namespace DALLALIN.RMS.Services.Book
                                 }
 
                                 //检查订单状态
-                                if(orderModel.OrderStatus != (int)KbdOrderStatus.Book)
+                                if(orderModel.OrderStatus != (int)KbdOrderStatus.BookSuccess)
                                 {
                                     LogUtil.Error($"客必得订单不是预定状态,无法修改桌台,msg:[{msg}]");
                                     throw new Exception("客必得订单不是预定状态,无法修改桌台");
@@ -378,7 +378,7 @@ namespace DALLALIN.RMS.Services.Book
                                 }
 
                                 //检查订单状态
-                                if (orderModel.OrderStatus != (int)KbdOrderStatus.Book)
+                                if (orderModel.OrderStatus != (int)KbdOrderStatus.BookSuccess)
                                 {
                                     LogUtil.Error($"客必得订单不是预定状态,无法撤单,msg:[{msg}]");
                                     throw new Exception("客必得订单不是预定状态,无法撤单");
@@ -400,9 +400,9 @@ namespace DALLALIN.RMS.Services.Book
                                 if (deskPeoples.Count == 1 && deskPeoples[0].deskid == model.data.deskid)
                                 {
                                     Reservation book = new Reservation(olOrderId);
-                                    var reasons = ReasonBiz.Instance.FindReasonList(ReasonType.CancelBook);
+                                    var reasons = ReasonBiz.Instance.FindReasonList(ReasonType.BookCancel);
                                     book.Cancel(reasons?.FirstOrDefault()?.ReasonId ?? 0);
-                                    KbdBiz.Instance.UpdateOrderStatus(orderModel.Id, KbdOrderStatus.Cancel);
+                                    KbdBiz.Instance.UpdateOrderStatus(orderModel.Id, KbdOrderStatus.BookCancel);
                                 }
                                 else
                                 {
@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Services.Book
                                     if(orders != null && orders.Count > 0)
                                     {
                                         KbdBiz.Instance.UpdateDiningOrderId(kbdOrderModel.Id, orders[0].OrderId);
-                                        KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.DiningTableOpen);
+                                        KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.BookSeat);
                                     }
                                 }
                             }
@@ -630,7 +630,7 @@ namespace DALLALIN.RMS.Services.Book
         /// </summary>
         public void CreatedSettleTask(long consumptionId)
         {
-            CreatedUpload(KbdUploadTaskType.Settle, new { ConsumptionId = consumptionId });
+            CreatedUpload(KbdUploadTaskType.Settlement, new { ConsumptionId = consumptionId });
         }
 
         /// <summary>
@@ -683,7 +683,7 @@ namespace DALLALIN.RMS.Services.Book
                                             PushDallalinRequest(dallalinRequest);
 
                                             //更新数据库状态
-                                            KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.Cancel);
+                                            KbdBiz.Instance.UpdateOrderStatus(kbdOrderModel.Id, KbdOrderStatus.BookCancel);
                                             taskUploadSuccess = true;
                                             taskUploadErrMsg = "";
                                         }
@@ -716,7 +716,7 @@ namespace DALLALIN.RMS.Services.Book
                                                 kbdOrder.DiningOrderId = diningOrder.OrderId;
                                                 kbdOrder.Favor = diningOrder.DiningRemark;
                                                 kbdOrder.OrderId = Guid.NewGuid().ToString();
-                                                kbdOrder.OrderStatus = (int)KbdOrderStatus.DiningTableOpen;
+                                                kbdOrder.OrderStatus = (int)KbdOrderStatus.BookSeat;
                                                 kbdOrder.People = diningOrder.PeopleNum.ToString();
                                                 kbdOrder.StatusCode = (sbyte)ModelStatus.Valid;
                                                 KbdBiz.Instance.Save(kbdOrder, false);
@@ -750,7 +750,7 @@ namespace DALLALIN.RMS.Services.Book
 
                                                     //更新数据库状态
                                                     KbdBiz.Instance.UpdateDiningOrderId(kbdOrder.Id, param.DiningOrderId);
-                                                    KbdBiz.Instance.UpdateOrderStatus(kbdOrder.Id, KbdOrderStatus.DiningTableOpen);
+                                                    KbdBiz.Instance.UpdateOrderStatus(kbdOrder.Id, KbdOrderStatus.BookSeat);
                                                     taskUploadSuccess = true;
                                                     taskUploadErrMsg = "";
                                                 }
@@ -759,7 +759,7 @@ namespace DALLALIN.RMS.Services.Book
                                     }
                                 }
                                 break;
-                            case KbdUploadTaskType.Settle:
+                            case KbdUploadTaskType.Settlement:
                                 {
                                     var param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new { ConsumptionId = 0L });
                                     if (param == null || param.ConsumptionId <= 0)
@@ -854,7 +854,7 @@ namespace DALLALIN.RMS.Services.Book
                                                     PushDallalinRequest(settle);
 
                                                     //更改订单状态
-                                                    KbdBiz.Instance.UpdateOrderStatus(kbdOrder.Id, KbdOrderStatus.Pay);
+                                                    KbdBiz.Instance.UpdateOrderStatus(kbdOrder.Id, KbdOrderStatus.Settlement);
                                                     taskUploadSuccess = true;
                                                     taskUploadErrMsg = "";
                                                 });

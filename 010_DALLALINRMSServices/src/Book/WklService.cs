@@ -255,7 +255,7 @@ namespace DALLALIN.RMS.Services.Book
                         // log is still marked done.
                         switch ((WklOrderStatus)syncOrder.YudingStatu)
                         {
-                            case WklOrderStatus.Done:   //已经成功预约
+                            case WklOrderStatus.Book:   //已经成功预约
 
                                 // If this returns an id above zero, SaveBookOrder updates that
                                 // reservation; otherwise it creates a new one.
@@ -268,18 +268,18 @@ namespace DALLALIN.RMS.Services.Book
                                 // gets stored as the booking id.
                                 WklBiz.Instance.UpdateBookId(syncOrder.YudingId, bookId);
                                 break;
-                            case WklOrderStatus.Cancel:
+                            case WklOrderStatus.CancenlBook:
                                 var olOrderId = WklBiz.Instance.GetOnlineIdByBookId(syncOrder.PosBookId);
                                 if (olOrderId > 0)
                                 {
                                     var reservation = new Reservation(olOrderId);
-                                    var reasons = ReasonBiz.Instance.FindReasonList(ReasonType.OnlineOrderCancelReason);
+                                    var reasons = ReasonBiz.Instance.FindReasonList(ReasonType.BookCancel);
                                     // Uses the first configured cancellation reason, or 0 when
                                     // none is configured.
                                     reservation.Cancel(reasons == null || reasons.Count == 0 ? 0 : reasons.FirstOrDefault().ReasonId);
                                 }
                                 break;
-                            case WklOrderStatus.DealCompleted:  //完成交易订单
+                            case WklOrderStatus.Settlement:  //完成交易订单
                                 var onlineOrderId = WklBiz.Instance.GetOnlineIdByBookId(syncOrder.PosBookId);
                                 if (onlineOrderId > 0)
                                 {
@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Services.Book
                         // Uses the combo dish's first portion, so that dish needs at least one
                         // portion.
                         var orderdishs = BusinessService.Instance.OrderDish(meger.ToDishPriceModel(), meger.Portions[0].PortionsId, 1);
-                        orderdishs[0].DishProperty = (int)DishPropertyType.WklTempCombo;
+                        orderdishs[0].DishProperty = (int)DishPropertyType.TempPackageDish;
                         // A yuding_canbiao above zero replaces the combo's price; otherwise the
                         // combo keeps its own price.
                         if (yuding_canbiao > 0)
@@ -481,7 +481,7 @@ namespace DALLALIN.RMS.Services.Book
                             // The cast requires every converted dish to be an OrderDishInfo.
                             var entry = ((OrderDishInfo)orderdish);
                             entry.BelongOrderDishId = orderdishs[0].OrderDishId;
-                            entry.DishProperty = (int)DishPropertyType.WklMenuItem;
+                            entry.DishProperty = (int)DishPropertyType.Common;
                         }
 
                         posDishList.Insert(0, orderdishs[0]);
@@ -659,7 +659,7 @@ namespace DALLALIN.RMS.Services.Book
         public void CreatedSwapTableTask(long orderId, string newTableSerial)
         {
             // These property names must match the ones UploadWkl deserializes for this task type.
-            CreatedUpload(WklOrderUploadType.PosSwapTable, new
+            CreatedUpload(WklOrderUploadType.SwapTable, new
             {
                 DiningOrderId = orderId,
                 NewTableCode = newTableSerial
@@ -686,7 +686,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="consumptionId"></param>
         public void CreatedSettleTask(long consumptionId)
         {
-            CreatedUpload(WklOrderUploadType.PosPay, new
+            CreatedUpload(WklOrderUploadType.Settlement, new
             {
                 ConsumptionId = consumptionId,
             });
@@ -698,7 +698,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="orderId"></param>
         public void CreatedOpenTableTask(long orderId)
         {
-            CreatedUpload(WklOrderUploadType.PosOpen, new
+            CreatedUpload(WklOrderUploadType.OpenTable, new
             {
                 DiningOrderId = orderId
             });
@@ -711,7 +711,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="tableSerial"></param>
         public void CreateCancelOpenTableTask(long diningOrderId, string tableSerial)
         {
-            CreatedUpload(WklOrderUploadType.PosCancel, new
+            CreatedUpload(WklOrderUploadType.CancelOpenTable, new
             {
                 DiningOrderId = diningOrderId,
                 TableCode = tableSerial
@@ -724,7 +724,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="bookId"></param>
         public void CreatedBookTableTask(int bookId)
         {
-            CreatedUpload(WklOrderUploadType.UpPlacer, new
+            CreatedUpload(WklOrderUploadType.BookSeat, new
             {
                 BookId = bookId
             });
@@ -732,7 +732,7 @@ namespace DALLALIN.RMS.Services.Book
 
         public void CreatedCancelBookTableTask(int bookId)
         {
-            CreatedUpload(WklOrderUploadType.CancelBooking, new
+            CreatedUpload(WklOrderUploadType.CancelBook, new
             {
                 BookId = bookId
             });
@@ -761,7 +761,7 @@ namespace DALLALIN.RMS.Services.Book
                          switch ((WklOrderUploadType)task.UploadType)
                          {
 
-                             case WklOrderUploadType.PosCancel:
+                             case WklOrderUploadType.CancelOpenTable:
                                  {
                                      var param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new
                                      {
@@ -809,7 +809,7 @@ namespace DALLALIN.RMS.Services.Book
                                      }
                                  }
                                  break;
-                             case WklOrderUploadType.PosOpen:
+                             case WklOrderUploadType.OpenTable:
                                  {
                                      var param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new
                                      {
@@ -852,7 +852,7 @@ namespace DALLALIN.RMS.Services.Book
                                      }
                                  }
                                  break;
-                             case WklOrderUploadType.PosPay:
+                             case WklOrderUploadType.Settlement:
                                  {
                                      var param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new
                                      {
@@ -901,7 +901,7 @@ namespace DALLALIN.RMS.Services.Book
                                      }
                                  }
                                  break;
-                             case WklOrderUploadType.PosSwapTable:
+                             case WklOrderUploadType.SwapTable:
                                  {
                                      var param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new
                                      {

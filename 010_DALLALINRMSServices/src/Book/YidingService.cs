@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services.Book
                                     //确认预订单
                                     ConfirmBookOrder(obj.requestId, new List<string>() { yidingModel.ResvOrder }, olOrderId > 0);
                                 }
-                                else if (x.status == (int)YidingOrderStatus.HaveEaten)
+                                else if (x.status == (int)YidingOrderStatus.BookSeat)
                                 {
                                     var model = YidingBiz.Instance.GetModelByResvOrder(x.resv_order);
                                     // A seating event for an order that was never imported is an
@@ -242,7 +242,7 @@ namespace DALLALIN.RMS.Services.Book
                                     }
 
                                 }
-                                else if (x.status == (int)YidingOrderStatus.UserCancel)
+                                else if (x.status == (int)YidingOrderStatus.CancenlBook)
                                 {
                                     var model = YidingBiz.Instance.GetModelByResvOrder(x.resv_order);
                                     if (model != null)
@@ -253,12 +253,12 @@ namespace DALLALIN.RMS.Services.Book
                                         if (model.PosBookId > 0 && model.OrderStatus == (sbyte)YidingOrderStatus.Unconfirmed)
                                         {
                                             var bookModel = new Reservation(YidingBiz.Instance.GetOnlineIdByBookId(model.PosBookId));
-                                            var reasonList = ReasonBiz.Instance.FindReasonList(ReasonType.ReservationCancelReason);
+                                            var reasonList = ReasonBiz.Instance.FindReasonList(ReasonType.BookCancel);
                                             // The first configured cancel reason is used. If none
                                             // are set up, reason id 0 is used.
                                             bookModel.Cancel(reasonList == null || reasonList.Count == 0 ? 0 : reasonList.FirstOrDefault().ReasonId);
 
-                                            YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.UserCancel);
+                                            YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.CancenlBook);
                                         }
                                         ConfirmBookOrder(obj.requestId, new List<string>() { x.resv_order }, true);
                                     }
@@ -516,7 +516,7 @@ namespace DALLALIN.RMS.Services.Book
         }
         public void CreatedSettleTask(long consumptionId)
         {
-            CreatedUpload(YidingOrderUploadType.Settle, new { ConsumptionId = consumptionId });
+            CreatedUpload(YidingOrderUploadType.Settlement, new { ConsumptionId = consumptionId });
 
         }
         public void CreatedOpenTableTask(long orderId)
@@ -526,12 +526,12 @@ namespace DALLALIN.RMS.Services.Book
         }
         public void CreatedBookTableTask(int bookId)
         {
-            CreatedUpload(YidingOrderUploadType.BookTableOrder, new { BookId = bookId });
+            CreatedUpload(YidingOrderUploadType.Book, new { BookId = bookId });
 
         }
         public void CreatedCancelBookTableTask(int bookId)
         {
-            CreatedUpload(YidingOrderUploadType.CancelBookTableOrder, new { BookId = bookId });
+            CreatedUpload(YidingOrderUploadType.CancelBook, new { BookId = bookId });
 
         }
         private YidingBookOrderUploadResult UploadYiding(YidingBookOrderForUpdateVModel model)
@@ -584,7 +584,7 @@ namespace DALLALIN.RMS.Services.Book
                 }
                 // Only settle uploads carry bills. The paid amount is the sum of the bill lines'
                 // sjje values, using the configured settle amount type.
-                if (yidingOrderInfo.OrderStatus == (sbyte)YidingOrderStatus.Settle)
+                if (yidingOrderInfo.OrderStatus == (sbyte)YidingOrderStatus.Settlement)
                 {
                     param.bills = YidingBiz.Instance.GetOrderBill(yidingOrderInfo.YidingOrderId, YidingSetting.SettleAmountType);
                     param.payamount = param.bills.Sum(x=>x.sjje);
@@ -614,7 +614,7 @@ namespace DALLALIN.RMS.Services.Book
 
                         switch (uploadType)
                         {
-                            case YidingOrderUploadType.BookTableOrder:
+                            case YidingOrderUploadType.Book:
                                 {
                                     var _param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new { BookId = 0 });
                                     if (_param.BookId > 0)
@@ -693,7 +693,7 @@ namespace DALLALIN.RMS.Services.Book
                                     }
                                 }
                                 break;
-                            case YidingOrderUploadType.CancelBookTableOrder:
+                            case YidingOrderUploadType.CancelBook:
                                 {
                                     var _param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new { BookId = 0 });
                                     if (_param.BookId > 0)
@@ -724,12 +724,12 @@ namespace DALLALIN.RMS.Services.Book
                                         // so the task records a failure with no message.
                                         if (model != null)
                                         {
-                                            model.OrderStatus = (sbyte)YidingOrderStatus.UserCancel;
+                                            model.OrderStatus = (sbyte)YidingOrderStatus.CancenlBook;
                                             var upModel = ToUploadVModel(model);
                                             var res = UploadYiding(upModel);
                                             if (res.error_code == 0)
                                             {
-                                                YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.UserCancel);
+                                                YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.CancenlBook);
                                             }
                                             taskUploadSuccess = res.error_code == 0;
                                             taskUploadErrMsg = res.error_msg;
@@ -776,7 +776,7 @@ namespace DALLALIN.RMS.Services.Book
                                             model.OrderCreateTime =
                                                 master.CreatedOn.ToDateTime();
                                             model.OrderConfirmTime = null;
-                                            model.OrderStatus = (sbyte)YidingOrderStatus.OpenTable;
+                                            model.OrderStatus = (sbyte)YidingOrderStatus.BookSeat;
                                             model.StatusCode = 1;
 
                                             YidingBiz.Instance.Save(model);
@@ -787,7 +787,7 @@ namespace DALLALIN.RMS.Services.Book
                                             return;
                                         }
                                         //上传易订
-                                        model.OrderStatus = (sbyte)YidingOrderStatus.OpenTable;
+                                        model.OrderStatus = (sbyte)YidingOrderStatus.BookSeat;
                                         var upModel = ToUploadVModel(model);
                                         var res = UploadYiding(upModel);
                                         if (res.error_code == 0)
@@ -795,7 +795,7 @@ namespace DALLALIN.RMS.Services.Book
                                             YidingBiz.Instance.UpdateYdOrderNo(model.YidingOrderId, res.data.orders.resv_order);
                                             // The platform's reservation number for a walk-in only
                                             // exists after this upload succeeds.
-                                            YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.OpenTable);
+                                            YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.BookSeat);
                                         }
                                         taskUploadSuccess = res.error_code == 0;
                                         taskUploadErrMsg = res.error_msg;
@@ -803,7 +803,7 @@ namespace DALLALIN.RMS.Services.Book
 
                                 }
                                 break;
-                            case YidingOrderUploadType.Settle://结账
+                            case YidingOrderUploadType.Settlement://结账
                                 {
                                     var _param = JsonConvert.DeserializeAnonymousType(task.UploadParam, new { ConsumptionId = 0L });
                                     if (_param.ConsumptionId > 0)
@@ -821,12 +821,12 @@ namespace DALLALIN.RMS.Services.Book
                                             var model = YidingBiz.Instance.GetModelByDiningOrderId(order.OrderId, order.BookOrderId);
                                             if (model != null)
                                             {
-                                                model.OrderStatus = (sbyte)YidingOrderStatus.Settle;
+                                                model.OrderStatus = (sbyte)YidingOrderStatus.Settlement;
                                                 var upModel = ToUploadVModel(model);
                                                 var res = UploadYiding(upModel);
                                                 // The local status becomes Settle whatever the
                                                 // platform replies.
-                                                YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.Settle);
+                                                YidingBiz.Instance.UpdateYdOrderStatus(model.YidingOrderId, YidingOrderStatus.Settlement);
                                                 taskUploadSuccess = res.error_code == 0;
                                                 taskUploadErrMsg = res.error_msg;
                                             }
@@ -852,7 +852,7 @@ namespace DALLALIN.RMS.Services.Book
                                             // Move is sent only as the upload status; the stored
                                             // row keeps its own status. The new table code is
                                             // saved locally only after the platform accepts it.
-                                            upModel.status = (int)YidingOrderStatus.Move;
+                                            upModel.status = (int)YidingOrderStatus.SwapTable;
                                             var res = UploadYiding(upModel);
                                             if (res.error_code == 0)
                                             {
@@ -878,7 +878,7 @@ namespace DALLALIN.RMS.Services.Book
                                             var upModel = ToUploadVModel(model);
                                             // Same as the table move above, but the row is found
                                             // by POS booking id.
-                                            upModel.status = (int)YidingOrderStatus.Move;
+                                            upModel.status = (int)YidingOrderStatus.SwapTable;
                                             var res = UploadYiding(upModel);
                                             if (res.error_code == 0)
                                             {

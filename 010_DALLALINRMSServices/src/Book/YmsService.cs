@@ -163,8 +163,8 @@ namespace DALLALIN.RMS.Services.Book
                     try
                     {
                         this._YmsSetting = new YmsSettingVModel();
-                        this._YmsSetting.AppId = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_AppId", DictionaryDataTypeEnums.BookOnlineConfig)?.DataValue ?? "";
-                        this._YmsSetting.Secret = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_Secret", DictionaryDataTypeEnums.BookOnlineConfig)?.DataValue ?? "";
+                        this._YmsSetting.AppId = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_AppId", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
+                        this._YmsSetting.Secret = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_Secret", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
                     }
                     catch (Exception ex)
                     {
@@ -183,8 +183,8 @@ namespace DALLALIN.RMS.Services.Book
         {
             get
             {
-                string token = DictionaryDataBiz.Instance.GetDictionaryItemByKey("YMS_Token", DictionaryDataTypeEnums.BookOnlineConfig)?.DataValue ?? "";
-                DateTime lastDate = TryConvertUtil.ToDateTime(DictionaryDataBiz.Instance.GetDictionaryItemByKey("YMS_LastAccessTokenTime", DictionaryDataTypeEnums.BookOnlineConfig)?.DataValue ?? "");
+                string token = DictionaryDataBiz.Instance.GetDictionaryItemByKey("YMS_Token", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
+                DateTime lastDate = TryConvertUtil.ToDateTime(DictionaryDataBiz.Instance.GetDictionaryItemByKey("YMS_LastAccessTokenTime", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "");
                 // The token is reused for up to 12 hours from the stored time. For example, if it
                 // was fetched at 08:00, a call at 19:59 reuses it and a call at 20:01 fetches a
                 // new one. An empty stored token always forces a fetch. Elsewhere the stored time
@@ -229,8 +229,8 @@ namespace DALLALIN.RMS.Services.Book
                     // Both values are written even when the fetch failed. That persists an empty
                     // token, which forces a new attempt on the next read rather than reusing a
                     // stale one.
-                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_Token", token, DictionaryDataTypeEnums.BookOnlineConfig);
-                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", lastDate.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.BookOnlineConfig);
+                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_Token", token, DictionaryDataTypeEnums.APISetting);
+                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", lastDate.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.APISetting);
                 }
 
                 return token;
@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services.Book
                     LogUtil.Error($"宴秘书请求失败,返回code:{obj?.error_code},返回值:{msg}");
                     if (msg.Contains("token"))
                     {
-                        DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.BookOnlineConfig);
+                        DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.APISetting);
                     }
                 }
                 // No orders, or an unreadable response, ends the round without sending any
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Services.Book
                             YmsOrderInfo YmsOrderInfo = x.ToYmsOrderDataModel();
                             // A record converted with status ChangeProcess is stored as status 1.
                             // After that it is handled like an ordinary booking.
-                            if (YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.ChangeProcess)
+                            if (YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.SwapTable)
                             {
                                 YmsOrderInfo.OrderStatus = 1;
                             }
@@ -428,17 +428,17 @@ namespace DALLALIN.RMS.Services.Book
                             // A cancel is applied only to a record that has a POS booking and is
                             // still in BookProcess. Any other state is skipped without error and
                             // is still confirmed as handled.
-                            if (YmsOrderInfo != null && YmsOrderInfo.PosBookId > 0 && YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.BookProcess)
+                            if (YmsOrderInfo != null && YmsOrderInfo.PosBookId > 0 && YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.Book)
                             {
                                 int onlineOrderId = YmsBiz.Instance.GetOnlineIdByBookId(YmsOrderInfo.PosBookId);
 
                                 Reservation reservation = new Reservation(onlineOrderId);
-                                List<ReasonInfo> reasonList = ReasonBiz.Instance.FindReasonList(ReasonType.CancelBook);
+                                List<ReasonInfo> reasonList = ReasonBiz.Instance.FindReasonList(ReasonType.BookCancel);
                                 // Uses the first configured cancel reason, or 0 when none is
                                 // configured.
                                 reservation.Cancel(reasonList == null || reasonList.Count == 0 ? 0 : reasonList.FirstOrDefault().ReasonId);
 
-                                YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancelProcess);
+                                YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancenlBook);
                             }
                         }
 
@@ -459,7 +459,7 @@ namespace DALLALIN.RMS.Services.Book
                 // forcing a refresh on the next read.
                 if (ex.Message.ToLower().Contains("token"))
                 {
-                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.BookOnlineConfig);
+                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.APISetting);
                 }
                 return;
             }
@@ -594,7 +594,7 @@ namespace DALLALIN.RMS.Services.Book
                         // read refreshes it. Dishes in the same response are still processed.
                         if (obj.error_msg.ToLower().Contains("token"))
                         {
-                            DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.BookOnlineConfig);
+                            DictionaryDataBiz.Instance.SetDictionaryItemByKey("YMS_LastAccessTokenTime", DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), DictionaryDataTypeEnums.APISetting);
                         }
 
                         if (obj.data != null)
@@ -855,7 +855,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="consumptionId"></param>
         public void CreatedSettleTask(long consumptionId)
         {
-            CreatedUpload(YmsOrderUploadType.Settle, new
+            CreatedUpload(YmsOrderUploadType.Settlement, new
             {
                 ConsumptionId = consumptionId
             });
@@ -890,7 +890,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="bookId"></param>
         public void CreatedBookTableTask(int bookId)
         {
-            CreatedUpload(YmsOrderUploadType.BookTable, new
+            CreatedUpload(YmsOrderUploadType.Book, new
             {
                 BookId = bookId
             });
@@ -901,7 +901,7 @@ namespace DALLALIN.RMS.Services.Book
         /// <param name="bookId"></param>
         public void CreatedCancelBookTableTask(int bookId)
         {
-            CreatedUpload(YmsOrderUploadType.CancelBookTable, new
+            CreatedUpload(YmsOrderUploadType.CancelBook, new
             {
                 BookId = bookId
             });
@@ -962,7 +962,7 @@ namespace DALLALIN.RMS.Services.Book
 
                 // Bills are attached only for Billing status, and the paid amount is the sum of
                 // their sjje. For example, bills of 120 and 80 give 200.
-                if (YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.Billing)
+                if (YmsOrderInfo.OrderStatus == (sbyte)YmsOrderStatus.Settlement)
                 {
                     _modelConvert.bills = DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.GetOrderBill(YmsOrderInfo.YmsOrderId);
                     _modelConvert.payamount = _modelConvert.bills.Sum(x => x.sjje);
@@ -992,7 +992,7 @@ namespace DALLALIN.RMS.Services.Book
                         switch (_type)
                         {
                             //预订单
-                            case YmsOrderUploadType.BookTable:
+                            case YmsOrderUploadType.Book:
                                 {
                                     // BookId defaults to 0 when missing from the JSON, and the
                                     // task is then skipped as failed.
@@ -1054,7 +1054,7 @@ namespace DALLALIN.RMS.Services.Book
                                                 Detail = "",
                                                 OrderCreateTime = TryConvertUtil.ToDateTime(oBInfo.CreatedOn, DateTime.MinValue),
                                                 OrderConfirmTime = null,
-                                                OrderStatus = (sbyte)YmsOrderStatus.BookProcess,
+                                                OrderStatus = (sbyte)YmsOrderStatus.Book,
                                                 StatusCode = 1
                                             };
 
@@ -1068,7 +1068,7 @@ namespace DALLALIN.RMS.Services.Book
                                         // The status is set on the in-memory copy before building
                                         // the upload. The stored status changes only after the
                                         // service accepts it.
-                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.BookProcess;
+                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.Book;
 
                                         YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(YmsOrderInfo);
 
@@ -1079,7 +1079,7 @@ namespace DALLALIN.RMS.Services.Book
                                             // later uploads update that same order instead of
                                             // creating another.
                                             DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderNo(YmsOrderInfo.YmsOrderId, _YmsBookOrderUploadResult.data.orders.resv_order);
-                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.BookProcess);
+                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.Book);
                                         }
                                         taskUploadSuccess = _YmsBookOrderUploadResult.error_code == 0;
                                         taskUploadErrMsg = _YmsBookOrderUploadResult.error_msg;
@@ -1088,7 +1088,7 @@ namespace DALLALIN.RMS.Services.Book
                                 break;
 
                             //取消预订单
-                            case YmsOrderUploadType.CancelBookTable:
+                            case YmsOrderUploadType.CancelBook:
                                 {
                                     var param = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(task.UploadParam, new { BookId = 0 });
                                     if (param.BookId > 0)
@@ -1121,13 +1121,13 @@ namespace DALLALIN.RMS.Services.Book
                                         // A booking that was never uploaded has no record, so
                                         // there is nothing to cancel remotely.
                                         if (YmsOrderInfo == null) return;
-                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.CancelProcess;
+                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.CancenlBook;
                                         YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(YmsOrderInfo);
 
                                         var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
                                         if (_YmsBookOrderUploadResult.error_code == 0)
                                         {
-                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancelProcess);
+                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancenlBook);
                                         }
                                         taskUploadSuccess = _YmsBookOrderUploadResult.error_code == 0;
                                         taskUploadErrMsg = _YmsBookOrderUploadResult.error_msg;
@@ -1147,13 +1147,13 @@ namespace DALLALIN.RMS.Services.Book
                                         YmsOrderInfo YmsOrderInfo = DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.GetModelByDiningOrderId(_order_t.OrderId, _order_t.BookOrderId);
                                         if (YmsOrderInfo != null)
                                         {
-                                            YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.CancelProcess;
+                                            YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.CancenlBook;
                                             YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(YmsOrderInfo);
                                             var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
                                             // The local status is set to CancelProcess whatever
                                             // the service answers. Only the task result reflects a
                                             // failure.
-                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancelProcess);
+                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.CancenlBook);
 
                                             taskUploadSuccess = _YmsBookOrderUploadResult.error_code == 0;
                                             taskUploadErrMsg = _YmsBookOrderUploadResult.error_msg;
@@ -1202,7 +1202,7 @@ namespace DALLALIN.RMS.Services.Book
                                                 Detail = "",
                                                 OrderCreateTime = TryConvertUtil.ToDateTime(_order_t.CreatedOn, DateTime.MinValue),
                                                 OrderConfirmTime = null,
-                                                OrderStatus = (sbyte)YmsOrderStatus.OrderProcess,
+                                                OrderStatus = (sbyte)YmsOrderStatus.BookSeat,
                                                 StatusCode = 1
                                             };
 
@@ -1212,7 +1212,7 @@ namespace DALLALIN.RMS.Services.Book
                                         if (YmsOrderInfo == null)
                                             return;
 
-                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.OrderProcess;
+                                        YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.BookSeat;
                                         YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(YmsOrderInfo);
 
                                         var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
@@ -1226,7 +1226,7 @@ namespace DALLALIN.RMS.Services.Book
                                             {
                                                 DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderNo(YmsOrderInfo.YmsOrderId, resvOrder);
                                             }
-                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.OrderProcess);
+                                            DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(YmsOrderInfo.YmsOrderId, YmsOrderStatus.BookSeat);
                                         }
                                         taskUploadSuccess = _YmsBookOrderUploadResult.error_code == 0;
                                         taskUploadErrMsg = _YmsBookOrderUploadResult.error_msg;
@@ -1235,7 +1235,7 @@ namespace DALLALIN.RMS.Services.Book
                                 break;
 
                             //结账
-                            case YmsOrderUploadType.Settle:
+                            case YmsOrderUploadType.Settlement:
                                 {
                                     var param = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(task.UploadParam, new { ConsumptionId = 0L });
                                     if (param.ConsumptionId > 0)
@@ -1252,11 +1252,11 @@ namespace DALLALIN.RMS.Services.Book
                                             YmsOrderInfo _YmsOrderInfo = DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.GetModelByDiningOrderId(order.OrderId, order.BookOrderId);
                                             if (_YmsOrderInfo != null)
                                             {
-                                                _YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.Billing;
+                                                _YmsOrderInfo.OrderStatus = (sbyte)YmsOrderStatus.Settlement;
                                                 YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(_YmsOrderInfo);
 
                                                 var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
-                                                DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(_YmsOrderInfo.YmsOrderId, YmsOrderStatus.Billing);
+                                                DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.UpdateYdOrderStatus(_YmsOrderInfo.YmsOrderId, YmsOrderStatus.Settlement);
                                                 taskUploadSuccess = _YmsBookOrderUploadResult.error_code == 0;
                                                 taskUploadErrMsg = _YmsBookOrderUploadResult.error_msg;
                                             }
@@ -1287,7 +1287,7 @@ namespace DALLALIN.RMS.Services.Book
                                             // ChangeProcess is set on the upload body only. The
                                             // stored status stays as it was, and the table change
                                             // is saved below.
-                                            _modelConvert.status = (sbyte)YmsOrderStatus.ChangeProcess;
+                                            _modelConvert.status = (sbyte)YmsOrderStatus.SwapTable;
 
                                             var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
                                             if (_YmsBookOrderUploadResult.error_code == 0)
@@ -1314,7 +1314,7 @@ namespace DALLALIN.RMS.Services.Book
                                         {
                                             YmsOrderInfo.TableCode = param.NewTableCode;
                                             YmsBookOrderForUpdateVModel _modelConvert = this.ToUploadVModel(YmsOrderInfo);
-                                            _modelConvert.status = (sbyte)YmsOrderStatus.ChangeProcess;
+                                            _modelConvert.status = (sbyte)YmsOrderStatus.SwapTable;
                                             var _YmsBookOrderUploadResult = this.UploadYms(_modelConvert);
                                             if (_YmsBookOrderUploadResult.error_code == 0)
                                             {

@@ -662,11 +662,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         string getBatchNo(DateTime businessDate)
         {
             // 每台设备都从000001开始生成
-            int packageSequence = TryConvertUtil.ToInt(DictionaryDataBiz.Instance.GetDictionaryItemByKey("MCISAAS_FLOW_ID", DictionaryDataTypeEnums.NormalConfig)?.DataValue, 0);
+            int packageSequence = TryConvertUtil.ToInt(DictionaryDataBiz.Instance.GetDictionaryItemByKey("MCISAAS_FLOW_ID", DictionaryDataTypeEnums.Config1001)?.DataValue, 0);
             // The counter is read, incremented and stored. A missing or non-numeric value counts
             // as 0, so the first batch is 1. The counter is never reset per day here.
             packageSequence++;
-            DictionaryDataBiz.Instance.SetDictionaryItemByKey("MCISAAS_FLOW_ID", packageSequence.ToString(), DictionaryDataTypeEnums.NormalConfig, "");
+            DictionaryDataBiz.Instance.SetDictionaryItemByKey("MCISAAS_FLOW_ID", packageSequence.ToString(), DictionaryDataTypeEnums.Config1001, "");
 
             // A counter of 42 gives "yyyyMMdd" + "000042" + mchId. Past 999999 there are seven
             // digits, because PadLeft never truncates.

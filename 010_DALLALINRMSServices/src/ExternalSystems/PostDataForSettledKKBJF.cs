@@ -51,9 +51,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             var paymentPatterns = PaymentPatternBiz.Instance.FindPaymentPatternList();
             var FreePaymentTypeIds = paymentPatterns.FindAll(a => 
-            a.PaymentPatternType == (int)PaymentPatternType.FreeScore || 
+            a.PaymentPatternType == (int)PaymentPatternType.Score || 
             a.PaymentPatternType == (int)PaymentPatternType.Free 
-            || (a.PaymentPatternType == (int)PaymentPatternType.Wallet && a.IsSystem==1 && a.ThirdPaymentType == (int)ThirdPaymentType.WPCard)
+            || (a.PaymentPatternType == (int)PaymentPatternType.MemberCard && a.IsSystem==1 && a.ThirdPaymentType == (int)ThirdPaymentType.WPCard)
             ).Select(a => a.PaymentPatternId);
             // For free, score-free and system WP-card wallet payments, only the part above
             // SaleIncome counts as free. For example, a 50 free payment with SaleIncome 0 adds 50
@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             List<int> partPaymentTypeIds = new List<int>();
             //支付方式CH
-            var paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.StoreB).Select(a => a.PaymentPatternId);
+            var paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.MemberCard).Select(a => a.PaymentPatternId);
             // Ids given to CH, BK and BY are collected here, so OH receives every remaining
             // payment pattern.
             partPaymentTypeIds.AddRange(paymentTypeIds);
@@ -136,7 +136,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             };
 
             //支付方式BK
-            paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.Card).Select(a => a.PaymentPatternId);
+            paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.MemberCard).Select(a => a.PaymentPatternId);
             partPaymentTypeIds.AddRange(paymentTypeIds);
             var BKMoney = paymentList.Where(a => paymentTypeIds.Contains(a.PaymentTypeId)).Sum(a => a.PaymentMoney);
             if (KKBJFConfig.Intance.isRealIncome) {
@@ -154,8 +154,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             //支付方式BY
 
-            paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.Wallet
-            && ((a.ThirdPaymentType == (int)ThirdPaymentType.Wechat || a.ThirdPaymentType == (int)ThirdPaymentType.Alipay) && a.IsSystem == 1)
+            paymentTypeIds = paymentPatterns.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.MemberCard
+            && ((a.ThirdPaymentType == (int)ThirdPaymentType.WXPay || a.ThirdPaymentType == (int)ThirdPaymentType.AliPay) && a.IsSystem == 1)
             ).Select(a => a.PaymentPatternId);
             partPaymentTypeIds.AddRange(paymentTypeIds);
             var BYMoney = paymentList.Where(a => paymentTypeIds.Contains(a.PaymentTypeId)).Sum(a => a.PaymentMoney);

@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     maxsfk++;
                 }
                 //cd card
-                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.Storecard).Select(a => a.PaymentPatternId);
+                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.MemberCard).Select(a => a.PaymentPatternId);
                 decimal paymemtsum = paymentList.Where(a => ptid.Contains(a.PaymentTypeId)).Sum(a => a.SaleIncome);
                 if (paymemtsum != 0)
                 {
@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     maxsfk++;
                 }
 
-                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.Third && a.ThirdPaymentType == (int)ThirdPaymentType.Wechat).Select(a => a.PaymentPatternId);
+                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && a.ThirdPaymentType == (int)ThirdPaymentType.WXPay).Select(a => a.PaymentPatternId);
                 decimal paywechat = paymentList.Where(a => ptid.Contains(a.PaymentTypeId)).Sum(a => a.SaleIncome);
                 if (paywechat != 0)
                 {
@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     maxsfk++;
                 }
 
-                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.Third && a.ThirdPaymentType == (int)ThirdPaymentType.AliPay).Select(a => a.PaymentPatternId);
+                ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && a.ThirdPaymentType == (int)ThirdPaymentType.AliPay).Select(a => a.PaymentPatternId);
                 decimal paymemt2 = paymentList.Where(a => ptid.Contains(a.PaymentTypeId)).Sum(a => a.SaleIncome);
                 if (paymemt2 != 0)
                 {

@@ -164,13 +164,13 @@ namespace DALLALIN.RMS.Services.PadApi
             if (!string.IsNullOrWhiteSpace(deviceType))
             {
                 if (deviceType.StartsWith("1"))
-                    return TerminalsType.Pad;
+                    return TerminalsType.PAD;
                 else if (deviceType.StartsWith("2"))
-                    return TerminalsType.HandHeld;
+                    return TerminalsType.DCB;
                 else if (deviceType.StartsWith("3"))
-                    return TerminalsType.CashierMachine;
+                    return TerminalsType.MPOS;
             }
-            return TerminalsType.None;
+            return TerminalsType.Other;
         }
 
         /// <summary>
@@ -193,15 +193,15 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             var deviceType = GetClientDeviceType(request);
             if (deviceType == "3.1")
-                return MPOSDeviceType.mPOS_1;
+                return MPOSDeviceType.AndroidNormal;
             else if (deviceType == "3.2")
-                return MPOSDeviceType.mPOS_2;
+                return MPOSDeviceType.IBox;
             else if (deviceType == "3.3")
-                return MPOSDeviceType.mPOS_3;
+                return MPOSDeviceType.Lakala;
             else if (deviceType == "3.4")
-                return MPOSDeviceType.mPOS_4;
+                return MPOSDeviceType.WangPos;
             else if (deviceType == "3.5")
-                return MPOSDeviceType.mPOS_5;
+                return MPOSDeviceType.SunmiM1;
             else
                 return MPOSDeviceType.NotMPOS;
         }
@@ -235,9 +235,9 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             var clientDeviceType = GetClientDeviceType(request);
             if (clientDeviceType.StartsWith("3"))
-                return TerminalsType.CashierMachine;
+                return TerminalsType.MPOS;
             else if (clientDeviceType.StartsWith("1") || clientDeviceType.StartsWith("2"))
-                return TerminalsType.SaleHH;
+                return TerminalsType.PAD;
 
             throw new MessageException("没有终端类型为" + clientDeviceType + "的定义！");
         }

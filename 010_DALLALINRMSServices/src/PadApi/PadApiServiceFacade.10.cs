@@ -206,18 +206,18 @@ namespace DALLALIN.RMS.Services.PadApi
                 int preStatus = preConsumption.PreStatus;
                 // Waiting bills are skipped, so this list shows only bills that are not waiting.
                 // The later branch that also checks for waiting can never match here.
-                if (preStatus != (int)PreConsumptionStatus.Waiting)
+                if (preStatus != (int)PreConsumptionStatus.PreSubmit)
                 {
                     string statusName = "待下单";
-                    if (preStatus == (int)PreConsumptionStatus.Abort)
+                    if (preStatus == (int)PreConsumptionStatus.Canceled)
                     {
                         statusName = "已取消";
                     }
-                    else if (preStatus == (int)PreConsumptionStatus.Submitted)
+                    else if (preStatus == (int)PreConsumptionStatus.Submit)
                     {
                         statusName = "已下单";
                     }
-                    else if (preStatus == (int)PreConsumptionStatus.Waiting || preStatus == (int)PreConsumptionStatus.WaitingDish)
+                    else if (preStatus == (int)PreConsumptionStatus.PreSubmit || preStatus == (int)PreConsumptionStatus.PreSubmit)
                     {
                         statusName = "待下单";
                     }
@@ -268,7 +268,7 @@ namespace DALLALIN.RMS.Services.PadApi
             try
             {
                 var order = OrderBiz.Instance.GetOrder(query.OrderId);
-                var preSubmitList = new PreConsumptionService(order.ConsumptionId, PreConsumptionStatus.Waiting, false);
+                var preSubmitList = new PreConsumptionService(order.ConsumptionId, PreConsumptionStatus.PreSubmit, false);
                 if (preSubmitList.PreSubmitInfo != null)
                 {
                     list = preSubmitList.GetOrderDishes(preSubmitList.PreSubmitInfo);
@@ -344,13 +344,13 @@ namespace DALLALIN.RMS.Services.PadApi
             // A fresh settle object is built per call, and each order's dish list is emptied right
             // after, so the dishes submitted in this call are the only ones that end up in the
             // bill.
-            ds = new ConsumptionSettle(query.OrderId, SettleMode.SettleConsumption, LoadROMDataType.Input);
+            ds = new ConsumptionSettle(query.OrderId, SettleMode.Restaurant, LoadROMDataType.FromROM);
             ds.Orders.ForEach(o => o.AllDishes = new List<OrderDishViewModel>());
             // The pre-settlement service only covers waiting bills for this consumption. Submitted
             // dishes are saved to it. With none submitted, the dishes already saved on the waiting
             // bill are used, so an empty request settles the existing bill and does not settle
             // nothing.
-            var preSubmitList = new PreConsumptionService(ds.Consumption.ConsumptionId, PreConsumptionStatus.Waiting, true);
+            var preSubmitList = new PreConsumptionService(ds.Consumption.ConsumptionId, PreConsumptionStatus.PreSubmit, true);
             if (orderDishes.Count > 0)
             {
                 preSubmitList.SavePreSumbitDishes(orderDishes);

@@ -123,7 +123,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             //开始执行起菜逻辑
             //修改起菜方式，改为字段而非中间表
-            KitchenRemarkType kitchenRemark = KitchenRemarkType.IsTakeAllDish;
+            KitchenRemarkType kitchenRemark = KitchenRemarkType.TakeOut;
             // The stored remark is updated in bulk first; the loop below then mirrors the same
             // combination onto the in-memory dishes so the print step sees the new remark.
             OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishs, kitchenRemark);
@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         var dishTypeIds = smallTypeIds;
                         var dishTypes = (from m in DishCategoryBiz.Instance.FindDishTypesList() where dishTypeIds.Contains(m.DishTypeId) select m);
                         var remark = dishTypes.Count() > 1 ? $"桌台[{dinTable.TableName}]的[{dt.DishTypeName}]等多个类别上菜" : $"桌台[{dinTable.TableName}]的[{dt.DishTypeName}]类别上菜";
-                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.KDS,dishTypeId,remark, "类别起菜" ,order.OrderId, 0, CrossMsgType.TakeOrderDishType, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel {
+                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishType,dishTypeId,remark, "类别起菜" ,order.OrderId, 0, CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel {
                             takeUpType = 2,
                             dishTypeIds = dishTypeIds.ToList(),
                             dishTypeNames = dishTypes.Select(m => m.DishTypeName).ToList(),
@@ -162,7 +162,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             
             //执行厨单本地打印， 获取本地打印内容，并返回给客户端
-            List<LocalPrintReturnResult> gridContents = PrintService.Instance.PrintKitDishBill(KitPrintType.LocalTakeOrderDishByDishType, dishs[0].DiningOrderId, dishs.Select(o => o.OrderDishId).ToList());
+            List<LocalPrintReturnResult> gridContents = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpOne, dishs[0].DiningOrderId, dishs.Select(o => o.OrderDishId).ToList());
             List<List<ApiPrintGridViewModel>> totalBills = null;
             List<List<ApiPrintGridViewModel>> sigleBills = null;
             // Both lists stay null when there is no print content, so the client receives nulls
@@ -177,7 +177,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // bad grid never stops the remaining tickets from being returned.
                     try
                     {
-                        if (gridContent.Type == KitPrintWayType.Total)
+                        if (gridContent.Type == KitPrintWayType.KitTotalBill)
                         {
                             //总单
                             if (query.PrintTotalBill)
@@ -191,7 +191,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 }
                             }
                         }
-                        else if (gridContent.Type == KitPrintWayType.Single)
+                        else if (gridContent.Type == KitPrintWayType.KitSigleBill)
                         {
                             //区域小票
                             if (query.PrintSigleBill)
@@ -317,7 +317,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                         saleout.DishId = query.DishId;
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutModeType.Portions;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
                         saleout.Num = query.Num;
                         saleout.IsWeight = query.IsWeight;
                         DishSaleOutBiz.Instance.AddSaleOut(saleout, dishInfo.Dish.DishName);
@@ -325,7 +325,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     else
                     {
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutModeType.Portions;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
                         saleout.Num = query.Num;
                         saleout.IsWeight = query.IsWeight;
                     }
@@ -358,7 +358,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                         saleout.DishId = query.DishId;
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutModeType.ByConsumption;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
                         // The dish total is the sum of portion amounts, e.g. portions with 4 and 6
                         // available give Num 10.
                         saleout.Num = query.DishPortionSaleout.Sum(x => x.AvailableNum);
@@ -367,7 +367,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     else
                     {
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutModeType.ByConsumption;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
                         saleout.IsWeight = 0;
                         saleout.Num = query.DishPortionSaleout.Sum(x => x.AvailableNum);
                     }

@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Keeps only served lines that are not themselves return records and still have at
             // least one unreturned unit; a line with DishNum equal to DishReturnCount drops out,
             // so it never adds a zero count below.
-            dish = dish.FindAll(o => o.ReturnOrderDishId <= 0 && o.DishNum - o.DishReturnCount > 0 && o.OrderDishStatus == (int)OrderDishStatus.Served);
+            dish = dish.FindAll(o => o.ReturnOrderDishId <= 0 && o.DishNum - o.DishReturnCount > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Crossed);
 
             //添加menutype信息
             dish.ForEach(o => o.DishTypeId = DishBiz.Instance.GetDish(o.DishId)?.DishTypeId ?? 0);

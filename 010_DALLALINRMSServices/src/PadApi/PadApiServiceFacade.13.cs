@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException(string.Format("订单不存在"));
             // Only an occupied table, or one in pre-settlement, has an order to show. Any other
             // status is reported by its display name from GetDiningTableStatusDesc.
-            if (diningTable.DiningTableStatus != DiningTableStatusType.Occupied && diningTable.DiningTableStatus != DiningTableStatusType.InConsumptionTransaction)
+            if (diningTable.DiningTableStatus != DiningTableStatusType.Taken && diningTable.DiningTableStatus != DiningTableStatusType.Paying)
                 throw new BusinessException(string.Format("{0}餐台的状态是{1}状态，不能查看订单，请确认餐台状态!",
                     diningTable.TableName, GetDiningTableStatusDesc(diningTable.DiningTableStatus)));
 
@@ -319,23 +319,23 @@ namespace DALLALIN.RMS.Services.PadApi
             switch (type)
             {
                 // 占台
-                case DiningTableStatusType.Occupied:
+                case DiningTableStatusType.Taken:
                     result = "占用";
                     break;
                 // 预结
-                case DiningTableStatusType.InConsumptionTransaction:
+                case DiningTableStatusType.Paying:
                     result = "预结";
                     break;
                 // 脏台
-                case DiningTableStatusType.Dirty:
+                case DiningTableStatusType.CheckedOut:
                     result = "脏台";
                     break;
                 // 空台
-                case DiningTableStatusType.Blank:
+                case DiningTableStatusType.Empty:
                     result = "空台";
                     break;
                 //停用
-                case DiningTableStatusType.Disabled:
+                case DiningTableStatusType.Stop:
                     result = "停用";
                     break;
                 default:
@@ -383,7 +383,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 var order = OrderBiz.Instance.GetOrder(lstDiningOrderId[0]);
                 if (onlineOrder.Orders[0].Payments != null && onlineOrder.Orders[0].Payments.Count > 0)
                 {
-                    lstPayItem = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlineOrder.Orders[0].Payments, order.ConsumptionId, PaymentFromOnlineType.GetFromRom, false);
+                    lstPayItem = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlineOrder.Orders[0].Payments, order.ConsumptionId, PaymentFromOnlineType.OnlineAuto, false);
                 }
             }
             // The first online order in the result is handed over together with its converted

@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			{
 				// Set-meal children are skipped here. They are built from their parent package
 				// below, matched by BelongOrderDishId.
-				if (sendDish.DishProperty == (int)DishPropertyEnum.PackageChild)
+				if (sendDish.DishProperty == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.ChildDish)
 				{
 					continue;
 				}
@@ -170,7 +170,7 @@ namespace DALLALIN.RMS.Services.PadApi
 					viewmodel.DishInfoList.Add(tempDishInfo);
 
 					//处理套餐
-					if (tempDishInfo.DishProperty == (int)DishPropertyEnum.Package)
+					if (tempDishInfo.DishProperty == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.GroupPackageDish)
 					{
 						DishPackageBiz packageBiz = DishPackageBiz.Instance;
 						PackageCondition condition = new PackageCondition();
@@ -189,7 +189,7 @@ namespace DALLALIN.RMS.Services.PadApi
 							{
 								o.Waiter = tempDishInfo.Waiter;
 								o.BelongOrderDishId = tempDishInfo.OrderDishId;
-								o.DishProperty = (int)DishPropertyEnum.PackageChild;
+								o.DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.ChildDish;
 								o.NormalDiscount = tempDishInfo.NormalDiscount;
 								o.MemberDiscount = tempDishInfo.MemberDiscount;//子菜品以套餐主菜品为准
 								o.Discount = tempDishInfo.Discount;
@@ -351,7 +351,7 @@ namespace DALLALIN.RMS.Services.PadApi
 						}
 
 						//已删除、已沽清、已停用的菜品金额与数量不计算在总金额里面
-						if (!t.IsDelete && !t.IsSaleOut && !t.IsDisable && t.OrderDish.DishProperty != (int)DishPropertyEnum.PackageChild)
+						if (!t.IsDelete && !t.IsSaleOut && !t.IsDisable && t.OrderDish.DishProperty != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.ChildDish)
 						{
 							totalMoney += t.OrderDish.DishSaleAmount;
 							totalNum += t.OrderDish.DishNum;

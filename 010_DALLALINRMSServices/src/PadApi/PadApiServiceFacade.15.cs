@@ -299,8 +299,8 @@ namespace DALLALIN.RMS.Services.PadApi
 
             OrderDishInfo orderDish = OrderBiz.Instance.GetOrderDish(query.OrderDishId);
             DiningTableInfo table = TableBiz.Instance.GetDiningTableById(order.DiningTableId);
-            CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishReturn, orderDish.DishId, "桌台[" + table.TableName + "]的[" + orderDish.DishName + "]退菜", "退菜", orderDish.DiningOrderId, orderDish.OrderDishId
-                , CrossMsgType.Normal, JsonConvert.SerializeObject(new KdsMsgDataForReturnDishVModel
+            CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish, orderDish.DishId, "桌台[" + table.TableName + "]的[" + orderDish.DishName + "]退菜", "退菜", orderDish.DiningOrderId, orderDish.OrderDishId
+                , CrossMsgType.ReturnDish, JsonConvert.SerializeObject(new KdsMsgDataForReturnDishVModel
                 {
                     returnType = 1,
                     orderDishIds = new List<long> { orderDish.OrderDishId },
@@ -319,7 +319,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         try
                         {
                             //总单打印格式
-                            if (gridContent.Type == KitPrintWayType.PrintTotalBill)
+                            if (gridContent.Type == KitPrintWayType.KitTotalBill)
                             {
                                 PGrid pGrid = SerializerUtil.DeserializeWithJSON<PGrid>(gridContent.PrintContent);
                                 if (pGrid != null && pGrid.Rl.Count > 0)
@@ -328,7 +328,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 }
                             }
                             //厨单打印格式
-                            if (gridContent.Type == KitPrintWayType.PrintSigleBill)
+                            if (gridContent.Type == KitPrintWayType.KitSigleBill)
                             {
                                 PGrid pGrid = SerializerUtil.DeserializeWithJSON<PGrid>(gridContent.PrintContent);
                                 if (pGrid != null && pGrid.Rl.Count > 0)

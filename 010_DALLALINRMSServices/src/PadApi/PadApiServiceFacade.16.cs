@@ -175,7 +175,7 @@ namespace DALLALIN.RMS.Services.PadApi
             OrderDishInfo orderDishInfo = OrderBiz.Instance.GetOrderDish(query.OrderDishId);
             var dishes = OrderBiz.Instance.GetOrderDishesByOrderId(orderDishInfo.DiningOrderId);
             var _dishes = dishes.FindAll(x => x.OrderDishId == query.OrderDishId);
-            return ReminderDish(KitPrintType.ReminderDish, _dishes, dishes);
+            return ReminderDish(KitPrintType.QuickDish, _dishes, dishes);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Services.PadApi
         public bool ReminderWholeOrder(ReminderWholeOrderQueryModel query)
         {
             var dishes = OrderBiz.Instance.GetOrderDishesByOrderId(query.OrderId);
-            return ReminderDish(KitPrintType.ReminderWholeTableOrder, dishes, dishes);
+            return ReminderDish(KitPrintType.QuickAllDish, dishes, dishes);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace DALLALIN.RMS.Services.PadApi
             List<LocalPrintReturnResult> localPrintReturnResults = new List<LocalPrintReturnResult>();
             if (dishes != null && dishes.Count > 0)
             {
-                if (printType == KitPrintType.ReminderWholeTableOrder)
+                if (printType == KitPrintType.QuickAllDish)
                 {
                     //后台没有过滤已经退的商品
                     newDishes = DALLALIN.RMS.Infrastructure.Util.ObjectCopyUtil.DeepCloneByEmit<List<OrderDishViewModel>>(_allOrderDish);
@@ -228,7 +228,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         catch
                         {
                         }
-                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.POS_52_ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
+                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
                     }
 
                     // 打印厨打
@@ -236,8 +236,8 @@ namespace DALLALIN.RMS.Services.PadApi
                     //发送信息到KDS
                     try
                     {
-                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DiningTable, ((OrderDishInfo)dishes[0]).DiningOrderId, "桌台[" + diningTableInfo.TableName + "]整单催菜", "整单催菜"
-                           , diningOrderInfo.OrderId, 0, CrossMsgType.CookingReminderNotice, JsonConvert.SerializeObject(new KdsMsgDataForReminderDishVModel() { reminderDishType = RemindDishType.WholeOrder, tableName = diningTableInfo.TableName }));
+                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Order, ((OrderDishInfo)dishes[0]).DiningOrderId, "桌台[" + diningTableInfo.TableName + "]整单催菜", "整单催菜"
+                           , diningOrderInfo.OrderId, 0, CrossMsgType.ReminderDish, JsonConvert.SerializeObject(new KdsMsgDataForReminderDishVModel() { reminderDishType = RemindDishType.WholeOrder, tableName = diningTableInfo.TableName }));
                     }
                     catch
                     { }
@@ -274,7 +274,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             cookIds.Add(((OrderDishInfo)item).OrderDishId);
                         }
 
-                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.POS_52_ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
+                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
                     }
 
                     // 打印厨打
@@ -282,8 +282,8 @@ namespace DALLALIN.RMS.Services.PadApi
                     //发送信息到KDS
                     try
                     {
-                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.KitchenDish,(long)((OrderDishInfo)dishes[0]).DishId, "桌台[" + diningTableInfo.TableName + "]的[" + ((OrderDishInfo)dishes[0]).DishName + "]催菜", "单品催菜"
-                            , diningOrderInfo.OrderId, ((OrderDishInfo)dishes[0]).OrderDishId, CrossMsgType.CookingReminderNotice, JsonConvert.SerializeObject(new { reminderDishType = RemindDishType.SoloDish, dishName = ((OrderDishInfo)dishes[0]).DishName, dishId = ((OrderDishInfo)dishes[0]).DishId, orderDishId = ((OrderDishInfo)dishes[0]).OrderDishId }));
+                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish,(long)((OrderDishInfo)dishes[0]).DishId, "桌台[" + diningTableInfo.TableName + "]的[" + ((OrderDishInfo)dishes[0]).DishName + "]催菜", "单品催菜"
+                            , diningOrderInfo.OrderId, ((OrderDishInfo)dishes[0]).OrderDishId, CrossMsgType.ReminderDish, JsonConvert.SerializeObject(new { reminderDishType = RemindDishType.SoloDish, dishName = ((OrderDishInfo)dishes[0]).DishName, dishId = ((OrderDishInfo)dishes[0]).DishId, orderDishId = ((OrderDishInfo)dishes[0]).OrderDishId }));
                     }
                     catch
                     { }
@@ -293,8 +293,8 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     ((OrderDishInfo)o).KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)((OrderDishInfo)o).KitchenRemark, KitchenRemarkType.Printed);
                 });
-                CrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.KDSRemind);
-                KdsCrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.KDSRemind);
+                CrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.QuickDish);
+                KdsCrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.QuickDish);
                 flag = true;
                 DALLALIN.RMS.Print.LocalPrint.Instance.PrintLocalKitBill(localPrintReturnResults, DeviceConfig.Default);
             }
@@ -354,11 +354,11 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 CheckTableLocked(diningTable.WholeBillId);
             }
-            if (query.IsPay == 1 && diningTable.DiningTableStatus != DiningTableStatusType.HasDished)
+            if (query.IsPay == 1 && diningTable.DiningTableStatus != DiningTableStatusType.Taken)
             {
                 throw new BusinessException(string.Format("{0}餐台的状态是{1}状态，不能预结，请确认餐台状态!", diningTable.TableName, GetDiningTableStatusDesc(diningTable.DiningTableStatus)));
             }
-            if (query.IsPay == 0 && diningTable.DiningTableStatus != DiningTableStatusType.TempPayment)
+            if (query.IsPay == 0 && diningTable.DiningTableStatus != DiningTableStatusType.Bill)
             {
                 throw new BusinessException(string.Format("{0}餐台的状态是{1}状态，不能取消预结，请确认餐台状态!", diningTable.TableName, GetDiningTableStatusDesc(diningTable.DiningTableStatus)));
             }
@@ -379,20 +379,20 @@ namespace DALLALIN.RMS.Services.PadApi
                 }
             }
 
-            DiningOrderStatus diningOrderStatus = DiningOrderStatus.Normal;
-            if (diningTable.DiningTableStatus == DiningTableStatusType.TempPayment)
+            DiningOrderStatus diningOrderStatus = DiningOrderStatus.Take;
+            if (diningTable.DiningTableStatus == DiningTableStatusType.Bill)
             {
-                diningOrderStatus = DiningOrderStatus.Normal;
+                diningOrderStatus = DiningOrderStatus.Take;
             }
             else
             {
-                diningOrderStatus = DiningOrderStatus.PreCheckout;
+                diningOrderStatus = DiningOrderStatus.Bill;
             }
 
-            var isCreatePreOrder = diningTable.DiningTableStatus != DiningTableStatusType.TempPayment;
+            var isCreatePreOrder = diningTable.DiningTableStatus != DiningTableStatusType.Bill;
             ConsumptionBiz.Instance.PreparePayment(new long[] { diningTable.OrderId }, isCreatePreOrder);
 
-            if (query.IsPay == 1 && diningOrderStatus == DiningOrderStatus.PreCheckout)
+            if (query.IsPay == 1 && diningOrderStatus == DiningOrderStatus.Bill)
             {
                 message = "预结成功";
             }

@@ -100,7 +100,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var termInfo = SetServiceContext(result);
             var sysName = PadApiHelper.GetTerminalsSystemName(termInfo.TerminalType);
 
-            OperationLogBiz.Instance.WriteLoginOrLogoutLog(POSLogOperationType.LoginPos, new OperationLogViewModelNew()
+            OperationLogBiz.Instance.WriteLoginOrLogoutLog(POSLogOperationType.Login, new OperationLogViewModelNew()
             {
                 OperationDetail = string.Format("{0}登录{1}", result.LoginName, sysName),
             });
@@ -428,7 +428,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var info = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User;
             var sysName = PadApiHelper.GetTerminalsSystemName(terminal);
 
-            OperationLogBiz.Instance.WriteLoginOrLogoutLog(POSLogOperationType.LogoutPos, new OperationLogViewModelNew()
+            OperationLogBiz.Instance.WriteLoginOrLogoutLog(POSLogOperationType.Logout, new OperationLogViewModelNew()
             {
                 OperationDetail = string.Format("{0}注销{1}", info.LoginName, sysName)
             });

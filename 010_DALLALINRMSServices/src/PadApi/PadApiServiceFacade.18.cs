@@ -250,14 +250,14 @@ namespace DALLALIN.RMS.Services.PadApi
             ConsumptionSettle settlement = null;
             if (!isSnackSettle)
             {
-                settlement = new ConsumptionSettle(orderId, LoadROMDataType.MemberDetail |
-                                                          LoadROMDataType.MemberCardInfo | LoadROMDataType.ConsumptionDetail
-                                                          | LoadROMDataType.AmountDetails | LoadROMDataType.InvalidDishDetails
-                                                          | LoadROMDataType.DisableTicketPayments);
+                settlement = new ConsumptionSettle(orderId, LoadROMDataType.FromROM |
+                                                          LoadROMDataType.FromROM | LoadROMDataType.FromROM
+                                                          | LoadROMDataType.FromROM | LoadROMDataType.FromROM
+                                                          | LoadROMDataType.FromROM);
             }
             else
             {
-                settlement = new ConsumptionSettle(orderId, SettleMode.Snack, LoadROMDataType.Normal);
+                settlement = new ConsumptionSettle(orderId, SettleMode.SnackDining, LoadROMDataType.FromROM);
             }
             if (settlement.HasMemberError)
             {
@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // applied again against their stored consumption payment, and the totals are
             // recomputed after each one. This way the amounts returned to the device already
             // include those tickets.
-            var ticketPayments = settlement.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.ThirdParty && PaymentPatternBiz.Instance.IsThirdCouponPay(p.PatternInfo.ThirdPaymentType));
+            var ticketPayments = settlement.UsedPaymentItems.FindAll(p => p.PatternType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(p.PatternInfo.ThirdPaymentType));
             foreach (var paymentItem in ticketPayments)
             {
                 if (paymentItem.TicketPatternType == 1)
@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.Services.PadApi
             settle.Consumption.ChangeMoney = settle.ChangeAmount;
             settle.Consumption.SmallAmount = settle.SmallAmount;
             var showConsumptonInfo = settle.Consumption;
-            if (settle.Mode == SettleMode.Snack)
+            if (settle.Mode == SettleMode.SnackDining)
             {
                 // In snack mode the amount lines are built from the info that the settlement
                 // generates, not from the stored consumption.
@@ -346,28 +346,28 @@ namespace DALLALIN.RMS.Services.PadApi
                 //调换顺序，微信第一
                 var type = PadApiHelper.GetMPOSType(_request);
 
-                if (type == MPOSDeviceType.Android)
+                if (type == MPOSDeviceType.AndroidNormal)
                 {
                     // Ordering here decides display order on the handheld: already-paid groups
                     // stay first, and after them come unpaid groups with ThirdPaymentType 2, then
                     // ThirdPaymentType 1, and then everything else in the original order, because
                     // OrderBy in LINQ is a stable sort.
-                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 1))));
+                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 1))));
                 }
                 else if (type == MPOSDeviceType.Ios)
                 {
                     // On iOS devices an online-bank group with ThirdPaymentType 3 is moved to the
                     // very front of the unpaid groups, ahead of types 2 and 1. Every other device
                     // type uses the same order as Android.
-                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => (o.PatternType == PaymentPatternType.OnlineBank) && (o.PaymentPattern.ThirdPaymentType == 3)).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 1))));
+                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => (o.PatternType == PaymentPatternType.BankCard) && (o.PaymentPattern.ThirdPaymentType == 3)).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 1))));
                 }
                 else if (type == MPOSDeviceType.MessageBox)
                 {
-                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 1))));
+                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 1))));
                 }
                 else
                 {
-                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdParty) && (o.PaymentPattern.ThirdPaymentType == 1))));
+                    paymentList.AddRange(settlePayments.FindAll(o => !o.ExistsPaid).OrderByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 2))).ThenByDescending(o => ((o.PatternType == PaymentPatternType.ThirdPlatFormPay) && (o.PaymentPattern.ThirdPaymentType == 1))));
                 }
 
                 paymentList.ForEach(o =>
@@ -379,7 +379,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         // listed. For online bank, a nonzero ThirdPaymentType means
                         // OnlineBankPaymentItem, and zero means BankCardPaymentItem. Items of any
                         // other class are dropped from the output.
-                        if (o.PatternType == PaymentPatternType.OnlineBank)
+                        if (o.PatternType == PaymentPatternType.BankCard)
                         {
                             if (o.PaymentPattern.ThirdPaymentType != 0)
                             {
@@ -411,7 +411,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 }
                             }
                         }
-                        else if (o.PatternType == PaymentPatternType.CashPayment)
+                        else if (o.PatternType == PaymentPatternType.Cash)
                         {
                             if (t is CashPaymentItem)
                             {
@@ -486,7 +486,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 });
                             }
                         }
-                        else if (o.PatternType == PaymentPatternType.ThirdParty)
+                        else if (o.PatternType == PaymentPatternType.ThirdPlatFormPay)
                         {
                             if (o.PaymentPattern.ThirdPaymentType == 2)
                             {

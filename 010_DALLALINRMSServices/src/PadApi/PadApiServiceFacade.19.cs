@@ -29,7 +29,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public List<List<ApiPrintGridViewModel>> PreBilledOrder(PreBilledOrderQueryModel query, bool fromCloudPos = false)
         {
-            var consumptionSettle = new ConsumptionSettle(query.ConsumptionId, LoadROMDataType.CheckOut, "");
+            var consumptionSettle = new ConsumptionSettle(query.ConsumptionId, LoadROMDataType.FromROM, "");
             if (consumptionSettle.MainOrder.Order.OrderStatus == 99)
             {
                 throw new MessageException("已经结账的订单不能预结");
@@ -92,12 +92,12 @@ namespace DALLALIN.RMS.Services.PadApi
             // 更新打印次数
             OrderBiz.Instance.IncreaseOrderPrintTimes(consumptionSettle.Orders.Select(o => o.Order.OrderId).ToList());
 
-            MergeTablePrtType type = MergeTablePrtType.HuangDan;
+            MergeTablePrtType type = MergeTablePrtType.PrtMergeTable;
             // When a consumption has several merged orders, the Reserve layout is used instead of
             // HuangDan.
             if (consumptionSettle.Orders.Count > 1)//多单，如果是预结单打印黄单
             {
-                type = MergeTablePrtType.Reserve;
+                type = MergeTablePrtType.PrtEveryTable;
             }
 
             // Once isPrintReceipt is false, no grid is returned on either path. Any QR code
@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             {
                                 grids.ForEach(pGrid =>
                                 {
-                                    DALLALIN.RMS.Print.LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.READYPAY, servicePosConfig);
+                                    DALLALIN.RMS.Print.LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.ReadyPayBill, servicePosConfig);
                                 });
                             }
                         }
@@ -223,7 +223,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var table = TableBiz.Instance.GetDiningTableById(order.DiningTableId);
 
             var grid = Printer.GetHuangOrPreOrderDishBillGrid(order, table, dishes, posConfig.PreOrderDishPrintFormat);
-            DALLALIN.RMS.Print.LocalPrint.Instance.PrintPOS(grid, PrtBillType.READYPAY, posConfig);
+            DALLALIN.RMS.Print.LocalPrint.Instance.PrintPOS(grid, PrtBillType.ReadyPayBill, posConfig);
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         gridVM.size = 1;
                         var font = cell.Fs;
-                        if (cell.Fst == FontSizeType.DoubleHeight || cell.Fst == FontSizeType.DoubleWidth || cell.Fst == FontSizeType.Double || cell.Fst == FontSizeType.QuintupleHeight || cell.Fst == FontSizeType.QuintupleWidth)
+                        if (cell.Fst == FontSizeType.DoubleHeight || cell.Fst == FontSizeType.DoubleWidth || cell.Fst == FontSizeType.DoubleHeightWidth || cell.Fst == FontSizeType.QuintupleHeight || cell.Fst == FontSizeType.QuintupleWidth)
                         {
                             gridVM.size = 2;
                         }
@@ -343,7 +343,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 findText = false;
                             }
                             break;
-                        case PCellType.Barcode:
+                        case PCellType.BarCode:
                             if (findText)
                             {
                                 listRow.Add(gridVM);
@@ -414,7 +414,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public void SetServiceFeeStatus(long orderId)
         {
-            var settle = new ConsumptionSettle(orderId, LoadROMDataType.CheckOut, "");
+            var settle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             // This toggles the waiver, which is turned on exactly when it is currently off (0).
             // Two calls in a row restore the original state.
             settle.SetServiceFreeStatus(settle.Consumption.IsFreeServiceFee == 0);
@@ -423,14 +423,14 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public void SetMinimumChargeFeeStatus(long orderId)
         {
-            var settle = new ConsumptionSettle(orderId, LoadROMDataType.CheckOut, "");
+            var settle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             settle.SetMinimumChargeStatus(settle.Consumption.IsFreeMinCharge == 0);
             return;
         }
 
         public void SetTeaStatus(long orderId)
         {
-            var settle = new ConsumptionSettle(orderId, LoadROMDataType.CheckOut, "");
+            var settle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             BusinessService.Instance.FreeTea(settle.Orders.Select(o => o.Order.OrderId).ToList(), settle.MemberCardInfo);
             return;
         }
@@ -444,7 +444,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // SetManualCutMoney.
             if (query.Amount > 0)
             {
-                var totalPaidFreeAmount = settle.CalculatePaidAmount(PaymentPatternType.Integral, authorId);//已付数额    
+                var totalPaidFreeAmount = settle.CalculatePaidAmount(PaymentPatternType.Score, authorId);//已付数额    
                 this.CheckFreeAmountPermission(totalPaidFreeAmount, query.Amount, authorId);//权限抹零
             }
             settle.SetManualCutMoney(query.Amount, authorId);

@@ -49,24 +49,24 @@ namespace DALLALIN.RMS.Services.PadApi
 
             switch (settlepay.PatternType)
             {
-                case PaymentPatternType.CashPayment:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CASH);
+                case PaymentPatternType.Cash:
+                    CheckRole(Operation.CashPay);
                     // The last argument is the inverse of IsPayToOrder. Each branch passes it the
                     // same way, except the third-party coupon branch, which always passes true.
                     item.PaymentAmount(query.Amount, query.Remark, null, false, !query.IsPayToOrder);
                     break;
-                case PaymentPatternType.TransferAccounts:
+                case PaymentPatternType.BankCard:
                     // Only ThirdPaymentType 0 records an amount here. Other values fall through
                     // without a role check or a payment.
                     if (settlepay.PaymentPattern.ThirdPaymentType == 0)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_C_BANK);
+                        CheckRole(Operation.BankCardPay);
 
                         item.PaymentAmount(query.Amount, query.Remark, null, false, !query.IsPayToOrder);
                     }
                     break;
-                case PaymentPatternType.Crediting:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CREDIT);
+                case PaymentPatternType.Credit:
+                    CheckRole(Operation.HangBill);
                     CreditPaymentItem creditpaymentItem = new CreditPaymentItem();
                     // The cache is tried first, then the credit proxy. The flag is 1 for member
                     // credit and 0 otherwise, and it is passed the same way to both lookups.
@@ -105,9 +105,9 @@ namespace DALLALIN.RMS.Services.PadApi
 
                     item.PaymentAmount(query.Amount, query.Remark, creditpaymentItem, false, !query.IsPayToOrder);
                     break;
-                case PaymentPatternType.FreeCheques:
+                case PaymentPatternType.Free:
 
-                    CheckRole(Operation.USR_RMS_M_SI_P_FREE);
+                    CheckRole(Operation.FreeBill);
 
                     int operateAuthorizer = PadApiHelper.GetOperateAuthorizer(_request);
                     // Zero or negative amounts skip the permission cap check but are still passed
@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         // The cap check adds the new amount to what this authorizer has already
                         // comped. The manual cut counts only if this same authorizer made it.
                         // Example: 30 already comped plus a new 20 is checked as 50.
-                        decimal freedPayAmount = item.CalculatePaidAmount(PaymentPatternType.FreeCheques, operateAuthorizer);
+                        decimal freedPayAmount = item.CalculatePaidAmount(PaymentPatternType.Free, operateAuthorizer);
                         decimal freedCutAmount =
                             item.Consumption.CutAuthorizer == operateAuthorizer ? item.Consumption.ManualCutMoney : 0;
 
@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     item.PaymentAmount(query.Amount, query.Remark, null, false, !query.IsPayToOrder);
                     break;
                 case PaymentPatternType.MemberCard:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CUSCARD);
+                    CheckRole(Operation.MemberCardPay);
                     if (query.MemberCardId <= 0)
                         throw new MessageException("参数错误！");
                     MemberCardViewModel mc = ROMMemberProxy.Instance.GetMemberInfoByCardId(query.MemberCardId);
@@ -173,7 +173,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     if (item.MemberCardInfo == null)
                     {
-                        item.SetDiningOrderMemeber(mc, isCanEdit ? UseMemberCouponType.AutoRedeem : UseMemberCouponType.BeforePlayment);
+                        item.SetDiningOrderMemeber(mc, isCanEdit ? UseMemberCouponType.Auto : UseMemberCouponType.UseCoupon);
                         // SetDiningOrderMemeber can rebuild PaymentItems, so the payment item is
                         // looked up and selected again before the amount is applied. The earlier
                         // reference is not reused.
@@ -191,7 +191,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             // A deep copy is passed so that SetDiningOrderMemeber does not work on
                             // the same instance that item.MemberCardInfo holds.
                             var tempTempMemberCardInfo = ObjectCopyUtil.DeepCloneByEmit(item.MemberCardInfo);
-                            item.SetDiningOrderMemeber(tempTempMemberCardInfo, isCanEdit ? UseMemberCouponType.AutoRedeem : UseMemberCouponType.BeforePlayment);
+                            item.SetDiningOrderMemeber(tempTempMemberCardInfo, isCanEdit ? UseMemberCouponType.Auto : UseMemberCouponType.UseCoupon);
                         }
                         settlepay = item.PaymentItems.Find(o => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
                         if (settlepay == null)
@@ -203,22 +203,22 @@ namespace DALLALIN.RMS.Services.PadApi
                     // When the temporary card can be edited, the card is applied with NotRedeem
                     // after payment. Otherwise member preferential pricing is cancelled.
                     if (isCanEdit)
-                        item.UseMemberCard(mc, UseMemberCouponType.NotRedeem);
+                        item.UseMemberCard(mc, UseMemberCouponType.CancelCoupon);
                     else
                         item.CancelMemberPreferential(true);
                     break;
                 case PaymentPatternType.Voucher:
                     if (settlepay.PaymentPattern.ThirdPaymentType == 2)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_WXPAY);
+                        CheckRole(Operation.WeChatPay);
                     }
                     else if (settlepay.PaymentPattern.ThirdPaymentType == 1)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_ALIPAY);
+                        CheckRole(Operation.Alipay);
                     }
                     else if (PaymentPatternBiz.Instance.IsThirdCouponPay(settlepay.PaymentPattern.ThirdPaymentType))
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_THIRDCOUPON);
+                        CheckRole(Operation.POS_Opt_Setllement_ThirdPayCoupon);
                         // Unlike the other branches, this passes true regardless of IsPayToOrder.
                         item.PaymentAmount(query.Amount, query.Remark, null, false, true);
                     }
@@ -251,7 +251,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     break;
                 case PaymentPatternType.Interests:
-                    CheckRole(Operation.USR_RMS_M_SI_P_COUPON);
+                    CheckRole(Operation.Tickets);
 
                     if (query.TicketId == 0)
                         throw new MessageException("票券不存在！");
@@ -323,7 +323,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // This runs after the switch, so it covers every pattern type. A type that adds no
                 // payment, such as a Voucher with an unmatched third-party type, yields an empty
                 // difference.
-                PreConsumptionService prc = new PreConsumptionService(item.Consumption.ConsumptionId, PreConsumptionStatus.NotPay, true);
+                PreConsumptionService prc = new PreConsumptionService(item.Consumption.ConsumptionId, PreConsumptionStatus.PreSubmit, true);
                 var newPaymentIds = settlepay.Payments.Select(o => o.PaymentId).ToList();
                 // Except leaves only the ids this call added. Example: old {7, 8} and new {7, 8,
                 // 9} give {9}. If nothing was added, no mapping is saved.
@@ -354,12 +354,12 @@ namespace DALLALIN.RMS.Services.PadApi
             item.SelectPaymentItem(settlepay);
             switch (settlepay.PatternType)
             {
-                case PaymentPatternType.CashPayment:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CASH);
+                case PaymentPatternType.Cash:
+                    CheckRole(Operation.CashPay);
                     item.ClearPaymentItemPay(settlepay, itempay);
                     break;
-                case PaymentPatternType.TransferAccounts:
-                    CheckRole(Operation.USR_RMS_M_SI_P_C_BANK);
+                case PaymentPatternType.BankCard:
+                    CheckRole(Operation.BankCardPay);
                     // Only plain transfers, with ThirdPaymentType 0, can be removed. This matches
                     // SettlePayment, which records an amount only for that type.
                     if (settlepay.PaymentPattern.ThirdPaymentType != 0)
@@ -368,16 +368,16 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     item.ClearPaymentItemPay(settlepay, itempay);
                     break;
-                case PaymentPatternType.Crediting:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CREDIT);
+                case PaymentPatternType.Credit:
+                    CheckRole(Operation.HangBill);
                     item.ClearPaymentItemPay(settlepay, itempay);
                     break;
-                case PaymentPatternType.FreeCheques:
-                    CheckRole(Operation.USR_RMS_M_SI_P_FREE);
+                case PaymentPatternType.Free:
+                    CheckRole(Operation.FreeBill);
                     item.ClearPaymentItemPay(settlepay, itempay);
                     break;
                 case PaymentPatternType.MemberCard:
-                    CheckRole(Operation.USR_RMS_M_SI_P_CUSCARD);
+                    CheckRole(Operation.MemberCardPay);
                     // Member card and wallet returns go through their own return methods and then
                     // call Refresh. Plain clears do not refresh here.
                     item.ReturnMemberCardPay(itempay, query.Amount, true);
@@ -386,10 +386,10 @@ namespace DALLALIN.RMS.Services.PadApi
                 case PaymentPatternType.Voucher:
                     // This right is required for every Voucher removal, in addition to any
                     // type-specific right checked below.
-                    CheckRole(Operation.USR_PMS_M_WXPAY);
+                    CheckRole(Operation.WeChatPay);
                     if (settlepay.PaymentPattern.ThirdPaymentType == 2)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_WXPAY);
+                        CheckRole(Operation.WeChatPay);
                         // A nonzero IsFromOnline sends the return through the online path.
                         // Otherwise the offline return is used.
                         if (itempay.IsFromOnline != 0)
@@ -405,7 +405,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     else if (settlepay.PaymentPattern.ThirdPaymentType == 1)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_ALIPAY);
+                        CheckRole(Operation.Alipay);
                         if (itempay.IsFromOnline != 0)
                         {
                             item.ReturnWXOrAlipayPaymentAmount(itempay, itempay.Amount, true);
@@ -419,7 +419,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     else if (settlepay.PaymentPattern.ThirdPaymentType == 12)
                     {
-                        CheckRole(Operation.USR_RMS_M_SI_P_WXPAY);
+                        CheckRole(Operation.WeChatPay);
                         item.ReturnWXOrAlipayPaymentAmountForOffline(itempay, query.Amount, true);
                         item.Refresh();
                     }
@@ -439,7 +439,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     break;
                 case PaymentPatternType.Interests:
-                    CheckRole(Operation.USR_RMS_M_SI_P_COUPON);
+                    CheckRole(Operation.Tickets);
                     item.ClearPaymentItemPay(settlepay, itempay);
                     break;
             }
@@ -493,7 +493,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             if (query.InvoiceAmount > 0)
             {
-                CheckRole(Operation.USR_RMS_M_SI_INV, "开发票");
+                CheckRole(Operation.开电子发票, "开发票");
             }
             ConsumptionSettle item = null;
             // SettleMode 1 uses the plain constructor. Other modes load the purchase data and
@@ -504,7 +504,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             else
             {
-                item = new ConsumptionSettle(query.OrderId, (SettleMode)query.SettleMode, LoadROMDataType.Purchase);
+                item = new ConsumptionSettle(query.OrderId, (SettleMode)query.SettleMode, LoadROMDataType.FromROM);
                 item.SettleClientId = PadApiHelper.GetInvalidFileNameClientDeviceId(_request);
                 //外卖需要标识为TakeOut
                 if (item.MainOrder.Order.SnackType == 2)
@@ -554,7 +554,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         try
                         {
-                            if (gridContent.Type == KitPrintWayType.Total)
+                            if (gridContent.Type == KitPrintWayType.KitTotalBill)
                             {
                                 var g = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                                 if (g != null && g.Rl.Count > 0)
@@ -562,7 +562,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                     totalBills.Add(this.ConvertToMPOSPrintFormat(g));
                                 }
                             }
-                            if (gridContent.Type == KitPrintWayType.Single)
+                            if (gridContent.Type == KitPrintWayType.KitSigleBill)
                             {
                                 var g = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                                 if (g != null && g.Rl.Count > 0)
@@ -636,7 +636,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 if (source != null && source.Count > 0)
                                 {
                                     DALLALIN.RMS.Print.PrintEngine.PGrid printGrid = PrtEngine.Instance.GetCashBill(source, deviceConfig.CashBillFormat);
-                                    LocalPrint.Instance.PrintPOS(printGrid, PrtBillType.Cashier, deviceConfig);
+                                    LocalPrint.Instance.PrintPOS(printGrid, PrtBillType.CashBill, deviceConfig);
                                 }
                             }
                             catch (Exception ex)

@@ -28,8 +28,8 @@ namespace DALLALIN.RMS.Services.PadApi
 
             if (query.IsPayToOrder)
             {
-                cs = new ConsumptionSettle(query.OrderId, SettleMode.Split, LoadROMDataType.Lazy);
-                PreConsumptionService pcs = new PreConsumptionService(cs.Consumption.ConsumptionId, PreConsumptionStatus.None, true);
+                cs = new ConsumptionSettle(query.OrderId, SettleMode.Split, LoadROMDataType.FromCache);
+                PreConsumptionService pcs = new PreConsumptionService(cs.Consumption.ConsumptionId, PreConsumptionStatus.PreSubmit, true);
                 var paymapings = pcs.PaymentMapping;
                 cs.PaymentItems.ForEach(pay => {
                     pay.Payments.RemoveAll(t => {
@@ -86,24 +86,24 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary>
         public long CheckHasOnlinePay(CheckHasOnlinePayQueryModel query)
         {
-            ConsumptionSettle cs = new ConsumptionSettle(query.OrderId, LoadROMDataType.LoadFromOrder, "");
+            ConsumptionSettle cs = new ConsumptionSettle(query.OrderId, LoadROMDataType.FromROM, "");
             AbstactOnLinePay pay = null;
             ConsumptionOnlinePayInfo onlinePay = null;
 
             if (query.ThirdPaymentType == 2)
             {
-                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxNative, cs.MainOrder.Order.DiningTableId);
-                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.WxNative);
+                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, cs.MainOrder.Order.DiningTableId);
+                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.WxBarcodePay);
             }
             else if (query.ThirdPaymentType == 1)
             {
-                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AlipayNative, cs.MainOrder.Order.DiningTableId);
-                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.AlipayNative);
+                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliBarcodePay, cs.MainOrder.Order.DiningTableId);
+                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.AliBarcodePay);
             }
             else if (query.ThirdPaymentType == (int)ThirdPaymentType.UnionPay)
             {
-                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionPayNative, cs.MainOrder.Order.DiningTableId);
-                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.UnionPayNative);
+                pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionPayBarcodePay, cs.MainOrder.Order.DiningTableId);
+                onlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.UnionPayBarcodePay);
             }
 
             if (pay != null && onlinePay != null)
@@ -136,23 +136,23 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 CheckRole(Operation.POSAlipayBarcodePayment);
             }
-            ConsumptionSettle cs = new ConsumptionSettle(query.OrderId, LoadROMDataType.LoadFromOrder, "");
+            ConsumptionSettle cs = new ConsumptionSettle(query.OrderId, LoadROMDataType.FromROM, "");
 
             BarcodePayType type = AbstactOnLinePay.GetWxBarcode(query.BarCode);
 
-            if (type == BarcodePayType.Unknow)
+            if (type == BarcodePayType.None)
             {
                 throw new MessageException("无效的支付码！");
             }
-            else if (type == BarcodePayType.WxNative)
+            else if (type == BarcodePayType.WxBarcodePay)
             {
-                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.EnumerateDataPayment && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
+                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
                 if (payMent == null || payMent.PaymentPattern.ThirdPaymentType != 2)
                 {
                     throw new MessageException("参数错误，找不到付款方式！");
                 }
-                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxNative, cs.MainOrder.Order.DiningTableId);
-                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.WxNative);
+                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, cs.MainOrder.Order.DiningTableId);
+                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.WxBarcodePay);
                 if (pay != null && oldonlinePay != null)
                 {
                     throw new MessageException("有未完成的付款，付款失败！");
@@ -161,15 +161,15 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 return onlinePay.ConsumptionOnlinePayId;
             }
-            else if (type == BarcodePayType.AlipayNative)
+            else if (type == BarcodePayType.AliBarcodePay)
             {
-                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.EnumerateDataPayment && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
+                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
                 if (payMent == null || payMent.PaymentPattern.ThirdPaymentType != 1)
                 {
                     throw new MessageException("参数错误，找不到付款方式！");
                 }
-                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AlipayNative, cs.MainOrder.Order.DiningTableId);
-                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.AlipayNative);
+                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliBarcodePay, cs.MainOrder.Order.DiningTableId);
+                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.AliBarcodePay);
                 if (pay != null && oldonlinePay != null)
                 {
                     throw new MessageException("有未完成的付款，付款失败！");
@@ -178,15 +178,15 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 return onlinePay.ConsumptionOnlinePayId;
             }
-            else if (type == BarcodePayType.UnionPayNative)
+            else if (type == BarcodePayType.UnionPayBarcodePay)
             {
-                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.EnumerateDataPayment && o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.UnionPay && o.PaymentPattern.IsSystem == 1);
+                SettlePayment payMent = cs.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.UnionPay && o.PaymentPattern.IsSystem == 1);
                 if (payMent == null || payMent.PaymentPattern.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
                 {
                     throw new MessageException("参数错误，找不到付款方式！");
                 }
-                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionPayNative, cs.MainOrder.Order.DiningTableId);
-                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.UnionPayNative);
+                var pay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.UnionPayBarcodePay, cs.MainOrder.Order.DiningTableId);
+                var oldonlinePay = cs.LoadPayingOnlinePayInfo(BarcodePayType.UnionPayBarcodePay);
                 if (pay != null && oldonlinePay != null)
                 {
                     throw new MessageException("有未完成的付款，付款失败！");
@@ -206,12 +206,12 @@ namespace DALLALIN.RMS.Services.PadApi
             ConsumptionOnlinePayInfo onlinePay = ConsumptionOnlinePayBiz.Instance.Get(query.OnlinePayId);
             if (onlinePay == null)
             {
-                return PayStatus.Fail;
+                return PayStatus.PayFail;
             }
-            else if (onlinePay.PayStatus == (int)PayStatus.Success && query.IsPayToOrder)
+            else if (onlinePay.PayStatus == (int)PayStatus.PaySuccess && query.IsPayToOrder)
             {
                 // 在下单界面调用本方法，并且付款成功，需要保存付款记录到相应的预订单
-                PreConsumptionService preCs = new PreConsumptionService(onlinePay.ConsumptionId, PreConsumptionStatus.None, true);
+                PreConsumptionService preCs = new PreConsumptionService(onlinePay.ConsumptionId, PreConsumptionStatus.PreSubmit, true);
                 preCs.SavePayMapping(onlinePay.PaymentId, preCs.PreSubmitInfo);
             }
 
@@ -226,7 +226,7 @@ namespace DALLALIN.RMS.Services.PadApi
             string ip = PadApiHelper.GetClientIP(_request);
 
             string deviceId = PadApiHelper.GetClientDeviceId(_request);
-            var lockInfo = TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.IsOrdering, unlockOther);
+            var lockInfo = TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.Order, unlockOther);
             return lockInfo;
         }
 
@@ -237,7 +237,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             string ip = PadApiHelper.GetClientIP(_request);
             string deviceId = PadApiHelper.GetClientDeviceId(_request);
-            DiningTableOperateLockInfo lockInfo = TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.IsSettle, true);
+            DiningTableOperateLockInfo lockInfo = TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.Pay, true);
 
             if (lockInfo != null)
             {
@@ -284,7 +284,7 @@ namespace DALLALIN.RMS.Services.PadApi
             foreach (ConsumptionPaymentInfo map in onlinePays)
             {
                 PaymentPatternInfo pt = payPatterns.Find(t => t.PaymentPatternId == map.PaymentTypeId);
-                if (pt.PaymentPatternType == (int)PaymentPatternType.EnumerateDataPayment && PaymentPatternBiz.Instance.IsThirdCouponPay(pt.ThirdPaymentType))
+                if (pt.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(pt.ThirdPaymentType))
                 { //第三方券支付 不需要添加（不用另外付款支付）
                     continue;
                 }
@@ -359,9 +359,9 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 LogUtil.WriteBizLog(string.Format("移动银行卡支付成功，交易号：{0}，金额：{1},消费ID：{2}", query.TradeNo, onlineBankPay.TradeMoney, onlineBankPay.ConsumptionId));
 
-                var cs = GetConsumptionSettle(onlineBankPay.ConsumptionId, LoadROMDataType.LoadFromOrder);
+                var cs = GetConsumptionSettle(onlineBankPay.ConsumptionId, LoadROMDataType.FromROM);
                 SettlePayment paymentInfo = cs.PaymentItems.Find(o => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
-                if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.OnlinePaymentViaWirelessPos)
+                if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.ThirdPlatFormPay)
                 {
                     throw new MessageException("支付错误,不能找到支付款方式");
                 }
@@ -425,10 +425,10 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new MessageException("不支持的设备");
             }
-            ConsumptionSettle cs = GetConsumptionSettle(query.ConsumptionId, LoadROMDataType.LoadFromOrder);
+            ConsumptionSettle cs = GetConsumptionSettle(query.ConsumptionId, LoadROMDataType.FromROM);
 
             IPaymentItem paymentInfo = cs.UsedPaymentItems.Find(o => o.PaymentId == query.PaymentId);
-            if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.OnlinePaymentViaWirelessPos)
+            if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.ThirdPlatFormPay)
             {
                 throw new MessageException("支付错误,不能找支付款方式");
             }
@@ -460,9 +460,9 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new MessageException("不支持的设备");
             }
-            var cs = GetConsumptionSettle(query.ConsumptionId, LoadROMDataType.LoadFromOrder);
+            var cs = GetConsumptionSettle(query.ConsumptionId, LoadROMDataType.FromROM);
             IPaymentItem paymentInfo = cs.UsedPaymentItems.Find(o => o.PaymentId == query.PaymentId);
-            if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.OnlinePaymentViaWirelessPos)
+            if (paymentInfo == null || paymentInfo.PatternType != PaymentPatternType.ThirdPlatFormPay)
             {
                 throw new MessageException("支付错误,不能找支付款方式");
             }
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public string GetPrepayBillQr(long orderId)
         {
-            var cs = new ConsumptionSettle(orderId, LoadROMDataType.Force, "");
+            var cs = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             PayQrCodeResult result = ROMWeiXinProxy.Instance.UploadConsumption(cs.GetPreparePaymentUploadModel());
             if (result != null)
                 return result.QrCodeUrl;

@@ -366,11 +366,11 @@ namespace DALLALIN.RMS.Services.PadApi
             var promptType = orderObj.CheckModifyDiningTableHeaderPrompt(modifyTable);
             bool needPrompt = false;
             var promptMsg = "";
-            if (promptType != BusinessLogicCommon.Enums.IsFreeDishType.COMMON)
+            if (promptType != BusinessLogicCommon.Enums.IsFreeDishType.None)
             {
                 needPrompt = true;
                 var promptTypeStr = "";
-                if (promptType == BusinessLogicCommon.Enums.IsFreeDishType.FREE_PRESENT)
+                if (promptType == BusinessLogicCommon.Enums.IsFreeDishType.Present)
                 {
                     promptTypeStr = "赠送";
                 }
@@ -452,7 +452,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // The PrtOrderCollection is used only to build the order-id to dish-id map that
                 // the grid builder expects.
                 prtOrder.Add(query.OrderId, orderDishIds);
-                var localPrintBills = PrintBiz.Instance.GetTableBillLocalGrid(prtOrder.ListPrtOrder.ToDictionary(k => k.OrderId, v => v.ListOrderDishId), query.BillId, KitPrintType.TABLEBILL, true);
+                var localPrintBills = PrintBiz.Instance.GetTableBillLocalGrid(prtOrder.ListPrtOrder.ToDictionary(k => k.OrderId, v => v.ListOrderDishId), query.BillId, KitPrintType.TableBill, true);
                 if (localPrintBills != null)
                 {
                     // Only the first grid is converted, even when the builder returns several.
@@ -477,7 +477,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary>
         public object TakeOrderDishes(TakeOrderDishesQueryModel query)
         {
-            var kitchenRemark = DALLALIN.RMS.DTO.KitchenRemarkType.NONE;
+            var kitchenRemark = DALLALIN.RMS.DTO.KitchenRemarkType.None;
             var order = OrderBiz.Instance.GetOrder(query.OrderId);
             if (order == null || order.OrderStatus == 99)
             {
@@ -507,8 +507,8 @@ namespace DALLALIN.RMS.Services.PadApi
                 // the same rule, so the print job below sees the cleared urgent flag without a
                 // reload.
                 unTakeUpDishList.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, kitchenRemark));
-                localPrintBills = PrintService.Instance.PrintKitDishBill(KitPrintType.TOTALORDERTAKEUP, order.OrderId, null);
-                CrossRemindMessageBiz.Instance.AddMessage(DALLALIN.RMS.DTO.CrossRemindMessageDataType.TABLESTATUS, order.OrderId, "桌台[" + diningTableInfo.TableName + "]整单上菜", "整单起菜", order.OrderId, 0, DALLALIN.RMS.DTO.CrossMsgType.CALLTOKITCHENTAKEUP, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel { takeUpType = 3, tableName = diningTableInfo.TableName }));
+                localPrintBills = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, order.OrderId, null);
+                CrossRemindMessageBiz.Instance.AddMessage(DALLALIN.RMS.DTO.CrossRemindMessageDataType.Order, order.OrderId, "桌台[" + diningTableInfo.TableName + "]整单上菜", "整单起菜", order.OrderId, 0, DALLALIN.RMS.DTO.CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel { takeUpType = 3, tableName = diningTableInfo.TableName }));
             }
             else
             {
@@ -575,8 +575,8 @@ namespace DALLALIN.RMS.Services.PadApi
                 // The list is never empty here, because every requested id either adds a dish or
                 // throws, so index 0 is safe; its order id and dish name label the print job and
                 // the kitchen message.
-                localPrintBills = PrintService.Instance.PrintKitDishBill(KitPrintType.SINGLEORDERTAKEUP, takeUpList[0].DiningOrderId, tid);
-                CrossRemindMessageBiz.Instance.AddMessage(DALLALIN.RMS.DTO.CrossRemindMessageDataType.DISHSTATUS, takeUpList[0].DishId, "桌台[" + diningTableInfo.TableName + "]的[" + takeUpList[0].DishName + "]上菜", "单品起菜", takeUpList[0].DiningOrderId, takeUpList[0].OrderDishId, DALLALIN.RMS.DTO.CrossMsgType.CALLTOKITCHENTAKEUP, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel { takeUpType = 1, dishId = takeUpList[0].DishId, dishName = takeUpList[0].DishName, orderDishId = takeUpList[0].OrderDishId, tableName = diningTableInfo.TableName }));
+                localPrintBills = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpOne, takeUpList[0].DiningOrderId, tid);
+                CrossRemindMessageBiz.Instance.AddMessage(DALLALIN.RMS.DTO.CrossRemindMessageDataType.Dish, takeUpList[0].DishId, "桌台[" + diningTableInfo.TableName + "]的[" + takeUpList[0].DishName + "]上菜", "单品起菜", takeUpList[0].DiningOrderId, takeUpList[0].OrderDishId, DALLALIN.RMS.DTO.CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel { takeUpType = 1, dishId = takeUpList[0].DishId, dishName = takeUpList[0].DishName, orderDishId = takeUpList[0].OrderDishId, tableName = diningTableInfo.TableName }));
             }
             //转换远程打印对象
             List<List<ApiPrintGridViewModel>> totalBills = null;
@@ -593,7 +593,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         // Each grid is returned only if the caller asked for that kind of bill;
                         // empty grids, with no rows, are dropped.
-                        if (gridContent.Type == KitPrintWayType.TOTALBILL)
+                        if (gridContent.Type == KitPrintWayType.KitTotalBill)
                         {
                             if (query.PrintTotalBill)
                             {
@@ -604,7 +604,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 }
                             }
                         }
-                        else if (gridContent.Type == KitPrintWayType.SINGLEBILL)
+                        else if (gridContent.Type == KitPrintWayType.KitSigleBill)
                         {
                             if (query.PrintSigleBill)
                             {

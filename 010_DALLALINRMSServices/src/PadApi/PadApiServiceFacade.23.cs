@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary>
         public object FindNeedWeightDishes(long diningOrderId)
         {
-            var consumption = new ConsumptionSettle(diningOrderId, LoadROMDataType.KOTSpecified, "");
+            var consumption = new ConsumptionSettle(diningOrderId, LoadROMDataType.FromROM, "");
             var records = new List<object>();
 
             foreach (var order in consumption.Orders)
@@ -81,7 +81,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException("找不到商品");
             }
 
-            var consumption = new ConsumptionSettle(orderId.DiningOrderId, LoadROMDataType.KOTSpecified, "");
+            var consumption = new ConsumptionSettle(orderId.DiningOrderId, LoadROMDataType.FromROM, "");
             List<OrderDishViewModel> dishes = consumption.Dishes;
             var weightDishes = new List<OrderDishViewModel>(); //更新的菜品
             var listRequests = new List<OrderDishRequestMappingInfo>(); //更新的菜品做法要求

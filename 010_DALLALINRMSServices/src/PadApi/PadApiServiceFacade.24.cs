@@ -54,15 +54,15 @@ namespace DALLALIN.RMS.Services.PadApi
             bool isRapidOrderPoint = false;
             wholeOrder = OrderBiz.Instance.GetOrder(firstOrderId);
             // A missing or cancelled order cannot be ordered against.
-            if (wholeOrder == null || wholeOrder.OrderStatus == (int)OrderStatus.Canceled)
+            if (wholeOrder == null || wholeOrder.OrderStatus == (int)DiningOrderStatus.Canceled)
             {
                 throw new BusinessException("订单不存在或已完成");
             }
             // A pre-settled order can still take dishes only when the system setting allows
             // ordering after pre-settle.
-            if (wholeOrder.OrderStatus == (int)OrderStatus.Settled && new SystemKeyValueCollect().IsAllowOrderDishAfterPreSettle() == false)
+            if (wholeOrder.OrderStatus == (int)DiningOrderStatus.Over && new SystemKeyValueCollect().IsAllowOrderDishAfterPreSettle() == false)
                 throw new BusinessException("已预结，不能点单！");
-            isRapidOrderPoint = wholeOrder.OrderProperty == (int)OrderPropertyType.FastFood;
+            isRapidOrderPoint = wholeOrder.OrderProperty == (int)OrderPropertyType.Snack;
 
             LogUtil.Debug(string.Format("进入订单点餐页面,订单ID:{0},当前用户:{1}\r\n                            ,当前用户SessionId:{2}\r\n                            ,当前IP:{3},当前Mac:{4}\r\n                            ,是否允许多人同时点餐:{5}，是否为快餐单:{6}",
                                   wholeOrder.OrderId,
@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // A settle lock is never released from here, even when several people may
                     // order at this table; the request fails and names the staff member holding
                     // the lock.
-                    if (lockInfo != null && lockInfo.LockOrderStatus == (int)LockOrderStatusType.SettleLock)
+                    if (lockInfo != null && lockInfo.LockOrderStatus == (int)LockOrderStatusType.Pay)
                     {
                         StaffInfo staff = (StaffBiz.Instance.GetStaffById(lockInfo.LockUser));
                         var staffSerial = null == staff ? string.Empty : staff.StaffSerial;
@@ -172,11 +172,11 @@ namespace DALLALIN.RMS.Services.PadApi
                                                                         diningTable.DiningTableTypeId, diningTable.FloorId);
             // Keeps enabled dishes that can be ordered on their own and have at least one unit.
             // Packages are dropped, and other package categories stay only when not temporary.
-            allDishList = allDishList.Where(o => o.Dish.IsEnable == (int)TrueFalseStatus.True
+            allDishList = allDishList.Where(o => o.Dish.IsEnable == (int)YesOrNo.Yes
                         && o.Dish.IsSingleOrder == (int)SingleOrderStatus.True
-                        && o.Dish.PackageCategory != (int)PackageCategory.Package
-                        && (o.Dish.PackageCategory == (int)PackageCategory.No ||
-                                (o.Dish.PackageCategory > (int)PackageCategory.No && o.Dish.IsTemporary == 0))
+                        && o.Dish.PackageCategory != (int)PackageCategoryType.Normal
+                        && (o.Dish.PackageCategory == (int)PackageCategoryType.None ||
+                                (o.Dish.PackageCategory > (int)PackageCategoryType.None && o.Dish.IsTemporary == 0))
                         && o.Units != null && o.Units.Count > 0
                 ).ToList();
             // Drops dishes whose small type was filtered out above, so device bindings also limit
@@ -282,7 +282,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Fast-food orders have no saved dishes to show, so the added list is always empty and
             // the cached cart becomes the adding list. Dine-in orders show saved dishes and start
             // with an empty adding list.
-            if (wholeOrder.OrderProperty == (int)OrderPropertyType.FastFood)
+            if (wholeOrder.OrderProperty == (int)OrderPropertyType.Snack)
             {
                 //快餐单
                 UserOrderDishDataBiz.OrderDishData orderData = UserOrderDishDataBiz.Instance.OrderData;
@@ -304,7 +304,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 addingOrderInfo = (new List<OrderDishViewModel>()).Select(o => GetOrderDishViewModel(o)).ToList();
             }
-            var weightDishRoundRule = WeightDishRoundRule.NoRound;
+            var weightDishRoundRule = WeightDishRoundRule.None;
             // Rounding of weighed dishes applies only when the small-amount switch is "1"; the
             // rule value is then read as a WeightDishRoundRule.
             if (orderDishConfig["ENABLED_DISH_SMALL_AMOUNT"].Equals("1"))

@@ -217,7 +217,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException("取价错误！");
             }
             order = OrderBiz.Instance.GetOrder(orderId);
-            if (order == null || order.OrderStatus != OrderStatus.BeginUsing)
+            if (order == null || order.OrderStatus != (int)DiningOrderStatus.Take)
             {
                 throw new BusinessException(string.Format("当前订单状态不能点单"));
             }
@@ -229,7 +229,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // Fast orders are priced by the default snack table instead of the order's own table;
             // that table must exist and not be locked.
-            if (order.OrderProperty == OrderPropertyType.Fast)
+            if (order.OrderProperty == (int)OrderPropertyType.Snack)
             {
                 tableInfo = TableBiz.Instance.GetDefaultSnackTable();
                 if (tableInfo == null || tableInfo.TableStatus == TableStatusType.DisableLock)

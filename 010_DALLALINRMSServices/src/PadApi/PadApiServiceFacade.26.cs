@@ -173,10 +173,10 @@ namespace DALLALIN.RMS.Services.PadApi
             if (orderDishList.Count > 0)
             {
                 // 该状态是有厨打挂菜打印，所以当前挂菜状态时取消，否则挂菜
-                if ((orderDishList[0].KitchenRemark & (int)KitchenRemarkType.HangNmaePrinted) == (int)KitchenRemarkType.HangNmaePrinted)
-                    OrderBiz.Instance.UpdateOrderDishKitchenRemark(orderDishList, (DALLALIN.RMS.DTO.KitchenRemarkType)(orderDishList[0].KitchenRemark - (int)KitchenRemarkType.HangNmaePrinted));
+                if ((orderDishList[0].KitchenRemark & (int)KitchenRemarkType.HangNamePrinted) == (int)KitchenRemarkType.HangNamePrinted)
+                    OrderBiz.Instance.UpdateOrderDishKitchenRemark(orderDishList, (DALLALIN.RMS.DTO.KitchenRemarkType)(orderDishList[0].KitchenRemark - (int)KitchenRemarkType.HangNamePrinted));
                 else
-                    OrderBiz.Instance.UpdateOrderDishKitchenRemark(orderDishList, DALLALIN.RMS.DTO.KitchenRemarkType.HangNmaePrinted);
+                    OrderBiz.Instance.UpdateOrderDishKitchenRemark(orderDishList, DALLALIN.RMS.DTO.KitchenRemarkType.HangNamePrinted);
             }
             return orderDishList;
         }
@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Services.PadApi
              var order = OrderBiz.Instance.GetOrder(query.OrderId);
             // Fees can only be added to an order in the normal state. A missing order is rejected
             // with the same message.
-            if(order==null || order.OrderStatus!=(int)OrderDishStatusType.Noraml)
+            if(order==null || order.OrderStatus!=(int)OrderDishStatusType.Done)
             {
                 throw new BusinessException("当前订单状态不能点单");
             }
@@ -275,12 +275,12 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             // Free dishes need the free-discount right. They are then reset to full price with a
             // 100 discount and no scheme, and an authorizer record is logged for each one.
-            if (dishes.Exists(t => t.IsFreeDish == (int)FreeDishType.YesFree))
+            if (dishes.Exists(t => t.IsFreeDish == (int)FreeDishType.Present))
             {
                 CheckRole(Operation.FreeDiscount, "");
                 foreach (var dishInfo in dishes)
                 {
-                    if (dishInfo.IsFreeDish == (int)FreeDishType.YesFree)
+                    if (dishInfo.IsFreeDish == (int)FreeDishType.Present)
                     {
                         dishInfo.Discount = 100;
                         dishInfo.NormalDiscount = 100;
@@ -334,7 +334,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 dishes.ForEach(o =>
                 {
-                    o.KitchenRemark = (int) KitchenRemarkType.HangNmaePrinted;
+                    o.KitchenRemark = (int) KitchenRemarkType.HangNamePrinted;
                 });
             }
 
@@ -361,7 +361,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 if (onlineDishOrderViewModel.Payments != null && onlineDishOrderViewModel.Payments.Count > 0)
                 {
                     paymentList = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlineDishOrderViewModel.Payments,
-                        order.ConsumptionId, PaymentFromOnlineType.OnlineOrder, false);
+                        order.ConsumptionId, PaymentFromOnlineType.OnlineAuto, false);
                 }
             }
             //创建点单
@@ -398,7 +398,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         // not fail an order that has already been saved.
                         try
                         {
-                            if (gridContent.Type == KitPrintWayType.TotalPrint)
+                            if (gridContent.Type == KitPrintWayType.KitTotalBill)
                             {
                                 var pgrideap = SerializerUtil.DeserializeWithJSON<Print.PrintEngine.PGrid>(gridContent.PrintContent);
                                 if (pgrideap != null && pgrideap.Rl.Count > 0)
@@ -406,7 +406,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                     totalBills.Add(ConvertToMPOSPrintFormat(pgrideap));
                                 }
                             }
-                            if (gridContent.Type == KitPrintWayType.PartialPrint)
+                            if (gridContent.Type == KitPrintWayType.KitSigleBill)
                             {
                                 var pgrideap = SerializerUtil.DeserializeWithJSON<Print.PrintEngine.PGrid>(gridContent.PrintContent);
                                 if (pgrideap != null && pgrideap.Rl.Count > 0)
@@ -504,7 +504,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var order = OrderBiz.Instance.GetOrder(orderDish.DiningOrderId);
             // A StatusCode of 0 or any non-normal order state is treated as a missing or already
             // settled order.
-            if (order == null || order.StatusCode == 0 || order.OrderStatus != (int)OrderDishStatusType.Noraml)
+            if (order == null || order.StatusCode == 0 || order.OrderStatus != (int)OrderDishStatusType.Done)
             {
                 throw new BusinessException("订单不存在或者订单已结账");
             }
@@ -530,7 +530,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var deviceId = PadApiHelper.GetInvalidFileNameClientDeviceId(_request);
             // The 0 order id together with the SnackOrder load type opens a new snack order for
             // this device.
-            var settle = new ConsumptionSettle(0, LoadROMDataType.SnackOrder, deviceId);
+            var settle = new ConsumptionSettle(0, LoadROMDataType.FromROM, deviceId);
             return new
             {
                 OrderId = settle.EnterOrder.Order.OrderId,

@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // never null below.
             if (diningOrderId > 0)
             {
-                settle = new ConsumptionSettle(diningOrderId, SettleMode.ModifyPayment | SettleMode.SnackOrder);
+                settle = new ConsumptionSettle(diningOrderId, SettleMode.ModifyPayment | SettleMode.SnackDining);
                 settle.SettleClientId = clientDeviceId;
             }
 
@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (!haveOnlinePayment)
             {
                 //存在已支付的第三方付款方式
-                if (paymentList.Exists(o => o.StatusCode == 0) && paymentList.Exists(o => settle.AllPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId && ((PaymentPatternType)t.PaymentPatternType == PaymentPatternType.ThirdPartyPayType || (PaymentPatternType)t.PaymentPatternType == PaymentPatternType.OnlinePayType)))) haveOnlinePayment = true;
+                if (paymentList.Exists(o => o.StatusCode == 0) && paymentList.Exists(o => settle.AllPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId && ((PaymentPatternType)t.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay || (PaymentPatternType)t.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay)))) haveOnlinePayment = true;
             }
             if (haveOnlinePayment)
             {
@@ -115,13 +115,13 @@ namespace DALLALIN.RMS.Services.PadApi
             if (diningOrder == null || diningOrder.OrderStatus == 99 || diningOrder.OrderProperty == 1) throw new MessageException("订单不存在！");
             // Calling this twice restores the original state: TakeOut flips to Reserve, anything
             // else becomes TakeOut.
-            if (diningOrder.SnackType == (int)SnackType.TakeOut)
+            if (diningOrder.SnackType == (int)SnackOrderType.Send)
             {
-                diningOrder.SnackType = (int)SnackType.Reserve;
+                diningOrder.SnackType = (int)SnackOrderType.Reserve;
             }
             else
             {
-                diningOrder.SnackType = (int)SnackType.TakeOut;
+                diningOrder.SnackType = (int)SnackOrderType.Send;
             }
             OrderBiz.Instance.UpdateOrder(diningOrder, "SnackType");
         }
@@ -136,7 +136,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // online order.
             url = url.Trim('#');
             var orderInfo = OrderBiz.Instance.GetOrder(query.OrderId);
-            if (orderInfo == null || orderInfo.OrderStatus != (int)OrderStatus.InAccount) throw new MessageException("订单状态错误");
+            if (orderInfo == null || orderInfo.OrderStatus != (int)DiningOrderStatus.Over) throw new MessageException("订单状态错误");
             // A NewChillBoxOrder that already carries an online fans id has been imported once;
             // only one import is allowed.
             var isNewOrder = orderInfo.OrderProperty == (int)OrdersProperty.NewChillBoxOrder;
@@ -181,7 +181,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 List<IPaymentItem> onlinePayList = new List<IPaymentItem>();
                 if (onlineOrderInfo.Payments != null && onlineOrderInfo.Payments.Count > 0)
                 {
-                    onlinePayList = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlineOrderInfo.Payments, orderInfo.ConsumptionId, PaymentFromOnlineType.LocalManage);
+                    onlinePayList = ConsumptionSettle.ConvertOnlinePayTOPaymentItem(onlineOrderInfo.Payments, orderInfo.ConsumptionId, PaymentFromOnlineType.OnlineManual);
                 }
                 // For a new order tea type is reset to 0 on every dish before the dishes and
                 // online payments are merged into the order.

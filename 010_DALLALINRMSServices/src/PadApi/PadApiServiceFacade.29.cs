@@ -20,8 +20,8 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             var prices = Business.OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, 0, 0);
             return new { data = new { dishDatas = prices.Where(
-                o => (o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder == 1 && o.Dish.PackageCategory != (int)DishPackageCategory.Timbu
-                    && ((o.Dish.PackageCategory == (int)DishPackageCategory.Single || (o.Dish.PackageCategory > (int)DishPackageCategory.Single && o.Dish.IsTemporary == 0))))
+                o => (o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder == 1 && o.Dish.PackageCategory != (int)PackageCategoryType.Group
+                    && ((o.Dish.PackageCategory == (int)PackageCategoryType.None || (o.Dish.PackageCategory > (int)PackageCategoryType.None && o.Dish.IsTemporary == 0))))
                     && o.Units != null && o.Units.Count > 0).ToList().
                 Select(o => new { dishId = o.Dish.DishId, units = o.Units.OrderByDescending(t => t.IsDefault).
                 Select(t => new
@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             var dishes = GetDishesFromOrderDishQuery(query.Dishes);
             UserOrderDishDataBiz.Instance.ClearOrderData();
-            var settle = new ConsumptionSettle(query.OrderId, SettleMode.SnackSettle, LoadROMDataType.USE_CACHE);
+            var settle = new ConsumptionSettle(query.OrderId, SettleMode.SnackDining, LoadROMDataType.FromCache);
             if (settle.HasMemberError)
             {
                 foreach (int key in settle.MemberCardError.Keys)
@@ -75,10 +75,10 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new BusinessException("请输入验证码");
             }
-            SettleMode settleMode = Business.OrderBiz.Instance.GetOrder(query.OrderId)?.OrderProperty == 3 ? SettleMode.SnackSettle : SettleMode.Normal;
-            var settle = new ConsumptionSettle(query.OrderId, settleMode, LoadROMDataType.USE_CACHE);
+            SettleMode settleMode = Business.OrderBiz.Instance.GetOrder(query.OrderId)?.OrderProperty == 3 ? SettleMode.SnackDining : SettleMode.Restaurant;
+            var settle = new ConsumptionSettle(query.OrderId, settleMode, LoadROMDataType.FromCache);
             SettlePayment paymentItem = settle.PaymentItems.Find((SettlePayment o) => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
-            if (paymentItem == null || (paymentItem.PatternType != PayPatternType.GroupTicket && !Business.PaymentPatternBiz.Instance.IsThirdCouponPay(paymentItem.PaymentPattern)))
+            if (paymentItem == null || (paymentItem.PatternType != PaymentPatternType.Voucher && !Business.PaymentPatternBiz.Instance.IsThirdCouponPay(paymentItem.PaymentPattern)))
             {
                 throw new MessageException("付款方式错误！");
             }
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException("支付金额不能大于待收金额");
             }
             SettlePayment paymentItem = settle.PaymentItems.Find((SettlePayment o) => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
-            if (paymentItem == null || (paymentItem.PatternType != PayPatternType.GroupTicket && !Business.PaymentPatternBiz.Instance.IsThirdCouponPay(paymentItem.PaymentPattern)))
+            if (paymentItem == null || (paymentItem.PatternType != PaymentPatternType.Voucher && !Business.PaymentPatternBiz.Instance.IsThirdCouponPay(paymentItem.PaymentPattern)))
             {
                 throw new MessageException("付款方式错误！");
             }
@@ -187,7 +187,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
                         try
                         {
-                            if (!new SystemKeyValueCollect().GroupTicketNotAutoOrder() && settle.Mode != SettleMode.SnackSettle)
+                            if (!new SystemKeyValueCollect().GroupTicketNotAutoOrder() && settle.Mode != SettleMode.SnackDining)
                             {
                                 var orderResult = BusinessService.Instance.CreateDiningOrderDish(new List<long> { settle.EnterOrder.Order.OrderId }, autoOrderDishData);
                                 if (orderResult != null)
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                     Print.LocalPrint.Instance.PrintLocalKitBill(orderResult.ListPrtGridText, DeviceConfig.Default);
                                     if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (int)KitPrintTime.Immediate)
                                     {
-                                        PrintService.Instance.PrintLocalTableBill(orderCollection, DeviceConfig.Default, KitPrintType.Normal, false);
+                                        PrintService.Instance.PrintLocalTableBill(orderCollection, DeviceConfig.Default, KitPrintType.CreateDish, false);
                                     }
                                 }
 
@@ -251,7 +251,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public decimal GetNoMemPreferentialTotalObligationAmount(long diningOrderId)
         {
-            ConsumptionSettle normalSettle = new ConsumptionSettle(diningOrderId, LoadROMDataType.USE_LOCAL, "");
+            ConsumptionSettle normalSettle = new ConsumptionSettle(diningOrderId, LoadROMDataType.FromCache, "");
             return normalSettle.CancelTempMemberPreferential().TotalObligationAmount;
         }
 
@@ -265,26 +265,26 @@ namespace DALLALIN.RMS.Services.PadApi
             var addedPaymentPatterns = new List<PaymentPatternInfo>();
             foreach (var pattern in patterns
                 .FindAll(o => o.IsEnable == (int)IsActived.Actived)
-                .OrderByDescending(o => o.PaymentPatternType == (int)PayPatternType.BankCardPay && o.ThirdPaymentType == (int)PayType.MeiTuan)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PayPatternType.GroupTicket && o.ThirdPaymentType == (int)PayType.Alipay)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PayPatternType.GroupTicket && o.ThirdPaymentType == (int)PayType.WeChat)
+                .OrderByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.BankCard && o.ThirdPaymentType == (int)PayType.MeiTuan)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)PayType.Alipay)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)PayType.WeChat)
                 .ToList())
             {
-                if (pattern.PaymentPatternType == (int)PayPatternType.BankCardPay)
+                if (pattern.PaymentPatternType == (int)PaymentPatternType.BankCard)
                 {
                     if (pattern.ThirdPaymentType == (int)PayType.MeiTuan && mposDeviceType == MPOSDeviceType.MPOS_DC68)
                     {
                         addedPaymentPatterns.Add(pattern);
                     }
                 }
-                else if (pattern.PaymentPatternType == (int)PayPatternType.GroupTicket)
+                else if (pattern.PaymentPatternType == (int)PaymentPatternType.Voucher)
                 {
                     if (pattern.ThirdPaymentType == (int)PayType.WeChat || pattern.ThirdPaymentType == (int)PayType.Alipay || pattern.ThirdPaymentType == (int)PayType.LKL)
                     {
                         addedPaymentPatterns.Add(pattern);
                     }
                 }
-                else if (pattern.PaymentPatternType == (int)PayPatternType.Cash)
+                else if (pattern.PaymentPatternType == (int)PaymentPatternType.Cash)
                 {
                     addedPaymentPatterns.Add(pattern);
                 }
@@ -373,10 +373,10 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("未找到对应的充值记录");
             }
             object result = new object();
-            DTO.PayStatus payStatus = DTO.PayStatus.Waiting;
-            if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Success)
+            DTO.PayStatus payStatus = DTO.PayStatus.Paying;
+            if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Successed)
             {
-                payStatus = DTO.PayStatus.Success;
+                payStatus = DTO.PayStatus.PaySuccess;
                 var printData = new List<ApiPrintGridViewModel>();
                 if (query.FormatMasterId > 0)
                 {
@@ -404,32 +404,32 @@ namespace DALLALIN.RMS.Services.PadApi
                     printData = printData
                 };
             }
-            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Fail)
+            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Failed)
             {
-                payStatus = DTO.PayStatus.Failure;
+                payStatus = DTO.PayStatus.PayFail;
                 result = new
                 {
                     ErrCode = 2,
                     ErrMsg = string.Empty
                 };
             }
-            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Waiting || recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Paying)
+            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge || recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge)
             {
                 var pay = RechargeWxAndAlipayPayFactory.CreatOnlinePay(recharge);
-                if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Waiting
+                if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Paying
                     || pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Paying
-                    || pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Success)
+                    || pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.PaySuccess)
                 {
-                    payStatus = DTO.PayStatus.Waiting;
+                    payStatus = DTO.PayStatus.Paying;
                     result = new
                     {
                         ErrCode = -1,
                         ErrMsg = string.Empty
                     };
                 }
-                else if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Failure)
+                else if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.PayFail)
                 {
-                    payStatus = DTO.PayStatus.Failure;
+                    payStatus = DTO.PayStatus.PayFail;
                     result = new
                     {
                         ErrCode = 0,
@@ -485,11 +485,11 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 LogUtil.Error("拉卡拉支付出错", ex);
             }
-            if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Failure)
+            if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.PayFail)
             {
                 return new
                 {
-                    PayStatus = DTO.PayStatus.Failure,
+                    PayStatus = DTO.PayStatus.PayFail,
                     result = new
                     {
                         ErrCode = 0,
@@ -497,13 +497,13 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                 };
             }
-            else if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Success)
+            else if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.PaySuccess)
             {
-                if (pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Paying || pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Fail)
+                if (pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge || pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Failed)
                 {
                     return new
                     {
-                        PayStatus = DTO.PayStatus.Failure,
+                        PayStatus = DTO.PayStatus.PayFail,
                         result = new
                         {
                             ErrCode = 2,
@@ -511,7 +511,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                     };
                 }
-                else if (pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Success)
+                else if (pay.Recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Successed)
                 {
                     var printData = new List<ApiPrintGridViewModel>();
                     if (!string.IsNullOrWhiteSpace(printContent))
@@ -524,7 +524,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     return new
                     {
-                        PayStatus = DTO.PayStatus.Success,
+                        PayStatus = DTO.PayStatus.PaySuccess,
                         result = new
                         {
                             ErrCode = 1,
@@ -535,7 +535,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 }
                 return new
                 {
-                    PayStatus = DTO.PayStatus.Failure,
+                    PayStatus = DTO.PayStatus.PayFail,
                     result = new
                     {
                         ErrCode = 0,
@@ -549,7 +549,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             return new
             {
-                PayStatus = DTO.PayStatus.Failure,
+                PayStatus = DTO.PayStatus.PayFail,
                 result = new
                 {
                     ErrCode = 0,
@@ -575,7 +575,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 model.Mobile,
                 model.MemberCardNo);
 
-            if (info.PresentType == (int)RechargePresentType.Money)
+            if (info.PresentType == (int)RechargePresentType.Amount)
             {
                 info.PresentTicketNum = 0;
                 info.PresentTicketTypeId = 0;
@@ -590,7 +590,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public object QueryRecharges(QueryRechargesQueryModel query)
         {
-            return MemRechargeRecordBiz.Instance.FindRechargeViewModel(query.RechargeDate, query.PageIndex, query.PageSize, TerminalsType.Recharge_Mpos);
+            return MemRechargeRecordBiz.Instance.FindRechargeViewModel(query.RechargeDate, query.PageIndex, query.PageSize, TerminalsType.MPOS);
         }
 
         public object GetRechargeDetail(RechargeIdQueryModel query)

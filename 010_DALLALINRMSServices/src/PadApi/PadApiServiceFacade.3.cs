@@ -114,7 +114,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                         query.CashBillId
                                     );
                 PGrid _pGrid = PrtEngine.Instance.GetCashBill(_lstCash, query.CashBillId);
-                Print.LocalPrint.Instance.Print(_pGrid, devicePrinter, (byte)PrtBillType.Cashier);
+                Print.LocalPrint.Instance.Print(_pGrid, devicePrinter, (byte)PrtBillType.CashBill);
             }
             else
             {
@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 if (lstCash != null && lstCash.Count > 0)
                                 {
                                     var pgridCash = PrtEngine.Instance.GetCashBill(lstCash, deviceConfig.CashBillFormat);
-                                    Print.LocalPrint.Instance.PrintPOS(pgridCash, PrtBillType.Cashier, deviceConfig);
+                                    Print.LocalPrint.Instance.PrintPOS(pgridCash, PrtBillType.CashBill, deviceConfig);
                                 }
 
                             }
@@ -213,15 +213,15 @@ namespace DALLALIN.RMS.Services.PadApi
             GrouponPaymentItem paymentItem = new GrouponPaymentItem();
             paymentItem.PaymentId = SnowFlakeUtil.GetId();
             paymentItem.OnlinePayOrderId = 0;  // 没有业务的第四方支付流水号,表示前端自行处理的抖音券
-            paymentItem.IsFromOnline = (int)OrderPayMentOrigin.FromOnlinePadOrder;
+            paymentItem.IsFromOnline = (int)PaymentFromOnlineType.OnlineAuto;
             paymentItem.Ticket = ticket;
             paymentItem.TicketId = ticket.TicketId;
             paymentItem.TicketPattern = (int)ticket.Pattern;
             paymentItem.Remark = query.GrouponCode;
 
             settle.SelectPaymentItem(paymentState);
-            settle.PaymentAmount(ticket.Pattern == (int)TicketPatternType.CashCoupon
-                || ticket.Pattern == (int)TicketPatternType.FreeCoupon ? 0 : ticket.Amt,
+            settle.PaymentAmount(ticket.Pattern == (int)TicketPatternType.ExchangeMoney
+                || ticket.Pattern == (int)TicketPatternType.ExchangeDish ? 0 : ticket.Amt,
                 query.GrouponCode,
                 paymentItem);
             settle.RefreshAllAmount();
@@ -332,7 +332,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     settle.ClearPaymentItemPay(item, itemPay);
                     break;
-                case PaymentPatternType.CreditAccount:
+                case PaymentPatternType.Credit:
                     CheckRole(Operation.POS_Opt_Cancel_PatternCredit, "");
                     settle.ClearPaymentItemPay(item, itemPay);
                     break;
@@ -340,17 +340,17 @@ namespace DALLALIN.RMS.Services.PadApi
                     CheckRole(Operation.POS_Opt_Cancel_PatternMemberCredit, "");
                     settle.ClearPaymentItemPay(item, itemPay);
                     break;
-                case PaymentPatternType.Prepay:
+                case PaymentPatternType.Subscription:
                     CheckRole(Operation.POS_Opt_Cancel_PatternPrepay, "");
                     settle.ReturnMemberCardPay(itemPay, query.Amount, true);
                     settle.Refresh();
                     break;
-                case PaymentPatternType.Third:
+                case PaymentPatternType.ThirdPlatFormPay:
                     CheckRole(Operation.POS_Opt_Setllement_ThirdPay, "");
-                    if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Wechat)
+                    if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.WXPay)
                     {
                         CheckRole(Operation.POS_Opt_CancelPattern_WeiX_Ali, "");
-                        if (itemPay.IsFromOnline != (int)OrderPayMentOrigin.FromPos)
+                        if (itemPay.IsFromOnline != (int)PaymentFromOnlineType.Offine)
                         {
                             settle.ReturnWXOrAlipayPaymentAmount(itemPay, query.Amount, true);
                             settle.Refresh();
@@ -361,10 +361,10 @@ namespace DALLALIN.RMS.Services.PadApi
                             settle.Refresh();
                         }
                     }
-                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Alipay)
+                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.AliPay)
                     {
                         CheckRole(Operation.POS_Opt_CancelPattern_Ali_Bank, "");
-                        if (itemPay.IsFromOnline != (int)OrderPayMentOrigin.FromPos)
+                        if (itemPay.IsFromOnline != (int)PaymentFromOnlineType.Offine)
                         {
                             settle.ReturnWXOrAlipayPaymentAmount(itemPay, itemPay.Amount, true);
                             settle.Refresh();
@@ -384,12 +384,12 @@ namespace DALLALIN.RMS.Services.PadApi
                     else if (PaymentPatternBiz.Instance.IsThirdCouponPay(item.PaymentPattern))
                     {
                         // 线下支付不需要熔断
-                        if (itemPay.IsFromOnline == (int)OrderPayMentOrigin.FromPos)
+                        if (itemPay.IsFromOnline == (int)PaymentFromOnlineType.Offine)
                         {
                             settle.ClearPaymentItemPay(item, itemPay);
                         }
                     }
-                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.ThirdCustomPay)
+                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.CustomPay)
                     {
                         settle.ClearPaymentItemPay(item, itemPay);
                         settle.Refresh();
@@ -430,7 +430,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         settle.PaymentAmount(query.Amount, query.Remark);
                     }
                     break;
-                case PaymentPatternType.CreditAccount:
+                case PaymentPatternType.Credit:
                     CheckRole(Operation.POS_Opt_Cancel_PatternCredit, "");
 
                     var paymentItem = new CreditPaymentItem();
@@ -482,7 +482,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     settle.PaymentAmount(query.Amount, query.Remark);
                     break;
-                case PaymentPatternType.Prepay:
+                case PaymentPatternType.Subscription:
                     CheckRole(Operation.POS_Opt_Cancel_PatternPrepay, "");
                     if (query.MemberCardId <= 0)
                     {
@@ -523,7 +523,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     if (settle.MemberCardInfo == null)
                     {
-                        settle.SetDiningOrderMemeber(consumptionMemberCardInfo, isEnabled ? UseMemberCouponType.DiscountCoupons : UseMemberCouponType.NoCoupon);
+                        settle.SetDiningOrderMemeber(consumptionMemberCardInfo, isEnabled ? UseMemberCouponType.UseCoupon : UseMemberCouponType.CancelCoupon);
                         item = settle.PaymentItems.Find(o => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
                         if (item == null)
                         {
@@ -536,7 +536,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         if (settle.MemberCardInfo.MemberCardId != settle.Consumption.MemberCardId)
                         {
                             MemberCardViewModel clonedCard = settle.MemberCardInfo.DeepCloneByEmit();
-                            settle.SetDiningOrderMemeber(clonedCard, isEnabled ? UseMemberCouponType.DiscountCoupons : UseMemberCouponType.NoCoupon);
+                            settle.SetDiningOrderMemeber(clonedCard, isEnabled ? UseMemberCouponType.UseCoupon : UseMemberCouponType.CancelCoupon);
                         }
                         item = settle.PaymentItems.Find(o => o.PaymentPattern.PaymentPatternId == query.PaymentPatternId);
                         if (item == null)
@@ -577,19 +577,19 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                     if (isEnabled)
                     {
-                        settle.UseMemberCard(consumptionMemberCardInfo, UseMemberCouponType.None);
+                        settle.UseMemberCard(consumptionMemberCardInfo, UseMemberCouponType.CancelCoupon);
                     }
                     else
                     {
                         settle.CancelMemberPreferential();
                     }
                     break;
-                case PaymentPatternType.Third:
-                    if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Wechat)
+                case PaymentPatternType.ThirdPlatFormPay:
+                    if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.WXPay)
                     {
                         CheckRole(Operation.POS_Opt_CancelPattern_WeiX_Ali, "");
                     }
-                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.Alipay)
+                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.AliPay)
                     {
                         CheckRole(Operation.POS_Opt_CancelPattern_Ali_Bank, "");
                     }
@@ -598,7 +598,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         CheckRole(Operation.POS_Opt_Setllement_ThirdPayCoupon, string.Empty);
                         settle.PaymentAmount(query.Amount, query.Remark);
                     }
-                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.ThirdCustomPay)
+                    else if (item.PaymentPattern.ThirdPaymentType == (int)ThirdPaymentType.CustomPay)
                     {
                         ThirdCustomPaymentItem thirdCustomPaymentItem = new ThirdCustomPaymentItem();
                         thirdCustomPaymentItem.SaleIncome = query.SaleIncomeAmount;
@@ -672,7 +672,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             try
                             {
                                 ret.VerifyTicket(ticket);
-                                settle.UseMemberCard(cards[0], UseMemberCouponType.None);
+                                settle.UseMemberCard(cards[0], UseMemberCouponType.CancelCoupon);
                                 item = settle.PaymentItems.Find(o => o.PaymentPattern.PaymentPatternId == item.PaymentPattern.PaymentPatternId);
                                 settle.SelectPaymentItem(item);
                             }

@@ -142,7 +142,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public object QueryCanUseChangeOrderTable(long diningOrderId)
         {
-            ConsumptionSettle settle = new ConsumptionSettle(diningOrderId, LoadROMDataType.Shell);
+            ConsumptionSettle settle = new ConsumptionSettle(diningOrderId, LoadROMDataType.FromEmpty);
             //校验是否被锁定
             var lockInfo = TableBiz.Instance.CheckTableLocked(settle.WholeBillId);
             if (lockInfo != null)
@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException($"此单被{POSLocalDataCache.Instance.GetLoginNameAndRealNameByUserId(lockInfo.LockUser)}锁定，暂不能操作！");
             }
             string tableName = settle.EnterOrder.Table.TableName;
-            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.TakeUp);
+            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.Taken);
             var tableModels = tables.Select(o => new { name = o.TableName, tableId = o.DiningTableId, area = o.FloorSettingId, timeChargeType = o.TimeChargeType }).ToList();
             //首先获取所有的区域信息
             var list_floor = ObjectCopyUtil.DeepCloneByEmit(FloorBiz.Instance.FindFloorList());
@@ -176,12 +176,12 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     try
                     {
-                        if (gridContent.Type == KitPrintWayType.汇总打印)
+                        if (gridContent.Type == KitPrintWayType.KitTotalBill)
                         {
                             var pg = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                             if (pg is not null && pg.Rl.Count > 0) totalBills.Add(ConvertToMPOSPrintFormat(pg));
                         }
-                        else if (gridContent.Type == KitPrintWayType.分单打印)
+                        else if (gridContent.Type == KitPrintWayType.KitSigleBill)
                         {
                             var pg = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                             if (pg is not null && pg.Rl.Count > 0) sigleBills.Add(ConvertToMPOSPrintFormat(pg));
@@ -281,7 +281,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public object GetCanChangeDishTables(long diningOrderId)
         {
-            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.PreBill);
+            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.Bill);
             tables = tables.FindAll(o => o.OrderId != diningOrderId);
             var tableModels = tables.Select(o => new { name = o.TableName, tableId = o.DiningTableId, area = o.FloorSettingId, billType = o.OrderId.ToString() }).ToList();
             //首先获取所有的区域信息
@@ -337,12 +337,12 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     try
                     {
-                        if (gridContent.Type == KitPrintWayType.汇总打印)
+                        if (gridContent.Type == KitPrintWayType.KitTotalBill)
                         {
                             var pg = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                             if (pg is not null && pg.Rl.Count > 0) totalBills.Add(ConvertToMPOSPrintFormat(pg));
                         }
-                        else if (gridContent.Type == KitPrintWayType.分单打印)
+                        else if (gridContent.Type == KitPrintWayType.KitSigleBill)
                         {
                             var pg = SerializerUtil.DeserializeWithJSON<DALLALIN.RMS.Print.PrintEngine.PGrid>(gridContent.PrintContent);
                             if (pg is not null && pg.Rl.Count > 0) sigleBills.Add(ConvertToMPOSPrintFormat(pg));
@@ -364,9 +364,9 @@ namespace DALLALIN.RMS.Services.PadApi
         public object QueryCanCopyOrderDishTable(QueryCanCopyOrderDishTableModel param)
         {
             //主单处理逻辑
-            var settle = new ConsumptionSettle(param.DiningOrderId, LoadROMDataType.Shell);
+            var settle = new ConsumptionSettle(param.DiningOrderId, LoadROMDataType.FromEmpty);
             string tableName = settle.EnterOrder.Table.TableName;
-            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.PreBill);
+            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.Bill);
             //移除当前点单的餐台
             tables.RemoveAll(m => m.DiningTableId == settle.EnterOrder.Table.DiningTableId);
             var tableModels = tables.Select(o => new { name = o.TableName, tableId = o.DiningTableId, area = o.FloorSettingId, billType = o.OrderId }).ToList();

@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             orderList.ForEach(order =>
             {
-                var orderDishList = order.Dishes.FindAll(x => x.DishProperty == (int)DishProperty.正常菜 || x.DishProperty == (int)DishProperty.做法菜 || x.DishProperty == (int)DishProperty.特价菜);
+                var orderDishList = order.Dishes.FindAll(x => x.DishProperty == (int)DishProperty.NormalDish || x.DishProperty == (int)DishProperty.CookDish || x.DishProperty == (int)DishProperty.SpecialDish);
                 orderDishList.ForEach(orderdish =>
                 {
                     var dishInfo = DishBiz.Instance.GetDish(orderdish.DishId);
@@ -222,7 +222,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (orderId > 0)
             {
                 response.Order = OrderBiz.Instance.GetOrder(orderId);
-                if (response.Order == null || (response.Order.OrderStatus != (int)OrderStatus.开单 && response.Order.OrderStatus != (int)OrderStatus.预结))
+                if (response.Order == null || (response.Order.OrderStatus != (int)DiningOrderStatus.Take && response.Order.OrderStatus != (int)DiningOrderStatus.Bill))
                 {
                     throw new MessageException("当前订单状态不能点单");
                 }
@@ -274,7 +274,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <param name="request"></param>
         public void PadPrintPrepayBill(PadV2Requests.PreBilledOrderRequest request)
         {
-            ConsumptionSettle settle = new ConsumptionSettle(request.ConsumptionId, LoadROMDataType.去账单, "");
+            ConsumptionSettle settle = new ConsumptionSettle(request.ConsumptionId, LoadROMDataType.FromROM, "");
             if (settle.MainOrder.Order.OrderStatus == 99)
             {
                 throw new MessageException("已经结账的订单不能打印");
@@ -290,7 +290,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             if (settle.Orders.Count > 1)
             {
-                mergeType = MergeTablePrtType.分开打印;
+                mergeType = MergeTablePrtType.PrtEveryTable;
             }
 
             if (string.IsNullOrWhiteSpace(request.PrinterIp))
@@ -309,7 +309,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             {
                                 grids.ForEach(pGrid =>
                                 {
-                                    LocalPrint.Instance.PrintPOS(pGrid, (int)PrtBillType.预结小票, localPosConfig);
+                                    LocalPrint.Instance.PrintPOS(pGrid, (int)PrtBillType.ReadyPayBill, localPosConfig);
                                 });
                             }
                         }

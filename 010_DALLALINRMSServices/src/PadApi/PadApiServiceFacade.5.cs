@@ -24,7 +24,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary>
         public void PadTakeOrderDishes(PadV2Requests.TakeOrderDishesReuest query)
         {   
-            KitchenRemarkType remark = KitchenRemarkType.UnTakeEnabled;
+            KitchenRemarkType remark = KitchenRemarkType.Called;
 
             var order = OrderBiz.Instance.GetOrder(query.OrderId); ;
             if (order == null || order.OrderStatus == (int)OrderStatusType.OrderDelete) throw new MessageException("订单不存在或状态已发生变化");
@@ -38,7 +38,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 // Only dishes that can still be served count here: not a return row, some quantity
                 // left after returns, normal status and already ordered.
-                List<OrderDishViewModel> removeReturnDishes = allDishes.FindAll(o => o.ReturnOrderDishId <= 0 && (o.DishNum - o.DishReturnCount) > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Normal && o.IsDoneOrder == true);
+                List<OrderDishViewModel> removeReturnDishes = allDishes.FindAll(o => o.ReturnOrderDishId <= 0 && (o.DishNum - o.DishReturnCount) > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Done && o.IsDoneOrder == true);
                 if (removeReturnDishes == null || removeReturnDishes.Count == 0) throw new MessageException($"该餐台没有点单无需整单{ROMConfig.TakeCalledDescption}");
                 if (query.QcType == QcCallType.Recall)
                 {
@@ -47,15 +47,15 @@ namespace DALLALIN.RMS.Services.PadApi
                     OrderBiz.Instance.UpdateOrderDishKitchenRemark(removeReturnDishes, remark);
                     removeReturnDishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, remark));
                     // Passing null for the dish ids prints the ticket for the whole order.
-                    PrintService.Instance.PrintKitDishBill(KitPrintType.Whole, order.OrderId, null);
+                    PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, order.OrderId, null);
                     //广播'整单上菜'消息
-                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DiningOrder, order.OrderId, $"桌台[{diningBaleInfo.TableName}]整单上菜", "整单起菜", order.OrderId, 0, CrossMsgType.KdsMsg, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
+                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Order, order.OrderId, $"桌台[{diningBaleInfo.TableName}]整单上菜", "整单起菜", order.OrderId, 0, CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
                     {
                         takeUpType = (int)KdsTakeupDishType.whole,
                         tableName = diningBaleInfo.TableName,
                     }));
                     //写POS操作日志
-                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.IntegralTakeUp, new OperationLogViewModelNew()
+                    OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.WholeBillTakeup, new OperationLogViewModelNew()
                     {
                         Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                         Operator = ServiceContext.Current.User.StaffId,
@@ -71,7 +71,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 List<OrderDishViewModel> dishes = removeReturnDishes.FindAll(t => query.OrderDishIds.Contains(t.OrderDishId));
                 OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishes, remark);
                 dishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, remark));
-                PrintService.Instance.PrintKitDishBill(KitPrintType.Whole, dishes[0].DiningOrderId, dishes.Select(o => o.OrderDishId).ToList());
+                PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, dishes[0].DiningOrderId, dishes.Select(o => o.OrderDishId).ToList());
 
                 IEnumerable<int> dishTypeIds = dishes.Select(m => m.DishTypeId).Distinct();
                 var dishTypes = DishCategoryBiz.Instance.FindDishTypesList().Where(m => dishTypeIds.Contains(m.DishTypeId));
@@ -83,7 +83,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // The message names only the first dish's type and adds "多个类别" when more than
                     // one type is involved.
                     string takeMsg = dishTypes.Count() > 1 ? $"桌台[{diningBaleInfo.TableName}]的[{dishType.DishTypeName}]等多个类别上菜" : $"桌台[{diningBaleInfo.TableName}]的[{dishType.DishTypeName}]类别上菜";
-                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishType, dishes[0].DishTypeId, takeMsg, "类别起菜", order.OrderId, 0, CrossMsgType.KdsMsg, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
+                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishType, dishes[0].DishTypeId, takeMsg, "类别起菜", order.OrderId, 0, CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
                     {
                         takeUpType = (int)KdsTakeupDishType.category,
                         dishTypeIds = dishTypeIds.ToList(),
@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }));
                 }
                 //写POS操作日志
-                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CategoryTakeup, new OperationLogViewModelNew()
+                OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishTypeTakeup, new OperationLogViewModelNew()
                 {
                     Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                     Operator = ServiceContext.Current.User.StaffId,
@@ -135,14 +135,14 @@ namespace DALLALIN.RMS.Services.PadApi
                 // The main package row is left off the kitchen ticket. Its children and ordinary
                 // dishes are printed.
                 var mainDishList = allDish.FindAll(o => !o.IsMainPackage).Select(o => o.OrderDishId).ToList();
-                PrintService.Instance.PrintKitDishBill(KitPrintType.Single, dish.DiningOrderId, mainDishList);
+                PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpOne, dish.DiningOrderId, mainDishList);
 
                 // The single-dish display message is sent only when exactly one id was requested.
                 // Otherwise a category message is sent.
                 if (query.OrderDishIds.Count == 1)
                 {
                     //广播'单品上菜'消息
-                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish, dish.DishId, $"桌台[{diningBaleInfo.TableName}]的[{dish.DishName}]上菜", "单品起菜", dish.DiningOrderId, dish.OrderDishId, CrossMsgType.KdsMsg, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
+                    CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish, dish.DishId, $"桌台[{diningBaleInfo.TableName}]的[{dish.DishName}]上菜", "单品起菜", dish.DiningOrderId, dish.OrderDishId, CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
                     {
                         takeUpType = (int)KdsTakeupDishType.single,
                         dishId = dish.DishId,
@@ -165,7 +165,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             IEnumerable<int> dishTypeIds = dishTypeInfoList;
                             var dishTypes = DishCategoryBiz.Instance.FindDishTypesList().Where(m => dishTypeIds.Contains(m.DishTypeId));
                             string takeMsg = dishTypes.Count() > 1 ? $"桌台[{diningBaleInfo.TableName}]的[{dishType.DishTypeName}]等多个类别上菜" : $"桌台[{diningBaleInfo.TableName}]的[{dishType.DishTypeName}]类别上菜";
-                            CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishType, dishTypeId, takeMsg, "类别起菜", order.OrderId, 0, CrossMsgType.KdsMsg, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
+                            CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.DishType, dishTypeId, takeMsg, "类别起菜", order.OrderId, 0, CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel()
                             {
                                 takeUpType = (int)KdsTakeupDishType.category,
                                 dishTypeIds = dishTypeIds.ToList(),
@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     Name = m.DishName,
                     m.DishPortions
                 }).Select(o => $"{o.Key.Name}({o.Key.DishPortions})").ToList()));
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.SingleTakeUp, new OperationLogViewModelNew()
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Takeup, new OperationLogViewModelNew()
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
                 Operator = ServiceContext.Current.User.StaffId,
@@ -286,7 +286,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (orderInfo == null) throw new BusinessException("订单号不存在!");
 
             // For whole-bill orders, the lock check runs against the whole bill id.
-            if (orderInfo.OrderProperty == (int)OrderPropertyType.Whole)
+            if (orderInfo.OrderProperty == (int)OrderPropertyType.Normal)
                 CheckTableLocked(orderInfo.WholeBillId);
 
             var dishInfo = OrderBiz.Instance.FindOrderDishById(query.OrderDishId);

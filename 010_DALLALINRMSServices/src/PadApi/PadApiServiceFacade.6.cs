@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Services.PadApi
 					{
 						prtOrderCollection.Add(orderDTO.OrderId, orderDTO.ListOrderDishId);
 					}
-					List<PGrid> tableBillLocalGrid = PrintBiz.Instance.GetTableBillLocalGrid(prtOrderCollection.ListPrtOrder.ToDictionary((PrtOrderDTO k) => k.OrderId, (PrtOrderDTO v) => v.ListOrderDishId), query.TableBillId, KitPrintType.换菜, true);
+					List<PGrid> tableBillLocalGrid = PrintBiz.Instance.GetTableBillLocalGrid(prtOrderCollection.ListPrtOrder.ToDictionary((PrtOrderDTO k) => k.OrderId, (PrtOrderDTO v) => v.ListOrderDishId), query.TableBillId, KitPrintType.ChangeDishTable, true);
 					if (tableBillLocalGrid != null)
 					{
 						Task.Factory.StartNew(delegate(object ctx)
@@ -140,17 +140,17 @@ namespace DALLALIN.RMS.Services.PadApi
 			{
 				AbstactOnLinePay abstactOnLinePay = null;
 				ConsumptionOnlinePayInfo consumptionOnlinePayInfo = null;
-				abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.支付宝条码, order.DiningTableId);
-				consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.支付宝条码);
+				abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliBarcodePay, order.DiningTableId);
+				consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.AliBarcodePay);
 				if (abstactOnLinePay == null || consumptionOnlinePayInfo == null)
 				{
-					abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.微信条码, order.DiningTableId);
-					consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.微信条码);
+					abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, order.DiningTableId);
+					consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.WxBarcodePay);
 				}
 				if (abstactOnLinePay == null || consumptionOnlinePayInfo == null)
 				{
-					abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHF移联付, order.DiningTableId);
-					consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.JHF移联付);
+					abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHFPay, order.DiningTableId);
+					consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.GetCurrentOrderOnLinePayInfo(order.WholeBillId, BarcodePayType.JHFPay);
 				}
 				if (abstactOnLinePay != null && consumptionOnlinePayInfo != null)
 				{
@@ -179,20 +179,20 @@ namespace DALLALIN.RMS.Services.PadApi
 				throw new MessageException("金额输入错误！");
 			}
 			BarcodePayType wxBarcode = AbstactOnLinePay.GetWxBarcode(query.BarCode);
-			ConsumptionSettle consumptionSettle = new ConsumptionSettle(query.OrderId, LoadROMDataType.账单, "");
-			if (wxBarcode == BarcodePayType.UnKnow)
+			ConsumptionSettle consumptionSettle = new ConsumptionSettle(query.OrderId, LoadROMDataType.FromROM, "");
+			if (wxBarcode == BarcodePayType.None)
 			{
 				throw new MessageException("无效的支付码！");
 			}
-			if (wxBarcode == BarcodePayType.支付宝条码)
+			if (wxBarcode == BarcodePayType.AliBarcodePay)
 			{
 				SettlePayment pm = consumptionSettle.PaymentItems.Find((SettlePayment o) => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
 				if (pm == null || pm.PaymentPattern.ThirdPaymentType != 2)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
-				AbstactOnLinePay abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.支付宝条码, consumptionSettle.MainOrder.Order.DiningTableId);
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.支付宝条码);
+				AbstactOnLinePay abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.AliBarcodePay, consumptionSettle.MainOrder.Order.DiningTableId);
+				ConsumptionOnlinePayInfo consumptionOnlinePayInfo = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.AliBarcodePay);
 				if (abstactOnLinePay != null && consumptionOnlinePayInfo != null)
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
@@ -200,15 +200,15 @@ namespace DALLALIN.RMS.Services.PadApi
 				ConsumptionOnlinePayInfo consumptionOnlinePayInfo2 = abstactOnLinePay.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
 				return consumptionOnlinePayInfo2.ConsumptionOnlinePayId;
 			}
-			else if (wxBarcode == BarcodePayType.微信条码)
+			else if (wxBarcode == BarcodePayType.WxBarcodePay)
 			{
 				SettlePayment pm2 = consumptionSettle.PaymentItems.Find((SettlePayment o) => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
 				if (pm2 == null || pm2.PaymentPattern.ThirdPaymentType != 1)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
-				AbstactOnLinePay abstactOnLinePay2 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.微信条码, consumptionSettle.MainOrder.Order.DiningTableId);
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo3 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.微信条码);
+				AbstactOnLinePay abstactOnLinePay2 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, consumptionSettle.MainOrder.Order.DiningTableId);
+				ConsumptionOnlinePayInfo consumptionOnlinePayInfo3 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.WxBarcodePay);
 				if (abstactOnLinePay2 != null && consumptionOnlinePayInfo3 != null)
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
@@ -218,7 +218,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			}
 			else
 			{
-				if (wxBarcode != BarcodePayType.JHF移联付)
+				if (wxBarcode != BarcodePayType.JHFPay)
 				{
 					return 0;
 				}
@@ -227,8 +227,8 @@ namespace DALLALIN.RMS.Services.PadApi
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
-				AbstactOnLinePay abstactOnLinePay3 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHF移联付, consumptionSettle.MainOrder.Order.DiningTableId);
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo5 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.JHF移联付);
+				AbstactOnLinePay abstactOnLinePay3 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHFPay, consumptionSettle.MainOrder.Order.DiningTableId);
+				ConsumptionOnlinePayInfo consumptionOnlinePayInfo5 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.JHFPay);
 				if (abstactOnLinePay3 != null && consumptionOnlinePayInfo5 != null)
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
@@ -243,7 +243,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			ConsumptionOnlinePayInfo consumptionOnlinePayInfo = ConsumptionOnlinePayBiz.Instance.Get(onlinePayId);
 			if (consumptionOnlinePayInfo == null)
 			{
-				return PayStatus.支付失败;
+				return PayStatus.PayFail;
 			}
 			return new
 			{
@@ -255,20 +255,20 @@ namespace DALLALIN.RMS.Services.PadApi
 
 		public void PadSetTeaStatus(long orderId)
 		{
-			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.需要编辑菜品, "");
+			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
 			BusinessService.Instance.FreeTea((from o in consumptionSettle.Orders
 			select o.Order.OrderId).ToList<long>(), consumptionSettle.MemberCardInfo);
 		}
 
 		public void PadSetServiceFeeStatus(long orderId)
 		{
-			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.需要编辑菜品, "");
+			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
 			consumptionSettle.SetServiceFreeStatus(consumptionSettle.Consumption.IsFreeServiceFee == 0);
 		}
 
 		public void PadSetMinimumChargeFeeStatus(long orderId)
 		{
-			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.需要编辑菜品, "");
+			ConsumptionSettle consumptionSettle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
 			consumptionSettle.SetMinimumChargeStatus(consumptionSettle.Consumption.IsFreeMinCharge == 0);
 		}
 
@@ -347,7 +347,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			int operateAuthorizer = PadApiHelper.GetOperateAuthorizer(this._request);
 			if (query.Amount > 0m)
 			{
-				decimal freePaid = consumptionSettle.CalculatePaidAmount(PaymentPatternType.自由支付, operateAuthorizer);
+				decimal freePaid = consumptionSettle.CalculatePaidAmount(PaymentPatternType.Free, operateAuthorizer);
 				this.CheckFreeAmountPermission(freePaid, query.Amount, operateAuthorizer);
 			}
 			consumptionSettle.SetManualCutMoney(query.Amount, operateAuthorizer);

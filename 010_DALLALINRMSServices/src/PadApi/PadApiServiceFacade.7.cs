@@ -39,7 +39,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // single-dish branch needs it to find set-meal children.
             var orderDishList = OrderBiz.Instance.GetOrderDishesByOrderId(request.OrderId);
             List<OrderDishViewModel> reminderDishList = null;
-            if (request.PrintType == KitPrintType.TableOneKey)
+            if (request.PrintType == KitPrintType.QuickAllDish)
             {
                 reminderDishList = orderDishList;
             }
@@ -59,7 +59,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // returns false.
             if (reminderDishList != null && reminderDishList.Count > 0)
             {
-                if (request.PrintType == KitPrintType.TableOneKey)
+                if (request.PrintType == KitPrintType.QuickAllDish)
                 {
                     // Whole-table reminders cover only placed dishes that are not status 2, still
                     // have a quantity beyond what was returned, and are not themselves return
@@ -102,7 +102,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // Passing null as the dish id list prints the whole order. An urgent request
                     // switches to the whole-table urgent print type; otherwise the requested type
                     // is kept.
-                    PrintService.Instance.PrintKitDishBill(reminderDishType == QuickDishType.Urge ? KitPrintType.TableOneKeyUrge : request.PrintType, reminderDishList[0].DiningOrderId, null);
+                    PrintService.Instance.PrintKitDishBill(reminderDishType == QuickDishType.Urgent ? KitPrintType.UrgentQuickAllDish : request.PrintType, reminderDishList[0].DiningOrderId, null);
                     // The cross-device message is best effort: a missing order or table ends it
                     // without failing the reminder that has already been recorded and printed.
                     try
@@ -113,12 +113,12 @@ namespace DALLALIN.RMS.Services.PadApi
                         // type, and the screen payload uses reminderDishType 2 for a whole-table
                         // reminder.
                         CrossRemindMessageBiz.Instance.AddMessage(
-                            CrossRemindMessageDataType.Msg,
+                            CrossRemindMessageDataType.Order,
                             reminderDishList[0].DiningOrderId,
                              "桌台[" + table.TableName + "]整单" + (reminderDishType == QuickDishType.Normal ? "" : "加急") + "催菜",
-                                "整单" + (reminderDishType == QuickDishType.Urge ? "加急" : "催菜"),
+                                "整单" + (reminderDishType == QuickDishType.Urgent ? "加急" : "催菜"),
                             order.OrderId, reminderDishList[0].OrderDishId,
-                             reminderDishType == QuickDishType.Urge ? CrossMsgType.Urge : CrossMsgType.Reminder,
+                             reminderDishType == QuickDishType.Urgent ? CrossMsgType.UrgentReminderDish : CrossMsgType.ReminderDish,
                                 Newtonsoft.Json.JsonConvert.SerializeObject(new KdsMsgDataForReminderDishVModel()
                                 {
                                     reminderDishType = 2,
@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
                     // Only the collected ids are printed, so for a set meal the kitchen ticket
                     // lists its components rather than the set line.
-                    PrintService.Instance.PrintKitDishBill(reminderDishType == QuickDishType.Urge ? KitPrintType.TableUrge : request.PrintType, reminderDishList[0].DiningOrderId, printOrderDishIds);
+                    PrintService.Instance.PrintKitDishBill(reminderDishType == QuickDishType.Urgent ? KitPrintType.UrgentQuickDish : request.PrintType, reminderDishList[0].DiningOrderId, printOrderDishIds);
                     try
                     {
                         var order = OrderBiz.Instance.GetOrder(reminderDishList[0].DiningOrderId);
@@ -205,9 +205,9 @@ namespace DALLALIN.RMS.Services.PadApi
                               CrossRemindMessageDataType.Dish,
                               item.DishId,
                               "桌台[" + table.TableName + "]的[" + item.DishName + "]" + (reminderDishType == QuickDishType.Normal ? "" : "加急") + "催菜",
-                              "单品" + (reminderDishType == QuickDishType.Urge ? "加急" : "催菜"),
+                              "单品" + (reminderDishType == QuickDishType.Urgent ? "加急" : "催菜"),
                               order.OrderId, item.OrderDishId,
-                              reminderDishType == QuickDishType.Urge ? CrossMsgType.Urge : CrossMsgType.Reminder,
+                              reminderDishType == QuickDishType.Urgent ? CrossMsgType.UrgentReminderDish : CrossMsgType.ReminderDish,
                               Newtonsoft.Json.JsonConvert.SerializeObject(new KdsMsgDataForReminderDishVModel()
                               {
                                   reminderDishType = 1,
@@ -230,12 +230,12 @@ namespace DALLALIN.RMS.Services.PadApi
                 // in-memory view models are updated here.
                 printList.ForEach(o =>
                 {
-                    o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, reminderDishType == QuickDishType.Urge ? KitchenRemarkType.Urge : KitchenRemarkType.Reminder);
+                    o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, reminderDishType == QuickDishType.Urgent ? KitchenRemarkType.UrgentQuickDish : KitchenRemarkType.QuickDish);
                 });
                 // Both the kitchen cross-dish mark and the KDS mark are set for all printed lines;
                 // only the KDS mark tells urgent apart from normal.
                 Business.CrossDishBiz.Instance.SetCrossDishMark(printList.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.FirstMark);
-                Business.KdsCrossDishBiz.Instance.SetCrossDishMark(printList.Select(o => o.OrderDishId).ToList(), reminderDishType == QuickDishType.Urge ? CrossDishMarkType.KdsFirstMark : CrossDishMarkType.FirstMark);
+                Business.KdsCrossDishBiz.Instance.SetCrossDishMark(printList.Select(o => o.OrderDishId).ToList(), reminderDishType == QuickDishType.Urgent ? CrossDishMarkType.FirstMark : CrossDishMarkType.FirstMark);
                 hasOrderCard = true;
             }
             else
@@ -297,7 +297,7 @@ namespace DALLALIN.RMS.Services.PadApi
             ConsumptionInfo amountConsumption = settle.Consumption;
             // For a whole-bill settlement the amount lines are built from a recalculated
             // consumption so they show the waiver and rounding results.
-            if (settle.Mode == SettleMode.HandleBill)//整单结账
+            if (settle.Mode == SettleMode.Restaurant)//整单结账
             {
                 //为了得到优免抹零的结果
                 amountConsumption = settle.GetConsumptionInfo();
@@ -366,7 +366,7 @@ namespace DALLALIN.RMS.Services.PadApi
             consumption.ChangeMoney = settle.ChangeAmount;
             consumption.SmallAmount = settle.SmallAmount;
 
-            ConsumptionInfo amountConsumption = settle.Mode == SettleMode.HandleBill
+            ConsumptionInfo amountConsumption = settle.Mode == SettleMode.Restaurant
                 ? settle.GetConsumptionInfo()
                 : settle.Consumption;
 
@@ -606,7 +606,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Several merged orders always print as one whole bill whatever the request asked for.
             if (s.Orders.Count > 1)
             {
-                mergeType = MergeTablePrtType.AllBill;
+                mergeType = MergeTablePrtType.PrtMergeTable;
             }
             if (!isPay)
             {
@@ -638,7 +638,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                     // 结账打印小票需求
                                     listGrid.ForEach(pGrid =>
                                     {
-                                        LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.ReadyPay, deviceConfig);
+                                        LocalPrint.Instance.PrintPOS(pGrid, PrtBillType.ReadyPayBill, deviceConfig);
                                     });
                                 }
                             }

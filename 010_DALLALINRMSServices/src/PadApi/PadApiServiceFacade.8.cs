@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         private ConsumptionSettle GetConsumptionSettle(long orderId)
         {
-            return GetConsumptionSettle(orderId, LoadROMDataType.All);
+            return GetConsumptionSettle(orderId, LoadROMDataType.FromROM);
         }
 
         private ConsumptionSettle GetConsumptionSettle(long orderId, LoadROMDataType loadROMDataType)
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Services.PadApi
             ConsumptionSettle settle = null;
             if (order.OrderProperty == 3)
             {
-                settle = new ConsumptionSettle(orderId, SettleMode.WholeBill, loadROMDataType);
+                settle = new ConsumptionSettle(orderId, SettleMode.Restaurant, loadROMDataType);
             }
             else
             {
@@ -181,7 +181,7 @@ namespace DALLALIN.RMS.Services.PadApi
             model.DiningTableStatusList = tables.Select(o =>
             {
                 ReservationOrder bookOrder = null;
-                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Idle)
+                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Empty)
                 {
                     bookOrder = o.BookOrder;
                 }
@@ -221,7 +221,7 @@ namespace DALLALIN.RMS.Services.PadApi
             List<ApiDiningTableViewModel.DiningTableStatus> statusList = OrderBiz.Instance.FindDiningTableList().Select(o =>
             {
                 ReservationOrder bookOrder = null;
-                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Idle)
+                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Empty)
                 {
                     bookOrder = o.BookOrder;
                 }
@@ -271,7 +271,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var tables = diningTables.Select(o =>
             {
                 ReservationOrder bookOrder = null;
-                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Idle)
+                if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Empty)
                 {
                     bookOrder = o.BookOrder;
                 }
@@ -307,7 +307,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     status.TableStatus = 6;
                 }
                 int diningMinutes = 0;
-                if (o.DiningTableStatus == DiningTableStatusType.Dining || o.DiningTableStatus == DiningTableStatusType.Opened)
+                if (o.DiningTableStatus == DiningTableStatusType.Taken || o.DiningTableStatus == DiningTableStatusType.Taken)
                 {
                     diningMinutes = (int)(RMSDateTime.Now - o.CreateOrderDate).TotalMinutes;
                 }

@@ -67,15 +67,15 @@ namespace DALLALIN.RMS.Services.PadApi
                         table_default_people_num = tableModel.TablePeopleNum,
                         table_service_fee = tableModel.TypeFeeStr,
                         table_status = (int)tableModel.DiningTableStatus,
-                        people_num = (tableModel.DiningTableStatus != DiningTableStatusType.预订 ? tableModel.PeopleNum : (tableModel.BookOrder == null ? tableModel.PeopleNum : tableModel.BookOrder.PeopleNum)),
+                        people_num = (tableModel.DiningTableStatus != DiningTableStatusType.Reservation ? tableModel.PeopleNum : (tableModel.BookOrder == null ? tableModel.PeopleNum : tableModel.BookOrder.PeopleNum)),
                         order_id = tableModel.OrderId.ToString(),
                         order_serial = tableModel.ConsumptionId.ToString(),
                         group_serial = tableModel.GroupSerial,
                         table_group_name = (tableModel.GroupSerial > 0 ? "团" + tableModel.GroupSerial.ToString() : string.Empty),
                         order_amount = tableModel.OrderAmount,
                         is_main_table = tableModel.IsMainTable ? 1 : 0,
-                        book_status = (tableModel.DiningTableStatus != DiningTableStatusType.预订 ? 0 : (tableModel.BookOrder == null ? 0 : 1)),
-                        book_arrive_time = (tableModel.DiningTableStatus != DiningTableStatusType.预订 ? string.Empty : (tableModel.BookOrder == null ? string.Empty : TryConvertUtil.HoursMinuts(tableModel.BookOrder.ArriveTime))),
+                        book_status = (tableModel.DiningTableStatus != DiningTableStatusType.Reservation ? 0 : (tableModel.BookOrder == null ? 0 : 1)),
+                        book_arrive_time = (tableModel.DiningTableStatus != DiningTableStatusType.Reservation ? string.Empty : (tableModel.BookOrder == null ? string.Empty : TryConvertUtil.HoursMinuts(tableModel.BookOrder.ArriveTime))),
                         waiter_name = UserBiz.Instance.GetLoginNameById(tableModel.Waiter),
                         business_timespan_id = (tableModel.OrderId > 0 ? OrderBiz.Instance.GetOrder(tableModel.OrderId).BusinessTimespanId : 0),
                         virtual_table_serial = tableModel.VirtualTableSerial,
@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     ReservationOrder bookModel = null;
                     // Booking details are shown only while the table is in the booked state; a
                     // booking on a table in any other state is ignored.
-                    if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.预订)
+                    if (o.BookOrder != null && o.DiningTableStatus == DiningTableStatusType.Reservation)
                     {
                         bookModel = o.BookOrder;
                     }
@@ -137,7 +137,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         TableId = o.DiningTableId,
                         TableStatus = (int)o.DiningTableStatus,
-                        PeopleNum = (o.DiningTableStatus != DiningTableStatusType.预订 ? o.PeopleNum : (bookModel == null ? o.PeopleNum : 0)),
+                        PeopleNum = (o.DiningTableStatus != DiningTableStatusType.Reservation ? o.PeopleNum : (bookModel == null ? o.PeopleNum : 0)),
                         DiningOrderId = o.OrderId.ToString(),
                         ConsumptionId = o.ConsumptionId.ToString(),
                         GroupSerial = o.GroupSerial,
@@ -587,17 +587,17 @@ namespace DALLALIN.RMS.Services.PadApi
 
             switch ((TableTypeFeeCalculateType)tableType.TypeFeeCalculateType)
             {
-                case TableTypeFeeCalculateType.每台收取:
+                case TableTypeFeeCalculateType.Const:
                     // Flat fees are rounded to 2 decimals, e.g. 12.345 gives "12.35元" per table or
                     // "12.35元/人" per person.
                     feeStr = Math.Round(tableType.TypeFee, 2) + "元";
                     break;
 
-                case TableTypeFeeCalculateType.每人收取:
+                case TableTypeFeeCalculateType.PerPerson:
                     feeStr = Math.Round(tableType.TypeFee, 2) + "元/人";
                     break;
 
-                case TableTypeFeeCalculateType.按总价比例:
+                case TableTypeFeeCalculateType.Rate:
                     // Percentages are rounded to whole numbers, e.g. 10.4 gives "10 %" and then
                     // "折前,10 %". Unknown fee types give an empty string.
                     feeStr = Math.Round(tableType.TypeFee, 0) + " %";
@@ -619,7 +619,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             // The settlement is loaded for the front-end view before the member preferential is
             // cancelled; the true flag is passed straight to CancelMemberPreferential.
-            ConsumptionSettle settleService = new ConsumptionSettle(orderId, LoadROMDataType.Foreground, "");
+            ConsumptionSettle settleService = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             settleService.CancelMemberPreferential(true);
         }
         #endregion

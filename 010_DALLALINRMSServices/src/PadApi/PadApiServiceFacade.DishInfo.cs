@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // 小票聚合支付打印失败原因提示
             // 可能是网络原因引起，请在桌台操作中的【收款记录】查看
-            var preService = new PreConsumptionService(orderInfo.OrderId, PreConsumptionStatus.Default, false);
+            var preService = new PreConsumptionService(orderInfo.OrderId, PreConsumptionStatus.PreSubmit, false);
             // With no pre-settlement record there is nothing to mark as paid, so the call returns
             // a message and an empty print list instead of throwing.
             if (preService.PreSubmitInfo == null)
@@ -165,7 +165,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // Only top-level lines are summed, so the child dishes of a set meal are not
                 // counted on top of their parent's amount.
                 preSubmitInfo.DishAmount = orderDish.Where(d => !d.IsPackageDishChild).Sum(d => d.DishSaleAmount);  // 修复清洗表历史数据金额总计为负数的问题
-                preSubmitInfo.PreStatus = (int)PreConsumptionStatus.Paid;
+                preSubmitInfo.PreStatus = (int)PreConsumptionStatus.Submit;
                 preSubmitInfo.SerialNumber = OrderSerialNumBiz.Instance.GenOrderToPayNumber();
                 preSubmitInfo.CreatedBy = ServiceContext.Current.User.StaffId;
                 // Only the four named columns are written; other fields of the pre-settlement
@@ -236,7 +236,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             // Set meals are the dishes whose package category is above NotPackage. Each one
             // triggers a separate package lookup.
-            return dish.FindAll(d => d.IsPackage > (int)DishPackageCategory.NotPackage).Select(d => new ApiAllDishInfoViewModel.Package()
+            return dish.FindAll(d => d.IsPackage > (int)PackageCategoryType.None).Select(d => new ApiAllDishInfoViewModel.Package()
             {
                 DishId = d.DishId,
                 PackageDishList = GetPackageDishList(d.DishId)
@@ -321,7 +321,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 // A dish is flagged as special price when any one of its units is priced as
                 // SpecialPrice, not only the default unit.
-                var hasSpecialPrice = o.Units.Exists(por => por.PriceType == OrderDishPriceType.SpecialPrice);
+                var hasSpecialPrice = o.Units.Exists(por => por.PriceType == OrderDishPriceType.Special);
                 // A dish that is not in the sold-out list reports type 0 and count 0.
                 var dishSaleOutTemp = saleOutDishsList.Find(t => t.DishId == o.Dish.DishId);
                 var tempApiDishViewModel = new ApiDishViewModel()
@@ -442,7 +442,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             //菜品
             List<DishPriceModel> allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyEnum.Ordinary && o.Dish.PackageCategory <= (int)DishPackageCategory.StandardPackage && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyType.Common && o.Dish.PackageCategory <= (int)PackageCategoryType.Normal && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
 
             #endregion
 
@@ -521,7 +521,7 @@ namespace DALLALIN.RMS.Services.PadApi
             UpdateDishImagesCache();
 
             //菜品
-            var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, DALLALIN.RMS.BusinessLogicCommon.Enums.TableTypeDishPriceType.Default, dishId, 0, 0);
+            var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, DALLALIN.RMS.BusinessLogicCommon.Enums.TableTypeDishPriceType.Price, dishId, 0, 0);
             allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyEnum.Ordinary && o.Dish.PackageCategory <= (int)DishPackageCategory.StandardPackage && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
 
             // Anything other than exactly one match after filtering, including a set-meal child

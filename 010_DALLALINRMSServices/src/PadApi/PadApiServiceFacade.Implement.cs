@@ -279,22 +279,22 @@ namespace DALLALIN.RMS.Services.PadApi
             List<string> kitchenDescriptions = new List<string>();
             // Each flag is tested on its own, so several states can be joined with "、" in the
             // order take, remind, emergency, call-up. A value of 0 yields an empty string.
-            if ((kitchenType & (int)KitchenMask.WaitTake) == (int)KitchenMask.WaitTake)
+            if ((kitchenType & (int)KitchenRemarkType.WaitTake) == (int)KitchenRemarkType.WaitTake)
             {
                 // Configured descriptions are cut to their first two characters to keep the tablet
                 // label short; shorter texts are used as they are.
                 kitchenDescriptions.Add(ROMConfig.TakeCalledDescption.Length > 2 ? ROMConfig.TakeCalledDescption.Substring(0, 2) : ROMConfig.TakeCalledDescption);
             }
-            if ((kitchenType & (int)KitchenMask.Remind) == (int)KitchenMask.Remind)
+            if ((kitchenType & (int)KitchenRemarkType.QuickDish) == (int)KitchenRemarkType.QuickDish)
             {
                 // The reminder label carries the reminder time to the second.
                 kitchenDescriptions.Add($"催单{"(" + dish.DishReminderDate.ToString("HH:mm:ss") + ")"}");
             }
-            if ((kitchenType & (int)KitchenMask.Emergency) == (int)KitchenMask.Emergency)
+            if ((kitchenType & (int)KitchenRemarkType.UrgentQuickDish) == (int)KitchenRemarkType.UrgentQuickDish)
             {
                 kitchenDescriptions.Add("加急催单");
             }
-            if ((kitchenType & (int)KitchenMask.WaitCallUp) == (int)KitchenMask.WaitCallUp)
+            if ((kitchenType & (int)KitchenRemarkType.Called) == (int)KitchenRemarkType.Called)
             {
                 kitchenDescriptions.Add(ROMConfig.WaitCallUpDescption.Length > 2 ? ROMConfig.WaitCallUpDescption.Substring(0, 2) : ROMConfig.WaitCallUpDescption);
             }
@@ -461,7 +461,7 @@ namespace DALLALIN.RMS.Services.PadApi
             CheckRole(Operation.MPosReadyCheck, "");
             if (settle == null)
             {
-                settle = new ConsumptionSettle(orderId, LoadROMDataType.CombixDataWithColumn, "");
+                settle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             }
             // A finally settled order cannot be pre-settled; the caller gets a message exception.
             if (settle.MainOrder.Order.OrderStatus == (int)OrderStatusType.FinalBill)
@@ -480,10 +480,10 @@ namespace DALLALIN.RMS.Services.PadApi
             OrderBiz.Instance.IncreaseOrderPrintTimes(idList);
             // More than one order means merged tables, which print with layout One. The
             // mergeTableType argument is not used; this local choice replaces it.
-            var prtType = MergeTablePrtType.Two;
+            var prtType = MergeTablePrtType.PrtSingleTable;
             if (settle.Orders.Count > 1)
             {
-                prtType = MergeTablePrtType.One;
+                prtType = MergeTablePrtType.PrtMergeTable;
             }
 
             // The "(预打)" marker is added to pre-prints only. The table name comes from the entry

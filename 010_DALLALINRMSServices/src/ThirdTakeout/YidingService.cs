@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services.ThirdTakeout
                                         // ReasonType.取消订座. If it is missing, the lookup result is
                                         // dereferenced and the catch logs the error for this order
                                         // only.
-                                        model.Cancel(ReasonBiz.Instance.GetReasonByText("客人取消", ReasonType.取消订座).ReasonId);
+                                        model.Cancel(ReasonBiz.Instance.GetReasonByText("客人取消", ReasonType.BookCancel).ReasonId);
                                         //更新易订订单状态
                                         YidingBiz.Instance.UpdateYdOrderStatus(yidingModel.YidingOrderId, 4);
                                         ConfirmBookOrder(objRtn.requestId, new List<string>() { x.resv_order }, true);

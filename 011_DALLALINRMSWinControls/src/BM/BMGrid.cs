@@ -2264,6 +2264,11 @@ namespace DALLALIN.RMS.WinControls.BM
             this.SetDataSource(1, 0, dataSource, null, -1);
         }
         
+        public void SetDataSource(int pgIndex, int recordCount, object dataSource)
+        {
+            this.SetDataSource(pgIndex, recordCount, dataSource, null);
+        }
+
         /// <summary>
         /// 重置数据源
         /// </summary>

@@ -12,6 +12,11 @@ namespace DALLALIN.RMS.DTO.DataModel.DataModels
     public class DaySettlementLogInfo:Model
     {
         /// <summary>
+        /// 本地库表名
+        /// </summary>
+        public const string RMS_MAIN_TABLE = "day_settlement_log";
+
+        /// <summary>
         /// 日结信息ID
         /// </summary>
                         [TableMapping(FieldName = "day_settlement_log_id", PrimaryKey = true)]

@@ -313,7 +313,7 @@ namespace DALLALIN.DataSyncServiceClient.Services
             // removed; hours is put into the SQL text as is.
             string sqlStr = string.Format(@"DELETE FROM `sync_download_data` WHERE  time_stamp <=  DATE_ADD(NOW(),INTERVAL -{0} HOUR) AND status>@status", hours);
             ParameterCollection dbParemeters = new ParameterCollection();
-            dbParemeters.Add("@status", Convert.ToInt32(DataStatus.NoSync));
+            dbParemeters.Add("@status", Convert.ToInt32(DataStatus.Initial));
             DbUtil.DataManager.IData.ExecuteNonQuery(sqlStr, dbParemeters);
         }
 
@@ -373,7 +373,7 @@ namespace DALLALIN.DataSyncServiceClient.Services
                     try
                     {
                         downloadDataService.SyncDownloadData(syncConfigs, localDownoadData);
-                        downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.SyncSuccess);
+                        downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.Synchronized);
                         downLoadDataIds.Add(localDownoadData.DataID.ToString());
                     }
                     catch (Exception e)
@@ -385,8 +385,8 @@ namespace DALLALIN.DataSyncServiceClient.Services
                             // A record that failed to apply is still reported to the server as
                             // successful, so it is not sent again, and is marked failed locally,
                             // which should also stop GetLocalDownloadData from returning it.
-                            downloadDataService.UpdateDownloadDataStatus(localDownoadData.DataID, DataStatus.SyncSuccess, url);
-                            downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.NoSyncFialed);
+                            downloadDataService.UpdateDownloadDataStatus(localDownoadData.DataID, DataStatus.Synchronized, url);
+                            downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.SynchronizeFailed);
                         }
                         catch (Exception exp)
                         {
@@ -399,7 +399,7 @@ namespace DALLALIN.DataSyncServiceClient.Services
                 if (downLoadDataIds.Count > 0)
                 {
                     // Successes are reported to the server in one call per batch.
-                    downloadDataService.UpdateDownloadDataStatusMulti(downLoadDataIds, DataStatus.SyncSuccess, url);
+                    downloadDataService.UpdateDownloadDataStatusMulti(downLoadDataIds, DataStatus.Synchronized, url);
                 }
                 Thread.Sleep(300); //歇歇 未完成1后追加
             } while (downloadDatas != null && downloadDatas.Count > 0);

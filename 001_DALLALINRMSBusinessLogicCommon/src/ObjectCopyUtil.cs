@@ -70,6 +70,25 @@ public static class ObjectCopyUtil
         }
     }
 
+    /// <summary>
+    /// 深拷贝，cloned 记录已拷贝过的对象（原对象 -> 拷贝）：同一对象再次拷贝时直接返回先前的拷贝；为 null 时同 DeepCloneByEmit(obj)
+    /// </summary>
+    public static T DeepCloneByEmit<T>(this T obj, IDictionary<object, object> cloned) where T : class
+    {
+        if (obj == null) return null;
+        if (cloned == null) return DeepCloneByEmit(obj);
+        if (cloned.TryGetValue(obj, out object existing) && existing is T copy)
+        {
+            return copy;
+        }
+        T result = DeepCloneByEmit(obj);
+        if (result != null)
+        {
+            cloned[obj] = result;
+        }
+        return result;
+    }
+
     public static TResult CopyFrom<TSource, TResult>(this TSource source)
         where TResult : class, new()
     {

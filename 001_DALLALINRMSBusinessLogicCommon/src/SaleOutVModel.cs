@@ -7,6 +7,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon;
 /// </summary>
 public class SaleOutVModel
 {
+    /// <summary>
+    /// 浅拷贝（时段配置列表与原对象共用）
+    /// </summary>
+    public SaleOutVModel Clone()
+    {
+        return (SaleOutVModel)MemberwiseClone();
+    }
+
     public long Id { get; set; }
 
     public long OrgId { get; set; }

@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 || PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.Alipay)
+                (int)ThirdPaymentType.AliPay)
             {
                 throw new BusinessException("付款错误！");
             }

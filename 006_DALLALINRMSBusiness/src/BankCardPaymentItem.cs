@@ -18,7 +18,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.BankCard
                 && PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.BankCard)
+                (int)ThirdPaymentType.UnionPay)
             {
                 throw new BusinessException("付款错误！");
             }

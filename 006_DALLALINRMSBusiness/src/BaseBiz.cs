@@ -67,6 +67,14 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
+        /// 本地库数据访问接口
+        /// </summary>
+        protected static Evt.Framework.DataAccess.IData IData
+        {
+            get { return DbUtil.DataManager.IData; }
+        }
+
+        /// <summary>
         /// Shared by all instances and keyed by type name, so the first DataManager passed for a
         /// type is the one kept; later dm arguments for that type are ignored.
         /// </summary>

@@ -5,6 +5,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Linq;
 using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DishKind = DALLALIN.RMS.DTO.DishKindType;
 using System.Collections.Generic;
 
@@ -174,25 +175,25 @@ namespace DALLALIN.RMS.Business
                     {
                         switch (dishKind)
                         {
-                            case DishKind.Pkg:
+                            case DishKind.Package:
                                 {
                                     flag = o.PackageCategory > 0;
                                     break;
                                 }
                             case DishKind.Pure:
                                 {
-                                    flag = o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.NormalDish;
+                                    flag = o.PackageCategory == 0 && o.DishProperty == (int)DishPropertyType.Common;
                                     break;
                                 }
-                            case DishKind.Combo:
+                            case DishKind.Multi:
                                 {
-                                    flag = o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.NormalDish;
+                                    flag = o.PackageCategory == 0 && o.DishProperty != (int)DishPropertyType.Common;
                                     break;
                                 }
                             case DishKind.Normal:
                                 // Normal is the union of Pure and Combo, which reduces to
                                 // PackageCategory == 0, meaning any non-package dish.
-                                flag = (o.PackageCategory == 0 && o.DishProperty == (int)DishProperty.NormalDish) || (o.PackageCategory == 0 && o.DishProperty != (int)DishProperty.NormalDish);
+                                flag = (o.PackageCategory == 0 && o.DishProperty == (int)DishPropertyType.Common) || (o.PackageCategory == 0 && o.DishProperty != (int)DishPropertyType.Common);
                                 break;
                             default:
                                 break;
@@ -330,17 +331,17 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void FullFillAddDish(BaseDishView dish)
         {
-            dish.Dish.IsSingleOrder = (int)Status.Valid;
+            dish.Dish.IsSingleOrder = (int)StatusCodeEnum.Normal;
             // Negative ids are set to 0 so the dish is saved as new.
             dish.Dish.DishId = dish.Dish.DishId <= 0 ? 0 : dish.Dish.DishId;
             dish.Dish.CreatedBy = ServiceContext.Current.User.StaffId;
             dish.Dish.CreatedOn = RMSDateTime.Now;
-            dish.Dish.StatusCode = (int)Status.Valid;
+            dish.Dish.StatusCode = (int)StatusCodeEnum.Normal;
             if (dish.Image != null)
             {
                 dish.Image.CreatedBy = ServiceContext.Current.User.StaffId;
                 dish.Image.CreatedOn = RMSDateTime.Now;
-                dish.Image.StatusCode = (int)Status.Valid;
+                dish.Image.StatusCode = (int)StatusCodeEnum.Normal;
             }
             else
             {
@@ -360,7 +361,7 @@ namespace DALLALIN.RMS.Business
                     // was given by the caller.
                     portions.DishId = dish.Dish.DishId;
                     portions.SortIndex = sortIndex++;
-                    portions.StatusCode = (int)Status.Valid;
+                    portions.StatusCode = (int)StatusCodeEnum.Normal;
                 }
             });
         }
@@ -390,7 +391,7 @@ namespace DALLALIN.RMS.Business
                 dish.Image.ItemId = dish.Dish.DishId;
                 dish.Image.CreatedBy = ServiceContext.Current.User.StaffId;
                 dish.Image.CreatedOn = RMSDateTime.Now;
-                dish.Image.StatusCode = (int)Status.Valid;
+                dish.Image.StatusCode = (int)StatusCodeEnum.Normal;
             }
             else if (dish.Dish.ImageId != existsDish.Dish.ImageId)
             {
@@ -412,7 +413,7 @@ namespace DALLALIN.RMS.Business
                 {
                     portions.DishId = dish.Dish.DishId;
                     portions.SortIndex = sortIndex++;
-                    portions.StatusCode = (int)Status.Valid;
+                    portions.StatusCode = (int)StatusCodeEnum.Normal;
                 }
             });
         }

@@ -1,4 +1,5 @@
 using System;
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using Evt.Framework.Common;
 using DALLALIN.RMS.DTO;
@@ -159,11 +160,11 @@ namespace DALLALIN.RMS.Business
             Type realType = null;
             if (patternType == PaymentPatternType.ThirdPlatFormPay)
             {
-                if (thirdPaymentType == (int)CouponType.微信团购)
+                if (thirdPaymentType == (int)ThirdPaymentType.WXPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.WxPayPaymentItem");// WxPayPaymentItem;
                 }
-                else if (thirdPaymentType == (int)CouponType.支付宝团购)
+                else if (thirdPaymentType == (int)ThirdPaymentType.AliPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.AliPayPaymentItem");// AliPayPaymentItem;
                 }
@@ -171,43 +172,43 @@ namespace DALLALIN.RMS.Business
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.GrouponPaymentItem");// GrouponPaymentItem;
                 }
-                else if (thirdPaymentType == (int)CouponType.美团外卖)
+                else if (thirdPaymentType == (int)ThirdPaymentType.MTTakeoutPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.MTTakeoutPaymentItem");
                 }
-                else if (thirdPaymentType == (int)CouponType.微商城外卖)
+                else if (thirdPaymentType == (int)ThirdPaymentType.WeMallTakeoutPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.WeMallTakeoutPaymentItem");
                 }
-                else if (thirdPaymentType == (int)CouponType.饿了么外卖)
+                else if (thirdPaymentType == (int)ThirdPaymentType.ElmTakeoutPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.ElmTakeoutPaymentItem");
                 }
-                else if (thirdPaymentType == (int)CouponType.抖音外卖)
+                else if (thirdPaymentType == (int)ThirdPaymentType.DyTakeoutPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.DyTakeoutPaymentItem");
                 }
-                else if (thirdPaymentType == (int)CouponType.京东外卖)
+                else if (thirdPaymentType == (int)ThirdPaymentType.JdTakeoutPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.JdTakeoutPaymentItem");
                 }
-                else if (thirdPaymentType == (int)CouponType.第三方自定义)
+                else if (thirdPaymentType == (int)ThirdPaymentType.CustomPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.ThirdCustomPaymentItem");
                 }
 
                 // These two checks run after the else-if chain and override whatever it chose.
-                if (thirdPaymentType == (int)CouponType.银联团购)
+                if (thirdPaymentType == (int)ThirdPaymentType.UnionPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.UnionPayPaymentItem"); //银联
                 }
 
-                if (thirdPaymentType == (int)CouponType.跨界商家卡)
+                if (thirdPaymentType == (int)ThirdPaymentType.CrossMemberPay)
                 {
                     realType = Type.GetType("DALLALIN.RMS.Business.CrossMerCardPaymentItem");
                 }
             }
-            else if (patternType == PaymentPatternType.ThirdPlatFormPay)
+            else if (patternType == PaymentPatternType.BankCard)
             {
                 // A third-party bank type with a nonzero sub-type always maps to
                 // OnlineBankPaymentItem.

@@ -46,7 +46,7 @@ namespace DALLALIN.RMS.Business
             if (cache == null)
             {
                 var condition = new ConditionCollection();
-                condition.Add(new Condition("status_code", (int)StatusCode.Available));
+                condition.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                 // Mappings are limited to the current store organization, so switching stores
                 // needs the cache cleared.
                 condition.Add(new Condition("organization_id", ShopConfig.Instance.ShopOrg));

@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Business
                 DishRequestList = new List<OrderDishRequestMappingInfo>(),
                 DishPortions = p.PortionsName,
                 DishReminderDate = DateTime.MinValue,
-                OrderDishStatus = (int)OrderDishStatus.NoPrint,
+                OrderDishStatus = (int)OrderDishStatusType.Undone,
                 DishSerial = model.Dish.DishSerial,
                 DishName2 = model.Dish.DishName2,
                 CreatedBy = createdBy,
@@ -177,9 +177,9 @@ namespace DALLALIN.RMS.Business
                 OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>(),
                 IsTakeOut = 0,
                 StatusCode = 1,
-                DishTypeId = model.Dish.DishTypeId,
+                DishTypeId = (int)model.Dish.DishTypeId,
                 IsTemporary = model.Dish.IsTemporary == 1,
-                IsConfirmWeight = model.Dish.IsConfirmWeight == (int)YesOrNo.Yes ? IsConfirmWeightType.NotConfirm : IsConfirmWeightType.None
+                IsConfirmWeight = model.Dish.IsConfirmWeight == (int)YesOrNo.Yes ? (int)BusinessLogicCommon.Enums.OrderDishConfirmWeightType.WaitConfirmWeigh : (int)BusinessLogicCommon.Enums.OrderDishConfirmWeightType.NotNeedConfirmWeight
             };
             // The dish is passed through an interface variable because a ref argument needs a
             // variable of that type. The same object is filled in and returned.
@@ -245,7 +245,7 @@ namespace DALLALIN.RMS.Business
                     bool isSaleOut = false;
                     foreach (var sub in packageDishes)
                     {
-                        if (findDish.PackageCategory == (int)PackageType.PackageFixed) //固定套餐
+                        if (findDish.PackageCategory == (int)DishPropertyType.GroupPackageDish) //固定套餐
                         {
                             // For fixed packages, every child must still be in the price list.
                             // Other package kinds are checked against package data only when
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Business
                 decimal dishNum = dish.RealDishNum;
                 // Weighed dishes still awaiting weight confirmation count as one unit, since their
                 // final weight is not known yet.
-                if (findSaleOut.IsWeight == 1 && dish.IsConfirmWeight > IsConfirmWeightType.None)
+                if (findSaleOut.IsWeight == 1 && dish.IsConfirmWeight > (int)BusinessLogicCommon.Enums.OrderDishConfirmWeightType.NotNeedConfirmWeight)
                 {
                     dishNum = decimal.One;
                 }
@@ -440,7 +440,7 @@ namespace DALLALIN.RMS.Business
                 //排除使用会员赠送金支付
                 if (scoreStrategy.MemScoreStrategy.IsExcludeMemberGiveMoney == (int)YesOrNo.Yes)
                 {
-                    scorePaymentMoney = payments.FindAll(o => !scoreStrategy.MemStrategyPaymentPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId)).Sum(o => o.PaymentTypeId == (int)PaymentType.StoredV2 ? o.PrincipalAmount : o.PaymentMoney);
+                    scorePaymentMoney = payments.FindAll(o => !scoreStrategy.MemStrategyPaymentPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId)).Sum(o => o.PaymentTypeId == (int)PaymentPatternType.MemberCard ? o.PrincipalAmount : o.PaymentMoney);
                 }
                 else
                 {
@@ -458,7 +458,7 @@ namespace DALLALIN.RMS.Business
                                    {
                                        DishId = d.DishId,
                                        UnitId = d.DishPortionsId,
-                                       DishTypeId = b.Dish.DishTypeId,
+                                       DishTypeId = (int)b.Dish.DishTypeId,
                                        DishAmount = d.DishSaleAmount,
                                        PriceType = d.PriceType
                                    }).ToList();
@@ -541,7 +541,7 @@ namespace DALLALIN.RMS.Business
                             {
                                 DishId = d.DishId,
                                 UnitId = d.DishPortionsId,
-                                DishTypeId = b.Dish.DishTypeId,
+                                DishTypeId = (int)b.Dish.DishTypeId,
                                 DishAmount = d.DishSaleAmount,
                                 PriceType = d.PriceType
                             }).ToList();
@@ -552,7 +552,7 @@ namespace DALLALIN.RMS.Business
             decimal allowTotalDishAmount = dishList.Sum(o => o.DishAmount);
             if (scoreStrategy.MemScoreStrategy.IsExcludeSpecialdish == (int)YesOrNo.Yes)
             {
-                dishList = dishList.FindAll(o => o.PriceType != (int)DishPriceType.SpecialPrice);
+                dishList = dishList.FindAll(o => o.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.Special);
             }
 
             if (scoreStrategy.MemScoreStrategy.IsExcludeTempdish == (int)YesOrNo.Yes)
@@ -584,7 +584,7 @@ namespace DALLALIN.RMS.Business
 
                     var scoreDetail =
                         scoreStrategy.MemScoreStrategyDishes.OrderByDescending(o => o.ScoreMoney).ToList().Find(
-                            o => consumption.ConsumptionAmount >= o.ScoreMoney && o.ItemType == (int)ScoreDishType.DishScoreRate &&
+                            o => consumption.ConsumptionAmount >= o.ScoreMoney && o.ItemType == (int)ScoreDetailType.DishScoreRate &&
                                  o.ItemId == dish.DishId && o.UnitId == dish.UnitId);
                     if (scoreDetail != null && scoreDetail.ScoreRate > decimal.Zero)
                     {
@@ -607,7 +607,7 @@ namespace DALLALIN.RMS.Business
                     //按菜品组决定积分比例
                     var scoreDetail =
                         scoreStrategy.MemScoreStrategyDishes.OrderByDescending(o => o.ScoreMoney).ToList().Find(
-                            o => consumption.ConsumptionAmount >= o.ScoreMoney && o.ItemType == (int)ScoreDishType.GoodsTypeScoreRate &&
+                            o => consumption.ConsumptionAmount >= o.ScoreMoney && o.ItemType == (int)ScoreDetailType.GoodsTypeScoreRate &&
                                  o.ItemId == dish.DishTypeId);
                     if (scoreDetail != null && scoreDetail.ScoreRate > decimal.Zero)
                     {
@@ -657,7 +657,7 @@ namespace DALLALIN.RMS.Business
                     //只限指定结算方式
                     //当消费单结算方式中不包含储值金，或者全额支付结算方式时：会员消费计算积分会员所消费的金额中减去会员储值金所支 付的现金金额，其中所剩余的金额积分。
                     //当消费单结算方式中只包含储值金，或者全额支付结算方式时：会员消费计算积分会员所消费的金额中减去会员储值金所支 付的现金金额及会员赠送金金额，其中所剩余的金额积分。									
-                    decimal scorePaymentMoney = payments.FindAll(o => !scoreStrategy.MemStrategyPaymentPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId)).Sum(o => o.PaymentTypeId == (int)PaymentType.StoredV2 ? o.PrincipalAmount : o.PaymentMoney);
+                    decimal scorePaymentMoney = payments.FindAll(o => !scoreStrategy.MemStrategyPaymentPatterns.Exists(t => t.PaymentPatternId == o.PaymentTypeId)).Sum(o => o.PaymentTypeId == (int)PaymentPatternType.MemberCard ? o.PrincipalAmount : o.PaymentMoney);
                     if (consumption.NeedPayAmount > decimal.Zero)
                     {
                         // Scales points by the share of the payable amount that was paid by
@@ -669,7 +669,7 @@ namespace DALLALIN.RMS.Business
                 else
                 {
                     //计算所有结算方式，排出会员赠送金
-                    decimal scorePaymentMoney = payments.Sum(o => o.PaymentTypeId == (int)PaymentType.StoredV2 ? o.PrincipalAmount : o.PaymentMoney);
+                    decimal scorePaymentMoney = payments.Sum(o => o.PaymentTypeId == (int)PaymentPatternType.MemberCard ? o.PrincipalAmount : o.PaymentMoney);
                     if (consumption.NeedPayAmount > decimal.Zero)
                     {
 

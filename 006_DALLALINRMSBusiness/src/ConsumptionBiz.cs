@@ -289,9 +289,9 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
             GetRepository<ConsumptionInfo>().Update(model);
             // A sync record is queued for unsynced bills only when WeChat ordering is enabled or
             // the bill is settled.
-            if (model.SyncStatus == (int)SynStatus.UnSyn)
+            if (model.SyncStatus == (int)SyncStatus.No)
             {
-                if (SystemBusinessStateBiz.Instance.GetValue(SystemBusinessStateBiz.BusinessStateKey.HasOpenWxOrderDish) != "0" || model.ConsumptionStatus == (int)ConsumptionStatus.Settled)//如果开启微信点菜就更新下，让中间件处理订单
+                if (SystemBusinessStateBiz.Instance.GetValue(SystemBusinessStateBiz.BusinessStateKey.HasOpenWxOrderDish) != "0" || model.ConsumptionStatus == (int)ConsumptionStatusType.Over)//如果开启微信点菜就更新下，让中间件处理订单
                 {
                     SynConsumptionDataBiz.Instance.Create(model.ConsumptionId);
                 }
@@ -325,9 +325,9 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
         {
             EncodAmount(model);
             GetRepository<ConsumptionInfo>().Update(model, fileds);
-            if (model.SyncStatus == (int)SynStatus.UnSyn)
+            if (model.SyncStatus == (int)SyncStatus.No)
             {
-                if (SystemBusinessStateBiz.Instance.GetValue(SystemBusinessStateBiz.BusinessStateKey.HasOpenWxOrderDish) != "0" || model.ConsumptionStatus == (int)ConsumptionStatus.Settled)//如果开启微信点菜就更新下，让中间件处理订单
+                if (SystemBusinessStateBiz.Instance.GetValue(SystemBusinessStateBiz.BusinessStateKey.HasOpenWxOrderDish) != "0" || model.ConsumptionStatus == (int)ConsumptionStatusType.Over)//如果开启微信点菜就更新下，让中间件处理订单
                 {
                     SynConsumptionDataBiz.Instance.Create(model.ConsumptionId);
                 }
@@ -363,10 +363,10 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
                 ConsumptionId = consumptionId,
                 BusinessTimespanId = businessTimespanId,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
-                ConsumptionStatus = (int)ConsumptionStatus.Consumptioning,
+                ConsumptionStatus = (int)ConsumptionStatusType.Take,
                 CreatedBy = ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
-                SyncStatus = (int)SynStatus.UnSyn,
+                SyncStatus = (int)SyncStatus.No,
                 StatusCode = 1,
                 SerialNumber = serialNum,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
@@ -590,7 +590,7 @@ SELECT consumption_id FROM consumption_history WHERE consumption_id BETWEEN {min
                 {
                     ConsumptionId = order.Order.OrderId,
                     BusinessDate = order.Order.BusinessDate,
-                    SyncStatus = (int)SynStatus.UnSyn
+                    SyncStatus = (int)SyncStatus.No
                 };
                 UpdateConsumption(newConsumptionInfo, "BusinessDate,SyncStatus");
             }
@@ -871,7 +871,7 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
                 ConsumptionId = consumptionId,
                 InvoiceMoney = invoiceMoney,
                 InvoiceRemark = invoiceRemark,
-                SyncStatus = (int)SynStatus.UnSyn
+                SyncStatus = (int)SyncStatus.No
             };
             //先更新关账前消费单
             int result = GetRepository<ConsumptionInfo>().Update(dInfo, "InvoiceMoney,InvoiceRemark,SyncStatus");

@@ -6,6 +6,7 @@ using DALLALIN.RMS.Infrastructure.ORM;
 using System.Transactions;
 using Garlavex.Framework.Common;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Business
 {

@@ -72,7 +72,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
         {
             //获取线上支付方式
             List<int> onLinePaymentTypeIds = PaymentPatternBiz.Instance.FindAllPaymentPatternList()
-                .FindAll(x => x.PaymentPatternType == (int)FinancialType.BarcodePayForApp && new List<sbyte>() { (sbyte)BarcodePayType.WxBarcodePay, (sbyte)BarcodePayType.AliBarcodePay, (sbyte)BarcodePayType.UnionPayBarcodePay }.Contains((sbyte)x.ThirdPaymentType))
+                .FindAll(x => x.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && new List<int>() { (int)BarcodePayType.WxBarcodePay, (int)BarcodePayType.AliBarcodePay, (int)BarcodePayType.UnionPayBarcodePay }.Contains((int)x.ThirdPaymentType))
                 .Select(x => x.PaymentPatternId).ToList();
             // Returns false without querying when no pattern matches, so the IN list below is
             // never empty.
@@ -101,7 +101,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
             ConditionCollection conditionCollection = new ConditionCollection();
             // Only valid rows are returned, so a record with another status_code comes back as
             // null.
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             conditionCollection.Add(new Condition("ConsumptionOnlinePayId", onlinePayId));
 
             return GetRepository<ConsumptionOnlinePayInfo>().GetModel(conditionCollection);
@@ -139,7 +139,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
             if (payStatus != null && payStatus.Count > 0)
                 conditionCollection.Add(new Condition("PayStatus", string.Join(",", payStatus.Select(o => (int)o)), OperationType.In));
             conditionCollection.Add(new Condition("OrderWholeBillId", wholeOrderId));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             // Newest first, so index 0 is the latest attempt.
             OrderBy orderby = new OrderBy() { FieldName = "created_on", SortType = SortTypeEnum.Desc };
             return GetRepository<ConsumptionOnlinePayInfo>().ListModel(conditionCollection, "", orderby);
@@ -158,7 +158,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
             // a payment record.
             conditionCollection.Add(new Condition("OrderWholeBillId", 0));
             conditionCollection.Add(new Condition("PaymentId", 0));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             conditionCollection.Add(new Condition("PayPlatform", (int)payType));
             OrderBy orderby = new OrderBy() { FieldName = "created_on", SortType = SortTypeEnum.Desc };
             // When several rows match, the newest is returned.
@@ -176,7 +176,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
             conditionCollection.Add(new Condition("TerminalId", terminalId));
             conditionCollection.Add(new Condition("OrderWholeBillId", 0));
             conditionCollection.Add(new Condition("PaymentId", 0));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             conditionCollection.Add(new Condition("PayPlatform", (int)payType));
             OrderBy orderby = new OrderBy() { FieldName = "created_on", SortType = SortTypeEnum.Desc };
             return GetRepository<ConsumptionOnlinePayInfo>().ListModel(conditionCollection, "", orderby);
@@ -192,7 +192,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
             // Only successful payments are matched. A payment id whose pay record is in another
             // state gives null.
             conditionCollection.Add(new Condition("PayStatus", (int)PayStatus.PaySuccess));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             conditionCollection.Add(new Condition("PayPlatform", (int)payType));
             conditionCollection.Add(new Condition("PaymentId", paymentId));
             return GetRepository<ConsumptionOnlinePayInfo>().GetModel(conditionCollection);
@@ -221,7 +221,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
                 RefundMoney = refundMoney,
                 RefundStatus = (int)RefundStatus.Start,
                 RefundTradeNo = Guid.NewGuid().ToString("N"),
-                StatusCode = (int)StatusCode.Valid,
+                StatusCode = (int)StatusCodeEnum.Normal,
                 TerminalId = terminalId,
                 TradeNo = string.Empty,
                 TradeTime = RMSDateTime.Now,
@@ -290,7 +290,7 @@ WHERE op.consumption_id={0} AND re.refund_status=1 AND re.status_code=1 AND op.s
             ConditionCollection conditionCollection = new ConditionCollection();
             // Only successful payments are matched by trade number.
             conditionCollection.Add(new Condition("PayStatus", (int)PayStatus.PaySuccess));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
             conditionCollection.Add(new Condition("PayPlatform", (int)payType));
             conditionCollection.Add(new Condition("TradeOrderNo", transNo));
             return GetRepository<ConsumptionOnlinePayInfo>().GetModel(conditionCollection);
@@ -391,7 +391,7 @@ LIMIT 100) ";
         {
             ConditionCollection conditionCollection = new ConditionCollection();
             conditionCollection.Add(new Condition("ConsumptionOnlinePayId", onlinePayId));
-            conditionCollection.Add(new Condition("StatusCode", (int)StatusCode.Valid));
+            conditionCollection.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
 
             return GetRepository<ConsumptionOnlinePayRefundInfo>().ListModel(conditionCollection);
         }

@@ -14,6 +14,7 @@ using Garlavex.Framework.DataAccess;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure.ORM;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Business
 {

@@ -33,7 +33,7 @@ namespace DALLALIN.RMS.Business
             var cons1 = this._listConsumption;
             // Empty consumptions are dropped here, after the cashier or terminal filter, so every
             // later total except returned dishes excludes them.
-            consumptions = consumptions.FindAll(o => o.IsEmptyConsumption == (int)EmptyConsumption.No);
+            consumptions = consumptions.FindAll(o => o.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No);
             var ods = from o
                 in this._listDiningOrder
                       join c in consumptions
@@ -46,8 +46,8 @@ namespace DALLALIN.RMS.Business
             // Keeps standalone orders (not main, group serial 0) and the main order of each group
             // (group serial above 0), so a grouped bill is counted once through its main order
             // rather than once per member order.
-            ods = ods.Where(a => (a.o.IsMain == (int)MainOrder.No && a.o.GroupSerial == 0) ||
-            (a.o.IsMain == (int)MainOrder.Yes && a.o.GroupSerial > 0));
+            ods = ods.Where(a => (a.o.IsMain == (int)BusinessLogicCommon.Enums.YesOrNo.No && a.o.GroupSerial == 0) ||
+            (a.o.IsMain == (int)BusinessLogicCommon.Enums.YesOrNo.Yes && a.o.GroupSerial > 0));
             var ppp = from os
                       in ods
                       select os.o;
@@ -81,7 +81,7 @@ namespace DALLALIN.RMS.Business
                                };
             // Combination-dish parent rows are skipped, and only rows that point at a returned
             // order dish are kept.
-            var opproses = outorderdish.Where(a => (a.d.DishProperty != (int)ConsumptionDishType.CombinationDish &&
+            var opproses = outorderdish.Where(a => (a.d.DishProperty != (int)DishProperty.Package &&
             a.d.ReturnOrderDishId > 0));
             var ops = opproses.Select(a => a.d).ToList<OrderDishShitfExchangeDTO>();
             model.ReturnDishNum = ops.Sum(o => o.DishNum);
@@ -107,7 +107,7 @@ namespace DALLALIN.RMS.Business
             model.SltFreeFillMinimumCharge = consumptions.Sum(o => (o.SourceFillMinimumCharge - o.FillMinimumCharge));
             model.SltSmallAmount = consumptions.Sum(o => o.SmallAmount);
             // Actual income from every payment type except Drp.
-            model.DrpConsumptionFactAmount = ps.FindAll(a => a.PaymentTypeId != (int)PayType.Drp).Sum(o => o.ActualIncome);
+            model.DrpConsumptionFactAmount = ps.FindAll(a => a.PaymentTypeId != (int)PaymentPatternType.Free).Sum(o => o.ActualIncome);
             var consums = from c in consumptions
                           join o in omains
                           on c.ConsumptionId equals o.ConsumptionId
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Business
 
             // Distinct consumption ids of room orders; ToDictionary would throw on a duplicate
             // key, which the Distinct call prevents.
-            var roomOrderConsumptionIds = omains.FindAll(a => IsRoomOrder(a) && a.IsEmptyConsumption == (int)EmptyConsumption.No).Select(o => o.ConsumptionId).Distinct().ToDictionary(k => k, v => true);
+            var roomOrderConsumptionIds = omains.FindAll(a => IsRoomOrder(a) && a.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No).Select(o => o.ConsumptionId).Distinct().ToDictionary(k => k, v => true);
             // People are summed per consumption row in roomCons, so any consumption repeated there
             // by the join adds its PeopleNum again.
             model.SltPersonCount = roomCons.Where(t => roomOrderConsumptionIds.ContainsKey(t.ConsumptionId)).Sum(o => o.PeopleNum);
@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.Business
                                 select new { c = c, o = o };
             // Pack orders count as pack-away; their bills and amounts come from the consumptions
             // joined to them.
-            var consumpProse = consumpProses.Where(a => a.o.SnackType == (int)SnackType.Pack);
+            var consumpProse = consumpProses.Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake);
             var consumpPross = consumpProse.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
             model.DrpPackTakeOutAmount = consumpPross.Sum(t => t.NeedPayAmount);
             model.DrpPackTakeOutCount = consumpPross.Count();
@@ -143,12 +143,12 @@ namespace DALLALIN.RMS.Business
                                   join o in omains
                                   on c.ConsumptionId equals o.ConsumptionId
                                   select new { c = c, o = o };
-            var consumproPro = consumproProses.Where(a => a.o.SnackType == (int)SnackType.Takeout);
+            var consumproPro = consumproProses.Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake);
             var consums1 = consumproPro.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
             model.SltTakeOutAmount = consums1.Sum(o => o.NeedPayAmount);
             model.SltTakeOutBillCount = consums1.Count();
             // Takeout people are summed over orders, not bills.
-            model.SltTakeOutPersonCount = omains.FindAll(a => a.SnackType == (int)SnackType.Takeout && a.IsEmptyConsumption == (int)EmptyConsumption.No).Sum(o => o.PeopleNum);
+            model.SltTakeOutPersonCount = omains.FindAll(a => a.SnackType == (int)SnackOrderType.CustomerTake && a.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No).Sum(o => o.PeopleNum);
 
             // Takeout rows joined on consumption id; a consumption with several takeout rows
             // contributes each one.

@@ -188,7 +188,7 @@ WHERE mp.order_id IN ({string.Join(",", orderIds)})";
             // In kitchen mode with whole-order saving, the uncrossed-only filter is dropped. The
             // extra join instead keeps every dish of an order that still has at least one
             // uncrossed dish, so the order shows as a whole until all its dishes are crossed.
-            if (mode == CrossDishMode.KITCHEN && crossByOrderSaveDish)//整单保存的账单，划单需要必须订单已完成
+            if (mode == CrossDishMode.Detail && crossByOrderSaveDish)//整单保存的账单，划单需要必须订单已完成
             {
                 where = string.Empty;
             }
@@ -232,7 +232,7 @@ INNER JOIN dining_order o ON od.`dining_order_id` = o.`order_id` AND o.snack_typ
 INNER JOIN dining_table dt ON o.`dining_table_id` = dt.`dining_table_id`
 INNER JOIN dish dish ON od.`dish_id` = dish.`dish_id`
 INNER JOIN `dish_portions` dp ON od.`dish_portions_id` = dp.`dish_portions_id`
-{(mode==CrossDishMode.KITCHEN && crossByOrderSaveDish?$@"
+{(mode==CrossDishMode.Detail && crossByOrderSaveDish?$@"
 INNER JOIN (SELECT 
 od.dining_order_id,
 SUM(IF(cod.`cross_status`=1,1,0)) crossedCount,
@@ -374,7 +374,7 @@ ORDER BY m.scan_fetch_code_time ASC
         {
             // The quantity shown is net of returned dishes. Rows with nothing left, or with no
             // take number, are dropped.
-            return FindCrossDishes(CrossDishMode.WAITER)
+            return FindCrossDishes(CrossDishMode.Simple)
                 .AsEnumerable()
                 .Select(dr => new
                 {
@@ -395,7 +395,7 @@ ORDER BY m.scan_fetch_code_time ASC
                     DishName = o.DishName,
                     DishNum = o.DishNum,
                     UnitName = o.UnitName,
-                    TakeNumberOrderTableName = o.Source == (int)DiningOrderSource.DZDISH ? o.SnackTakeNumber : (createTakeoutMealOffineType == 2) ? o.TableName : !string.IsNullOrWhiteSpace(o.SnackTakeNumber) ? o.SnackTakeNumber : o.TableName
+                    TakeNumberOrderTableName = o.Source == (int)OrderSourceType.ScanOrderDish ? o.SnackTakeNumber : (createTakeoutMealOffineType == 2) ? o.TableName : !string.IsNullOrWhiteSpace(o.SnackTakeNumber) ? o.SnackTakeNumber : o.TableName
                 })
                 .ToList();
 
@@ -653,7 +653,7 @@ and dish_mark&{(int)CrossDishMarkType.SwitchTable}={(int)CrossDishMarkType.Switc
         {
             // This soft-deletes the rows by setting status_code to 0. Rows already crossed are
             // left as they are.
-            string takeoutSql = $"UPDATE {_tableName} SET status_code=0 WHERE order_dish_id = '{orderDishId}' AND cross_status='{(int)CrossStatus.UN_CROSS}';";
+            string takeoutSql = $"UPDATE {_tableName} SET status_code=0 WHERE order_dish_id = '{orderDishId}' AND cross_status='{(int)CrossDishStatus.UnCross}';";
             DataManager.IData.ExecuteNonQuery(takeoutSql);
         }
 
@@ -700,7 +700,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{orderId}'";
         public decimal GetCrossedDishCount(long orderDishId)
         {
             // This sums only rows that are crossed and active.
-            string sql = $"SELECT SUM(dish_num) FROM cross_order_dish WHERE order_dish_id='{orderDishId}' AND cross_status='{(int)CrossStatus.CROSSED}' AND status_code=1";
+            string sql = $"SELECT SUM(dish_num) FROM cross_order_dish WHERE order_dish_id='{orderDishId}' AND cross_status='{(int)CrossDishStatus.Crossed}' AND status_code=1";
             return TryConvertUtil.ToDecimal(DataManager.IData.ExecuteScalar(sql));
         }
 
@@ -728,13 +728,13 @@ WHERE cod.status_code=1 AND od.dining_order_id='{orderId}'";
             int payvoice = 4;
             switch (scene)
             {
-                case CrossDishFlowStatus.KITCHEN:
+                case CrossDishFlowStatus.Maked:
                     payvoice = 1;
                     break;
-                case CrossDishFlowStatus.ORDERCENTER:
+                case CrossDishFlowStatus.Prepare:
                     payvoice = 2;
                     break;
-                case CrossDishFlowStatus.CHECK:
+                case CrossDishFlowStatus.Completed:
                     payvoice = 4;
                     break;
             }
@@ -826,7 +826,7 @@ and dish_mark&{(int)CrossDishMarkType.SwitchTable}={(int)CrossDishMarkType.Switc
             // returns true.
             var sql = $@"SELECT COUNT(1) FROM order_dish od
                             INNER JOIN cross_order_dish cod ON od.order_dish_id=cod.order_dish_id
-                            WHERE od.dining_order_id={diningOrderId} AND cross_status={(int)CrossStatus.UN_CROSS}";
+                            WHERE od.dining_order_id={diningOrderId} AND cross_status={(int)CrossDishStatus.UnCross}";
             var count = TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql));
             if (count != 0)
             {

@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Business
             // Skips the base checks. It throws only when the pattern type is not
             // ThirdCustomPayment and the third-party type is also not this card type.
             if (PatternType != PaymentPatternType.ThirdPlatFormPay &&
-                PatternInfo.ThirdPaymentType != (int)PaymentPatternThirdType.Rongyaotong)
+                PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.CrossMemberPay)
             {
                 throw new BusinessException("付款错误！");
             }

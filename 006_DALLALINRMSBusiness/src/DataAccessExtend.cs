@@ -118,6 +118,16 @@ namespace DALLALIN.RMS.Business
             return ListModel(cc, null, order);
         }
 
+        public List<T> ListModel(ConditionCollection cc, string fields)
+        {
+            return ListModel(cc, fields, (List<OrderBy>)null);
+        }
+
+        public List<T> ListModel(ConditionCollection cc, OrderByCollection orderBy)
+        {
+            return ListModel(cc, null, (List<OrderBy>)orderBy);
+        }
+
         public List<T> ListModel(ConditionCollection cc, string fields = null, OrderBy orderBy = null)
         {
             return ListModel(cc, fields, orderBy == null ? null : new List<OrderBy> { orderBy });
@@ -133,6 +143,19 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// 分页查询，pageIndex 从 1 开始
         /// </summary>
+        /// <summary>
+        /// 按排序取前 top 条
+        /// </summary>
+        public List<T> ListModel(int top, string fields, ConditionCollection cc, OrderBy orderBy)
+        {
+            return ListModel(1, top, fields, cc, orderBy);
+        }
+
+        public List<T> ListModel(int pageIndex, int pageSize, string fields, ConditionCollection cc, OrderBy orderBy)
+        {
+            return ListModel(pageIndex, pageSize, fields, cc, orderBy == null ? null : new List<OrderBy> { orderBy });
+        }
+
         public List<T> ListModel(int pageIndex, int pageSize, string fields, ConditionCollection cc, List<OrderBy> orders = null)
         {
             ParameterCollection pc;

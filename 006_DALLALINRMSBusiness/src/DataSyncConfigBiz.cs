@@ -8,6 +8,7 @@ using System.Data.Common;
 using System.Linq;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using DALLALIN.RMS.DTO.DataDTO;
+using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Business
 {

@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Business
             ConditionCollection conditions = new ConditionCollection();
             conditions.Add(new Condition("BusinessDate", date.Date));
             conditions.Add(new Condition("StatusCode", 1));
-            conditions.Add(new Condition("SettlementStatus", (int)DaySettlementStatus.Finished));
+            conditions.Add(new Condition("SettlementStatus", (int)SettlementStatusType.Over));
             return GetRepository<DaySettlementInfo>().Count(conditions) > 0;
         }
 
@@ -76,7 +76,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("BusinessDate", "bdate", stratDate.Date, OperationType.GreaterThanOrEqual));
             conditions.Add(new Condition("BusinessDate", "edate", endDate.Date, OperationType.LessThanOrEqual));
             conditions.Add(new Condition("StatusCode", 1));
-            conditions.Add(new Condition("SettlementStatus", (int)DaySettlementStatus.Finished));
+            conditions.Add(new Condition("SettlementStatus", (int)SettlementStatusType.Over));
             return GetRepository<DaySettlementInfo>().ListModel(conditions);
         }
 
@@ -88,7 +88,7 @@ namespace DALLALIN.RMS.Business
             // the end day are included.
             conditions.Add(new Condition("CreatedOn", "edate", end.Date.AddDays(1), OperationType.LessThanOrEqual));
             conditions.Add(new Condition("StatusCode", 1));
-            conditions.Add(new Condition("SettlementStatus", (int)DaySettlementStatus.Finished));
+            conditions.Add(new Condition("SettlementStatus", (int)SettlementStatusType.Over));
             return GetRepository<DaySettlementInfo>().ListModel(conditions);
         }
     }

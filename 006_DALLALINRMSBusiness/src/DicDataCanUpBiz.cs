@@ -111,7 +111,7 @@ namespace DALLALIN.RMS.Business
                     item.ModifiedBy = ServiceContext.Current.User.StaffId;
                     item.ModifiedOn = RMSDateTime.Now;
                    
-                    item.SyncStatus = (sbyte)CommandStatus.Original;
+                    item.SyncStatus = (sbyte)SyncStatus.No;
                     GetRepository<DicDataCanUpInfo>().Update(item, "DataValue,SortIndex,StatusCode,ModifiedBy,ModifiedOn,SyncStatus");
                 });
                 ts.Complete();
@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Business
             cc.Add(new Condition("data_type", dicData.DataType));
             cc.Add(new Condition("data_key", dicData.DataKey));
 
-            dicData.SyncStatus = (sbyte)CommandStatus.Original;
+            dicData.SyncStatus = (sbyte)SyncStatus.No;
             dicData.ModifiedOn = RMSDateTime.Now;
             int rowCnt = GetRepository<DicDataCanUpInfo>().Update(dicData, cc, "DataValue,DataValue1,DataValue2,DataValue3,DataValue4,SyncStatus,ModifiedOn");
 
@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Business
             DicDataCanUpInfo dicData = new DicDataCanUpInfo();
             dicData.DataValue = value;
 
-            dicData.SyncStatus = (sbyte)CommandStatus.Original;
+            dicData.SyncStatus = (sbyte)SyncStatus.No;
             dicData.ModifiedOn = RMSDateTime.Now;
             int rowCnt = GetRepository<DicDataCanUpInfo>().Update(dicData, cc, "DataValue,DataValue1,DataValue2,DataValue3,DataValue4,SyncStatus,ModifiedOn");
 

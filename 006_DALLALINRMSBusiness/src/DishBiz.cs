@@ -9,6 +9,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 
 namespace DALLALIN.RMS.Business
 {
@@ -226,7 +227,7 @@ ORDER BY dish.sort_index ASC,dish_serial ASC
             var dishViewModels = POSLocalDataCache.Instance.FindDishViewList(RMSDateTime.Now);
             // Condiments, disabled dishes and dishes that cannot be ordered alone are left out.
             // The next step also drops dishes whose type is not in the local type list.
-            var ls = dishViewModels.Where(o => o.Dish.DishProperty != (int)DishPropertyType.Condiment && o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder ==1).ToList();
+            var ls = dishViewModels.Where(o => o.Dish.DishProperty != DishPropertyType.ChildDish && o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder ==1).ToList();
             var list = ls.FindAll(o => ListTypes.Exists(t => t.DishTypeId == o.DishType.DishTypeId));
             var dishUnitViewModel = new List<DishUnitViewModel>();
             foreach (var dishView in list)
@@ -238,8 +239,8 @@ ORDER BY dish.sort_index ASC,dish_serial ASC
                 {
                     dishUnitViewModel.Add(new DishUnitViewModel()
                     {
-                        DishTypeId = dishView.DishType.DishTypeId,
-                        DishId = dishView.Dish.DishId,
+                        DishTypeId = (int)dishView.DishType.DishTypeId,
+                        DishId = (int)dishView.Dish.DishId,
                         DishName = dishView.Units.Count > 1 ? dishName + "(" + d.PortionsName + ")" : dishName,
                         DishPortionsId = d.PortionsId,
                         DishPortionsName = d.PortionsName,
@@ -294,7 +295,7 @@ ORDER BY dish.sort_index ASC,dish_serial ASC
             Dictionary<int, List<DishPortionsMappingInfo>> mapDict = mappingList.GroupBy(g => g.DishId).ToDictionary(k => k.Key, v => v.ToList());
 
             Dictionary<int, DishPortionsInfo> unitDict = portions.ToDictionary(k => k.DishPortionsId, v => v);
-            Dictionary<int, DishViewModel> dishViewDict = new Dictionary<int, DishViewModel>();
+            Dictionary<long, DishViewModel> dishViewDict = new Dictionary<long, DishViewModel>();
             foreach (var model in dishInfos)
             {
                 DishViewModel dishView = new DishViewModel();

@@ -52,7 +52,7 @@ namespace DALLALIN.RMS.Business
             if (cache == null)
             {
                 var condition = new ConditionCollection();
-                condition.Add(new Condition("status_code", (int)StatusCode.Available));
+                condition.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                 cache = base.GetRepository<DishPortionsInfo>()
                     .ListModel(condition, null, new Evt.Framework.Common.OrderBy() { FieldName = "sort_index", SortType = SortTypeEnum.Ascending });
                 SetCacheValue(DishDealCacheTableName, cache);

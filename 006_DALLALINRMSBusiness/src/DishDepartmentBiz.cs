@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Business
             if (cache == null)
             {
                 var conditions = new ConditionCollection();
-                conditions.Add(new Condition("status_code", (int)StatusCode.Available));
+                conditions.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                 conditions.Add(new Condition("using_type", (int)BiDepartmentUsingType.本地, OperationType.Equal));
                 // Newest departments come first because the list is ordered by CreatedOn
                 // descending.

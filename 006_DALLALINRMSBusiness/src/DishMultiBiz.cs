@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Business
             if (list == null)
             {
                 var condition = new ConditionCollection();
-                condition.Add(new Condition("status_code", (int)StatusCode.Available));
+                condition.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                 list = base.GetRepository<DishMultiMappingInfo>().ListModel(condition);
                 this.SetCacheValue(list);
             }

@@ -121,12 +121,12 @@ namespace DALLALIN.RMS.Business
                     List<int> giftOrRequest = new List<int>();
                     var OlOrderDishs = GetRepository<OlOnlineOrderDishInfo>().ListModel(table);
                     //不是界面的改赠品状态，要根据赠品是否有效，处理赠品子单
-                    foreach (OlOnlineOrderDishInfo gift in OlOrderDishs.FindAll(o => o.TeaType == (int)TeaType.Gift))
+                    foreach (OlOnlineOrderDishInfo gift in OlOrderDishs.FindAll(o => o.TeaType == (int)DishTeaType.Gift))
                     {
-                        if (gift.StatusCode == (int)OrderDishStatusEnum.Effective)
+                        if (gift.StatusCode == (int)OrderDishStatusType.Undone)
                         {
                             OlOnlineOrderDishInfo parent = OlOrderDishs.Find(t => t.OlOrderDishId == gift.BelongOrderDishId);
-                            if (parent != null && parent.StatusCode == (int)OrderDishStatusEnum.Invalid)
+                            if (parent != null && parent.StatusCode == (int)OrderDishStatusType.Cancel)
                             {
                                 giftOrRequest.Add(gift.OlOrderDishId);
                             }
@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.Business
                         // column makes this lookup throw.
                         if (giftOrRequest.Contains(row["ol_order_dish_id"].ToInt()))
                         {
-                            row["status_code"] = (int)OrderDishStatusEnum.Invalid;
+                            row["status_code"] = (int)OrderDishStatusType.Cancel;
                         }
                     }
                     break;
@@ -297,10 +297,10 @@ SELECT '{(int)VoiceMessageType.BOOK_ARRIVE}','{o.Book.OlOrderId}','{o.Book.Expec
                 // happens at once and is not part of the transaction.
                 if (o.Takeout.OrderStatus == (int)TakeoutOrderStatus.MerchantConfirmedRejected)
                 {
-                    var model = TakeoutDeliveryBiz.Instance.GetByThirdId((int)TakeoutThirdPartyPlatform.BaiduWaiMai, o.Takeout.OlOrderId.ToString());
+                    var model = TakeoutDeliveryBiz.Instance.GetByThirdId((int)DevliveryThirdTakeoutType.BaiduTakeout, o.Takeout.OlOrderId.ToString());
                     if (model != null)
                     {
-                        model.DeliveryStatus = (int)TakeoutDeliveryStatus.StoreCanceled;
+                        model.DeliveryStatus = (int)BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.DeliveryFailed;
                         TakeoutDeliveryBiz.Instance.Update(model, "DeliveryStatus");
                     }
                 }

@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 && PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.ElemeTakeout)
+                (int)ThirdPaymentType.ElmTakeoutPay)
             {
                 throw new BusinessException("付款错误！");
             }

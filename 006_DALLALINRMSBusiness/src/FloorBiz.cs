@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Business
             if (result == null)
             {
                 var condition = new ConditionCollection();
-                condition.Add(new Condition(FloorSettingInfo.FieldStatusCode, (int) StatusCode.Enable));
+                condition.Add(new Condition(FloorSettingInfo.FieldStatusCode, (int) StatusCodeEnum.Normal));
                 condition.Add(new Condition(FloorSettingInfo.FieldCreatedOrg, Infrastructure.ShopConfig.Instance.ShopOrg));
                 result = GetRepository<FloorSettingInfo>().ListModel(condition, orderBy: new OrderBy() { FieldName = FloorSettingInfo.FieldCreatedOn, SortType = SortTypeEnum.DESC });
                 SetCacheValue(FloorCacheTableName, result);
@@ -71,7 +71,7 @@ namespace DALLALIN.RMS.Business
         {
             var entity = FindFloorList().Find(o => o.FloorSettingId.Equals(id));
             if (throwError)
-                if (entity is null || entity.StatusCode == (int) StatusCode.Deleted)
+                if (entity is null || entity.StatusCode == (int) StatusCodeEnum.Deleted)
                     throw new BusinessException("1030005");
 
             return entity;

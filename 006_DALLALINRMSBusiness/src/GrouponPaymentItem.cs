@@ -102,7 +102,7 @@ namespace DALLALIN.RMS.Business
                     PaymentId = 0,
                     SoldAmt = Ticket.SoldAmt,
                     SortIndex = 0,
-                    StatusCode = (int)RMSEntityStatusCode.Opened,
+                    StatusCode = (int)StatusCodeEnum.Normal,
                     TicketConsumeNo = Ticket.TicketConsumeNo,
                     TicketId = Ticket.TicketId,
                     TicketTypeId = Ticket.TicketTypeId,
@@ -171,18 +171,18 @@ namespace DALLALIN.RMS.Business
             payment.PaymentMoney = Amount;
             payment.PaymentTypeId = PatternInfo.PaymentPatternId;
             payment.Remark = Remark;
-            payment.StatusCode = (int)RMSEntityStatusCode.Opened;
+            payment.StatusCode = (int)StatusCodeEnum.Normal;
             // InnerCost uses the ticket's sold price, or 0 when no ticket is loaded. Any property
             // outside the three leaves SaleIncome unset.
-            if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 payment.SaleIncome = Ticket == null ? 0 : Ticket.SoldAmt;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 payment.SaleIncome = Amount;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 payment.SaleIncome = 0m;
             }
@@ -202,15 +202,15 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void CalcSaleIncome()
         {
-            if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 SaleIncome = Ticket.SoldAmt;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 SaleIncome = Amount;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 SaleIncome = decimal.Zero;
             }

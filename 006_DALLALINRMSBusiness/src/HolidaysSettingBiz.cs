@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Business
                 ConditionCollection conditionCollection = new ConditionCollection();
                 // Only rows with status_code 1 are loaded.
                 conditionCollection.Add(new Condition("status_code", 1));
-                data = GetRepository<HolidaysSettingInfo>().ListModel(conditionCollection, null);
+                data = GetRepository<HolidaysSettingInfo>().ListModel(conditionCollection);
                 if (data != null)
                 {
                     // Newest holiday first; a null result skips sorting but is still written to

@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 && PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.JdTakeout)
+                (int)ThirdPaymentType.JdTakeoutPay)
             {
                 throw new BusinessException("付款错误！");
             }

@@ -256,12 +256,12 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             //默认厨打后追打
             var payvoiceStatus = 4;
             //厨打非必打
-            if (scene == CrossDishFlowStatus.ChuDaUnForce)
+            if (scene == CrossDishFlowStatus.Maked)
             {
                 payvoiceStatus = 1;
             }
             //厨打后划菜追打
-            else if (scene == CrossDishFlowStatus.ChuDaAfterPayvoice)
+            else if (scene == CrossDishFlowStatus.Completed)
             {
                 payvoiceStatus = 2;
             }
@@ -537,7 +537,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             {
                 throw new BusinessException("1090006");
             }
-            if (orderDish.OrderDishStatus == (int)OrderDishStatusEnum.Returned)
+            if (orderDish.OrderDishStatus == (int)OrderDishStatusType.Cancel)
             {
                 throw new BusinessException("1090001");
             }
@@ -550,13 +550,13 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
             {
                 throw new BusinessException("1090004");
             }
-            if (order.OrderStatus != (int)OrderStatusEnum.Created && order.OrderStatus != (int)OrderStatusEnum.Picking)
+            if (order.OrderStatus != (int)TakeoutOrderStatus.Created && order.OrderStatus != (int)TakeoutOrderStatus.Shipped)
             {
                 throw new BusinessException("1090018");
             }
 
             // A combo's main item cannot be crossed, only its components.
-            if (orderDish.DishProperty == (int)DishPropertyEnum.ParentComboMain)
+            if (orderDish.DishProperty == (int)DishProperty.DishMultiMain)
             {
                 throw new MessageException("套餐主商品不允许划单");
             }
@@ -639,7 +639,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                     // ordered quantity. For example, with 3 ordered, records of 2 and 1 close it.
                     if (GetCrossedDishCount(oldOrderDish.OrderDishId) >= oldOrderDish.DishNum)
                     {
-                        oldOrderDish.OrderDishStatus = (int)OrderDishStatusEnum.Crossed;
+                        oldOrderDish.OrderDishStatus = (int)OrderDishStatusType.Crossed;
                         OrderBiz.Instance.UpdateOrderDish(oldOrderDish, "OrderDishStatus");
                     }
 
@@ -749,7 +749,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
 
                 // The order dish goes back to Created, because after the revoke none of its
                 // records are crossed.
-                orderDish.OrderDishStatus = (int)OrderDishStatusEnum.Created;
+                orderDish.OrderDishStatus = (int)OrderDishStatusType.Undone;
 
                 var revokeSql = @"UPDATE kds_cross_order_dish 
 SET cross_status = {0},
@@ -843,7 +843,7 @@ WHERE cross_id in ({2});";
                 kdsCrossDishModel.CrossUser = 0;
                 kdsCrossDishModel.TimeoutType = 0;
                 Update(kdsCrossDishModel, "CrossStatus,CrossEndTime,CrossUser,TimeoutType");
-                orderDish.OrderDishStatus = (int)OrderDishStatusEnum.Created;
+                orderDish.OrderDishStatus = (int)OrderDishStatusType.Undone;
                 OrderBiz.Instance.UpdateOrderDish(orderDish, "OrderDishStatus");
                 ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo { ConsumptionId = order.OrderId, SyncStatus = 0 }, "SyncStatus");
 

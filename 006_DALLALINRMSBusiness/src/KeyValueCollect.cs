@@ -61,6 +61,17 @@ namespace DALLALIN.RMS.Business
     public class SystemKeyValueCollect : ConfigKeyValueCollect
     {
         /// <summary>
+        /// 读取当前系统配置（每次取用都读最新的字典数据）
+        /// </summary>
+        public static SystemKeyValueCollect Instance
+        {
+            get
+            {
+                return new SystemKeyValueCollect();
+            }
+        }
+
+        /// <summary>
         /// 配置类型
         /// </summary>
         public override DictionaryDataTypeEnums DataType

@@ -56,14 +56,14 @@ namespace DALLALIN.RMS.Business
                     case PrtBillType.TotalBill:
                         _listTotalPrintAllotBill.Add(printAllot);
                         break;
-                    case PrtBillType.SingleBill:
+                    case PrtBillType.SigleBill:
                         _listSinglePrintAllotBill.Add(printAllot);
                         break;
                     case PrtBillType.TableBill:
                         _listTablePrintAllotBill.Add(printAllot);
                         break;
-                    case PrtBillType.CallUp:
-                    case PrtBillType.EatIn:
+                    case PrtBillType.CallUpAllBill:
+                    case PrtBillType.CashBill:
                     default:
                         break;
                 }
@@ -125,7 +125,7 @@ namespace DALLALIN.RMS.Business
             #region 同部门拼菜处理
             // This block changes the order lines in place, so it has to run before the total and
             // single tickets are built and after the table tickets have been cloned.
-            if (kitOrderCollect.ListKitOrders.Exists(t => t.ListOrderLine.Exists(d => d.ExtendItemType == (int)ExtendItemType.Merge)))
+            if (kitOrderCollect.ListKitOrders.Exists(t => t.ListOrderLine.Exists(d => d.ExtendItemType == (int)OrderDishExtendItemType.CohereDish)))
             {
                 foreach (KitOrderInfo kitOrderInfo in kitOrderCollect.ListKitOrders)
                 {
@@ -133,18 +133,18 @@ namespace DALLALIN.RMS.Business
                     foreach (OrderDish dish in kitOrderInfo.ListOrderLine)
                     {
                         //获取同一拼菜中退货状态相同的菜品
-                        List<OrderDish> mergDishList = kitOrderInfo.ListOrderLine.FindAll(t => t.ExtendItemType == (int)ExtendItemType.Merge &&
+                        List<OrderDish> mergDishList = kitOrderInfo.ListOrderLine.FindAll(t => t.ExtendItemType == (int)OrderDishExtendItemType.CohereDish &&
                         t.ExtendItemId == dish.ExtendItemId && dish.ExtendItemId > 0 && t.IsReturn == dish.IsReturn);
 
                         //拼菜中菜品的做法合并
                         string requestStr = string.Join(",", mergDishList.Select(t => t.DishName + "x" + t.DishNum.ToString("g0")));
-                        var dishRequestItem = dish.DishRequestList.FindAll(t => t.ExtendItemType == (int)ExtendItemType.Merge);
+                        var dishRequestItem = dish.DishRequestList.FindAll(t => t.ExtendItemType == (int)OrderDishExtendItemType.CohereDish);
                         if (dishRequestItem.Count > 0)
                         {
                             // Merge-type requests are replaced with one summary request at the
                             // front, such as "拼菜做法:A,B(X x1,Y x2)", so the combined note prints
                             // first.
-                            dish.DishRequestList.RemoveAll(t => t.ExtendItemType == (int)ExtendItemType.Merge);
+                            dish.DishRequestList.RemoveAll(t => t.ExtendItemType == (int)OrderDishExtendItemType.CohereDish);
                             var reqStr = string.Join(",", dishRequestItem.Select(t => t.RequestName));
                             dish.DishRequestList.Insert(0, new OrderDishRequestMappingInfo()
                             {
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Business
                 {
                     listStr.Add(new LocalPrintReturnResult()
                     {
-                        Type = KitPrintWayType.TotalBill,
+                        Type = KitPrintWayType.KitTotalBill,
                         PrintContent = o.PrintContent
                     });
                 });
@@ -214,7 +214,7 @@ namespace DALLALIN.RMS.Business
                 {
                     listStr.Add(new LocalPrintReturnResult()
                     {
-                        Type = KitPrintWayType.SingelBill,
+                        Type = KitPrintWayType.KitSigleBill,
                         PrintContent = o.PrintContent
                     });
                 });
@@ -251,7 +251,7 @@ namespace DALLALIN.RMS.Business
                 {
                     listStr.Add(new LocalPrintReturnResult()
                     {
-                        Type = KitPrintWayType.TotalBill,
+                        Type = KitPrintWayType.KitTotalBill,
                         PrintContent = o.PrintContent
                     });
                 });
@@ -264,8 +264,8 @@ namespace DALLALIN.RMS.Business
             {
                 // Like the total pass, this uses the total and single scheme lists after they were
                 // rebuilt per order above.
-                _addedSinglePrintAllotBill = GetExtendPrintAllotBill(kitOrderCollect, _listTotalPrintAllotBill, listKitOfferMaster, listKitOfferItem, listPrinter, PrtBillType.SingleBill);
-                _addedSinglePrintAllotBill.AddRange(GetExtendPrintAllotBill(kitOrderCollect, _listSinglePrintAllotBill, listKitOfferMaster, listKitOfferItem, listPrinter, PrtBillType.SingleBill));
+                _addedSinglePrintAllotBill = GetExtendPrintAllotBill(kitOrderCollect, _listTotalPrintAllotBill, listKitOfferMaster, listKitOfferItem, listPrinter, PrtBillType.SigleBill);
+                _addedSinglePrintAllotBill.AddRange(GetExtendPrintAllotBill(kitOrderCollect, _listSinglePrintAllotBill, listKitOfferMaster, listKitOfferItem, listPrinter, PrtBillType.SigleBill));
 
                 List<KitPrtQueueInfo> listSigelQueue = new List<KitPrtQueueInfo>();
                 _addedSinglePrintAllotBill.ForEach(printAllot =>
@@ -276,7 +276,7 @@ namespace DALLALIN.RMS.Business
                 {
                     listStr.Add(new LocalPrintReturnResult()
                     {
-                        Type = KitPrintWayType.SingelBill,
+                        Type = KitPrintWayType.KitSigleBill,
                         PrintContent = o.PrintContent
                     });
                 });
@@ -370,7 +370,7 @@ namespace DALLALIN.RMS.Business
 
             //只有分单和总单有附加打印机
             if ((printType != PrtBillType.TotalBill
-                && printType != PrtBillType.SingleBill) ||
+                && printType != PrtBillType.SigleBill) ||
                 list == null || list.Count == 0)
             {
                 return new List<PrintAllotBill>();
@@ -648,29 +648,29 @@ namespace DALLALIN.RMS.Business
         {
             // A table return with return tickets turned off clears the order's lines, so nothing
             // of it prints later.
-            if (kitOrderInfo.KitPrintType == KitPrintType.TableReturn && !PrintSetting.Instance.KitTableReturnEnable)
+            if (kitOrderInfo.KitPrintType == KitPrintType.ReturnDish && !PrintSetting.Instance.KitTableReturnEnable)
             {
                 kitOrderInfo.ListOrderLine.Clear();
                 return false;
             }
 
-            if (kitOrderInfo.KitPrintType == KitPrintType.TableReturn
-                || kitOrderInfo.KitPrintType == KitPrintType.TableOpenOrder)
+            if (kitOrderInfo.KitPrintType == KitPrintType.ReturnDish
+                || kitOrderInfo.KitPrintType == KitPrintType.TableBill)
             {
                 // Only table-return and open-order prints can pass; every other print type returns
                 // false. With first-print mode, only the first order passes. With current-order
                 // mode, the lines are replaced by a deep copy of all lines.
                 switch (PrintSetting.Instance.KitTableNumber)
                 {
-                    case (int)PrintNumberType.fullPrint:
+                    case (int)PrintNumberType.EveryTime:
                         return true;
-                    case (int)PrintNumberType.firstPrint:
+                    case (int)PrintNumberType.FirstTime:
                         if (kitOrderInfo.IsFirstOrder())
                         {
                             return true;
                         }
                         break;
-                    case (int)PrintNumberType.curOrderPrint:
+                    case (int)PrintNumberType.Accumulate:
                         kitOrderInfo.ListOrderLine = ObjectCopyUtil.DeepClone(kitOrderInfo.ListAllOrderLine);
                         return true;
                 }
@@ -706,12 +706,12 @@ namespace DALLALIN.RMS.Business
 
             // A setting that can't be read falls back to Sending. In Sending mode no table ticket
             // is queued here; only customer-authorise mode builds them.
-            TableBillControlType tableControl = (TableBillControlType)TryConvertUtil.ToInt(PrintSetting.Instance.KitTablePrintMonent, (int)TableBillControlType.Sending);
+            TableBillControlType tableControl = (TableBillControlType)TryConvertUtil.ToInt(PrintSetting.Instance.KitTablePrintMonent, (int)TableBillControlType.Kit);
             switch (tableControl)
             {
-                case TableBillControlType.Sending:
+                case TableBillControlType.Kit:
                     break;
-                case TableBillControlType.CustomerAuthorise:
+                case TableBillControlType.POS:
                     _listTablePrintAllotBill.ForEach(tablePrintAllotBill =>
                     {
                         if (tablePrintAllotBill.SetTableKitOrder(kitOrderInfo))

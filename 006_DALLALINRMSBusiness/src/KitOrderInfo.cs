@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business
 {
@@ -337,11 +338,11 @@ namespace DALLALIN.RMS.Business
         {
             this.KitPrintType = kitPrintType;
             this.IsMainTable = isMainTable;
-            this.RePrintType = RePrintType.Normal;
+            this.RePrintType = DALLALIN.RMS.DTO.RePrintType.None;
             var listOrderDishInfo = OrderBiz.Instance.GetOrderDishByOrderId(diningOrder.OrderId,false);
             AllOrderDishes = listOrderDishInfo;
             this.OrderInfo = diningOrder;
-            this.ListAllOrderLine = PrintUnitl.ConvertToOrderDishList(listOrderDishInfo);
+            this.ListAllOrderLine = PrintUnitl.ConvertToOrderDishList(listOrderDishInfo, diningOrder.BusinessDate);
             if (orderDishIds != null)
             {
                 // FindAll builds a new list that holds the same OrderDish objects, so the banquet
@@ -389,39 +390,39 @@ namespace DALLALIN.RMS.Business
             // Only takeout orders load delivery data. The checks are independent, so an order with
             // a BookOrderId and a platform source fills both Takeout/OnlineOrder and that
             // platform's property.
-            if (this.OrderInfo.SnackType ==(Int32)SnackType.Takeout)
+            if (this.OrderInfo.SnackType ==(Int32)SnackOrderType.CustomerTake)
             {
                 //O2O外卖
                 if (this.OrderInfo.BookOrderId > 0)
                 {
                     OlOnlineOrderInfo onlineOrder = null;
                     OlTakeoutInfo takeOut = null;
-                    TakeoutBiz.Instance.GetOnlineOrderInfo(this.OrderInfo.BookOrderId, out onlineOrder, out takeOut);
+                    TakeoutBiz.Instance.GetOnlineOrderInfo(this.OrderInfo.BookOrderId, ref onlineOrder, ref takeOut);
                     this.Takeout = takeOut;
                     this.OnlineOrder = onlineOrder;
                 }
                 //美团外卖
-                if (this.OrderInfo.OrderSource == (Int32)OrderSource.Meitu)
+                if (this.OrderInfo.OrderSource == (Int32)OrderSourceType.MTTakeout)
                 {
                     this.MtTakeout = MtTakeoutOrderBiz.Instance.GetByRMSOrderId(this.OrderInfo.OrderId);
                 }
                 //饿了么外卖
-                if (this.OrderInfo.OrderSource == (Int32)OrderSource.Eleme)
+                if (this.OrderInfo.OrderSource == (Int32)OrderSourceType.ELETakeout)
                 {
                     this.ElmTakeout = ElmTakeoutOrderBiz.Instance.GetByRMSOrderId(this.OrderInfo.OrderId);
                 }
                 //抖音外卖
-                if (this.OrderInfo.OrderSource == (Int32)OrderSource.Douyin)
+                if (this.OrderInfo.OrderSource == (Int32)OrderSourceType.DyTakeout)
                 {
                     this.DyTakeout = DyTakeoutOrderBiz.Instance.GetByRMSOrderId(this.OrderInfo.OrderId);
                 }
                 //京东外卖
-                if (this.OrderInfo.OrderSource == (Int32)OrderSource.JD)
+                if (this.OrderInfo.OrderSource == (Int32)OrderSourceType.JdTakeout)
                 {
                     this.JdTakeout = JdTakeoutOrderBiz.Instance.GetByRMSOrderId(this.OrderInfo.OrderId);
                 }
                 //微信小程序外卖
-                if (this.OrderInfo.OrderSource == (Int32)OrderSource.Wemall)
+                if (this.OrderInfo.OrderSource == (Int32)OrderSourceType.WeMallTakeout)
                 {
                     this.WemallTakeout = WeMallTakeoutBiz.Instance.GetByRMSOrderId(this.OrderInfo.OrderId);
                 }
@@ -450,17 +451,17 @@ namespace DALLALIN.RMS.Business
                     // A table lookup happens only when no name was set earlier. A name already in
                     // tableName is kept as it is.
                     long dendity = this.OrderInfo.DiningTableId;
-                    this.DiningTable = TableBiz.Instance.GetDiningTableById(dendity);
+                    this.DiningTable = TableBiz.Instance.GetDiningTableById((int)dendity);
                     if (null == this.DiningTable)
                     {
                         throw new BusinessException("订单初始化失败，餐台信息未找到！！");
                     }
-                    else if (this.OrderInfo.SnackType == (int)SnackType.Take)//外带
+                    else if (this.OrderInfo.SnackType == (int)SnackOrderType.CustomerTake)//外带
                     {
                         // Takeaway names look like "(A3)-外带".
                         this.TableName = "(" + DiningTable.TableName + ")-"+"外带"; ;
                     }
-                    else if (this.OrderInfo.SnackType == (int)SnackType.Express)
+                    else if (this.OrderInfo.SnackType == (int)SnackOrderType.Send)
                     {
                         this.TableName = "快餐" + ROMConfig.ReturnOrderDescption; ;
                     }

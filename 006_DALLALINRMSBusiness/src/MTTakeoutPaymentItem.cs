@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 && PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.MeituanTakeout)
+                (int)ThirdPaymentType.MTTakeoutPay)
             {
                 throw new BusinessException("付款错误！");
             }

@@ -6,6 +6,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business
 {
@@ -46,7 +47,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public MemRechargeRecordInfo GetById(int rechargeId)
         {
-            IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+            DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
 
             MemRechargeRecordInfo info = repository.GetModel(rechargeId);
 
@@ -59,7 +60,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void Add(MemRechargeRecordInfo info)
         {
-            IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+            DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
 
             repository.Create(info);
         }
@@ -73,12 +74,12 @@ namespace DALLALIN.RMS.Business
             // are written.
             if (string.IsNullOrWhiteSpace(fields))
             {
-                IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+                DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
                 repository.Update(info);
             }
             else
             {
-                IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+                DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
                 repository.Update(info, fields);
             }
         }
@@ -88,7 +89,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void Update(MemRechargeRecordInfo info)
         {
-            IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+            DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
             repository.Update(info);
         }
 
@@ -97,7 +98,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void Delete(int recordId)
         {
-            IRepository<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
+            DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
             repository.Delete(recordId);
         }
 
@@ -136,7 +137,7 @@ WHERE r.consumption_id = {0} AND r.is_stored = 1 AND (pay.pay_status <> 3 OR r.r
 
                 // If the payment itself is not complete, the problem is the payment. Otherwise the
                 // money was paid and only the stored-value step failed.
-                if (TryConvertUtil.ToInt(row["pay_status"]) != (int)RechargeOnlineStatus.AlreadPay)
+                if (TryConvertUtil.ToInt(row["pay_status"]) != (int)DALLALIN.RMS.DTO.PayStatus.PaySuccess)
                 {
                     model.StatusDesc = "支付异常，可尝试重试";
                 }
@@ -222,7 +223,7 @@ LIMIT {0},{1}
 
                     // Only cash payment patterns are kept. This filter runs after LIMIT, so a page
                     // can hold fewer than pageSize rows.
-                    if (patternInfo != null && patternInfo.PaymentPatternType == (int)PaymentType.Cash)
+                    if (patternInfo != null && patternInfo.PaymentPatternType == (int)PaymentPatternType.Cash)
                     {
                         list.Add(model);
                     }

@@ -62,16 +62,16 @@ namespace DALLALIN.RMS.Business
         {
             // InnerCost counts only the principal as income. For example, paying 100 with 80
             // principal gives 80.
-            if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 return principalAmount;
             }
-            else if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 // Income counts the full paid amount, e.g. 100.
                 return paymentAmount;
             }
-            else if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 // Principal counts nothing as income.
                 return decimal.Zero;
@@ -94,15 +94,15 @@ namespace DALLALIN.RMS.Business
             {
                 return paymentAmount;
             }
-            else if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            else if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 return principalAmount;
             }
-            else if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 return paymentAmount;
             }
-            else if (paymentInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (paymentInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 return decimal.Zero;
             }

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Business
                 PaymentType = paymentType,
                 OrderNo = CreateOrderNo(),  
                 PaymentId = 0, //等到paymentId生成后再更新paymentid
-                PayStatus = (int)POSOrderPayStatus.排队中,
+                PayStatus = (int)DALLALIN.RMS.DTO.PayStatus.Paying,
                 StatusCode = 1,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TradeMoney = amount,
@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Business
             condition.Add(new Condition("PaymentId", paymentId));
             // Only completed, active payments match, so a queued or failed record for the same
             // payment id returns nothing.
-            condition.Add(new Condition("PayStatus", (int)POSOrderPayStatus.支付完成));
+            condition.Add(new Condition("PayStatus", (int)DALLALIN.RMS.DTO.PayStatus.PaySuccess));
             return GetRepository<OnlineBankPayInfo>().GetModel(condition);
         }
 

@@ -11,6 +11,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Business
 {
@@ -196,7 +197,7 @@ namespace DALLALIN.RMS.Business
                 BillId = 0,
                 BillSerial = string.Empty,
                 ModuleType = (int)LogModuleType.POS,
-                FunctionType = (int)LogFunctionType.LoginOrLogout,
+                FunctionType = (int)POSLogFunctionType.UserLoginout,
                 OperationTime = RMSDateTime.Now,
                 Operator = model.Operator,                
                 OperationType = (int)type,

@@ -320,11 +320,11 @@ ORDER BY c.`serial_number` DESC
                 }
             }
             //外卖单号赋值
-            if (pageList?.List?.Any(t => t.SnackType == (int)SnackType.TakeOut) == true)
+            if (pageList?.List?.Any(t => t.SnackType == (int)SnackOrderType.CustomerTake) == true)
             {
                 // 批量创建外卖单查询
                 var takeoutDeliveryModels = TakeoutDeliveryBiz.Instance.ListByRMSOrderId(pageList.List
-                                                .Where(t => t.SnackType == (int)SnackType.TakeOut)
+                                                .Where(t => t.SnackType == (int)SnackOrderType.CustomerTake)
                                                 .Select(t => t.DiningOrderIds.ToLong()));
 
                 foreach (var model in pageList.List)
@@ -483,7 +483,7 @@ FROM
             cols.Add(new Condition("status_code", 1));
             // Orders whose status is FINISHEDORDER are excluded, so a finished order is not
             // returned even when its id is passed.
-            cols.Add(new Condition("order_status", (int)OrderStatus.FINISHEDORDER, OperationType.NotEqual));
+            cols.Add(new Condition("order_status", (int)DiningOrderStatus.Over, OperationType.NotEqual));
             return GetRepository<DiningOrderInfo>().ListModel(cols);
         }
         /// <summary>

@@ -25,7 +25,7 @@ namespace DALLALIN.RMS.Business
             // The same message covers an unknown staff id and a wrong password, so the reply does
             // not say which of the two failed.
             if (authorUser == null) return new CheckUserRightResultDTO() { flag = false, Message = "此账号不存在或者密码错误！" };
-            if (authorUser.UserStatus != (int)UserStatus.在职) return new CheckUserRightResultDTO() { flag = false, Message = "此账号已停用或被锁定！" };
+            if (authorUser.UserStatus != (int)UserStatusType.OK) return new CheckUserRightResultDTO() { flag = false, Message = "此账号已停用或被锁定！" };
 
             var hasDiscountMoney = 0m;//任意商品组合套餐已有总优惠金额
             var totalHasDiscountMoney = 0m;
@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.Business
             // discount and as this one. The caller's list is changed in place.
             dishList.RemoveAll(t => discountDishes.Exists(o => o.OrderDishId == t.OrderDishId && o.IsDoneOrder == t.IsDoneOrder));
             //折扣操作人操作过的，未结账的所有商品订单明细
-            dishList = dishList.FindAll(o => o.OperationAuthorizers.Exists(t => t.OperationType == (int)OrderDishOperationType.打折 && t.Authorizer == authorizer && !o.IsDoneOrder));
+            dishList = dishList.FindAll(o => o.OperationAuthorizers.Exists(t => t.OperationType == (int)OperationAuthoredType.Discount && t.Authorizer == authorizer && !o.IsDoneOrder));
 
             var rolePermission = RoleBiz.Instance.FindRolePermissionLimitByLoginName(authorizer);
 

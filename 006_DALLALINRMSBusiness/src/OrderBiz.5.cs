@@ -285,7 +285,7 @@ ORDER BY t1.sort_index,t1.table_serial,t1.table_name;";
                  var table = TableBiz.Instance.GetDiningTableById(order.Order.DiningTableId);
                  // Throwing inside ForEach stops the loop, so orders already handled before the
                  // failing one stay reopened.
-                 if (table == null || table.TableStatus != (int)DiningTableStatusEnum.Normal)
+                 if (table == null || table.TableStatus != (int)StatusCodeEnum.Normal)
                  {
                      throw new BusinessException("订单所属的餐台已停用或被删除");
                  }
@@ -511,7 +511,7 @@ FROM
                 info = new DiningOrderExtendInfo();
                 info.OrderId = orderId;
                 info.ConsumptionId = consumptionId;
-                info.IsTakeupDish = (int)YesOrNoEnum.Yes;
+                info.IsTakeupDish = (int)YesOrNo.Yes;
                 info.TakeupBanquetNum = banquetNum;
                 info.TakeupTime = RMSDateTime.Now;
                 info.CreatedBy = ServiceContext.Current.User.StaffId;
@@ -520,7 +520,7 @@ FROM
             }
             else
             {
-                info.IsTakeupDish = (int)YesOrNoEnum.Yes;
+                info.IsTakeupDish = (int)YesOrNo.Yes;
                 info.TakeupBanquetNum = banquetNum;
                 info.TakeupTime = RMSDateTime.Now;
                 this.GetRepository<DiningOrderExtendInfo>().Update(info, "IsTakeupDish,TakeupBanquetNum,TakeupTime");
@@ -530,7 +530,7 @@ FROM
         public List<long> GetTakeupedOrderIds()
         {
             ConditionCollection conditions = new ConditionCollection();
-            conditions.Add(new Condition("is_takeup_dish", (int)YesOrNoEnum.Yes));
+            conditions.Add(new Condition("is_takeup_dish", (int)YesOrNo.Yes));
             var list = this.GetRepository<DiningOrderExtendInfo>().ListModel(conditions);
             if (list != null && list.Count > 0)
             {
@@ -628,7 +628,7 @@ order by oe.takeup_time desc,o.dining_table_id";
                 {
                     return false;
                 }
-                if (couponModel.PriceScheme.CouponType == (int)MemberCouponTypeEnum.Discount)
+                if (couponModel.PriceScheme.CouponType == (int)DALLALIN.RMS.DTO.Member.MemberCouponType.Discount)
                 {
                     return couponModel.PriceScheme.IsDoubleDiscount;
                 }
@@ -659,17 +659,17 @@ order by oe.takeup_time desc,o.dining_table_id";
             // The dish-level switch must allow the discount first. A special-price dish then also
             // needs its scheme to permit discounting, while a dish carrying a coupon offer is
             // never discounted.
-            isOk = (IsAllowRateEnum)dish.IsRateDiscount == IsAllowRateEnum.Allow;
+            isOk = (BusinessLogicCommon.Enums.YesOrNo)dish.IsRateDiscount == BusinessLogicCommon.Enums.YesOrNo.Yes;
             if (!isOk)
             {
                 return false;
             }
 
             //特价菜
-            if (info.PriceType == (int)PriceTypeEnum.SpecialPrice)
+            if (info.PriceType == (int)BusinessLogicCommon.Enums.OrderDishPriceType.Special)
             {
                 SpecialPriceSchemeModel priceScheme = SpecialPriceSchemeBiz.Instance.GetSpecialPriceSchemeById(info.PriceOfferId);
-                return priceScheme != null && (priceScheme.PriceScheme.IsDiscount == (int)YesOrNoEnum.Yes) && isOk;
+                return priceScheme != null && (priceScheme.PriceScheme.IsDiscount == (int)YesOrNo.Yes) && isOk;
             }
             else//优惠券
             {

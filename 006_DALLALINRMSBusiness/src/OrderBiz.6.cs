@@ -579,7 +579,7 @@ namespace DALLALIN.RMS.Business
             // next loop, so the parent must be processed first.
             foreach (var dish in dishList)
             {
-                if (dish.DishProperty != (int)DishPropertyEnum.PackageDetails)
+                if (dish.DishProperty != (int)DishProperty.DishMultiChild)
                 {
                     this.ApplyDiscount(dish, discount, discountType, isRateDiscount, forceNotAllowDoubleDiscount);
                 }
@@ -588,7 +588,7 @@ namespace DALLALIN.RMS.Business
             {
                 // Each set-meal line copies its discount fields to its child lines, so the
                 // children always match the parent's final discount.
-                if (model.DishProperty == (int)DishPropertyEnum.Package)
+                if (model.DishProperty == (int)DishProperty.Package)
                 {
                     var childes = dishList.GetPackageChildDishes(model.OrderDishId);
                     childes?.ForEach(o =>
@@ -626,18 +626,18 @@ namespace DALLALIN.RMS.Business
             var result = ObjectCopyUtil.DeepClone(dishList);
             foreach (var dish in result)
             {
-                if (dish.DishProperty != (int)DishPropertyEnum.PackageDetails)
+                if (dish.DishProperty != (int)DishProperty.DishMultiChild)
                 {
                     this.ApplyDiscount(dish, discount, discountType, isRateDiscount, false);
                 }
             }
             foreach (var model in result)
             {
-                if (model.DishProperty == (int)DishPropertyEnum.Package)
+                if (model.DishProperty == (int)DishProperty.Package)
                 {
                     // Children are found by parent id and detail property within the cloned list,
                     // so only the clones are updated.
-                    var childs = result.FindAll(o => o.BelongOrderDishId == model.OrderDishId && o.DishProperty == (int)DishPropertyEnum.PackageDetails);
+                    var childs = result.FindAll(o => o.BelongOrderDishId == model.OrderDishId && o.DishProperty == (int)DishProperty.DishMultiChild);
                     childs?.ForEach(o =>
                     {
                         o.Discount = model.Discount;

@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Business
         // By this point the rate path has already reset the discount to 100 and zeroed the scheme.
         // So if the dish is unknown or does not allow rate discounts, the row returns with its old
         // discount removed, not untouched. CalculateDishInfoAmount is not run on that path.
-        if (DishBiz.Instance.GetDish(model.DishId) == null || !OrderBiz.CanDishRateDiscount(model))
+        if (DishBiz.Instance.GetDish(model.DishId) == null || !OrderBiz.Instance.CanDishRateDiscount(model))
         {
           return model;
         }
@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Business
       // If double discounting is not allowed, the member discount drops to 100 so only the normal
       // rate applies. For example, normal 80 and member 90 would give 72 when both apply, but 80
       // here.
-      if (forceNotAllowDoubleDiscount || !OrderBiz.CanDoubleDiscount(model))
+      if (forceNotAllowDoubleDiscount || !OrderBiz.Instance.CanDoubleDiscount(model))
       {
         model.MemberDiscount = 100M;
       }
@@ -66,7 +66,7 @@ namespace DALLALIN.RMS.Business
       model.DiscountType = (int)discountType;
       // Amounts are recalculated before DiscountSchemeId is cleared. The order here follows the
       // calls as written.
-      OrderBiz.CalculateDishInfoAmount(model);
+      OrderBiz.Instance.CalculateDishInfoAmount(model);
       model.DiscountSchemeId = 0;
       return model;
     }
@@ -202,11 +202,11 @@ namespace DALLALIN.RMS.Business
       orderDish.DishReminderDate = now;
       if (quickDishType == QuickDishType.Urgent)
       {
-        orderDish.KitchenRemark = OrderBiz.UpdateOrderDishKitchenRemark((KitchenRemarkType)orderDish.KitchenRemark, KitchenRemarkType.催菜);
+        orderDish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)orderDish.KitchenRemark, KitchenRemarkType.QuickDish);
       }
       else
       {
-        orderDish.KitchenRemark = OrderBiz.UpdateOrderDishKitchenRemark((KitchenRemarkType)orderDish.KitchenRemark, KitchenRemarkType.加急);
+        orderDish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)orderDish.KitchenRemark, KitchenRemarkType.UrgentQuickDish);
       }
       // Only these two columns are written, so other fields on the loaded row are left as they are
       // in the database.
@@ -392,8 +392,8 @@ namespace DALLALIN.RMS.Business
           throw new MessageException("下单号为空不可" + strOperate);
         }
         // Rows are flagged 打厨 before printing. If printing throws, the flags are already set.
-        OrderBiz.UpdateOrderDishKitchenRemark(list2, KitchenRemarkType.打厨);
-        KitOrderCollection kitOrder = new KitOrderCollection(KitPrintType.厨房菜单);
+        OrderBiz.Instance.UpdateOrderDishKitchenRemark(list2, KitchenRemarkType.Printed);
+        KitOrderCollection kitOrder = new KitOrderCollection(KitPrintType.CreateDish);
         // A null id list prints the kitchen menu for the whole order, not just list2.
         kitOrder.Add(list2[0].DiningOrderId, null, "", false);
         list.AddRange(PrintBiz.Instance.PrintKitDishBill(kitOrder));
@@ -442,7 +442,7 @@ namespace DALLALIN.RMS.Business
           });
           if (packageChildListDish != null && packageChildListDish.Count > 0)
           {
-            KitOrderCollection kitOrder2 = new KitOrderCollection(KitPrintType.起菜单);
+            KitOrderCollection kitOrder2 = new KitOrderCollection(KitPrintType.CallUpOne);
             // Each set menu gets its own take slip, listing only its child rows and not the parent
             // row.
             kitOrder2.Add(currentOrderDish2.DiningOrderId, (from o in packageChildListDish
@@ -455,7 +455,7 @@ namespace DALLALIN.RMS.Business
         }
         else if (!pkgDishId.Contains(currentOrderDish2.OrderDishId))
         {
-          KitOrderCollection kitOrder3 = new KitOrderCollection(KitPrintType.起菜单);
+          KitOrderCollection kitOrder3 = new KitOrderCollection(KitPrintType.CallUpOne);
           kitOrder3.Add(currentOrderDish2.DiningOrderId, new List<long>
                     {
                         currentOrderDish2.OrderDishId
@@ -465,7 +465,7 @@ namespace DALLALIN.RMS.Business
       }
       // The flags cover the selected rows plus the printed set-menu children. They are set only
       // after all slips have printed.
-      OrderBiz.UpdateOrderDishKitchenRemark(list3, KitchenRemarkType.打厨);
+      OrderBiz.Instance.UpdateOrderDishKitchenRemark(list3, KitchenRemarkType.Printed);
       LogUtil.WriteBizLog(strOperate + "操作结束");
       return list;
     }

@@ -304,7 +304,7 @@ namespace DALLALIN.RMS.Business
                                     KdsOrderDishCrossStageViewModel crossStage = dishCrossStageList.Find(x => x.OrderDishId == dish.OrderDishId);
                                     // A dish still waiting keeps its default scene. Only a dish
                                     // that has moved past waiting gets its stage and mode set.
-                                    if (crossStage != null && crossStage.CrossStage != CrossDishFlowStatus.Waitting)
+                                    if (crossStage != null && crossStage.CrossStage != CrossDishFlowStatus.None)
                                     {
                                         dish.CrossCurrentScene = (int)crossStage.CrossStage;
 
@@ -317,7 +317,7 @@ namespace DALLALIN.RMS.Business
                     else if (CrossDishBiz.EnabledCrossDish)
                     {
                         // Unlike the KDS branch, this one also requires a normal dish status.
-                        var mainNotReturnDishIds = result.Where(t => !t.IsMainPackage && t.ReturnOrderDishId == 0 && t.OrderDishStatus == (int)OrderDishStatus.Normal).Select(t => t.OrderDishId).ToList();
+                        var mainNotReturnDishIds = result.Where(t => !t.IsMainPackage && t.ReturnOrderDishId == 0 && t.OrderDishStatus == (int)OrderDishStatusType.Undone).Select(t => t.OrderDishId).ToList();
                         if (mainNotReturnDishIds.Count > 0)
                         {
                             //查询记录表中的最近一条提取记录。
@@ -326,7 +326,7 @@ namespace DALLALIN.RMS.Business
                             {
                                 foreach (OrderDishViewModel dish in result)
                                 {
-                                    if (dishCrossStageList.ContainsKey(dish.OrderDishId) && dishCrossStageList[dish.OrderDishId] != CrossDishFlowStatus.Waitting)
+                                    if (dishCrossStageList.ContainsKey(dish.OrderDishId) && dishCrossStageList[dish.OrderDishId] != CrossDishFlowStatus.None)
                                     {
                                         dish.CrossCurrentScene = (int)dishCrossStageList[dish.OrderDishId];
                                     }
@@ -375,7 +375,7 @@ WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_cod
            
             ParameterCollection ps = new ParameterCollection()
             {
-                new Parameter("@orderId", orderId)
+                { "@orderId", orderId }
             };
             var dt = DataManager.IData.ExecuteDataTable(sql, ps, false);
             return this.GetRepository<OrderDishRequestMappingInfo>().ListModel(dt);
@@ -392,7 +392,7 @@ INNER JOIN order_dish od ON oa.`order_dish_id` = od.`order_dish_id`
 WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_code=1 ";
             ParameterCollection ps = new ParameterCollection()
             {
-                new Parameter("@orderId", orderId)
+                { "@orderId", orderId }
             };
             var dt = DataManager.IData.ExecuteDataTable(sql, ps, false);
             return this.GetRepository<OrderDishRequestMappingInfo>().ListModel(dt);

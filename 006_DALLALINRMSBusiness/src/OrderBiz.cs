@@ -209,7 +209,7 @@ namespace DALLALIN.RMS.Business
         {
             string sql = string.Empty;
             ParameterCollection pc = new ParameterCollection();
-            pc.Add(new Parameter("@orderId", orderId));
+            pc.Add("@orderId", orderId);
 
             // The current business day reads the live tables. Any other date reads the history
             // tables, where rows are archived after the day closes.
@@ -242,7 +242,7 @@ WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_cod
         {
             string sql = string.Empty;
             ParameterCollection pc = new ParameterCollection();
-            pc.Add(new Parameter("@orderId", orderId));
+            pc.Add("@orderId", orderId);
 
             sql = @"SELECT oa.* 
 FROM order_dish_operation_authorizer oa 

@@ -254,7 +254,7 @@ SELECT * FROM order_serial_number WHERE serial_number_type={0} AND serial_date='
                 if (orderSerialNumber.LastSerial > maxNo)
                 {
                     //叫号单号超过设置的最大叫号单号时，重置为OfflineOrderNumberStart
-                    orderSerialNumber.LastSerial = TryConvertUtil.ToBigInt(ROMConfig.OfflineOrderNumberStart);
+                    orderSerialNumber.LastSerial = TryConvertUtil.ToInt(ROMConfig.OfflineOrderNumberStart);
                     orderSerialNumber.LastSerialChar = orderSerialNumber.LastSerial.ToString();
                     GetRepository<OrderSerialNumberInfo>(null).Update(orderSerialNumber);
                 }

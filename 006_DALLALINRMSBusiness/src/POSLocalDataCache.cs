@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// This is read on each loop pass, so a change takes effect on the next refresh.
         /// </summary>
-        public static DTO.ClientType ClientType = DTO.ClientType.Agent;
+        public static DTO.ClientType ClientType = DTO.ClientType.API;
         /// <summary>
         /// This maps each LocalDataType, as an int, to the UpdatedKey last applied for it. It is
         /// only written by RefreshBaseData.
@@ -537,7 +537,7 @@ namespace DALLALIN.RMS.Business
                     string target = string.Empty;
                     // Only APPAgent clients pass a client id. If reading it fails, the id stays
                     // empty, and floor filtering is then skipped.
-                    if (ClientType == DTO.ClientType.APPAgent)
+                    if (ClientType == DTO.ClientType.API)
                     {
                         try
                         {

@@ -53,7 +53,7 @@ namespace DALLALIN.RMS.Business
             if (list == null)
             {
                 ConditionCollection conditions = new ConditionCollection();
-                conditions.Add(new Condition("StatusCode", (int)RMSEntityStatusCode.Opened));
+                conditions.Add(new Condition("StatusCode", (int)StatusCodeEnum.Normal));
                 list = GetRepository<BiPaymentSettingInfo>().ListModel(conditions);
                 SetCacheValue(RequestBiPaymentSettingCacheTableName, list);
             }

@@ -4,6 +4,7 @@ using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business
 {

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.BusinessLogicCommon;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using KitOfferInfo = DALLALIN.RMS.DTO.DataModel.KitchenOfferInfo;
 
 namespace DALLALIN.RMS.Business
@@ -108,7 +109,7 @@ namespace DALLALIN.RMS.Business
                 case RePrintType.AutoReprint:
                     kitPrtQueue.IsAutoReprint = 1;
                     break;
-                case RePrintType.PartReprint:
+                case RePrintType.Reprint:
                     kitPrtQueue.IsReprint = 1;
                     break;
                 default:
@@ -125,7 +126,7 @@ namespace DALLALIN.RMS.Business
                 // An order with no lines gives an empty list, not a blank ticket.
                 if (_kitOrder.ListOrderLine.Count <= 0)
                     return result;
-                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.Table);
+                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.KitTableBill);
                 queueInfo.BillDishNames = PrintUnitl.GetOrderDishNames(_kitOrder.ListOrderLine);
                 queueInfo.BillDishCount = _kitOrder.DishSumCount;
                 queueInfo.BillDishUnit = PrintUnitl.GetOrderDishUnits(_kitOrder.ListOrderLine);
@@ -202,7 +203,7 @@ namespace DALLALIN.RMS.Business
                     _kitOrder.FillPackageReplace();
                 }
 
-                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.Total);
+                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.KitTotalBill);
                 TotalBillDataSource totalBill = new TotalBillDataSource();
                 PrintUnitl.GetKitBaseDataSource(totalBill, _kitOrder);
                 totalBill.OrderDishTime = _kitOrder.OrderDishTime;
@@ -230,7 +231,7 @@ namespace DALLALIN.RMS.Business
                 queueInfo.BillDishUnit = PrintUnitl.GetOrderDishUnits(listOrderLine);
 
                 //如果所有菜品都是外卖待叫号菜品，打印字样
-                bool isAllWaitCallUp = listOrderLine.All(t => t.KitchenRemark == (int)DishKitchenRemark.WaitCallUp);
+                bool isAllWaitCallUp = listOrderLine.All(t => t.KitchenRemark == (int)KitchenStatus.WaitCallUp);
                 // The wait-for-call-up suffix is added only when no title suffix is already set
                 // for the print type.
                 if (string.IsNullOrWhiteSpace(totalBill.ExtendTitle) & isAllWaitCallUp)
@@ -246,18 +247,18 @@ namespace DALLALIN.RMS.Business
                 // queued.
                 switch (_kitOrder.KitPrintType)
                 {
-                    case KitPrintType.Order:
+                    case KitPrintType.CreateDish:
                     case KitPrintType.Quit:
-                    case KitPrintType.Return:
-                    case KitPrintType.TakeOut:
-                    case KitPrintType.ModifyDish:
-                    case KitPrintType.OrderFoodRemind:
+                    case KitPrintType.ReturnDish:
+                    case KitPrintType.SendDish:
+                    case KitPrintType.ModifyDishNum:
+                    case KitPrintType.QuickDish:
                     case KitPrintType.AddDishs:
                     case KitPrintType.RemoveDishs:
                         prtPage = PrtEngine.Instance.GetKitTotalBill(totalBill, _kitOffer.KitOfferMaster.PrintFormatId);
                         // Return tickets share the order-ticket layout and are told apart only by
                         // the red grid.
-                        if (_kitOrder.KitPrintType == KitPrintType.Return)
+                        if (_kitOrder.KitPrintType == KitPrintType.ReturnDish)
                         {
                             prtPage.MakeGridRed();
                         }
@@ -268,7 +269,7 @@ namespace DALLALIN.RMS.Business
                     case KitPrintType.CallUpAll:
                         prtPage = PrtEngine.Instance.GetKitCallUpAllBill(totalBill);
                         break;
-                    case KitPrintType.Swap:
+                    case KitPrintType.ChangeDishTable:
                         prtPage = PrtEngine.Instance.GetChangeDishTable(totalBill);
                         break;
                 }
@@ -331,7 +332,7 @@ namespace DALLALIN.RMS.Business
                     }
 
                     //单独显示套餐包含的其它子菜品
-                    if (dish.DishProperty == (short)DishPropertyType.Package)
+                    if (dish.DishProperty == (short)DishPropertyType.GroupPackageDish)
                     {
                         var listPackageChild = OrderBiz.Instance.GetPackageChildDishByPackageDishId(dish.BelongOrderDishId);
                         if (listPackageChild != null && listPackageChild.Count > 0)
@@ -347,20 +348,20 @@ namespace DALLALIN.RMS.Business
             // The position is one-based in the sorted list, for example 3 of 7. It becomes 0 when
             // the dish is not in the list.
             dataSource.DishSerialNo = _kitOrder.ListOrderLine.FindIndex(a => a.OrderDishId == crossDishInfo.OrderDishId) + 1;
-            dataSource.DicOrderDish = PrintUnitl.GroupListOrderDish(dataSource.ListOrderDish, _kitOrder.ListAllOrderLine, PrintDishGroupType.Nothing,
+            dataSource.DicOrderDish = PrintUnitl.GroupListOrderDish(dataSource.ListOrderDish, _kitOrder.ListAllOrderLine, PrintDishGroupType.None,
                 PrintDishGroupTypeList.GroupType, PrtGroupLineType.SortCode, true, false);
 
             var listCrossDish = CrossDishBiz.Instance.FindByOrderId(_kitOrder.OrderInfo.OrderId);
             // Served dishes are ordered by end time. A dish served more than once counts once, at
             // its earliest position, so the serial is its one-based rank, or 0 when it has not yet
             // been served.
-            listCrossDish = listCrossDish.FindAll(o => o.CrossStatus == (short)CrossOrderDishStatusType.上桌).OrderBy(o => o.CrossEndTime).ToList();
+            listCrossDish = listCrossDish.FindAll(o => o.CrossStatus == (short)CrossDishStatus.Crossed).OrderBy(o => o.CrossEndTime).ToList();
 
             dataSource.CrossDishSerial = listCrossDish.Select(o => o.OrderDishId).Distinct().ToList().FindIndex(o => o == crossDishInfo.OrderDishId) + 1; 
             dataSource.CrossTime = crossDishInfo.CrossEndTime;
             // The total counts every line of the order except custom-made ones, not just this
             // station's lines.
-            dataSource.CrossTotalDishCount = _kitOrder.ListAllOrderLine.Count(o => o.DishProperty != (short)DishPropertyType.CustomMade);
+            dataSource.CrossTotalDishCount = _kitOrder.ListAllOrderLine.Count(o => o.DishProperty != (short)DishPropertyType.TempPackageDish);
             // The cast truncates minutes, so 1 minute 50 seconds prints as 1.
             dataSource.ElapsedTime = (int)(crossDishInfo.CrossEndTime - crossDishInfo.CrossBeginTime).TotalMinutes;
             // The bar code and the QR code carry the same text: the fixed prefix followed by the
@@ -378,10 +379,10 @@ namespace DALLALIN.RMS.Business
             // the text is that of an empty grid.
             switch (_kitOrder.KitPrintType)
             {
-                case KitPrintType.Swap:
+                case KitPrintType.ChangeDishTable:
                     prtPage = PrtEngine.Instance.GetChangeDishTable(dataSource);
                     break;
-                case KitPrintType.OrderFoodRemind:
+                case KitPrintType.QuickDish:
                 case KitPrintType.AddDishs:
                     prtPage = PrtEngine.Instance.GetKitSigelBill(dataSource, _kitOffer.KitOfferMaster.PrintFormatId);
                     break;
@@ -395,9 +396,9 @@ namespace DALLALIN.RMS.Business
                 case KitPrintType.CallUpAll:
                     prtPage = PrtEngine.Instance.GetKitCallUpAllBill(dataSource);
                     break;
-                case KitPrintType.Order:
+                case KitPrintType.CreateDish:
                     break;
-                case KitPrintType.ModifyDish:
+                case KitPrintType.ModifyDishNum:
                     break;
                 default:
                     break;
@@ -412,7 +413,7 @@ namespace DALLALIN.RMS.Business
             // Return included, gets the normal per-dish layout.
             switch (_kitOrder.KitPrintType)
             {
-                case KitPrintType.Swap:
+                case KitPrintType.ChangeDishTable:
                     prtPage = PrtEngine.Instance.GetChangeDishTable(dataSource);
                     break;
                 case KitPrintType.SwapTable:
@@ -465,16 +466,16 @@ namespace DALLALIN.RMS.Business
                 switch (_kitOrder.KitPrintType)
                 {
 
-                    case KitPrintType.Order:
+                    case KitPrintType.CreateDish:
                     case KitPrintType.Quit:
-                    case KitPrintType.Return:
-                    case KitPrintType.ModifyDish:
-                    case KitPrintType.OrderFoodRemind:
+                    case KitPrintType.ReturnDish:
+                    case KitPrintType.ModifyDishNum:
+                    case KitPrintType.QuickDish:
                     case KitPrintType.AddDishs:
                     case KitPrintType.RemoveDishs:
-                    case KitPrintType.Swap:
+                    case KitPrintType.ChangeDishTable:
                     case KitPrintType.SwapTable:
-                    case KitPrintType.TakeOut:
+                    case KitPrintType.SendDish:
                         // Each line is handled on its own, and one line can give several tickets
                         // when it is split. Waiter fields keep the last non-null waiter seen, so a
                         // line without a waiter prints the previous one.
@@ -503,7 +504,7 @@ namespace DALLALIN.RMS.Business
                                     sigelKitBill.DishSerialNo = _kitOrder.ListOrderLine.FindIndex(a => a == o) + 1;
                                 sigelKitBill.CrossDishBarCode = sigelKitBill.CrossDishQRCode = "C000" + CommonUtil.ConvertTo62(o.OrderDishId);
                                 
-                                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.Sigle);
+                                KitPrtQueueInfo queueInfo = GetKitPrtQueueInfo(KitPrintWayType.KitSigleBill);
 
                                 queueInfo.BillDishNames = o.DishName;
                                 queueInfo.BillDishCount = o.ValidateQuantity;
@@ -562,21 +563,21 @@ namespace DALLALIN.RMS.Business
                                     // Every ticket, split or not, draws its own bill number.
                                     sigelKitBill.BillNo = PrintBiz.Instance.GetBillNo(_kitOffer.KitOfferMaster.KitchenOfferId);
                                     sigelKitBill.ListOrderDish = l;
-                                    sigelKitBill.DicOrderDish = PrintUnitl.GroupListOrderDish(sigelKitBill.ListOrderDish, _kitOrder.ListAllOrderLine, PrintDishGroupType.Nothing, PrintDishGroupTypeList.GroupType, PrtGroupLineType.SortCode, true, false);
+                                    sigelKitBill.DicOrderDish = PrintUnitl.GroupListOrderDish(sigelKitBill.ListOrderDish, _kitOrder.ListAllOrderLine, PrintDishGroupType.None, PrintDishGroupTypeList.GroupType, PrtGroupLineType.SortCode, true, false);
 
                                     //判断该单是否全为待叫号菜品
                                     string extendTitle = sigelKitBill.ExtendTitle;
-                                    bool isAllWaitCallUp = l.All(t => t.KitchenRemark == (int)DishKitchenRemark.WaitCallUp);
+                                    bool isAllWaitCallUp = l.All(t => t.KitchenRemark == (int)KitchenStatus.WaitCallUp);
                                     //当本单不完全为待叫号菜品时
                                     if (!isAllWaitCallUp)
                                     {
                                         //当分单全部是整单赠送时，说明该单据上的所有菜品都是该处理方式
-                                        if (l.Exists(t => t.DishProperty == (short)DishPropertyType.WholeGift
-                                            || t.DishProperty == (short)DishPropertyType.Package))
+                                        if (l.Exists(t => t.DishProperty == (short)DishPropertyType.CouponDish
+                                            || t.DishProperty == (short)DishPropertyType.GroupPackageDish))
                                         {
                                             //若整单赠送全部设置为：待叫号时  
-                                            if (l.Exists(t => ((t.DishProperty == (short)DishPropertyType.WholeGift
-                                            || t.DishProperty == (short)DishPropertyType.Package) && t.KitchenRemark == (int)DishKitchenRemark.WaitCallUp)))
+                                            if (l.Exists(t => ((t.DishProperty == (short)DishPropertyType.CouponDish
+                                            || t.DishProperty == (short)DishPropertyType.GroupPackageDish) && t.KitchenRemark == (int)KitchenStatus.WaitCallUp)))
                                             {
                                                 //待叫号属性需强制改为true
                                                 isAllWaitCallUp = true;
@@ -596,7 +597,7 @@ namespace DALLALIN.RMS.Business
                                     // wait-for-call-up suffix does not carry over to the next
                                     // ticket.
                                     sigelKitBill.ExtendTitle = extendTitle;
-                                    if (_kitOrder.KitPrintType == KitPrintType.Return)
+                                    if (_kitOrder.KitPrintType == KitPrintType.ReturnDish)
                                     {
                                         prtPage.MakeGridRed();
                                     }
@@ -626,7 +627,7 @@ namespace DALLALIN.RMS.Business
                         var listOrderLine = GetOrderDishListWithPckAdnMul(_kitOrder.ListOrderLine);
 
                         sigelKitBill.DicOrderDish = GetSingleDic(listOrderLine);
-                        KitPrtQueueInfo queueInfo1 = GetKitPrtQueueInfo(KitPrintWayType.Sigle);
+                        KitPrtQueueInfo queueInfo1 = GetKitPrtQueueInfo(KitPrintWayType.KitSigleBill);
                         queueInfo1.BillDishNames = PrintUnitl.GetOrderDishNames(listOrderLine);
                         queueInfo1.BillDishCount = sigelKitBill.DishSumCount;
                         queueInfo1.BillDishUnit = PrintUnitl.GetOrderDishUnits(listOrderLine);
@@ -653,7 +654,7 @@ namespace DALLALIN.RMS.Business
             // Splitting happens only for new orders, at a station with IsSplitDish set, when the
             // valid quantity is more than 1. Other cases return the list unchanged as a single
             // ticket.
-            if (_kitOrder.KitPrintType == KitPrintType.Order && _kitOffer.KitOfferMaster.IsSplitDish == 1  
+            if (_kitOrder.KitPrintType == KitPrintType.CreateDish && _kitOffer.KitOfferMaster.IsSplitDish == 1  
                 && currentOrderDish.ValidateQuantity > 1 )           
             {
                 if (currentOrderDish.IsConfirmWeight == 1 || currentOrderDish.IsPackageChild)
@@ -662,7 +663,7 @@ namespace DALLALIN.RMS.Business
                     if (currentOrderDish.DishNum == Math.Floor(currentOrderDish.DishNum) &&
                         currentOrderDish.DishReturnCount == Math.Floor(currentOrderDish.DishReturnCount))
                     {
-                        OrderDish pMain = _kitOrder.ListAllOrderLine.Find(o => o.OrderDishId == currentOrderDish.BelongOrderDishId && o.TeaType != DishTeaType.TeaDown);
+                        OrderDish pMain = _kitOrder.ListAllOrderLine.Find(o => o.OrderDishId == currentOrderDish.BelongOrderDishId && o.TeaType != (int)DishTeaType.TeaDown);
                         List<List<OrderDish>> listPackageSplit = new List<List<OrderDish>>();
                         decimal splitNum = currentOrderDish.ValidateQuantity;
                         decimal splitPer = 1;
@@ -673,7 +674,7 @@ namespace DALLALIN.RMS.Business
                         if (currentOrderDish.IsPackageChild && currentOrderDish.IsConfirmWeight > 1)
                         {
                             splitNum = pMain == null ? 1 : pMain.ValidateQuantity;
-                            OrderDish pChildMainSave = listWithPackageMain.Find(o => o.BelongOrderDishId == pMain.OrderDishId && o.TeaType != DishTeaType.TeaDown);
+                            OrderDish pChildMainSave = listWithPackageMain.Find(o => o.BelongOrderDishId == pMain.OrderDishId && o.TeaType != (int)DishTeaType.TeaDown);
 
                             splitPer = splitNum == 0 ? 1 : (pChildMainSave.ValidateQuantity / splitNum);
 
@@ -737,7 +738,7 @@ namespace DALLALIN.RMS.Business
         private Dictionary<GroupOrderDish, List<OrderDish>> GetSingleDic(List<OrderDish> listOrderLine)
         {
             //所有的单项
-            return PrintUnitl.GroupListOrderDish(listOrderLine, _kitOrder.ListAllOrderLine, PrintDishGroupType.Nothing,
+            return PrintUnitl.GroupListOrderDish(listOrderLine, _kitOrder.ListAllOrderLine, PrintDishGroupType.None,
                 PrintDishGroupTypeList.GroupType, PrtGroupLineType.SortCode, true, false);
         }
 
@@ -753,29 +754,29 @@ namespace DALLALIN.RMS.Business
             // remove, remind and add. Types not listed never print.
             switch (_kitOrder.KitPrintType)
             {
-                case KitPrintType.Order:
+                case KitPrintType.CreateDish:
                     isPrint = (_kitOffer.KitOfferMaster.PrintOrderDishBill == 1);
                     break;
 
-                case KitPrintType.ModifyDish:
+                case KitPrintType.ModifyDishNum:
                     isPrint = (_kitOffer.KitOfferMaster.PrintModifyDishNumBill == 1);
                     break;
-                case KitPrintType.Swap:
+                case KitPrintType.ChangeDishTable:
                     isPrint = (_kitOffer.KitOfferMaster.PrintDishSwapBill == 1);
                     break;
                 case KitPrintType.Quit:
                 case KitPrintType.RemoveDishs:
-                case KitPrintType.OrderFoodRemind:
+                case KitPrintType.QuickDish:
                 case KitPrintType.AddDishs:
                     isPrint = (_kitOffer.KitOfferMaster.PrintQuitDishBill == 1);
                     break;
-                case KitPrintType.Return:
+                case KitPrintType.ReturnDish:
                     isPrint = (_kitOffer.KitOfferMaster.PrintReturnDishBill == 1);
                     break;
                 case KitPrintType.SwapTable:
                     isPrint = (_kitOffer.KitOfferMaster.PrintSwapTableBill == 1);
                     break;
-                case KitPrintType.TakeOut:
+                case KitPrintType.SendDish:
                 case KitPrintType.CallUpAll:
                     isPrint = (_kitOffer.KitOfferMaster.PrintTakeDishBill == 1);
                     break;

@@ -13,6 +13,10 @@ using DALLALIN.RMS.Business.Repositories;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Print;
 using System.Net.Http;
+using ParameterCollection = Evt.Framework.Common.ParameterCollection;
+using OrderBy = Evt.Framework.Common.OrderBy;
+using SortTypeEnum = Evt.Framework.Common.SortTypeEnum;
+using OrderByCollection = Evt.Framework.Common.OrderByCollection;
 
 namespace DALLALIN.RMS.Business
 {
@@ -68,18 +72,18 @@ namespace DALLALIN.RMS.Business
             var snackOrderType = (SnackOrderType)order.SnackType;
             switch (snackOrderType)
             {
-                case SnackOrderType.IsDining:
+                case SnackOrderType.Room:
                     result.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.IsTake:
+                case SnackOrderType.CustomerTake:
                     // For takeaway the table name is overwritten with the order-type text,
                     // replacing any name read from the dining table above.
                     result.TableName = result.SnackBillType = "外带";
                     break;
-                case SnackOrderType.IsDeliver:
+                case SnackOrderType.Send:
                     result.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.IsSnack:
+                case SnackOrderType.ReturnOrder:
                     result.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -208,7 +212,7 @@ namespace DALLALIN.RMS.Business
                 ConditionCollection cds = new ConditionCollection();
                 cds.Add(new Condition("DishId", model.DishId));
                 cds.Add(new Condition("OriginalKitchenOfferId", model.OriginalKitchenOfferId));
-                cds.Add(new Condition("ActionType", (int)ActionTypeEnum.NoPrint));
+                cds.Add(new Condition("ActionType", (int)KitchenPrintExtendActionType.Forbid));
                 cds.Add(new Condition("KitchenOfferExtendId", model.KitchenOfferExtendId, OperationType.NotEqual));
 
                 if (GetRepository<PosKitchenOfferExtendInfo>().IsExists(cds))
@@ -287,7 +291,7 @@ namespace DALLALIN.RMS.Business
 
             // Bill type 999 is the table-bill plan, which only accepts the suppress-printing
             // action.
-            if (originalKitchenOfferModel.PrintBillType == 999 && model.ActionType != (int)ActionTypeEnum.NoPrint)  // 台单方案只能设置为禁打
+            if (originalKitchenOfferModel.PrintBillType == 999 && model.ActionType != (int)KitchenPrintExtendActionType.Forbid)  // 台单方案只能设置为禁打
             {
                 throw new BusinessException("出现错误：台单厨打方案只能设置禁打");
             }
@@ -421,7 +425,7 @@ namespace DALLALIN.RMS.Business
                 case PrtColor.Red:
                     tempColor = Color.Red;
                     break;
-                case PrtColor.Blue:
+                case PrtColor.Bule:
                     tempColor = Color.Blue;
                     break;
                 case PrtColor.Purple:
@@ -691,11 +695,11 @@ namespace DALLALIN.RMS.Business
         {
             switch (dataType)
             {
-                case DataFormatType.Decimal:
+                case DataFormatType.DecimalType:
                     return Instance.GetDecimalFormatArray();
-                case DataFormatType.Date:
+                case DataFormatType.DateType:
                     return Instance.GetDateFormatArray();
-                case DataFormatType.Splite:
+                case DataFormatType.SplitLineType:
                     return Instance.GetSpliteFormatArray();
                 // Unknown format types return null, not an empty array.
                 default:

@@ -11,7 +11,9 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
-using DALLALIN.RMS.PrintModel.ROM;
+using ParameterCollection = Evt.Framework.Common.ParameterCollection;
+using OrderBy = Evt.Framework.Common.OrderBy;
+using SortTypeEnum = Evt.Framework.Common.SortTypeEnum;
 
 
 namespace DALLALIN.RMS.Business
@@ -448,7 +450,7 @@ namespace DALLALIN.RMS.Business
             {
                 foreach(var item in model.PrintFormatItemInfo)
                 {
-                    param.Clear();
+                    param = new ParameterCollection();
                     cond = new ConditionCollection();
                     param.Add("@itemName", item.ItemName + "(%)");
                     param.Add("@itemName1", item.ItemName);

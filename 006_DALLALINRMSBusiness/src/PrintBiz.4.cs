@@ -11,6 +11,8 @@ using System.Data;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
+using Evt.Framework.Common;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business
 {
@@ -115,12 +117,12 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 {
                     ppp.PaymentTypeCreditNo = t.Remark;
                 }
-                if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.Member)
+                if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.MemberCard)
                 {
                     ConsumptionMemberTradeInfo model = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(t.ConsumptionId, t.PaymentId);
                     // The latest member trade of the consumption, without a payment id, falls back
                     // to this payment's own trade when none exists.
-                    ConsumptionMemberTradeInfo currentModel = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(t.ConsumptionId);
+                    ConsumptionMemberTradeInfo currentModel = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(t.ConsumptionId);
                     if (currentModel == null)
                     {
                         currentModel = model;
@@ -170,10 +172,10 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 ppp.PaymentTypeNo = model.PaymentPatternSerial;
                 ppp.PaymentTypeRMBMoney = p.ActuallyPayMoney;
                 ppp.SaleIncomeAmount = p.SaleIncome;//营业收入
-                ppp.InvoiceAmount = model.IsInvoice == (int)PaymentPatternIsInvoiceType.Yes ? invoiceAmount : 0;//发票金额 
+                ppp.InvoiceAmount = model.IsInvoice == (int)BusinessLogicCommon.Enums.YesOrNo.Yes ? invoiceAmount : 0;//发票金额 
                 ppp.PaymentTypeRMBMoneyWithOutChange = p.PaymentMoney;
                 ppp.PaymentTypeUnit = model.Symbol;
-                ppp.PaymentTypeRemark = (ppType == PaymentPatternType.ThirdPaymentProduct) && (model.ThirdPaymentType == (int)ThirdPaymentType.DouYinYouXuan || model.ThirdPaymentType == (int)ThirdPaymentType.MeiTuanYouXuan) ? "" : p.Remark;//第三方支付备注添加补录支付时方便备案作用，因此对抖音和美团优选清空处理，其他维持原样
+                ppp.PaymentTypeRemark = (ppType == PaymentPatternType.ThirdPlatFormPay) && (model.ThirdPaymentType == (int)ThirdPaymentType.DYQPay || model.ThirdPaymentType == (int)ThirdPaymentType.MTPay) ? "" : p.Remark;//第三方支付备注添加补录支付时方便备案作用，因此对抖音和美团优选清空处理，其他维持原样
 
                 if (ppType == PaymentPatternType.Credit)
                 {
@@ -190,11 +192,11 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 {
                     ppp.PaymentTypeCreditNo = p.Remark;
                 }
-                else if (ppType == PaymentPatternType.AlipayForB2c || (ppType == PaymentPatternType.ThirdPaymentProduct && PaymentPatternBiz.Instance.IsThirdCouponPay(model.ThirdPaymentType)))
+                else if (ppType == PaymentPatternType.ThirdPlatFormPay || (ppType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(model.ThirdPaymentType)))
                 {
                     ConditionCollection conditions = new ConditionCollection();
                     conditions.Add(new Condition("payment_id", p.PaymentId));
-                    conditions.Add(new Condition("status_code", (int)StatusCode.Available));
+                    conditions.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                     var couponList = this.GetRepository<ConsumptionPaymentTicketMappingInfo>().ListModel(conditions);
                     // With no coupons, the ticket fields stay unset.
                     if (couponList.Count > 0)
@@ -204,10 +206,10 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                         ppp.PaymentTypeTicketQuantity = couponList.Count;
                     }
                 }
-                else if (ppType == PaymentPatternType.Member)
+                else if (ppType == PaymentPatternType.MemberCard)
                 {
                     ConsumptionMemberTradeInfo model2 = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(consumptionId, p.PaymentId);
-                    ConsumptionMemberTradeInfo model3 = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(consumptionId);
+                    ConsumptionMemberTradeInfo model3 = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(consumptionId);
                     if (model3 == null)
                     {
                         model3 = model2;
@@ -243,6 +245,11 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
         /// <param name="isPrintAddPriceCooking">是否打印加价做法</param>
         /// <param name="bizDate"></param>
         /// <returns></returns>
+        public List<OrderDish> GetPrintOrderDishList(long orderId, bool isPrintAddPriceCooking)
+        {
+            return GetPrintOrderDishList(orderId, isPrintAddPriceCooking, BusinessSettingBiz.Instance.CurrentBusinessDate);
+        }
+
         public List<OrderDish> GetPrintOrderDishList(long orderId, bool isPrintAddPriceCooking,
             DateTime bizDate, bool isPrintByDishOrType = false, bool isDishAmountExcludeCookingAmount = false, bool isDishOrgAmountExcludeCookingAmount = false, bool isPresentDishOrgAmountShowZero = false)
         {
@@ -355,41 +362,41 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 string takeoutNo = string.Empty;
                 // The aggregator platforms reuse the snack pick-up number as the takeout number.
                 // Other sources keep an empty takeout number unless an online order id is present.
-                if (orderSource == (int)(int)OrderSourceType.ElemoActivity)
+                if (orderSource == (int)(int)OrderSourceType.ELETakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "饿了么";
                 }
-                else if (orderSource == (int)OrderSourceType.MeituanActivity)
+                else if (orderSource == (int)OrderSourceType.MTTakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "美团";
                 }
-                else if (orderSource == (int)OrderSourceType.Cybercomet)
+                else if (orderSource == (int)OrderSourceType.CanDaoOtherTakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "餐道";
                 }
-                else if (orderSource == (int)OrderSourceType.Juweil)
+                else if (orderSource == (int)OrderSourceType.CanDaoOtherTakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "聚微量";
                 }
-                else if (orderSource == (int)OrderSourceType.Douyin)
+                else if (orderSource == (int)OrderSourceType.DyTakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "抖音";
                 }
-                else if (orderSource == (int)OrderSourceType.Jdshangou)
+                else if (orderSource == (int)OrderSourceType.JdTakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "京东";
                 }
-                else if (orderSource == (int)OrderSourceType.WechatTakeout)
+                else if (orderSource == (int)OrderSourceType.WxTakeout)
                 {
                     dataSource.TakeoutSource = "微外卖";
                 }
-                else if (orderSource == (int)OrderSourceType.MobileOrder && billtype == SnackOrderType.TakeFoodWithoutTable)
+                else if (orderSource == (int)OrderSourceType.ScanOrderDish && billtype == SnackOrderType.CustomerTake)
                 {
                     dataSource.TakeoutSource = "店内外卖";
                 }
@@ -402,7 +409,7 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 }
                 // For dine-in orders, the number of the mapped online order, when one exists,
                 // replaces any takeout number set earlier.
-                if (billtype == SnackOrderType.Eatin)
+                if (billtype == SnackOrderType.Room)
                 {
                     var orderMappingInfo = OnlineOrderMappingBiz.Instance.GetOnlineOrderByOrderId(orderId);
                     if (orderMappingInfo != null)
@@ -413,15 +420,15 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
 
                 switch (billtype)
                 {
-                    case SnackOrderType.Eatin:
+                    case SnackOrderType.Room:
                         dataSource.SnackBillType = "堂食";
                         break;
-                    case SnackOrderType.ToGo:
+                    case SnackOrderType.CustomerTake:
                         // Take-away orders have no table, so the table name field also shows the
                         // take-away label and overwrites any table name set from dining_table_id.
                         dataSource.TableName = dataSource.SnackBillType = "外带";
                         break;
-                    case SnackOrderType.TakeFoodWithoutTable:
+                    case SnackOrderType.Send:
                         dataSource.SnackBillType = "送餐";
                         break;
                     default:

@@ -80,18 +80,18 @@ namespace DALLALIN.RMS.Business
 
             switch ((SnackOrderType)order.SnackType)
             {
-                case SnackOrderType.DineIn:
+                case SnackOrderType.Room:
                     send.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.TakeIn:
+                case SnackOrderType.CustomerTake:
                     // For a take-in order the table name is overwritten with the take-in label,
                     // replacing any name copied from the table above.
                     send.TableName = send.SnackBillType = "外带";
                     break;
-                case SnackOrderType.Delivery:
+                case SnackOrderType.Send:
                     send.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.Return:
+                case SnackOrderType.ReturnOrder:
                     send.SnackBillType = "快餐"+ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -176,11 +176,11 @@ namespace DALLALIN.RMS.Business
             // platform types, so the lookup key must match the channel the order came from.
             if (onlineOrder != null && onlineOrder.OrderPlatform == (int)OlOrderTerminal.PhoneOrder)
             {
-                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.Tel), takeout.OlOrderId.ToString());
+                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.Tel), takeout.OlOrderId.ToString());
             }
             else
             {
-                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.WeiWaiMai), takeout.OlOrderId.ToString());
+                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.Wx), takeout.OlOrderId.ToString());
             }
 
             if(delivery!=null)
@@ -249,16 +249,16 @@ namespace DALLALIN.RMS.Business
 
             switch ((SnackOrderType)order.SnackType)
             {
-                case SnackOrderType.DineIn:
+                case SnackOrderType.Room:
                     send.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.TakeIn:
+                case SnackOrderType.CustomerTake:
                     send.TableName = send.SnackBillType = "外带";
                     break;
-                case SnackOrderType.Delivery:
+                case SnackOrderType.Send:
                     send.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.Return:
+                case SnackOrderType.ReturnOrder:
                     send.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -334,7 +334,7 @@ namespace DALLALIN.RMS.Business
 
             // The delivery record is keyed by the Meituan order id under the Meituan platform
             // type.
-            TakeoutDeliveryInfo delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.MeiTuan), takeout.MtOrderId.ToString());
+            TakeoutDeliveryInfo delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.Meituan), takeout.MtOrderId.ToString());
 
             if (delivery != null)
             {
@@ -433,16 +433,16 @@ namespace DALLALIN.RMS.Business
 
             switch ((SnackOrderType)order.SnackType)
             {
-                case SnackOrderType.DineIn:
+                case SnackOrderType.Room:
                     send.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.TakeIn:
+                case SnackOrderType.CustomerTake:
                     send.TableName=send.SnackBillType = "外带";
                     break;
-                case SnackOrderType.Delivery:
+                case SnackOrderType.Send:
                     send.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.Return:
+                case SnackOrderType.ReturnOrder:
                     send.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -584,17 +584,17 @@ namespace DALLALIN.RMS.Business
             // barcode.
             if (takeout.FromType == 20)
             {
-                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.CanDaoEleme), takeout.OrderId.ToString());
+                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.CdElem), takeout.OrderId.ToString());
                 send.ElemeBarCode = GetElemeBarCodeValue(takeout.ExtId.ToString());
             }
             else if (takeout.FromType == 21 || takeout.FromType == 31)
             {
-                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.Meituan), takeout.OrderId.ToString());
+                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.CdMeituan), takeout.OrderId.ToString());
                 send.MeiTuanBarCode = GetMeiTuanBarCodeValue(takeout.ExtId.ToString());
             }
             else
             {
-                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.DaoDao), takeout.OrderId.ToString());
+                delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.Cd), takeout.OrderId.ToString());
             }
 
             if (delivery != null)
@@ -655,16 +655,16 @@ namespace DALLALIN.RMS.Business
 
             switch ((SnackOrderType)order.SnackType)
             {
-                case SnackOrderType.DineIn:
+                case SnackOrderType.Room:
                     send.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.TakeIn:
+                case SnackOrderType.CustomerTake:
                     send.TableName = send.SnackBillType = "外带";
                     break;
-                case SnackOrderType.Delivery:
+                case SnackOrderType.Send:
                     send.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.Return:
+                case SnackOrderType.ReturnOrder:
                     send.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -772,7 +772,7 @@ namespace DALLALIN.RMS.Business
 
             send.ExpectedArrival = expectedArrival;
 
-            TakeoutDeliveryInfo delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(TakeoutPlatformType.Eleme), takeout.Order.Id);
+            TakeoutDeliveryInfo delivery = TakeoutDeliveryBiz.Instance.GetByThirdId(Convert.ToInt32(DevliveryThirdTakeoutType.Elem), takeout.Order.Id);
 
             if (delivery != null)
             {

@@ -76,18 +76,18 @@ namespace DALLALIN.RMS.Business
             SnackOrderType snackOrderType = (SnackOrderType)order.SnackType;
             switch (snackOrderType)
             {
-                case SnackOrderType.KuaiCan:
+                case SnackOrderType.Room:
                     tableBill.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.WaiDai:
+                case SnackOrderType.CustomerTake:
                     // A take-away order has no table, so the table name is overwritten with the
                     // same text as the bill type. This replaces any table name set above.
                     tableBill.TableName = tableBill.SnackBillType = "外带";
                     break;
-                case SnackOrderType.SongCan:
+                case SnackOrderType.Send:
                     tableBill.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.KuaiCanTuiCan:
+                case SnackOrderType.ReturnOrder:
                     // Refund snack orders reuse the configured return-order wording after the "快餐"
                     // prefix.
                     tableBill.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
@@ -248,16 +248,16 @@ namespace DALLALIN.RMS.Business
             SnackOrderType snackOrderType = (SnackOrderType)order.SnackType;
             switch (snackOrderType)
             {
-                case SnackOrderType.KuaiCan:
+                case SnackOrderType.Room:
                     tableBill.SnackBillType = "堂食";
                     break;
-                case SnackOrderType.WaiDai:
+                case SnackOrderType.CustomerTake:
                     tableBill.TableName = tableBill.SnackBillType = "外带";
                     break;
-                case SnackOrderType.SongCan:
+                case SnackOrderType.Send:
                     tableBill.SnackBillType = "送餐";
                     break;
-                case SnackOrderType.KuaiCanTuiCan:
+                case SnackOrderType.ReturnOrder:
                     tableBill.SnackBillType = "快餐" + ROMConfig.ReturnOrderDescption;
                     break;
                 default:
@@ -388,7 +388,7 @@ namespace DALLALIN.RMS.Business
                             SELECT MIN(dining_order_log_id) dining_order_log_id FROM dining_order_log_history WHERE order_id = @orderId AND status_code = 1
                             ) AS t ;";
             ParameterCollection pc = new ParameterCollection();
-            pc.Add(new Parameter("@orderId", orderId));
+            pc.Add("@orderId", orderId);
             id = TryConvertUtil.ToLong(DbUtil.DataManager.IData.ExecuteScalar(sql, pc));
             // With no status_code = 1 log entry in either table, no entry counts as the first, so
             // the method answers false rather than comparing against 0.
@@ -463,19 +463,19 @@ namespace DALLALIN.RMS.Business
             string formatCallUpAll = ppkv["format_call_up_all"];
             if (string.IsNullOrWhiteSpace(formatCallUpAll))
             {
-                var defaultId = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.结账单);
+                var defaultId = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.CashBill);
                 formatCallUpAll = defaultId.ToString();
             }
             string formatChangeDishTable = ppkv["format_change_dish_table"];
             if (string.IsNullOrWhiteSpace(formatChangeDishTable))
             {
-                var defaultId = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.换菜);
+                var defaultId = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.ChangeDishTableBill);
                 formatChangeDishTable = defaultId.ToString();
             }
             string formatSwapTable = ppkv["format_swap_table"];
             if (string.IsNullOrWhiteSpace(formatSwapTable))
             {
-                formatSwapTable = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.换桌).ToString();
+                formatSwapTable = PrtUnitl.GetBillFormatDefaulId(viewModel.PrintFormatMasters, PrtBillType.SwapTableBill).ToString();
             }
 
             viewModel.ParamSetting = GetPrintParamConfig();

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Business
         /// <param name="orderDishIds">只重打这些菜品，null 为整单</param>
         public bool RePrintTableBill(List<long> orderIds, List<long> orderDishIds = null)
         {
-            var kitOrderCollect = new KitOrderCollection(KitPrintType.TableOpenOrder);
+            var kitOrderCollect = new KitOrderCollection(KitPrintType.TableBill);
             foreach (var orderId in orderIds)
             {
                 kitOrderCollect.Add(orderId, orderDishIds);

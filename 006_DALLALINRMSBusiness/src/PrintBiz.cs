@@ -80,7 +80,7 @@ namespace DALLALIN.RMS.Business
                     OrderInfo = new DiningOrderInfo(),DiningTable = new DiningTableInfo(), ListAllOrderLine = new List<OrderDish>(),OrderDisherList = new List<StaffInfo>(),ListOrderLine = new List<OrderDish>()
                     } };
                 KitOrderCollection.DeepClone();
-                PrintKitBill(KitOrderCollection, false);
+                PrintKitDishBill(KitOrderCollection);
                 //预打印测试单和排队单
                 List<PosPrintFormatMasterInfo> prmis = FindPrintFormatMasterList();
                 List<PosPrintFormatMasterInfo> real = new List<PosPrintFormatMasterInfo>();
@@ -342,7 +342,7 @@ namespace DALLALIN.RMS.Business
             // The cached printer list is deep-cloned first, so clearing the backup fields below
             // does not change the cached objects. The filter keeps only printers that name the
             // deleted printer as their backup.
-            List<PosPrinterInfo> modifiy = DALLALIN.RMS.Infrastructure.Util.ObjectCopyUtil.DeepCloneByEmit(FindPrinterList(), null).FindAll(p =>
+            List<PosPrinterInfo> modifiy = DALLALIN.RMS.BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(FindPrinterList()).FindAll(p =>
             {
                 return p.BackupPrinterId.Equals(printerId);
             });
@@ -502,7 +502,7 @@ namespace DALLALIN.RMS.Business
             }
 
             // Table bills may not be routed to the local printer.
-            if (model.PrinterId.Equals((long)PrtUnitl.LocalPrinterID) && model.PrintBillType == (int)PrtBillType.Table)
+            if (model.PrinterId.Equals((long)PrtUnitl.LocalPrinterID) && model.PrintBillType == (int)PrtBillType.TableBill)
             {
                 throw new BusinessException("台单不允许设置本地打印方案！");
             }
@@ -638,7 +638,7 @@ namespace DALLALIN.RMS.Business
             // For a given dish and original plan, a print-and-change-printer rule may exist only
             // if no other rule exists. Any other kind of rule is blocked once a
             // print-and-change-printer rule is present.
-            if(model.ActionType == (int)KitPrintAction.PrintAndChangePrinter)//只支持打印并且改打印方案，只允许一条数据
+            if(model.ActionType == (int)KitchenPrintExtendActionType.MoveOut)//只支持打印并且改打印方案，只允许一条数据
             {
                 var conditions = new ConditionCollection();
                 conditions.Add(new Condition("DishId", model.DishId));
@@ -653,7 +653,7 @@ namespace DALLALIN.RMS.Business
                 var conditions = new ConditionCollection();
                 conditions.Add(new Condition("DishId", model.DishId));
                 conditions.Add(new Condition("OriginalKitchenOfferId", model.OriginalKitchenOfferId));
-                conditions.Add(new Condition("ActionType", (int)KitPrintAction.PrintAndChangePrinter));
+                conditions.Add(new Condition("ActionType", (int)KitchenPrintExtendActionType.MoveOut));
                 if (GetRepository<PosKitchenOfferExtendInfo>().IsExists(conditions))
                 {
                     throw new BusinessException("此菜已禁打，不允许设置");

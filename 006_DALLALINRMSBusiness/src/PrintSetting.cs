@@ -268,7 +268,7 @@ namespace DALLALIN.RMS.Business
                 // format for Kitchen_Table is looked up from the format master list. The config
                 // and the list are read again on every access.
                 if (formatID <= 0)
-                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.Kitchen_Table);
+                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.TableBill);
 
                 return formatID;
             }
@@ -285,7 +285,7 @@ namespace DALLALIN.RMS.Business
                 // A value of zero or less falls back to the default Table_Bill format. Only a
                 // positive configured ID is returned unchanged.
                 if (formatID <= 0)
-                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.Table_Bill);
+                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.TableBill);
 
                 return formatID;
             }
@@ -302,7 +302,7 @@ namespace DALLALIN.RMS.Business
                 // A value of zero or less falls back to the default Kitchen_Total format, the same
                 // way as the other format properties.
                 if (formatID <= 0)
-                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.Kitchen_Total);
+                    return PrtUnitl.GetBillFormatDefaulId(PrintBiz.Instance.FindPrintFormatMasterList(), DALLALIN.RMS.DTO.PrtBillType.TotalBill);
 
                 return formatID;
             }

@@ -287,7 +287,7 @@ namespace DALLALIN.RMS.Business
                         tmpDic.Add("", listOrderDish);
                         break;
                     }
-                case PrintDishGroupType.ByType:
+                case PrintDishGroupType.Parent:
                     {
                         // Big categories are grouped by name and SortOrder together. Two
                         // categories with the same name but different SortOrder make two groups,
@@ -319,7 +319,7 @@ namespace DALLALIN.RMS.Business
                         }
                         break;
                     }
-                case PrintDishGroupType.BySubType:
+                case PrintDishGroupType.Child:
                     {
                         var groupDic = listOrderDish.GroupBy(o => new { DishTypeName = o.DishSmallType.DishTypeName, SortOrder = o.DishSmallType.SortOrder, DishTypeId = o.DishSmallType.DishTypeId })
                                                     .ToDictionary(k => k.Key, v => v.ToList());
@@ -348,7 +348,7 @@ namespace DALLALIN.RMS.Business
                         }
                         break;
                     }
-                case PrintDishGroupType.ByProduceDepartment:
+                case PrintDishGroupType.Department:
                     {
                         var groupDic = listOrderDish.GroupBy(o => o.DepartmentId);
                         var departmentList = DishDepartmentBiz.Instance.FindProduceDepartmentList();
@@ -539,7 +539,7 @@ namespace DALLALIN.RMS.Business
                                     }, subDishList);
                                     break;
                                 }
-                            case PrintDishGroupType.ByType:
+                            case PrintDishGroupType.Parent:
                                 {
                                     var groupDic = subDishList.GroupBy(o => new { DishTypeName = o.DishBigType.DishTypeName, SortOrder = o.DishBigType.SortOrder })
                                                                 .ToDictionary(k => k.Key, v => v.ToList());
@@ -574,7 +574,7 @@ namespace DALLALIN.RMS.Business
                                     }
                                     break;
                                 }
-                            case PrintDishGroupType.BySubType:
+                            case PrintDishGroupType.Child:
                                 {
                                     var groupDic = subDishList.GroupBy(o => new { DishTypeName = o.DishSmallType.DishTypeName, SortOrder = o.DishSmallType.SortOrder, DishTypeId = o.DishSmallType.DishTypeId })
                                                                 .ToDictionary(k => k.Key, v => v.ToList());
@@ -601,7 +601,7 @@ namespace DALLALIN.RMS.Business
                                     }
                                     break;
                                 }
-                            case PrintDishGroupType.ByProduceDepartment:
+                            case PrintDishGroupType.Department:
                                 {
                                     var groupDic = subDishList.GroupBy(o => o.DepartmentId);
                                     var departmentList = DishDepartmentBiz.Instance.FindProduceDepartmentList();
@@ -661,7 +661,7 @@ namespace DALLALIN.RMS.Business
                         tmpDic.Add("", listOrderDish);
                         break;
                     }
-                case PrintDishGroupType.ByType:
+                case PrintDishGroupType.Parent:
                     {
                         var groupDic = listOrderDish.GroupBy(o => new { DishTypeName = o.DishBigType.DishTypeName, SortOrder = o.DishBigType.SortOrder })
                                                     .ToDictionary(k => k.Key, v => v.ToList());
@@ -683,7 +683,7 @@ namespace DALLALIN.RMS.Business
                         }
                         break;
                     }
-                case PrintDishGroupType.BySubType:
+                case PrintDishGroupType.Child:
                     {
                         var groupDic = listOrderDish.GroupBy(o => new { DishTypeName = o.DishSmallType.DishTypeName, SortOrder = o.DishSmallType.SortOrder, DishTypeId = o.DishSmallType.DishTypeId })
                                                     .ToDictionary(k => k.Key, v => v.ToList());
@@ -709,7 +709,7 @@ namespace DALLALIN.RMS.Business
                         }
                         break;
                     }
-                case PrintDishGroupType.ByProduceDepartment:
+                case PrintDishGroupType.Department:
                     {
                         var groupDic = listOrderDish.GroupBy(o => o.DepartmentId);
                         var departmentList = DishDepartmentBiz.Instance.FindProduceDepartmentList();
@@ -864,7 +864,7 @@ namespace DALLALIN.RMS.Business
             dataSource.OrderDishTime = kitOrder.OrderDishTime;
             dataSource.TableBarcode = kitOrder.OrderInfo.SerialNumber;
             var detailList = PrintBiz.Instance.FindPrintFormatDetailList(formartId);
-            if (detailList.Exists(d => d.ItemCode.Equals(new QRCodeBeMemberPrintItem().ItemKey)))
+            if (detailList.Exists(d => d.ItemCode.Equals(new QRCodeBeMemberPrintItem(null).ItemKey)))
             {
                 dataSource.QRCodeBeMember = PrintBiz.Instance.GetTableOrderEntranceUrl(kitOrder.OrderInfo.OrderId);
             }
@@ -977,7 +977,7 @@ namespace DALLALIN.RMS.Business
             dataSource.OrderDishTime = kitOrder.OrderDishTime;
             dataSource.TableBarcode = kitOrder.OrderInfo.SerialNumber;
             var detailList = PrintBiz.Instance.FindPrintFormatDetailList(formartId);
-            if (detailList.Exists(d => d.ItemCode.Equals(new QRCodeBeMemberPrintItem().ItemKey)))
+            if (detailList.Exists(d => d.ItemCode.Equals(new QRCodeBeMemberPrintItem(null).ItemKey)))
             {
                 dataSource.QRCodeBeMember = PrintBiz.Instance.GetTableOrderEntranceUrl(kitOrder.OrderInfo.OrderId);
             }
@@ -1173,7 +1173,7 @@ namespace DALLALIN.RMS.Business
                 dataSource.OrderDisherName = kitOrder.CurrentOrderDisher.StaffName;
             }
             var snackType = (SnackOrderType)kitOrder.OrderInfo.SnackType;
-            if (snackType == SnackOrderType.YWai)
+            if (snackType == SnackOrderType.CustomerTake)
             {
                 if (kitOrder.OrderInfo.OrderSource == 4)
                 {
@@ -1338,7 +1338,7 @@ namespace DALLALIN.RMS.Business
                 }
             }
             // The retail flow number is filled only for OrderProperty 3 with the DingJ snack type.
-            if (kitOrder.OrderInfo.OrderProperty == 3 && snackType == SnackOrderType.DingJ) //零售售卖单
+            if (kitOrder.OrderInfo.OrderProperty == 3 && snackType == SnackOrderType.Reserve) //零售售卖单
             {
                 dataSource.SnackTranFlowNo = kitOrder.ConsumptionInfo?.SerialNumber ?? "";
             }
@@ -1357,14 +1357,14 @@ namespace DALLALIN.RMS.Business
             string sufix = string.Empty;
             switch (kitPrintType)
             {
-                case KitPrintType.FireDishTable: sufix = "-加急催菜"; break;
-                case KitPrintType.UrgeTable: sufix = "-催菜"; break;
-                case KitPrintType.UpdateDishQtyTable: sufix = "-数量修改"; break;
-                case KitPrintType.ReturnTable: sufix = "-退菜"; break;
-                case KitPrintType.CallNumTable: sufix = "-" + ROMConfig.TakeCalledDescption; break;
-                case KitPrintType.ReplaceTable: sufix = "-换台"; break;
-                case KitPrintType.UrgeOrder: sufix = "-整单催菜"; break;
-                case KitPrintType.FireUrgeOrder: sufix = "-整单加急催菜"; break;
+                case KitPrintType.CallUpAll: sufix = "-加急催菜"; break;
+                case KitPrintType.QuickAllDish: sufix = "-催菜"; break;
+                case KitPrintType.ModifyDishNum: sufix = "-数量修改"; break;
+                case KitPrintType.ReturnDish: sufix = "-退菜"; break;
+                case KitPrintType.CallUpOne: sufix = "-" + ROMConfig.TakeCalledDescption; break;
+                case KitPrintType.ChangeDishTable: sufix = "-换台"; break;
+                case KitPrintType.QuickDish: sufix = "-整单催菜"; break;
+                case KitPrintType.UrgentQuickDish: sufix = "-整单加急催菜"; break;
                 default:
                     break;
             }
@@ -1382,13 +1382,13 @@ namespace DALLALIN.RMS.Business
             int byteLength = 32;//纸张打印两列宽度
             switch (pageWidthType)
             {
-                case PageWidthType.Two:
+                case PageWidthType.Width58:
                     byteLength = 32;
                     break;
-                case PageWidthType.Three:
+                case PageWidthType.Width80:
                     byteLength = 40;
                     break;
-                case PageWidthType.ThreeAndHalf:
+                case PageWidthType.Width76:
                     byteLength = 42;
                     break;
                 default:

@@ -222,6 +222,33 @@ namespace DALLALIN.RMS.Business
         {
             return RemoteCall(url, content, timeout, new Dictionary<string, string>(), isPost);
         }
+        /// <summary>
+        /// 按默认超时调用；otherHeaders 为附加的请求头，withDefaultHeader 为 true 时再带上门店编码请求头（shopcode）。
+        /// content 为 null 时用 GET。
+        /// </summary>
+        public ActionResult RemoteCall(string url, Dictionary<string, string> content, Dictionary<string, string> otherHeaders = null, bool withDefaultHeader = false)
+        {
+            return RemoteCall(url, content, _timeOut, BuildHeaders(otherHeaders, withDefaultHeader), content != null);
+        }
+
+        /// <summary>
+        /// 按默认超时 POST 字节内容；请求头同上。
+        /// </summary>
+        public ActionResult RemoteCall(string url, byte[] content, Dictionary<string, string> otherHeaders = null, bool withDefaultHeader = false)
+        {
+            return RemoteCall(url, content, _timeOut, BuildHeaders(otherHeaders, withDefaultHeader), true);
+        }
+
+        private static Dictionary<string, string> BuildHeaders(Dictionary<string, string> otherHeaders, bool withDefaultHeader)
+        {
+            var headers = otherHeaders == null ? new Dictionary<string, string>() : new Dictionary<string, string>(otherHeaders);
+            if (withDefaultHeader && !headers.ContainsKey("shopcode"))
+            {
+                headers.Add("shopcode", ShopConfig.Instance.ShopCode);
+            }
+            return headers;
+        }
+
         public ActionResult RemoteCall(string url, byte[] content, int timeout)
         {
             return RemoteCall(url, content, timeout, new Dictionary<string, string>(), true);

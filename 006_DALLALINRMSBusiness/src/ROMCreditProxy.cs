@@ -63,7 +63,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(result))
             {
                 var customerList = DeserializeObject<List<CreditCustomerModel>>(result);
-                customerList.ForEach(c => { ROMDataCache.SetCreditCustomer(ObjectCopyUtil.DeepCloneByEmit<CreditCustomerModel>(c, null)); });
+                customerList.ForEach(c => { ROMDataCache.SetCreditCustomer(ObjectCopyUtil.DeepCloneByEmit<CreditCustomerModel>(c)); });
                 return customerList;
             }
             return new List<CreditCustomerModel>();
@@ -86,7 +86,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(result))
             {
                 var customer = DeserializeObject<CreditCustomerModel>(result);
-                ROMDataCache.SetCreditCustomer(ObjectCopyUtil.DeepCloneByEmit<CreditCustomerModel>(customer, null));
+                ROMDataCache.SetCreditCustomer(ObjectCopyUtil.DeepCloneByEmit<CreditCustomerModel>(customer));
                 return customer;
             }
             return null;
@@ -110,7 +110,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(result))
             {
                 var model = DeserializeObject<MemberCreditorModel>(result);
-                ROMDataCache.SetCrditCustomerUser(ObjectCopyUtil.DeepCloneByEmit<MemberCreditorModel>(model, null), isMember);
+                ROMDataCache.SetCrditCustomerUser(ObjectCopyUtil.DeepCloneByEmit<MemberCreditorModel>(model), isMember);
                 return model;
             }
             return null;
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(result))
             {
                 var list = DeserializeObject<List<MemberCreditorModel>>(result);
-                list.ForEach(l => { ROMDataCache.SetCrditCustomerUser(ObjectCopyUtil.DeepCloneByEmit<MemberCreditorModel>(l, null), isMember ? 1 : 0); });
+                list.ForEach(l => { ROMDataCache.SetCrditCustomerUser(ObjectCopyUtil.DeepCloneByEmit<MemberCreditorModel>(l), isMember ? 1 : 0); });
                 return list;
             }
             return new List<MemberCreditorModel>();

@@ -5,7 +5,6 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Infrastructure;
 using Newtonsoft.Json;
-using DALLALIN.RMS.PrintModel.ROM;
 
 namespace DALLALIN.RMS.Business
 {

@@ -402,14 +402,14 @@ namespace DALLALIN.RMS.Business
                     {
                         switch (operateType)
                         {
-                            case (int)OperateTypeEnum.AddCard:
+                            case (int)DALLALIN.RMS.DTO.Member.MemberAccountOperationType.PutCard:
                                 adapter.FillSendCard(rCount, rAmount, nominalFee, rPerAmount);
                                 break;
-                            case (int)OperateTypeEnum.MerriageSub:
+                            case (int)DALLALIN.RMS.DTO.Member.MemberAccountOperationType.DeductMoney:
                                 adapter.FillAdjust(rCount, rAmount, rPerAmount);
                                 break;
-                            case (int)OperateTypeEnum.Recharge:
-                            case (int)OperateTypeEnum.Prepay:
+                            case (int)DALLALIN.RMS.DTO.Member.MemberAccountOperationType.Recharge:
+                            case (int)DALLALIN.RMS.DTO.Member.MemberAccountOperationType.PayMoney:
                                 adapter.FillRecharge(rCount, rAmount, rPerAmount);
                                 break;
                         }

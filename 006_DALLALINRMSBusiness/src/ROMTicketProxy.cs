@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(ret))
             {
                 List<TickPaymentModel> addCache = DeserializeObject<List<TickPaymentModel>>(ret);
-                addCache.ForEach(o => { ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(o, null)); });
+                addCache.ForEach(o => { ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(o)); });
                 result.AddRange(addCache);
             }
             return result;
@@ -195,7 +195,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(ret))
             {
                 List<TickPaymentModel> addCache = DeserializeObject<List<TickPaymentModel>>(ret);
-                addCache.ForEach(o => { ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(o, null)); });
+                addCache.ForEach(o => { ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(o)); });
                 result.AddRange(addCache);
             }
             return result;
@@ -218,7 +218,7 @@ namespace DALLALIN.RMS.Business
             if (!string.IsNullOrWhiteSpace(ret))
             {
                 TickPaymentModel tempModel = DeserializeObject<TickPaymentModel>(ret);
-                ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(tempModel, null));
+                ROMDataCache.SetTicket(ObjectCopyUtil.DeepCloneByEmit(tempModel));
                 return tempModel;
             }
             return null;

@@ -93,7 +93,7 @@ namespace DALLALIN.RMS.Business
 
             // Returns null when the reply is empty or whitespace. Callers must handle a missing
             // result.
-            var json2 = RemoteCall(requestUrl, content, 15, customHeaders, true) as string;
+            var json2 = (string)RemoteCall(requestUrl, content, 15, customHeaders, true);
             if (!string.IsNullOrWhiteSpace(json2))
             {
                 return SerializerUtil.DeserializeWithJSON<PayQrCodeResult>(json2);
@@ -112,7 +112,7 @@ namespace DALLALIN.RMS.Business
             SortedDictionary<string, string> dic = new SortedDictionary<string, string>();
             dic.Add("DiningOrderId", orderId.ToString());
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var json2 = RemoteCall(GetWCTRequestUrl("GetPayments", SignUtil.GetQueryString(dic)), null, 15, true) as string;
+            var json2 = (string)RemoteCall(GetWCTRequestUrl("GetPayments", SignUtil.GetQueryString(dic)), null, 15, true);
             // An empty reply yields an empty list rather than null.
             List<OnlinePayVModel> result = new List<OnlinePayVModel>();
             if (!string.IsNullOrWhiteSpace(json2))
@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.Business
             SortedDictionary<string, string> dic = new SortedDictionary<string, string>();
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
 
-            var json2 = RemoteCall(GetWCTRequestUrl("GetOnlinePaymentRefundInfo", SignUtil.GetQueryString(dic)), null, 15, true) as string;
+            var json2 = (string)RemoteCall(GetWCTRequestUrl("GetOnlinePaymentRefundInfo", SignUtil.GetQueryString(dic)), null, 15, true);
             List<OnlinePayTradeLogInfo> result = new List<OnlinePayTradeLogInfo>();
             if (!string.IsNullOrWhiteSpace(json2))
             {
@@ -158,7 +158,7 @@ namespace DALLALIN.RMS.Business
             // size is bound by header limits.
             customHeaders.Add("onlinePaymentIds", JsonConvert.SerializeObject(onlinePaymentIds));
 
-            var json2 = RemoteCall(requestUrl, customHeaders, 15, true) as string;
+            var json2 = (string)RemoteCall(requestUrl, customHeaders, 15, true);
             List<OnlinePayTradeLogInfo> result = new List<OnlinePayTradeLogInfo>();
             if (!string.IsNullOrWhiteSpace(json2))
             {
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Business
             string requestUrl = this.GetWCTRequestUrl("refund", SignUtil.GetQueryString(dic));
 
             #endregion
-            var result = RemoteCall(requestUrl, null, 20, true) as string;
+            var result = (string)RemoteCall(requestUrl, null, 20, true);
 
             if (!string.IsNullOrWhiteSpace(result))
             {
@@ -241,7 +241,7 @@ namespace DALLALIN.RMS.Business
                 string requestUrl = this.GetWCTRequestUrl("SendAutoRefundSingleWorkerMQ", SignUtil.GetQueryString(dic));
 
                 #endregion
-                var result = RemoteCall(requestUrl, null, 20, true) as string;
+                var result = (string)RemoteCall(requestUrl, null, 20, true);
 
                 if (!string.IsNullOrWhiteSpace(result))
                 {
@@ -293,7 +293,7 @@ namespace DALLALIN.RMS.Business
             customHeaders.Add("data", Newtonsoft.Json.JsonConvert.SerializeObject(datas));
             customHeaders.Add("consumptionData", consumptionData);
 
-            var result = RemoteCall(requestUrl, customHeaders, 15, true) as string;
+            var result = (string)RemoteCall(requestUrl, customHeaders, 15, true);
 
             if (!string.IsNullOrWhiteSpace(result))
             {
@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.Business
             #region 处理请求链接地址
             requestUrl = this.GetWCTRequestUrl("Polling", SignUtil.GetQueryString(dic));
             #endregion
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -345,7 +345,7 @@ namespace DALLALIN.RMS.Business
             #region 处理请求链接地址
             requestUrl = this.GetWCTRequestUrl("NewPolling", SignUtil.GetQueryString(dic));
             #endregion
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Business
             #region 处理请求链接地址
             requestUrl = this.GetWCTRequestUrl("GetNotImportedOrderCount", SignUtil.GetQueryString(dic));
             #endregion
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -399,7 +399,7 @@ namespace DALLALIN.RMS.Business
             #region 处理请求链接地址
             requestUrl = this.GetWCTRequestUrl("GetWxPreOrderCount", SignUtil.GetQueryString(dic));
             #endregion
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -423,7 +423,7 @@ namespace DALLALIN.RMS.Business
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
             dic.Add("shortUrlKey", shortUrlKey);
             string requestUrl = GetWCTRequestUrl("QueryShopDiningTableQrcode", SignUtil.GetQueryString(dic));
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -450,7 +450,7 @@ namespace DALLALIN.RMS.Business
             string requestUrl = GetWCTRequestUrl("SendAddDishTemplate", SignUtil.GetQueryString(dic));
             // The reply is discarded and the timeout is short (5 s). The template send is
             // fire-and-forget from the caller's view.
-            var json = RemoteCall(requestUrl, null, 5, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 5, true);
         }
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Business
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
             dic.Add("onlineOrderId", onlineOrderId.ToString());
             string requestUrl = GetWCTRequestUrl("OrderTake", SignUtil.GetQueryString(dic));
-            var json = RemoteCall(requestUrl, null, 15, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 15, true);
             // The raw reply text is returned unparsed, and may be null or empty.
             return json;
         }
@@ -482,7 +482,7 @@ namespace DALLALIN.RMS.Business
             dic.Add("payMoney", payMoney.ToString());
             dic.Add("cardMoney", cardMoney.ToString());
             string requestUrl = GetWCTRequestUrl("GetStoredRules", SignUtil.GetQueryString(dic));
-            var json = RemoteCall(requestUrl, null, 5, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 5, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -514,7 +514,7 @@ namespace DALLALIN.RMS.Business
             dic.Add("Sign", param.Sign);
             dic.Add("ThirdTradeNo", param.ThirdTradeNo);
             string requestUrl = GetWCTRequestUrl("OfflineOrderStored", SignUtil.GetQueryString(dic));
-            var json = RemoteCall(requestUrl, null, 8, true) as string;
+            var json = (string)RemoteCall(requestUrl, null, 8, true);
 
             if (!string.IsNullOrWhiteSpace(json))
             {

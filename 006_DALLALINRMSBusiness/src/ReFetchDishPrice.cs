@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Business
             }
             // Temporary dishes and dishes priced as temporary or not existing keep their manually
             // set list prices.
-            if (dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)DishPriceType.Temporarily && mainDish.PriceType != (int)DishPriceType.NotExist)
+            if (dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.Bargained && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.ModifyPrice)
             {
                 mainDish.MemberPrice = orderDish.MemberPrice;
                 mainDish.SpecialPrice = orderDish.SpecialPrice;
@@ -177,7 +177,7 @@ namespace DALLALIN.RMS.Business
                 specialConfig.AddSpecialDish(o);
             
             });
-            if (mainDish.IsFreeDish == 0 && dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)DishPriceType.Temporarily && mainDish.PriceType != (int)DishPriceType.NotExist)
+            if (mainDish.IsFreeDish == 0 && dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.Bargained && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.ModifyPrice)
             {
                 mainDish.SalePrice = _useSpecialPrice ? dishUnitModel.CurrentPrice.CurrentPrice : dishUnitModel.NormalPrice.CurrentPrice;
                 mainDish.PriceType = _useSpecialPrice ? (int)dishUnitModel.PriceType : 0;
@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Business
                 // Add-on prices of the dish's own children are rolled into every price of the main
                 // dish, e.g. 30 plus add-ons of 5 and 3 gives 38.
                 decimal dishPriceAdd = listDishes.Sum((OrderDishViewModel o) => o.BelongOrderDishId == mainDish.OrderDishId && o.TeaType != 3 ? o.DishPriceAdd : decimal.Zero);
-                if (dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)DishPriceType.Temporarily && mainDish.PriceType != (int)DishPriceType.NotExist)
+                if (dishPriceModels[0].Dish.IsTemporary != 1 && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.Bargained && mainDish.PriceType != (int)BusinessLogicCommon.Enums.OrderDishPriceType.ModifyPrice)
                 {
                     mainDish.SalePrice += dishPriceAdd;
                     mainDish.MemberPrice += dishPriceAdd;

@@ -77,12 +77,12 @@ namespace DALLALIN.RMS.Business
             if (result == null)
             {
                 var condition = new ConditionCollection();
-                condition.Add(new Condition(ReasonInfo.FieldStatusCode, (int)StatusCode.Enable));
+                condition.Add(new Condition(ReasonInfo.FieldStatusCode, (int)StatusCodeEnum.Normal));
                 OrderByCollection orderby = new OrderByCollection();
                 // Reasons are kept in serial order, so filtered lists keep that order.
                 orderby.Add(ReasonInfo.FieldReasonSerial, SortTypeEnum.ASC);
 
-                result = GetRepository<ReasonInfo>().ListModel(condition: condition, orderBy: orderby);
+                result = GetRepository<ReasonInfo>().ListModel(condition, orderBy: orderby);
 
                 // Only rows whose type is a defined ReasonType value are kept and cached, so
                 // unknown types never appear in any lookup.
@@ -153,7 +153,7 @@ namespace DALLALIN.RMS.Business
             if (authorizerList != null && reasonList != null)
             {
                 //点单，退名
-                authorizerList = authorizerList.FindAll(o => o.OperationType == OrderOpType.OrderDishTypeFree || o.OperationType == OrderOpType.OrderDishTypeReturn);
+                authorizerList = authorizerList.FindAll(o => o.OperationType == (int)OperationAuthoredType.Present || o.OperationType == (int)OperationAuthoredType.Return);
 
                 authorizerList.ForEach(o =>
                 {

@@ -10,6 +10,7 @@ using System.Data;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
+using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Business
 {
@@ -67,7 +68,7 @@ namespace DALLALIN.RMS.Business
                 //查询所有可用的角色
                 conditions.Add(new Condition("status_code", 1));
                 roleList = GetRepository<RoleInfo>().ListModel(conditions);
-                BaseBiz.SetCacheValue(RoleCacheTableName, roleList);
+                SetCacheValue(RoleCacheTableName, roleList);
             }
 
             return roleList;
@@ -107,7 +108,7 @@ namespace DALLALIN.RMS.Business
                 //查询可用的对应关系
                 conditions.Add(new Condition("StatusCode", 1));
                 userRoleMapInfos = GetRepository<UserRoleMapInfo>().ListModel(conditions);
-                BaseBiz.SetCacheValue(UserRoleMapCacheTableName, userRoleMapInfos);
+                SetCacheValue(UserRoleMapCacheTableName, userRoleMapInfos);
             }
 
             // The cached map holds links for all shops; this filter keeps only links whose role
@@ -160,7 +161,7 @@ namespace DALLALIN.RMS.Business
                     //查询所有可用的关系
                     conditions.Add(new Condition("status_code", 1));
                     roleOperationAll = GetRepository<RoleOperationInfo>().ListModel(conditions);
-                    BaseBiz.SetCacheValue(RoleOperationCacheKey, roleOperationAll);
+                    SetCacheValue(RoleOperationCacheKey, roleOperationAll);
                 }
                 List<UserRoleMapInfo> listRoles = GetUserRoleMapListByUserId(userId);
                 var limitList = FindRolePermissionLimit().Where(t => listRoles.Exists(o => o.RoleId == t.RoleId)).ToList();
@@ -658,7 +659,7 @@ AND  od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Discount:
+                case RolePermissionLimitType.Free:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -680,7 +681,7 @@ AND oa.status_code=1
 AND od.is_free_dish = 1
 AND od.dish_property<>2 #子商品排除";
                     break;
-                case RolePermissionLimitType.Free:
+                case RolePermissionLimitType.Cut:
                     //挂账抹零
                     sql = @"
 SELECT manual_cut_money AS money
@@ -744,7 +745,7 @@ AND  od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Discount:
+                case RolePermissionLimitType.Free:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money
@@ -757,7 +758,7 @@ AND od.is_free_dish = 1
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Free:
+                case RolePermissionLimitType.Cut:
                     //挂账抹零
                     sql = @"
 SELECT manual_cut_money AS money
@@ -896,7 +897,7 @@ AND od.return_order_dish_id>0
 AND od.dish_property<>2 #子商品排除
 ";
                     break;
-                case RolePermissionLimitType.Discount:
+                case RolePermissionLimitType.Free:
                     //消费赠菜
                     sql = @"
 SELECT od.dish_org_sale_amount AS money

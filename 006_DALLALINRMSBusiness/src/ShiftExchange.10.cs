@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Business
             VirtualList = new List<ShiftPattern>();
 
             var consumptions = _listConsumption;
-            if (ft == FiterType.AllKind)
+            if (ft == FiterType.None)
             {
                 // A code of zero or less means no operator filter under AllKind; likewise for the
                 // terminal under ComputerCode.

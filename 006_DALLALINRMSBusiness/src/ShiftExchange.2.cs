@@ -50,7 +50,7 @@ namespace DALLALIN.RMS.Business
             model.DrpPresentDishSumAmount = model.PersentDishList.Sum(o => o.DrpPresentDishAmount);
 
             //菜类汇总
-            var listResult = new DishTypeSalesSummary(GetDishTypeBusinessList(saleReportDishQueryType, SaleReportStatisType.DishType,0, 1)).DishTypeList;
+            var listResult = new DishTypeSalesSummary(GetDishTypeBusinessList(saleReportDishQueryType, SaleReportStatisType.DishBigType,0, 1)).DishTypeList;
 
             model.DrpDishTypeSaleList = new List<DrpDishTypeSale>();//菜品大类
             model.DrpDishSmallTypeSaleList = new List<DrpDishTypeSale>();//菜品小类

@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Business
 			List<OrderDishShitfExchangeDTO> list = this._listOrderDish;
 			// DishInOnlyRemark drops DishProperty 5, DishInOnlyCommon drops 2, and
 			// DishInSaveReamrkCommon drops both. Any other query type keeps every row.
-			if (saleReportDishQueryType == SaleReportDishQueryType.DishInOnlyRemark)
+			if (saleReportDishQueryType == SaleReportDishQueryType.OnlyDish)
 			{
 				list = list.Where(d => d.DishProperty != 5).ToList();
 			}
@@ -29,13 +29,13 @@ namespace DALLALIN.RMS.Business
 			{
 				list = list.Where(d => d.DishProperty != 2).ToList();
 			}
-			else if (saleReportDishQueryType == SaleReportDishQueryType.DishInSaveReamrkCommon)
+			else if (saleReportDishQueryType == SaleReportDishQueryType.Dish)
 			{
 				list = list.Where(d => d.DishProperty != 2 && d.DishProperty != 5).ToList();
 			}
 			DishSalesSummaryLine item;
 			List<DishSalesSummaryLine> list2 = new List<DishSalesSummaryLine>();
-			if (saleReportStatisType == SaleReportStatisType.Dishspec || saleReportStatisType == SaleReportStatisType.CashierDish || saleReportStatisType == SaleReportStatisType.DishSortType)
+			if (saleReportStatisType == SaleReportStatisType.DishSmallType || saleReportStatisType == SaleReportStatisType.CashierDish || saleReportStatisType == SaleReportStatisType.DishSmallType)
 			{
 				// A dish row with no matching dining order, or an order with no matching
 				// consumption, is dropped from the cashier split. Rows are keyed by the
@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.Business
 						{
 							// Find returns null when the department or staff member is missing,
 							// which gives an empty name rather than an error.
-							BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentId == info.DepartmentId);
+							BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentArchivesId == info.DepartmentId);
 							StaffInfo staffInfo = list3.Find(d => d.StaffId == info.CashierId);
 							// Each line sums only this cashier's rows for the dish. The same dish
 							// appears once per cashier who sold it, so summing all lines of the
@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Business
 									 select new
 									 {
 										 // "[空]" is shown when no unit in DishUnits matches.
-										 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == dish.UnitId)?.DishPortionsName ?? "[空]") + ")",
+										 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == d.Key.UnitId)?.DishPortionsName ?? "[空]") + ")",
 										 Dish = d,
 										 BigDishTypeId = dt1.DishTypeId,
 										 BigDishTypeName = dt1.DishTypeName,
@@ -140,7 +140,7 @@ namespace DALLALIN.RMS.Business
 									 }).ToList();
 						foreach (var info2 in list5)
 						{
-							BiDepartmentArchivesInfo biDepartmentArchivesInfo2 = Departments.Find(d => d.DepartmentId == info2.DepartmentId);
+							BiDepartmentArchivesInfo biDepartmentArchivesInfo2 = Departments.Find(d => d.DepartmentArchivesId == info2.DepartmentId);
 							StaffInfo staffInfo2 = list3.Find(d => d.StaffId == info2.CashierId);
 							item = new DishSalesSummaryLine
 							{
@@ -201,20 +201,20 @@ namespace DALLALIN.RMS.Business
 				{
 					switch (saleReportStatisType)
 					{
-					case SaleReportStatisType.ClassIDish:
+					case SaleReportStatisType.DishBigType:
 						list6 = list6.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DishSmallType:
 						list6 = list6.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
-					case SaleReportStatisType.DepartmentId:
+					case SaleReportStatisType.Department:
 						list6 = list6.Where(o => o.DepartmentId == queryTypeId).ToList();
 						break;
 					}
 				}
 				foreach (var info3 in list6)
 				{
-					BiDepartmentArchivesInfo biDepartmentArchivesInfo3 = Departments.Find(d => d.DepartmentId == info3.DepartmentId);
+					BiDepartmentArchivesInfo biDepartmentArchivesInfo3 = Departments.Find(d => d.DepartmentArchivesId == info3.DepartmentId);
 					item = new DishSalesSummaryLine
 					{
 						BigTypeName = info3.BigDishTypeName,
@@ -249,7 +249,7 @@ namespace DALLALIN.RMS.Business
 							 orderby dish.SortIndex
 							 select new
 							 {
-								 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == dish.UnitId)?.DishPortionsName ?? "[空]") + ")",
+								 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == d.Key.UnitId)?.DishPortionsName ?? "[空]") + ")",
 								 Dish = d,
 								 BigDishTypeId = dt1.DishTypeId,
 								 BigDishTypeName = dt1.DishTypeName,
@@ -264,20 +264,20 @@ namespace DALLALIN.RMS.Business
 				{
 					switch (saleReportStatisType)
 					{
-					case SaleReportStatisType.ClassIDish:
+					case SaleReportStatisType.DishBigType:
 						list7 = list7.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DishSmallType:
 						list7 = list7.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
-					case SaleReportStatisType.DepartmentId:
+					case SaleReportStatisType.Department:
 						list7 = list7.Where(o => o.DepartmentId == queryTypeId).ToList();
 						break;
 					}
 				}
 				foreach (var info4 in list7)
 				{
-					BiDepartmentArchivesInfo biDepartmentArchivesInfo4 = Departments.Find(d => d.DepartmentId == info4.DepartmentId);
+					BiDepartmentArchivesInfo biDepartmentArchivesInfo4 = Departments.Find(d => d.DepartmentArchivesId == info4.DepartmentId);
 					item = new DishSalesSummaryLine
 					{
 						BigTypeName = info4.BigDishTypeName,

@@ -29,7 +29,7 @@ namespace DALLALIN.RMS.Business
         private void GetConsumptionSummary(int code, FiterType ft, DailySummaryDataSource model)
         {
             var tempConsumptions = _listConsumption;
-            if (ft == FiterType.OperatorCode)
+            if (ft == FiterType.LoginName)
             {
                 tempConsumptions = tempConsumptions.FindAll(o => o.OperatorId == code);
             }
@@ -72,11 +72,11 @@ namespace DALLALIN.RMS.Business
             model.DrpFactAmount = tempPayments.Sum(o => o.ActualIncome);
             // Leaves out member-card payments, so this is takings from payment types other than
             // the member card.
-            model.DrpConsumptionFactAmount = tempPayments.FindAll(a => a.PaymentTypeId != (int)PaymentType.MEMBERPAY).Sum(o => o.ActualIncome);
+            model.DrpConsumptionFactAmount = tempPayments.FindAll(a => a.PaymentTypeId != (int)PaymentPatternType.MemberCard).Sum(o => o.ActualIncome);
             //会员持卡消费总金额
-            model.DrpMemberConsumeSelfMoneySum = tempPayments.FindAll(m => m.PaymentTypeId == (int)PaymentType.MEMBERPAY).Sum(m => m.PrincipalAmount);
+            model.DrpMemberConsumeSelfMoneySum = tempPayments.FindAll(m => m.PaymentTypeId == (int)PaymentPatternType.MemberCard).Sum(m => m.PrincipalAmount);
             //会员持卡送余额账单
-            model.DrpMemberConsumeGiveMoneySum = tempPayments.FindAll(m => m.PaymentTypeId == (int)PaymentType.MEMBERPAY).Sum(m => m.PaymentMoney - m.PrincipalAmount);
+            model.DrpMemberConsumeGiveMoneySum = tempPayments.FindAll(m => m.PaymentTypeId == (int)PaymentPatternType.MemberCard).Sum(m => m.PaymentMoney - m.PrincipalAmount);
             //台位统计
             var roomConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => IsRoomOrder(a.o)).Select(a => a.c).ToList();
             var roomPayments = tempPayments.Join(roomConsumptions, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => c).ToList();
@@ -102,14 +102,14 @@ namespace DALLALIN.RMS.Business
             model.DrpPerCapitaFactAmount = model.DrpPersonCount == 0 ? 0 : roomPayments.Sum(o => o.ActualIncome) / model.DrpPersonCount;
 
             //外卖统计
-            var takeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackType.SNACK_PACKTAKE_OUT).Select(a => a.c).ToList();
+            var takeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake).Select(a => a.c).ToList();
             model.DrpPackTakeOutAmount = takeOutConsumptions.Sum(t => t.NeedPayAmount);
             model.DrpPackTakeOutCount = takeOutConsumptions.Count();
             // Counts bills settled again at least once, not the number of re-settlements.
             model.ReSettleOrderCount = tempConsumptions.Count(t => t.ReSettleCount > 0);
 
             //退货外卖统计
-            var reTakeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackType.SNACK_RE_TAKE_OUT).Select(a => a.c).ToList();
+            var reTakeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake).Select(a => a.c).ToList();
             var reTakeOutPayments = tempPayments.Join(reTakeOutConsumptions, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => c).ToList();
 
 
@@ -120,9 +120,9 @@ namespace DALLALIN.RMS.Business
             model.DrpPerTakeOutFactAmount = model.DrpTakeOutCount == 0 ? 0 : reTakeOutPayments.Sum(o => o.ActualIncome) / model.DrpTakeOutCount;
             // Persons are summed from the orders here rather than from the bills, and empty orders
             // are skipped.
-            model.DrpTakeOutPersonCount = tempOrders.FindAll(a => a.SnackType == (int)SnackType.SNACK_RE_TAKE_OUT && a.IsEmptyConsumption == 0).Sum(o => o.PeopleNum);
+            model.DrpTakeOutPersonCount = tempOrders.FindAll(a => a.SnackType == (int)SnackOrderType.CustomerTake && a.IsEmptyConsumption == 0).Sum(o => o.PeopleNum);
             // Counts dine-in orders left after the group filter above.
-            model.OpenTableCount = tempOrders.Count(t => t.SnackType == (int)SnackType.SNACK_ROOMEAT);//开台数
+            model.OpenTableCount = tempOrders.Count(t => t.SnackType == (int)SnackOrderType.Room);//开台数
             model.DrpPerTakeOutCapitaAmount = model.DrpTakeOutPersonCount == 0 ? 0 : reTakeOutConsumptions.Sum(o => o.NeedPayAmount) / model.DrpTakeOutPersonCount;
             model.DrpPerTakeOutCapitaFactAmount = model.DrpTakeOutPersonCount == 0 ? 0 : reTakeOutPayments.Sum(o => o.ActualIncome) / model.DrpTakeOutPersonCount;
 

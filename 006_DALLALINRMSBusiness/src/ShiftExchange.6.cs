@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Business
 
             switch (ft)
             {
-                case FiterType.CashierCode:
+                case FiterType.LoginName:
                     // A code of zero or below means no filter: all consumptions are kept.
                     if (code > 0)
                     {
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Business
             var list = _listConsumption;
             switch (ft)
             {
-                case FiterType.CashierCode:
+                case FiterType.LoginName:
                     if (code > 0)
                     {
                         list = list.FindAll(o => o.OperatorId == code);

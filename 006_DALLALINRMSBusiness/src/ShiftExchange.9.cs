@@ -239,7 +239,7 @@ WHERE  c.settlement_log_id='{0}' AND c.status_code=1;";
         {
             var consumption = _listConsumption;
             // A code of zero or less applies no operator filter, and every bill is kept.
-            if (ft == FiterType.Operator)//操作员权限
+            if (ft == FiterType.LoginName)//操作员权限
             {
                 if (code > 0)
                 {
@@ -254,17 +254,17 @@ WHERE  c.settlement_log_id='{0}' AND c.status_code=1;";
             var orderDish = _listOrderDish;
             // Sale leaves out information dishes, Product leaves out combo dishes, and Combo
             // leaves out both. Any other query type keeps every dish.
-            if (saleReportDishQueryType == SaleReportDishQueryType.Sale)
+            if (saleReportDishQueryType == SaleReportDishQueryType.Dish)
             {
-                orderDish = orderDish.Where(d => d.DishProperty != (int)DishPropertyEnum.InformationDish).ToList();
+                orderDish = orderDish.Where(d => d.DishProperty != (int)DishProperty.CurrentNotCalculatedDish).ToList();
             }
-            else if (saleReportDishQueryType == SaleReportDishQueryType.Product)
+            else if (saleReportDishQueryType == SaleReportDishQueryType.OnlyDish)
             {
-                orderDish = orderDish.Where(d => d.DishProperty != (int)DishPropertyEnum.ComboDish).ToList();
+                orderDish = orderDish.Where(d => d.DishProperty != (int)DishProperty.DishMultiMain).ToList();
             }
-            else if (saleReportDishQueryType == SaleReportDishQueryType.Combo)
+            else if (saleReportDishQueryType == SaleReportDishQueryType.DishAndPackageMain)
             {
-                orderDish = orderDish.Where(d => d.DishProperty != (int)DishPropertyEnum.ComboDish && d.DishProperty != (int)DishPropertyEnum.InformationDish).ToList();
+                orderDish = orderDish.Where(d => d.DishProperty != (int)DishProperty.DishMultiMain && d.DishProperty != (int)DishProperty.CurrentNotCalculatedDish).ToList();
             }
 
             // This counts the bills that use each discount scheme. A scheme id of zero or less

@@ -84,9 +84,9 @@ namespace DALLALIN.RMS.Business
         {
             // All drops DishProperty 5, Gift drops DishProperty 2, and any other query type drops
             // both.
-            if (saleReportDishQueryType == SaleReportDishQueryType.All)
+            if (saleReportDishQueryType == SaleReportDishQueryType.DishAndPackageMain)
                 return dishes.FindAll(o => o.DishProperty != 5);
-            else if (saleReportDishQueryType == SaleReportDishQueryType.Gift)
+            else if (saleReportDishQueryType == SaleReportDishQueryType.Dish)
                 return dishes.FindAll(o => o.DishProperty != 2);
             else
                 return dishes.FindAll(o => o.DishProperty != 2 && o.DishProperty != 5);
@@ -178,7 +178,7 @@ namespace DALLALIN.RMS.Business
         {
             var listConsumption = _listConsumption;
             List<ShiftDirectDishSale> listDirect = new List<ShiftDirectDishSale>();
-            if (ShiftParm.ShiftType == ShiftExchangeType.ShiftExchange)
+            if (ShiftParm.ShiftType == ShiftExchangeType.Operator)
             {
                 if (model.MergeOtherOperator)
                 {
@@ -193,7 +193,7 @@ namespace DALLALIN.RMS.Business
                     listDirect = GetDirectDish(model.CasherStaffId, FiterType.LoginName, model.PrintBillId);
                 }
             }
-            else if (ShiftParm.ShiftType == ShiftExchangeType.DayClear)
+            else if (ShiftParm.ShiftType == ShiftExchangeType.PointInTime)
             {
                 // Day clear selects bills and direct dishes by computer instead of by cashier.
                 listConsumption = listConsumption.FindAll(o => o.ComputerId == model.ComputerId);
@@ -309,7 +309,7 @@ namespace DALLALIN.RMS.Business
             }
             // For a shift exchange with no cashier found, the operator is listed so Cashiers is
             // not empty.
-            if (cashers.Count == 0 && ShiftParm.ShiftType == ShiftExchangeType.ShiftExchange)
+            if (cashers.Count == 0 && ShiftParm.ShiftType == ShiftExchangeType.Operator)
             {
                 AddCasher(cashers, model.OperatorLoginName);
             }
@@ -454,18 +454,18 @@ namespace DALLALIN.RMS.Business
             }
 
             LogUtil.WriteBizLog(string.Format("交班开始【收银员登录ID：{0}；开始时间：{1}；结束时间：{2}；当前营业日：{3}"
-                , ShiftParm.ShiftType == ShiftExchangeType.ShiftExchange ? UserBiz.Instance.GetUserNameById(model.OperatorLoginName) : string.Empty
+                , ShiftParm.ShiftType == ShiftExchangeType.Operator ? UserBiz.Instance.GetUserNameById(model.OperatorLoginName) : string.Empty
                 , model.Start, model.End, model.BusinessDate));
             // The POS log summary uses the same filter as the settlement. Any other shift type
             // summarizes everything, with id 0 and no filter.
             int userId = 0;
             FiterType filterType = FiterType.None;
-            if (ShiftParm.ShiftType == ShiftExchangeType.DayClear)
+            if (ShiftParm.ShiftType == ShiftExchangeType.PointInTime)
             {
                 userId = model.ComputerId;
                 filterType = FiterType.ComputerCode;
             }
-            else if (ShiftParm.ShiftType == ShiftExchangeType.ShiftExchange)
+            else if (ShiftParm.ShiftType == ShiftExchangeType.Operator)
             {
                 userId = model.CasherStaffId;
                 filterType = FiterType.LoginName;
@@ -473,7 +473,7 @@ namespace DALLALIN.RMS.Business
 
             DailySummaryDataSource dailyReportModel = new DailySummaryDataSource();
             GetConsumptionSummary(userId, filterType, dailyReportModel);
-            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.POS_ShiftExchange, new OperationLogViewModelNew()
+            OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ShiftExchange, new OperationLogViewModelNew()
             {
                 OperationDetail = string.Format("交易笔数合计：{0} 营收金额合计：{1} 非营收金额合计：{2}",
 dailyReportModel.DrpBillCount, CommonUtil.DecimalFormat(dailyReportModel.DrpFactAmount), CommonUtil.DecimalFormat(dailyReportModel.DrpVirtualAmount)),
@@ -532,12 +532,12 @@ dailyReportModel.DrpBillCount, CommonUtil.DecimalFormat(dailyReportModel.DrpFact
             // clear.
             int qType = 0;
             FiterType filterType = FiterType.None;
-            if (type == ShiftExchangeType.ShiftExchange)
+            if (type == ShiftExchangeType.Operator)
             {
                 qType = userId;
                 filterType = FiterType.LoginName;
             }
-            else if (type == ShiftExchangeType.Logout)
+            else if (type == ShiftExchangeType.Operator)
             {
                 qType = userId;
                 filterType = FiterType.None;
@@ -553,7 +553,7 @@ dailyReportModel.DrpBillCount, CommonUtil.DecimalFormat(dailyReportModel.DrpFact
             oResult.SltCashier = GetCashier(qType, filterType);
 
             //分部门销售统计
-            oResult.DepartmentList = GetDepartmentSalesSummary(qType, filterType, SaleReportDishQueryType.All);
+            oResult.DepartmentList = GetDepartmentSalesSummary(qType, filterType, SaleReportDishQueryType.DishAndPackageMain);
 
 
             List<ShiftPattern> listCashFact;
@@ -578,7 +578,7 @@ dailyReportModel.DrpBillCount, CommonUtil.DecimalFormat(dailyReportModel.DrpFact
                 oResult.SltUser = userInfo.StaffDisplayName;
             }
 
-            oResult.DiscountSchemeList = GetDiscountSchemeList(qType, filterType, SaleReportDishQueryType.All);
+            oResult.DiscountSchemeList = GetDiscountSchemeList(qType, filterType, SaleReportDishQueryType.DishAndPackageMain);
             // The totals are summed from the scheme list built just above.
             oResult.DrpDiscountSchemeTotalNum = oResult.DiscountSchemeList.Sum(m => m.DrpDiscountSchemeNum);
             oResult.DrpDiscountSchemeTotalAmount = oResult.DiscountSchemeList.Sum(m => m.DrpDiscountSchemeAmount);

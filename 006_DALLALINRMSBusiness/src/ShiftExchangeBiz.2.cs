@@ -186,13 +186,13 @@ namespace DALLALIN.RMS.Business
             // through GetOnLineQuery, which filters by user only in Individual mode.
             // MergeOtherOperator is copied only in Individual mode, because only there does it
             // widen the query beyond one cashier.
-            if (ShiftParm.ShiftType != ShiftExchangeType.SingleMachine)
+            if (ShiftParm.ShiftType != ShiftExchangeType.Computer)
             {
                 if (model.ContainOnLineData)
                 {
                     dto = new ROMShiftDTO();
                     GetOnLineQuery(model.CasherStaffId, queryModel);
-                    if (ShiftParm.ShiftType == ShiftExchangeType.Individual)
+                    if (ShiftParm.ShiftType == ShiftExchangeType.Operator)
                     {
                         queryModel.MergeOtherOperator = model.MergeOtherOperator;
                     }
@@ -224,12 +224,12 @@ namespace DALLALIN.RMS.Business
             queryModel.BusinessDate = DateTime.MinValue;
             switch (ShiftParm.ShiftType)
             {
-                case ShiftExchangeType.Individual:
+                case ShiftExchangeType.Operator:
                     queryModel.UserId = StaffId;
                     break;
-                case ShiftExchangeType.All:
+                case ShiftExchangeType.PointInTime:
                     break;
-                case ShiftExchangeType.SingleMachine:
+                case ShiftExchangeType.Computer:
                     break;
                 default:
                     break;
@@ -280,7 +280,7 @@ namespace DALLALIN.RMS.Business
 
             switch (ShiftParm.ShiftType)
             {
-                case ShiftExchangeType.All:
+                case ShiftExchangeType.PointInTime:
                     if (isContainOnlineData)
                     {
                         dto = new ROMShiftDTO();
@@ -288,7 +288,7 @@ namespace DALLALIN.RMS.Business
                     }
                     bizShift.ExecuteShiftExchange(model, dto, false, false);
                     break;
-                case ShiftExchangeType.Individual:
+                case ShiftExchangeType.Operator:
                     var users = ObjectCopyUtil.DeepCloneByEmit(UserBiz.Instance.FindUserList());
                     var dtos = new Dictionary<int, ROMShiftDTO>();
                     if (isContainOnlineData)
@@ -341,7 +341,7 @@ namespace DALLALIN.RMS.Business
                         bizShift.ExecuteShiftExchange(model, isContainOnlineData ? dtos[user.StaffId] : null, true, false);
                     });
                     break;
-                case ShiftExchangeType.SingleMachine:
+                case ShiftExchangeType.Computer:
                     ConditionCollection conditions = new ConditionCollection(new Condition("StatusCode", 1));
                     var computers = GetRepository<PosComputerInfo>().ListModel(conditions);
                     // queryModel and dto are reused across terminals. TerminalId is overwritten
@@ -489,7 +489,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
 
                 switch (ShiftParm.ShiftType)
                 {
-                    case ShiftExchangeType.Individual:
+                    case ShiftExchangeType.Operator:
                         var users = UserBiz.Instance.FindUserList();
                         var queryUsers = new List<ShiftQueryPModel>();
                         users.ForEach(u =>
@@ -506,10 +506,10 @@ ORDER BY t.created_on DESC LIMIT 0,1";
                         });
                         return ROMSettlementShiftProxy.Instance.IsExistsMulitShiftExchangeData(queryUsers);
 
-                    case ShiftExchangeType.All:
+                    case ShiftExchangeType.PointInTime:
                         GetOnLineQuery(0, queryModel);
                         return ROMSettlementShiftProxy.Instance.IsExistsShiftExchangeData(queryModel);
-                    case ShiftExchangeType.SingleMachine:
+                    case ShiftExchangeType.Computer:
                         queryModel.TerminalId = ServiceContext.Current.RequestTerminal.TerminalId;
 
                         return ROMSettlementShiftProxy.Instance.IsExistsShiftExchangeData(queryModel);
@@ -589,7 +589,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
 
                 // The online filter is adjusted to mirror the local SQL, but only in Individual
                 // mode. In the other modes both flags have no online effect.
-                if (ShiftParm.ShiftType == ShiftExchangeType.Individual)
+                if (ShiftParm.ShiftType == ShiftExchangeType.Operator)
                 {
                     if (isShiftMergeOtherOperator)
                     {
@@ -614,7 +614,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
         {
             var shiftType = ShiftParm.ShiftType;
             // SingleMachine never checks history online and always reports no history.
-            if (shiftType == ShiftExchangeType.SingleMachine)
+            if (shiftType == ShiftExchangeType.Computer)
             {
                 return false;
             }
@@ -629,7 +629,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
 
             switch (shiftType)
             {
-                case ShiftExchangeType.Individual:
+                case ShiftExchangeType.Operator:
                     // At day settlement every cashier's history counts. Otherwise only the current
                     // user's history counts.
                     if (!isDaysettle)
@@ -638,10 +638,10 @@ ORDER BY t.created_on DESC LIMIT 0,1";
                     }
                     queryModel.LastShiftDateTime = operatDate;
                     break;
-                case ShiftExchangeType.All:
+                case ShiftExchangeType.PointInTime:
                     queryModel.LastShiftDateTime = operatDate;
                     break;
-                case ShiftExchangeType.SingleMachine:
+                case ShiftExchangeType.Computer:
                     queryModel.LastShiftDateTime = operatDate;
                     break;
             }
@@ -746,7 +746,7 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
             }
 
             // 判断开始时间是否非系统设置为自动从上一班次时间开始进行统计（1：上一班次、2：上交班时间）
-            if (ShiftParm.ShiftBeginTimeType == ShiftExchangeTimeType.LastClassTime)
+            if (ShiftParm.ShiftBeginTimeType == ShiftExchangeTimeType.LastShift)
             {
                 return GetDefaultStartShiftTime(shiftExchangeType, userId, settlementLogId);
             }
@@ -756,7 +756,7 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
             // The shift starts at the earlier of the oldest unsettled local bill and the online
             // start time. Either value is ignored when it is MinValue. Example: local 10:05 and
             // online 09:40 give 09:40. When both are MinValue, the result is MinValue.
-            if (shiftExchangeType == ShiftExchangeType.Individual)
+            if (shiftExchangeType == ShiftExchangeType.Operator)
             {
                 strBaseSQL2 += $" AND created_by ={userId} ";
                 var tm1 = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(userId, 0);
@@ -769,7 +769,7 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
                     dateTime = dtList.Min();
                 }
             }
-            else if (shiftExchangeType == ShiftExchangeType.SingleMachine)
+            else if (shiftExchangeType == ShiftExchangeType.Computer)
             {
                 strBaseSQL2 += $" AND terminal_id={ServiceContext.Current.RequestTerminal.TerminalId} ";
                 var time2 = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(0, ServiceContext.Current.RequestTerminal.TerminalId);
@@ -782,7 +782,7 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
                     dateTime = dtList.Min();
                 }
             }
-            else if (shiftExchangeType == ShiftExchangeType.All)
+            else if (shiftExchangeType == ShiftExchangeType.PointInTime)
             {
                 dateTime = GetDefaultStartShiftTime(shiftExchangeType, userId, settlementLogId);
             }
@@ -812,7 +812,7 @@ LIMIT 0,1";
             parameters.Add("@shiftExchangeType", (int)shiftExchangeType);
             string strWhere = "";
 
-            if (shiftExchangeType == ShiftExchangeType.Individual)
+            if (shiftExchangeType == ShiftExchangeType.Operator)
             {
                 strWhere += " AND created_by = @userId ";
                 parameters.Add("@userId", userId);

@@ -34,7 +34,7 @@ namespace DALLALIN.RMS.Business
             List<ConsumptionShitfExchangeDTO> listConsumption = _listConsumption;
             // A code of zero or less applies no filter, so every consumption of the shift is
             // counted.
-            if (ft == FiterType.OperatorCode)
+            if (ft == FiterType.LoginName)
             {
                 if (code > 0)
                 {
@@ -49,15 +49,15 @@ namespace DALLALIN.RMS.Business
             List<OrderDishShitfExchangeDTO> list = _listOrderDish;
             // DishProperty 5 is the value left out for set meals and 2 for complimentary dishes;
             // the other query types keep all dishes.
-            if (saleReportDishQueryType == SaleReportDishQueryType.IsSetDiase)
+            if (saleReportDishQueryType == SaleReportDishQueryType.DishAndPackageMain)
             {
                 list = list.Where((OrderDishShitfExchangeDTO d) => d.DishProperty != 5).ToList();
             }
-            else if (saleReportDishQueryType == SaleReportDishQueryType.IsGiveDiase)
+            else if (saleReportDishQueryType == SaleReportDishQueryType.Dish)
             {
                 list = list.Where((OrderDishShitfExchangeDTO d) => d.DishProperty != 2).ToList();
             }
-            else if (saleReportDishQueryType == SaleReportDishQueryType.IsGiveSetDiase)
+            else if (saleReportDishQueryType == SaleReportDishQueryType.DishAndPackageMain)
             {
                 list = list.Where((OrderDishShitfExchangeDTO d) => d.DishProperty != 5 && d.DishProperty != 2).ToList();
             }

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DALLALIN.RMS.DTO;
 
 namespace DALLALIN.RMS.Business
 {
@@ -147,7 +148,7 @@ namespace DALLALIN.RMS.Business
                 // The audit status filter repeats the one in the SQL, and only the Special type is
                 // kept. Details, weeks and card-type maps are matched to their scheme by
                 // PriceSchemeId.
-                return schemes.Where(s => s.AuditStatus == 2 && s.PriceSchemeType == (int)PriceSchemeType.Special)
+                return schemes.Where(s => s.AuditStatus == 2 && s.PriceSchemeType == (int)PriceSchemeType.SpecialPrice)
                                .Select(s => new SpecialPriceSchemeModel
                                {
                                    PriceScheme = s.CopyFrom<BiPriceSchemeInfo, BiPriceSchemeModel>(),
@@ -288,7 +289,7 @@ namespace DALLALIN.RMS.Business
                                                     ,
                 RoomPrice2 = info.RoomPrice2
                                                     ,
-                CouponType = (int)DbEnums.PriceKind.MemberPrice
+                CouponType = (int)DALLALIN.RMS.DTO.Member.MemberCouponType.VipPrice
             };
         }
 
@@ -301,7 +302,7 @@ namespace DALLALIN.RMS.Business
             {
                 StrategyId = info.PriceSchemeId
                                         ,
-                StrategyType = (int)DbEnums.PriceKind.Discount
+                StrategyType = (int)DALLALIN.RMS.DTO.Member.MemberCouponType.Discount
                                         ,
                 StrategyWeekId = info.PriceSchemeWeekId
                                         ,
@@ -322,7 +323,7 @@ namespace DALLALIN.RMS.Business
                                                    ,
                 StrategyId = info.PriceSchemeId
                                                    ,
-                StrategyType = (int)DbEnums.PriceKind.Discount
+                StrategyType = (int)DALLALIN.RMS.DTO.Member.MemberCouponType.Discount
             };
         }
 

@@ -73,13 +73,13 @@ WHERE s.`status_code`=1 AND (m.`organization_id`=@shopOrg OR s.is_system=1)) AS 
             var allStaffList = FindStaffList();
             switch (staffRole)
             {
-                case StaffRoleFlag.无:
+                case StaffRoleFlag.All:
                     return allStaffList;
-                case StaffRoleFlag.工作人员:
+                case StaffRoleFlag.Purchase:
                     return allStaffList;
-                case StaffRoleFlag.服务员:
+                case StaffRoleFlag.Receive:
                     return allStaffList;
-                case StaffRoleFlag.会员卡配送员:
+                case StaffRoleFlag.SendFood:
                     return allStaffList.FindAll(o => o.IsTakeOut == 1);
                 default:
                     return allStaffList;

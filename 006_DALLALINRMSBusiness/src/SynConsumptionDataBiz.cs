@@ -1,6 +1,7 @@
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Text;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business
 {

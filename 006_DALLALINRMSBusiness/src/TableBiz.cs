@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.Business
             // guard against entries in the cache. An unknown id returns null.
             var result = FindDiningTableList().Find(o => o.DiningTableId.Equals(id));
             if (result == null
-                   || result.StatusCode == (int)StatusCode.Disabled)
+                   || result.StatusCode == (int)StatusCodeEnum.Deleted)
             {
                 return null;
             }
@@ -165,7 +165,7 @@ namespace DALLALIN.RMS.Business
             // in sort order wins. A table with a null TableSerial would throw here.
             var result = FindDiningTableList().Find(o => o.TableSerial.Equals(serial, StringComparison.OrdinalIgnoreCase));
             if (result == null
-                   || result.StatusCode == (int)StatusCode.Disabled)
+                   || result.StatusCode == (int)StatusCodeEnum.Deleted)
             {
                 return null;
             }

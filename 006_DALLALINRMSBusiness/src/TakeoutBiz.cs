@@ -280,8 +280,8 @@ AND oo.`created_org`={0} {1} {2};
                     OrderNum = drData["short_order_no"].ToString(),
                     OrderStatus = (TakeoutOrderStatus)TryConvertUtil.ToInt(drData["order_status"]),
                     PayWay = TryConvertUtil.ToInt(drData["pay_way"]),
-                    RequireInvoice = TryConvertUtil.ToInt(drData["require_invoice"]) == (int)OnlineOrderRequireInvoice.Need,
-                    SelfTaken = TryConvertUtil.ToInt(drData["self_taken"]) == (int)TakeoutSelfTakenType.Yes,
+                    RequireInvoice = TryConvertUtil.ToInt(drData["require_invoice"]) == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
+                    SelfTaken = TryConvertUtil.ToInt(drData["self_taken"]) == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
                     Tel = drData["mobile"].ToString(),
                     BookOrderType = (OnlineOrderSourceType)TryConvertUtil.ToInt(drData["book_order_type"]),
                     UserName = drData["real_name"].ToString(),
@@ -436,8 +436,8 @@ AND oo.`created_org`={0} {1};
                     OrderNum = drData["short_order_no"].ToString(),
                     OrderStatus = (TakeoutOrderStatus)TryConvertUtil.ToInt(drData["order_status"]),
                     PayWay = TryConvertUtil.ToInt(drData["pay_way"]),
-                    RequireInvoice = TryConvertUtil.ToInt(drData["require_invoice"]) == (int)OnlineOrderRequireInvoice.Need,
-                    SelfTaken = TryConvertUtil.ToInt(drData["self_taken"]) == (int)TakeoutSelfTakenType.Yes,
+                    RequireInvoice = TryConvertUtil.ToInt(drData["require_invoice"]) == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
+                    SelfTaken = TryConvertUtil.ToInt(drData["self_taken"]) == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
                     Tel = drData["mobile"].ToString(),
                     BookOrderType = (OnlineOrderSourceType)TryConvertUtil.ToInt(drData["book_order_type"]),
                     UserName = drData["real_name"].ToString(),
@@ -463,7 +463,7 @@ AND oo.`created_org`={0} {1};
             csDinningOrder.Add(new Condition("status_code", 1));
             csDinningOrder.Add(new Condition("ol_order_id", onlineOrderId));
 
-            return GetRepository<OlOnlineOrderDishInfo>(null).ListModel(csDinningOrder, null);
+            return GetRepository<OlOnlineOrderDishInfo>(null).ListModel(csDinningOrder);
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Business
             if (result == null)
             {
                 ConditionCollection conditions = new ConditionCollection();
-                conditions.Add(new Condition("status_code", (int)StatusCode.Available));
+                conditions.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
                 conditions.Add(new Condition("created_org", ShopConfig.Instance.ShopOrg));
                 // The conditions use column names here, while the lock queries use property names.
                 result = GetRepository<TeaFeeInfo>().ListModel(conditions, "", new OrderBy() { FieldName = "created_on", SortType = SortTypeEnum.Ascending });

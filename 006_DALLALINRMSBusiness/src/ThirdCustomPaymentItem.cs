@@ -17,7 +17,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 && PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.OtherThird)
+                (int)ThirdPaymentType.CustomPay)
             {
                 throw new BusinessException("付款错误！");
             }

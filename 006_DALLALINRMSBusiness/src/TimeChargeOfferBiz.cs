@@ -77,9 +77,9 @@ namespace DALLALIN.RMS.Business
             var models = GetFromCache<List<TimeChargeOfferInfo>>(TimeChargeOfferTableCache);
             if (models == null)
             {
-                var conditions = new Infrastructure.ORM.ConditionCollection();
+                var conditions = new RMS.Infrastructure.ORM.ConditionCollection();
                 //只展示上架中的时间计费
-                conditions.Add(new Infrastructure.ORM.Condition(TimeChargeOfferInfo._.StatusCode, (int)DataStatus.Initial));
+                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferInfo._.StatusCode, (int)DataStatus.Initial));
                 // Only rows with StatusCode equal to DataStatus.Initial are cached, so offers of
                 // any other status are never returned from here.
                 models = GetRepository<TimeChargeOfferInfo>().ListModel(conditions);
@@ -99,9 +99,9 @@ namespace DALLALIN.RMS.Business
             var models = GetFromCache<List<TimeChargeOfferDetailsInfo>>(TimeChargeOfferDetailsTableCache);
             if (models == null)
             {
-                var conditions = new Infrastructure.ORM.ConditionCollection();
+                var conditions = new RMS.Infrastructure.ORM.ConditionCollection();
                 //只展示上架中的时间计费规则详情
-                conditions.Add(new Infrastructure.ORM.Condition(TimeChargeOfferDetailsInfo._.StatusCode, (int)DataStatus.Initial));
+                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferDetailsInfo._.StatusCode, (int)DataStatus.Initial));
                 models = GetRepository<TimeChargeOfferDetailsInfo>().ListModel(conditions);
                 // Details are sorted once before caching, so every caller and each offer's FindAll
                 // in FindTimeChargeOfferDTOs keeps SortIndex order.

@@ -183,13 +183,13 @@ namespace DALLALIN.RMS.Business
         }
 
         #region private method
-        private FlurlClient CreateClientRequest(string url)
+        private IFlurlRequest CreateClientRequest(string url)
         {
-            FlurlClient client = new FlurlClient(url);
+            FlurlClient client = new FlurlClient();
             // Every client shares the one static settings object. A change to it affects all
             // requests.
             client.Settings = (ClientFlurlHttpSettings)setting;
-            return client;
+            return client.Request(url);
         }
         private static MyGlobalFlurlHttpSettings setting = new MyGlobalFlurlHttpSettings();
         #endregion
@@ -322,10 +322,12 @@ namespace DALLALIN.RMS.Business
             set { throw new Exception("Global settings cannot be backed by any higher-level defauts."); }
         }
 
+        private IFlurlClientFactory _flurlClientFactory;
+
         public IFlurlClientFactory FlurlClientFactory
         {
-            get { return Get<IFlurlClientFactory>("FlurlClientFactory"); }
-            set { Set(value, "FlurlClientFactory"); }
+            get { return _flurlClientFactory; }
+            set { _flurlClientFactory = value; }
         }
 
         public override void ResetDefaults()
@@ -335,7 +337,7 @@ namespace DALLALIN.RMS.Business
             this.Timeout = TimeSpan.FromSeconds(100);
             this.JsonSerializer = new FlurlSerializer();
             this.UrlEncodedSerializer = new DefaultUrlEncodedSerializer();
-            this.FlurlClientFactory = new PerHostFlurlClientFactory();
+            this.FlurlClientFactory = new PerBaseUrlFlurlClientFactory();
             this.HttpClientFactory = new DefaultHttpClientFactory();
         }
     }

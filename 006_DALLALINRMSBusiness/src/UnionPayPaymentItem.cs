@@ -26,7 +26,7 @@ namespace DALLALIN.RMS.Business
 
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 || PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.UnionPay)
+                (int)ThirdPaymentType.UnionPay)
             {
                 throw new BusinessException("付款错误！");
             }

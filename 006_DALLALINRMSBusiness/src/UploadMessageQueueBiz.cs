@@ -4,6 +4,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Net.Http;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business
 {

@@ -72,7 +72,7 @@ namespace DALLALIN.RMS.Business
                 throw new ArgumentException("1010001");
             }
             UserInfo entity = UserBiz.Instance.GetUserInfoByLoginName(loginName);
-            if (entity == null || entity.UserStatus == (int)UserStatus.HasVerified)
+            if (entity == null || entity.UserStatus == (int)UserStatusType.OK)
             {
                 throw new BusinessException("登录账号不存在或者密码错误！");
             }
@@ -83,7 +83,7 @@ namespace DALLALIN.RMS.Business
                 throw new BusinessException("登录账号不存在或者密码错误！");
 
             }
-            if (entity.UserStatus == (int)UserStatus.Locked)
+            if (entity.UserStatus == (int)UserStatusType.Stop)
             {
                 throw new BusinessException("1010002");
             }
@@ -107,7 +107,7 @@ namespace DALLALIN.RMS.Business
             {
                 return null;
             }
-            if (entity.UserStatus == (int)UserStatus.Locked)
+            if (entity.UserStatus == (int)UserStatusType.Stop)
             {
                 throw new BusinessException("1010002");
             }

@@ -199,7 +199,7 @@ namespace DALLALIN.RMS.Business
 
                 dishes.ForEach(o =>
                 {
-                    o.StatusCode = (short)StatusCode.Enable;
+                    o.StatusCode = (short)StatusCodeEnum.Normal;
                     // The old id must be kept before reassigning, because children are found by
                     // the id they were linked to in the incoming list.
                     var oldOrderdishId = o.OrderDishId;

@@ -2,6 +2,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business
 {

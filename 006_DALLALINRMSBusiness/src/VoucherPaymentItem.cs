@@ -73,7 +73,7 @@ namespace DALLALIN.RMS.Business
                     PaymentId = 0,
                     SoldAmt = Ticket.SoldAmt,
                     SortIndex = 0,
-                    StatusCode = (int)RMSEntityStatusCode.Opened,
+                    StatusCode = (int)StatusCodeEnum.Normal,
                     TicketConsumeNo = Ticket.TicketConsumeNo,
                     TicketId = Ticket.TicketId,
                     TicketTypeId = Ticket.TicketTypeId,
@@ -181,19 +181,19 @@ namespace DALLALIN.RMS.Business
             payment.PaymentMoney = Amount;
             payment.PaymentTypeId = PatternInfo.PaymentPatternId;
             payment.Remark = Remark;
-            payment.StatusCode = (int)RMSEntityStatusCode.Opened;
+            payment.StatusCode = (int)StatusCodeEnum.Normal;
             // InnerCost counts the ticket's sold price, e.g. a ticket sold for 30 that covers 50
             // gives 30. Income counts Amount, Principal counts 0, and any other value leaves
             // SaleIncome unset.
-            if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 payment.SaleIncome = Ticket.SoldAmt;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 payment.SaleIncome = Amount;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 payment.SaleIncome = 0m;
             }
@@ -209,15 +209,15 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void CalcSaleIncome()
         {
-            if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+            if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 SaleIncome = Ticket.SoldAmt;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 SaleIncome = Amount;
             }
-            else if (PatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+            else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 SaleIncome = decimal.Zero;
             }
@@ -231,15 +231,15 @@ namespace DALLALIN.RMS.Business
         {
              var payPatternInfo = PaymentPatternBiz.Instance.GetById(paymentTypeId);
              // Assumes the pattern id exists; GetById returning null would throw here.
-             if (payPatternInfo.PaymentProperty == (int)MemberCardConsumptionType.InnerCost)
+             if (payPatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
                 return ticket == null ? 0 : ticket.SoldAmt * times;
             }
-             else if (payPatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Income)
+             else if (payPatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
                 return  payAmount;
             }
-             else if (payPatternInfo.PaymentProperty == (int)MemberCardConsumptionType.Principal)
+             else if (payPatternInfo.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
             {
                 return  decimal.Zero;
             }

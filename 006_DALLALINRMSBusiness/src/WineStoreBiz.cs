@@ -646,7 +646,7 @@ AND td.storage_take_id = {1};
                     WSFPositionSerial = dr["storage_position_serial"].ToString(),
                     WSFPositionName = dr["storage_position_name"].ToString(),
                     WSFRemark = dr["dish_remark"].ToString(),
-                    WSFSaveNum = TryConvertUtil.ToDecimal((dr["save_num"].ToString())),
+                    WSFSaveNum = TryConvertUtil.ToInt((dr["save_num"].ToString())),
                     WSFUnitName = dr["unit_name"].ToString(),
                     WSFHasFetchNum = TryConvertUtil.ToDecimal((dr["has_fetch_num"].ToString()))
                 };

@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Business
             base.Validate();
             if (PatternType != PaymentPatternType.ThirdPlatFormPay
                 || PatternInfo.ThirdPaymentType !=
-                (int)PaymentPatternThirdType.Wxpay)
+                (int)ThirdPaymentType.WXPay)
             {
                 throw new BusinessException("付款错误！");
             }

@@ -54,6 +54,11 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         [EnumDescription("打印机指令")]
         PrintEsc = 7,
+        /// <summary>
+        /// 整数类型
+        /// </summary>
+        [EnumDescription("整数")]
+        Integeter = 8,
 
     }
 }

@@ -26,6 +26,10 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 多吃菜
         /// </summary>
-        Multi = 4
+        Multi = 4,
+        /// <summary>
+        /// 单品菜：非套餐、非多吃
+        /// </summary>
+        Pure = 8
     }
 }

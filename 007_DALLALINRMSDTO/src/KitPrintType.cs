@@ -94,5 +94,29 @@ namespace DALLALIN.RMS.DTO
         ModifyDishNum = 15,
         All = -1,
         TableBill = 16,
+
+        /// <summary>
+        /// 整单撤单
+        /// </summary>
+        [EnumDescription("撤单")]
+        Quit = 17,
+
+        /// <summary>
+        /// 加菜
+        /// </summary>
+        [EnumDescription("加菜")]
+        AddDishs = 18,
+
+        /// <summary>
+        /// 减菜
+        /// </summary>
+        [EnumDescription("减菜")]
+        RemoveDishs = 19,
+
+        /// <summary>
+        /// 离线补打（打印机恢复后补打积压的厨房单）
+        /// </summary>
+        [EnumDescription("离线补打")]
+        OffLinePrint = 20,
     }
 }

@@ -344,5 +344,11 @@ namespace DALLALIN.RMS.DTO
         StopTimerCharge = 745,
         SetMemberCard = 218,
         ReplacePaymentPattern = 505,
+
+        /// <summary>
+        /// 修改账单营业时段
+        /// </summary>
+        [EnumDescription("修改营业时段")]
+        ChangeConsumptionBusiessTimespan = 220,
     }
 }

@@ -66,7 +66,6 @@ namespace DALLALIN.RMS.DTO
          ThirdPlatFormPay =128,
          MemberCredit = 256,
          Score = 512,
-         Other = 1024,
          Interests = 2048,
     }
 }

@@ -10,6 +10,21 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         None = 0,
 
-        Yes = 1
+        Yes = 1,
+
+        /// <summary>
+        /// 分组下带菜品明细，同 Yes
+        /// </summary>
+        WithDish = Yes,
+
+        /// <summary>
+        /// 不分组，按点菜顺序（序号）列出
+        /// </summary>
+        ByNumber = 2,
+
+        /// <summary>
+        /// 按分组类型归组（厨房分单）
+        /// </summary>
+        GroupType = 3
     }
 }

@@ -147,5 +147,9 @@ namespace DALLALIN.RMS.DTO
         /// 优惠方案
         /// </summary>
         DiscountSchemeLoop = 44,
+        /// <summary>
+        /// 账单优惠明细
+        /// </summary>
+        BillDiscount = 45,
     }
 }

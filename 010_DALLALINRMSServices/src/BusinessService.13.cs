@@ -151,7 +151,7 @@ namespace DALLALIN.RMS.Services
                             CreatedOn = RMSDateTime.Now,
                             OnlineNickName = string.Empty,
                             OnlinePaymentId = (int)o.OrderTradePaymentId,
-                            StatusCode = (int)StatusCodeType.Normal,
+                            StatusCode = (int)YesOrNo.Yes,
                             WXFansId = 0
                         });
                         // The success message is added before anything is written. If the

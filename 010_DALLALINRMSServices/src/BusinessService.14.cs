@@ -244,7 +244,7 @@ namespace DALLALIN.RMS.Services
             {
                 if (info.DishProperty == (int)DishPropertyType.GroupPackageDish)
                 {
-                    if (listReturnDish.Exists(d => d.IsConfirmWeight == (int)ConfirmWeightStatus.Unconfirmed))
+                    if (listReturnDish.Exists(d => d.IsConfirmWeight == (int)YesOrNo.No))
                     {
                         throw new BusinessException("套餐子商品未称重！");
                     }

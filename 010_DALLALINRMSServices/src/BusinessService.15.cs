@@ -438,7 +438,7 @@ namespace DALLALIN.RMS.Services
                 OnlineOrderMappingBiz.Instance.CreateOnlineOrderForMapping(onlineOrder.Order);
                 PrintGridDTO<PrtOrderCollection> printResult = null;
                 //如果是导入银联云POS单点要特殊处理
-                var isSnack = order.OrderProperty == (int)DiningTableOrderPropertyType.Snack && order.SnackType == (int)SnackTypeEnum.UPSnack;
+                var isSnack = order.OrderProperty == (int)DiningTableOrderPropertyType.Snack && order.SnackType == (int)SnackOrderType.Room;
                 // Snack orders of the UPSnack type only go into the in-memory order data; nothing
                 // is saved, printed or read back for them.
                 if (!isSnack)

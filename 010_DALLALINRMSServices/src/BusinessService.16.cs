@@ -424,7 +424,7 @@ namespace DALLALIN.RMS.Services
                         CalculateDishInfoAmount(info);
                         info.OrderDate = log.CreateOn;
                         info.CreatedOn = RMSDateTime.Now;
-                        info.StatusCode = (int)GeneralStatus.Normal;
+                        info.StatusCode = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
                         info.OrderDishStatus = (int)KitchenStatus.WaitForMake;
                         // This is the after-resettle mark for a free dish or return line added
                         // once the bill has been repaid.

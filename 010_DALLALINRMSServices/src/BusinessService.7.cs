@@ -133,9 +133,9 @@ namespace DALLALIN.RMS.Services
                 // The cooking price is always rebuilt from the requests, never adjusted
                 // incrementally.
                 dish.CookingPrice = dish.ActualCookingPrice = dish.DishRequestList.Sum(t => t.RequestPrice * t.RequestNum);
-                if (hasWeight && dish.IsConfirmWeight == (int)ConfirmWeightStatus.未确认)
+                if (hasWeight && dish.IsConfirmWeight == (int)YesOrNo.No)
                 {
-                    dish.IsConfirmWeight = (int)ConfirmWeightStatus.已确认;
+                    dish.IsConfirmWeight = (int)YesOrNo.Yes;
                 }
 
                 //计算点菜消费金额_应收、实收等

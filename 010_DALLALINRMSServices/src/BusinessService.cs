@@ -171,14 +171,6 @@ namespace DALLALIN.RMS.Services
 
             bool isDataManageReport = false;
             List<long> ConsumtionFlowIdList = null;
-            DataManageService dataManageService = new DataManageService();
-            // In data-manage mode, the consumption ids are taken from the current business date,
-            // not from the requested range.
-            if (dataManageService.IsDataManageReport)
-            {
-                isDataManageReport = true;
-                ConsumtionFlowIdList = dataManageService.GetCurrentBusinessDateConsumptionIdList(BusinessSettingBiz.Instance.CurrentBusinessDate);
-            }
 
             DailySummaryDataSource ds = ShiftExchangeBiz.Instance.GetDailyReportModel(beginDate,
                                                                                 endDate,

@@ -1967,7 +1967,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 OrderStatus = (int)DiningOrderStatus.Bill,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
-                StatusCode = (int)StatusCodeType.Enable,
+                StatusCode = (int)YesOrNo.Yes,
                 TableCardNo = addOrder.tableCardNo,
                 ManPeopleNum = addOrder.peopleNum,
                 LadyPeopleNum = 0,
@@ -2325,7 +2325,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 OrderStatus = (int)DiningOrderStatus.Bill,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
-                StatusCode = (int)StatusCodeType.Enable,
+                StatusCode = (int)YesOrNo.Yes,
                 TableCardNo = addOrder.tableCardNo
             };
 

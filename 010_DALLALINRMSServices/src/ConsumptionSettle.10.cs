@@ -225,7 +225,7 @@ namespace DALLALIN.RMS.Services
 			if ((from x in new SystemKeyValueCollect().NoMemberPreferentialPaymentIds().Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)
 				select TryConvertUtil.ToInt(x)).ToList<int>().Contains(item.PatternInfo.PaymentPatternId))
 			{
-				base.CancelMemberPreferential(true);
+				this.CancelMemberPreferential(true);
 				ROMOnlineOrderProxy.Instance.SetOnlineOrderUseMemberPreferential(this.MainOrder.Order.OrderId, 2);
 			}
 			if (this.PaymentAmountFinished != null)
@@ -429,7 +429,7 @@ namespace DALLALIN.RMS.Services
 				// successful commit.
 				if (paymentItems.Exists((Tuple<IPaymentItem, ConsumptionPaymentInfo> t) => t.Item2.TicketPattern == 1))
 				{
-					base.Refresh();
+					this.Refresh();
 				}
 				else if (toRefresh)
 				{

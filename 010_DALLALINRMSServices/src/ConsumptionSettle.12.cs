@@ -106,7 +106,7 @@ namespace DALLALIN.RMS.Services
 					{
 						int __useOrg = model.OrgId;//票券使用门店
 						// For this pattern the using shop is not named in the message.
-						if (model.Pattern != (int)TickPatternType.金额外卖兑换菜品)//通用券时，不显示使用门店
+						if (model.Pattern != (int)TicketPatternType.ExchangeDishMoney)//通用券时，不显示使用门店
 						{
 							BiOrganizationInfo __biOrganizationInfo = OrganizationBiz.Instance.FindOrganizationList(true).Find(t => t.OrganizationId == __useOrg);
 							if (__biOrganizationInfo != null)
@@ -161,7 +161,7 @@ namespace DALLALIN.RMS.Services
 			#region 验证每单最大使用数量
 
 			// -1 means there is no per-order limit. Cash vouchers are never limited here.
-			if (model.PerOrderUseNum > -1 && model.Pattern != (int)TickPatternType.代金券)
+			if (model.PerOrderUseNum > -1 && model.Pattern != (int)TicketPatternType.ExchangeMoney)
 			{
 				// This counts used ticket payments of the same ticket type.
 				int __existNumber = UsedPaymentItems.FindAll(o => o.TicketId > 0 && o.TicketData != null).Select(o => o.TicketData).ToList().Count(o => o.TicketTypeId == model.TicketTypeId);
@@ -386,9 +386,9 @@ namespace DALLALIN.RMS.Services
 
 			if (isCheckedForSubmitSettle == false)
 			{
-				if (model.Pattern == (int)TickPatternType.固定金额折扣
-					|| model.Pattern == (int)TickPatternType.固定内容兑换
-					|| model.Pattern == (int)TickPatternType.金额外卖兑换菜品)
+				if (model.Pattern == (int)TicketPatternType.Discount
+					|| model.Pattern == (int)TicketPatternType.ExchangeDish
+					|| model.Pattern == (int)TicketPatternType.ExchangeDishMoney)
 				{
 					// Dish sales totals are grouped by dish and unit, with package sub-dishes and
 					// free dishes left out.
@@ -397,9 +397,9 @@ namespace DALLALIN.RMS.Services
 						.ToDictionary(k => k, v => v.Sum());//保存菜实际销售金额的字典组建 <菜ID+餐标类型ID,总销售金额>
 					if (model.ExchangeDishes == null || model.ExchangeDishes.Count == 0)
 					{
-						throw new Evt.Framework.Common.MessageException("券【" + model.TicketConsumeNo + "】没有设置可" + (model.Pattern == (int)TickPatternType.固定内容兑换 ? "兑换" : "抵扣") + "的商品");
+						throw new Evt.Framework.Common.MessageException("券【" + model.TicketConsumeNo + "】没有设置可" + (model.Pattern == (int)TicketPatternType.ExchangeDish ? "兑换" : "抵扣") + "的商品");
 					}
-					if (isCheckedForSubmitSettle == false && model.Pattern == (int)TickPatternType.固定金额折扣) // 第三方抵扣折扣券的处理
+					if (isCheckedForSubmitSettle == false && model.Pattern == (int)TicketPatternType.Discount) // 第三方抵扣折扣券的处理
 					{
 						// Deposit items are taken regardless of ticket or third-party status. The
 						// other items must be external discount coupons with a ticket that count
@@ -413,7 +413,7 @@ namespace DALLALIN.RMS.Services
 							{
 								// Only exchange-type tickets add to the amount set aside from the
 								// dish total.
-								if (o.TicketPatternType == (int)TickPatternType.固定内容兑换 || o.TicketPatternType == (int)TickPatternType.金额外卖兑换菜品)
+								if (o.TicketPatternType == (int)TicketPatternType.ExchangeDish || o.TicketPatternType == (int)TicketPatternType.ExchangeDishMoney)
 								{
 									__ticketDishAmount += o.Amount;
 								}
@@ -485,7 +485,7 @@ namespace DALLALIN.RMS.Services
 						// accepted even though the bill has no matching dish yet.
 						if (autoOrderDish && model.UseOneDish == (int)TicketUsingNumberSettingEnum.NoLimited)
 						{
-							if (model.Pattern == (int)TickPatternType.固定内容兑换 || model.Pattern == (int)TickPatternType.金额外卖兑换菜品)
+							if (model.Pattern == (int)TicketPatternType.ExchangeDish || model.Pattern == (int)TicketPatternType.ExchangeDishMoney)
 							{
 								return;
 							}
@@ -514,7 +514,7 @@ namespace DALLALIN.RMS.Services
 												.FindAll(o => o.IsTicketPay && o.TicketData != null)
 												.FindAll(o => o.TicketData.SpendingMoney > -1.0M)
 												.OrderByDescending(o => o.TicketData.SpendingMoney)
-												.Sum(o => o.TicketPatternType == (int)TickPatternType.代金券 ?
+												.Sum(o => o.TicketPatternType == (int)TicketPatternType.ExchangeMoney ?
 														(int)(o.Amount / o.TicketData.Amt) * o.TicketData.SpendingMoney :
 														o.TicketData.SpendingMoney);
 				// The result can be negative when the thresholds already used exceed the
@@ -535,10 +535,10 @@ namespace DALLALIN.RMS.Services
 			List<OrderDishViewModel> __updateDishes = new List<OrderDishViewModel>();
 			Orders.ForEach(o =>
 			{
-				List<OrderDishViewModel> __ticketChangeDishes = o.Dishes.FindAll(d => d.IsFreeDish == (int)PaymentDishFreeType.Ticket && d.CouponOfferId == ticketId);
+				List<OrderDishViewModel> __ticketChangeDishes = o.Dishes.FindAll(d => d.IsFreeDish == (int)IsFreeDishType.TicketExchange && d.CouponOfferId == ticketId);
 				__ticketChangeDishes.ForEach(t =>
 				{
-					t.IsFreeDish = (int)PaymentDishFreeType.No;
+					t.IsFreeDish = (int)IsFreeDishType.None;
 					t.CouponOfferId = 0;
 					// Package children are not repriced on their own. They are repriced together
 					// with their main package dish.
@@ -564,7 +564,7 @@ namespace DALLALIN.RMS.Services
 				__ticketChangeDishes.ForEach(d =>
 				{
 					d.CouponOfferId = 0;
-					d.IsFreeDish = (int)PaymentDishFreeType.No;
+					d.IsFreeDish = (int)IsFreeDishType.None;
 				});
 				// __updateDishes accumulates across orders, so dishes from earlier orders are
 				// recalculated and saved again on later iterations.

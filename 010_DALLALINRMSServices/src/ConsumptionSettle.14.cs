@@ -611,7 +611,7 @@ namespace DALLALIN.RMS.Services
         public List<PaymentPatternInfo> GetValidPaymentPatterns(SettleMode useModule)
         {
             // Filtering is left to the base class, which is given every pattern this settle knows.
-            return base.GetValidPaymentPatterns(this.AllPatterns, useModule);
+            return GetValidPaymentPatterns(this.AllPatterns, useModule);
         }
     }
 }

@@ -488,7 +488,7 @@ namespace DALLALIN.RMS.Services
 				// from the member below.
 				int needDecreaseScore = consumption.Score;
 				consumption.Score = 0;
-				consumption.SyncStatus = (int)DataSyncStatus.NotSynced;
+				consumption.SyncStatus = (int)SyncStatus.Yes;
 
 				//临时处理
 				consumption.OrderProperty = oldConsumption.OrderProperty;
@@ -521,7 +521,7 @@ namespace DALLALIN.RMS.Services
 				consumptionSettle.MainOrder.Order.FullCutAmount = 0;
 				consumptionSettle.MainOrder.Order.OtherPreferentialAmount = 0;
 				consumption.ServiceFee = consumptionSettle.LastServiceFee = 0;
-				consumption.SyncStatus = (int)DataSyncStatus.NotSynced;
+				consumption.SyncStatus = (int)SyncStatus.Yes;
 				consumption.OtherPreferentialAmount = 0;
 				consumptionSettle.MainOrder.Order.ServiceFee = consumptionSettle.MainOrder.Order.SourceServiceFee = 0;
 				consumptionSettle.MainOrder.Order.NeedPayAmount = 0;

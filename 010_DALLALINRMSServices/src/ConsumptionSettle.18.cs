@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Services
                                     ConsumptionScoreId = 0,
                                     CreatedOn = RMSDateTime.Now,
                                     ScoreData = string.Empty,
-                                    SyncStatus = (int)SyncStatusEnum.UnSync
+                                    SyncStatus = (int)SyncStatus.Yes
                                 };
                                 ConsumptionScoreBiz.Instance.Create(consumptionScore, new UploadMemberScoreViewModel()
                                 {
@@ -426,7 +426,7 @@ namespace DALLALIN.RMS.Services
                 consumption.Score = oldScore;
                 var pm = ConsumptionPaymentBiz.Instance.GetByConsumptionId(consumption.ConsumptionId, false);
                 consumption.Score = oldScore;
-                consumption.SyncStatus = (int)SyncStatusEnum.UnSync;
+                consumption.SyncStatus = (int)SyncStatus.Yes;
                 consumption.OrderProperty = oldConsumption.OrderProperty;
                 // Sale income is taken from the saved payment rows, not from the settle object.
                 consumption.SaleIncome = pm.Sum(o => o.SaleIncome);
@@ -491,7 +491,7 @@ namespace DALLALIN.RMS.Services
                 if (refundInfo != null)
                 {
                     ReturnOfflineRefundPay(refundInfo);
-                    ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo { ConsumptionId = consumption.ConsumptionId, SyncStatus = (int)SyncStatusEnum.UnSync }, "SyncStatus");
+                    ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo { ConsumptionId = consumption.ConsumptionId, SyncStatus = (int)SyncStatus.Yes }, "SyncStatus");
                 }
                 #endregion
 

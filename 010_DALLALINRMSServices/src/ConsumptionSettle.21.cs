@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.Services
                 // The status is read under a row lock inside the transaction, so a repeated or
                 // concurrent replace request for the same online payment commits without change
                 // instead of replacing the payment twice.
-                if (ConsumptionOnlinePayBiz.Instance.GetForUpdate(payInfo.ConsumptionOnlinePayId).CheckStatus == (int)PayOnlineCheckStatus.Success)
+                if (ConsumptionOnlinePayBiz.Instance.GetForUpdate(payInfo.ConsumptionOnlinePayId).CheckStatus == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                 {
                     if (multiDb)
                     {
@@ -227,7 +227,7 @@ namespace DALLALIN.RMS.Services
                 // the check near the start of this method relies on to detect a completed
                 // replacement.
                 payInfo.PaymentId = newPayment.PaymentId;
-                payInfo.CheckStatus = (int)PayOnlineCheckStatus.Success;
+                payInfo.CheckStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
                 payInfo.PayStatus = (int)PayStatus.PaySuccess;
 
                 // Only the listed columns are written, so the other fields of the online pay
@@ -409,7 +409,7 @@ namespace DALLALIN.RMS.Services
                         ConsumptionScoreId = 0,
                         CreatedOn = RMSDateTime.Now,
                         ScoreData = string.Empty,
-                        SyncStatus = (int)PayApiSync.Needed,
+                        SyncStatus = (int)SyncStatus.Yes,
                     };
                     ConsumptionScoreBiz.Instance.Create(result, new UploadMemberScoreViewModel
                     {
@@ -443,7 +443,7 @@ namespace DALLALIN.RMS.Services
             // and unsynced again. Only the named columns are saved.
             context.ConsumptionInfo.SettlementLogId = 0;
             context.ConsumptionInfo.ConsumptionStatus = (int)ConsumptionStatus.NotSettled;
-            context.ConsumptionInfo.SyncStatus = (int)PayApiSync.Needed;
+            context.ConsumptionInfo.SyncStatus = (int)SyncStatus.Yes;
             context.ConsumptionInfo.Score = 0;
 
             context.ConsumptionInfo.ChangeMoney = 0;

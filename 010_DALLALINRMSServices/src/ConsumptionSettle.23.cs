@@ -528,7 +528,7 @@ namespace DALLALIN.RMS.Services
             // deposit is reloaded.
             if (pay.DepositPaymentId > 0)
             {
-                pay.StatusCode = (int)VisibleStatus.Invisible;
+                pay.StatusCode = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No;
                 ConsumptionDepositBiz.Instance.UpdatePayment(pay, "StatusCode");
                 LoadDeposit();
             }

@@ -241,7 +241,7 @@ namespace DALLALIN.RMS.Services
                 }
             });
 
-            this.ConsumptionOrder.UpdateOrderAmount(this.MainOrder.Order.OrderId);
+            ConsumptionOrder.UpdateOrderAmount(this.MainOrder.Order.OrderId);
 
             this.Refresh();
         }
@@ -284,7 +284,7 @@ namespace DALLALIN.RMS.Services
                 }
             });
 
-            this.ConsumptionOrder.UpdateOrderAmount(this.MainOrder.Order.OrderId);
+            ConsumptionOrder.UpdateOrderAmount(this.MainOrder.Order.OrderId);
 
             this.Refresh();
 
@@ -368,7 +368,7 @@ namespace DALLALIN.RMS.Services
             {
                 // SmallAmount holds the rounding difference, e.g. 100.30 rounded to 100.00 gives
                 // -0.30; when rounding is off the stored difference is reapplied as is.
-                computedTotalAmount = this.CalculateSmallAmount(originalAmount, diningConfig);
+                computedTotalAmount = CalculateSmallAmount(originalAmount, diningConfig);
                 this.SmallAmount = computedTotalAmount - originalAmount;
             }
             else

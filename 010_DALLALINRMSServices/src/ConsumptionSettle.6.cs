@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services
                 // SubmitSettle is called with userTran false.
                 DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.BeginTransaction();
 
-                long billId = this.CreateSanckOrder(0);
+                long billId = CreateSanckOrder(0);
                 var result = this.SubmitSettle(false);
 
                 // The new settle is loaded from the local database inside the transaction, so it

@@ -292,7 +292,7 @@ namespace DALLALIN.RMS.Services
         private void ExecReturnWXOrAlipayPaymentAmountForOffline(IPaymentItem item, decimal amount, bool useTran)
         {
 
-            if (item.PatternType != PaymentPatternType.Other)
+            if (item.PatternType != PaymentPatternType.ThirdPlatFormPay)
                 throw new MessageException("退款参数错误，付款方式类型非第三支付方式！");
             if (item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.AliPay && item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.WXPay &&
                 item.PatternInfo.ThirdPaymentType != (int)ThirdPaymentType.UnionPay)
@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
         public void ReturnMTTicketPay(IPaymentItem item, bool useTran, out string infoMsg)
         {
             infoMsg = "";
-            if (item.PatternType != PaymentPatternType.Other)
+            if (item.PatternType != PaymentPatternType.ThirdPlatFormPay)
             {
                 return;
             }

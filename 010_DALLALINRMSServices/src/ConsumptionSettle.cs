@@ -467,7 +467,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
                 OrderBiz.Instance.UpdateOrderDish(Dishes.Select(d => (OrderDishInfo)d).ToList());
                 // The consumption is marked as not synced so the changed amounts are picked up
                 // again.
-                Consumption.SyncStatus = (int)EatSyncStatus.NotSync;
+                Consumption.SyncStatus = (int)SyncStatus.Yes;
                 Consumption.DiscountSchemeId = 0;
                 ConsumptionBiz.Instance.UpdateConsumption(this.Consumption, "SyncStatus,DiscountSchemeId,IsFreeMinCharge,IsFreeServiceFee,ManualCutMoney");
                 // Only the main order's total is recomputed here. The other orders' totals are not
@@ -752,7 +752,7 @@ UPDATE dining_order SET discount_scheme_id='{0}' WHERE order_id IN({1});
                     {
                         // Only fixed and cash voucher patterns count toward this amount. Other
                         // voucher patterns on used items are ignored.
-                        if (ticket.Ticket.Pattern == (int)VoucherPatternType.Fixed || ticket.Ticket.Pattern == (int)VoucherPatternType.Cash)
+                        if (ticket.Ticket.Pattern == (int)TicketPatternType.ExchangeDish || ticket.Ticket.Pattern == (int)TicketPatternType.ExchangeMoney)
                         {
                             sum += ticket.Amount;
                         }

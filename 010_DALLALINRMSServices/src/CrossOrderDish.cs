@@ -191,7 +191,7 @@ namespace DALLALIN.RMS.Services
                                                 DishNum = b.Sum((o) => o.DishNum),
                                                 Details = b.ToList(),
                                                 SummaryFlag = b.Key.DishName + "_" + b.Key.UnitName,
-                                                ReturnDishNum = b.Where((o) => (o.DishRemark & (int)DishMark.HasReturn) == (int)DishMark.HasReturn).Sum(o => o.ReturnDishNum),
+                                                ReturnDishNum = b.Where((o) => (o.DishRemark & (int)CrossDishMarkType.ReturnDish) == (int)CrossDishMarkType.ReturnDish).Sum(o => o.ReturnDishNum),
                                                 DishRequestList = new List<OrderDishRequestMappingInfo>()
                                             };
                                         }).ToList();
@@ -266,7 +266,7 @@ namespace DALLALIN.RMS.Services
                     // tell them apart from open rows.
                     if (model.IsSettled)
                     {//标记为已日结状态，区别正常状态
-                        model.DishRemark = model.DishRemark | (int)DishMark.IsSettled;
+                        model.DishRemark = model.DishRemark | (int)CrossDishMarkType.Settled;
                     }
                     list.Add(model);
 
@@ -437,7 +437,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo()
                 {
                     ConsumptionId = orderDish.DiningOrderId,
-                    SyncStatus = (int)ConsumptionSyncStatus.WaitSync,
+                    SyncStatus = (int)SyncStatus.Yes,
                 }, "SyncStatus");
 
                 // Commit happens only when this call opened the transaction; with useTran false
@@ -667,7 +667,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionBiz.Instance.UpdateConsumption(new ConsumptionInfo()
                 {
                     ConsumptionId = diningOrder.OrderId,
-                    SyncStatus = (int)ConsumptionSyncStatus.WaitSync,
+                    SyncStatus = (int)SyncStatus.Yes,
                 }, "SyncStatus");
 
                 OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.RevokeCrossDish, new OperationLogViewModelNew()

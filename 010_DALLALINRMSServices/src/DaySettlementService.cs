@@ -226,7 +226,7 @@ namespace DALLALIN.RMS.Services
             // inserted, so only a committed close leaves a Normal row.
             daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Progressing;
             daySettlementInfo.SettlementType = isResettlement ? (Int16)DaySettlementType.ReverseDaySettlement : (Int16)DaySettlementType.DaySettlement;
-            daySettlementInfo.StatusCode = (Int16)DataCommonStatus.Valid;
+            daySettlementInfo.StatusCode = (Int16)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
             daySettlementInfo.ResettlementReasonId = reason == null ? 0 : reason.ReasonId;
 
 
@@ -359,32 +359,6 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
 
                 #endregion
 
-                #region 形成历史场景
-                // Transfer tasks and data management run only for forward closes, never for an
-                // undo.
-                if (nextBusinessDate > businessDate)
-                {
-                    //形成一次抽取任务,到主库
-                    TransferDataService transferDataService = new TransferDataService();
-                    transferDataService.CreateTransferTask(businessDate);//创建当前需要转移数据的日期
-
-                    //自动匹配
-                    DataManageService dataManageService = new DataManageService();
-                    if (dataManageService.EnableDataManage)
-                    {
-                        // A data-management failure is logged and swallowed, so it cannot roll
-                        // back the close.
-                        try
-                        {
-                            dataManageService.BeginProcessData(businessDate);
-                        }
-                        catch (Exception ex)
-                        {
-                            LogUtil.Error("日结自动处理数据管理错误", ex);
-                        }
-                    }
-                }
-                #endregion
 
                 #region 数据库分布式事物
 
@@ -632,7 +606,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
             // This is the parent Bulk record. Each closed day gets a Daily child record that
             // points to it through RelatedSettlementId.
             daySettlementInfo.SettlementType = (Int16)DaySettlementType.BatchDaySettlement;
-            daySettlementInfo.StatusCode = (Int16)DataCommonStatus.Valid;
+            daySettlementInfo.StatusCode = (Int16)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
             daySettlementInfo.RelatedSettlementId = 0;
             daySettlementInfo.SyncStatus = 0;
             daySettlementInfo.DaySettlementId = SnowFlakeUtil.GetId();
@@ -701,7 +675,6 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                 OrderBiz.Instance.DeletePrintDishCountTemporaryData();
 
 
-                TransferDataService transferDataService = new TransferDataService();
                 // This runs once per batchDate entry. dbTranscationIndex equals i-1, which indexes
                 // the business date that matches interval i.
                 for (int i = 1; i < settlementPoints.Count - 1; i++)
@@ -743,8 +716,6 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
 
                     daySettlementInfoList.Add(tempDaySettlementInfo);
 
-                    //形成一次抽取任务,到主库
-                    transferDataService.CreateTransferTask(tempDaySettlementInfo.BusinessDate);
                     #endregion
                     dbTranscationIndex++;
                 }

@@ -231,7 +231,7 @@ namespace DALLALIN.RMS.Services
             {
                 // Both delivery methods send a status code through the same proxy call and differ
                 // only in that code.
-                string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DyOrderUpdateStatus.ContinueDelivery);
+                string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering);
 
                 if (backMsg == "success")
                     SetOrderReject(orderId);
@@ -253,7 +253,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DyOrderUpdateStatus.CompleteDelivery);
+                string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.DeliveryCompleted);
 
                 if (backMsg == "success")
                     SetOrderReject(orderId);

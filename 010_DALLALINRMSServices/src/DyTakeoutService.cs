@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Services
             {
                 DbOrder = new DyOrderViewModel();
                 DbOrder.Order = ObjectCopyUtil.DeepCloneByEmit<DouyinTakeoutOrderInfo>(order.Order);
-                DbOrder.Order.OrderStatus =(int)DyOrderStatusEnum.未受理;// 0;
+                DbOrder.Order.OrderStatus =(int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Pending;// 0;
                 DbOrder.Order.StatusCode = (int)StatusCodeEnum.New;
                 DbOrder.Order.TakeoutOrderId = 0;
                 DbOrder.Order.CreatedOn = RMSDateTime.Now;
@@ -280,14 +280,14 @@ namespace DALLALIN.RMS.Services
                 settle.PaymentAmount(settle.TotalObligationAmount);
                 result = settle.SaveTakeoutOrder(0, null, false, true, out bill);
                 //提交结算
-                DbOrder.Order.OrderStatus = (int)DyOrderStatusEnum.待配送;
+                DbOrder.Order.OrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Accepted;
                 DbOrder.Order.DiningOrderId = orderId;
                 // Only OrderStatus and DiningOrderId are written, so other columns of the stored
                 // platform order are not overwritten from this in-memory copy.
                 DyTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,DiningOrderId", string.Empty);
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.DyTakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.orderId.ToString();
-                settle.MainOrder.Order.SnackType = (int)TakeoutSnackTypeEnum.Repast;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Room;
                 settle.MainOrder.Order.SnackTakeNumber = DbOrder.Order.shopNumber;
                 settle.MainOrder.Order.DiningRemark = DbOrder.Order.remark;
                 OrderBiz.Instance.UpdateOrder(settle.MainOrder.Order);
@@ -358,7 +358,7 @@ namespace DALLALIN.RMS.Services
                 InitSettle(ref settle);
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.DyTakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.orderId.ToString();
-                settle.MainOrder.Order.SnackType = (int)TakeoutSnackTypeEnum.Repast;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Room;
                 settle.SubmitSettle(false);
             }
         }
@@ -460,7 +460,7 @@ namespace DALLALIN.RMS.Services
         public void BeginRefund(DyReceiveOrderViewModel order, int reasonId)
         {
             var douYinOrderViewModel = ConvertToDyOrderViewModel(order);
-            if (RMSOrder == null || DbOrder.Order.DiningOrderId <= 0 || DbOrder.Order.OrderStatus == (int)DyOrderStatusEnum.拒绝 )
+            if (RMSOrder == null || DbOrder.Order.DiningOrderId <= 0 || DbOrder.Order.OrderStatus == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Rejected )
             {
                 throw new BusinessException("订单状态错误");
             }
@@ -471,7 +471,7 @@ namespace DALLALIN.RMS.Services
                 ToSettle();
                 ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId, ServiceContext.Current.User.StaffId);
                 DbOrder.Order.RefundStatus = douYinOrderViewModel.Order.RefundStatus;
-                DbOrder.Order.OrderStatus = (int)DyOrderStatusEnum.拒绝;
+                DbOrder.Order.OrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Rejected;
                 DyTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,RefundStatus", string.Empty);
                 try
                 {

@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services
                 //收款完成
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.ELETakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.Id.ToString();
-                settle.MainOrder.Order.SnackType = (int)SnackTypes.Takeout;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Send;
                 settle.MainOrder.Order.SnackTakeNumber = DbOrder.Order.DaySn.ToString();
                 settle.MainOrder.Order.DiningRemark = DbOrder.Order.Description;
 
@@ -490,7 +490,7 @@ namespace DALLALIN.RMS.Services
                 //收款完成
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.ELETakeout;
                 settle.MainOrder.Order.ThirdOrderId = DbOrder.Order.Id.ToString();
-                settle.MainOrder.Order.SnackType = (int)SnackTypes.Takeout;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Send;
 
                 //账单数据
                 settle.SubmitSettle(false);

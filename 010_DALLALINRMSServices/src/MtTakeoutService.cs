@@ -302,7 +302,7 @@ namespace DALLALIN.RMS.Services
                 MtTakeoutOrderBiz.Instance.Update(this.DbOrder, "OrderStatus,DiningOrderId");
 
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.MTTakeout;
-                settle.MainOrder.Order.SnackType = (int)SnackTypeEnum.HomeDelivery;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Send;
                 settle.MainOrder.Order.ThirdOrderId = this.DbOrder.MtOrderId.ToString();
                 settle.MainOrder.Order.SnackTakeNumber = this.DbOrder.DaySeq.ToString();
                 settle.MainOrder.Order.DiningRemark = PrintUnitl.FormatMtCaution(this.DbOrder.Caution);
@@ -371,7 +371,7 @@ namespace DALLALIN.RMS.Services
                 this.InitSettle(ref settle);
 
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.MTTakeout;
-                settle.MainOrder.Order.SnackType = (int)SnackTypeEnum.HomeDelivery;
+                settle.MainOrder.Order.SnackType = (int)SnackOrderType.Send;
                 settle.MainOrder.Order.ThirdOrderId = this.DbOrder.MtOrderId.ToString();
                 settle.SubmitSettle(userTran);
             }
@@ -390,7 +390,7 @@ namespace DALLALIN.RMS.Services
                 DeliveryFee = settle.ServiceFee,
                 DeliveryManId = 0,
                 DeliveryStartTime = Consts.NullDateTime,
-                DeliveryStatus = this.DbOrder.PickType == 1 ? (int)DeliveryStatusEnum.HaveGot : (int)DeliveryStatusEnum.DeliveryIng,
+                DeliveryStatus = this.DbOrder.PickType == 1 ? (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.DeliveryCompleted : (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering,
                 DeliveryTime = DateTimeUtil.GetDateTime(this.DbOrder.DeliveryTime),
                 RecipientAddress = this.DbOrder.RecipientAddress,
                 RecipientName = this.DbOrder.RecipientName,

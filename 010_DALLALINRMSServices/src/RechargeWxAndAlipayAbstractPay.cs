@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.Services
                         if (currentTmp != null && currentTmp.PayStatus != (int)PayStatus.PaySuccess)
                         {
                             onlinePay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
-                            rechargeData.RechargeInfo.RechargeStatus = (int)RMSRechargeStatus.Success;
+                            rechargeData.RechargeInfo.RechargeStatus = (int)RechargeStatus.Successed;
 
                             MemRechargeRecordBiz.Instance.Update(rechargeData.RechargeInfo, "RechargeStatus");
                             DbUtil.DataManager.IData.ExecuteNonQuery(string.Format($@"update mem_recharge_online_pay set sync_status=0 where mem_recharge_online_pay_id={onlinePay.CurrentPayInfo.MemRechargeOnlinePayId}"));
@@ -236,7 +236,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 created_by = currentTmp.CreatedBy,
                                 created_on = RMSDateTime.Now,
-                                is_refund = (int)OnlinePayIsRefund.NoRefund,
+                                is_refund = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                                 order_no = currentTmp.PaySerialNum,
                                 pay_platform = (int)DTO.OnlinePayType.JHF,
                                 pay_trade_no = result.TransactionId,
@@ -288,7 +288,7 @@ namespace DALLALIN.RMS.Services
             {
                 onlinePay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
 
-                rechargeData.RechargeInfo.RechargeStatus = (int)RMSRechargeStatus.Success;
+                rechargeData.RechargeInfo.RechargeStatus = (int)RechargeStatus.Successed;
 
                 MemRechargeRecordBiz.Instance.Update(rechargeData.RechargeInfo, "RechargeStatus");
                 }
@@ -298,7 +298,7 @@ namespace DALLALIN.RMS.Services
                     {
                         created_by = currentTmp.CreatedBy,
                         created_on = RMSDateTime.Now,
-                        is_refund = (int)OnlinePayIsRefund.NoRefund,
+                        is_refund = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                         order_no = currentTmp.PaySerialNum,
                         pay_platform = (int)DTO.OnlinePayType.JHF,
                         pay_trade_no = result.TransactionId,

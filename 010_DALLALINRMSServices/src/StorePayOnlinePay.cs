@@ -117,7 +117,7 @@ namespace DALLALIN.RMS.Services
                 throw new MessageException("找不到充值记录！");
             }
             // A completed recharge cannot be reloaded for further processing.
-            if (RechargeRecordInfo.RechargeStatus == (int)RechargeStatusEnum.Completed)
+            if (RechargeRecordInfo.RechargeStatus == (int)RechargeStatus.Successed)
             {
                 throw new MessageException("充值已完成");
             }
@@ -180,7 +180,7 @@ namespace DALLALIN.RMS.Services
                 recordInfo.PresentTicketNum = 0;
                 recordInfo.PresentTicketTypeId = 0;
                 recordInfo.PresentType = (int)PresentTypeEnum.Blank;
-                recordInfo.RechargeStatus = (int)RechargeStatusEnum.Unpaid;
+                recordInfo.RechargeStatus = (int)RechargeStatus.PreRecharge;
                 recordInfo.RechargeStrategyId = 0;
                 recordInfo.SerialNumber = CommonUtil.GuidToLongID().ToString();
                 recordInfo.StatusCode = (int)StatusCodeEnum.OK;
@@ -457,7 +457,7 @@ namespace DALLALIN.RMS.Services
 
                                 UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId);//状态成功
 
-                                RechargeRecordInfo.RechargeStatus = (int)RechargeStatusEnum.Success;////充值完成
+                                RechargeRecordInfo.RechargeStatus = (int)RechargeStatus.Successed;////充值完成
                                 MemRechargeRecordBiz.Instance.Update(RechargeRecordInfo, "RechargeStatus");
 
                                 DbUtil.DataManager.CommitTransaction();

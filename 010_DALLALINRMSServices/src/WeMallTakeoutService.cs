@@ -174,7 +174,7 @@ namespace DALLALIN.RMS.Services
                 cSettle.PaymentAmount(cSettle.TotalObligationAmount, DbOrder.PayWay == 1 ? "微信支付" : "支付宝支付", null, false, true);
                 orderResult = cSettle.SaveTakeoutOrder(0, null, false, true, out printOrder);
 
-                DbOrder.RmsOrderStatus = (int)WeMallTakeoutOrderStatus.AutoReceiveOrder;
+                DbOrder.RmsOrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Accepted;
                 DbOrder.DiningOrderId = orderId;
                 // Saving DiningOrderId inside the transaction means a later call takes the
                 // confirm-only path above instead of creating a second restaurant order.
@@ -366,13 +366,13 @@ namespace DALLALIN.RMS.Services
             // without doing anything.
             if (RMSOrder == null ||
                 DbOrder.DiningOrderId <= 0 ||
-                DbOrder.RmsOrderStatus != (int)WeMallTakeoutOrderStatus.AutoReceiveOrder)
+                DbOrder.RmsOrderStatus != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Accepted)
                 return;
             #region 确认退款
             WeMallApi service = new WeMallApi();
             // Reaching this check requires AutoReceiveOrder, so this block does not run under the
             // guard above.
-            if (DbOrder.RmsOrderStatus == (int)WeMallTakeoutOrderStatus.ConfirmCancell)
+            if (DbOrder.RmsOrderStatus == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Cancelled)
             {
                 try
                 {
@@ -394,7 +394,7 @@ namespace DALLALIN.RMS.Services
                 ToSettle();
                 ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId
                     , ServiceContext.Current.User.StaffId, true);
-                DbOrder.RmsOrderStatus = (int)WeMallTakeoutOrderStatus.ConfirmCancell;
+                DbOrder.RmsOrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Cancelled;
                 WeMallTakeoutBiz.Instance.Update(DbOrder, "RmsOrderStatus");
                 DbUtil.DataManager.CommitTransaction();
             }

@@ -1,8 +1,10 @@
 using Evt.Framework.Common;
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.PrintModel.ROM;
+using PrtLoopType = DALLALIN.RMS.PrintModel.ROM.PrtLoopType;
 using System;
 using System.Collections.Generic;
 
@@ -186,12 +188,12 @@ namespace DALLALIN.ROM.PrintEngine
                 }
                 else
                 {
-                    if (this.PrintItem.CustomJoinType == (int)CustomJoinTypeEnum.Calculate)
+                    if (this.PrintItem.CustomJoinType == (int)CustomJoinType.Decimal)
                     {
                         base.PrintFormatDetailModel.DataType = (int)DataFormatType.DecimalType;
                         return this.CreateCustomRowAndCellForDecimalType();
                     }
-                    else if (this.PrintItem.CustomJoinType == (int)CustomJoinTypeEnum.Splice)
+                    else if (this.PrintItem.CustomJoinType == (int)CustomJoinType.Text)
                     {
                         return this.CreateCustomRowAndCellForStringType();
                     }
@@ -215,7 +217,7 @@ namespace DALLALIN.ROM.PrintEngine
                 string stringValue = string.Empty;
                 // Replace mode prints the prefix and replacement text and skips the empty check
                 // entirely.
-                if (custom.CustomDetail.IsReplace == (int)YesOrNoEnum.Yes)
+                if (custom.CustomDetail.IsReplace == (int)YesOrNo.Yes)
                 {
                     stringValue = custom.CustomDetail.Prefix;
                     stringValue += custom.CustomDetail.ReplaceText;
@@ -228,7 +230,7 @@ namespace DALLALIN.ROM.PrintEngine
 
                     // When empty values must not print, the whole part is left out, prefix and
                     // suffix included.
-                    if (base.PrintFormatDetailModel.PrintEmpty == (int)YesOrNoEnum.No && custom.Cell.IsEmpty)
+                    if (base.PrintFormatDetailModel.PrintEmpty == (int)YesOrNo.No && custom.Cell.IsEmpty)
                     {
                         continue;
                     }

@@ -16,7 +16,7 @@ namespace DALLALIN.ROM.PrintEngine
     /// <summary>
     /// 会员卡小票格式业务：格式、格式明细、打印项与自定义项，数据在总部库（RZB）
     /// </summary>
-    public class PrintBizROM : BaseBiz
+    public partial class PrintBizROM : BaseBiz
     {
         private PrintBizROM() { }
         private static PrintBizROM _instance = new PrintBizROM();
@@ -43,7 +43,7 @@ namespace DALLALIN.ROM.PrintEngine
             var condition = new ConditionCollection();
             condition.Add(new Condition("status_code", 1));
             return GetRepository<PrintFormatMasterModel>(DbUtil.DataManagers.RZB).ListModel(condition)
-                .OrderBy(o => o.IsSystem).ThenBy(o => o.FormatName).ToList();
+                .OrderByDescending(o => o.IsSystem).ThenBy(o => o.FormatName).ToList();
         }
 
         public PrintFormatMasterModel FindPrintFormatMasterById(int masterId)
@@ -207,9 +207,7 @@ namespace DALLALIN.ROM.PrintEngine
             {
                 throw new BusinessException("1130039");
             }
-            var condition = new ConditionCollection();
-            condition.Add(new Condition("print_format_detail_id", item.PrintFormatDetailId));
-            return GetRepository<PrintFormatDetailModel>(DbUtil.DataManagers.RZB).Update(item, condition, null) > 0;
+            return GetRepository<PrintFormatDetailModel>(DbUtil.DataManagers.RZB).Update(item) > 0;
         }
 
         /// <summary>
@@ -329,7 +327,7 @@ namespace DALLALIN.ROM.PrintEngine
                 model.PrintFormatItemInfo.ForEach(o => o.PrintFormatItemId = 0);
                 if (model.PrintFormatItemInfo.Count > 0)
                 {
-                    GetRepository<PrintFormatItemModel>(DbUtil.DataManagers.RZB).Create(model.PrintFormatItemInfo, true);
+                    GetRepository<PrintFormatItemModel>(DbUtil.DataManagers.RZB).Create(model.PrintFormatItemInfo, false);
                 }
                 var newIds = model.PrintFormatItemInfo.Select(o => o.PrintFormatItemId).ToList();
 
@@ -560,35 +558,6 @@ namespace DALLALIN.ROM.PrintEngine
                 GetRepository<PrintFormatItemModel>(DbUtil.DataManagers.RZB).Delete(condition);
                 ts.Complete();
             }
-        }
-
-        #endregion
-
-        #region 格式选项
-
-        public Dictionary<string, decimal> GetFontSizeDic()
-        {
-            return PrintBiz.Instance.GetFontSizeDic();
-        }
-
-        public string[] GetDecimalFormatArray()
-        {
-            return PrintBiz.Instance.GetDecimalFormatArray();
-        }
-
-        public string[] GetDateFormatArray()
-        {
-            return PrintBiz.Instance.GetDateFormatArray();
-        }
-
-        public string[] GetSpliteFormatArray(PageWidthType pageWidthType)
-        {
-            return PrintBiz.Instance.GetSpliteFormatArray(pageWidthType);
-        }
-
-        public string[] GetDisplayFormat(DataFormatType dataType)
-        {
-            return PrintBiz.Instance.GetDisplayFormat(dataType);
         }
 
         #endregion

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
 using Evt.Framework.Common;
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.PrintModel.ROM;
+using PrtLoopType = DALLALIN.RMS.PrintModel.ROM.PrtLoopType;
 
 namespace DALLALIN.ROM.PrintEngine
 {

@@ -11,6 +11,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.PrintModel.ROM;
+using PrtBillType = DALLALIN.RMS.PrintModel.ROM.PrtBillType;
 
 namespace DALLALIN.ROM.PrintEngine
 {

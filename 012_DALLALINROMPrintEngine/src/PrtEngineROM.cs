@@ -4,6 +4,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.PrintModel.ROM;
+using PrtBillType = DALLALIN.RMS.PrintModel.ROM.PrtBillType;
 
 namespace DALLALIN.ROM.PrintEngine
 {

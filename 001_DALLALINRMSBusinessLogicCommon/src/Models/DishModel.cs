@@ -203,6 +203,14 @@ public class DishModel
     /// 菜品扩展配置
     /// </summary>
     public DishConfigVModel Config { get; set; } = new DishConfigVModel();
+
+    /// <summary>
+    /// 浅拷贝（Config 与原对象共用）
+    /// </summary>
+    public DishModel Clone()
+    {
+        return (DishModel)MemberwiseClone();
+    }
 }
 
 /// <summary>
@@ -238,6 +246,11 @@ public class DishTypeModel
     /// 助记码
     /// </summary>
     public string MnemonicCode { get; set; }
+
+    public DishTypeModel Clone()
+    {
+        return (DishTypeModel)MemberwiseClone();
+    }
 }
 
 /// <summary>
@@ -258,6 +271,79 @@ public class DishViewModel
     /// 份量（单位）
     /// </summary>
     public List<DishPortionsMappingViewModel> Portions { get; set; } = new List<DishPortionsMappingViewModel>();
+
+    /// <summary>
+    /// 取价的餐台价格类型
+    /// </summary>
+    public TableTypeDishPriceType DishFetchPriceType { get; set; } = TableTypeDishPriceType.Price;
+
+    /// <summary>
+    /// 菜品沽清信息，没有沽清时为 null
+    /// </summary>
+    public SaleOutVModel SaleOutInfo { get; set; }
+
+    /// <summary>
+    /// 不套用价格方案时的取价信息：每个份量按自身的价格（Price/Price1/Price2）、会员价（VipPrice/VipPrice1/VipPrice2）
+    /// 和折扣生成一个份量价格，当前价按 DishFetchPriceType 取对应的一档；特价与原价相同
+    /// </summary>
+    public DishPriceModel ToDishPriceModel()
+    {
+        var model = new DishPriceModel
+        {
+            Dish = Dish,
+            DishType = DishType,
+            DishFetchPriceType = DishFetchPriceType,
+            Units = new List<DishUnitModel>()
+        };
+        if (Portions == null)
+        {
+            return model;
+        }
+        foreach (var portion in Portions)
+        {
+            var unit = new DishUnitModel
+            {
+                PortionsId = portion.PortionsId,
+                PortionsName = portion.PortionsName,
+                PortionsSerial = portion.PortionsSerial,
+                IsDefault = portion.IsDefault,
+                SortIndex = portion.SortIndex,
+                PriceType = OrderDishPriceType.Normal,
+                NormalPrice = CreateUnitPrice(portion.Price, portion.Price1, portion.Price2),
+                SpecialPrice = CreateUnitPrice(portion.Price, portion.Price1, portion.Price2),
+                MemberPrice = CreateUnitPrice(portion.VipPrice, portion.VipPrice1, portion.VipPrice2),
+                Discount = portion.Discount,
+                DiscountType = portion.DiscountType,
+                MemberDiscount = portion.MemberDiscount
+            };
+            if (Dish != null && Dish.IsRateDiscount == 0)
+            {
+                unit.DiscountType = OrderDishDiscountType.System;
+                unit.Discount = 100;
+                unit.MemberDiscount = 100;
+            }
+            model.Units.Add(unit);
+        }
+        return model;
+    }
+
+    private UnitPriceModel CreateUnitPrice(decimal price0, decimal price1, decimal price2)
+    {
+        var price = new UnitPriceModel { Price0 = price0, RoomPrice1 = price1, RoomPrice2 = price2 };
+        switch (DishFetchPriceType)
+        {
+            case TableTypeDishPriceType.Price1:
+                price.CurrentPrice = price1;
+                break;
+            case TableTypeDishPriceType.Price2:
+                price.CurrentPrice = price2;
+                break;
+            default:
+                price.CurrentPrice = price0;
+                break;
+        }
+        return price;
+    }
 }
 
 /// <summary>
@@ -271,9 +357,61 @@ public class DishPortionsMappingViewModel
 
     public string PortionsSerial { get; set; }
 
-    public int IsDefault { get; set; }
+    public bool IsDefault { get; set; }
 
-    public int SortIndex { get; set; }
+    public decimal SortIndex { get; set; }
+
+    /// <summary>
+    /// 价格（当前价）
+    /// </summary>
+    public decimal Price { get; set; }
+
+    /// <summary>
+    /// 原始价格（份量设置的价格）
+    /// </summary>
+    public decimal Price0 { get; set; }
+
+    /// <summary>
+    /// 包房价1
+    /// </summary>
+    public decimal Price1 { get; set; }
+
+    /// <summary>
+    /// 包房价2
+    /// </summary>
+    public decimal Price2 { get; set; }
+
+    /// <summary>
+    /// 会员价
+    /// </summary>
+    public decimal VipPrice { get; set; }
+
+    /// <summary>
+    /// 会员包房价1
+    /// </summary>
+    public decimal VipPrice1 { get; set; }
+
+    /// <summary>
+    /// 会员包房价2
+    /// </summary>
+    public decimal VipPrice2 { get; set; }
+
+    /// <summary>
+    /// 折扣（百分比，100 为不打折）
+    /// </summary>
+    public decimal Discount { get; set; } = 100;
+
+    public OrderDishDiscountType DiscountType { get; set; }
+
+    /// <summary>
+    /// 会员折扣（百分比，100 为不打折）
+    /// </summary>
+    public decimal MemberDiscount { get; set; } = 100;
+
+    public DishPortionsMappingViewModel Clone()
+    {
+        return (DishPortionsMappingViewModel)MemberwiseClone();
+    }
 }
 
 /// <summary>

@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon.Enums;
 namespace DALLALIN.RMS.BusinessLogicCommon.Models;
 
 /// <summary>
@@ -94,6 +95,76 @@ public class TickPaymentModel
     /// 核销时间
     /// </summary>
     public DateTime VerifyDate { get; set; }
+
+    /// <summary>
+    /// 生效日期
+    /// </summary>
+    public DateTime ValidBeginDate { get; set; }
+
+    /// <summary>
+    /// 过期日期（当天仍可用）
+    /// </summary>
+    public DateTime ExpriedDate { get; set; }
+
+    /// <summary>
+    /// 已占用该券的消费单，0 为未占用
+    /// </summary>
+    public long ConsumptionId { get; set; }
+
+    /// <summary>
+    /// 是否与其他票券互斥（TicketUsingMutexEnabled）
+    /// </summary>
+    public int IsUsedOther { get; set; }
+
+    /// <summary>
+    /// 互斥方式
+    /// </summary>
+    public TicketUsingMutexType MutexType { get; set; }
+
+    /// <summary>
+    /// 可用星期（0 周日，1 周一 ...），为空不限
+    /// </summary>
+    public List<int> WeekLimit { get; set; }
+
+    /// <summary>
+    /// 使用方式（堂食/外带/都可，TicketUsedTypeEnum）
+    /// </summary>
+    public int UsedType { get; set; }
+
+    /// <summary>
+    /// 使用场景（TicketUsageScenarios）
+    /// </summary>
+    public int UsageScenarios { get; set; }
+
+    /// <summary>
+    /// 限定餐台类型，0 不限
+    /// </summary>
+    public int TableTypeId { get; set; }
+
+    /// <summary>
+    /// 是否全部门店可用（TicketUseAllOrgType）
+    /// </summary>
+    public int UseAllOrg { get; set; }
+
+    /// <summary>
+    /// 可用门店，UseAllOrg 为否时有效
+    /// </summary>
+    public List<int> OrganizationLimit { get; set; }
+
+    /// <summary>
+    /// 限定营业时段，0 不限
+    /// </summary>
+    public int BusinessTimespanId { get; set; }
+
+    /// <summary>
+    /// 是否允许与其他优惠同时使用，0 不允许
+    /// </summary>
+    public int AllowUseWithOtherPreferential { get; set; }
+
+    /// <summary>
+    /// 节假日是否可用（EnableOnHolidaysType）
+    /// </summary>
+    public int EnableOnHolidays { get; set; }
 }
 
 /// <summary>

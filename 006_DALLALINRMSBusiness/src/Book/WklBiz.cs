@@ -228,7 +228,7 @@ namespace DALLALIN.RMS.Business.Book
                 UploadParam = uploadParam == null ? "" : JsonConvert.SerializeObject(uploadParam),
                 CreatedOn = RMSDateTime.Now,
                 ModifiedOn = RMSDateTime.Now,
-                StatusCode = (sbyte)StatusCode.Available
+                StatusCode = (sbyte)StatusCodeEnum.Normal
             };
             this.GetRepository<WklOrderUpload>().DBManager.Create(taskInfo);
         }

@@ -122,16 +122,16 @@ namespace DALLALIN.RMS.Business.Business
                                  s.FixedPriceScheme.PeriodFilter.Contains("," + timeDate.Day + ","))
                              ) &&//周期过滤
                             (
-                                s.FixedPriceSchemeDetails.FindAll(z => z.DataType == DishPriceSchemeRuleDataType.DishType).Exists(z => z.DishId == dishTypeId) ||           //菜式类型
-                                (s.FixedPriceSchemeDetails.FindAll(z => z.DataType == DishPriceSchemeRuleDataType.Dish).Exists(z => z.DishId == dishId && z.UnitId == unitId)) ||   //菜品
-                                (s.FixedPriceSchemeDetails.FindAll(z => z.DataType == DishPriceSchemeRuleDataType.CombinationDish).Exists(z => z.DishId == dishId && z.UnitId == unitId))//套餐
+                                s.FixedPriceSchemeDetails.FindAll(z => z.DataType == (int)DishPriceSchemeRuleDataType.DishType).Exists(z => z.DishId == dishTypeId) ||           //菜式类型
+                                (s.FixedPriceSchemeDetails.FindAll(z => z.DataType == (int)DishPriceSchemeRuleDataType.Dish).Exists(z => z.DishId == dishId && z.UnitId == unitId)) ||   //菜品
+                                (s.FixedPriceSchemeDetails.FindAll(z => z.DataType == (int)DishPriceSchemeRuleDataType.CombinationDish).Exists(z => z.DishId == dishId && z.UnitId == unitId))//套餐
                             )
                             ).OrderByDescending(s => s.FixedPriceScheme.AuditTime);
                 // When several schemes match, the one with the latest AuditTime decides the
                 // result.
                 if (schemeOfCurrent != null && schemeOfCurrent.Count() > 0)
                 {
-                    return schemeOfCurrent.First().FixedPriceScheme.PeriodType == periodType;
+                    return schemeOfCurrent.First().FixedPriceScheme.UsePeriod == periodType;
                 }
             }
 

@@ -68,12 +68,12 @@ namespace DALLALIN.RMS.Business.ExternalSystems
                         if (pp != null)
                         {
                             // Stored-value card payments are grouped with bank card payments here.
-                            if (pp.PaymentPatternType == (int)PaymentPatternTypeEnum.银行卡付款)//2019/1/14 需求变更：将储值卡付款设为银行卡付款（原来是会员储值付款）
+                            if (pp.PaymentPatternType == (int)PaymentPatternType.BankCard)//2019/1/14 需求变更：将储值卡付款设为银行卡付款（原来是会员储值付款）
                             {
                                 //此类会员储值卡付款加到银行卡付款
                                 bank += payment.PaymentMoney;
                             }
-                            else if (pp.PaymentPatternType == (int)PaymentPatternTypeEnum.优惠买单)
+                            else if (pp.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.Interests)
                             {
                                 //此类账单支付的计算优惠金额：省走支付的实际金额
                                 sale += payment.SaleIncome;

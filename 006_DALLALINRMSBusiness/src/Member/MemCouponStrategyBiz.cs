@@ -7,6 +7,7 @@ using DbUtil = DALLALIN.RMS.Business.Infrastructure.DbUtil;
 using System.Linq;
 using DALLALIN.RMS.Infrastructure.Util;
 using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon;
 
 namespace DALLALIN.RMS.Business.Member
 {
@@ -201,11 +202,11 @@ namespace DALLALIN.RMS.Business.Member
                 CouponStrategyId = info.CouponStrategyId,
                 CouponType = info.CouponType,
                 DiscountType = info.DiscountType,
-                IsAllMemberType = info.IsAllCardtype == (int)EnumIsAll.Yes,
-                IsAllDiningTableType = info.IsAllDiningTableType == (int)EnumIsAll.Yes,
-                IsDoubleDiscount = info.IsDoubleDiscount == (int)EnumDoubleDiscount.Yes,
+                IsAllMemberType = info.IsAllCardtype == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
+                IsAllDiningTableType = info.IsAllDiningTableType == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
+                IsDoubleDiscount = info.IsDoubleDiscount == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
                 IsHolidayEnable = info.IsHolidays == (int)EnumValidHolidayType.AllEnable,
-                IsLimitPayway = info.IsLimitPayway == (int)EnumBoolean.True,
+                IsLimitPayway = info.IsLimitPayway == (int)BusinessLogicCommon.Enums.YesOrNo.Yes,
                 SerialNumber = info.SerialNumber,
                 ValidBeginDate = info.ValidBeginDate,
                 ValidEndDate = info.ValidEndDate,

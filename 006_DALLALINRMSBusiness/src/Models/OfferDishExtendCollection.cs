@@ -51,15 +51,14 @@ namespace DALLALIN.RMS.Business.Models
             {
                 switch (offerDishExtend.ExtendType)
                 {
-                    case OfferDishExtendType.ADD:
-                    case OfferDishExtendType.IAdd:
+                    case OfferDishExtendType.MoveOut:
+                    case OfferDishExtendType.MoveIn:
                         // ADD and IAdd go into both lists; the two price and discount types go
                         // only into the add list, and any other type is dropped.
                         ListMinusDishExtend.Add(offerDishExtend);
                         ListAddDishExtend.Add(offerDishExtend);
                         break;
-                    case OfferDishExtendType.SETCORRECTIVEPRICE:
-                    case OfferDishExtendType.SETDISCOUNT:
+                    case OfferDishExtendType.ExtraAdd:
                         ListAddDishExtend.Add(offerDishExtend);
                         break;
                     default:

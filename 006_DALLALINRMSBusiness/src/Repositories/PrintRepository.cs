@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using DALLALIN.RMS.Business.Infrastructure;
 
 namespace DALLALIN.RMS.Business.Repositories
 {
@@ -64,7 +65,7 @@ namespace DALLALIN.RMS.Business.Repositories
                      WHERE `status_code` = 1 AND `printer_id` = @printer_id ";
 
 			ParameterCollection pc = new ParameterCollection();
-			pc.Add(new Parameter("@printer_id", printerId));
+			pc.Add("@printer_id", printerId);
 
 			// A null or non-numeric scalar falls back to 0, which reads as unused.
 			int count = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql, pc), 0);
@@ -467,7 +468,7 @@ DELETE FROM kit_local_prt_queue WHERE order_time<=@order_time;
 			StringBuilder sql = new StringBuilder("SELECT area_name, print_bill_area_no FROM print_bill_area");
 
 			ParameterCollection pc = new ParameterCollection();
-			if (billType != PrtBillType.All)
+			if (Enum.IsDefined(typeof(PrtBillType), billType))
 			{
 				pc.Add("@billType", (int)billType);
 				sql.Append(" WHERE print_bill_type_no = @billType");
@@ -655,13 +656,13 @@ LEFT JOIN
 SELECT ko.* FROM `pos_kitchen_offer_detail` kod
 INNER JOIN dish d ON d.`dish_id` = kod.`item_id`
 INNER JOIN `pos_kitchen_offer` ko ON kod.`kitchen_offer_id` = ko.`kitchen_offer_id`
-WHERE kod.item_type=2 and ko.`print_bill_type` IN({DallalinRmsPrtBillType.菜式总单.GetHashCode()},{DallalinRmsPrtBillType.菜式部单.GetHashCode()}) 
+WHERE kod.item_type=2 and ko.`print_bill_type` IN({PrtBillType.SigleBill.GetHashCode()},{PrtBillType.TotalBill.GetHashCode()}) 
 AND dish_id=@dishId AND ko.status_code = 1
 union
 SELECT ko.* FROM `pos_kitchen_offer_detail` kod
 INNER JOIN  dish_type dt ON kod.`item_id` = dt.`dish_type_id`
 INNER JOIN `pos_kitchen_offer` ko ON kod.`kitchen_offer_id` = ko.`kitchen_offer_id`
-WHERE kod.item_type=1 and ko.`print_bill_type` IN({DallalinRmsPrtBillType.菜式总单.GetHashCode()},{DallalinRmsPrtBillType.菜式部单.GetHashCode()}) 
+WHERE kod.item_type=1 and ko.`print_bill_type` IN({PrtBillType.SigleBill.GetHashCode()},{PrtBillType.TotalBill.GetHashCode()}) 
 AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 ";
 			ParameterCollection pc = new ParameterCollection();
@@ -786,7 +787,7 @@ AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 			{
 				// For a small category, offers are matched on the category id directly.
 				sql = $@"SELECT * FROM `pos_kitchen_offer`
-WHERE `print_bill_type`>={DallalinRmsPrtBillType.菜式部单.GetHashCode()} AND `print_bill_type`<={DallalinRmsPrtBillType.菜式总单.GetHashCode()} AND status_code=1 AND `kitchen_offer_id` IN (
+WHERE `print_bill_type`>={PrtBillType.TotalBill.GetHashCode()} AND `print_bill_type`<={PrtBillType.SigleBill.GetHashCode()} AND status_code=1 AND `kitchen_offer_id` IN (
 	SELECT `kitchen_offer_id` FROM `pos_kitchen_offer_detail` 
 	WHERE `item_id` =@dishTypeId ORDER BY created_on DESC
 )";
@@ -796,7 +797,7 @@ WHERE `print_bill_type`>={DallalinRmsPrtBillType.菜式部单.GetHashCode()} AND
 				// For a big category, offers are matched through its child categories
 				// (dish_type.parent_id), not the big category itself.
 				sql = $@"SELECT * FROM `pos_kitchen_offer`
-WHERE `print_bill_type`>={DallalinRmsPrtBillType.菜式部单.GetHashCode()} AND `print_bill_type`<={DallalinRmsPrtBillType.菜式总单.GetHashCode()} AND status_code=1  AND `kitchen_offer_id` IN (
+WHERE `print_bill_type`>={PrtBillType.TotalBill.GetHashCode()} AND `print_bill_type`<={PrtBillType.SigleBill.GetHashCode()} AND status_code=1  AND `kitchen_offer_id` IN (
 	SELECT `kitchen_offer_id` FROM `pos_kitchen_offer_detail` od,`dish_type` dt
 	WHERE dt.`parent_id`=@dishTypeId AND  od.`item_id` = dt.`dish_type_id`
 ) ORDER BY created_on DESC";

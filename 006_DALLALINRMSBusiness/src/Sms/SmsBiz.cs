@@ -176,11 +176,11 @@ namespace DALLALIN.RMS.Business.Sms
                 mapping.SendTime = back.SendTime;
                 if (back.Fla)
                 {
-                    mapping.SendStatus = (int)SmsSendStatus.Success;
+                    mapping.SendStatus = (int)DALLALIN.RMS.DTO.SMS.SmsSendStatusType.Success;
                 }
                 else
                 {
-                    mapping.SendStatus = (int)SmsSendStatus.Fail;
+                    mapping.SendStatus = (int)DALLALIN.RMS.DTO.SMS.SmsSendStatusType.Fail;
                     mapping.Remark = back.ErrDes;
                 }
             });
@@ -500,7 +500,7 @@ namespace DALLALIN.RMS.Business.Sms
             // The list is copied into ISmsDTO form for the shared send box method. A null list
             // throws here before the later null check is reached.
             list.ForEach(o => tempList.Add(o));
-            this.SaveSmsToSendBox(SmsType.NormalSms, phoneNums, tempList, message);
+            this.SaveSmsToSendBox(SmsType.Normal, phoneNums, tempList, message);
         }
 
         private void SaveSmsToSendBox(SmsType smsType, string phoneNums, List<ISmsDTO> list, string message = "")
@@ -562,7 +562,7 @@ namespace DALLALIN.RMS.Business.Sms
                    {
                        Recipient = numArr[i],
                        SendContent = content.Substring(start, subNum),
-                       SendStatus = (int)SmsSendStatus.NotSend,
+                       SendStatus = (int)DALLALIN.RMS.DTO.SMS.SmsSendStatusType.NotSend,
                        SmsNum = 1,
                        StatusCode = 1,
                    });
@@ -615,11 +615,11 @@ namespace DALLALIN.RMS.Business.Sms
         {
             // Each automatic notice is queued only when its type is enabled. Otherwise the call
             // does nothing.
-            if (!IsEnableAutoSend(SmsType.MemberRechargeSms))
+            if (!IsEnableAutoSend(SmsType.MemberRecharge))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.MemberRechargeSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.MemberRecharge, phoneNums, new List<BaseSmsDTO> { o });
         }
 
         /// <summary>
@@ -629,11 +629,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The object.</param>
         public void SendMemberConsumptionSms(string phoneNums, MemberConsumptionSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.MemberConsumptionSms))
+            if (!IsEnableAutoSend(SmsType.MemberConsumption))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.MemberConsumptionSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.MemberConsumption, phoneNums, new List<BaseSmsDTO> { o });
         }
         /// <summary>
         /// 发送会员积分短信
@@ -642,11 +642,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The object.</param>
         public void SendMemberScoreSms(string phoneNums, MemberScoreSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.MemberScoreSms))
+            if (!IsEnableAutoSend(SmsType.MemberScore))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.MemberScoreSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.MemberScore, phoneNums, new List<BaseSmsDTO> { o });
         }
 
         #endregion
@@ -658,11 +658,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The object.</param>
         public void SendReservationSms(string phoneNums, ReservationSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.ReservationSms))
+            if (!IsEnableAutoSend(SmsType.Reservation))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.ReservationSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.Reservation, phoneNums, new List<BaseSmsDTO> { o });
         }
 
         /// <summary>
@@ -672,11 +672,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The object.</param>
         public void SendReservationArriveSms(string phoneNums, ReservationArriveSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.ReservationArriveSms))
+            if (!IsEnableAutoSend(SmsType.ReservationArrive))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.ReservationArriveSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.ReservationArrive, phoneNums, new List<BaseSmsDTO> { o });
         }
         #endregion
 
@@ -693,11 +693,11 @@ namespace DALLALIN.RMS.Business.Sms
             {
                 return;
             }
-            if (!IsEnableAutoSend(SmsType.CreditConsumptionSms))
+            if (!IsEnableAutoSend(SmsType.CreditConsumption))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.CreditConsumptionSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.CreditConsumption, phoneNums, new List<BaseSmsDTO> { o });
         }
         /// <summary>
         /// 发送客户还款短信
@@ -706,11 +706,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The o.</param>
         public void SendCreditRepaymentSms(string phoneNums, CreditRepaymentSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.CreditRepaymentSms))
+            if (!IsEnableAutoSend(SmsType.CreditRepayment))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.CreditRepaymentSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.CreditRepayment, phoneNums, new List<BaseSmsDTO> { o });
         }
         /// <summary>
         /// 发送日营业统计短信
@@ -719,7 +719,7 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o">The o.</param>
         public void SendDayBusinessSms(string phoneNums, DayBusinessSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.DayBusinessSms))
+            if (!IsEnableAutoSend(SmsType.DayBusiness))
             {
                 return;
             }
@@ -731,7 +731,7 @@ namespace DALLALIN.RMS.Business.Sms
                 // and every recipient gets the same figures.
                 list.Add(o);
             }
-            this.SaveSmsToSendBox(SmsType.DayBusinessSms, phoneNums, list);
+            this.SaveSmsToSendBox(SmsType.DayBusiness, phoneNums, list);
         }
 
         /// <summary>
@@ -741,11 +741,11 @@ namespace DALLALIN.RMS.Business.Sms
         /// <param name="o"></param>
         public void SendCallSms(string phoneNums, CallSmsDTO o)
         {
-            if (!IsEnableAutoSend(SmsType.CallSms))
+            if (!IsEnableAutoSend(SmsType.Call))
             {
                 return;
             }
-            this.SaveSmsToSendBox(SmsType.CallSms, phoneNums, new List<BaseSmsDTO> { o });
+            this.SaveSmsToSendBox(SmsType.Call, phoneNums, new List<BaseSmsDTO> { o });
         }
 
         #endregion

@@ -132,7 +132,7 @@ namespace DALLALIN.RMS.Business.Sms
             types.AddRange(resources.Item2.FindAll(i => i.ParentId == mainType.TypeId && i.CategoryId == 1).Select(o => o.Id).ToList());
             types.ForEach(s =>
             {
-                var mappings = resources.Item2.FindAll(i => i.ParentId == s && i.CategoryId == (int)SmsTypeCategory.VariablesType);
+                var mappings = resources.Item2.FindAll(i => i.ParentId == s && i.CategoryId == (int)SmsTypeCategory.Variables);
                 res.Add(new SmsVariablesViewModel
                 {
                     VariablesType = resources.Item1.Find(i => i.TypeId == s),
@@ -214,11 +214,11 @@ namespace DALLALIN.RMS.Business.Sms
                     GetRepository<SmsTemplateCaseInfo>().Delete(r.TemplateCaseId);
                 });
                 //变量类型
-                cc.Add(new Condition("TypeCategory", (int)SmsTypeCategory.VariablesType));
+                cc.Add(new Condition("TypeCategory", (int)SmsTypeCategory.Variables));
                 ConditionCollection children = new ConditionCollection();
                 children.Add(new Condition("TypeCategory", "TypeCategory1", (int)SmsTypeCategory.Sms, OperationType.RightLike));
                 //非默认类型
-                children.Add(new Condition("SmsType", (int)SmsType.Default, OperationType.GreaterThan));
+                children.Add(new Condition("SmsType", (int)SmsType.None, OperationType.GreaterThan));
                 cc.Add(children, Clause.Or);
                 //删除类型关系表
                 GetRepository<SmsRelationTypeInfo>().Delete(cc);
@@ -254,7 +254,7 @@ namespace DALLALIN.RMS.Business.Sms
                     if (_tupleResource == null)
                     {
                         //变量类型
-                        List<SmsRelationTypeInfo> types = FindTypes(SmsTypeCategory.VariablesType);
+                        List<SmsRelationTypeInfo> types = FindTypes(SmsTypeCategory.Variables);
                         //默认类型
                         types.AddRange(FindTypes(SmsTypeCategory.Sms).FindAll(t => t.SmsType > 0));
                         //变量类型映射
@@ -637,7 +637,7 @@ GROUP BY box.send_box_id;", sbWhere.ToString());
                 {
                     o.MappingId = 0;
                     o.SendBoxId = sendBoxModel.SendBoxId;
-                    o.SendStatus = (int)SendState.Waiting;
+                    o.SendStatus = (int)DALLALIN.RMS.DTO.SMS.SmsSendStatusType.NotSend;
                     o.SendTime = DateTime.MinValue;
                 });
                 GetRepository<SmsSendStatusMappingInfo>().Create(mappingModels, true);
@@ -703,10 +703,10 @@ GROUP BY box.send_box_id;", sbWhere.ToString());
                     sms_relation_type.is_enable = @is_enable{0}
                     WHERE sms_template_case.type_id = sms_relation_type.type_id AND sms_template_case.type_id = @type_id{0}
                     AND sms_template_case.template_case_id = @template_case_id{0}; ", i);
-                pc.Add(new Parameter("@template_case_content" + i, o.TemplateCaseContent));
-                pc.Add(new Parameter("@is_enable" + i, o.IsEnable));
-                pc.Add(new Parameter("@type_id" + i, o.TypeId));
-                pc.Add(new Parameter("@template_case_id" + i, o.TemplateCaseId));
+                pc.Add("@template_case_content" + i, o.TemplateCaseContent);
+                pc.Add("@is_enable" + i, o.IsEnable);
+                pc.Add("@type_id" + i, o.TypeId);
+                pc.Add("@template_case_id" + i, o.TemplateCaseId);
                 i++;
             });
             DataManager.BeginTransaction();

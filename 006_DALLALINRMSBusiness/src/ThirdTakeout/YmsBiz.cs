@@ -495,7 +495,7 @@ WHERE created_org={ShopConfig.Instance.ShopOrg} AND status_code=1 AND is_enabled
             var dishPriceList = OrderBiz.Instance.FindDishPriceViewList(DateTime.Now, null);
             // Only single dish items are exported. Packages and other dish properties are left
             // out.
-            var dishPriceValidList = dishPriceList.FindAll(x => x.Dish.PackageCategory == 0 && x.Dish.DishProperty == (int)DishProperty.DishItem);
+            var dishPriceValidList = dishPriceList.FindAll(x => x.Dish.PackageCategory == 0 && x.Dish.DishProperty == BusinessLogicCommon.Enums.DishPropertyType.Common);
             dishPriceValidList.ToList().ForEach(item =>
             {
                 // One cms entry is made per portion unit, so a dish with two units appears twice
@@ -504,9 +504,9 @@ WHERE created_org={ShopConfig.Instance.ShopOrg} AND status_code=1 AND is_enabled
                 {
                     yms.cms.Add(new YmsSyncDishVModel_Normal.yms_cms()
                     {
-                        yddisid = item.Dish.DishId,
+                        yddisid = (int)item.Dish.DishId,
                         xlbh = item.DishType.DishTypeSerial,
-                        dishTypeId = item.DishType.DishTypeId,
+                        dishTypeId = (int)item.DishType.DishTypeId,
                         cmbh = item.Dish.DishSerial,
                         cmmc = item.Dish.DishName,
                         cmje = unitItem.CurrentPrice.Price0,

@@ -34,10 +34,9 @@ namespace DALLALIN.RMS.DTO.DataModel
         public string CardId { get; set; }
 
         /// <summary>
-        /// This is the only column name here that is not the snake_case form of its property. Both
-        /// sides must be kept in step when either is renamed.
+        /// 商家编码
         /// </summary>
-        [TableMapping(FieldName = "商家编码")]
+        [TableMapping(FieldName = "merchant_code")]
         public string MerchantCode { get; set; }
 
         [TableMapping(FieldName = "created_by")]

@@ -10,7 +10,20 @@ namespace DALLALIN.RMS.DTO.DataModel
 	[TableMapping( TableName = "floor_setting" )]
 	[Serializable]
 	public class FloorSettingInfo : Model
-	{		
+	{
+		/// <summary>
+		/// 状态列名
+		/// </summary>
+		public const string FieldStatusCode = "status_code";
+		/// <summary>
+		/// 创建机构列名
+		/// </summary>
+		public const string FieldCreatedOrg = "created_org";
+		/// <summary>
+		/// 创建时间列名
+		/// </summary>
+		public const string FieldCreatedOn = "created_on";
+
 		///<summary>
 		///
 		///<para>楼层ID:</para>

@@ -81,5 +81,25 @@ namespace DALLALIN.RMS.DTO.DataModel
         /// 菜品备注列表
         /// </summary>
         public List<OIngredient> ingredients { get; set; }
+
+        /// <summary>
+        /// 转为饿了么菜品：条码作 eleItemCode，skuId 转为文本；规格、属性、配料沿用同一列表
+        /// </summary>
+        public ElmDishItem ToElmDishItem()
+        {
+            return new ElmDishItem
+            {
+                id = id,
+                quantity = quantity,
+                price = price,
+                skuId = skuId.ToString(),
+                name = name,
+                newSpecs = newSpecs,
+                attributes = attributes,
+                ingredients = ingredients,
+                eleItemCode = barCode,
+                extendCode = extendCode
+            };
+        }
     }
 }

@@ -101,11 +101,8 @@ namespace DALLALIN.RMS.DTO.DataModel
         [TableMapping(FieldName = "status_code")]
         public int StatusCode { get; set; }
         /// <summary>
-        /// 做法金额：做法价格×做法数量
+        /// 做法金额（打印用）：打印做法时按做法价格×做法数量写入，不计价的做法写 0；不存库
         /// </summary>
-        public decimal RequestPriceAmount
-        {
-            get { return RequestPrice * RequestNum; }
-        }
+        public decimal RequestPriceAmount { get; set; }
     }
 }

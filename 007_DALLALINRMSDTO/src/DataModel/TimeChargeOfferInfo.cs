@@ -12,6 +12,17 @@ namespace DALLALIN.RMS.DTO.DataModel
     public class TimeChargeOfferInfo : Model
     {
         /// <summary>
+        /// 列名
+        /// </summary>
+        public static class _
+        {
+            /// <summary>
+            /// 状态列名
+            /// </summary>
+            public const string StatusCode = "status_code";
+        }
+
+        /// <summary>
         /// 计时收费项目ID
         /// </summary>
         [TableMapping(FieldName = "time_charge_offer_id", PrimaryKey = true)]

@@ -127,6 +127,15 @@ namespace DALLALIN.RMS.DTO.SMS
         /// </summary>
         [EnumDescription("来电短信")]
         Call = 10,
+        /// <summary>
+        /// Verification code message, value 11; it has no configured template.
+        /// </summary>
+        [EnumDescription("验证码短信")]
+        VerificationCode = 11,
+        /// <summary>
+        /// Same as VerificationCode.
+        /// </summary>
+        Verification = VerificationCode,
     }
 
     /// <summary>

@@ -942,7 +942,7 @@ namespace DALLALIN.RMS.Services.Book
             }
 
             //开台时，传到中台的开台编号并没有被派发到每个订单 在上传客必渠道演示的时候对应的开台编号必须要有 所以并台开台离开堂食调用这里 就将主订单与子订单编号全部切换
-            if (diningOrder.GroupSerial > 0 && diningOrder.IsMain == (int)Switch.Off)
+            if (diningOrder.GroupSerial > 0 && diningOrder.IsMain == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No)
             {
                 var relationOrders = OrderBiz.Instance.FindRelationOrdersByWholeId(diningOrder.WholeBillId);
                 if (relationOrders != null && relationOrders.Count > 0)

@@ -480,8 +480,8 @@ namespace DALLALIN.RMS.Services.PadApi
                 mainView.MainStorage.ModifiedBy = 0;
                 mainView.MainStorage.OtherIdNum = string.Empty;
                 mainView.MainStorage.OtherIdName = string.Empty;
-                mainView.MainStorage.StorageStatus = (int)WineStoreStatus.Enable;
-                mainView.MainStorage.SyncStatus = (int)StorageSyncStatus.Unsync;
+                mainView.MainStorage.StorageStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
+                mainView.MainStorage.SyncStatus = (int)SyncStatus.Yes;
                 mainView.MainStorage.CustomerIdNum = string.Empty;
                 mainView.MainStorage.CustomerName = string.Empty;
                 mainView.MainStorage.StorageSaveId = 0;
@@ -501,7 +501,7 @@ namespace DALLALIN.RMS.Services.PadApi
             mainView.MainStorage.Mobile = query.Mobile.Trim();
             mainView.MainStorage.CustomerName = query.CustomerName.Trim();
             mainView.MainStorage.Remark = query.Remark == null ? "" : query.Remark.Trim();
-            mainView.MainStorage.StatusCode = (int)POSMainDataStatus.Normal;
+            mainView.MainStorage.StatusCode = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
             mainView.MainStorage.MemberId = query.MemberId;
             mainView.MainStorage.CardId = query.CardId;
 
@@ -551,9 +551,9 @@ namespace DALLALIN.RMS.Services.PadApi
                 dInfo.SaveNum = detail.SaveNum;
                 dInfo.PositionId = detail.PositionId;
                 dInfo.Remark = string.Empty;
-                dInfo.StatusCode = (int)POSMainDataStatus.Normal;
+                dInfo.StatusCode = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
                 // Every line is marked unsynced again so it gets picked up by the next sync.
-                dInfo.SyncStatus = (int)StorageSyncStatus.Unsync;
+                dInfo.SyncStatus = (int)SyncStatus.Yes;
 
 
                 mainView.Details.Add(dInfo);

@@ -133,7 +133,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             diningTable = TableBiz.Instance.GetDiningTableById(wholeOrder.DiningTableId);
             // A table marked deleted counts as missing.
-            if (diningTable == null || diningTable.TableStatus == (int)DeleteStatus.Deleted)
+            if (diningTable == null || diningTable.TableStatus == (int)YesOrNo.No)
             {
                 throw new MessageException("餐台不存在或没有启用!");
             }
@@ -145,7 +145,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 diningTable = TableBiz.Instance.GetDefaultSnackTable();
                 if (diningTable == null
-                    || diningTable.TableStatus == (int)DeleteStatus.Deleted)
+                    || diningTable.TableStatus == (int)YesOrNo.No)
                     throw new MessageException("定义的快餐餐台不存在或未启用!");
             }
 

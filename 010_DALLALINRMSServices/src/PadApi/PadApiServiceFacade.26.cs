@@ -197,7 +197,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     DishId = o.DishId,
                     DishPortionsId = o.UnitId,
-                    TeaFeeType = o.TeaType == 1 ? (int)TeaAndSnackType.TeaType : (int)TeaAndSnackType.SnackType
+                    TeaFeeType = o.TeaType == 1 ? (int)OrderDishTeaType.Tea : (int)OrderDishTeaType.Snack
                 });
             });
 

@@ -49,14 +49,14 @@ namespace DALLALIN.RMS.Services.PadApi
         public MemberCardViewModel PadGetMemberCardByOrderId(long orderId)
         {
             DiningOrderInfo order = OrderBiz.Instance.GetOrder(orderId);
-            if (order == null || order.OrderStatus == (int)PrintOrderStatus.Cleared)
+            if (order == null || order.OrderStatus == (int)DiningOrderStatus.Over)
             {
                 throw new MessageException("订单不存在或已结账");
             }
             if (order.WholeBillId != order.OrderId)
             {
                 order = OrderBiz.Instance.GetOrder(order.WholeBillId);
-                if (order == null || order.OrderStatus == (int)PrintOrderStatus.Cleared)
+                if (order == null || order.OrderStatus == (int)DiningOrderStatus.Over)
                 {
                     throw new MessageException("订单不存在或已结账");
                 }

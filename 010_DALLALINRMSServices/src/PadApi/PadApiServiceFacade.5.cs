@@ -27,7 +27,7 @@ namespace DALLALIN.RMS.Services.PadApi
             KitchenRemarkType remark = KitchenRemarkType.Called;
 
             var order = OrderBiz.Instance.GetOrder(query.OrderId); ;
-            if (order == null || order.OrderStatus == (int)OrderStatusType.OrderDelete) throw new MessageException("订单不存在或状态已发生变化");
+            if (order == null || order.OrderStatus == (int)DiningOrderStatus.Canceled) throw new MessageException("订单不存在或状态已发生变化");
             var allDishes = BusinessService.Instance.GetOrderDishes(order.OrderId);
             var diningBaleInfo = TableBiz.Instance.GetDiningTableById(order.DiningTableId);
 
@@ -293,10 +293,10 @@ namespace DALLALIN.RMS.Services.PadApi
             if (dishInfo == null) throw new BusinessException("操作的商品不存在！");
             // True when the dish is currently not gifted, so this call gifts it. False means it
             // cancels an existing gift.
-            bool isOpe = dishInfo.IsFreeDish == (int)OrderDishWhetherPresentType.UnPresent;
+            bool isOpe = dishInfo.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.None;
 
             // Dishes exchanged by ticket can be neither gifted nor have their gift cancelled.
-            if (dishInfo.IsFreeDish == (int)OrderDishWhetherPresentType.ExchangeByTicket) throw new BusinessException("票券兑换的商品不能赠送/取消");
+            if (dishInfo.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.TicketExchange) throw new BusinessException("票券兑换的商品不能赠送/取消");
 
             // The authorizer comes from the current request and is used both for the rights check
             // and for the update.
@@ -313,7 +313,7 @@ namespace DALLALIN.RMS.Services.PadApi
             MemberCardViewModel memberModel = null;
             // Member details are loaded only for member-gift dishes on orders with a member card.
             // Otherwise null is passed on.
-            if (dishInfo.IsFreeDish == (int)OrderDishWhetherPresentType.MemberGift && orderInfo.MemberCardId > 0)
+            if (dishInfo.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.Present && orderInfo.MemberCardId > 0)
                 memberModel = ROMMemberProxy.Instance.GetMemberInfoByCardId(orderInfo.MemberCardId, false);
 
             return BusinessService.Instance.SetOrCancelFreeDish(query.OrderDishId, query.DiningOrderId, true, query.DishNum, query.DishFreeReasonId, OperateAuthorizer, memberModel);

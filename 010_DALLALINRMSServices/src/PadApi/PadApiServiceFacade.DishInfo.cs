@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             if (isUseDishSyncPad)
             {
-                allDishes = allDishes.FindAll(o => o.Dish.IsSyncPad == (int)GenericStatus.Valid);
+                allDishes = allDishes.FindAll(o => o.Dish.IsSyncPad == (int)YesOrNo.Yes);
             }
 
             allDishes.ForEach(o =>
@@ -442,7 +442,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             //菜品
             List<DishPriceModel> allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyType.Common && o.Dish.PackageCategory <= (int)PackageCategoryType.Normal && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyType.Common && o.Dish.PackageCategory <= (int)PackageCategoryType.Normal && o.Dish.IsEnable == (int)YesOrNo.Yes);//过滤掉套餐子菜
 
             #endregion
 

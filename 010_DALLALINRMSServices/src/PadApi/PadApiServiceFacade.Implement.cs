@@ -118,7 +118,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 PackageDishId = dish.PackageDishId,
                 ReplacePackageDishId = dish.ReplacePackageDishId,
                 IsTemporary = dish.IsTemporary,
-                IsCancel = dish.OrderDishStatus == (int)OrderStatusType.CookCanceled,
+                IsCancel = dish.OrderDishStatus == (int)DiningOrderStatus.Canceled,
                 KitchenRemark = dish.KitchenRemark,
                 KitchenRemarkDesc = GetKitchenRemarkDesc(dish.KitchenRemark, dish),//催菜状态
                 MemberDiscount = dish.MemberDiscount,
@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 settle = new ConsumptionSettle(orderId, LoadROMDataType.FromROM, "");
             }
             // A finally settled order cannot be pre-settled; the caller gets a message exception.
-            if (settle.MainOrder.Order.OrderStatus == (int)OrderStatusType.FinalBill)
+            if (settle.MainOrder.Order.OrderStatus == (int)DiningOrderStatus.Over)
             {
                 throw new MessageException("已经结账的订单不能预结");
             }

@@ -87,7 +87,7 @@ namespace DALLALIN.RMS.Services.RabbitMQ
                 _factory.Port = Port;
                 // A heartbeat of zero turns heartbeats off, so a dead peer is noticed only when a
                 // read or write fails.
-                _factory.RequestedHeartbeat = 0;
+                _factory.RequestedHeartbeat = TimeSpan.Zero;
                 _factory.AutomaticRecoveryEnabled = true;
             }
             return _factory;
@@ -114,7 +114,7 @@ namespace DALLALIN.RMS.Services.RabbitMQ
                         factory.UserName = userName;
                         factory.Password = password;
                         factory.Port = port;
-                        factory.RequestedHeartbeat = 0;
+                        factory.RequestedHeartbeat = TimeSpan.Zero;
                         factory.AutomaticRecoveryEnabled = true;
                         _factorys.Add(name, factory);
                     }

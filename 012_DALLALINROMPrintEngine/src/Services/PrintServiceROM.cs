@@ -4,6 +4,7 @@ using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.Entities.BussinesModel;
 using DALLALIN.RMS.Print.PrintEngine;
 using DALLALIN.RMS.PrintModel.ROM;
+using PrtBillType = DALLALIN.RMS.PrintModel.ROM.PrtBillType;
 using DALLALIN.RMS.Infrastructure;
 using System;
 using System.Collections.Generic;

@@ -13,9 +13,9 @@ public class DishUnitModel
 
     public string PortionsSerial { get; set; }
 
-    public int IsDefault { get; set; }
+    public bool IsDefault { get; set; }
 
-    public int SortIndex { get; set; }
+    public decimal SortIndex { get; set; }
 
     /// <summary>
     /// 价格类型

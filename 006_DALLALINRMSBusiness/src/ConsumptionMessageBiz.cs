@@ -240,7 +240,7 @@ LIMIT {0},{1}
                         ConsumptionMessageReaderId = 0,
                         CreatedOn = RMSDateTime.Now,
                         ReaderType = 1,
-                        StatusCode = (int)DataStatus.Initial,
+                        StatusCode = (int)StatusCodeEnum.Normal,
                         TerminalCode = terminalCode
                     };
 
@@ -307,7 +307,7 @@ LIMIT {0},{1}
                     OrderId = info.DiningOrderId,
                     ServiceTime = Consts.RMS_MinDate,
                     ServiceUserId = 0,
-                    StatusCode = (int)DataStatus.Initial
+                    StatusCode = (int)StatusCodeEnum.Normal
                 };
                 GetRepository<ConsumptionMessageInfo>().Create(messageInfo);
             }
@@ -336,7 +336,7 @@ LIMIT {0},{1}
                 OrderId = orderId,
                 ServiceTime = Consts.RMS_MinDate,
                 ServiceUserId = 0,
-                StatusCode = (int)DataStatus.Initial
+                StatusCode = (int)StatusCodeEnum.Normal
             };
             GetRepository<ConsumptionMessageInfo>().Create(messageInfo);
 

@@ -79,8 +79,8 @@ namespace DALLALIN.RMS.Business
             {
                 var conditions = new RMS.Infrastructure.ORM.ConditionCollection();
                 //只展示上架中的时间计费
-                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferInfo._.StatusCode, (int)DataStatus.Initial));
-                // Only rows with StatusCode equal to DataStatus.Initial are cached, so offers of
+                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferInfo._.StatusCode, (int)StatusCodeEnum.Normal));
+                // Only rows with StatusCode equal to StatusCodeEnum.Normal are cached, so offers of
                 // any other status are never returned from here.
                 models = GetRepository<TimeChargeOfferInfo>().ListModel(conditions);
 
@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Business
             {
                 var conditions = new RMS.Infrastructure.ORM.ConditionCollection();
                 //只展示上架中的时间计费规则详情
-                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferDetailsInfo._.StatusCode, (int)DataStatus.Initial));
+                conditions.Add(new RMS.Infrastructure.ORM.Condition(TimeChargeOfferDetailsInfo._.StatusCode, (int)StatusCodeEnum.Normal));
                 models = GetRepository<TimeChargeOfferDetailsInfo>().ListModel(conditions);
                 // Details are sorted once before caching, so every caller and each offer's FindAll
                 // in FindTimeChargeOfferDTOs keeps SortIndex order.

@@ -921,7 +921,7 @@ FROM consumption_online_pay_refund WHERE consumption_online_pay_id IN (" + strin
                 List<string> ret = new List<string>();
                 // Each id is kept as its string form, which SetUploadSingleTableDataStatus quotes
                 // and escapes.
-                arrayIDs.ForEach(o => ret.Add(o.ToString()));
+                arrayIDs.ToList().ForEach(o => ret.Add(o.ToString()));
 
                 return ret;
             }

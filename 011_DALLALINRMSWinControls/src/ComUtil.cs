@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
+using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.Member;
 using DALLALIN.RMS.DTO.Member.Enums;
 using DALLALIN.RMS.Services;

@@ -131,9 +131,15 @@ namespace DALLALIN.RMS.Infrastructure.Util
         /// <param name="isForm">内容是否为表单参数</param>
         /// <param name="headers">请求头</param>
         /// <param name="contentType">内容类型，空时按 isForm 决定</param>
+        /// <remarks>应答 status 为 0（服务端业务失败）时抛出 BusinessException，消息为应答的 msg。</remarks>
         public ActionResult SendWebRequest(string url, byte[] content, int timeout, bool isPost, bool isForm, Dictionary<string, string> headers, string contentType)
         {
-            return Send(url, content, timeout, isPost, isForm, headers, contentType, null);
+            ActionResult result = Send(url, content, timeout, isPost, isForm, headers, contentType, null);
+            if (result != null && result.status == 0)
+            {
+                throw new Evt.Framework.Common.BusinessException(string.IsNullOrEmpty(result.msg) ? "服务端处理失败" : result.msg);
+            }
+            return result;
         }
 
         /// <summary>

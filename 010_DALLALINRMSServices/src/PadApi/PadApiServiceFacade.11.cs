@@ -16,6 +16,7 @@ using MySql.Data.MySqlClient;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using ReplacePackageDishInfo = DALLALIN.RMS.DTO.API.ApiPackageDishInfoViewModel.ReplacePackageDishInfo;
 
 namespace DALLALIN.RMS.Services.PadApi
 {

@@ -18,7 +18,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web.Http;
 using System.Web.Http.Controllers;
-using System.Web.Http.Results;
 using MessageException = Evt.Framework.Common.MessageException;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
 

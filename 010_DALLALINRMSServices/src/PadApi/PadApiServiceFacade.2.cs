@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using System.Security.Cryptography;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
-using BaseDataViewModels = DALLALIN.RMS.DTO.ApiDTO.ViewModels.BaseDataViewModels;
+using BaseDataViewModels = DALLALIN.RMS.Services.PadApi.BaseDataViewModels;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;

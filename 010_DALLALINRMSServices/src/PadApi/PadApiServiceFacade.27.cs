@@ -15,7 +15,6 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Security.Policy;
 using System.Transactions;
-using System.Web.Http.Results;
 using IsolationLevel = System.Data.IsolationLevel;
 
 namespace DALLALIN.RMS.Services.PadApi

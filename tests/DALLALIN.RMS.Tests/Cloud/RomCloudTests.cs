@@ -61,8 +61,7 @@ namespace DALLALIN.RMS.Tests.Cloud
         [Fact]
         public void RegistrationNeedsTheStaffPassword()
         {
-            ActionResult refused = Call("RegisterShopV11", new Dictionary<string, string> { { "staffSerial", "8001" }, { "pwd", "654321" } });
-            Assert.Equal(0, refused.status);
+            Assert.Throws<Evt.Framework.Common.BusinessException>(() => Call("RegisterShopV11", new Dictionary<string, string> { { "staffSerial", "8001" }, { "pwd", "654321" } }));
 
             ActionResult registered = Call("RegisterShopV11", new Dictionary<string, string> { { "staffSerial", "8001" }, { "pwd", "123456" } });
             var shop = JsonConvert.DeserializeObject<RegisterShopResultDTO>(registered.data.ToString());
@@ -77,8 +76,8 @@ namespace DALLALIN.RMS.Tests.Cloud
             terminal.Add("uniqueCode", "PAD-01");
             terminal.Add("terminalType", "2");
             Assert.False(TryConvertUtil.ToBool(Call("CheckUniqueCodeIsEnable", terminal).data));
-            Assert.Equal(0, Call("BindUniqueCode", terminal).status);
-            Assert.Equal(0, Call("GetDataAuthorization", ShopKeyParameter()).status);
+            Assert.Throws<Evt.Framework.Common.BusinessException>(() => Call("BindUniqueCode", terminal));
+            Assert.Throws<Evt.Framework.Common.BusinessException>(() => Call("GetDataAuthorization", ShopKeyParameter()));
         }
 
         private ActionResult Call(string method, Dictionary<string, string> parameters)

@@ -1499,7 +1499,7 @@ namespace DALLALIN.RMS.API
             //处理下载菜品图片
             try
             {
-                FileBiz.Instance.DownLoadAllDishImage();
+                FileBiz.Instance.DownLoadAllDishImage(null);
             }
             catch (Exception exp)
             {
@@ -1609,7 +1609,7 @@ namespace DALLALIN.RMS.API
                                 DbUtil.DataManager.BeginTransaction();
                                 LogUtil.Debug("更新美团的营收/非营收");
                                 //更新消费账单参与营收状态
-                                var payment = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)PaymentPattern.MeiTuanPattern&&x.ThirdPaymentType==(int)ThirdPaymentType.Meituan);
+                                var payment = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay&&x.ThirdPaymentType==(int)ThirdPaymentType.MTTakeoutPay);
                              
                                 // An order with no matching local consumption (id 0) skips the
                                 // income update, but the transaction is still committed below.
@@ -1617,7 +1617,7 @@ namespace DALLALIN.RMS.API
                                 var mtOrder=MtTakeoutOrderBiz.Instance.GetByMtOrderIdForUpdate(long.Parse(item.OrderId));
                                 // A missing or cancelled local order is left untouched. The
                                 // rollback closes the transaction opened above before moving on.
-                                if(mtOrder==null||mtOrder.OrderStatus==(int)MtTakeoutStatusEnum.Cancel)
+                                if(mtOrder==null||mtOrder.OrderStatus==(int)TakeoutOrderStatus.Cancelled)
                                 {
                                     LogUtil.Debug($"更新美团的营收/非营收,订单[{item.OrderId}]不存在或已退单，不需要更新");
                                     DbUtil.DataManager.RollbackTransaction();

@@ -14,7 +14,7 @@ namespace DALLALIN.RMS.Business
         private void GetConsumptionSummaryInfo(int code, FiterType ft, SettlementShiftDataSource model)
         {
             var consumptions = this._listConsumption;
-            if (ft == FiterType.MemberCode)
+            if (ft == FiterType.LoginName)
             {
                 if (code > 0)
                 {
@@ -143,12 +143,12 @@ namespace DALLALIN.RMS.Business
                                   join o in omains
                                   on c.ConsumptionId equals o.ConsumptionId
                                   select new { c = c, o = o };
-            var consumproPro = consumproProses.Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake);
+            var consumproPro = consumproProses.Where(a => a.o.SnackType == (int)SnackOrderType.Send);
             var consums1 = consumproPro.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
             model.SltTakeOutAmount = consums1.Sum(o => o.NeedPayAmount);
             model.SltTakeOutBillCount = consums1.Count();
             // Takeout people are summed over orders, not bills.
-            model.SltTakeOutPersonCount = omains.FindAll(a => a.SnackType == (int)SnackOrderType.CustomerTake && a.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No).Sum(o => o.PeopleNum);
+            model.SltTakeOutPersonCount = omains.FindAll(a => a.SnackType == (int)SnackOrderType.Send && a.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No).Sum(o => o.PeopleNum);
 
             // Takeout rows joined on consumption id; a consumption with several takeout rows
             // contributes each one.

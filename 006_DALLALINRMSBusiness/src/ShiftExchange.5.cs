@@ -109,7 +109,7 @@ namespace DALLALIN.RMS.Business
             model.ReSettleOrderCount = tempConsumptions.Count(t => t.ReSettleCount > 0);
 
             //退货外卖统计
-            var reTakeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake).Select(a => a.c).ToList();
+            var reTakeOutConsumptions = tempConsumptions.Join(tempOrders, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => new { c, o }).Where(a => a.o.SnackType == (int)SnackOrderType.Send).Select(a => a.c).ToList();
             var reTakeOutPayments = tempPayments.Join(reTakeOutConsumptions, c => c.ConsumptionId, o => o.ConsumptionId, (c, o) => c).ToList();
 
 
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Business
             model.DrpPerTakeOutFactAmount = model.DrpTakeOutCount == 0 ? 0 : reTakeOutPayments.Sum(o => o.ActualIncome) / model.DrpTakeOutCount;
             // Persons are summed from the orders here rather than from the bills, and empty orders
             // are skipped.
-            model.DrpTakeOutPersonCount = tempOrders.FindAll(a => a.SnackType == (int)SnackOrderType.CustomerTake && a.IsEmptyConsumption == 0).Sum(o => o.PeopleNum);
+            model.DrpTakeOutPersonCount = tempOrders.FindAll(a => a.SnackType == (int)SnackOrderType.Send && a.IsEmptyConsumption == 0).Sum(o => o.PeopleNum);
             // Counts dine-in orders left after the group filter above.
             model.OpenTableCount = tempOrders.Count(t => t.SnackType == (int)SnackOrderType.Room);//开台数
             model.DrpPerTakeOutCapitaAmount = model.DrpTakeOutPersonCount == 0 ? 0 : reTakeOutConsumptions.Sum(o => o.NeedPayAmount) / model.DrpTakeOutPersonCount;

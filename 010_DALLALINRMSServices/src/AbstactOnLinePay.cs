@@ -1,4 +1,5 @@
 using System;
+using DALLALIN.RMS.BusinessLogicCommon;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;

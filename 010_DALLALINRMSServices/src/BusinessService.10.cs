@@ -299,7 +299,7 @@ namespace DALLALIN.RMS.Services
                                     DALLALIN.RMS.Print.LocalPrint.Instance.PrintLocalKitBill(printOrder.ListPrtGridText, devConfig);
                                     // The table bill is printed here only when the print setting
                                     // says kitchen and table bills print at order time.
-                                    if(PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT==(int)KitPrintTime.下单时)
+                                    if(PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT==(int)TablePrintMoment.Immediate)
                                     {
                                         PrintService.Instance.PrintLocalTableBill(prtOrderDish, devConfig);
                                     }

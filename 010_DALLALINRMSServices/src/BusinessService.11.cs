@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.Services
                             staffId = ServiceContext.Current.User.StaffId;
 
                         //新建一张订单，并创建结帐对象
-                        orderId = ConsumptionSettle.CreateSanckOrder(tableId, isMixNumber: false, staffId: staffId);
+                        orderId = ConsumptionSettle.CreateSanckOrder(tableId, createBy: staffId);
                         // A new snack order is opened first, and all later steps work through this
                         // settle object for that order.
                         ConsumptionSettle set = new ConsumptionSettle(orderId, SettleMode.KFOnLine);
@@ -291,7 +291,7 @@ namespace DALLALIN.RMS.Services
                         }
                         // Dish details are read after any preferential cancellation, so ticket
                         // parameters and imported payments use the final prices.
-                        var orderDishDetails = GetOrderDishes(orderId, includeBatchUndone: false);
+                        var orderDishDetails = GetOrderDishes(orderId);
                         if (isUserTicket)
                         {
                             //使用优惠券

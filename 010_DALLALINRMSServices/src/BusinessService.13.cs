@@ -278,7 +278,7 @@ namespace DALLALIN.RMS.Services
                             // Exchange coupons can replace dishes, so the settle object reloads
                             // every order's dishes before member rules and price refetch run on
                             // them.
-                            if (list.Exists(t => t.IsTicketPay && (t.TicketData.Pattern == TicketViewModel.FreeType.兑换券 || t.TicketData.Pattern == TicketViewModel.FreeType.特殊项目兑换券)))
+                            if (list.Exists(t => t.IsTicketPay && (t.TicketData.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish || t.TicketData.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)))
                             {
                                 hasExchankeTicketFetchPrice = true;
 
@@ -344,11 +344,11 @@ namespace DALLALIN.RMS.Services
                                     {
                                         bool usedMemberCoupon = false;
                                         //优惠券账户是否仅限门店使用
-                                        if (member.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCoupon.不限制)
+                                        if (member.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.None)
                                         {
                                             usedMemberCoupon = true;
                                         }
-                                        else if (member.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCoupon.仅门店使用)
+                                        else if (member.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsOnlyCardPayDiscounts)
                                         {
                                             //当不使用积分和余额时使用
                                             if (!list.Exists(o => o.PatternType == PaymentPatternType.Score))
@@ -367,7 +367,7 @@ namespace DALLALIN.RMS.Services
                                                 }
                                             }
                                         }
-                                        else if (member.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCoupon.门店CRM使用)
+                                        else if (member.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsOnlyCardHaveCouponDiscounts)
                                         {
                                             //当不使用积分时使用
 
@@ -382,7 +382,7 @@ namespace DALLALIN.RMS.Services
                                                 }
                                             }
                                         }
-                                        else if (member.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCoupon.严格禁止)
+                                        else if (member.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsHaveCardPayDiscounts)
                                         {
                                             // Under the strict setting, member coupons are applied
                                             // only if a member coupon is already among the new or

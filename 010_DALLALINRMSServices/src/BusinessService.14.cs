@@ -87,7 +87,7 @@ namespace DALLALIN.RMS.Services
                     ConsumptionId = _orderId,
                     CreatedBy = ServiceContext.Current.User.StaffId,
                     CreatedOn = RMSDateTime.Now,
-                    IsFromOnline = (int)IsOnPrepayment.No,
+                    IsFromOnline = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                     PaymentMoney = pay.TradeMoney,
                     PaymentTypeId = payPattern.PaymentPatternId,
                     Remark = pay.PaySerialNum,

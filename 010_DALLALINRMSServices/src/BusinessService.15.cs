@@ -32,7 +32,7 @@ namespace DALLALIN.RMS.Services
         /// <param name="authorizer"></param>
         /// <param name="returnRequest"></param>
         /// <returns></returns>
-        public PrintGridDTO<CheckUserRightResultDTO> CreateDishReturn(long orderId, long orderDishId, decimal returnNum, int reasonId, bool isPrint, int authorizer, List<OrderDishRequestMappingInfo> returnRequest, bool kitPrintTableBill = true)
+        public PrintGridDTO<CheckUserRightResultDTO> CreateDishReturn(long orderId, long orderDishId, decimal returnNum, int reasonId, bool isPrint, int authorizer, List<OrderDishRequestMappingInfo> returnRequest = null, bool kitPrintTableBill = true)
         {
             var cookieMoney = 0.0m;
 
@@ -273,7 +273,7 @@ namespace DALLALIN.RMS.Services
             if (orderId != 0)
             {
                 order = OrderBiz.Instance.GetOrder(orderId);
-                if (order == null || order.OrderStatus == (int)DiningOrderStatusType.Settlement)
+                if (order == null || order.OrderStatus == (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over)
                 {
                     throw new BusinessException("订单已被结账，无法下单");
                 }
@@ -396,7 +396,7 @@ namespace DALLALIN.RMS.Services
                 orderDishes.ForEach(o =>
                 {
                     //计茶人数
-                    if (o.TeaType == (int)TeaTypeEnum.TeaPeopleNum)
+                    if (o.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Tea)
                     {
                         // Per-person tea is set to the order's head count, and its amount is then
                         // recalculated.
@@ -438,7 +438,7 @@ namespace DALLALIN.RMS.Services
                 OnlineOrderMappingBiz.Instance.CreateOnlineOrderForMapping(onlineOrder.Order);
                 PrintGridDTO<PrtOrderCollection> printResult = null;
                 //如果是导入银联云POS单点要特殊处理
-                var isSnack = order.OrderProperty == (int)DiningTableOrderPropertyType.Snack && order.SnackType == (int)SnackOrderType.Room;
+                var isSnack = order.OrderProperty == (int)DALLALIN.RMS.DTO.OrderPropertyType.Snack && order.SnackType == (int)SnackOrderType.Room;
                 // Snack orders of the UPSnack type only go into the in-memory order data; nothing
                 // is saved, printed or read back for them.
                 if (!isSnack)

@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.Services
                 // new quantity. For example, with a maximum of 5 and 3 already ordered, 2 remain,
                 // so ordering 3 fails.
                 if (hasOrderDish.GroupBy(o => o.DiningOrderId).ToList().Exists(o => specialDishMaxNum - o.Sum(l => l.ReturnOrderDishId <= 0 &&
-                l.PriceType == (int)DishOrderType.BargainDish && l.DishNum != l.DishReturnCount && l.TeaType != 1 && l.TeaType != 3 ?
+                l.PriceType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Bargained && l.DishNum != l.DishReturnCount && l.TeaType != 1 && l.TeaType != 3 ?
                 (l.IsConfirmWeight == 1 ? l.DishNum - l.DishReturnCount : 1) : 0) < currentSpecialDishNum))
                 {
                     // With several tables the request cannot say which table is over the limit, so
@@ -497,7 +497,7 @@ namespace DALLALIN.RMS.Services
 
                     // The count is written together with the other statements in one batch below.
                     listSqlCmd.Add(string.Format(@"UPDATE dining_order SET order_dish_count='{0}' WHERE order_id='{1}'", order.OrderDishCount, order.OrderId));
-                    if (order.OrderProperty == (int)DiningOrderPropertyEnum.Normal) //普通单
+                    if (order.OrderProperty == (int)DALLALIN.RMS.DTO.OrderPropertyType.Normal) //普通单
                     {
                         // Only normal orders recalculate their amount and notify the online order
                         // center.

@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.Services
 				select "'" + id.Replace("\\", "\\\\").Replace("'", "''") + "'");
 		}
 
-		public List<LocalPrintReturnResult> PrintKitBill(PrtOrderCollection prtOrderColl, bool isPrintKit, bool isPrintTableBill)
+		public List<LocalPrintReturnResult> PrintKitBill(PrtOrderCollection prtOrderColl, bool isPrintKit = true, bool isPrintTableBill = true)
 		{
 			List<LocalPrintReturnResult> result = new List<LocalPrintReturnResult>();
 			// If any kitchen offer is POS-local, tickets print locally and the results are

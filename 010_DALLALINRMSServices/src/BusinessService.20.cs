@@ -37,7 +37,7 @@ namespace DALLALIN.RMS.Services
             // than the source table, or one that is itself a return record (ReturnOrderDishId >
             // 0). This check runs before the transaction opens, so nothing is written when it
             // fails.
-            if (dish == null || dish.StatusCode == KitOrderDishStatus.DELETED || dish.DiningOrderId != originalTable.OrderId || dish.ReturnOrderDishId > 0)
+            if (dish == null || dish.StatusCode == (int)DALLALIN.RMS.Business.StatusCodeEnum.Deleted || dish.DiningOrderId != originalTable.OrderId || dish.ReturnOrderDishId > 0)
                 throw new BusinessException("1090014");
 
             //茶商品不允许转台

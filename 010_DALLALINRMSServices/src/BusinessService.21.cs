@@ -82,7 +82,7 @@ namespace DALLALIN.RMS.Services
             //赠菜同时改价格  赠菜是其他商品的单前商品
             OrderBiz.Instance.FindReturnOrderDishList(dish.OrderDishId).ForEach(o =>
             {
-                if (o.DishProperty != (int)PackageDishProperty.Children)
+                if (o.DishProperty != (int)DALLALIN.RMS.DTO.DishProperty.DishMultiChild)
                 {
                     if (priceType == OrderDishPriceType.Member)
                     {
@@ -187,7 +187,7 @@ namespace DALLALIN.RMS.Services
             // have a quantity left, for example 3 ordered and 1 returned leaves 2; package
             // children are left out because they go back with their package.
             allAllowReturnDish = OrderBiz.Instance.GetOrderDishByOrderId(orderId, false).FindAll(
-                dish => dish.ReturnOrderDishId <= 0 && dish.DishProperty != (int)PackageDishProperty.Children && dish.DishNum > dish.DishReturnCount);
+                dish => dish.ReturnOrderDishId <= 0 && dish.DishProperty != (int)DALLALIN.RMS.DTO.DishProperty.DishMultiChild && dish.DishNum > dish.DishReturnCount);
 
             // Exchanged items block the whole return until their vouchers are removed, so nothing
             // is returned while one of them is still on the order.

@@ -143,7 +143,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
             {
                 foreach (var orderDish in currentOrderDishes)
                 {
-                    if (orderDish.DishProperty != (int)OrderDishPropertyType.Gift)//参赠菜不参与折扣
+                    if (orderDish.DishProperty != (int)DALLALIN.RMS.DTO.DishProperty.Gift)//参赠菜不参与折扣
                     {
                         OrderDishViewModel dishView = orderDish;
                         // Food-only schemes match on dish and portion; other schemes match on the
@@ -168,7 +168,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
             {
                 foreach (var orderDish in currentOrderDishes)
                 {
-                    if (orderDish.DishProperty != (int)OrderDishPropertyType.Gift)//参赠菜不参与折扣
+                    if (orderDish.DishProperty != (int)DALLALIN.RMS.DTO.DishProperty.Gift)//参赠菜不参与折扣
                     {
                         DishInfo dish = DishBiz.Instance.GetDish(orderDish.DishId);
                         if (dish != null)
@@ -194,7 +194,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
             foreach (var dishView in discountDishes)
             {
                 lastListDiscountDishes.Add(dishView);
-                if (dishView.DishProperty == (int)OrderDishPropertyType.MainPackage)
+                if (dishView.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.Package)
                 {
                     // Package child dishes are not matched by the scheme themselves; they take the
                     // main dish's rates so the package is priced as a whole.

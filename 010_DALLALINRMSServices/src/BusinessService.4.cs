@@ -103,7 +103,7 @@ namespace DALLALIN.RMS.Services
                 // consumption id counts as having no no-discount payments.
                 if (order?.ConsumptionId != null)
                 {
-                    List<ConsumptionPaymentInfo> payments = ConsumptionPaymentBiz.Instance.GetByConsumptionId(order.ConsumptionId.Value, false);
+                    List<ConsumptionPaymentInfo> payments = ConsumptionPaymentBiz.Instance.GetByConsumptionId(order.ConsumptionId, false);
                     foreach (var payment in payments)
                     {
                         if (paymentIds.Contains(payment.PaymentTypeId.ToString()))

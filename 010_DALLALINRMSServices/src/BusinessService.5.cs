@@ -472,12 +472,12 @@ namespace DALLALIN.RMS.Services
             // price.
             if (priceType == OrderDishPriceType.Special)
             {
-                dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)OrderOperationAuthorizerType.改价);
+                dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.ChangePrice);
                 dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.ChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
             }
             else
             {
-                dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)OrderOperationAuthorizerType.独立改价);
+                dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.IndependentChangePrice);
                 dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.IndependentChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
             }
 

@@ -363,8 +363,8 @@ namespace DALLALIN.RMS.Services
                     o.ExtendItemType = (int)ExtendItemType.普通菜;
                     o.ExtendItemId = 0;
                     OrderBiz.Instance.CalculateDishInfoAmount(o);
-                    o.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)OperationType.赠送优惠 ||
-                                               t.OperationType == (int)OperationType.打折);
+                    o.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.Present ||
+                                               t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.Discount);
                 });
 
                 // Member prices apply only when a real order exists and its consumption allows the

@@ -68,7 +68,7 @@ namespace DALLALIN.RMS.Services
             }
 
             //未下单的茶位，不允许赠送/打折
-            if (!dish.IsDoneOrder && dish.TeaType == (int)IsTeaType.IsTea)
+            if (!dish.IsDoneOrder && dish.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Tea)
             {
                 throw new BusinessException(string.Format("未下单的茶位不允许赠送！"));
             }
@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Services
                 currentOrder = OrderBiz.Instance.GetOrder(orderId);
 
                 //订单状态不为已下单、堂食用餐。
-                if (currentOrder != null && currentOrder.OrderStatus != (int)OrderBillType.Dined && currentOrder.OrderStatus != (int)OrderBillType.Ordered)
+                if (currentOrder != null && currentOrder.OrderStatus != (int)DALLALIN.RMS.DTO.DiningOrderStatus.Take && currentOrder.OrderStatus != (int)DALLALIN.RMS.DTO.DiningOrderStatus.Bill)
                 {
                     //订单已更改，请重新加载。
                     throw new BusinessException("1090018");

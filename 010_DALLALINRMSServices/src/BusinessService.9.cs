@@ -294,7 +294,7 @@ namespace DALLALIN.RMS.Services
                 num = dish.DishNum;
             }
             //计数和称重菜实际计算方式不通过
-            return OrderBiz.Instance.CalculateOrderDishAmount(dish.IsConfirmWeight != 1, dish.DishPrice, num) + dish.CookingPrice;
+            return OrderBiz.Instance.CalculateOrderDishAmount(dish.IsConfirmWeight != 1, dish.DishPrice, num, false) + dish.CookingPrice;
         }
         /// <summary>
         /// 计算已下单的商品免单总数(总价-已赠送数量)
@@ -305,7 +305,7 @@ namespace DALLALIN.RMS.Services
         /// <returns></returns>
         public decimal GetNeedPresentAmountForDoneOrder(decimal num, long orderDishId, long orderId)
         {
-            var dish = GetOrderDishes(orderId, isDetach: false)
+            var dish = GetOrderDishes(orderId)
                 .Find(o => o.OrderDishId == orderDishId && o.IsDoneOrder);
             if (dish != null && dish.IsDoneOrder)
             {

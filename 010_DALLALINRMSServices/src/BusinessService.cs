@@ -266,7 +266,7 @@ namespace DALLALIN.RMS.Services
             // Only tea lines still holding a positive real quantity are handled, and only those
             // marked plainly free or not free. Lines in any other free state are left alone.
             var lstDishes = listDishes.FindAll(d => d.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Tea
-                                                     && (d.IsFreeDish == (int)IsFreeDishType.NotFree || d.IsFreeDish == (int)IsFreeDishType.Free)
+                                                     && (d.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.None || d.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.Present)
                                                      && d.RealDishNum > 0);
 
             // An empty order list, or orders with no qualifying tea, still count as success, and
@@ -280,7 +280,7 @@ namespace DALLALIN.RMS.Services
             // This acts as a toggle. If every qualifying tea line is already free, all of them are
             // made chargeable again. Otherwise only the chargeable lines are made free, so a mix
             // always ends up all free.
-            if (lstDishes.All(t => t.IsFreeDish == (int)IsFreeDishType.Free))
+            if (lstDishes.All(t => t.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.Present))
             {
                 //假如上一次进来已经赠送了，就把免费的菜品设置成不免费
                 lstDishes.ForEach(t => { CancelFreeDish(t.OrderDishId, true, t.DiningOrderId, memberCard); });
@@ -288,7 +288,7 @@ namespace DALLALIN.RMS.Services
             else
             {
                 //没有被赠送的，设置成赠送
-                var lstNotFree = lstDishes.FindAll(t => t.IsFreeDish == (int)IsFreeDishType.NotFree);
+                var lstNotFree = lstDishes.FindAll(t => t.IsFreeDish == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.None);
                 lstNotFree.ForEach(t =>
                 {
                     // The free quantity is the ordered amount less what was already returned.

@@ -187,7 +187,7 @@ namespace DALLALIN.RMS.Services
                 // Only takeaway orders whose serial-number date prefix differs from their business
                 // date are repaired, grouped by that prefix day. SerialNumber must be at least 8
                 // characters long.
-                var diningOrderDic = (from o in diningOrders.FindAll(o => o.OrderProperty == (long)DiningOrderPropertyTyle.Snack && o.SerialNumber.Substring(0, 8) != o.BusinessDate.ToString("yyyyMMdd"))
+                var diningOrderDic = (from o in diningOrders.FindAll(o => o.OrderProperty == (long)DALLALIN.RMS.DTO.OrderPropertyType.Snack && o.SerialNumber.Substring(0, 8) != o.BusinessDate.ToString("yyyyMMdd"))
                                       group o by o.SerialNumber.Substring(0, 8) into v
                                       select v).ToDictionary(k => k.Key, v => v.ToList());
                 foreach (string day in diningOrderDic.Keys)

@@ -116,7 +116,7 @@ namespace DALLALIN.RMS.Services
         {
             // Re-weighing is needed only for auto-weighed dishes that still have a positive real
             // count and are not returned lines.
-            return dish.IsConfirmWeight == (int)RecordIsConfirmWeightEnum.自动称重
+            return dish.IsConfirmWeight == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.WaitConfirmWeigh
                 && dish.RealDishNum > 0 //0估清，可放心称
                 //只要配置了称重，就必须重新配重量
                 && dish.ReturnOrderDishId == 0;
@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Services
         protected bool CanConfigWeight(OrderDishViewModel dish)
         {
             // Unlike NeedConfigWeight, this also allows dishes whose weight was already confirmed.
-            if (dish.IsConfirmWeight == (int)RecordIsConfirmWeightEnum.自动称重 || dish.IsConfirmWeight == (int)RecordIsConfirmWeightEnum.已经确认重量)
+            if (dish.IsConfirmWeight == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.WaitConfirmWeigh || dish.IsConfirmWeight == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.HasConfirmWeigh)
             {
                 //退菜、实销数量不能小于0
                 if (dish.RealDishNum > 0)

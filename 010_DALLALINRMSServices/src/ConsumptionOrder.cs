@@ -1692,7 +1692,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 // 0 counts once. Example: one request at 3 with count 2 and one at 5 with count 0
                 // give 6 + 5 = 11.
                 dish.ActualCookingPrice = dish.CookingPrice = dish.DishRequestList.Sum(o => o.RequestPrice * (o.RequestNum > 0 ? o.RequestNum : 1));
-                dish.PriceType = (int)DishPriceSourceType.NMale;
+                dish.PriceType = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Normal;
                 dish.DiscountType = (int)DishDiscountType.Ordinary;
 
                 var refetchPrice = new ReFetchDishPrice(hasMemberPromo ? MemberCard : null, EnterOrder.Table.DiningTableTypeId);
@@ -2408,7 +2408,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                         return;
                     }
                     var oldPrice = dish.SalePrice;
-                    dish.PriceType = (int)DishPriceSourceType.Special;
+                    dish.PriceType = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Special;
                     dish.DishPriceOrg = dish.DishPrice;
                     dish.MemberPrice = dish.DishPrice;
                     dish.SpecialPrice = dish.DishPrice;
@@ -2477,7 +2477,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
         /// <param name="bussinesssId">市别</param>
         /// <param name="waiter">服务员</param>
         /// <returns></returns>
-        public static long AddOrderBySingle(AddOrderDTO addOrderDTO, bool enabledTran)
+        public static long AddOrderBySingle(AddOrderDTO addOrderDTO, bool enabledTran = true)
         {
             var businessTimespan = BusinessTimeSpanBiz.Instance.GetBusinessTimespan(addOrderDTO.businessTimespanId);
             LogUtil.WriteBizLog($"开台操作开始【餐台ID；{string.Join<int>(",", addOrderDTO.diningTableIds)}；人数：{addOrderDTO.peopleNum}；服务员：{(addOrderDTO.waiter == null ? string.Empty : addOrderDTO.waiter.StaffName)}；市别：{businessTimespan?.Name ?? ""}】");
@@ -2514,7 +2514,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
         /// <param name="mainTableId"></param>
         /// <param name="businessTimeSpanId"></param>
         /// <returns></returns>
-        public static List<long> AddOrderByGroup(AddOrderDTO addOrder, int mainTableId, bool enabledTran)
+        public static List<long> AddOrderByGroup(AddOrderDTO addOrder, int mainTableId, bool enabledTran = true)
         {
             LogUtil.WriteBizLog($"团体开台操作开始【餐台ID；{string.Join<int>(",", addOrder.diningTableIds)}；人数：{(addOrder.peopleNum)}；服务员：{(addOrder.waiter == null ? string.Empty : addOrder.waiter.StaffName)}】");
 
@@ -2916,7 +2916,7 @@ AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AN
         private static object lockOpenTable = new object();
 
         //使用数据库的锁机制
-        public static void LockOrder(long orderId, List<DiningOrderStatus> containStatus)
+        public static void LockOrder(long orderId, List<DiningOrderStatus> containStatus = null)
         {
             //先修改一下状态
             var sql = string.Format("UPDATE dining_order SET lock_status=1-lock_status WHERE order_id = {0}", orderId);

@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Services
 		/// <param name="remark">备注</param>
 		/// <param name="payItem">支付项</param>
 		/// <param name="isTryPay">是否仅模拟支付</param>
-		public void PaymentAmount(decimal amount, string remark, IPaymentItem payItem, bool isTryPay = false, bool isCheck = true)
+		public void PaymentAmount(decimal amount, string remark, IPaymentItem payItem = null, bool isTryPay = false, bool isCheck = true)
 		{
 			SettlePayment patternSettlePayment = this.SelectedPayment;
 			if (isCheck)

@@ -396,7 +396,7 @@ namespace DALLALIN.RMS.Services
                     {
                         //判断是否跨门店使用类
                         int useOrg = ((VoucherPaymentItem)ticketItem).Ticket.OrgId;
-                        if (((VoucherPaymentItem)ticketItem).Ticket.Pattern != (int)TicketPattern.Arrange)
+                        if (((VoucherPaymentItem)ticketItem).Ticket.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
                         {
                             var BiOrgInfo = OrganizationBiz.Instance.FindOrganizationList(true).Find(t => t.OrganizationId == useOrg);
                             if (BiOrgInfo != null)
@@ -444,7 +444,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // Arrange tickets store their use count in the payment remark, so a
                         // reversal knows how many uses to return.
-                        if (e.Item1.TicketPatternType == (int)TicketPattern.Arrange)  //击鼓传花类的将使用次数记录到付款明细
+                        if (e.Item1.TicketPatternType == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)  //击鼓传花类的将使用次数记录到付款明细
                         {
                             e.Item2.Remark = e.Item1.TicketUseTimes.ToString();
                         }

@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.Services
 		/// <param name="paymentItem">当前付款项目</param>
 		/// <param name="autoOrderDish">自动点菜</param>
 		/// <exception cref="Evt.Framework.Common.MessageException"></exception>
-		public void VerifyTicket(TickPaymentModel model, IPaymentItem paymentItem, bool isCheckedForSubmitSettle, bool autoOrderDish = false)
+		public void VerifyTicket(TickPaymentModel model, IPaymentItem paymentItem = null, bool isCheckedForSubmitSettle = false, bool autoOrderDish = false)
 		{
 			if (model == null)
 			{

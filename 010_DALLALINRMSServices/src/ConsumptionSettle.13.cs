@@ -22,8 +22,8 @@ namespace DALLALIN.RMS.Services
     {
         public void UseTicketPayment(IPaymentItem item, ConsumptionPaymentInfo paymentInfo, bool forceUse = false)
         {
-            if (item.TicketPatternType != (int)TicketPaymentModel.PatternType.Deal &&
-                item.TicketPatternType != (int)TicketPaymentModel.PatternType.Sp) return;
+            if (item.TicketPatternType != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish &&
+                item.TicketPatternType != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket) return;
             var ticket = item.TicketData;
 
             if (ticket.ExchangeDishes != null && ticket.ExchangeDishes.Count > 0)
@@ -109,7 +109,7 @@ namespace DALLALIN.RMS.Services
                 // value.
                 item.FaceAmount = amount;
                 item.Amount = amount;
-                if (ticket.Pattern == (int)TicketPaymentModel.PatternType.Deal || ticket.Pattern == (int)TicketPaymentModel.PatternType.Sp)
+                if (ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish || ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
                 {
                     // Sale income is worked out from the amount just set, so it has to come after
                     // the two assignments above.
@@ -174,8 +174,8 @@ namespace DALLALIN.RMS.Services
                     var ticketInfo = tickets.Find(o => o.TicketId == ticket.TicketId);
                     // Tickets that could not be fetched are skipped and keep their stored amounts.
                     if (ticketInfo == null || ticketInfo == null) continue;
-                    if (ticketInfo.Pattern != (int)TicketPaymentModel.PatternType.Deal && ticketInfo.Pattern != (int)TicketPaymentModel.PatternType.Sp &&
-                        ticketInfo.Pattern != (int)TicketPaymentModel.PatternType.Coupon) continue;
+                    if (ticketInfo.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish && ticketInfo.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket &&
+                        ticketInfo.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeMoney) continue;
                     var dishes = new List<OrderDishViewModel>();
                     // Dishes are read again from storage for every ticket, so the sums reflect
                     // what earlier tickets in this loop have saved.
@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Services
                         // Nothing is tied to the ticket yet, so it is applied now; only Deal and
                         // Sp tickets also refresh face amount and sale income.
                         paymentInfo.ActuallyPayMoney = paymentInfo.PaymentMoney = ApplyWxTicket(ticketInfo, Dishes, true, null);
-                        if (ticketInfo.Pattern == (int)TicketPaymentModel.PatternType.Deal || ticketInfo.Pattern == (int)TicketPaymentModel.PatternType.Sp)
+                        if (ticketInfo.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish || ticketInfo.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
                         {
                             ticket.FaceAmount = paymentInfo.PaymentMoney;
                             ticket.Amount = paymentInfo.PaymentMoney;
@@ -233,7 +233,7 @@ namespace DALLALIN.RMS.Services
         public static decimal ApplyWxTicket(TickPaymentModel ticket, List<OrderDishViewModel> dishes, bool enableTran, ReFetchDishPrice re)
         {
             #region 处理微信传过来的兑换菜品
-            if (ticket.Pattern != (int)TicketPaymentModel.PatternType.Deal && ticket.Pattern != (int)TicketPaymentModel.PatternType.Sp)
+            if (ticket.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish && ticket.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
             {
                 return 0.00M;
             }

@@ -8,7 +8,6 @@ using Evt.Framework.Common;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Transactions;
 using DALLALIN.RMS.Print;
-//RMSCFG
 using System.Windows.Forms;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Models;

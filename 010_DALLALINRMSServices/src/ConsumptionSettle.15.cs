@@ -357,7 +357,7 @@ namespace DALLALIN.RMS.Services
             ConsumptionInfo consumption = this.Consumption;
             consumption.SaleIncome = 0.00m;
             consumption.BusinessDate = MainOrder.Order.BusinessDate;
-            consumption.StatusCode = (int)RecordStatus.Used;
+            consumption.StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal;
             consumption.IsEmptyConsumption = (IsEmptyConsumption() ? 1 : 0);
             consumption.IsHasFreeDish = (IsFreeTea ? 1 : 0);
             consumption.IsHasReturnDish = (Dishes.Exists(o => o.ReturnOrderDishId > 0) ? 1 : 0);

@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.Services
 		/// that may not be voided and BusinessException when the void fails. On an unexpected
 		/// failure after dishes were returned it prints kitchen return slips before rolling back.
 		/// </summary>
-		public static SnackReturnOrderResult SubmitSettleBySnackReturnOrder(long orderId, int reasonId, int authorId, bool needKitPrint)
+		public static SnackReturnOrderResult SubmitSettleBySnackReturnOrder(long orderId, int reasonId, int authorId, bool needKitPrint = true)
 		{
 			SnackReturnOrderResult result = new SnackReturnOrderResult();
 
@@ -52,7 +52,7 @@ namespace DALLALIN.RMS.Services
 
 			DiningOrderInfo mainOrder = OrderBiz.Instance.GetOrder(orderId);
 			// An order that was already voided and has nothing left to pay cannot be voided again.
-			if (mainOrder.SnackType == (int)SnackReturnOrderType.ReturnOrder && mainOrder.NeedPayAmount == 0)
+			if (mainOrder.SnackType == (int)DALLALIN.RMS.DTO.SnackOrderType.ReturnOrder && mainOrder.NeedPayAmount == 0)
 			{
 				throw new MessageException("已" + ROMConfig.ReturnOrderDescption + "的单据，不允许整单" + ROMConfig.ReturnDishDescption);
 			}
@@ -590,7 +590,7 @@ namespace DALLALIN.RMS.Services
 				{
 					foreach (var draft in consumptionSettle.NotExistsPackageSubDishes.FindAll(o => o.ReturnOrderDishId == allReturnDish.OrderDishId))
 					{
-						var authorizer = draft.OperationAuthorizers.Find(o => o.OperationType == (int)OperationAuthorizerType.OrderDishReturn);
+						var authorizer = draft.OperationAuthorizers.Find(o => o.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.Return);
 						if (authorizer != null)
 						{
 							UploadOrderExceptionInfo uploadOrderException = CreateOrderExceptionInfo(consumptionSettle, draft, authorizer);

@@ -446,7 +446,7 @@ namespace DALLALIN.RMS.Services
                 // authorization.
                 cs.NotExistsPackageSubDishes.FindAll(o => o.ReturnOrderDishId == parameter.OrderDishId).ForEach(item =>
                 {
-                    var oauser = item.OperationAuthorizers.Find(o => o.OperationType == (int)OrderDishOperationTypes.Special);
+                    var oauser = item.OperationAuthorizers.Find(o => o.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.SpecialPriceDish);
                     if (oauser != null)
                     {
                         var uploadOrderExceptionInfo = CreateOrderExceptionInfo(cs, item, oauser);

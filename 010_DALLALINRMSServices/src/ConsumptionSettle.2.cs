@@ -138,7 +138,7 @@ namespace DALLALIN.RMS.Services
                     // type 3. This keeps later starts from reopening it.
                     if (order == null
                         || order.StatusCode == 0
-                        || order.OrderStatus == (int)DALLALIN.RMS.DTO.OrderStatus.Settled
+                        || order.OrderStatus == (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over
                         || order.OrderProperty != (int)DALLALIN.RMS.DTO.OrderPropertyType.Snack || order.SnackType == 3)
                     {
                         File.WriteAllText(fullOrderIdDataFilePath, "0", System.Text.Encoding.UTF8);
@@ -149,7 +149,7 @@ namespace DALLALIN.RMS.Services
 
                     if (con == null
                         || con.StatusCode == 0
-                        || con.ConsumptionStatus == (int)DTO.ConsumptionStatus.Settled)
+                        || con.ConsumptionStatus == (int)DALLALIN.RMS.DTO.ConsumptionStatusType.Over)
                     {
                         File.WriteAllText(fullOrderIdDataFilePath, "0", System.Text.Encoding.UTF8);
                         return 0;
@@ -258,7 +258,7 @@ namespace DALLALIN.RMS.Services
                 string script = @"
 UPDATE consumption SET is_empty_consumption = 1,serial_number='',consumption_status='{0}',sync_status=0,status_code=0 WHERE consumption_id='{1}';
 UPDATE dining_order SET status_code=0, consumption_id = '{1}',order_status='{2}' WHERE order_id = '{3}';";
-                script = string.Format(script, (int)DALLALIN.RMS.DTO.ConsumptionStatus.Settled, Consumption.ConsumptionId, (int)DALLALIN.RMS.DTO.OrderStatus.Settled, MainOrder.Order.OrderId);
+                script = string.Format(script, (int)DALLALIN.RMS.DTO.ConsumptionStatusType.Over, Consumption.ConsumptionId, (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over, MainOrder.Order.OrderId);
                 DbUtil.DataManager.IData.ExecuteNonQuery(script);
                 SynConsumptionDataBiz.Instance.Create(Consumption.ConsumptionId);
                 UserOrderDishDataBiz.Instance.ClearOrderData();
@@ -363,14 +363,14 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
             }
             cons.ForEach(o =>
             {
-                if (o.ConsumptionStatus != (int)ConsumptionStatus.NotSettle)
+                if (o.ConsumptionStatus != (int)DALLALIN.RMS.DTO.ConsumptionStatusType.Take)
                 {
                     throw new MessageException("订单状态错误");
                 }
             });
             orders.ForEach(o =>
             {
-                if (o.OrderStatus == (int)OrderStatus.Settled)
+                if (o.OrderStatus == (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over)
                 {
                     throw new MessageException("订单状态错误");
                 }
@@ -641,7 +641,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
                 throw new MessageException($"{ROMConfig.ReturnDishDescption}不能操作！");
             }
 
-            if (dish.IsFreeDish != (int)IsFreeDishTypeEnum.NotFree)
+            if (dish.IsFreeDish != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.IsFreeDishType.None)
             {
                 throw new MessageException($"赠送或兑换菜不能操作！");
             }
@@ -706,7 +706,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
                     {
                         Mode = SettleMode.Restaurant;
                     }
-                    else if (order.Order.SnackType == (int)SnackPreSaleType.PrePay)//外卖
+                    else if (order.Order.SnackType == (int)DALLALIN.RMS.DTO.SnackOrderType.Send)//外卖
                     {
                         Mode = SettleMode.SnackSendDish;
                     }

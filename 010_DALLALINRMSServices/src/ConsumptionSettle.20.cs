@@ -70,7 +70,7 @@ namespace DALLALIN.RMS.Services
                     // allCardStatus is passed through to the card lookup, so whether cards in
                     // other statuses are found depends on the caller.
                     MemberCardViewModel card = ROMMemberProxy.Instance.GetMemberInfoByCardId((int)item.CardId, allCardStatus);
-                    if (card == null || card.IsStored != (int)IsStoredType.Stored)
+                    if (card == null || card.IsStored != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                         continue;
                     payitems.Add(new MemberCardPaymentItem
                     {

@@ -373,7 +373,7 @@ namespace DALLALIN.RMS.Services
             long billId = 0;
             // The main order is preferred for the returned bill id. The consumption's own
             // MainOrder is the fallback when no order is flagged as main.
-            DiningOrder mainOrder = consumptionInfo.Orders.Find(o => o.Order.IsMain == (int)EnumMainOrder.Main);
+            DiningOrder mainOrder = consumptionInfo.Orders.Find(o => o.Order.IsMain == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
             if (mainOrder == null)
             {
                 mainOrder = consumptionInfo.MainOrder;
@@ -442,7 +442,7 @@ namespace DALLALIN.RMS.Services
             // Clearing SettlementLogId and Score and marking SyncStatus Needed makes the bill open
             // and unsynced again. Only the named columns are saved.
             context.ConsumptionInfo.SettlementLogId = 0;
-            context.ConsumptionInfo.ConsumptionStatus = (int)ConsumptionStatus.NotSettled;
+            context.ConsumptionInfo.ConsumptionStatus = (int)DALLALIN.RMS.DTO.ConsumptionStatusType.Take;
             context.ConsumptionInfo.SyncStatus = (int)SyncStatus.Yes;
             context.ConsumptionInfo.Score = 0;
 

@@ -151,7 +151,7 @@ namespace DALLALIN.RMS.Services
                 data.OpenTableNo = order.Order.SerialNumber; //开枱编号
                 data.OpenTableTime = order.Order.CreatedOn; //开枱时间
                 data.TableCardNo = order.Order.TableCardNo; //台卡编号
-                data.TableName = order.Order.SnackType == (int)Snack.TakeOut ? "外带" : order.Table.TableName; //餐台名称
+                data.TableName = order.Order.SnackType == (int)DALLALIN.RMS.DTO.SnackOrderType.CustomerTake ? "外带" : order.Table.TableName; //餐台名称
                 // An unknown floor prints an empty area name.
                 data.AreaName = FloorBiz.Instance.GetFloorById(order.Table.FloorSettingId)?.FloorName ?? "";
                 data.DiningRemark = order.Order.DiningRemark; //备注

@@ -556,7 +556,7 @@ namespace DALLALIN.RMS.Services
             }
         }
 
-        public void SetDiningOrderMemeber(MemberCardViewModel memberCard, UseMemberCouponType useCouponType, bool useTran)
+        public void SetDiningOrderMemeber(MemberCardViewModel memberCard, UseMemberCouponType useCouponType, bool useTran = true)
         {
             if (memberCard != null)
             {
@@ -577,7 +577,7 @@ namespace DALLALIN.RMS.Services
                 }
                 else if (useCouponType == UseMemberCouponType.Auto)
                 {
-                    if (memberCard.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCouponType.S)
+                    if (memberCard.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsOnlyCardPayDiscounts)
                     {
                         //面值支付
                         if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.All(t => t.PatternType == PaymentPatternType.MemberCard))
@@ -591,7 +591,7 @@ namespace DALLALIN.RMS.Services
                             return;
                         }
                     }
-                    else if (memberCard.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCouponType.M)
+                    else if (memberCard.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsOnlyCardHaveCouponDiscounts)
                     {
                         //自定义券类保持一致
                         if (UsedPaymentItems.Count <= 0
@@ -608,7 +608,7 @@ namespace DALLALIN.RMS.Services
                             return;
                         }
                     }
-                    else if (memberCard.OnlyStorePayForCoupon == (int)MemberOnlyStorePayForCouponType.A)
+                    else if (memberCard.OnlyStorePayForCoupon == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.Member.MemCardTypeOnlyStorePayForCoupon.IsHaveCardPayDiscounts)
                     {
                         //第三方券类支持（支付方式{微信、支付宝、京东、银联二维码、海科融通}和挂账支付）
                         if (UsedPaymentItems.Count <= 0 || !UsedPaymentItems.Any(t => t.PatternType == PaymentPatternType.MemberCard))

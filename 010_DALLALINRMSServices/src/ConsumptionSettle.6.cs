@@ -178,7 +178,7 @@ namespace DALLALIN.RMS.Services
         /// 取消使用会员卡
         /// </summary>
         /// <param name="isForce"></param>
-        public void UnUseMemberCard(bool isForce)
+        public void UnUseMemberCard(bool isForce = false)
         {
             // A forced removal runs even when no card is recorded, to clear member data left on
             // the orders.
@@ -211,7 +211,7 @@ namespace DALLALIN.RMS.Services
                 DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.BeginTransaction();
 
                 long billId = CreateSanckOrder(0);
-                var result = this.SubmitSettle(false);
+                var result = this.SubmitSettle(false, 0);
 
                 // The new settle is loaded from the local database inside the transaction, so it
                 // sees the uncommitted bill.
@@ -227,7 +227,7 @@ namespace DALLALIN.RMS.Services
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        DALLALIN.RMS.Services.Pay3.RMSPayApiService.UploadMemberScore(result.ScoreInfo);
+                        DALLALIN.RMS.Services.RMSPayApiService.UploadMemberScore(result.ScoreInfo);
                     });
                 }
                 return result;

@@ -30,7 +30,7 @@ namespace DALLALIN.RMS.Services
         /// <summary>
         /// 提交账单
         /// </summary>
-        public SettleResult SubmitSettle(bool userTran, bool autoEndChargeTimer = false, int casher = 0)
+        public SettleResult SubmitSettle(bool userTran, bool autoEndChargeTimer, int casher = 0)
         {
             // Settling twice is a no-op: once IsSettled is true the call returns null, so callers
             // must handle a null result as "already settled" rather than as a failure.

@@ -414,7 +414,7 @@ namespace DALLALIN.RMS.Services
         /// <summary>
         /// 取消票券付款
         /// </summary>
-        public void ReturnTicketPay(IPaymentItem item, bool useTran)
+        public void ReturnTicketPay(IPaymentItem item, bool useTran = true)
         {
             if (item.PatternType != PaymentPatternType.Voucher)
             {

@@ -34,7 +34,7 @@ namespace DALLALIN.RMS.Services
                 if (!isTicketOrCredit) //优惠劵付款
                     continue;
                 //计算当前优惠劵的使用次数或优惠次数
-                if (item.TicketPatternType == (int)TicketPatterType.EquivalentExChange) //计时类的优惠劵,并且是等价兑换劵
+                if (item.TicketPatternType == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket) //计时类的优惠劵,并且是等价兑换劵
                 {
                     // Only the first exchange rule is read, so an equivalent-exchange coupon must
                     // carry at least one ExchangeDishes entry or this throws.

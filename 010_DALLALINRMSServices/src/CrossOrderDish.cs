@@ -831,7 +831,7 @@ namespace DALLALIN.RMS.Services
                 {
                     var model = new CrossDishReportModel
                     {
-                        ConsumptionStatus = TryConvertUtil.ToInt(row["ConsumptionStatus"]) == (int)ConsumptionStatus.Settled,
+                        ConsumptionStatus = TryConvertUtil.ToInt(row["ConsumptionStatus"]) == (int)DALLALIN.RMS.DTO.ConsumptionStatusType.Over,
                         CrossId = TryConvertUtil.ToLong(row["CrossId"]),
                         CrossStatus = TryConvertUtil.ToInt(row["CrossStatus"]) == 1,
                         DishName = row["DishName"].ToString(),

@@ -5,6 +5,7 @@ using System.Linq;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business;
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Business.ExternalSystems;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
@@ -267,7 +268,7 @@ namespace DALLALIN.RMS.Services
                 if (isResettlement)
                 {
                     //关闭自动日结
-                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("EnabledAutoDaySettlement", "0");
+                    DictionaryDataBiz.Instance.SetDictionaryItemByKey("EnabledAutoDaySettlement", "0", DictionaryDataTypeEnums.System);
                 }
 
                 //必须写在最前面，不知道是哪里死锁了

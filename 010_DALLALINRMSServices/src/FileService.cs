@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void DownLoadAllDishImage()
         {
-            FileBiz.Instance.DownLoadAllDishImage();
+            FileBiz.Instance.DownLoadAllDishImage(null);
         }
         /// <summary>
         /// 上传Logo图片

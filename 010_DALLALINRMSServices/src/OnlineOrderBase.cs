@@ -106,7 +106,7 @@ namespace DALLALIN.RMS.Services
             dish.CouponOfferId = info.TicketId;
             // A temporary dish with DishProperty 1 may have a unit missing from its own portion
             // list, so the name is taken from the full portion list instead.
-            if (vmDish != null && vmDish.Dish.IsTemporary == 1 && vmDish.Dish.DishProperty == 1)
+            if (vmDish != null && vmDish.Dish.IsTemporary == 1 && (int)vmDish.Dish.DishProperty == 1)
             {
                 dish.IsTemporary = true;
                 if (dishPortions == null)

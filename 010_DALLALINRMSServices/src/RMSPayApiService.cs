@@ -959,9 +959,9 @@ namespace DALLALIN.RMS.Services
                                 var paymentItem = new VoucherPaymentItem()
                                 {
                                     PaymentId = SnowFlakeUtil.GetId(),
-                                    FaceAmount = ticket.Pattern == (int)TicketPatternType.Voucher || ticket.Pattern == (int)TicketPatternType.Set ? 0 : ticket.Amt,
+                                    FaceAmount = ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish || ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket ? 0 : ticket.Amt,
                                     Amount =
-                                        ticket.Pattern == (int)TicketPatternType.Voucher || ticket.Pattern == (int)TicketPatternType.Set ? 0 : ticket.Amt,
+                                        ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish || ticket.Pattern == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket ? 0 : ticket.Amt,
                                     TicketPattern = ticket.Pattern,
                                     TicketId = ticket.TicketId,
                                     SaleIncome = ticket.SoldAmt,
@@ -975,7 +975,7 @@ namespace DALLALIN.RMS.Services
                                 };
 
                                 ConsumptionPaymentInfo paymentInfo = paymentItem.CreatePaymentInfo();
-                                if (paymentItem.TicketPatternType == (int)TicketPatternType.Set)
+                                if (paymentItem.TicketPatternType == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
                                 {
                                     paymentInfo.Remark = "-1";
                                 }
@@ -987,7 +987,7 @@ namespace DALLALIN.RMS.Services
                                     // which prevents a duplicate payment for one ticket. When
                                     // skipped, the transaction still commits and
                                     // ConsumptionPaymentId stays 0.
-                                    if (paymentItem.TicketPatternType == (int)TicketPatternType.Set
+                                    if (paymentItem.TicketPatternType == (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket
                                         || !ConsumptionPaymentTicketMappingBiz.Instance
                                             .ExistsTicketPay(ticket.TicketId))
                                     {

@@ -10,6 +10,7 @@ using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 using DALLALIN.RMS.PrintModel.ROM;
 using PrtBillType = DALLALIN.RMS.PrintModel.ROM.PrtBillType;
+using PrintFomatDetailImportExportInfo = DALLALIN.RMS.PrintModel.ROM.PrintFomatDetailImportExportInfo;
 
 namespace DALLALIN.ROM.PrintEngine
 {

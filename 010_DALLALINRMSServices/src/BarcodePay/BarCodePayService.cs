@@ -77,7 +77,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <param name="barCodePayModel"></param>
         /// <param name="barcodePayType"></param>
         /// <returns></returns>
-        public static OnlinePayResult BarCodePay(BarCodePayModel barCodePayModel, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId)
+        public static OnlinePayResult BarCodePay(BarCodePayModel barCodePayModel, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId = 0)
         {
             if (barcodePayType == BarcodePayType.AliBarcodePay)
             {
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <param name="outTradeNo"></param>
         /// <param name="barcodePayType"></param>
         /// <returns></returns>
-        public static OnlinePayResult BarCodeLoopQuery(string outTradeNo, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId)
+        public static OnlinePayResult BarCodeLoopQuery(string outTradeNo, BarcodePayType barcodePayType, PaymentAccountApplyScene applyScene, int tableId = 0)
         {
             if (barcodePayType == BarcodePayType.AliBarcodePay)
             {

@@ -346,11 +346,11 @@ namespace DALLALIN.RMS.Services.Book
                             // A temporary line maps to an enabled temporary dish in the same
                             // category, falling back to any enabled temporary dish. Its name, unit
                             // and price are then overwritten from the line.
-                            shopDish = shopDishList.Find(d => d.Dish.IsTemporary == 1 && d.Dish.IsEnable == GeneralState.Positive && d.Dish.DishTypeId == (item.menuorder_cateidapi.ToInt()));
+                            shopDish = shopDishList.Find(d => d.Dish.IsTemporary == 1 && d.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes && d.Dish.DishTypeId == (item.menuorder_cateidapi.ToInt()));
 
                             if (shopDish == null || shopDish.Dish == null || shopDish.Dish.DishId <= 0)
                             {
-                                shopDish = shopDishList.Find(d => d.Dish.IsTemporary == 1 && d.Dish.IsEnable == GeneralState.Positive);
+                                shopDish = shopDishList.Find(d => d.Dish.IsTemporary == 1 && d.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
                             }
                         }
 
@@ -457,7 +457,7 @@ namespace DALLALIN.RMS.Services.Book
                 //合并为临时菜
                 if (mergetemppack.ToInt() == 1)
                 {
-                    var meger = shopDishList.Find(x => x.Dish.PackageCategory == (int)DishPackageCategory.TemporaryCombo && x.Dish.IsEnable == GeneralState.Positive);
+                    var meger = shopDishList.Find(x => x.Dish.PackageCategory == (int)DALLALIN.RMS.DTO.PackageCategoryType.Temporary && x.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
 
                     if (meger != null && meger.Dish.DishId > 0)
                     {

@@ -246,7 +246,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                 }
 
-                if ( currUserInfo.UserStatus == (int)DALLALIN.RMS.DTO.DataModel.UserInfo.EnumUserStatus.离职)
+                if ( currUserInfo.UserStatus == (int)DALLALIN.RMS.DTO.UserStatusType.Stop)
                 {
                     throw new AuthorizationException(((int)operationType).ToString(), ((int)operationType).ToString());
                 }

@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     //获取pad的菜类权限
                     IList<int> diningTableArea = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request),
-                        Convert.ToInt32(EnumComputerType.PAD), PadApiHelper.GetRegisterTerminalType(_request));
+                        Convert.ToInt32(DALLALIN.RMS.DTO.TerminalsType.PAD), PadApiHelper.GetRegisterTerminalType(_request));
                     //取得所有菜类列表                   
                     var dishTypeInfoList = DishCategoryBiz.Instance.FindDishTypesList();
                     var dishTypeLists = new List<DishTypeInfo>();

@@ -236,7 +236,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var allDishList = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now);
             // Only enabled dishes orderable on their own, with at least one unit, are offered;
             // package dishes must also be non-temporary.
-            allDishList = allDishList.Where(o => o.Dish.DishProperty != 3 && o.Dish.DishProperty != 2 && o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder == 1 &&
+            allDishList = allDishList.Where(o => (int)o.Dish.DishProperty != 3 && (int)o.Dish.DishProperty != 2 && o.Dish.IsEnable == 1 && o.Dish.IsSingleOrder == 1 &&
                 o.Dish.PackageCategory != 3 && (o.Dish.PackageCategory == 0 || (o.Dish.PackageCategory > 0 && o.Dish.IsTemporary == 0)) && o.Units != null && o.Units.Count > 0).ToList();
             // Dishes are limited to the allowed small categories, then categories are cut back to
             // those still holding a dish, so no empty category is listed.

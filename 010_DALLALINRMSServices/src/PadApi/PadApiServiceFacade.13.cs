@@ -206,7 +206,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // the table-waiter mode fills in the order-level waiter. In every other mode the
                 // waiter stays 0 with an empty name, and each dish keeps its own waiter.
                 int orderDishWaiterType = TryConvertUtil.ToInt(new OrderDishConfigKeyValueCollect()["INPUT_WAITER_TYPE"], 3);//获取菜式落单服务员的设置
-                if (orderDishWaiterType == (int)OrderDishWaiterType.TableWaiter) //如果为台号服务员， 取台号的服务员ID与名称
+                if (orderDishWaiterType == (int)DALLALIN.RMS.DTO.WaiterType.Table) //如果为台号服务员， 取台号的服务员ID与名称
                 {
                     waiter = orderInfo.Waiter;
                     waiterName = UserBiz.Instance.GetLoginNameById(orderInfo.Waiter);

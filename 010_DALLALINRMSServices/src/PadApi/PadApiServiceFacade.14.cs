@@ -275,7 +275,7 @@ namespace DALLALIN.RMS.Services.PadApi
 					throw new BusinessException("订单不存在！");
 				}
 
-				if (order.OrderStatus == (int)OrderStatusEnum.已结账)
+				if (order.OrderStatus == (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over)
 				{
 					throw new BusinessException("订单已结账！");
 				}

@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         throw new BusinessException("还有未划的商品，不能预结！");
                     }
-                    if (dish.IsConfirmWeight == (int)DishConfirmWeightType.NotWeight)
+                    if (dish.IsConfirmWeight == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.NotNeedConfirmWeight)
                     {
                         throw new BusinessException("还有未称重的商品，不能预结！");
                     }
@@ -411,7 +411,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("您还没有输入订单ID！");
             }
 
-            if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (Int32)PrintTableBillTimeType.RePrint)
+            if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (Int32)TablePrintMoment.RePrint)
             {
                 throw new BusinessException("无法在本地打印台单");
             }
@@ -448,7 +448,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 DiningOrderInfo order = OrderBiz.Instance.GetOrder(TryConvertUtil.ToLong(orderId, 0L));
 
-                if (order != null && order.OrderStatus != (Int32)DiningOrderProperty.DELETED)
+                if (order != null && order.OrderStatus != (Int32)DALLALIN.RMS.DTO.DiningOrderStatus.Canceled)
                 {
                     CheckTableLocked(order.WholeBillId);
                     dishOrders.Add(order);
@@ -542,7 +542,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException("用户名或密码错误！");
             }
 
-            if (user.UserStatus == (int)UserStatus.Disable)
+            if (user.UserStatus == (int)DALLALIN.RMS.DTO.UserStatusType.Stop)
             {
                 throw new MessageException("您输入的账户已被停用！");
             }

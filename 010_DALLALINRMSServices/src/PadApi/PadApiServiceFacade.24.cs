@@ -173,7 +173,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Keeps enabled dishes that can be ordered on their own and have at least one unit.
             // Packages are dropped, and other package categories stay only when not temporary.
             allDishList = allDishList.Where(o => o.Dish.IsEnable == (int)YesOrNo.Yes
-                        && o.Dish.IsSingleOrder == (int)SingleOrderStatus.True
+                        && o.Dish.IsSingleOrder == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes
                         && o.Dish.PackageCategory != (int)PackageCategoryType.Normal
                         && (o.Dish.PackageCategory == (int)PackageCategoryType.None ||
                                 (o.Dish.PackageCategory > (int)PackageCategoryType.None && o.Dish.IsTemporary == 0))
@@ -231,8 +231,8 @@ namespace DALLALIN.RMS.Services.PadApi
                     var currentDish = allDishList.Find(t => t.Dish.DishId == o.DishId);
                     if (null == currentDish)
                         return;
-                    if (currentDish.Dish.IsTemporary == (int)TrueFalseStatus.True
-                        || currentDish.Dish.PackageCategory > (int)PackageCategory.No)
+                    if (currentDish.Dish.IsTemporary == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes
+                        || currentDish.Dish.PackageCategory > (int)DALLALIN.RMS.DTO.PackageCategoryType.None)
                         return;
                     if (currentDish.Units.Find(t => t.PortionsId == o.DishPortionsId) == null)
                         return;
@@ -240,7 +240,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         DishId = o.DishId,
                         PortionsId = o.DishPortionsId,
-                        IsDefault = o.IsDefault == (int)TrueFalseStatus.True ? true : false
+                        IsDefault = o.IsDefault == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes ? true : false
                     });
                 });
 
@@ -250,8 +250,8 @@ namespace DALLALIN.RMS.Services.PadApi
                     var currentDish = allDishList.Find(t => t.Dish.DishId == o.DishId);
                     if (null == currentDish)
                         return;
-                    if (currentDish.Dish.IsTemporary == (int)TrueFalseStatus.True
-                        || currentDish.Dish.PackageCategory > (int)PackageCategory.No)
+                    if (currentDish.Dish.IsTemporary == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes
+                        || currentDish.Dish.PackageCategory > (int)DALLALIN.RMS.DTO.PackageCategoryType.None)
                         return;
                     if (currentDish.Units.Find(t => t.PortionsId == o.DishPortionsId) == null)
                         return;
@@ -259,7 +259,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         DishId = o.DishId,
                         PortionsId = o.DishPortionsId,
-                        IsDefault = o.IsDefault == (int)TrueFalseStatus.True ? true : false,
+                        IsDefault = o.IsDefault == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes ? true : false,
                         Num = o.FeeNum
                     });
                 });

@@ -292,7 +292,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         var loginInfo = PadApiHelper.ApiSession(_request)["login_info"] as LoginInfo;
                         
                         var authorizer = new OrderDishOperationAuthorizerInfo();
-                        authorizer.OperationType = (int)OrderDishOperationAuthorizerType.DishDiscount;
+                        authorizer.OperationType = (int)DALLALIN.RMS.DTO.OperationAuthoredType.Discount;
                         authorizer.Operator = loginInfo == null ? 0 : loginInfo.StaffId;
                         authorizer.Authorizer = PadApiHelper.GetOperateAuthorizer(_request);
                         authorizer.AuthorizeTime = DateTime.Now;
@@ -422,7 +422,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     });
                 }
                 //餐表作为是厨打使用
-                if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (int)FuncStatus.Enable && query.IsPrint && query.TableBillId > 0)
+                if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (int)TablePrintMoment.Immediate && query.IsPrint && query.TableBillId > 0)
                 {
                     var data = result.Data;
                     var grids = PrintBiz.Instance.GetTableBillLocalGrid(

@@ -83,7 +83,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException("付款方式错误！");
             }
             string encrypted_data = "";
-            if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.Douyin && query.Code.Contains("https://v.douyin.com/"))
+            if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DYQPay && query.Code.Contains("https://v.douyin.com/"))
             {
                 encrypted_data = ROMGrouponPayProxy.Instance.DouyinScanEncryptedData(query.Code.Trim());
                 query.Code = query.Code.Replace("https://v.douyin.com/", "").Replace("/", "");
@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (query.ticket_num == 0) { query.ticket_num = 1; }
 
             List<string> encrypted_codes = new List<string>();
-            if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.Douyin)
+            if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DYQPay)
             {
                 if (query.encrypted_codes == null || query.encrypted_codes.Count < 1)
                 {
@@ -152,19 +152,19 @@ namespace DALLALIN.RMS.Services.PadApi
                     TicketPattern = tickPaymentModel.Pattern
                 };
 
-                if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.MeiTuan)
+                if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTPay)
                 {
                     paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("MT", "");
                 }
-                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.Douyin)
+                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DYQPay)
                 {
                     paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("DY", "");
                 }
-                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.JD)
+                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.JDQPay)
                 {
                     paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("JD", "");
                 }
-                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.Ele)
+                else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.ElmCouponPay)
                 {
                     paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("ELM", "");
                 }
@@ -175,7 +175,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     if (autoOrderDishData != null && autoOrderDishData.Count > 0)
                     {
                         OrderDishSession session = null;
-                        if (paymentItem.PaymentPattern.ThirdPaymentType == (int)PayType.Douyin && !string.IsNullOrWhiteSpace(query.verify_token))
+                        if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DYQPay && !string.IsNullOrWhiteSpace(query.verify_token))
                         {
 
                             session = new OrderDishSession(tickPaymentModel.TicketConsumeNo);
@@ -194,7 +194,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                 {
                                     PrtOrderCollection orderCollection = orderResult.Data;
                                     Print.LocalPrint.Instance.PrintLocalKitBill(orderResult.ListPrtGridText, DeviceConfig.Default);
-                                    if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (int)KitPrintTime.Immediate)
+                                    if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (int)TablePrintMoment.Immediate)
                                     {
                                         PrintService.Instance.PrintLocalTableBill(orderCollection, DeviceConfig.Default, KitPrintType.CreateDish, false);
                                     }
@@ -264,22 +264,22 @@ namespace DALLALIN.RMS.Services.PadApi
 
             var addedPaymentPatterns = new List<PaymentPatternInfo>();
             foreach (var pattern in patterns
-                .FindAll(o => o.IsEnable == (int)IsActived.Actived)
-                .OrderByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.BankCard && o.ThirdPaymentType == (int)PayType.MeiTuan)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)PayType.Alipay)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)PayType.WeChat)
+                .FindAll(o => o.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
+                .OrderByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.BankCard && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTPay)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.AliPay)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.WXPay)
                 .ToList())
             {
                 if (pattern.PaymentPatternType == (int)PaymentPatternType.BankCard)
                 {
-                    if (pattern.ThirdPaymentType == (int)PayType.MeiTuan && mposDeviceType == MPOSDeviceType.MPOS_DC68)
+                    if (pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTPay && mposDeviceType == MPOSDeviceType.MPOS_DC68)
                     {
                         addedPaymentPatterns.Add(pattern);
                     }
                 }
                 else if (pattern.PaymentPatternType == (int)PaymentPatternType.Voucher)
                 {
-                    if (pattern.ThirdPaymentType == (int)PayType.WeChat || pattern.ThirdPaymentType == (int)PayType.Alipay || pattern.ThirdPaymentType == (int)PayType.LKL)
+                    if (pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.WXPay || pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.AliPay || pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.Lklpay)
                     {
                         addedPaymentPatterns.Add(pattern);
                     }

@@ -253,7 +253,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 if (diningTableInfo != null)
                 {
                     var Type = TableTypeBiz.Instance.FindDiningTableTypeById(diningTableInfo.DiningTableTypeId);
-                    if (Type?.TypeFeeCalculateType == (int)FeeCalculateType.计时收费)
+                    if (Type?.TypeFeeCalculateType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.TableTypeFeeCalculateType.TimeCharges)
                     {
                         response.OrderTimers = DiningOrderTimerBiz.Instance.FindByOrderId(orderId);
                     }
@@ -376,7 +376,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new MessageException("用户已被停用！");
             }
-            if (userInfo.UserStatus == (int)UserStatus.禁用)
+            if (userInfo.UserStatus == (int)DALLALIN.RMS.DTO.UserStatusType.Stop)
             {
                 throw new MessageException("用户已被停用！");
             }

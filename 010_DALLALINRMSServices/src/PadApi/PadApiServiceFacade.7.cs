@@ -156,7 +156,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             {
                                 if (temp.BelongOrderDishId == item.OrderDishId &&
                                     temp.TeaType != TeaPriceType.NoDTea &&
-                                    temp.DishProperty == (int)SkuType.Dish)
+                                    temp.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish)
                                 {
                                     printOrderDishIds.Add(temp.OrderDishId);
                                     printList.Add(temp);
@@ -352,7 +352,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 ExistsUndoneDish = settle.ExistsUndoneDish,
                 FlagId = SnowFlakeUtil.GetId().ToString()
             };
-            return Convert.ToBase64String(CompressUtil.CompressByZstd(MessagePackSerializerHelper.MessagePackSerialize(data, settleSerializerOptions)));
+            return Convert.ToBase64String(DALLALIN.RMS.Infrastructure.Util.CompressUtil.CompressByZstd(MessagePackSerializerHelper.MessagePackSerialize(data, settleSerializerOptions)));
         }
 
         private string ToPadSettleDataJsonString_old(ConsumptionSettle settle)
@@ -490,7 +490,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("您还没有输入订单ID！");
             }
             //本地打印
-            if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (byte)TablePrintMoment.SETTLE)
+            if (PrintBiz.Instance.GetPrintParamConfig().KIT_TABLE_PRINT_MONENT == (byte)TablePrintMoment.Settle)
             {
                 if (request.PrintBillId <= 0)
                 {

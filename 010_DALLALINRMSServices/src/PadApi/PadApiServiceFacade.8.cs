@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 ModifiedOn = DateTime.MinValue,
                 PrinterId = 0,
                 PrinterName = printerIp,
-                PrinterType = (int)DTO.Printing.PrinterType.IPPrinter,
+                PrinterType = (int)DALLALIN.RMS.DTO.PrintPortType.NetPort,
                 PrinterWay = (int)BoundVia.None,
                 PrinterTypeName = printerIp,
                 StatusCode = 1,

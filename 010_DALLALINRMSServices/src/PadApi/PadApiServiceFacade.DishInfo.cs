@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, diningTableInfo == null ? 0 : diningTableInfo.DiningTableTypeId, diningTableInfo == null ? 0 : diningTableInfo.FloorId);
             // Keeps only ordinary, enabled dishes with a package category up to StandardPackage,
             // so the child dishes of set meals are left out of the menu.
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyEnum.Ordinary && o.Dish.PackageCategory <= (int)DishPackageCategory.StandardPackage && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
             #endregion
 
             #region 处理菜品查询结果
@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Fills dish as a side effect and returns the list after the optional pad-sync filter,
             // so the temporary dishes below are taken from the same set that ended up in dish.
             allDishes = GetDishViewModelList(isUseDishSyncPad, saleOutDishsList, allDishes, dish);
-            var temporaryDishs = allDishes.FindAll(o => o.Dish.IsTemporary == (int)DishTempStatusType.IsTemporary);
+            var temporaryDishs = allDishes.FindAll(o => o.Dish.IsTemporary == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
             #endregion
 
             //返回mPos菜品数据类
@@ -268,7 +268,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                                                                                     PortionsId = od.CurrentDishPortion.DishPortionsId,
                                                                                                     DishName = od.Dish.DishName,
                                                                                                     DishNum = od.PackageDish.DishNum,
-                                                                                                    IsReplaceDish = od.ReplacePackageDishList != null && od.ReplacePackageDishList.Count > 0 ? (int)DishReplaceType.IsReplace : (int)DishReplaceType.Default,
+                                                                                                    IsReplaceDish = od.ReplacePackageDishList != null && od.ReplacePackageDishList.Count > 0 ? (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes : (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                                                                                                     IsMust = od.PackageDish.IsMust
                                                                                                 }).ToList();
         }
@@ -396,13 +396,13 @@ namespace DALLALIN.RMS.Services.PadApi
 
             var saleOutDishsList = DishSaleOutBiz.Instance.FindSaleOutAllList();// 已沽清菜品处理
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, diningTableInfo.DiningTableTypeId, diningTableInfo.FloorId);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyEnum.Ordinary && o.Dish.PackageCategory <= (int)DishPackageCategory.StandardPackage && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
 
             #region 处理菜品查询结果
             List<ApiDishViewModel> dish = new List<ApiDishViewModel>();//菜品
             allDishes = GetDishViewModelList(isUseDishSyncPad, saleOutDishsList, allDishes, dish);
 
-            var temporaryDishs = allDishes.FindAll(o => o.Dish.IsTemporary == (int)DishTempStatusType.IsTemporary);
+            var temporaryDishs = allDishes.FindAll(o => o.Dish.IsTemporary == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
             #endregion
             SortDish(dish);
             return new
@@ -522,7 +522,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             //菜品
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, DALLALIN.RMS.BusinessLogicCommon.Enums.TableTypeDishPriceType.Price, dishId, 0, 0);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyEnum.Ordinary && o.Dish.PackageCategory <= (int)DishPackageCategory.StandardPackage && o.Dish.IsEnable == (int)GenericStatus.Valid);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
 
             // Anything other than exactly one match after filtering, including a set-meal child
             // dish or a disabled dish, is reported as not existing.

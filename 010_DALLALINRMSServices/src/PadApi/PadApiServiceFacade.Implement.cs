@@ -260,12 +260,12 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             // The KDS cross rows take precedence; the plain cross list is consulted only when no
             // KDS row for this dish is waiting to be taken.
-            var dishes = kdsCrossOrderDishList.FirstOrDefault(m => m.OrderDishId == dish.OrderDishId && m.IsWaitCall == (int)KdsTakeState.WaitTake);
+            var dishes = kdsCrossOrderDishList.FirstOrDefault(m => m.OrderDishId == dish.OrderDishId && m.IsWaitCall == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishWaitCallStatus.WaitCall);
             if (dishes != null)
             {
                 return new { IsWaitCall = true, CrossBeginTime = dishes.TakeupDishTime };
             }
-            var dishesCross = crossOrderDishList.FirstOrDefault(m => m.OrderDishId == dish.OrderDishId && m.IsWaitCall == (int)KdsTakeState.WaitTake);
+            var dishesCross = crossOrderDishList.FirstOrDefault(m => m.OrderDishId == dish.OrderDishId && m.IsWaitCall == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishWaitCallStatus.WaitCall);
             return new { IsWaitCall = dishesCross != null, CrossBeginTime = dishesCross?.CrossBeginTime };
         }
 
@@ -404,7 +404,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
         #endregion
 
-        public List<ApiPrintGridViewModel> GetCashBill(long orderId, long cashBillFormatId, bool rePrint)
+        public List<ApiPrintGridViewModel> GetCashBill(long orderId, long cashBillFormatId, bool rePrint = false)
         {
             // The role check applies only to reprints; the first print needs no permission.
             if (rePrint)

@@ -12,6 +12,7 @@ using Evt.Framework.Common;
 using Newtonsoft.Json;
 using System.Data;
 using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.Print;
 
 namespace DALLALIN.DataSyncServiceClient.Services

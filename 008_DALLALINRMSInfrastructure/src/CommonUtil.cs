@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 隐藏手机号中间四位，如 13812345678 为 138****5678；不足7位时原样返回
         /// </summary>
-        public static string HideMoblie(string mobile, string merchantCode)
+        public static string HideMoblie(this string mobile, string merchantCode)
         {
             if (string.IsNullOrWhiteSpace(mobile) || mobile.Length < 7)
             {
@@ -174,7 +174,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 异常信息是否为网络异常（连接失败、超时等）
         /// </summary>
-        public static bool IsNetError(string message)
+        public static bool IsNetError(this string message)
         {
             if (string.IsNullOrEmpty(message))
             {

@@ -512,6 +512,108 @@ namespace DALLALIN.RMS.Infrastructure
 
         public const string UN_REPLACE_FLAG = "*#.";
 
+        #region 厨显（KDS）划菜流程
+        /// <summary>
+        /// 记录有效（status_code）
+        /// </summary>
+        public const int RMS_StatusCode_Enable = 1;
+
+        /// <summary>
+        /// 看板记录状态：处理中（与有效相同）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_Doing = 1;
+
+        /// <summary>
+        /// 看板记录状态：不显示/作废（同划单记录的结单）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_NotShow_Cancel = 0;
+
+        /// <summary>
+        /// 当前阶段：备菜中（CrossDishFlowStatus.Prepare）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_Cooking = 1;
+
+        /// <summary>
+        /// 当前阶段：备菜完成，待制作（CrossDishFlowStatus.Maked）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_CookingDone_BeforeMake = 2;
+
+        /// <summary>
+        /// 当前阶段：制作完成，待传菜（CrossDishFlowStatus.Completed）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_CookingDone_BeforeServing = 4;
+
+        /// <summary>
+        /// 当前阶段：传菜完成
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_ServingDone = 8;
+
+        /// <summary>
+        /// 阶段状态：待处理（新记录各阶段的初值，与库中默认值 0 相同）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_XQZB = 0;
+
+        /// <summary>
+        /// 阶段状态：未执行即完成（自动跳过的阶段）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_DoneUnexecute = 3;
+
+        /// <summary>
+        /// 划菜状态：已出厨（cross_status 1）
+        /// </summary>
+        public const int RMS_KdsCrossDishFlowStatus_Done1orWaiting = 1;
+        #endregion
+
+        #region 订单、菜品取值
+        /// <summary>
+        /// 套餐主菜（DishPropertyType.MealSetted），不生成看板记录
+        /// </summary>
+        public const int RMS_DishProperty_DISH_BendRec = 5;
+
+        /// <summary>
+        /// 按单品销售计数（非称重确认菜，is_confirm_weight 1）
+        /// </summary>
+        public const int RMS_OrderDish_IsConfirmWeight_By_BillSale = 1;
+
+        /// <summary>
+        /// 茶位商品（OrderDishTeaType.TeaWithSize）
+        /// </summary>
+        public const int RMS_OrderDish_TeaType_TeaProduct = 4;
+
+        /// <summary>
+        /// 快餐类型：外卖（SnackOrderType.Send）
+        /// </summary>
+        public const int RMS_Order_SnackType_Takeaway = 3;
+
+        /// <summary>
+        /// 订单来源（OrderSourceType）
+        /// </summary>
+        public const int RMS_Order_OrderSource_MeiTuan = 4;
+        public const int RMS_Order_OrderSource_ELeMe = 5;
+        public const int RMS_Order_OrderSource_DouYin = 9;
+        public const int RMS_Order_OrderSource_JingDong = 10;
+
+        /// <summary>
+        /// 首次下单 / 加菜
+        /// </summary>
+        public const int RMS_Order_IsAddOrder_Origin = 0;
+        public const int RMS_Order_IsAddOrder_AddOrder = 1;
+
+        /// <summary>
+        /// 线上订单来源平台：微信外卖
+        /// </summary>
+        public const int RMS_OL_DishOrigin_WM = 1;
+
+        /// <summary>
+        /// 外卖打印平台（DevliveryThirdTakeoutType）
+        /// </summary>
+        public const int RMS_PrintPlat_WaiMai = 1;
+        public const int RMS_PrintPlat_ELeme = 2;
+        public const int RMS_PrintPlat_MeiTuan = 3;
+        public const int RMS_PrintPlat_DouYin = 9;
+        public const int RMS_PrintPlat_JingDong = 10;
+        #endregion
+
         /// <summary>
         /// Character forms for string.Split. SPLIT_COMMA and SPLIT_DOT hold the same separators as
         /// strings and must stay in step.

@@ -17,6 +17,7 @@ using DALLALIN.RMS.Print;
 using DALLALIN.RMS.Services;
 using Newtonsoft.Json;
 using static DALLALIN.RMS.Infrastructure.POSSystem;
+using static DALLALIN.RMS.Services.PadApi.PadV2Requests;
 
 namespace DALLALIN.RMS.API.Controllers
 {

@@ -233,6 +233,11 @@ namespace DALLALIN.RMS.DTO
         public List<OrderDishOperationAuthorizerInfo> OperationAuthorizers { get; set; }
 
         /// <summary>
+        /// 该行同时代表的单品（菜品+份量）：按菜品兑换的票券匹配时，这些单品与本行菜品一样算命中；为空时本行只代表自身
+        /// </summary>
+        public List<SingleDishRelation> SingleDishRealtions { get; set; } = new List<SingleDishRelation>();
+
+        /// <summary>
         /// 菜品类型，目前主要是为了打印用
         /// </summary>
         public int DishTypeId { get; set; }

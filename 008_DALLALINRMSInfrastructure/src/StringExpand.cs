@@ -193,5 +193,13 @@ namespace DALLALIN.RMS.Infrastructure
         {
             return TryConvertUtil.ToInt(value, defaultValue);
         }
+
+        /// <summary>
+        /// 集合为 null 或没有元素
+        /// </summary>
+        public static bool IsNullEmpty<T>(this ICollection<T> list)
+        {
+            return list == null || list.Count == 0;
+        }
     }
 }

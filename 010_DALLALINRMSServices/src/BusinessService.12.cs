@@ -1,5 +1,6 @@
 #region
 
+using Evt.Framework.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -89,7 +90,7 @@ WHERE 1 = 1 {0}
             orderSql = string.Format(orderSql,
                 string.IsNullOrWhiteSpace(keyWord) ? "" :
                     " AND (c.serial_number LIKE @keyWord OR t.table_name LIKE @keyWord) ", (pageIndex - 1) * pageSize, pageSize);
-            ParameterCollection paramCollection = new ParameterCollection();
+            Evt.Framework.Common.ParameterCollection paramCollection = new Evt.Framework.Common.ParameterCollection();
             paramCollection.Add("@businessDate", businessDate.Date);
             if (!string.IsNullOrWhiteSpace(keyWord))
             {
@@ -116,7 +117,7 @@ WHERE 1 = 1 {0}
 
             // The member cache is refreshed from the scanned card before pricing, so member prices
             // use current card data.
-            ROMDataCache.CheckAndUpdateMemberCache(Infrastructure.Util.ObjectCopyUtil.CopyFrom<MemberCardVModel, MemberCardViewModel>(info.Card));
+            ROMDataCache.CheckAndUpdateMemberCache(DALLALIN.RMS.BusinessLogicCommon.ObjectCopyUtil.CopyFrom<MemberCardVModel, MemberCardViewModel>(info.Card));
             var dishes = GetOrderDishes(diningOrder.OrderId);
             // Dishes already on the order are registered as special dishes and passed along with
             // the online order to the price lookup.

@@ -92,7 +92,7 @@ namespace DALLALIN.RMS.Services
                     PaymentTypeId = payPattern.PaymentPatternId,
                     Remark = pay.PaySerialNum,
                     SaleIncome = payPattern.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement ? pay.TradeMoney : decimal.Zero,
-                    StatusCode = (int)PaymentStatus.Normal,
+                    StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                 };
                 ConsumptionPaymentBiz.Instance.Add(pi);
                 #endregion
@@ -411,7 +411,7 @@ namespace DALLALIN.RMS.Services
                     {
                         t.OrderDishId = o.Item1.OrderDishId;
                         t.MappingId = SnowFlakeUtil.GetId();
-                        t.StatusCode = (int)CommonStatus.Normal;
+                        t.StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal;
                         // Returned option quantities are stored as negative values, matching the
                         // negative dish line.
                         t.RequestNum = t.RequestNum > 0 ? t.RequestNum * -1 : t.RequestNum;

@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.Services
                     if (priceDishesDict == null)
                     {
                         priceDishesDict = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now).GroupBy(g => g.Dish.DishName)
-                    .ToDictionary(k => k.Key, v => v.Select(t => t.Dish.DishId).ToList());
+                    .ToDictionary(k => k.Key, v => v.Select(t => (int)t.Dish.DishId).ToList());
 
                     }
                     // A temporary dish name is rejected if that name already belongs to any other
@@ -425,7 +425,7 @@ namespace DALLALIN.RMS.Services
                         info.OrderDate = log.CreateOn;
                         info.CreatedOn = RMSDateTime.Now;
                         info.StatusCode = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
-                        info.OrderDishStatus = (int)KitchenStatus.WaitForMake;
+                        info.OrderDishStatus = (int)DALLALIN.RMS.DTO.OrderDishStatusType.Undone;
                         // This is the after-resettle mark for a free dish or return line added
                         // once the bill has been repaid.
                         if (info.IsFreeDish == 1 || info.ReturnOrderDishId > 0)  //过台后餐台账单已结算后再点的赠送菜和退菜，增加过台后点菜标识
@@ -445,7 +445,7 @@ namespace DALLALIN.RMS.Services
 
                         orderDishIds.Add(info.OrderDishId);
                         //线上数据下沉打印记录
-                        if (model.IsFromDCB && tm == (int)KitchenStatus.Done)
+                        if (model.IsFromDCB && tm == (int)DALLALIN.RMS.DTO.OrderDishStatusType.Done)
                         {
                             lstCombinedSetMealOrderDishIds.Add(info.OrderDishId);
                         }

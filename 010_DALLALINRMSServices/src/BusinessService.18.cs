@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Services
             // proList holds the amount columns that the recalculation changed. It is appended to
             // the update column list below.
             var proList = DALLALIN.RMS.Business.OrderBiz.Instance.CalculateDishInfoAmount(dish);
-            dish.IsConfirmWeight = (int)PendingWeighting.PenddingHasWeighted;
+            dish.IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.HasConfirmWeigh;
             List<DALLALIN.RMS.DTO.DataModel.OrderDishInfo> list = new List<DALLALIN.RMS.DTO.DataModel.OrderDishInfo>();
             list.Add(dish);
             var listRequests = new List<DALLALIN.RMS.DTO.DataModel.OrderDishRequestMappingInfo>();

@@ -219,7 +219,7 @@ namespace DALLALIN.RMS.Services
                         throw new BusinessException("1090014");
                     }
                     
-                    if (currentDish.TeaType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
+                    if (currentDish.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
                     {
                         throw new MessageException("茶位不允许转台！");
                     }
@@ -415,14 +415,14 @@ namespace DALLALIN.RMS.Services
                 throw new BusinessException("1090014");
             }
             
-            if (currentDish.TeaType == DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
+            if (currentDish.TeaType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.PackageBox)
             {
                 throw new MessageException("茶位不允许转台！");
             }
 
             // Unlike the batch move, a child dish of the BELONGSPearl tea type may be moved alone
             // here.
-            if (currentDish.BelongOrderDishId > 0 && currentDish.TeaType != DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Snack)
+            if (currentDish.BelongOrderDishId > 0 && currentDish.TeaType != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Snack)
             {
                 throw new MessageException("子商品不允许转台！");
             }

@@ -266,7 +266,7 @@ namespace DALLALIN.RMS.Services
                     });
                     // Replaces the cleared slip lines with the new copies, so the slip shows the
                     // moved quantity.
-                    kitOrderInfo.ListAllOrderLine = PrintUnitl.ConvertToOrderDishList(copyDishes.Select(t => t as OrderDishInfo).ToList());
+                    kitOrderInfo.ListAllOrderLine = PrintUnitl.ConvertToOrderDishList(copyDishes);
 
                     //源菜扣减份数
                     var alllorderdishs  = new List<OrderDishViewModel>();

@@ -106,7 +106,7 @@ namespace DALLALIN.RMS.Services
             });
 
             // 修改价格审核记录   特殊菜改特殊价    单品改特殊价
-            OperationAuthorizerInfo operationAuthorizerInfo = OrderBiz.CreateOperationAuthorizerInfo(
+            OrderDishOperationAuthorizerInfo operationAuthorizerInfo = OrderBiz.CreateOperationAuthorizerInfo(
                 OperationAuthoredType.SpecialPriceDish,
                 price,
                 author, dish.OrderDishId,
@@ -346,7 +346,7 @@ namespace DALLALIN.RMS.Services
         /// <param name="dishNum">数量</param>
         /// <param name="createdBy">创建人</param>
         /// <returns>是否成功</returns>
-        public List<OrderDishViewModel> OrderDish(DishPriceModel dishModel, int unitId, decimal dishNum, int createdBy)
+        public List<OrderDishViewModel> OrderDish(DishPriceModel dishModel, int unitId, decimal dishNum, int createdBy = 0)
         {
             // An unknown unit gives an empty list instead of an error, so the caller must check
             // for no rows.
@@ -378,7 +378,7 @@ namespace DALLALIN.RMS.Services
                         // The whole dish list is turned into a dictionary keyed by dish id, so a
                         // duplicate id there throws here.
                         Dictionary<int, DishViewModel> dishModelList
-                           = DishBiz.Instance.FindDishViewList().ToDictionary(m => m.Dish.DishId, v => v);
+                           = DishBiz.Instance.FindDishViewList().ToDictionary(m => (int)m.Dish.DishId, v => v);
                         foreach (var mustDish in packageDish.MustPackageDishList)
                         {
                             var subUnitId = mustDish.CurrentDishPortion.DishPortionsId;
@@ -414,7 +414,7 @@ namespace DALLALIN.RMS.Services
                     else if (packageDish.PackageGroupList != null && packageDish.PackageGroupList.Count > 0)
                     {
                         var dishModelList
-                           = DishBiz.Instance.FindDishViewList().ToDictionary(m => m.Dish.DishId, v => v);
+                           = DishBiz.Instance.FindDishViewList().ToDictionary(m => (int)m.Dish.DishId, v => v);
                         foreach (var groupList in packageDish.PackageGroupList)
                         {
                             foreach (var mustDish in groupList.PackageGroupMustDishList)

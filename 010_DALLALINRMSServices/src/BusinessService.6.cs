@@ -256,7 +256,7 @@ namespace DALLALIN.RMS.Services
             // The rights result is returned whether or not the discount was applied.
             return roleRole;
         }
-        public List<OrderDishViewModel> AddDishToOrderData(long orderId, List<OrderDishViewModel> dishes, bool fromLocal, bool checkOrderDisdMerge = true)
+        public List<OrderDishViewModel> AddDishToOrderData(long orderId, List<OrderDishViewModel> dishes, bool fromLocal = false, bool checkOrderDisdMerge = true)
         {
             // Every incoming dish is marked as pending and attached to orderId before it is added.
             dishes.ForEach(o =>

@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services
             if (dish != null)
             {
                 //买赠的菜不允许修改数量
-                if (dish.ExtendItemType == (int)ExtendItemType.买赠)
+                if (dish.ExtendItemType == (int)DALLALIN.RMS.DTO.OrderDishExtendItemType.Promotion)
                 {
                     throw new MessageException("买赠的菜不允许修改数量");
                 }
@@ -360,7 +360,7 @@ namespace DALLALIN.RMS.Services
                     o.NormalDiscount = 100;
                     o.MemberDiscount = 100;
                     o.DiscountSchemeId = 0;
-                    o.ExtendItemType = (int)ExtendItemType.普通菜;
+                    o.ExtendItemType = (int)DALLALIN.RMS.DTO.OrderDishExtendItemType.None;
                     o.ExtendItemId = 0;
                     OrderBiz.Instance.CalculateDishInfoAmount(o);
                     o.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.Present ||

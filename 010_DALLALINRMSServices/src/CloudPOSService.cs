@@ -536,7 +536,7 @@ namespace DALLALIN.RMS.Services
         {
             var op = PadApiHelper.GetOperationDescription(operation);
             var staff = UserBiz.Instance.GetUserInfoByUserId(staffId);
-            if (staff.UserStatus == (int)StaffStatus.Disable)
+            if (staff.UserStatus == (int)DALLALIN.RMS.DTO.UserStatusType.Stop)
             {
                 throw new BusinessException($"当前用户没有【{op}】操作权限");
             }

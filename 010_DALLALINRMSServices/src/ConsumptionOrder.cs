@@ -148,7 +148,7 @@ namespace DALLALIN.RMS.Services
         /// <param name="fetchDishes"></param>
         public ConsumptionOrder(long orderId, bool fetchDishes)
         {
-            RelatedOrders = InitOrder(orderId, fetchDishes);
+            RelatedOrders = InitOrder(orderId, fetchDishes, false);
             // EnterOrder is null if the id is not among the related orders.
             EnterOrder = RelatedOrders.Find(o => o.Order.OrderId == orderId);
         }
@@ -311,7 +311,7 @@ namespace DALLALIN.RMS.Services
             }
 
             //2.修改数据
-            TransactionManager xaTxManager = null;
+            Evt.Framework.DataAccess.TransactionManager xaTxManager = null;
 
             try
             {
@@ -2094,7 +2094,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
 
                         //开台要产生一个默认的消费单
                         var defaultConsumption = ConsumptionBiz.Instance.CreateDefaultConsumption(defaultOrder.SerialNumber, defaultOrder.OrderId, defaultOrder.BusinessTimespanId, (OrderPropertyType)defaultOrder.OrderProperty);
-                        var defaultConsuptionID = ConsumptionBiz.Instance.CreateConsumption(defaultConsumption);
+                        ConsumptionBiz.Instance.CreateConsumption(defaultConsumption);
 
                         //如果是多订单，则更有关的订单ID
                         if (isMutilTable && defaultOrder.WholeBillId <= 0 && defaultOrder.IsMain == 1)
@@ -2703,7 +2703,7 @@ AND return_order_dish_id = 0
 AND status_code = 1
 AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AND order_status<99 AND whole_bill_id='{1}'); ";
 
-            selectSql = string.Format(selectSql, (int)IsConfirmWeightType.Ready, wholeOrderId);
+            selectSql = string.Format(selectSql, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishConfirmWeightType.WaitConfirmWeigh, wholeOrderId);
 
             return (TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(selectSql), 0)) > 0;
 

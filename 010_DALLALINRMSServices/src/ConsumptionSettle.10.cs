@@ -23,7 +23,7 @@ namespace DALLALIN.RMS.Services
 		/// <param name="remark">备注</param>
 		/// <param name="payItem">支付项</param>
 		/// <param name="isTryPay">是否仅模拟支付</param>
-		public void PaymentAmount(decimal amount, string remark, IPaymentItem payItem = null, bool isTryPay = false, bool isCheck = true)
+		public void PaymentAmount(decimal amount, string remark = "", IPaymentItem payItem = null, bool isTryPay = false, bool isCheck = true)
 		{
 			SettlePayment patternSettlePayment = this.SelectedPayment;
 			if (isCheck)
@@ -382,11 +382,11 @@ namespace DALLALIN.RMS.Services
 							decimal ticketValue = 0.00m;
 							if (this.Mode == SettleMode.FoodPlatformOrder)
 							{
-								ticketValue = this.ApplyWxTicketForSnack(item.Item1.TicketData, this.Dishes, fetchedDishPrices);
+								ticketValue = ApplyWxTicketForSnack(item.Item1.TicketData, this.Dishes, fetchedDishPrices);
 							}
 							else
 							{
-								ticketValue = this.ApplyWxTicket(item.Item1.TicketData, this.Dishes, false, fetchedDishPrices);
+								ticketValue = ApplyWxTicket(item.Item1.TicketData, this.Dishes, false, fetchedDishPrices);
 							}
 
 							IPaymentItem ticketPaymentItem = item.Item1;

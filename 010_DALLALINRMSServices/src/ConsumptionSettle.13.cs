@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Services
         /// Marks the dishes a Deal or Sp ticket covers as free, saves the changes, and returns the
         /// ticket's value. Any other pattern, or an empty dish list, gives 0 and changes nothing.
         /// </summary>
-        public static decimal ApplyWxTicket(TickPaymentModel ticket, List<OrderDishViewModel> dishes, bool enableTran, ReFetchDishPrice re)
+        public static decimal ApplyWxTicket(TickPaymentModel ticket, List<OrderDishViewModel> dishes, bool enableTran, ReFetchDishPrice re = null)
         {
             #region 处理微信传过来的兑换菜品
             if (ticket.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.ExchangeDish && ticket.Pattern != (int)DALLALIN.RMS.BusinessLogicCommon.Models.TicketPatternType.TimesTicket)
@@ -335,7 +335,7 @@ namespace DALLALIN.RMS.Services
             }
             // The total is read back from storage after saving. It leaves out rows whose
             // IsFreeDish is 1 and return rows with DishProperty 2.
-            return GetDishesFromDataBase(orderIds).FindAll(o => o.IsFreeDish != 1 && !(o.DishProperty == 2 && o.ReturnDishId > 0)).Sum(o => o.DishSaleAmount);
+            return GetDishesFromDataBase(orderIds).FindAll(o => o.IsFreeDish != 1 && !(o.DishProperty == 2 && o.ReturnOrderDishId > 0)).Sum(o => o.DishSaleAmount);
         }
     }
 }

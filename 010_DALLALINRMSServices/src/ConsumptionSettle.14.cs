@@ -1,4 +1,5 @@
 using System;
+using DALLALIN.RMS.BusinessLogicCommon;
 using System.Collections.Generic;
 using System.Linq;
 using DALLALIN.RMS.Business;
@@ -48,7 +49,7 @@ namespace DALLALIN.RMS.Services
                 List<OrderDishViewModel> orderDishViewModels = BusinessService.Instance.GetOrderDishes(orderId, true);
 
                 // 将赠送菜代码备份，这些代码不用于计算
-                orderDishViewModels.ForEach((o) => { o.DishCode += o.IsFreeDish == 1 ? "#" : ""; });
+                orderDishViewModels.ForEach((o) => { o.DishSerial += o.IsFreeDish == 1 ? "#" : ""; });
 
                 // 按金额排序，取第一个
                 List<OrderDishViewModel> displatDishes = dishes.FindAll(o => !o.IsPackageDishChild && o.IsFreeDish == 0).OrderByDescending(o => o.DishPriceOrg).ThenBy(o => o.RealDishNum).ToList();
@@ -71,7 +72,7 @@ namespace DALLALIN.RMS.Services
                             BusinessService.Instance.GetFreeDishes(Convert.ToInt64(dish.OrderDishId), Convert.ToInt64(dish.DiningOrderId), sendNum, IsFreeDishType.TicketExchange, dishes);
                             // This runs again after GetFreeDishes, so a row already marked as free
                             // gets another "#" appended to its code each time.
-                            orderDishViewModels.ForEach((o) => { o.DishCode += o.IsFreeDish == 1 ? "#" : ""; });
+                            orderDishViewModels.ForEach((o) => { o.DishSerial += o.IsFreeDish == 1 ? "#" : ""; });
 
 
                             // 将赠送的菜刷新价格

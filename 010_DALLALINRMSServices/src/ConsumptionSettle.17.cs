@@ -477,7 +477,7 @@ namespace DALLALIN.RMS.Services
 				consumptionSettle.ConsumptionPayments.ForEach(x =>
 				{
 					x.SaleIncome = 0;
-					ConsumptionPaymentBiz.Instance.UpdateConsumptionPayment(x, new string[] { "sale_income" });
+					ConsumptionPaymentBiz.Instance.UpdateConsumptionPayment(x, "SaleIncome");
 				});
 
 				consumptionSettle.Refresh();
@@ -552,7 +552,7 @@ namespace DALLALIN.RMS.Services
 					consumptionScore.ConsumptionScoreId = 0;
 					consumptionScore.CreatedOn = RMSDateTime.Now;
 					consumptionScore.ScoreData = string.Empty;
-					consumptionScore.SyncStatus = (int)BillSyncStatus.NoSync;
+					consumptionScore.SyncStatus = (int)DALLALIN.RMS.DTO.DataStatus.Initial;
 
 					int operatorId = ServiceContext.Current.User.StaffId;
 					UploadMemberScoreViewModel param = new UploadMemberScoreViewModel
@@ -566,7 +566,7 @@ namespace DALLALIN.RMS.Services
 					};
 					ConsumptionScoreBiz.Instance.Create(consumptionScore, param);
 
-					ConsumptionMemberTradeBiz.Instance.DeleteByConsumptionIdAndPaymentId(consumption.ConsumptionId);
+					ConsumptionMemberTradeBiz.Instance.DeleteByConsumptionId(consumption.ConsumptionId);
 				}
 
 				#endregion
@@ -579,7 +579,7 @@ namespace DALLALIN.RMS.Services
 				{
 					//取消外卖或者外带
 					ResponseTakeoutOrderData orderData = ROMTakeoutProxy.Instance.CancelTakeout(consumptionSettle.MainOrder.Order.BookOrderId);
-					TakeoutBiz.Instance.SaveTakeout(orderData);
+					TakeoutBiz.Instance.SaveTakeout(orderData, false);
 				}
 				#endregion
 

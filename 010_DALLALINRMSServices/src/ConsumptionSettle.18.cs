@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
                     if (consumption.MemberCardId > 0 && cs.MemberCardInfo != null)    //会员
                     {
 
-                        oldScore = (int)MemScoreStrategyBiz.Instance.GetCurrentMemScoreStrategy(cs.MemberCardInfo).CalculateMemberScore(
+                        oldScore = (int)BusinessLogicBiz.CalculateMemberScore(MemScoreStrategyBiz.Instance.GetCurrentMemScoreStrategy(cs.MemberCardInfo),
                                                         cs.GetConsumptionInfo(), cs.ConsumptionPayments, cs.Dishes,
                                                         DishBiz.Instance.FindDishViewList(),
                                                         PaymentPatternBiz.Instance.FindPaymentPatternList(),

@@ -48,7 +48,7 @@ namespace DALLALIN.RMS.Services
                     continue;
                 }
                 //u79EFu5206u62B5u6263
-                if (p.PaymentPatternType == PaymentPatternType.Score)
+                if (p.PaymentPatternType == (int)PaymentPatternType.Score)
                 {
                     if (baseCashInfo == null)
                     {
@@ -61,7 +61,7 @@ namespace DALLALIN.RMS.Services
                         tickets.Add(item);
                 }
                 //u4F1Au5458u5B9Eu4F53u5361u652Fu4ED8
-                else if (p.PaymentPatternType == PaymentPatternType.MemberCard)
+                else if (p.PaymentPatternType == (int)PaymentPatternType.MemberCard)
                 {
                     // Card records without a card id, with no card found, or whose card is not a
                     // stored-value card are dropped without a log.
@@ -94,13 +94,13 @@ namespace DALLALIN.RMS.Services
                     });
                 }
                 //u4E09u65B9u652Fu4ED8
-                else if (p.PaymentPatternType == PaymentPatternType.ThirdPlatFormPay)
+                else if (p.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay)
                 {
                     // A Third pattern whose ThirdPaymentType matches none of the branches below
                     // leaves pay null and adds nothing.
                     IPaymentItem pay = null;
                     //U5FAEU4FE1
-                    if (p.ThirdPaymentType == ThirdPaymentType.WXPay)
+                    if (p.ThirdPaymentType == (int)ThirdPaymentType.WXPay)
                     {
                         // Wallet and bank-card entries carry TicketId 0, so they cannot match a
                         // ticket in the coupon pass below.
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Services
                         };
                     }
                     //U94F6u8054
-                    else if (p.ThirdPaymentType == ThirdPaymentType.UnionPay)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.UnionPay)
                     {
                         pay = new UnionPayPaymentItem
                         {
@@ -138,7 +138,7 @@ namespace DALLALIN.RMS.Services
                         };
                     }
                     //u652Fu4ED8u5B9D
-                    else if (p.ThirdPaymentType == ThirdPaymentType.AliPay)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.AliPay)
                     {
                         pay = new AliPayPaymentItem
                         {
@@ -156,7 +156,7 @@ namespace DALLALIN.RMS.Services
                         };
                     }
                     //u7F8Eu56E2u56E2u8D2D
-                    else if (p.ThirdPaymentType == ThirdPaymentType.Groupon)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.Groupon)
                     {
                         // Group-buy and delivery-platform records all become GrouponPaymentItem
                         // and keep their TicketId, which the coupon pass below uses to attach the
@@ -176,7 +176,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.MTTakeoutPay)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.MTTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -193,7 +193,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.ElmTakeoutPay)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.ElmTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services
                             Amount = item.PaymentMoney,
                         };
                     }
-                    else if (p.ThirdPaymentType == ThirdPaymentType.JdTakeoutPay)
+                    else if (p.ThirdPaymentType == (int)ThirdPaymentType.JdTakeoutPay)
                     {
                         pay = new GrouponPaymentItem
                         {
@@ -254,22 +254,22 @@ namespace DALLALIN.RMS.Services
                     if (tick != null)
                     {
                         pay.Ticket = tick;
-                        if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.Groupon)
+                        if (pay.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.Groupon)
                         {
                             // The remark is the ticket consume number with this platform prefix
                             // removed, e.g. "MT12345" gives "12345"; Replace removes every
                             // occurrence, not only a leading one.
                             pay.Remark = tick.TicketConsumeNo.Replace("MT", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.MTTakeoutPay)
+                        else if (pay.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.MTTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("DY", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.ElmTakeoutPay)
+                        else if (pay.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.ElmTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("JD", "");
                         }
-                        else if (pay.PatternInfo.ThirdPaymentType == ThirdPaymentType.JdTakeoutPay)
+                        else if (pay.PatternInfo.ThirdPaymentType == (int)ThirdPaymentType.JdTakeoutPay)
                         {
                             pay.Remark = tick.TicketConsumeNo.Replace("ELM", "");
                         }

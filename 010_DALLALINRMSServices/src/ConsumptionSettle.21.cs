@@ -450,11 +450,11 @@ namespace DALLALIN.RMS.Services
             ConsumptionBiz.Instance.UpdateConsumption(context.ConsumptionInfo, "Score,SettlementLogId,SyncStatus,ConsumptionStatus,ChangeMoney");
             #endregion
             #region 消费单支付，退回积分钱数 并修改状态
-            var changePayments = PaymentPatternBiz.Instance.FindPaymentPatternList().FindAll(t => t.PaymentPatternType == (int)PaymentType.Score
-                || t.PaymentPatternType == (int)PaymentType.VipCard
-                || t.PaymentPatternType == (int)PaymentType.Ticket
-                || t.PaymentPatternType == (int)PaymentType.Cash
-                || t.PaymentPatternType == (int)PaymentType.CreditCard);
+            var changePayments = PaymentPatternBiz.Instance.FindPaymentPatternList().FindAll(t => t.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.Score
+                || t.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.MemberCard
+                || t.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.Voucher
+                || t.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.Cash
+                || t.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.BankCard);
             // For points, card, ticket, cash and bank card payments, the actually paid amount is
             // reset to the full payment money. Other payment types keep their stored values.
             foreach (var payment in context.Payments.FindAll(t => changePayments.Exists(x => x.PaymentPatternId == t.PaymentTypeId)))
@@ -514,7 +514,7 @@ namespace DALLALIN.RMS.Services
                     RepaymentConsumptionId = RepaymentConsumptionId,
                     TicketId = payment.TicketId,
                     TicketPattern = payment.TicketPattern,
-                    StatusCode = (int)ConsumptionPayStatus.Enable,
+                    StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                     RepaymentFlag = (int)RepaymentConsumptionPayFlag.Repayment,
                     RepaymentId = SnowFlakeUtil.GetId()
                 });

@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;

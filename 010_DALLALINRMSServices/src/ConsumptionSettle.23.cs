@@ -1,6 +1,7 @@
 namespace DALLALIN.RMS.Services
 {
     using DALLALIN.RMS.Business;
+    using DALLALIN.RMS.BusinessLogicCommon;
     using DALLALIN.RMS.Business.Infrastructure;
     using DALLALIN.RMS.DTO;
     using DALLALIN.RMS.DTO.DataDTO;

@@ -509,7 +509,7 @@ namespace DALLALIN.RMS.Services
             SetDiningOrderMemeber(memberCard, memberCouponType, true);
         }
 
-        public void OnlyUpdateMemberIdAndCardId(int memberId, int cardId, bool userMemberPreferential, bool userTran = true)
+        public void OnlyUpdateMemberIdAndCardId(int memberId, int cardId, bool userMemberPreferential = false, bool userTran = true)
         {
             try
             {

@@ -258,7 +258,7 @@ namespace DALLALIN.RMS.Services
                         // a Failed result does not throw, while running out of attempts does.
                         while (retryCount0 <= 20)
                         {
-                            var result0 = new RMSPayApiService(rmsLog).Handle();
+                            var result0 = new RMSPayApiService(rmsLog, this).Handle();
                             if (result0 == RMSPayApiService.PayApiBusinessStatus.Success || result0 == RMSPayApiService.PayApiBusinessStatus.Failed) { break; }
                             retryCount0++;
                             System.Threading.Thread.Sleep(200);

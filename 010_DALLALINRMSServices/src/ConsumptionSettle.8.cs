@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.Services
 
                 // Inventory records are written inside the same transaction, so a failure there
                 // also undoes the settlement.
-                this.InsertImsBomForSettle(consumption.ConsumptionId);
+                InsertImsBomForSettle(consumption.ConsumptionId);
 
                 DbUtil.DataManager.CommitTransaction();
 
@@ -363,7 +363,7 @@ namespace DALLALIN.RMS.Services
                         Discount = string.Empty,
                         DishName = string.Empty,
                         ExceptionAmount = repayment.CurrentNeedPayAmount - repayment.NeedPayAmount,
-                        ExceptionType = ExceptionType.UpdateMoney,
+                        ExceptionType = (int)OrderExceptionType.Repayment,
                         LastSettleTime = DateTime.Now,
                         OrderExceptionId = SnowFlakeUtil.GetId(),
                         PreviousSettleTime = consumptionOld.BillDate,
@@ -451,7 +451,7 @@ namespace DALLALIN.RMS.Services
 
                 // 账单中时价菜调价操作
                 foreach (OrderDishViewModel dishView in this.NotExistsPackageSubDishes.FindAll(o 
-                    => o.PriceType == (int)PriceTypeEnum.Nowdish 
+                    => o.PriceType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Bargained 
                         && o.IsFreeDish == 0 
                         && o.ReturnOrderDishId == 0)) {
                     // For market-price dishes only the latest price change is recorded, taken as

@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Services
         /// 结账后加入库存(IMS)耗料处理队列：待处理、未同步
         /// </summary>
         /// <param name="consumptionId">账单ID</param>
-        public void InsertImsBomForSettle(long consumptionId)
+        public static void InsertImsBomForSettle(long consumptionId)
         {
             DbUtil.DataManager.Create(new ConsumptionImsBomInfo
             {
@@ -145,7 +145,7 @@ namespace DALLALIN.RMS.Services
         /// 反结账、退菜后账单变化：已有的耗料处理记录重新置为待处理、未同步，没有则新增
         /// </summary>
         /// <param name="consumptionId">账单ID</param>
-        public void InsertImsBomForReSettle(long consumptionId)
+        public static void InsertImsBomForReSettle(long consumptionId)
         {
             var parameters = new ParameterCollection();
             parameters.Add("@consumptionId", consumptionId);

@@ -111,7 +111,7 @@ namespace DALLALIN.RMS.Services
                 if (posComputerInfo != null)
                 {
                     //指定楼层
-                    var floorIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Floor, TerminalsType.AndroidPAD);
+                    var floorIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)DALLALIN.RMS.DTO.TerminalsBindType.FloorSetting, TerminalsType.AndroidPAD);
                     if (floorIds != null && floorIds.Count > 0)
                     {
                         tables = tables.FindAll((l) => floorIds.Contains(l.FloorSettingId));
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Services
                     //指定餐桌
                     else
                     {
-                        var tableIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)ContrastType.Table, TerminalsType.AndroidPAD);
+                        var tableIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(SecurityUtil.ClientId, (int)DALLALIN.RMS.DTO.TerminalsBindType.TableInfo, TerminalsType.AndroidPAD);
                         if (tableIds != null)
                         {
                             tables = tables.FindAll((l) => tableIds.Contains(l.DiningTableId));
@@ -1007,7 +1007,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                 DishNum = dish.DishNum - dish.DishReturnCount,
                 IsWaitCall = (iswantcall ? (int)OrderDishWaitCallStatus.WaitCall : (int)OrderDishWaitCallStatus.None),
                 OrderDishId = dish.OrderDishId,
-                StatusCode = (int)CommonStatusCode.Enabled,
+                StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                 TimeoutType = (int)CrossTimeoutType.Normal,
                 CurrentScene = (int)flowStatus
             };
@@ -1116,7 +1116,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                 }
             }
 
-            var crossedNum = crossedDishes.FindAll((x) => x.CrossStatus == (int)CrossStatus.Crossed).Sum((x) => x.DishNum);
+            var crossedNum = crossedDishes.FindAll((x) => x.CrossStatus == (int)DALLALIN.RMS.DTO.CrossDishStatus.Crossed).Sum((x) => x.DishNum);
 
             // No new record is made when marked quantity already covers the valid quantity.
             if (dishValidNum > 0 && dishValidNum > crossedNum)
@@ -1175,7 +1175,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             // Pass one spends the returned quantity on not-yet-marked records only, taking those
             // already partly returned first, so dishes already sent out keep their count where
             // possible.
-            foreach (var item in needSortCrossedDishes.FindAll((o) => o.CrossStatus == (int)CrossStatus.NotCross).ToList().OrderByDescending((o) => o.ReturnDishNum))
+            foreach (var item in needSortCrossedDishes.FindAll((o) => o.CrossStatus == (int)DALLALIN.RMS.DTO.CrossDishStatus.UnCross).ToList().OrderByDescending((o) => o.ReturnDishNum))
             {
                 if (item.ReturnDishNum >= item.DishNum)
                 {

@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.Services
         {
             PrtOrderCollection bill = null;
             PrintGridDTO<long> result = null;
-            var dyPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternTypeEnum.TakeOutPlatformAgent && o.ThirdPaymentType == (int)ThirdPaymentEnum.DouYin && o.IsEnable == 1);
+            var dyPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DyTakeoutPay && o.IsEnable == 1);
             if (dyPay == null)
             {
                 throw new MessageException("未找到抖音代收的付款方式");
@@ -480,7 +480,7 @@ namespace DALLALIN.RMS.Services
                     // same payment method. A failure here is only logged and does not undo the
                     // refund.
                     var consuPayments = ConsumptionPaymentBiz.Instance.GetByConsumptionId(RMSOrder.ConsumptionId); //用于计算营收的金额取绝对值 正结算的记录和负结算的记录应该是同一个付款方式
-                    var eleTakeoutPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)PaymentPatternTypeEnum.TakeOutPlatformAgent && x.ThirdPaymentType == (int)ThirdPaymentEnum.DouYin);
+                    var eleTakeoutPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && x.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DyTakeoutPay);
                     if (eleTakeoutPay != null)
                     {
                         var consuItem = consuPayments.Find(x => x.PaymentTypeId == eleTakeoutPay.PaymentPatternId && x.PaymentMoney > 0);

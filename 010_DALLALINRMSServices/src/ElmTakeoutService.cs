@@ -271,7 +271,7 @@ namespace DALLALIN.RMS.Services
             PrtOrderCollection prt = null;
             PrintGridDTO<long> result = null;
             //饿了么代收付款方式
-            var mtPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentType.ThirdPax && o.ThirdPaymentType == (int)ThirdParyPaymentType.EleTakeout && o.IsEnable == 1);
+            var mtPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.ElmTakeoutPay && o.IsEnable == 1);
             if (mtPay == null)
             {
                 throw new MessageException("未找到饿了么代收的付款方式");
@@ -413,24 +413,24 @@ namespace DALLALIN.RMS.Services
                     //重新计算营收金额
                     LogUtil.Debug("更新饿了么的营收/非营收");
                     var pps = PaymentPatternBiz.Instance.FindPaymentPatternList();
-                    var eleTakeoutPay = pps.Find(x => x.PaymentPatternType == (int)PaymentType.ThirdPax && x.ThirdPaymentType == (int)ThirdParyPaymentType.EleTakeout);
+                    var eleTakeoutPay = pps.Find(x => x.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && x.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.ElmTakeoutPay);
 
                     DbUtil.DataManager.BeginTransaction();
                     ConsumptionSettle tempSetSsettle = new ConsumptionSettle(orderId);
                     // OfficialRevenue uses the platform income figure. NotOfficialRevenue uses the
                     // absolute amount still owed, and NotRevenue records zero. With any other
                     // value, the sale income is not changed.
-                    if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.CommissionSettlement)
+                    if (eleTakeoutPay.PaymentProperty == (int)PaymentPropertyEnum.CommissionSettlement)
                     {
                         //按支付金额录入
                         tempSetSsettle.Consumption.SaleIncome = DbOrder.Order.Income;
                     }
-                    else if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.NormalSettlement)
+                    else if (eleTakeoutPay.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
                     {
                         //记为赊账
                         tempSetSsettle.Consumption.SaleIncome = Math.Abs(tempSetSsettle.Consumption.NeedPayAmount);
                     }
-                    else if (eleTakeoutPay.PaymentProperty == PaymentPropertyEnum.FreeOfSettlement)
+                    else if (eleTakeoutPay.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
                     {
                         //不计营收
                         tempSetSsettle.Consumption.SaleIncome = 0;
@@ -654,7 +654,7 @@ namespace DALLALIN.RMS.Services
                     //重新计算营收金额
                     var payItems = ConsumptionPaymentBiz.Instance.GetByConsumptionId(this.RMSOrder.ConsumptionId, false);
                     var pps = PaymentPatternBiz.Instance.FindPaymentPatternList();
-                    var eleTakeoutPay = pps.Find(x => x.PaymentPatternType == (int)PaymentType.ThirdPax && x.ThirdPaymentType == (int)ThirdParyPaymentType.EleTakeout);
+                    var eleTakeoutPay = pps.Find(x => x.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && x.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.ElmTakeoutPay);
 
                     if (eleTakeoutPay != null)
                     {
@@ -804,7 +804,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 var unit = dishTemp.ToDishPriceModel()?.Units?.Find(z => z.IsDefault);
                                 var orderDish = BusinessLogicBiz.OrderOneDish(dishTemp.ToDishPriceModel(), unit, o.quantity);
-                                orderDish.DishProperty = DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.GroupPackageDish;
+                                orderDish.DishProperty = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.DishPropertyType.GroupPackageDish;
                                 orderDish.DishPriceOrg = orderDish.SpecialPrice = orderDish.SalePrice = orderDish.MemberPrice = o.price;
                                 listDishes.Add(orderDish);
                                 //价钱处理

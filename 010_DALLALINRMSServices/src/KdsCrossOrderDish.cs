@@ -27,7 +27,7 @@ namespace DALLALIN.RMS.Services
             ref List<KdsCrossOrderDishInfo> listCrossOrderDishInfo,
             OrderDishViewModel dish,
             DiningOrderInfo order,
-            OrderDishViewModel mainDish)
+            OrderDishViewModel mainDish = null)
         {
             // Dishes with this property never get a board entry.
             if (dish.DishProperty != Consts.RMS_DishProperty_DISH_BendRec)
@@ -470,8 +470,8 @@ namespace DALLALIN.RMS.Services
         public static void InitCrossDishData(
             List<KdsCrossOrderDishInfo> listKdsCrossOrderDishInfo, 
             DiningOrderInfo order,
-            DiningOrderLogInfo log,
-            int onlineOrderId)
+            DiningOrderLogInfo log = null,
+            int onlineOrderId = 0)
         {
             int snackType = order.SnackType;
             string takeoutSerial = string.Empty;

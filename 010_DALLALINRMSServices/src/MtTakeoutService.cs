@@ -232,7 +232,7 @@ namespace DALLALIN.RMS.Services
         {
             PrtOrderCollection printData = null;
             PrintGridDTO<long> result = null;
-            var mtPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternTypeEnum.MeiShan && o.ThirdPaymentType == (int)PaymentPatternThirdPaymentTypeEnum.MeTuan && o.IsEnable == (int)IsHelper.Enabled);
+            var mtPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTTakeoutPay && o.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
             if (mtPay == null)
             {
                 throw new MessageException("未找到美团代收的付款方式");
@@ -398,7 +398,7 @@ namespace DALLALIN.RMS.Services
                 RmsOrderId = settle.EnterOrder.Order.OrderId,
                 StatusCode = 1,
                 ThirdOrderId = this.DbOrder.MtOrderId.ToString(),
-                ThirdTakeoutType = (int)ThirdTakeoutTypeEnum.MeiTuan,
+                ThirdTakeoutType = (int)DALLALIN.RMS.DTO.ThirdTakeoutType.MT,
                 TakeoutDeliveryId = SnowFlakeUtil.GetId()
             };
             if (TakeoutDeliveryBiz.Instance.Exists(info.ThirdOrderId, info.ThirdTakeoutType))
@@ -513,7 +513,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // 更改付款记录 美团退单后付款记录重新计算营收金额
                     var cpList = ConsumptionPaymentBiz.Instance.GetByConsumptionId(this.RMSOrder.ConsumptionId, false);
-                    var mtTakeoutPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)PaymentPatternTypeEnum.MeiShan && x.ThirdPaymentType == (int)PaymentPatternThirdPaymentTypeEnum.MeTuan);
+                    var mtTakeoutPay = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(x => x.PaymentPatternType == (int)DALLALIN.RMS.DTO.PaymentPatternType.ThirdPlatFormPay && x.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTTakeoutPay);
                     if (null != mtTakeoutPay)
                     {
                         // The return creates a negative payment record; its sale income is set to

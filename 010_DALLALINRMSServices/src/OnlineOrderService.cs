@@ -149,7 +149,7 @@ namespace DALLALIN.RMS.Services
                         {
                             orderDish.PriceOfferId = tTuple.Item2.NormalPrice.SchemeId;
                             orderDish.SalePrice = tTuple.Item2.NormalPrice.CurrentPrice;     //会变化的售价
-                            orderDish.PriceType = (int)PriceType.Normal;
+                            orderDish.PriceType = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Normal;
                         }
                         else if (tTuple.Item2.MemberDiscount < 100 && !OrderBiz.Instance.CanDishRateDiscount(orderDish))
                         {
@@ -464,9 +464,9 @@ namespace DALLALIN.RMS.Services
                             {
                                 dish.DishRequestList = dishView.DishRequestes.Select(s => s.ConvertToOnlineOrderDishRequestMappingModel()).ToList();
                             }
-                            if (dishView.Dish.IsWaitCallUp == (int)WhetherType.Selected)
+                            if (dishView.Dish.IsWaitCallUp == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                             {
-                                dish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(dish.KitchenRemark, KitchenRemarkType.Called);
+                                dish.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)dish.KitchenRemark, KitchenRemarkType.Called);
                             }
                         }
                     }

@@ -17,7 +17,7 @@ using Newtonsoft.Json;
 namespace DALLALIN.RMS.Services
 {
     /// <summary>
-    /// 打印服务：快餐结账单数据源、云端打印配置的同步与上报
+    /// 打印服务：云端打印配置的同步与上报
     /// </summary>
     public partial class PrintService
     {
@@ -25,35 +25,6 @@ namespace DALLALIN.RMS.Services
         /// 系统配置中标记本店已使用云端打印配置的键
         /// </summary>
         private const string UseCloudPrintConfigKey = "use_cloud_print_config";
-
-        /// <summary>
-        /// 快餐结账单打印数据源
-        /// </summary>
-        /// <param name="consumptionId">账单ID</param>
-        /// <param name="openTime">单据上的开单时间，DateTime.MinValue 为取订单自身的时间</param>
-        /// <param name="extendTitle">附加标题，空为不加</param>
-        /// <param name="formatBillId">结账单格式</param>
-        public List<CashDataSource> GetSnackCashDataSource(long consumptionId, DateTime openTime, string extendTitle, long formatBillId)
-        {
-            ConsumptionSourceDTO source = ConsumptionBiz.Instance.GetConsumptionSourceByConsumptionId(consumptionId);
-            if (source == null || source.MainOrder == null || source.MainOrder.Order == null)
-            {
-                return new List<CashDataSource>();
-            }
-            List<CashDataSource> list = ConsumptionSettle.GetPrintSourceOfCashierByOrderId(source.MainOrder.Order.OrderId, formatBillId) ?? new List<CashDataSource>();
-            list.ForEach(o =>
-            {
-                if (openTime > DateTime.MinValue)
-                {
-                    o.OpenTableTime = openTime;
-                }
-                if (!string.IsNullOrWhiteSpace(extendTitle))
-                {
-                    o.ExtendTitle = extendTitle;
-                }
-            });
-            return list;
-        }
 
         /// <summary>
         /// 向云端询问是否有待下发的打印配置，有则保存到本地

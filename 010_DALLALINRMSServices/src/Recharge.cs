@@ -242,7 +242,7 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
             RechargePresentType presentType, decimal presentAmount, int ticketStrategyId, int ticketTypeId, int ticketCount, int rechargeStrategyId,
             int paymentPatternId
 , string memberName, string memberMobile, string cardNumber
-, int ticketPackageId, string remark, int payType, int salerId)
+, int ticketPackageId = 0, string remark = "", int payType = 0, int salerId = 0)
         {
             MemRechargeRecordInfo info = new MemRechargeRecordInfo()
             {

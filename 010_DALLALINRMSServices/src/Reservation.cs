@@ -197,13 +197,13 @@ namespace DALLALIN.RMS.Services
 
             // A missing order or a non-BookTable order throws, so callers get a Reservation only
             // for existing table bookings.
-            ReservationBiz.Instance.GetOnlineOrderInfo(onlineOrderId, out order, out bookInfo, out tables, out dishes, out dishRequests, out bookDepositInfo);
+            ReservationBiz.Instance.GetOnlineOrderInfo(onlineOrderId, ref order, ref bookInfo, ref tables, ref dishes, ref dishRequests, ref bookDepositInfo);
             if (order == null)
             {
                 throw new BusinessException("找不到预订信息");
             }
 
-            if (order.ContentType != (int)OrderContentType.BookTable)
+            if (order.ContentType != (int)DALLALIN.RMS.DTO.OnlineContentType.Book)
             {
                 throw new BusinessException("预订单类型不正确！");
             }

@@ -105,4 +105,15 @@ namespace DALLALIN.RMS.Services
         NoLimited = 0,
         OnlyOne = 1
     }
+
+    /// <summary>
+    /// 线上订单的下单端（ol_online_order.order_platform）
+    /// </summary>
+    public enum OrderPlatformEnum
+    {
+        /// <summary>
+        /// 掌厨男仆（平板点菜端）
+        /// </summary>
+        PAD_APP = 5
+    }
 }

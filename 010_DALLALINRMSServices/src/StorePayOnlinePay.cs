@@ -168,7 +168,7 @@ namespace DALLALIN.RMS.Services
                 recordInfo.CreatedBy = ServiceContext.Current.User.StaffId;
                 recordInfo.CreatedOn = RMSDateTime.Now;
                 recordInfo.FailReason = string.Empty;
-                recordInfo.IsStored = (int)IsStored.IsStored;
+                recordInfo.IsStored = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
                 recordInfo.MemberCardId = card.MemberCardId;
                 recordInfo.MemberId = card.MemberId;
                 recordInfo.MemberMobile = card.Mobile;

@@ -492,7 +492,7 @@ namespace DALLALIN.RMS.Services
                     WXFansId = Order.FansId,
                     CreatedOn = RMSDateTime.Now,
                     ConsumptionId = dining.OrderId,
-                    StatusCode = (int)OnlineOrderMappingBiz.OnlineOrderMappingStatus.Normal,
+                    StatusCode = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                     OnlineOrderMappingId = SnowFlakeUtil.GetId()
                 }, Order.OrderNum);
 
@@ -576,11 +576,11 @@ namespace DALLALIN.RMS.Services
             info.RmsOrderId = dining.OrderId;
             info.StatusCode = 1;
             info.ThirdOrderId = Order.OlOrderId.ToString();
-            info.ThirdTakeoutType = (Order.OrderPlatform == 3 ? (int)OnlineOrderMappingBiz.OnlineOrderPlatformType.System : (int)OnlineOrderMappingBiz.OnlineOrderPlatformType.WeiXin);
+            info.ThirdTakeoutType = (Order.OrderPlatform == 3 ? (int)DALLALIN.RMS.DTO.DevliveryThirdTakeoutType.Tel : (int)DALLALIN.RMS.DTO.DevliveryThirdTakeoutType.Wx);
             info.TakeoutDeliveryId = SnowFlakeUtil.GetId();
             // Only store-side orders save the address for reuse, and a failure there does not stop
             // the delivery from being created.
-            if (info.ThirdTakeoutType == (int)OnlineOrderMappingBiz.OnlineOrderPlatformType.System)
+            if (info.ThirdTakeoutType == (int)DALLALIN.RMS.DTO.DevliveryThirdTakeoutType.Tel)
             {
                 try
                 {
@@ -599,7 +599,7 @@ namespace DALLALIN.RMS.Services
             if (checkStatus)
                 CheckCanSettle();
             // A bill that is already settled returns null rather than being settled a second time.
-            if (this.DiningOrder.OrderStatus == (int)DALLALIN.RMS.DTO.OrderStatus.Settle) return null;
+            if (this.DiningOrder.OrderStatus == (int)DALLALIN.RMS.DTO.DiningOrderStatus.Over) return null;
             ConsumptionSettle settle = this.CreateSettle();
 
             // WeChat orders, and mobile orders with pay way 2, settle any outstanding amount with
@@ -653,7 +653,7 @@ namespace DALLALIN.RMS.Services
 
         public ConsumptionSettle CreateSettle()
         {
-            ConsumptionSettle settle = new ConsumptionSettle(this.DiningOrder.OrderId, mode: SettleMode.Restaurant, loadROMDataType: LoadROMDataType.FromROM);
+            ConsumptionSettle settle = new ConsumptionSettle(this.DiningOrder.OrderId, SettleMode.Restaurant, LoadROMDataType.FromROM);
             InitSettle(ref settle);
             return settle;
         }

@@ -274,7 +274,7 @@ namespace DALLALIN.RMS.DTO.DataDTO
         /// <summary>
         /// 优惠劵ID
         /// </summary>
-        [Obsolete("暂时是一单只能用一个优惠券，故折前为0； 将不再使用", true)]
+        [Obsolete("暂时是一单只能用一个优惠券，故折前为0； 将不再使用")]
         public uint TicketId { get; set; } = 0;
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace DALLALIN.RMS.DTO.DataDTO
         /// 优惠劵方式
         /// <see cref="CouponPatternOptions"/>
         /// </summary>
-        [Obsolete("暂时是一单只能用一个优惠券，故折前为0； 将不再使用", true)]
+        [Obsolete("暂时是一单只能用一个优惠券，故折前为0； 将不再使用")]
         public int TicketPattern { get; set; }
 
         /// <summary>

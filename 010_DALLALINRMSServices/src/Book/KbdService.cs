@@ -718,7 +718,7 @@ namespace DALLALIN.RMS.Services.Book
                                                 kbdOrder.OrderId = Guid.NewGuid().ToString();
                                                 kbdOrder.OrderStatus = (int)KbdOrderStatus.BookSeat;
                                                 kbdOrder.People = diningOrder.PeopleNum.ToString();
-                                                kbdOrder.StatusCode = (sbyte)ModelStatus.Valid;
+                                                kbdOrder.StatusCode = (sbyte)DALLALIN.RMS.Business.StatusCodeEnum.Normal;
                                                 KbdBiz.Instance.Save(kbdOrder, false);
                                             }
 
@@ -816,7 +816,7 @@ namespace DALLALIN.RMS.Services.Book
                                                     settle.data.tradenumber = consumption.SerialNumber;
 
                                                     //如果消费单只有一个订单或者是主订单 则需要发客必得
-                                                    if (orders.Count == 1 || order.IsMain == (int)Switch.On)
+                                                    if (orders.Count == 1 || order.IsMain == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                                                     {
                                                         settle.data.money = orders.Sum(x => x.NeedPayAmount);
                                                         settle.data.paidmoney = orders.Sum(x => x.NeedPayAmount);
@@ -947,7 +947,7 @@ namespace DALLALIN.RMS.Services.Book
                 var relationOrders = OrderBiz.Instance.FindRelationOrdersByWholeId(diningOrder.WholeBillId);
                 if (relationOrders != null && relationOrders.Count > 0)
                 {
-                    var mainOrder = relationOrders.Find(x => x.IsMain == (int)Switch.On);
+                    var mainOrder = relationOrders.Find(x => x.IsMain == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);
                     if (mainOrder != null && mainOrder.OrderId > 0)
                     {
                         diningOrder.BookOrderId = mainOrder.BookOrderId;

@@ -237,7 +237,7 @@ namespace DALLALIN.RMS.Services.Book
                     {
                         // The log is copied into the order record by matching property names, so a
                         // field added to one type needs the same name on the other.
-                        var syncOrder = Infrastructure.Util.ObjectCopyUtil.CopyFrom<WklOrderLogInfo, WklOrderInfo>(log);
+                        var syncOrder = DALLALIN.RMS.BusinessLogicCommon.ObjectCopyUtil.CopyFrom<WklOrderLogInfo, WklOrderInfo>(log);
                         WklBiz.Instance.SaveOrder(syncOrder);
 
                         //预订所关联的所有桌台

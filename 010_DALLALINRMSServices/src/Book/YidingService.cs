@@ -305,7 +305,7 @@ namespace DALLALIN.RMS.Services.Book
                 reservation.Order.RealName = ydModel.VipName;
                 // Maps the platform's sex text to 1 for male and 2 for female. Any other value
                 // becomes 0.
-                reservation.Order.Sex = ydModel.VipSex == "男" ? (int?)1 : ydModel.VipSex == "女" ? (int?)2 : 0;
+                reservation.Order.Sex = ydModel.VipSex == "男" ? 1 : ydModel.VipSex == "女" ? 2 : 0;
                 reservation.Order.UserRemark = ydModel.Remark;
                 // ResvDate.Value throws when no date is given, and the catch below turns that into
                 // a return of 0.

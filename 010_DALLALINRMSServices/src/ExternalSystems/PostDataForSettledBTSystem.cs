@@ -136,7 +136,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
                 // Dishes with the 赠送 property are left out, so they appear neither as lines nor in
                 // the header totals.
-                var datainserts = dishes.Where(a => a.DishProperty != (int)DALLALIN.DTO.OrderDishProperty.赠送).ToList();
+                var datainserts = dishes.Where(a => a.DishProperty != (int)DALLALIN.RMS.DTO.DishProperty.Gift).ToList();
 
 
                 // Line numbers count only the kept dishes, which keeps them contiguous from 1.

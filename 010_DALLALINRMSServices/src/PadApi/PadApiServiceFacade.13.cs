@@ -91,12 +91,12 @@ namespace DALLALIN.RMS.Services.PadApi
             // The type returned by GetDishTypeByID is carried along but not used. The parent id is
             // read from d.DishType instead.
             return (from d in temporaryDishs
-                    select new { d, dt = GetDishTypeByID(dishType, d.Dish.DishTypeId) })
+                    select new { d, dt = GetDishTypeByID(dishType, (int)d.Dish.DishTypeId) })
            .Select(a => new ApiAllDishInfoViewModel.TempDish
            {
-               DishId = a.d.Dish.DishId,
-               DishTypeId = a.d.Dish.DishTypeId,
-               ParentDishTypeId = a.d.DishType.ParentId,//父类Id
+               DishId = (int)a.d.Dish.DishId,
+               DishTypeId = (int)a.d.Dish.DishTypeId,
+               ParentDishTypeId = (int)a.d.DishType.ParentId,//父类Id
                DishName = a.d.Dish.DishName,
                DishSerial = a.d.Dish.DishSerial,
                DishSpell = a.d.Dish.DishSpell,

@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         tempDishInfo.IsRandomPrice = enableRandomPrice ? dish.IsRandomPrice : 0;
                         tempDishInfo.DishPriceOrg = tempDishInfo.SalePrice = tempDishInfo.SpecialPrice = tempDishInfo.MemberPrice = sendDish.DishPrice;
-                        tempDishInfo.PriceType = (int)PriceTypeEnum.RandomPrice;
+                        tempDishInfo.PriceType = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Bargained;
                     }
 					SetDishCooking(ref tempDishInfo, sendDish);
 

@@ -206,7 +206,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 if (printType == KitPrintType.QuickAllDish)
                 {
                     //后台没有过滤已经退的商品
-                    newDishes = DALLALIN.RMS.Infrastructure.Util.ObjectCopyUtil.DeepCloneByEmit<List<OrderDishViewModel>>(_allOrderDish);
+                    newDishes = DALLALIN.RMS.BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit<List<OrderDishViewModel>>(_allOrderDish);
                     foreach (var item in _allOrderDish)
                     {
                         if (item.MergeOrderDishes != null && item.MergeOrderDishes.Count > 0)

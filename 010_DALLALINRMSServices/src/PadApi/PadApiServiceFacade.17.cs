@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public IList<int> GetBindDishTypeIdsByDevice()
         {
-            var ids = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), DALLALIN.RMS.DTO.TerminalsBindType.DishType, PadApiHelper.GetRegisterTerminalType(_request));
+            var ids = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.DishType, PadApiHelper.GetRegisterTerminalType(_request));
 
             return ids;
 
@@ -332,10 +332,10 @@ namespace DALLALIN.RMS.Services.PadApi
             // The result is the tables bound directly plus every table on a bound floor, with no
             // duplicates. For example, direct tables {3} plus floor 1 holding tables {3, 4} gives
             // {3, 4}.
-            var ids = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), DALLALIN.RMS.DTO.TerminalsBindType.TableInfo, PadApiHelper.GetRegisterTerminalType(_request));
+            var ids = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.TableInfo, PadApiHelper.GetRegisterTerminalType(_request));
 
             //绑定区域
-            var fIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), DALLALIN.RMS.DTO.TerminalsBindType.FloorSetting, PadApiHelper.GetRegisterTerminalType(_request));
+            var fIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.FloorSetting, PadApiHelper.GetRegisterTerminalType(_request));
             var tables = TableBiz.Instance.FindDiningTableList();
             if (fIds.Count > 0)
             {

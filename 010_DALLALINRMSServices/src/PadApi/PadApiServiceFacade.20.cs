@@ -45,7 +45,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // requests, only the payments added by this call get a pre-payment mapping afterwards.
             var oldPaymentIds = settlepay.Payments.Select(o => o.PaymentId).ToList();
             item.SelectPaymentItem(settlepay);
-            BasePaymentItem paymentItem = DALLALIN.RMS.Business.BasePaymentItem.Create(settlepay.PatternType, settlepay.PaymentPattern.ThirdPaymentType);
+            BasePaymentItem paymentItem = (BasePaymentItem)DALLALIN.RMS.Business.BasePaymentItem.Create(settlepay.PatternType, settlepay.PaymentPattern.ThirdPaymentType);
 
             switch (settlepay.PatternType)
             {

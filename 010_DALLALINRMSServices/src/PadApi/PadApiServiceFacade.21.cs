@@ -345,7 +345,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             OnlineBankPayInfo onlineBankPay = OnlineBankPayBiz.Instance.GetOnlineBankPay(query.OnlineBankPayId);
 
-            if (onlineBankPay == null || onlineBankPay.StatusCode == 0 || onlineBankPay.PayStatus != (int)ConsumptionOnlinePayInfo.PayStatusType.Paying)
+            if (onlineBankPay == null || onlineBankPay.StatusCode == 0 || onlineBankPay.PayStatus != (int)DALLALIN.RMS.DTO.PayStatus.Paying)
             {
                 throw new MessageException("支付错误！");
             }
@@ -390,7 +390,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     payInfo.Remark = query.TradeNo;
                     ConsumptionPaymentBiz.Instance.Add(payInfo);
                     onlineBankPay.PaymentType = query.UsedPaymentType;
-                    onlineBankPay.PayStatus = (int)ConsumptionOnlinePayInfo.PayStatusType.Success;
+                    onlineBankPay.PayStatus = (int)DALLALIN.RMS.DTO.PayStatus.PaySuccess;
                     onlineBankPay.FailReason = string.Empty;
                     onlineBankPay.TradeNo = query.TradeNo;
                     onlineBankPay.PaymentId = payInfo.PaymentId;
@@ -408,7 +408,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             else
             {
-                onlineBankPay.PayStatus = (int)ConsumptionOnlinePayInfo.PayStatusType.Fail;
+                onlineBankPay.PayStatus = (int)DALLALIN.RMS.DTO.PayStatus.PayFail;
                 onlineBankPay.FailReason = query.ErrMessage;
                 OnlineBankPayBiz.Instance.UpdateOnlineBankPay(onlineBankPay);
             }
@@ -481,10 +481,10 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 ConsumptionInfo info = cs.Consumption;
                 info.SyncStatus = 0; //解除锁定
-                ConsumptionBiz.Instance.UpdateConsumption(info, ConsumptionInfo.FieldNames.SyncStatus); //解锁消费单
+                ConsumptionBiz.Instance.UpdateConsumption(info, "SyncStatus"); //解锁消费单
 
                 onlineBankPay.CancelTradeNo = query.OutTradeNo; //外部 交易号                           
-                onlineBankPay.PayStatus = (int)ConsumptionOnlinePayInfo.PayStatusType.Cancel;//已撤销
+                onlineBankPay.PayStatus = (int)DALLALIN.RMS.DTO.PayStatus.PayCancel;//已撤销
                 OnlineBankPayBiz.Instance.UpdateOnlineBankPay(onlineBankPay); //修改快钱支付记录
 
                 ConsumptionPaymentBiz.Instance.DeleteByPaymentId(paymentInfo.PaymentId);//删除付款记录

@@ -506,7 +506,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // The stored rows are updated first, then the in-memory copies are recomputed with
                 // the same rule, so the print job below sees the cleared urgent flag without a
                 // reload.
-                unTakeUpDishList.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, kitchenRemark));
+                unTakeUpDishList.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, kitchenRemark));
                 localPrintBills = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, order.OrderId, null);
                 CrossRemindMessageBiz.Instance.AddMessage(DALLALIN.RMS.DTO.CrossRemindMessageDataType.Order, order.OrderId, "桌台[" + diningTableInfo.TableName + "]整单上菜", "整单起菜", order.OrderId, 0, DALLALIN.RMS.DTO.CrossMsgType.TakeUpDish, JsonConvert.SerializeObject(new KdsMsgDataForTakeupDishVModel { takeUpType = 3, tableName = diningTableInfo.TableName }));
             }
@@ -568,7 +568,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     }
                 }
                 OrderBiz.Instance.UpdateOrderDishKitchenRemark(takeUpList, kitchenRemark);
-                takeUpList.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, kitchenRemark));
+                takeUpList.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, kitchenRemark));
                 // Package header lines are left out of the print id list, so only the dishes that
                 // are actually cooked are sent to the kitchen printers.
                 var tid = takeUpList.FindAll(o => !o.IsMainPackage).Select(o => o.OrderDishId).ToList();

@@ -232,7 +232,7 @@ namespace DALLALIN.RMS.Services.PadApi
             if (order.OrderProperty == (int)OrderPropertyType.Snack)
             {
                 tableInfo = TableBiz.Instance.GetDefaultSnackTable();
-                if (tableInfo == null || tableInfo.TableStatus == TableStatusType.DisableLock)
+                if (tableInfo == null || tableInfo.TableStatus == (int)DALLALIN.RMS.DTO.TableStatus.Stop)
                 {
                     throw new MessageException("定义的快餐餐台不存在或未启用!");
                 }

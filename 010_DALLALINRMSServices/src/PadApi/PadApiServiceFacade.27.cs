@@ -173,7 +173,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             var hasMemberDiscount = ConsumptionOrder.IsCanUseMemberPreferential(orderInfo.ConsumptionId, memberCard);
             // The member card is passed only when member discounts apply to this consumption.
-            var dishes = BusinessService.Instance.GetOnlineOrderDishes(onlineOrderInfo, orderInfo, diningTable, hasMemberDiscount ? memberCard : null, out menuOrder, true);
+            var dishes = BusinessService.Instance.GetOnlineOrderDishes(onlineOrderInfo, orderInfo, diningTable, hasMemberDiscount ? memberCard : null, ref menuOrder, true);
 
             if (isNewOrder)
             {

@@ -185,7 +185,7 @@ namespace DALLALIN.RMS.Services.PadApi
                          // DishProperty 2 and 3 both count as set-meal capable. IsFoodStep below
                          // is 1 only for 2, and the multi-dish mapping section also looks only at
                          // 2.
-                         int IsPackage = (o.Dish.DishProperty == 2 || o.Dish.DishProperty == 3) ? 1 : 0; //是否可套餐
+                         int IsPackage = ((int)o.Dish.DishProperty == 2 || (int)o.Dish.DishProperty == 3) ? 1 : 0; //是否可套餐
                          return new
                          {
                              Dish = new
@@ -201,13 +201,13 @@ namespace DALLALIN.RMS.Services.PadApi
                                  IsConfirmWeight = IsConfirmWeight,
                                  PackageCategory = PackageCategory,
                                  IsPackage,
-                                 IsFoodStep = o.Dish.DishProperty == 2 ? 1 : 0, //0:单品 1：加食
+                                 IsFoodStep = (int)o.Dish.DishProperty == 2 ? 1 : 0, //0:单品 1：加食
                                  IsRateDiscount = o.Dish.IsRateDiscount,
                                  IsModifyNum = o.Dish.IsModifyNum,
                                  DishImagePath = (listImage == null ? "" : (listImage.FindAll(x => x.DishId == o.Dish.DishId).FirstOrDefault() == null ? "" : dishImagePrefix + listImage.FindAll(x => x.DishId == o.Dish.DishId).FirstOrDefault().BigImage)),
                                  DishImagePathMid = (listImage == null ? "" : (listImage.FindAll(x => x.DishId == o.Dish.DishId).FirstOrDefault() == null ? "" : dishImagePrefix + listImage.FindAll(x => x.DishId == o.Dish.DishId).FirstOrDefault().MidImage))
                              },
-                             DishCookingIds = dicDishCookieMappingDict.ContainsKey(o.Dish.DishId) ? dicDishCookieMappingDict[o.Dish.DishId] : new List<int>(),
+                             DishCookingIds = dicDishCookieMappingDict.ContainsKey((int)o.Dish.DishId) ? dicDishCookieMappingDict[(int)o.Dish.DishId] : new List<int>(),
                              DishUnits = o.Portions.Select(t => new
                              {
                                  PortionsId = t.PortionsId,
@@ -223,7 +223,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             #region 套餐基础数据
             //套餐基础数据
-            var packageDishFlag = dishes.FindAll(x => x.Dish.DishProperty == 2);
+            var packageDishFlag = dishes.FindAll(x => (int)x.Dish.DishProperty == 2);
             if (packageDishFlag != null && packageDishFlag.Count > 0)
             {
                 List<DishMultiMappingInfo> multiMapList = new List<DishMultiMappingInfo>();
@@ -235,7 +235,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         dish.Portions.ForEach(portion =>
                         {
-                            multiMapList.AddRange(BusinessService.Instance.FindDishMultiMapping(dish.Dish.DishId, portion.PortionsId));
+                            multiMapList.AddRange(BusinessService.Instance.FindDishMultiMapping((int)dish.Dish.DishId, portion.PortionsId));
                         });
                     }
                 });

@@ -104,7 +104,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
 
             var consumption = new ConsumptionOrder(request.MainOrderId);
-            var newOrder = consumption.MergeTableOrCancelMergeTable(request.AddedOrderIds, request.RemovedOrderIds);
+            consumption.MergeTableOrCancelMergeTable(request.AddedOrderIds, request.RemovedOrderIds);
         }
 
 
@@ -240,11 +240,11 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 if (timespanDishList != null && timespanDishList.Count > 0)
                 {
-                    var list = OrderDishRequestMappingBiz.Instance.GetPromotionHasGiveQtys(timespanDishList.Select(n => n.PromotionStrategyId).ToList());
+                    var list = OrderDishRequestMappingBiz.Instance.GetPromotionHasGiveQtys(timespanDishList.Select(n => (long)n.PromotionStrategyId).ToList());
                     response.PromotionHasGiveQtyDatas = list.Select(n => new PadV2Responses.OrderDishPageInitResponse.PromotionHasGiveQtyDataVModel()
                     {
-                        PromotionId = n.Item1,
-                        HasGiveQty = n.Item2
+                        DetailId = n.Item1,
+                        Qty = n.Item2
                     }).ToList();
                 }
 
@@ -304,7 +304,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         {
                             useWebSocketPrint = false;
                             var payForPrintCenter = localPosConfig.PayForPrintCenter;
-                            var grids = Printer.Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, payForPrintCenter, localPosConfig.ReadyPayFormat);
+                            var grids = Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, payForPrintCenter, localPosConfig.ReadyPayFormat);
                             if (grids != null)
                             {
                                 grids.ForEach(pGrid =>
@@ -323,7 +323,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         try
                         {
                             var payForPrintCenter = true;
-                            Printer.Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, payForPrintCenter, localPosConfig.ReadyPayFormat);
+                            Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, payForPrintCenter, localPosConfig.ReadyPayFormat);
                         }
                         catch (Exception pex)
                         {
@@ -340,7 +340,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 if (request.BillId > 0)
                 {
-                    var grids = Printer.Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, true, request.BillId);
+                    var grids = Printer.PrintOfReadyPay(settle.WholeBillId, mergeType, string.Empty, settle.EnterOrder.Table.TableName, payResult, true, request.BillId);
                     var posPrinterInfo = BindIpPrinterInfo(request.PrinterIp, request.PrinterPort, request.HeaderLines, request.FooterLines);
                     foreach (var grid in grids)
                     {

@@ -45,7 +45,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // The remark is saved first, then the same change is applied to the in-memory
                     // rows so they match what was saved.
                     OrderBiz.Instance.UpdateOrderDishKitchenRemark(removeReturnDishes, remark);
-                    removeReturnDishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, remark));
+                    removeReturnDishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, remark));
                     // Passing null for the dish ids prints the ticket for the whole order.
                     PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, order.OrderId, null);
                     //广播'整单上菜'消息
@@ -70,7 +70,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // named in the message.
                 List<OrderDishViewModel> dishes = removeReturnDishes.FindAll(t => query.OrderDishIds.Contains(t.OrderDishId));
                 OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishes, remark);
-                dishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, remark));
+                dishes.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, remark));
                 PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpAll, dishes[0].DiningOrderId, dishes.Select(o => o.OrderDishId).ToList());
 
                 IEnumerable<int> dishTypeIds = dishes.Select(m => m.DishTypeId).Distinct();
@@ -131,7 +131,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     if (packageChildListDish != null && packageChildListDish.Count > 0) allDish.AddRange(packageChildListDish);
                 }
                 OrderBiz.Instance.UpdateOrderDishKitchenRemark(allDish, remark);
-                allDish.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, remark));
+                allDish.ForEach(o => o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, remark));
                 // The main package row is left off the kitchen ticket. Its children and ordinary
                 // dishes are printed.
                 var mainDishList = allDish.FindAll(o => !o.IsMainPackage).Select(o => o.OrderDishId).ToList();

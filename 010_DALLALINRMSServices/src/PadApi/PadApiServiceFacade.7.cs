@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // in-memory view models are updated here.
                 printList.ForEach(o =>
                 {
-                    o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark(o.KitchenRemark, reminderDishType == QuickDishType.Urgent ? KitchenRemarkType.UrgentQuickDish : KitchenRemarkType.QuickDish);
+                    o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, reminderDishType == QuickDishType.Urgent ? KitchenRemarkType.UrgentQuickDish : KitchenRemarkType.QuickDish);
                 });
                 // Both the kitchen cross-dish mark and the KDS mark are set for all printed lines;
                 // only the KDS mark tells urgent apart from normal.
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
 
                 var pGrids = PrintBiz.Instance.GetTableBillLocalGrid(collect.ListPrtOrder.ToDictionary(k => k.OrderId, v => v.ListOrderDishId),
-                    request.PrintBillId);
+                    request.PrintBillId, KitPrintType.TableBill, false);
 
                 if (pGrids != null)
                 {

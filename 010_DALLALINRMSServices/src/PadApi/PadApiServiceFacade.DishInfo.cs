@@ -54,7 +54,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, diningTableInfo == null ? 0 : diningTableInfo.DiningTableTypeId, diningTableInfo == null ? 0 : diningTableInfo.FloorId);
             // Keeps only ordinary, enabled dishes with a package category up to StandardPackage,
             // so the child dishes of set meals are left out of the menu.
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => (int)o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
             #endregion
 
             #region 处理菜品查询结果
@@ -289,15 +289,15 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     allDishInfoViewModel.TempDishList.Add(new ApiAllDishInfoViewModel.TempDish()
                     {
-                        DishId = o.Dish.DishId,
+                        DishId = (int)o.Dish.DishId,
                         DishName = o.Dish.DishName,
                         DishName2 = o.Dish.DishName2,
                         DishPrice = defaultDishPorbian.CurrentPrice.CurrentPrice,
                         DishSerial = o.Dish.DishSerial,
                         DishSpell = o.Dish.DishSpell,
-                        DishTypeId = o.Dish.DishTypeId,
+                        DishTypeId = (int)o.Dish.DishTypeId,
                         IsTemporary = o.Dish.IsTemporary,
-                        ParentDishTypeId = o.DishType.ParentId
+                        ParentDishTypeId = (int)o.DishType.ParentId
                     });
                 }
             });
@@ -327,13 +327,13 @@ namespace DALLALIN.RMS.Services.PadApi
                 var tempApiDishViewModel = new ApiDishViewModel()
                 {
                     CreatedOn = RMSDateTime.Now,
-                    DishId = o.Dish.DishId,
+                    DishId = (int)o.Dish.DishId,
                     DishName = o.Dish.DishName,
                     DishName2 = o.Dish.DishName2,
                     DishSerial = o.Dish.DishSerial,
                     DishSpell = o.Dish.DishSpell,
                     DishSummary = o.Dish.DishSummary,
-                    DishTypeId = o.Dish.DishTypeId,
+                    DishTypeId = (int)o.Dish.DishTypeId,
                     IsConfirmWeight = o.Dish.IsConfirmWeight,
                     IsPackage = o.Dish.PackageCategory,
                     IsPadSpecialPrice = hasSpecialPrice ? 1 : 0,
@@ -396,7 +396,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             var saleOutDishsList = DishSaleOutBiz.Instance.FindSaleOutAllList();// 已沽清菜品处理
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, diningTableInfo.DiningTableTypeId, diningTableInfo.FloorId);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => (int)o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
 
             #region 处理菜品查询结果
             List<ApiDishViewModel> dish = new List<ApiDishViewModel>();//菜品
@@ -522,7 +522,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             //菜品
             var allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now, null, DALLALIN.RMS.BusinessLogicCommon.Enums.TableTypeDishPriceType.Price, dishId, 0, 0);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => (int)o.Dish.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish && o.Dish.PackageCategory <= (int)DALLALIN.RMS.DTO.PackageCategoryType.Normal && o.Dish.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes);//过滤掉套餐子菜
 
             // Anything other than exactly one match after filtering, including a set-meal child
             // dish or a disabled dish, is reported as not existing.
@@ -538,9 +538,9 @@ namespace DALLALIN.RMS.Services.PadApi
                 DishName = dishInfo.Dish.DishName,
                 DishName2 = dishInfo.Dish.DishName2 ?? string.Empty,
                 DishSerial = dishInfo.Dish.DishSerial,
-                BigImage = GetDishImagePath(dishInfo.Dish.DishId, ImageType.Big),
-                MidImage = GetDishImagePath(dishInfo.Dish.DishId, ImageType.Mid),
-                SmallImage = GetDishImagePath(dishInfo.Dish.DishId, ImageType.Small),
+                BigImage = GetDishImagePath((int)dishInfo.Dish.DishId, ImageType.Big),
+                MidImage = GetDishImagePath((int)dishInfo.Dish.DishId, ImageType.Mid),
+                SmallImage = GetDishImagePath((int)dishInfo.Dish.DishId, ImageType.Small),
                 Introduction = dishInfo.Dish.DishSummary,  //菜品介绍描述，字段暂用不到，先预留
                 Price = dishInfo.Units.FirstOrDefault(t => t.IsDefault).CurrentPrice.CurrentPrice,
                 IsConfirmWeight = dishInfo.Dish.IsConfirmWeight

@@ -216,24 +216,24 @@ namespace DALLALIN.RMS.Services.PadApi
             List<Tuple<int, int, string, string>> orderCrossOperateLog = new List<Tuple<int, int, string, string>>();
             switch (dish.CrossMode)
             {
-                case (int)Kds2WorkMode.WDD:
+                case (int)DALLALIN.RMS.DTO.CrossDishFlowType.NoFlow:
                     // WDD mode reports only the service step (code 4); the first tuple item is the
                     // step code, 1 prepare, 2 make, 4 serve.
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(4, serviceIsSalesman ? 1 : 0, serviceStaff?.StaffName, serviceEndTime.ToString("HH:mm")));
                     break;
-                case (int)Kds2WorkMode.WDDSC:
+                case (int)DALLALIN.RMS.DTO.CrossDishFlowType.PrepareCompleted:
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(1, prepareIsSalesman ? 1 : 0, prepareStaff?.StaffName, prepareEndTime.ToString("HH:mm")));
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(4, serviceIsSalesman ? 1 : 0, serviceStaff?.StaffName, serviceEndTime.ToString("HH:mm")));
                     break;
-                case (int)Kds2WorkMode.WDDJG:
+                case (int)DALLALIN.RMS.DTO.CrossDishFlowType.PrepareMaked:
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(1, prepareIsSalesman ? 1 : 0, prepareStaff?.StaffName, prepareEndTime.ToString("HH:mm")));
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(2, makedIsSalesman ? 1 : 0, makedStaff?.StaffName, makedEndTime.ToString("HH:mm")));
                     break;
-                case (int)Kds2WorkMode.WDDJ:
+                case (int)DALLALIN.RMS.DTO.CrossDishFlowType.MakedCompleted:
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(2, makedIsSalesman ? 1 : 0, makedStaff?.StaffName, makedEndTime.ToString("HH:mm")));
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(4, serviceIsSalesman ? 1 : 0, serviceStaff?.StaffName, serviceEndTime.ToString("HH:mm")));
                     break;
-                case (int)Kds2WorkMode.WDDS:
+                case (int)DALLALIN.RMS.DTO.CrossDishFlowType.PrepareMakedCompleted:
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(1, prepareIsSalesman ? 1 : 0, prepareStaff?.StaffName, prepareEndTime.ToString("HH:mm")));
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(2, makedIsSalesman ? 1 : 0, makedStaff?.StaffName, makedEndTime.ToString("HH:mm")));
                     orderCrossOperateLog.Add(new Tuple<int, int, string, string>(4, serviceIsSalesman ? 1 : 0, serviceStaff?.StaffName, serviceEndTime.ToString("HH:mm")));

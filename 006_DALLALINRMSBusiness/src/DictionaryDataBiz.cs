@@ -62,6 +62,19 @@ namespace DALLALIN.RMS.Business
             return list.Find(o => o.DataType == (int)dataType && o.DataKey.Equals(key, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>
+        /// 查询指定关键词的值对象（不区分数据类型，取第一个匹配项）
+        /// </summary>
+        public DictionaryDataInfo GetDictionaryItemByKey(string key)
+        {
+            List<DictionaryDataInfo> list = FindDictionaryList();
+            if (list == null)
+            {
+                return null;
+            }
+            return list.Find(o => o.DataKey.Equals(key, StringComparison.OrdinalIgnoreCase));
+        }
+
         public string GetDictionaryValue3(string key, DictionaryDataTypeEnums dataType)
         {
             var list = FindDictionaryList();

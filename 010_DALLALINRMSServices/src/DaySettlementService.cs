@@ -854,18 +854,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                     };
 
                 }
-                if (XinTianJieConfig.ExistsConfigFile && XinTianJieConfig.Intance.isenable)
-                {
-                    doflag = true;
-                    currentDateConsumptionDT = new ConsumptionExternalDTO()
-                    {
-                        Consumptions = ConsumptionBiz.Instance.GetCurrentConsumptions(),
-                        Payments = ConsumptionPaymentBiz.Instance.GetCurrentPayments(),
-                        Orders = OrderBiz.Instance.FindDiningOrder(DiningOrderStatus.Over)
-                    };
-
-                }
-                if (XCDHConfig.ExistsConfigFile && XCDHConfig.Intance.isenable || AICConfig.ExistsConfigFile && AICConfig.Intance.isenable || HJDCConfig.ExistsConfigFile && HJDCConfig.Intance.isenable)
+                if (AICConfig.ExistsConfigFile && AICConfig.Intance.isenable || HJDCConfig.ExistsConfigFile && HJDCConfig.Intance.isenable)
                 {
                     doflag = true;
 
@@ -877,20 +866,6 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
                     };
                 }
 
-                if (ShiShiTongConfig.ExistsConfigFile && ShiShiTongConfig.Intance.isenable)
-                {
-                    doflag = true;
-                    currentDateConsumptionDT = new ConsumptionExternalDTO()
-                    {
-
-                        Consumptions = null,
-                        Payments = null,
-                        Orders = null,
-                        OrderDishes = null,
-                        BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
-                        OrderDishesData = new ExternalSystemBiz().GetCurrentBusinessDateConsumption4Sys()
-                    };
-                }
 
 
 
@@ -936,22 +911,6 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
         {
             try
             {
-                //推送数据到外部系统
-                if (XinTianJieConfig.ExistsConfigFile && XinTianJieConfig.Intance.isenable)
-                {
-                    PostConsumption4XinTianJie.PostConsumption(currentDateConsumptionDT);
-                }
-
-                //推送数据到外部系统
-                if (XCDHConfig.ExistsConfigFile && XCDHConfig.Intance.isenable)
-                {
-                    PostConsumptionXCDH.PostConsumption(currentDateConsumptionDT);
-                }
-
-                if (ShiShiTongConfig.ExistsConfigFile && ShiShiTongConfig.Intance.isenable)
-                {
-                    PostConsumption4ShiShiTong.PostConsumption(currentDateConsumptionDT);
-                }
                 if (TianHuiConfig.ExistsConfigFile && TianHuiConfig.Intance.isenable)
                 {
                     //数据上传

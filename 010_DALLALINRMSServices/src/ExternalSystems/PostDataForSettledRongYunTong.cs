@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                         //订单来源
                         "WAP",
                         //实收金额
-                        ObjectExtensions.ToInt(consumption.NeedPayAmount * 100, 0).ToString(),
+                        ObjectExpand.ToInt(consumption.NeedPayAmount * 100, 0).ToString(),
                         //支付成功回调地址
                         "https://www.vendor.example/order/notify",
                         //退款成功回调地址

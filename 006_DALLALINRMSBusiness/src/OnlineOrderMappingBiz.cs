@@ -56,6 +56,18 @@ namespace DALLALIN.RMS.Business
         /// 插入
         /// </summary>
         /// <param name="info"></param>
+        public void CreateOnlineOrderMapping(OnlineOrderMappingInfo info)
+        {
+            if (info == null) throw new BusinessException("新增数据有误");
+            // Without an order number the nickname is stored as given.
+            info.CreatedOn = RMSDateTime.Now;
+            GetRepository<OnlineOrderMappingInfo>().Create(info);
+        }
+
+        /// <summary>
+        /// 插入
+        /// </summary>
+        /// <param name="info"></param>
         public void CreateOnlineOrderMapping(OnlineOrderMappingInfo info, string orderNum)
         {
             if (info == null) throw new BusinessException("新增数据有误");

@@ -157,7 +157,11 @@ namespace DALLALIN.RMS.Business
 
                     // This runs after all the prices are assigned, so the derived amounts use the
                     // redistributed values.
-                    this.CalculateDishInfoAmount(o);
+                    var changedFields = this.CalculateDishInfoAmount(o);
+                    if (o is OrderDishViewModel view)
+                    {
+                        view.updateFileds = changedFields;
+                    }
                 });
             }
 

@@ -30,6 +30,15 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
+        /// 当前已点的特价菜数量；调用方可先加上账单外已点的数量（如线上单已点的特价菜），再逐道加入菜品
+        /// </summary>
+        public decimal CurrentNums
+        {
+            get { return _specialNum; }
+            set { _specialNum = value; }
+        }
+
+        /// <summary>
         /// 加入一道菜；不是特价菜时总是接受。特价菜超出每桌上限时返回 false，且不计入数量。
         /// </summary>
         public bool AddSpecialDish(OrderDishInfo dish)

@@ -818,6 +818,11 @@ namespace DALLALIN.RMS.DTO
             public const string SMS_LOGIN_PWD = "sms_login_pwd";
 
             /// <summary>
+            /// 短信接口地址（供应商网关服务地址）
+            /// </summary>
+            public const string SMS_GATEWAY_URL = "sms_gateway_url";
+
+            /// <summary>
             /// 日结接收短信的号码
             /// </summary>
             public const string SMS_DAY_SETTLEMENT_PHONES = "sms_day_settlement_phones";

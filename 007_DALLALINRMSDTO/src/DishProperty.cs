@@ -29,5 +29,9 @@ namespace DALLALIN.RMS.DTO
         CookDish = 6,
         SpecialDish = 7,
         CurrentNotCalculatedDish = 8,
+        /// <summary>
+        /// 服务费商品（不计入可打折金额）
+        /// </summary>
+        ServiceFeeDish = 9,
     }
 }

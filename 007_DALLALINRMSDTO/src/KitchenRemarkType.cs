@@ -35,5 +35,9 @@ namespace DALLALIN.RMS.DTO
         Printed = 16,
         HangNamePrinted = 32,
         WaitTake = 64,
+        /// <summary>
+        /// 称重菜，默认待划
+        /// </summary>
+        WeighDish = 128,
     }
 }

@@ -45,6 +45,14 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         public string JHFPrivateKey { get; set; }
 
+        /// <summary>
+        /// 只有状态、没有交易号和错误信息的结果
+        /// </summary>
+        public static OnlinePayResult Get(OnlinePayResultStatus status)
+        {
+            return Get(status, string.Empty, string.Empty);
+        }
+
         public static OnlinePayResult Get(OnlinePayResultStatus status, string transactionId, string errMsg, string openId = "", decimal receiptAmount = 0)
         {
             return new OnlinePayResult

@@ -43,6 +43,11 @@ namespace DALLALIN.RMS.DTO
         public string DishName2 { get; set; }
 
         /// <summary>
+        /// 实际商品说明：菜品以替代商品下单时，平台原商品内容（JSON）
+        /// </summary>
+        public string ActualDishRemark { get; set; }
+
+        /// <summary>
         /// 点菜份数
         /// </summary>
         public string DishPortions { get; set; }
@@ -345,6 +350,63 @@ namespace DALLALIN.RMS.DTO
         /// 服务员名称，打印使用
         /// </summary>
         public string WaiterName { get; set; }
+
+        /// <summary>
+        /// 最近一次重算后需要保存的字段（数据库字段名），保存时只更新这些列
+        /// </summary>
+        public List<string> updateFileds { get; set; } = new List<string>();
+
+        /// <summary>
+        /// 最近一次确认的售价；为空表示尚未确认
+        /// </summary>
+        private decimal? _shouldActPrice;
+
+        /// <summary>
+        /// 最近一次确认的会员价；为空表示尚未确认
+        /// </summary>
+        private decimal? _shouldMemberPrice;
+
+        /// <summary>
+        /// 售价是否与最近一次确认的售价不同（尚未确认过时视为已变化）
+        /// </summary>
+        public bool IsChangedActPrice
+        {
+            get { return !_shouldActPrice.HasValue || _shouldActPrice.Value != SalePrice; }
+        }
+
+        /// <summary>
+        /// 会员价是否与最近一次确认的会员价不同（尚未确认过时视为已变化）
+        /// </summary>
+        public bool IsChangedMemberPrice
+        {
+            get { return !_shouldMemberPrice.HasValue || _shouldMemberPrice.Value != MemberPrice; }
+        }
+
+        /// <summary>
+        /// 售价有变化时，以当前售价为确认价，并把售价列记入待保存字段
+        /// </summary>
+        public void UpdateShouldActPrice(bool isChanged)
+        {
+            if (!isChanged) return;
+            _shouldActPrice = SalePrice;
+            AddUpdateFiled("sale_price");
+        }
+
+        /// <summary>
+        /// 会员价有变化时，以当前会员价为确认价，并把会员价列记入待保存字段
+        /// </summary>
+        public void UpdateShouldMemberPrice(bool isChanged)
+        {
+            if (!isChanged) return;
+            _shouldMemberPrice = MemberPrice;
+            AddUpdateFiled("member_price");
+        }
+
+        private void AddUpdateFiled(string filed)
+        {
+            if (updateFileds == null) updateFileds = new List<string>();
+            if (!updateFileds.Contains(filed)) updateFileds.Add(filed);
+        }
     }
 
 
@@ -383,6 +445,15 @@ namespace DALLALIN.RMS.DTO
         {
             return dishes.FindAll(o => o.IsPackageDishChild && o.TeaType != (int)TeaTypeKitchen.菜品盒 && o.BelongOrderDishId == mainOrderDishId);
         }
+        /// <summary>
+        /// 菜品所属套餐主餐ID：有所属主餐时取所属主餐，否则为菜品自身ID
+        /// </summary>
+        /// <param name="dish">菜品</param>
+        public static long GetPackageId(OrderDishViewModel dish)
+        {
+            return dish.BelongOrderDishId > 0 ? dish.BelongOrderDishId : dish.OrderDishId;
+        }
+
         /// <summary>
         /// 获取所有不是主餐的菜品
         /// </summary>

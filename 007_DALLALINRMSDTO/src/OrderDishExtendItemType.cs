@@ -9,6 +9,11 @@ namespace DALLALIN.RMS.DTO
 
         Promotion = 1,
 
-        CohereDish = 2
+        CohereDish = 2,
+
+        /// <summary>
+        /// 自定义套餐（不能再加入临时套餐）
+        /// </summary>
+        CustomPackage = 3
     }
 }

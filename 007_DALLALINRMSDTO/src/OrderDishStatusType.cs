@@ -15,6 +15,9 @@ namespace DALLALIN.RMS.DTO
         /// </summary>
         Done,
         Cancel = 3,
-        Crossed = 4,
+        /// <summary>
+        /// 已划单（与 OrderBiz、PadApi 中的 OrderDishStatus == 2 一致）
+        /// </summary>
+        Crossed = 2,
     }
 }

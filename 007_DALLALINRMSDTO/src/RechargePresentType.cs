@@ -6,6 +6,11 @@ namespace DALLALIN.RMS.DTO
     public enum RechargePresentType
     {
         /// <summary>
+        /// 无赠送方式（空）
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// 金额
         /// </summary>
         Amount = 1,

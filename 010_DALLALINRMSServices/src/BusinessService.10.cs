@@ -265,10 +265,9 @@ namespace DALLALIN.RMS.Services
                             // Local imports pass checkKitPrt and checkAutoTrigerSettle as false
                             // and isOnlineOrder as 1, because they print the kitchen bill locally
                             // below. Polled imports pass true and 2.
-                            PrintGridDTO<PrtOrderCollection> printOrder= CreateDiningOrderDish(new List<long> { diningOrderInfo.OrderId }, dataSource, orderInfo: info, payItems: listOnlinePayItems
-                                , settleWhenPrtKitBill: true, hasForceSettle: true,
-                                addNewOrder: addNewOrder,isOnlineOrder: fromLocal ? 1:2,checkKitPrt:fromLocal?false:true,checkAutoTrigerSettle:fromLocal ? false : true
-                                , kitRemark:info.Order.UserRemark
+                            PrintGridDTO<PrtOrderCollection> printOrder= CreateDiningOrderDish(new List<long> { diningOrderInfo.OrderId }, dataSource, isPrintKit: fromLocal ? false : true, isAllowBill: true, onlineOrder: info, payments: listOnlinePayItems
+                                , createDiningOrderInfo: addNewOrder, from: fromLocal ? (int)ImportOrderFromType.Off : (int)ImportOrderFromType.On
+                                , remak: info.Order.UserRemark
                                 );
                             prtOrderDish = printOrder.Data;
                             // orderId stays 0 when nothing was printed. In that case it is also

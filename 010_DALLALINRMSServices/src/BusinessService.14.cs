@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.Services
                 // The bill starts as a temporary payment-type order so that settlement can run on
                 // it.
                 order.OrderProperty = (int)OrderPropertyType.Payment;
-                order.SnackType = (int)OrderSnackType.Temp;
+                order.SnackType = (int)DALLALIN.RMS.DTO.SnackOrderType.None;
                 order.DiningRemark = "扫码支付异常补单";
                 order.DiningTableId = table.DiningTableId;
                 consumption.OrderProperty = (int)OrderPropertyType.Payment;
@@ -141,7 +141,7 @@ namespace DALLALIN.RMS.Services
                 {
                     order = OrderBiz.Instance.GetOrder(_orderId);
                     order.OrderProperty = (int)OrderPropertyType.TakeOut;
-                    order.SnackType = (int)OrderSnackType.OutSideSnack;
+                    order.SnackType = (int)DALLALIN.RMS.DTO.SnackOrderType.Send;
                     consumption.OrderProperty = (int)OrderPropertyType.TakeOut;
                     OrderBiz.Instance.UpdateOrder(order);
                     ConsumptionBiz.Instance.UpdateConsumption(consumption);
@@ -154,7 +154,7 @@ namespace DALLALIN.RMS.Services
                 pay.PaymentId = pi.PaymentId;
                 // The online payment record is linked to the new bill and marked as a manual
                 // trade.
-                pay.CheckStatus = (int)ConsumptionOnlinePayCheckStatus.ManualTrade;
+                pay.CheckStatus = (int)DALLALIN.RMS.DTO.ConsumptionOnlinePayCheckStatus.ManualTrade;
                 ConsumptionOnlinePayBiz.Instance.Update(pay);
                 DbUtil.DataManager.CommitTransaction();
             }

@@ -194,7 +194,7 @@ namespace DALLALIN.RMS.Services
                 {
                     // This return leaves only the lambda. Third-party takeout packages skip the
                     // checks below, and the loop moves on to the next line.
-                    if (model.IsThirdTakeout && dish.PackageCategory == (int)PackageCategoryEnum.ThirdTakeout) //第三方平台的套餐无法在本系统查询
+                    if (model.IsThirdTakeout && dish.PackageCategory == (int)PackageCategoryType.Temporary) //第三方平台的套餐无法在本系统查询
                     {
                         return;
                     }

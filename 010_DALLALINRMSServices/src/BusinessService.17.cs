@@ -43,7 +43,7 @@ namespace DALLALIN.RMS.Services
 			{
 				CreateOrderDishOperation(listOperationAuthorizer, o, t);
 			});
-			CreateOrderDishRequestMappingInfo(ref listMapping, o, o.OrderDishId, cookingNotUseCanRateDiscount, isModify: false);
+			CreateOrderDishRequestMappingInfo(ref listMapping, o, o.OrderDishId, cookingNotUseCanRateDiscount, isDoneDish: false);
 		}
 
 		private void CheckOrderDishPrice(List<OrderDishViewModel> orderDishes, List<DiningOrderInfo> listOrder, List<OrderDishInfo> hasOrderDishes)

@@ -260,7 +260,7 @@ namespace DALLALIN.RMS.Services
                 if (mainDish != null)
                 {
                     var pack = DALLALIN.RMS.Business.DishBiz.Instance.GetDish(mainDish.DishId);
-                    if (pack != null && pack.PackageCategory != (int)DishPackageType.有后厨明细打印)
+                    if (pack != null && pack.PackageCategory != (int)PackageCategoryType.Normal)
                     {
                         // When the package does not print kitchen details, the child's cooking
                         // price is rebuilt from its requests. The main dish's cooking price then

@@ -473,12 +473,12 @@ namespace DALLALIN.RMS.Services
             if (priceType == OrderDishPriceType.Special)
             {
                 dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.ChangePrice);
-                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.ChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
+                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.ChangePrice, price, author, reasonId: reasonId, itemId: dish.OrderDishId, operationAfterValue: price, operationBeforeValue: oldPrice));
             }
             else
             {
                 dish.OperationAuthorizers.RemoveAll(t => t.OperationType == (int)DALLALIN.RMS.DTO.OperationAuthoredType.IndependentChangePrice);
-                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.IndependentChangePrice, price, author, reasonId: reasonId, orderDishId: dish.OrderDishId, specialPrice: price, originalPrice: oldPrice));
+                dish.OperationAuthorizers.Add(OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.IndependentChangePrice, price, author, reasonId: reasonId, itemId: dish.OrderDishId, operationAfterValue: price, operationBeforeValue: oldPrice));
             }
 
             // Marks the in-memory order data as changed.

@@ -176,6 +176,25 @@ namespace DALLALIN.RMS.Services
         }
 
         /// <summary>
+        /// 把新增的菜品追加到当前订单的菜品中
+        /// </summary>
+        /// <param name="dishes"></param>
+        public void AddDishes(IEnumerable<OrderDishViewModel> dishes)
+        {
+            // Only dishes of this order are taken; the order keeps them in memory, saving is left
+            // to the caller.
+            var list = dishes.Where(o => o.DiningOrderId == OrderId).ToList();
+            if (list.Count > 0)
+            {
+                if (EnterOrder.AllDishes == null)
+                {
+                    EnterOrder.AllDishes = new List<OrderDishViewModel>();
+                }
+                EnterOrder.AddDishes(list);
+            }
+        }
+
+        /// <summary>
         /// 获取当前订单中，哪些菜品需要称重？
         /// </summary>
         /// <returns></returns>
@@ -1741,7 +1760,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             {
                 throw new MessageException("只能对已下单的商品操作");
             }
-            if (dish.ExtendItemType == (int)ExtendItemType.CustomPackage)
+            if (dish.ExtendItemType == (int)OrderDishExtendItemType.CustomPackage)
             {
                 throw new MessageException("只能选择普通商品操作");
             }

@@ -227,6 +227,47 @@ namespace DALLALIN.RMS.Services
         }
 
         /// <summary>
+        /// 去掉票券范围条件中排除的菜品（按菜类或菜品+份量）
+        /// </summary>
+        /// <param name="dishes">候选菜品，直接在其中移除</param>
+        /// <param name="filters">票券可兑换菜品的范围条件</param>
+        private static void ExchangeDishFilter(List<OrderDishViewModel> dishes, List<TicketExchangeDishFilter> filters)
+        {
+            if (dishes == null || filters == null || filters.Count == 0)
+            {
+                return;
+            }
+            var notAllowFilters = filters.FindAll(f => f.IsFiltered == 1);
+            if (notAllowFilters.Count == 0)
+            {
+                return;
+            }
+            dishes.RemoveAll(d => notAllowFilters.Exists(f => (f.ItemType == 1 && f.ItemId == d.DishTypeId)
+                || (f.ItemType == 2 && f.ItemId == d.DishId && (f.UnitId == 0 || f.UnitId == d.DishPortionsId))));
+        }
+
+        /// <summary>
+        /// 只留下票券范围条件允许的普通菜品（未赠送、未退完）；没有允许条件时只按普通菜品筛选
+        /// </summary>
+        /// <param name="dishes">候选菜品，直接在其中移除</param>
+        /// <param name="filters">票券可兑换菜品的范围条件</param>
+        private static void GetSpecifyNormalDish(List<OrderDishViewModel> dishes, List<TicketExchangeDishFilter> filters)
+        {
+            if (dishes == null)
+            {
+                return;
+            }
+            dishes.RemoveAll(d => d.IsFreeDish != (int)IsFreeDishType.None || d.RealDishNum <= 0);
+            var allowFilters = filters == null ? new List<TicketExchangeDishFilter>() : filters.FindAll(f => f.IsFiltered == 0);
+            if (allowFilters.Count == 0)
+            {
+                return;
+            }
+            dishes.RemoveAll(d => !allowFilters.Exists(f => (f.ItemType == 1 && f.ItemId == d.DishTypeId)
+                || (f.ItemType == 2 && f.ItemId == d.DishId && (f.UnitId == 0 || f.UnitId == d.DishPortionsId))));
+        }
+
+        /// <summary>
         /// Marks the dishes a Deal or Sp ticket covers as free, saves the changes, and returns the
         /// ticket's value. Any other pattern, or an empty dish list, gives 0 and changes nothing.
         /// </summary>
@@ -303,7 +344,7 @@ namespace DALLALIN.RMS.Services
                 // are then left to it.
                 if (enableTran) DbUtil.DataManager.BeginTransaction();
                 if (re != null) re.ReFetch(ref addDishes);
-                addDishes.ForEach(d => OrderBiz.Instance.AddOrderDish(d,false,false));
+                addDishes.ForEach(d => OrderBiz.Instance.AddOrderDish(d));
                 if (updateDishRequestes.Count > 0)
                 {
                     OrderBiz.Instance.UpdateOrderDishRequestMapping(updateDishRequestes);

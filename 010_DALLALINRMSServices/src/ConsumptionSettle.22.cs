@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Services
             // == 1, leaving out service-fee dishes; the sum of their DishOrgSaleAmount becomes
             // AllowDiscountAmount and the rest of the order's DishOrgSaleAmount becomes
             // NoDiscountAmount.
-            var allowDiscirAmotumDishInfo = listOrderDish.FindAll(a => a.DishProperty != (int)DishTypeEnum.DISH_SERVICE_FEE && allAllowDiscountDish.FindAll(b => b.IsRateDiscount == 1).Select(b => b.DishId).Contains(a.DishId)).Select(a => a.OrderDishId).ToArray();
+            var allowDiscirAmotumDishInfo = listOrderDish.FindAll(a => a.DishProperty != (int)DishProperty.ServiceFeeDish && allAllowDiscountDish.FindAll(b => b.IsRateDiscount == 1).Select(b => b.DishId).Contains(a.DishId)).Select(a => a.OrderDishId).ToArray();
             if (allowDiscirAmotumDishInfo.Length != 0)
             {
                 // The sum is taken over order.Dishes, not the printed list, matching on

@@ -973,7 +973,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
             var iswantcall = false;
             // Weigh dishes start in wait-call with begin time at the minimum date, so no elapsed
             // time builds up before they are called.
-            if ((dish.KitchenRemark & (int)OrderDishKitchenRemarkType.WeighDish) == (int)OrderDishKitchenRemarkType.WeighDish)
+            if ((dish.KitchenRemark & (int)KitchenRemarkType.WeighDish) == (int)KitchenRemarkType.WeighDish)
             {
                 iswantcall = true;
             }

@@ -373,7 +373,7 @@ namespace DALLALIN.RMS.Services
                 DeliveryFee = settle.ServiceFee, //平台已经收取服务费
                 DeliveryManId = 0,
                 DeliveryStartTime = Consts.NullDateTime,
-                DeliveryStatus = TakeoutDeliveryFlow.Sent,
+                DeliveryStatus = (int)SnackSendStatus.Send,
                 DeliveryTime = DbOrder.Order.sysExpectTime != null ? DbOrder.Order.sysExpectTime.Value : DateTime.MaxValue,
                 RecipientAddress = DbOrder.Order.province + DbOrder.Order.city + DbOrder.Order.district + DbOrder.Order.town + DbOrder.Order.locationAddress,
                 RecipientName = DbOrder.Order.receiverName,
@@ -539,7 +539,7 @@ namespace DALLALIN.RMS.Services
                                 var orderDishRequests = new List<OrderDishRequestMappingInfo>()
                                 { new OrderDishRequestMappingInfo(){ //一元消费做法属性
                                     RequestNum=1,RequestPrice=0,
-                                    DishRequest= new DishRequestInfo(){DishRequestId=DishRequestInfo.OtherRequestId, DishRequestName = tempitemsInfo==""? "①"+unitName: "①"+tempitemsInfo, RequestRuleInfo=RequestRuleInfo.Multi } //一元消费做法属性，其他做法
+                                    RequestId = 0, RequestName = tempitemsInfo==""? "①"+unitName: "①"+tempitemsInfo //一元消费做法属性，其他做法
                                 } };
                                 // The platform commodity list is kept as JSON in the remark so the
                                 // real item can be recovered from a substituted dish.

@@ -98,12 +98,12 @@ namespace DALLALIN.RMS.Services
 
             return ROMElmTakeoutProxy.Instance.ElemeUpdateShop(enable);
         }
-        public OOrderResult.OOrderCount ElemeOrderGetAllOrderCount()
+        public DTO.DataDTO.Business.OOrderResult.OOrderCount ElemeOrderGetAllOrderCount()
         {
             var result= ROMElmTakeoutProxy.Instance.ElemeOrderGetAllOrderCount();
             // Tuple order matters: Item1 is new orders, Item2 is cancel requests, Item3 is refund
             // requests. The unreplied reminder count is always reported as 0.
-            return new OOrderResult.OOrderCount() { UnprocessOrdersCount=result.Item1.Count,UnreplyRemindersCount=0,CancelOrdersCount=result.Item2.Count,RefundOrdersCount=result.Item3.Count,NewOrders=result.Item1,CancelOrders= result.Item2,RefundOrders= result.Item3};
+            return new DTO.DataDTO.Business.OOrderResult.OOrderCount() { UnprocessOrdersCount=result.Item1.Count,UnreplyRemindersCount=0,CancelOrdersCount=result.Item2.Count,RefundOrdersCount=result.Item3.Count,NewOrders=result.Item1,CancelOrders= result.Item2,RefundOrders= result.Item3};
         }
 
         /// <summary>

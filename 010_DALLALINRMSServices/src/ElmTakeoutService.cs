@@ -339,7 +339,7 @@ namespace DALLALIN.RMS.Services
                 //更新饿了么订单
                 DbOrder.Order.OrderStatus = 1;
                 DbOrder.Order.DiningOrderId = orderId;
-                ElmTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,DiningOrderId");
+                ElmTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,DiningOrderId", null, null);
 
                 //收款完成
                 settle.MainOrder.Order.OrderSource = (int)OrderSourceType.ELETakeout;
@@ -646,7 +646,7 @@ namespace DALLALIN.RMS.Services
                 this.DbOrder.Order.RefundStatus = orderViewMode.Order.RefundStatus;
                 //更新外卖订单状态
                 this.DbOrder.Order.OrderStatus = 3;
-                ElmTakeoutOrderBiz.Instance.Update(this.DbOrder.Order, "OrderStatus,RefundStatus");
+                ElmTakeoutOrderBiz.Instance.Update(this.DbOrder.Order, "OrderStatus,RefundStatus", null, null);
 
                 #region 重新计算退单营收
                 try

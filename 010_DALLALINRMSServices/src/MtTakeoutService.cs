@@ -293,7 +293,7 @@ namespace DALLALIN.RMS.Services
                 //优化建议2--------------------------
                 var delayTakeoutSettle = new SystemKeyValueCollect().IsTakeoutSettleForSent();
 
-                result = settle.SaveTakeoutOrder(printData: out printData);
+                result = settle.SaveTakeoutOrder(0, null, false, true, out printData);
                 // OrderStatus 1 plus the DiningOrderId link make later calls for this platform
                 // order take the re-confirm path above.
                 this.DbOrder.OrderStatus = 1;

@@ -256,7 +256,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return Order.OrderPlatform == (int)PlatformType.QuickPos
+                return Order.OrderPlatform == (int)OlOrderTerminal.PhoneOrder
                             ? OnlineOrderSourceType.OnLine
                             : OnlineOrderSourceType.OnLine;
             }

@@ -443,7 +443,7 @@ namespace DALLALIN.RMS.Services
                 List<OrderDishViewModel> dishes = new List<OrderDishViewModel>();
                 if (item.Dishes != null)
                 {
-                    foreach (OrderDishView dishView in item.Dishes)
+                    foreach (DALLALIN.RMS.DTO.DataDTO.OrderDishView dishView in item.Dishes)
                     {
                         // Regular dishes with a ticket are kept only when no other dish in the
                         // same order has the same dish, tea type and unit.

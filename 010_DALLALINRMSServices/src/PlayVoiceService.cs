@@ -94,7 +94,7 @@ namespace DALLALIN.RMS.Services
             if (!File.Exists(FilePath))
             {
                 var url = $"{OpenApiUrl}/{DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopCode}/Api/CreateTTs?text={HttpUtility.UrlEncode(txt)}&shopKey={SecurityUtil.ConvertToMD5(DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopKey)}";
-                string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 20);
+                string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 20, false);
                 if (string.IsNullOrWhiteSpace(content))
                 {
                     return string.Empty;
@@ -156,7 +156,7 @@ namespace DALLALIN.RMS.Services
                                 if (!File.Exists(filePath))
                                 {
                                     var url = $"{OpenApiUrl}/{DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopCode}/Api/CreateVipTTs?text={HttpUtility.UrlEncode(playTxt)}&shopKey={SecurityUtil.ConvertToMD5(DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopKey)}";
-                                    string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 15);
+                                    string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 15, false);
                                     if (string.IsNullOrWhiteSpace(content))
                                     {
                                         System.Threading.Thread.Sleep(100);
@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Services
                                 if (!File.Exists(filePath))
                                 {
                                     var url = $"{OpenApiUrl}/{DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopCode}/Api/CreateTTs?text={HttpUtility.UrlEncode(item)}&shopKey={SecurityUtil.ConvertToMD5(DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopKey)}";
-                                    string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 15);
+                                    string content = (string)HttpClientUtil.Instance.SendByWebRequest(url, new System.Collections.Generic.Dictionary<string, string>(), 15, false);
                                     if (string.IsNullOrWhiteSpace(content))
                                     {
                                         System.Threading.Thread.Sleep(100);

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Services
                 SellerId = "",//网营客户号
                 StatusCode = 1,
                 TradeOrderNo = "",
-                PayPlatform = PaySource.CKF.GetHashCode(),//付款来源，1公司小程序，2公司公众号，3门店扫码付
+                PayPlatform = RecharePayPlatformType.LklPay.GetHashCode(),//付款来源，1公司小程序，2公司公众号，3门店扫码付
                 CreatedBy = ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 ErrMsg = string.Empty,

@@ -243,7 +243,7 @@ namespace DALLALIN.RMS.Services
                                 pay_type = currentTmp.PayPlatform == 2 ? (int)DTO.OnlinePayType.Wechat : currentTmp.PayPlatform == 1 ? (int)DTO.OnlinePayType.JHFAlipay : (int)DTO.OnlinePayType.JHF,
                                 refund_pay_trade_no = string.Empty,
                                 shop_code = ShopConfig.Instance.ShopCode,
-                                status_code = (int)DTO.StatusCode.正常,
+                                status_code = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                                 sync_status = (int)DTO.SyncStatusType.WaitSync,
                                 trade_amount = currentTmp.TradeMoney,
                                 trade_time = currentTmp.TradeTime
@@ -305,7 +305,7 @@ namespace DALLALIN.RMS.Services
                         pay_type = currentTmp.PayPlatform == 2 ? (int)DTO.OnlinePayType.Wechat : currentTmp.PayPlatform == 1 ? (int)DTO.OnlinePayType.JHFAlipay : (int)DTO.OnlinePayType.JHF,
                         refund_pay_trade_no = string.Empty,
                         shop_code = ShopConfig.Instance.ShopCode,
-                        status_code = (int)DTO.StatusCode.正常,
+                        status_code = (int)DALLALIN.RMS.Business.StatusCodeEnum.Normal,
                         sync_status = (int)DTO.SyncStatusType.WaitSync,
                         trade_amount = currentTmp.TradeMoney,
                         trade_time = currentTmp.TradeTime

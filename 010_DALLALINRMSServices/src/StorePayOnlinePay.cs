@@ -2,6 +2,7 @@ using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
@@ -54,7 +55,7 @@ namespace DALLALIN.RMS.Services
                 {
                     if (PayType == BarcodePayType.WxBarcodePay)
                     {
-                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.WXPay);
+                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)ThirdPaymentType.WXPay);
                         if (_paymentPattern == null)
                         {
                             throw new MessageException("未找到微信支付方式");
@@ -62,7 +63,7 @@ namespace DALLALIN.RMS.Services
                     }
                     else if (PayType == BarcodePayType.AliBarcodePay)
                     {
-                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.AliPay);
+                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)ThirdPaymentType.AliPay);
                         if (_paymentPattern == null)
                         {
                             throw new MessageException("未找到支付宝支付方式");
@@ -70,7 +71,7 @@ namespace DALLALIN.RMS.Services
                     }
                     else if (PayType == BarcodePayType.UnionPayBarcodePay)
                     {
-                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentTypeEnum.OnlinePayment && o.ThirdPaymentType == (int)ThirdPaymentType.JHFUnion);
+                        _paymentPattern = PaymentPatternBiz.Instance.FindPaymentPatternList().Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)ThirdPaymentType.JHFUnion);
                         if (_paymentPattern == null)
                         {
                             throw new MessageException("未找到云闪付支付方式");
@@ -179,7 +180,7 @@ namespace DALLALIN.RMS.Services
                 recordInfo.PresentAmount = giveAmt;
                 recordInfo.PresentTicketNum = 0;
                 recordInfo.PresentTicketTypeId = 0;
-                recordInfo.PresentType = (int)PresentTypeEnum.Blank;
+                recordInfo.PresentType = (int)RechargePresentType.None;
                 recordInfo.RechargeStatus = (int)RechargeStatus.PreRecharge;
                 recordInfo.RechargeStrategyId = 0;
                 recordInfo.SerialNumber = CommonUtil.GuidToLongID().ToString();

@@ -122,7 +122,7 @@ namespace DALLALIN.RMS.Services
 
             var payList = PaymentPatternBiz.Instance.FindPaymentPatternList();
             var pay = payList.Find(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay
-                  && o.ThirdPaymentType == (int)OnlinePaymentType.WemallTakeout && o.IsEnable == 1);// 根据名称不能确定付款方式，使用类型确定
+                  && o.ThirdPaymentType == (int)ThirdPaymentType.WeMallTakeoutPay && o.IsEnable == 1);// 根据名称不能确定付款方式，使用类型确定
 
             if (pay == null)
                 throw new MessageException("未找到聚微量代收的付款方式");
@@ -179,7 +179,7 @@ namespace DALLALIN.RMS.Services
                 // Saving DiningOrderId inside the transaction means a later call takes the
                 // confirm-only path above instead of creating a second restaurant order.
                 WeMallTakeoutBiz.Instance.Update(DbOrder, "RmsOrderStatus,DiningOrderId");
-                cSettle.MainOrder.Order.OrderSource = (int)BusinessOrderSource.OnlineApp;
+                cSettle.MainOrder.Order.OrderSource = (int)OrderSourceType.WeMallTakeout;
                 cSettle.MainOrder.Order.ThirdOrderId = DbOrder.OrderId;
                 cSettle.MainOrder.Order.SnackType = (int)SnackOrderType.OnlineApp;
                 cSettle.MainOrder.Order.SnackTakeNumber = DbOrder.Daysn.ToString();
@@ -241,7 +241,7 @@ namespace DALLALIN.RMS.Services
                 cSettle.NeedFullCutAmount = false;
                 cSettle.Mode = SettleMode.FoodPlatformOrder;
                 InitSettle(ref cSettle);
-                cSettle.MainOrder.Order.OrderSource = (int)BusinessOrderSource.OnlineApp;
+                cSettle.MainOrder.Order.OrderSource = (int)OrderSourceType.WeMallTakeout;
                 cSettle.MainOrder.Order.ThirdOrderId = DbOrder.OrderId;
                 cSettle.MainOrder.Order.SnackType = (int)SnackOrderType.OnlineApp;
                 //会提交结算单据以保存付款数据，并且保存订单。
@@ -457,7 +457,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 OrderDishViewModel dish = new OrderDishViewModel
                                 {
-                                    DishProperty = (int)DALLALIN.RMS.DTO.DishType.NoWeightDish,
+                                    DishProperty = (int)DALLALIN.RMS.DTO.DishProperty.NormalDish,
                                     DishName = o.goods_name,
                                     DishPortions = "个",
                                     IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes,
@@ -486,7 +486,7 @@ namespace DALLALIN.RMS.Services
                             dish.DishName = o.goods_name;
                             dish.DishId = _dishBox.DishId;
                             dish.PackageDishId = 0;
-                            dish.DishProperty = (int)DALLALIN.RMS.DTO.DishType.NoWeightDish;
+                            dish.DishProperty = (int)DALLALIN.RMS.DTO.DishProperty.NormalDish;
                             dish.DishNum = (decimal)o.goods_num;
                             dish.DishRequestList = new List<OrderDishRequestMappingInfo>();
                             dish.DishPortionsId = _dishBoxUnit.DishPortionsId;
@@ -525,7 +525,7 @@ namespace DALLALIN.RMS.Services
                         {
                             OrderDishViewModel dish = new OrderDishViewModel
                             {
-                                DishProperty = (int)DALLALIN.RMS.DTO.DishType.NoWeightDish,
+                                DishProperty = (int)DALLALIN.RMS.DTO.DishProperty.NormalDish,
                                 DishName = o.goods_name,
                                 DishPortions = o.unit_name,
                                 IsConfirmWeight = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes,

@@ -186,4 +186,9 @@ public class TicketExchangeDishModel
     /// 兑换数量
     /// </summary>
     public decimal DishNum { get; set; }
+
+    /// <summary>
+    /// 可兑换范围：按菜类或菜品（份量）允许或排除，为空不限
+    /// </summary>
+    public List<TicketExchangeDishFilter> Filters { get; set; } = new List<TicketExchangeDishFilter>();
 }

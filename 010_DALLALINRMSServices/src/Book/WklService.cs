@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services.Book
                     _instance = new WklService();
                     try
                     {
-                        var shopres = ROMShopProxy.Instance.GetShopInfo(true, RequestTerminalType.TABC);
+                        var shopres = ROMShopProxy.Instance.GetShopInfo(true, 15);
                         _instance.IsEnable = shopres.IsOpenWkl;
                         _instance.appId = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Wkl_AppId")?.DataValue ?? "";
                         _instance.key = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Wkl_Secret")?.DataValue ?? "";                            

@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             #region 菜品
             fileName = _dishFileName;
             List<BaseDishView> dishList = new BaseDishBiz().FindDishList(true)
-                .FindAll(a => a.Dish.IsEnable == 1 && a.Dish.PackageCategory == (int)PackageEnum.DishOrCombo);
+                .FindAll(a => a.Dish.IsEnable == 1 && a.Dish.PackageCategory == (int)PackageCategoryType.None);
             rootName = "eatcode";
 
             foreach (var dish in dishList)

@@ -177,7 +177,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     diningTable.TableName, GetDiningTableStatusDesc(diningTable.DiningTableStatus)));
 
             List<OrderDishViewModel> listOrderDish = new List<OrderDishViewModel>();
-            DiningCookieBiz diningCookie = DiningCookieBiz.Instance;
+            OrderDishRequestMappingBiz diningCookie = OrderDishRequestMappingBiz.Instance;
 
             string serialNumber = string.Empty;//订单号
             int peopleNum = 0;//人数
@@ -221,7 +221,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 // The service fee is turned off unless SERVICE_FEE_WAY is exactly "1". Any other
                 // value, including "0" or "true", turns it off.
                 bool isDisableServiceFee = !new OrderDishConfigKeyValueCollect()["SERVICE_FEE_WAY"].Equals("1");
-                fee = ConsumptionSettle.CalculateServiceFee(orderInfo, listOrderDish, diningTable.DiningTableTypeId, isDisableServiceFee);//获取台位费
+                fee = ConsumptionSettle.CalculateServiceFee(orderInfo, listOrderDish, diningTable.DiningTableTypeId, isDisableServiceFee, null, DiningOrderTimerBiz.Instance.FindByOrderId(orderInfo.OrderId));//获取台位费
             }
             else
             {

@@ -103,7 +103,7 @@ namespace DALLALIN.RMS.Services.PadApi
 				})
 				.Select(c =>
 				{
-					return new { p = c, dishView = c.Units.Find(t => t.PortionsId == sendDish.DishPortionsId) };
+					return new { p = c.Units.Find(t => t.PortionsId == sendDish.DishPortionsId), dishView = c };
 				}).ToList();
 
 				if (_dishPrices != null)

@@ -62,7 +62,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
 
             //2、获取线上菜单
-            PosOrderVModel onlineorders = ROMOnlineOrderProxy.Instance.GetOrders(string.Empty, 1, 1, query.MenuId);
+            PosOrderVModel onlineorders = ROMOnlineOrderProxy.Instance.GetOrders(string.Empty, 1, 1, query.MenuId, 0, 0);
             if (onlineorders == null || onlineorders.Orders == null || onlineorders.Orders.Count != 1)
                 throw new BusinessException("未找到要导入的菜单！");
             OnlineOrderVModel model = onlineorders.Orders[0];

@@ -661,7 +661,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var tickets = ROMTicketProxy.Instance.GetVerifyTicketsByMemberId((UInt32)query.MemberId, query.ConsumptionId);
             // Only tickets in Verify status whose valid date range includes today are listed. The
             // comparison uses dates only, so a ticket expiring today is still listed.
-            return tickets.FindAll(o => o.TicketStatus == (int)TickStatus.Verify && (o.ValidBeginDate.Date <= RMSDateTime.Now.Date && o.ExpriedDate.Date >= RMSDateTime.Now.Date)).Select(o =>
+            return tickets.FindAll(o => o.TicketStatus == (int)DALLALIN.RMS.DTO.Member.MemberTicketStatusType.Sale && (o.ValidBeginDate.Date <= RMSDateTime.Now.Date && o.ExpriedDate.Date >= RMSDateTime.Now.Date)).Select(o =>
             {
                 string TicketName = string.Empty;
                 // Tickets with a pattern not handled below keep this default type name with an

@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
 
             var binderBigDishTypeIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request),
-                ((int)PosBinderObjType.BigDishType), PadApiHelper.GetRegisterTerminalType(_request));
+                ((int)DALLALIN.RMS.DTO.TerminalsBindType.DishType), PadApiHelper.GetRegisterTerminalType(_request));
             List<DishTypeInfo> smallDishTypes = DishCategoryBiz.Instance.FindDishTypesList().FindAll(
                     o => o.ParentId > 0);
             // With no big dish types bound to this device, every small dish type stays available;
@@ -325,7 +325,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 SystemSetting = new
                 {
-                    OrderWaiterSettingType = TryConvertUtil.ToInt(orderDishConfig["INPUT_WAITER_TYPE"], (int)OrderWaiterSettingType.Orderer),
+                    OrderWaiterSettingType = TryConvertUtil.ToInt(orderDishConfig["INPUT_WAITER_TYPE"], (int)DALLALIN.RMS.DTO.WaiterType.Order),
                     IsShowDishTypeQuantCookies = TryConvertUtil.ToInt(orderDishConfig["IS_SHOW_DISH_TYPE_COOKIE_AFTER_ORDER"]) == 1,
                     IsShowDishQuantCookies = !(TryConvertUtil.ToInt(orderDishConfig["IS_SHOW_DISH_COOKIE_AFTER_ORDER"], 1) == 1),
                     MaxSpecialNumPerTable = isRestrictSpecialNum ? maxSpecialNum : 99999999999,

@@ -122,7 +122,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // Special-price dishes are limited in quantity per order; dishes with TeaType 1 are
             // exempt. On a failed check nothing is added and State 2 is returned instead of an
             // error.
-            if (orderDish.PriceType == SalePriceType.Special)
+            if (orderDish.PriceType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Special)
             {
                 if (orderDish.TeaType != 1)
                 {
@@ -311,7 +311,7 @@ namespace DALLALIN.RMS.Services.PadApi
             orderDishInfo.DishPriceOrg = dishPrice;
             orderDishInfo.SpecialPrice = dishPrice;
             orderDishInfo.SalePrice = dishPrice;
-            orderDishInfo.PriceType = SalePriceType.ManualPrice;
+            orderDishInfo.PriceType = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Bargained;
         }
 
         /// <summary>
@@ -476,7 +476,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         orderDishInfo.MemberCouponOfferId = 0;
                     }
                     
-                    if (orderDishInfo.PriceType == SalePriceType.Special)
+                    if (orderDishInfo.PriceType == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishPriceType.Special)
                     {
                         // The special-price limit is checked only after the new unit's price is
                         // applied; on failure the deep-cloned snapshot is copied back so the cart

@@ -213,7 +213,7 @@ namespace DALLALIN.RMS.Services.PadApi
             result.AddRange(UserOrderDishDataBiz.Instance.OrderData.Dishes.Select(o => GetOrderDishViewModel(o)));
             UserOrderDishDataBiz.Instance.ClearOrderData();//清除当前订单点单
             // Returns the online order id as int alongside the staged dish views.
-            return new jh<int, List<object>>((int)onlineOrderInfo.Order.OlOrderId, result);
+            return new Tuple<int, List<object>>((int)onlineOrderInfo.Order.OlOrderId, result);
         }
     }
 }

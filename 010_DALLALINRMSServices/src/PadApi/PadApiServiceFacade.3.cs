@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var locks = TableBiz.Instance.GetOrderLockInfos(settleSession.MainOrder.Order.WholeBillId);
             string mac = PadApiHelper.GetClientDeviceId(this._request);
             if (locks != null && locks.Count > 0 && !locks.Exists(t =>
-             t.LockSessionId == mac && t.LockOrderStatus == (int)OrderLockState.HasLocked))
+             t.LockSessionId == mac && t.LockOrderStatus == (int)LockOrderStatusType.Pay))
             {
                 throw new MessageException("检测到你已被强制解锁，请返回重新进入！");
             }

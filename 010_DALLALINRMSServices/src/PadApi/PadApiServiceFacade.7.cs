@@ -155,7 +155,7 @@ namespace DALLALIN.RMS.Services.PadApi
                             foreach (var temp in orderDishList)
                             {
                                 if (temp.BelongOrderDishId == item.OrderDishId &&
-                                    temp.TeaType != TeaPriceType.NoDTea &&
+                                    temp.TeaType != (int)DALLALIN.RMS.BusinessLogicCommon.Enums.OrderDishTeaType.Tea &&
                                     temp.DishProperty == (int)DALLALIN.RMS.DTO.DishProperty.NormalDish)
                                 {
                                     printOrderDishIds.Add(temp.OrderDishId);

@@ -429,7 +429,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // Category ids bound to the calling device. An empty result means the full menu is
             // returned.
-            var posIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)PosBinderType.Department, PadApiHelper.GetRegisterTerminalType(_request));
+            var posIds = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.DishType, PadApiHelper.GetRegisterTerminalType(_request));
 
             //菜品分类
             var dishTypeList = DishCategoryBiz.Instance.FindDishTypesList();

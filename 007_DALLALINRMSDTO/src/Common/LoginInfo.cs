@@ -55,5 +55,10 @@ namespace DALLALIN.RMS.DTO.Common
         /// 最后结账时间
         /// </summary>
         public DateTime LastSettleTime { get; set; }
+
+        /// <summary>
+        /// 商户ROM真实域名地址
+        /// </summary>
+        public string MerchantRealHost { get; set; }
     }
 }

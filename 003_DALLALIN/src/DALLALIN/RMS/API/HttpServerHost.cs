@@ -241,7 +241,6 @@ namespace DALLALIN.RMS.API
                             }
                         }
                     });
-                    StartTransferDataBusiness();
                     StartCheckBarcodePayResult();
                 }
 
@@ -678,112 +677,6 @@ namespace DALLALIN.RMS.API
                 }
                 return _dealAlipayOrderInterval;
             }
-        }
-
-        System.Threading.Timer _transferDataBusinessTimer;
-        /// <summary>
-        /// 处理数据传输任务
-        /// </summary>
-        private void StartTransferDataBusiness()
-        {
-            int interval = 30 * 1000;
-            _transferDataBusinessTimer = new System.Threading.Timer((_) =>
-            {
-                _transferDataBusinessTimer.Change(-1, -1);
-                try
-                {
-                    try
-                    {
-                        MqttBusinessHandler.SetThreadServiceContextUser();
-                        bool baseDataTransfered = false;
-                        var taskList = Business.TransferData.TransferDataBiz.Instance.GetNeedTransferDataTask();
-                        TransferDataService service = null;
-                        // The service is created only when there are tasks. With an empty list the
-                        // loop body never runs.
-                        if (taskList.Count > 0)
-                        {
-                            service = new TransferDataService();
-                            service.RefreshTZL(true);
-                        }
-                        foreach (var item in taskList)
-                        {
-                            // A task is marked failed (-1) with a reason and skipped when the
-                            // source shop is unset, the source is not this shop, or there is no
-                            // target.
-                            if (string.IsNullOrWhiteSpace(service.FormShopCode) || service.FormShopCode != ShopConfig.Instance.ShopCode || string.IsNullOrWhiteSpace(service.ToShopCode))
-                            {
-                                item.ErrorMsg = "未开通此功能或已过期";
-                                item.IsTransferred = -1;
-                                Business.TransferData.TransferDataBiz.Instance.UpdateTransferDataTask(item, "ErrorMsg,IsTransferred");
-                                continue;
-                            }
-                            if (!service.CanTransfer)
-                            {
-                                item.ErrorMsg = "店铺编码相同，不允许操作";
-                                item.IsTransferred = -1;
-                                Business.TransferData.TransferDataBiz.Instance.UpdateTransferDataTask(item, "ErrorMsg,IsTransferred");
-                                continue;
-                            }
-                            // Base data is sent at most once per tick, before the first valid
-                            // task. The flag is set in finally, so a failed base transfer is not
-                            // retried in the same tick.
-                            if (!baseDataTransfered)
-                            {
-                                try {
-                                    service.TransferBaseData(service.Config);
-                                } catch (Exception ex) {
-                                    LogUtil.Error("传输基础数据错误", ex);
-                                }finally
-                                {
-                                    baseDataTransfered = true;
-                                }
-                            }
-                            try
-                            {
-                                service.BeginTransferData(item, service.Config);
-                            }
-                            catch (Exception ex)
-                            {
-                                LogUtil.Error("处理数据错误！", ex);
-                            }
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        LogUtil.Error("传输数据错误", ex);
-                    }
-                    //处理删除的数据
-                    try
-                    {
-                        var deleteList = Business.TransferData.TransferDataBiz.Instance.GetNeedDeleteTransferDataTask();
-                        foreach (var item in deleteList)
-                        {
-                            // Local business data for a date is cleared only when it has no
-                            // pending history sync (count 0), so unsynced sales are never removed.
-                            // Other dates wait for a later tick.
-                            if (ConsumptionBiz.Instance.GetHistorySyncCount(item.BusinessDate) == 0)
-                            {
-                                SystemBiz.Instance.ClearBusinessData(item.BusinessDate, item.BusinessDate);
-                                item.IsDeleted = 1;
-                                Business.TransferData.TransferDataBiz.Instance.UpdateTransferDataTask(item, "IsDeleted");
-                            }
-                        }
-                    }
-                    catch(Exception ex)
-                    {
-                        LogUtil.Error("删除营业数据错误", ex);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    LogUtil.Error("处理数据错误！", ex);
-                }
-                finally
-                {
-                    _transferDataBusinessTimer.Change(interval, interval);
-                }
-
-            }, null, 0, interval);
         }
 
 

@@ -472,7 +472,7 @@ namespace DALLALIN.RMS.API
                     object result = new Object();
                     int status = 0;
                     CloudPOSService service = new CloudPOSService();
-                    service.DoWork(paramModel, ref result, ref status);
+                    service.DoWork(paramModel, out result, out status);
                     var success = 1;
                     var resultSerialize = string.Empty;
                     if (success != 0)
@@ -610,7 +610,7 @@ namespace DALLALIN.RMS.API
                 i++;
                 try
                 {
-                    var results = BusinessService.Instance.StartWXBusinesss(needHandle: true);
+                    var results = BusinessService.Instance.StartWXBusinesss(useMqtt: true);
                     if (results == null || results.Count == 0)
                     {
                         break;

@@ -306,18 +306,18 @@ namespace DALLALIN.RMS.API.Controllers
             var tables =
                 BusinessService.Instance.FindDiningTableList(false, false, false, false)
                     .Where(
-                        o => o.DiningTableStatus != DiningTableStatusType.成功入帐单 && o.VirtualTableSerial == 0)
+                        o => o.DiningTableStatus != DiningTableStatusType.CheckedOut && o.VirtualTableSerial == 0)
                     .Select(
                         o =>
                             new
                             {
                                 TableId = o.DiningTableId,
-                                Status = (o.DiningTableStatus == DiningTableStatusType.空台
-                                          || o.DiningTableStatus == DiningTableStatusType.可预订)
+                                Status = (o.DiningTableStatus == DiningTableStatusType.Empty
+                                          || o.DiningTableStatus == DiningTableStatusType.Reservation)
                                     ? 0
                                     : 1,
-                                Times = (o.DiningTableStatus == DiningTableStatusType.空台
-                                         || o.DiningTableStatus == DiningTableStatusType.可预订)
+                                Times = (o.DiningTableStatus == DiningTableStatusType.Empty
+                                         || o.DiningTableStatus == DiningTableStatusType.Reservation)
                                     ? 0
                                     : (int)(RMSDateTime.Now - o.CreateOrderDate).TotalMinutes
                             })
@@ -621,7 +621,7 @@ namespace DALLALIN.RMS.API.Controllers
         public object ConfirmWeight(ConfirmWeightQueryModel query)
         {
             var message = string.Empty;
-            var flag = PadApiServiceFacade.Instance(Request).ConfirmWeight(query, ref message);
+            var flag = PadApiServiceFacade.Instance(Request).ConfirmWeight(query, out message);
             if (!flag)
             {
                 return Failed(message);
@@ -2640,7 +2640,7 @@ namespace DALLALIN.RMS.API.Controllers
         {
             object message = new object();
             //增加寄存
-            var result = PadApiServiceFacade.Instance(Request).AddSaveWineStorage(query, ref message);
+            var result = PadApiServiceFacade.Instance(Request).AddSaveWineStorage(query, out message);
             return OK(new { IsSuccess = result, Message = message });
         }
 
@@ -2653,7 +2653,7 @@ namespace DALLALIN.RMS.API.Controllers
         public object AddFetchWine(AddMPosFetchWine query)
         {
             object message = new object();
-            var result = PadApiServiceFacade.Instance(Request).AddFetchWine(query, ref message);
+            var result = PadApiServiceFacade.Instance(Request).AddFetchWine(query, out message);
             return OK(new { IsSuccess = result, Message = message });
         }
 
@@ -2768,7 +2768,7 @@ namespace DALLALIN.RMS.API.Controllers
         [SkipAuthorize]
         public object CheckAndRegisterTerminal()
         {
-            var type = TerminalsType.Pad;
+            var type = TerminalsType.PAD;
             var clientDeviceId = PadApiHelper.GetClientDeviceId(Request);
             try
             {

@@ -41,16 +41,22 @@ namespace DALLALIN.RMS.Tests.Api
             }
         }
 
-        // The server opens a moment after Start returns, so the first requests may be refused.
+        // The server opens a moment after Start returns, so the first requests may be refused or go unanswered.
         private static string Get(int port, string path)
         {
-            using (var client = new WebClient())
+            for (int i = 0; ; i++)
             {
-                for (int i = 0; ; i++)
+                try
                 {
-                    try { return client.DownloadString("http://127.0.0.1:" + port + "/" + path); }
-                    catch (WebException) when (i < 50) { Thread.Sleep(200); }
+                    var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/" + path);
+                    request.Timeout = 5000;
+                    using (var response = request.GetResponse())
+                    using (var reader = new StreamReader(response.GetResponseStream()))
+                    {
+                        return reader.ReadToEnd();
+                    }
                 }
+                catch (WebException) when (i < 30) { Thread.Sleep(200); }
             }
         }
     }

@@ -59,11 +59,11 @@ namespace DALLALIN.RMS.API.Controllers
                         {
                             // Clear the flag of each client whose zip is absent from the folder,
                             // so no client is told to fetch a package that does not exist.
-                            if (serviceInfo.PosIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "pos.zip")))
+                            if (serviceInfo.PosIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "POS.zip")))
                             {
                                 serviceInfo.PosIsUpdate = false;
                             }
-                            if (serviceInfo.KitPrtIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "kitprt.zip")))
+                            if (serviceInfo.KitPrtIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "KitPrt.zip")))
                             {
                                 serviceInfo.KitPrtIsUpdate = false;
                             }
@@ -71,7 +71,7 @@ namespace DALLALIN.RMS.API.Controllers
                             {
                                 serviceInfo.PrintServiceIsUpdate = false;
                             }
-                            if (serviceInfo.DcbIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "dcb.zip")))
+                            if (serviceInfo.DcbIsUpdate && !File.Exists(System.IO.Path.Combine(serviceInfo.Folder, "DCB.zip")))
                             {
                                 serviceInfo.DcbIsUpdate = false;
                             }                            

@@ -5300,6 +5300,24 @@ CREATE TABLE IF NOT EXISTS `repayment_credit_mapping` (
 -- sets is_registered to 1. POSUpdater's RMSDbUtil only UPDATEs db_use_version and
 -- upgrade_flag, so those two rows must exist. The version values are the ones the
 -- upgrade V8120241008 writes.
+-- SmsRelationTypeVariablesMappingInfo (007_DALLALINRMSDTO/src/SMS/SmsRelationTypeVariablesMappingInfo.cs)
+CREATE TABLE IF NOT EXISTS `sms_relation_type_variables_mapping` (
+  `id` INT NOT NULL AUTO_INCREMENT,
+  `parent_id` INT NOT NULL DEFAULT 0,
+  `category_id` INT NOT NULL DEFAULT 0,
+  `type_id` INT NOT NULL DEFAULT 0,
+  `variables_id` INT NOT NULL DEFAULT 0,
+  `sort_index` INT NOT NULL DEFAULT 0,
+  `status_code` INT NOT NULL DEFAULT 1,
+  PRIMARY KEY (`id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- SendDishInfo (007_DALLALINRMSDTO/src/DataModel/SendDishInfo.cs)
+CREATE TABLE IF NOT EXISTS `send_dish` (
+  `send_id` BIGINT NOT NULL,
+  PRIMARY KEY (`send_id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 -- douyin_takeout_order, as upgrade V8120230810 creates it: that upgrade is a nested class and runs after
 -- V8120241008, which alters this table, so a fresh database holds it from the start.
 CREATE TABLE IF NOT EXISTS `douyin_takeout_order` (

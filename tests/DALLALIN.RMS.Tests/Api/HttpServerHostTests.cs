@@ -21,6 +21,7 @@ namespace DALLALIN.RMS.Tests.Api
             Settings.Intance.DBConnectionString = "server=127.0.0.1;port=3306;uid=rms;pwd=rms;database=rmsdb;charset=utf8mb4";
             // The data manager is made from the settings once per process; other tests point it elsewhere.
             DALLALIN.RMS.Business.Infrastructure.DbUtil.SetRMSDataManage();
+            DALLALIN.RMS.Tests.Business.ShopDatabase.ForgetRepositories();
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;

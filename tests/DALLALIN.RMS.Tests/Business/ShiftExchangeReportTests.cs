@@ -35,6 +35,18 @@ namespace DALLALIN.RMS.Tests.Business
             _oldConnection = Settings.Intance.DBConnectionString;
             Settings.Intance.DBConnectionString = Server + "database=" + Name;
             DbUtil.SetRMSDataManage();
+            ForgetRepositories();
+        }
+
+        // The business classes keep each entity's repository, made on the data manager of its first use, for the whole
+        // process: when tests switch databases, the ones made before are dropped.
+        public static void ForgetRepositories()
+        {
+            var cache = (System.Collections.IDictionary)typeof(BaseBiz).GetField("dic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            lock (cache)
+            {
+                cache.Clear();
+            }
         }
 
         public string Name { get; private set; }
@@ -60,6 +72,7 @@ namespace DALLALIN.RMS.Tests.Business
         {
             Settings.Intance.DBConnectionString = _oldConnection;
             DbUtil.SetRMSDataManage();
+            ForgetRepositories();
             using (var admin = new MySqlConnection(Server + "database=mysql"))
             {
                 admin.Open();

@@ -86,14 +86,6 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// 转为长整型，转换失败返回默认值
-        /// </summary>
-        public static long ToBigInt(this object value, long defaultValue = 0)
-        {
-            return TryConvertUtil.ToBigInt(value, defaultValue);
-        }
-
-        /// <summary>
         /// 转为无符号整型，转换失败返回 0
         /// </summary>
         public static uint ToUInt(this object value)

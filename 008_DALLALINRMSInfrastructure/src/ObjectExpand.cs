@@ -22,6 +22,14 @@ namespace DALLALIN.RMS.Infrastructure
             return TryConvertUtil.ToLong(value, defaultValue);
         }
 
+        /// <summary>
+        /// 转为长整型（订单号等），转换失败返回默认值
+        /// </summary>
+        public static long ToBigInt(this object value, long defaultValue = 0)
+        {
+            return TryConvertUtil.ToBigInt(value, defaultValue);
+        }
+
         public static decimal ToDecimal(this object value, decimal defaultValue = 0M)
         {
             return TryConvertUtil.ToDecimal(value, defaultValue);

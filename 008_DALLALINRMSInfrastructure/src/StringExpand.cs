@@ -179,14 +179,6 @@ namespace DALLALIN.RMS.Infrastructure
         }
 
         /// <summary>
-        /// 转换为长整型（订单号等），无法转换时为 0
-        /// </summary>
-        public static long ToBigInt(this string value)
-        {
-            return TryConvertUtil.ToBigInt(value);
-        }
-
-        /// <summary>
         /// 转换为整数，无法转换时为 defaultValue
         /// </summary>
         public static int TryConvert(this object value, int defaultValue = 0)

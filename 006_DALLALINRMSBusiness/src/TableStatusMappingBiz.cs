@@ -93,8 +93,8 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// 修改订单在餐台上的状态。空台删除该订单在餐台上的记录；虚拟台结账后不留脏台，同样删除；
-        /// 其它状态修改该记录，没有记录时新增。
+        /// 修改订单在餐台上的状态。空台删除该订单在餐台上的记录（订单仍在该台未结时餐台保持占用，不删除）；
+        /// 虚拟台结账后不留脏台，同样删除；其它状态修改该记录，没有记录时新增。
         /// </summary>
         public void UpdateTableStatus(long orderId, int tableId, DiningTableStatusType status, bool virtualId = false)
         {
@@ -104,6 +104,12 @@ namespace DALLALIN.RMS.Business
             var repository = GetRepository<TableStatusMappingInfo>();
             if (status == DiningTableStatusType.Empty || (virtualId && status == DiningTableStatusType.CheckedOut))
             {
+                var order = OrderBiz.Instance.GetOrder(orderId);
+                if (order != null && order.DiningTableId == tableId
+                    && (order.OrderStatus == (int)DiningOrderStatus.Take || order.OrderStatus == (int)DiningOrderStatus.Bill))
+                {
+                    return;
+                }
                 repository.Delete(conditions);
                 return;
             }

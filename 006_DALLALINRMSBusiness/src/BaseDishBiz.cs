@@ -334,12 +334,12 @@ namespace DALLALIN.RMS.Business
             dish.Dish.IsSingleOrder = (int)StatusCodeEnum.Normal;
             // Negative ids are set to 0 so the dish is saved as new.
             dish.Dish.DishId = dish.Dish.DishId <= 0 ? 0 : dish.Dish.DishId;
-            dish.Dish.CreatedBy = ServiceContext.Current.User.StaffId;
+            dish.Dish.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             dish.Dish.CreatedOn = RMSDateTime.Now;
             dish.Dish.StatusCode = (int)StatusCodeEnum.Normal;
             if (dish.Image != null)
             {
-                dish.Image.CreatedBy = ServiceContext.Current.User.StaffId;
+                dish.Image.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 dish.Image.CreatedOn = RMSDateTime.Now;
                 dish.Image.StatusCode = (int)StatusCodeEnum.Normal;
             }
@@ -380,7 +380,7 @@ namespace DALLALIN.RMS.Business
             dish.Dish.DishId = existsDish.Dish.DishId;
             dish.Dish.CreatedBy = existsDish.Dish.CreatedBy;
             dish.Dish.CreatedOn = existsDish.Dish.CreatedOn;
-            dish.Dish.ModifiedBy = ServiceContext.Current.User.StaffId;
+            dish.Dish.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             dish.Dish.ModifiedOn = RMSDateTime.Now;
             dish.Dish.StatusCode = existsDish.Dish.StatusCode;
             // A new image record is filled in only when ImageId changed to a positive value and
@@ -389,7 +389,7 @@ namespace DALLALIN.RMS.Business
             {
                 dish.Image.ImageId = dish.Dish.ImageId;
                 dish.Image.ItemId = dish.Dish.DishId;
-                dish.Image.CreatedBy = ServiceContext.Current.User.StaffId;
+                dish.Image.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 dish.Image.CreatedOn = RMSDateTime.Now;
                 dish.Image.StatusCode = (int)StatusCodeEnum.Normal;
             }

@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Business
             // the newest one is kept.
             var list= GetDCBRequestList().FindAll(f => f.LastCommandText==model.LastCommandText&& f.DeviceNO==model.DeviceNO);
             model.CreatedOn = RMSDateTime.Now;
-            model.CreatedBy = ServiceContext.Current.User.StaffId;
+            model.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             // The insert and the deletes share one transaction: on any failure both are rolled
             // back, the error is logged, and it is thrown again as a BusinessException.
             try
@@ -154,7 +154,7 @@ namespace DALLALIN.RMS.Business
 
         public void UpdateDCBRequest(DCBLastRequestInfo model)
         {
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = RMSDateTime.Now;
             // Only is_ok and command_text are written; the modifier fields set above are not in
             // that column list.
@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.Business
             model.CreatedOn = DateTime.Now;
             // A call can be created with no service context, for example from a device; in that
             // case the creator is recorded as 0.
-            model.CreatedBy = ServiceContext.Current == null ? 0 : ServiceContext.Current.User.StaffId;
+            model.CreatedBy = ServiceContext.Current == null ? 0 : (int)ServiceContext.Current.User.StaffId;
             GetRepository<TableCallInfo>().Create(model);
         }
 
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Business
         /// <param name="model"></param>
         public void UpdateTableCall(TableCallInfo model)
         {
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = DateTime.Now;
             GetRepository<TableCallInfo>().Update(model, "is_processed");
         }

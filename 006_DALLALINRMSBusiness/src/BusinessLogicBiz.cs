@@ -199,7 +199,7 @@ namespace DALLALIN.RMS.Business
         public static OrderDishViewModel OrderOneDish(DishPriceModel model, DishUnitModel p, decimal dishNum)
         {
             // Uses the logged-in staff member as the creator.
-            return OrderOneDish(model, p, dishNum, ServiceContext.Current.User.StaffId);
+            return OrderOneDish(model, p, dishNum, (int)ServiceContext.Current.User.StaffId);
         }
         /// <summary>
         /// 去除暂停销售菜品

@@ -270,7 +270,7 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
                 ConsumptionPreSettleId = SnowFlakeUtil.GetId(),
                 ConsumptionData = JsonConvert.SerializeObject(consumption),
                 ConsumptionId = consumption.ConsumptionId,
-                CreatedBy = ServiceContext.Current?.User?.StaffId ?? 0,
+                CreatedBy = (int)(ServiceContext.Current?.User?.StaffId ?? 0),
                 CreatedOn = RMSDateTime.Now,
                 Authorizer = ServiceContext.Current?.LastOperateAuthorizer ?? 0,
                 OperationType = (int)type
@@ -364,7 +364,7 @@ WHERE c.consumption_status = 99 AND c.status_code = 1 AND o.order_source NOT IN(
                 BusinessTimespanId = businessTimespanId,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                 ConsumptionStatus = (int)ConsumptionStatusType.Take,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 SyncStatus = (int)SyncStatus.No,
                 StatusCode = 1,

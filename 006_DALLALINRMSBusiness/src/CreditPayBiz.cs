@@ -61,8 +61,8 @@ namespace DALLALIN.RMS.Business
                 record.BillType = creditType;
                 record.CreatedOrg = ShopConfig.Instance.ShopOrg;
                 record.CreatedOn = RMSDateTime.Now;
-                record.CreatedBy = ServiceContext.Current.User.StaffId;
-                record.ModifiedBy = ServiceContext.Current.User.StaffId;
+                record.CreatedBy = (int)ServiceContext.Current.User.StaffId;
+                record.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                 record.ModifiedOn = RMSDateTime.Now;
                 record.StatusCode = 1;
                 this.Add(record);
@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Business
             // Soft delete: the row stays in place with status_code 0, which hides it from
             // GetCreditPayRecordPayment.
             info.StatusCode = 0;
-            info.ModifiedBy = ServiceContext.Current.User.StaffId;
+            info.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             info.ModifiedOn = RMSDateTime.Now;
             CreditPayBiz.Instance.Update(info);
             this.GetRepository<MemCreditPayRecordPaymentInfo>().Update(info);

@@ -97,7 +97,7 @@ namespace DALLALIN.RMS.Business
                 //处理新叫号情况
                 call.CallState = 2;
                 call.CallTime = RMSDateTime.Now;
-                call.CreatedBy = ServiceContext.Current.User.StaffId;
+                call.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 call.CreatedOn = RMSDateTime.Now;
                 if (call.CustomerTel.Equals("000000000000"))
                 {
@@ -120,7 +120,7 @@ namespace DALLALIN.RMS.Business
             wherecollection.Add(new Condition("CustomerCallId", call.CustomerCallId));
             if (GetRepository<CustomerCallInfo>().GetModel(wherecollection) != null)
             {
-                call.ModifiedBy = ServiceContext.Current.User.StaffId;
+                call.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                 call.ModifiedOn = RMSDateTime.Now;
 
                 GetRepository<CustomerCallInfo>().Update(call, "CallTime,CallState,DiningOrderId,ModifiedBy,ModifiedOn");

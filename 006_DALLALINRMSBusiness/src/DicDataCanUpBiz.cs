@@ -108,7 +108,7 @@ namespace DALLALIN.RMS.Business
             {
                 list.ForEach(item =>
                 {
-                    item.ModifiedBy = ServiceContext.Current.User.StaffId;
+                    item.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                     item.ModifiedOn = RMSDateTime.Now;
                    
                     item.SyncStatus = (sbyte)SyncStatus.No;
@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Business
 
             if (rowCnt == 0)
             {
-                dicData.CreatedBy = ServiceContext.Current == null || ServiceContext.Current.User == null ? default(int) : ServiceContext.Current.User.StaffId;
+                dicData.CreatedBy = ServiceContext.Current == null || ServiceContext.Current.User == null ? default(int) : (int)ServiceContext.Current.User.StaffId;
                 dicData.CreatedOn = RMSDateTime.Now;
                 dicData.SortIndex = 0;
                 dicData.StatusCode = 1;

@@ -189,7 +189,7 @@ namespace DALLALIN.RMS.Business
             {
                 list.ForEach(item =>
                 {
-                    item.ModifiedBy = ServiceContext.Current.User.StaffId;
+                    item.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                     item.ModifiedOn = RMSDateTime.Now;
                     GetRepository<DictionaryDataInfo>().Update(item, "DataValue,SortIndex,StatusCode,ModifiedBy,ModifiedOn");
                 });
@@ -225,7 +225,7 @@ namespace DALLALIN.RMS.Business
             if (num == 0)
             {
                 // Handles a missing context or user by recording 0 as the creator.
-                dicData.CreatedBy = ServiceContext.Current == null || ServiceContext.Current.User == null ? 0 : ServiceContext.Current.User.StaffId;
+                dicData.CreatedBy = ServiceContext.Current == null || ServiceContext.Current.User == null ? 0 : (int)ServiceContext.Current.User.StaffId;
                 dicData.CreatedOn = RMSDateTime.Now;
                 dicData.SortIndex = 0;
                 dicData.StatusCode = 1;

@@ -142,7 +142,7 @@ AND o.order_id = {0};", orderId);
             OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.AddTimerCharge, new OperationLogViewModelNew()
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                Operator = ServiceContext.Current.User.StaffId,
+                Operator = (int)ServiceContext.Current.User.StaffId,
                 OperationDetail = $"添加计时方案[{GetTimerChargeOfferNameById(model.TimeChargeOfferId)}]",
                 BillId = model.DiningOrderId,
                 BillSerial = diningOrderInfo.SerialNumber
@@ -174,7 +174,7 @@ AND o.order_id = {0};", orderId);
             OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DelTimerCharge, new OperationLogViewModelNew
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                Operator = ServiceContext.Current.User.StaffId,
+                Operator = (int)ServiceContext.Current.User.StaffId,
                 OperationDetail = $"删除计时方案[{GetTimerChargeOfferNameById(model.TimeChargeOfferId)}]",
                 BillId = model.DiningOrderId,
                 BillSerial = diningOrderInfo.SerialNumber

@@ -183,7 +183,7 @@ namespace DALLALIN.RMS.Business
             // The id is created locally with a snowflake generator, so records made on different
             // machines do not collide when synced.
             model.DishSaleOutId = SnowFlakeUtil.GetId();
-            model.CreatedBy = ServiceContext.Current.User.StaffId;
+            model.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             model.CreatedOn = RMSDateTime.Now;
             model.ModifiedOn = RMSDateTime.Now;
             model.StatusCode = 1;
@@ -640,7 +640,7 @@ namespace DALLALIN.RMS.Business
             DateTime dtNow = RMSDateTime.Now;
             listPortions.ForEach(o =>
             {
-                o.CreatedBy = ServiceContext.Current.User.StaffId;
+                o.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 o.CreatedOn = dtNow;
                 // An existing row for the same dish and unit keeps its id, so REPLACE INTO
                 // overwrites it instead of adding a duplicate.

@@ -633,7 +633,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                     kdsCrossDishModel.DishNum = num;
                     kdsCrossDishModel.CrossStatus = (int)CrossDishStatus.Crossed;
                     kdsCrossDishModel.CrossEndTime = RMSDateTime.Now;
-                    kdsCrossDishModel.CrossUser = ServiceContext.Current.User.StaffId;
+                    kdsCrossDishModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
                     Update(kdsCrossDishModel, "CrossStatus");
                     // The order dish becomes Crossed once the crossed records add up to the
                     // ordered quantity. For example, with 3 ordered, records of 2 and 1 close it.

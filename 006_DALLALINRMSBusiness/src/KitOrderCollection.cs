@@ -36,7 +36,7 @@ namespace DALLALIN.RMS.Business
             // 0 instead of failing construction.
             try
             {
-                this.OperaterPersonUserId = ServiceContext.Current.User.StaffId;
+                this.OperaterPersonUserId = (int)ServiceContext.Current.User.StaffId;
             }
             catch
             {

@@ -226,11 +226,11 @@ namespace DALLALIN.RMS.Business
                             if (currentMaster != null)
                             {
                                 currentMaster.IsEnabled = 0;
-                                currentMaster.ModifiedBy = ServiceContext.Current.User.StaffId;
+                                currentMaster.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                                 currentMaster.ModifiedOn = RMSDateTime.Now;
                                 currentMaster.StatusCode = 1;
                                 modelToBeChecked.IsEnabled = 1;
-                                modelToBeChecked.ModifiedBy = ServiceContext.Current.User.StaffId;
+                                modelToBeChecked.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
                                 modelToBeChecked.ModifiedOn = RMSDateTime.Now;
                                 modelToBeChecked.StatusCode = 1;
                                 base.GetRepository<MemberFormatMasterInfo>().Update(currentMaster);

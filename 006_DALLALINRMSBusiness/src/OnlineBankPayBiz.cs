@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Business
             var data = new OnlineBankPayInfo
             {
                 ConsumptionId = consumptionId,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 FailReason = string.Empty,
                 OnlineBankPayId = 0, //在db自动识别自增列

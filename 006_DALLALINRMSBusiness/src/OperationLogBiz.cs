@@ -170,7 +170,7 @@ namespace DALLALIN.RMS.Business
             if (logInfo.Operator == 0)
             {
                 //对model有可能未赋值操作人
-                logInfo.Operator = ServiceContext.Current.User.StaffId;
+                logInfo.Operator = (int)ServiceContext.Current.User.StaffId;
             }
             // When authorisation is wanted and none is given, the authoriser recorded for the
             // session's last operation is used. Passing isNeedAuthorize = false keeps zero.
@@ -209,7 +209,7 @@ namespace DALLALIN.RMS.Business
             if (logInfo.Operator == 0 && ServiceContext.Current.User != null)
             {
                 //对model有可能未赋值操作人
-                logInfo.Operator = ServiceContext.Current.User.StaffId;
+                logInfo.Operator = (int)ServiceContext.Current.User.StaffId;
             }
 
             WriteLog(logInfo);
@@ -230,7 +230,7 @@ namespace DALLALIN.RMS.Business
                 FunctionType = operation.ParentFunctionId,
                 OperationType = operation.ID,
                 OperationTime = RMSDateTime.Now,
-                Operator = ServiceContext.Current.User.StaffId,
+                Operator = (int)ServiceContext.Current.User.StaffId,
                 Authorizer = model.Authorizer,
                 OperationDetail = model.OperationDetail,
                 BillId = model.BillId,
@@ -240,7 +240,7 @@ namespace DALLALIN.RMS.Business
 
             if (logInfo.Operator == 0)
             {
-                logInfo.Operator = ServiceContext.Current.User.StaffId;
+                logInfo.Operator = (int)ServiceContext.Current.User.StaffId;
             }
 
             WriteLog(logInfo);
@@ -265,7 +265,7 @@ namespace DALLALIN.RMS.Business
 
             logInfo.StatusCode = (int)StatusCodeEnum.Normal;
             logInfo.CreatedOn = RMSDateTime.Now;
-            logInfo.CreatedBy = ServiceContext.Current.User == null ? 0 : ServiceContext.Current.User.StaffId;
+            logInfo.CreatedBy = ServiceContext.Current.User == null ? 0 : (int)ServiceContext.Current.User.StaffId;
             // Looks up the bill total synchronously on the calling thread before enqueueing, so
             // each logged bill action costs up to three lookups.
             string extendMessage = this.GetOperationDetailExtendByBillId(logInfo.BillId, logInfo.BillSerial);//记录消费单的额外数据

@@ -93,7 +93,7 @@ namespace DALLALIN.RMS.Business
             // current user. The creation time is always overwritten.
             if (order.CreatedBy == 0)
             {
-                order.CreatedBy = ServiceContext.Current.User.StaffId;
+                order.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             }
             order.CreatedOn = RMSDateTime.Now;
             // Amounts are encoded before Create, so the stored row holds the encoded form.

@@ -514,7 +514,7 @@ FROM
                 info.IsTakeupDish = (int)YesOrNo.Yes;
                 info.TakeupBanquetNum = banquetNum;
                 info.TakeupTime = RMSDateTime.Now;
-                info.CreatedBy = ServiceContext.Current.User.StaffId;
+                info.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 info.CreatedOn = RMSDateTime.Now;
                 this.GetRepository<DiningOrderExtendInfo>().Create(info);
             }

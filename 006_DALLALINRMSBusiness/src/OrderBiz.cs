@@ -31,7 +31,7 @@ namespace DALLALIN.RMS.Business
             // CreatedOn is always overwritten with the current time.
             if (order.CreatedBy == 0)
             {
-                order.CreatedBy = ServiceContext.Current.User.StaffId;
+                order.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             }
             order.CreatedOn = RMSDateTime.Now;
             GetRepository<DiningOrderExtendInfo>().Create(order);
@@ -107,7 +107,7 @@ namespace DALLALIN.RMS.Business
                 OperationBeforeValue = operationBeforeValue,
                 OperationReasonId = reasonId,
                 OperationType = (int)operationType,
-                Operator = ServiceContext.Current.User.StaffId,
+                Operator = (int)ServiceContext.Current.User.StaffId,
                 StatusCode = 1,
             };
 

@@ -162,7 +162,7 @@ namespace DALLALIN.RMS.Business
                 info.ModifiedOn = RMSDateTime.Now;
                 try
                 {
-                    info.ModifiedBy = Infrastructure.ServiceContext.Current != null && Infrastructure.ServiceContext.Current.ContextUser != null && Infrastructure.ServiceContext.Current.ContextUser.User != null ? Infrastructure.ServiceContext.Current.User.StaffId : 0;
+                    info.ModifiedBy = Infrastructure.ServiceContext.Current != null && Infrastructure.ServiceContext.Current.ContextUser != null && Infrastructure.ServiceContext.Current.ContextUser.User != null ? (int)Infrastructure.ServiceContext.Current.User.StaffId : 0;
                 }
                 catch { }
                 GetRepository<PosComputerInfo>().Update(info);

@@ -52,7 +52,7 @@ namespace DALLALIN.RMS.Business
         public bool AddFormatMasterWithCopy(PosPrintFormatMasterInfo model, PosPrintFormatMasterInfo copyModel)
         {
 	        CheckeFormatMaster(model);
-            model.CreatedBy = ServiceContext.Current.User.StaffId;
+            model.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             model.CreatedOn = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
             model.StatusCode = 1;
             model.IsSystem = 0;
@@ -126,7 +126,7 @@ namespace DALLALIN.RMS.Business
             {
                 throw new BusinessException(string.Format("格式名称“{0}”已存在，请重新输入！", model.FormatName));
             }
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
 		    condition = new ConditionCollection();
             condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId));
@@ -334,7 +334,7 @@ namespace DALLALIN.RMS.Business
             CheckImportPrintFomatData(model);
             using(var ts=new TransactionScope())
             {
-                model.PrintFormatMasterInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                model.PrintFormatMasterInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 model.PrintFormatMasterInfo.CreatedOn = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
                 // Imported formats are always stored as non-system. Zeroing the id on the next
                 // line makes the import create a new master row.

@@ -256,7 +256,7 @@ namespace DALLALIN.RMS.Business
                 throw new ArgumentNullException();
             }
             CheckPrinter(printer);
-            printer.CreatedBy = ServiceContext.Current.User.StaffId;
+            printer.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             printer.CreatedOn = RMSDateTime.Now;
             // A new printer starts with status 0. The printer side sets it to online itself.
             printer.PrinterStatu = 0;//添加时重置打印机的状态,打印机内端会自动把状态修改为在线
@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Business
             PosPrinterInfo printerModel = GetRepository<PosPrinterInfo>().GetModel(printer.PrinterId);
             CheckData(printerModel);
             CheckPrinter(printer);
-            printer.ModifiedBy = ServiceContext.Current.User.StaffId;
+            printer.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             printer.ModifiedOn = RMSDateTime.Now;
             // Every printer write clears the printer cache, so the next FindPrinterList call
             // reloads active printers.
@@ -437,7 +437,7 @@ namespace DALLALIN.RMS.Business
             // The value stays -1 until the insert returns a real id.
             int kitchenOfferId = -1;
             CheckKitchenOffer(model);
-            model.CreatedBy = ServiceContext.Current.User.StaffId;
+            model.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             model.CreatedOn = RMSDateTime.Now;
             model.StatusCode = 1;
             var conditions = new ConditionCollection();
@@ -518,7 +518,7 @@ namespace DALLALIN.RMS.Business
         {
             // The status is forced to active before validation and saving, so updating also
             // revives a plan.
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = RMSDateTime.Now;
             model.StatusCode = 1;
             CheckKitchenOffer(model);
@@ -577,7 +577,7 @@ namespace DALLALIN.RMS.Business
             {
                 throw new Evt.Framework.Common.BusinessException("该方案已在异常商品设置中已使用，不允许删除！");
             }
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = RMSDateTime.Now;
             model.StatusCode = 0;
             // Only the status and audit fields are written, which soft-deletes the plan. Detail

@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.Business
                 }
                 else
                 {
-                    staffId = ServiceContext.Current.User.StaffId;
+                    staffId = (int)ServiceContext.Current.User.StaffId;
                 }
                 int operatorIdTemp = ServiceContext.Current.LastOperateAuthorizer > 0 ? ServiceContext.Current.LastOperateAuthorizer : staffId;
                 headers.Add("operator", operatorIdTemp.ToString());

@@ -960,7 +960,7 @@ limit {1},{2}";
 
             // The modifier stamp uses DateTime.Now and the current staff id. It is set on the book
             // only, not on the order or dish models.
-            model.Book.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.Book.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.Book.ModifiedOn = DateTime.Now;
             StringBuilder orderSql = new StringBuilder();
             orderSql.Append(this.GetRepository<OlOnlineOrderInfo>().ConstructReplaceIntoSql(model.Order));

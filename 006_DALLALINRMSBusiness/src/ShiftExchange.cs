@@ -385,7 +385,7 @@ namespace DALLALIN.RMS.Business
                 
                 UserInfo userInfo = new UserInfo()
                 {
-                    StaffId = ServiceContext.Current.User.StaffId,
+                    StaffId = (int)ServiceContext.Current.User.StaffId,
                     LastSettleDatetime = model.End
                 };
                 if (userInfo != null)

@@ -173,8 +173,8 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public long ShiftExchangeOne(ShiftExchangeDTO model)
         {
-            model.OperatorLoginName = ServiceContext.Current.User.StaffId;
-            model.CasherStaffId = ServiceContext.Current.User.StaffId;
+            model.OperatorLoginName = (int)ServiceContext.Current.User.StaffId;
+            model.CasherStaffId = (int)ServiceContext.Current.User.StaffId;
             model.ComputerId = ServiceContext.Current.RequestTerminal.TerminalId;
             ShiftExchange bizShift = new ShiftExchange(model.BusinessDate, true);
             ROMShiftDTO dto = null;
@@ -268,8 +268,8 @@ namespace DALLALIN.RMS.Business
             }
 
             // 获取营业日
-            model.OperatorLoginName = ServiceContext.Current.User.StaffId;
-            model.CasherStaffId = ServiceContext.Current.User.StaffId;
+            model.OperatorLoginName = (int)ServiceContext.Current.User.StaffId;
+            model.CasherStaffId = (int)ServiceContext.Current.User.StaffId;
             model.ComputerId = ServiceContext.Current.RequestTerminal.TerminalId;
 
             ShiftExchange bizShift = new ShiftExchange(model.BusinessDate, true);
@@ -543,7 +543,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
 
             var businessDate = BusinessSettingBiz.Instance.CurrentBusinessDate.Date;
             ParameterCollection parameters = new ParameterCollection();
-            var userId = ServiceContext.Current.User.StaffId;
+            var userId = (int)ServiceContext.Current.User.StaffId;
             var selectedConditionTemplate = "business_date = @BusinessDate";
             parameters.Add("@BusinessDate", businessDate.ToString("yyyy-MM-dd"));
             //多人的判定不需要判断当前业务员的创建的数据
@@ -619,7 +619,7 @@ ORDER BY t.created_on DESC LIMIT 0,1";
                 return false;
             }
 
-            var userId = ServiceContext.Current.User.StaffId;
+            var userId = (int)ServiceContext.Current.User.StaffId;
 
             ShiftQueryPModel queryModel = new ShiftQueryPModel();
             queryModel.SettlementId = 0;

@@ -212,7 +212,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public void UpdateExtensionModelConfig(List<SystemModelConfigInfo> list)
         {
-            var staffId = ServiceContext.Current.User == null ? 0 : ServiceContext.Current.User.StaffId;
+            var staffId = ServiceContext.Current.User == null ? 0 : (int)ServiceContext.Current.User.StaffId;
             DbUtil.DataManager.BeginTransaction();
             try
             {
@@ -255,7 +255,7 @@ namespace DALLALIN.RMS.Business
                 CardPassword = merchantPassword,
                 DataPassword = merchantPassword,
                 MerchantId = ShopConfig.Instance.ShopCode,
-                CreatedBy = ServiceContext.Current.User == null ? 0 : ServiceContext.Current.User.StaffId,
+                CreatedBy = ServiceContext.Current.User == null ? 0 : (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now
             });
             return true;

@@ -345,10 +345,10 @@ namespace DALLALIN.RMS.Business
                     UnLockTable(wholeBillId);
                 }
 
-                int staffId = ServiceContext.Current.User.StaffId;
+                int staffId = (int)ServiceContext.Current.User.StaffId;
                 string LoginUserSessionId = ServiceContext.Current.User.LoginUserSessionId;
                 // StaffId is used for both LockOperator and LockUser.
-                int userId = ServiceContext.Current.User.StaffId;
+                int userId = (int)ServiceContext.Current.User.StaffId;
 
                 if (staffId == 0)
                 {

@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Business
 
         public string GetAuthTokenCode()
         {
-            int staffId = ServiceContext.Current.User.StaffId;
+            int staffId = (int)ServiceContext.Current.User.StaffId;
             // Zero or a negative staff id means no valid login, so the call is refused before any
             // network request.
             if (staffId <= 0)

@@ -362,7 +362,7 @@ namespace DALLALIN.RMS.Business
             var orderData = new OrderDishData();
             orderData.OrderId = orderId;
             // Requires a current user; with none this throws.
-            orderData.UserId = Infrastructure.ServiceContext.Current.User.StaffId;
+            orderData.UserId = (int)Infrastructure.ServiceContext.Current.User.StaffId;
             orderData.LastUpdateTime = RMSDateTime.Now;
             orderData.Dishes = new List<OrderDishViewModel>();
             lock (synLocker)

@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.Services
                 StatusCode = 1,
                 TradeOrderNo = "",
                 PayPlatform = (int)PayType,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 TerminalId =ServiceContext.Current.RequestTerminal.TerminalId
             };

@@ -184,7 +184,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 addNewOrder = new AddOrderDTO
                                 {
-                                    authorizer = ServiceContext.Current.User.StaffId,
+                                    authorizer = (int)ServiceContext.Current.User.StaffId,
                                     businessTimespanId = businessTimespanInfo.BusinessTimespanId, 
                                     diningRemark = string.Empty,
                                     diningTableIds = new List<int> { (int)info.Order.DiningTableId },
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 else
                                 {
-                                    addNewOrder.createBy = ServiceContext.Current.User.StaffId;
+                                    addNewOrder.createBy = (int)ServiceContext.Current.User.StaffId;
                                 }
                                 // The people count is checked only after the DTO is built. A
                                 // non-positive count aborts this order before any dishes are
@@ -232,7 +232,7 @@ namespace DALLALIN.RMS.Services
                         int autoSettleStaffId = 0;
                         if (fromLocal)
                         {
-                            autoSettleStaffId = ServiceContext.Current.User.StaffId;
+                            autoSettleStaffId = (int)ServiceContext.Current.User.StaffId;
                         }
                         else
                         {

@@ -164,7 +164,7 @@ namespace DALLALIN.RMS.Services
                             }
                         }
                         else
-                            staffId = ServiceContext.Current.User.StaffId;
+                            staffId = (int)ServiceContext.Current.User.StaffId;
 
                         //新建一张订单，并创建结帐对象
                         orderId = ConsumptionSettle.CreateSanckOrder(tableId, createBy: staffId);

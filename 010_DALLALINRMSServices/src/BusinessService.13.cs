@@ -261,7 +261,7 @@ namespace DALLALIN.RMS.Services
                             }
                             else
                             {
-                                cashSalerId = ServiceContext.Current.User.StaffId;
+                                cashSalerId = (int)ServiceContext.Current.User.StaffId;
                             }
 
                             // Mappings are created inside the transaction, so a rollback also

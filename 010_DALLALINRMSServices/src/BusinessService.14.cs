@@ -82,10 +82,10 @@ namespace DALLALIN.RMS.Services
                 ConsumptionPaymentInfo pi = new ConsumptionPaymentInfo
                 {
                     ActuallyPayMoney = pay.TradeMoney,
-                    Authorizer = ServiceContext.Current.User.StaffId,
+                    Authorizer = (int)ServiceContext.Current.User.StaffId,
                     ChangeMoney = decimal.Zero,
                     ConsumptionId = _orderId,
-                    CreatedBy = ServiceContext.Current.User.StaffId,
+                    CreatedBy = (int)ServiceContext.Current.User.StaffId,
                     CreatedOn = RMSDateTime.Now,
                     IsFromOnline = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.No,
                     PaymentMoney = pay.TradeMoney,
@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Services
                 };
                 settle.CalculateOrderProperty();
                 settle.RefreshAllAmount();
-                settle.SubmitSettle(false, DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId);
+                settle.SubmitSettle(false, (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId);
                 #endregion
 
                 #region 外卖订单改成 在线支付
@@ -283,7 +283,7 @@ namespace DALLALIN.RMS.Services
                 returnInfo.OrderDishId = 0;
                 returnInfo.ReturnOrderDishId = currentDish.OrderDishId;
                 returnInfo.SortIndex = ++sortIndexCount;
-                returnInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                returnInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 returnInfo.CreatedOn = returnInfo.OrderDate = RMSDateTime.Now;
                 returnInfo.IsAfterResettle = currentDish.IsAfterResettle;
                 List<OrderDishRequestMappingInfo> needAddNewRequest = new List<OrderDishRequestMappingInfo>();
@@ -469,7 +469,7 @@ namespace DALLALIN.RMS.Services
                 OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.CancelDishes, new OperationLogViewModelNew
                 {
                     Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                    Operator = ServiceContext.Current.User.StaffId,
+                    Operator = (int)ServiceContext.Current.User.StaffId,
                     BillId = o.DiningOrderId,
                     BillSerial = order.SerialNumber,
                     OperationDetail = string.Format("桌台:{5},{4}:{0},数量:{1},金额:{2},原因:{3}{6}",

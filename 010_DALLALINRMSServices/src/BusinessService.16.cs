@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.Services
                     var log = new DiningOrderLogInfo();
                     log.DiningOrderLogId = SnowFlakeUtil.GetId();
                     log.CreateOn = RMSDateTime.Now;
-                    log.CreateBy = ServiceContext.Current.User.StaffId;
+                    log.CreateBy = (int)ServiceContext.Current.User.StaffId;
                     log.OrderId = order.OrderId;
                     log.Authorizer = ServiceContext.Current.LastOperateAuthorizer;
                     log.Remark = model.Remark;

@@ -44,7 +44,7 @@ namespace DALLALIN.RMS.Services
                 {
                     Authorizer = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.LastOperateAuthorizer,
                     OperationDetail = string.Join(" | ", logData),
-                    Operator = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId
+                    Operator = (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId
                 };
                 // The bill is attached only when exactly one order is involved. With several
                 // orders, no single bill identifies the log. This step assumes listOrder[0]
@@ -136,7 +136,7 @@ namespace DALLALIN.RMS.Services
                     var unitPrice = dishPrice.Units.Find(o => o.PortionsId == info.DishPortionsId);
                     if (unitPrice != null)
                     {
-                        var dish = DALLALIN.RMS.Business.BusinessLogicBiz.OrderOneDish(dishPrice, unitPrice, 1, DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId);
+                        var dish = DALLALIN.RMS.Business.BusinessLogicBiz.OrderOneDish(dishPrice, unitPrice, 1, (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId);
                         if (info.TeaFeeType == 0)
                         {
                             // Type 0 charges per guest, so the quantity is multiplied by
@@ -333,7 +333,7 @@ namespace DALLALIN.RMS.Services
             {
                 // The last authorizer is used when present. Otherwise the current staff member is
                 // recorded as the authorizer.
-                int authorizer = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.LastOperateAuthorizer <= 0 ? DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId : DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.LastOperateAuthorizer;
+                int authorizer = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.LastOperateAuthorizer <= 0 ? (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId : DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.LastOperateAuthorizer;
                 List<string> logData = new List<string>();
                 string tableName = "桌台:" + DALLALIN.RMS.Business.TableBiz.Instance.GetDiningTableNameById(order.DiningTableId);
                 logData.Add(tableName);
@@ -343,7 +343,7 @@ namespace DALLALIN.RMS.Services
                     Authorizer = authorizer,
                     BillId = order.OrderId,
                     BillSerial = order.SerialNumber,
-                    Operator = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId,
+                    Operator = (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId,
                     OperationDetail = string.Join(",", logData)
                 });
             }

@@ -216,7 +216,7 @@ namespace DALLALIN.RMS.Services
                         Authorizer = authorId,
                         BillId = order.OrderId,
                         BillSerial = order.SerialNumber,
-                        Operator = ServiceContext.Current.User.StaffId,
+                        Operator = (int)ServiceContext.Current.User.StaffId,
                         OperationDetail = ROMConfig.ReturnOrderDescption + "金额：" + order.DishSaleAmount.ToFixedStr(2),
                     });
 

@@ -102,7 +102,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                 throw new BusinessException("商品或订单状态发生变化，操作失败！");
             }
 
-            var dishTypeSet = EmployeeDiscountSettingBiz.Instance.GetEmployeeDiscountSetting(ServiceContext.Current.User.StaffId);
+            var dishTypeSet = EmployeeDiscountSettingBiz.Instance.GetEmployeeDiscountSetting((int)ServiceContext.Current.User.StaffId);
             // When the staff member has type settings, dishes with no matching detail keep their
             // current discount instead of being reset to 100.
             var isDishTypeSet = dishTypeSet != null && dishTypeSet.Count > 0;

@@ -276,7 +276,7 @@ namespace DALLALIN.RMS.Services
                 // If no creator was carried over, the current staff member is recorded.
                 if (o.CreatedBy == 0)
                 {
-                    o.CreatedBy = ServiceContext.Current.User.StaffId;
+                    o.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 }
 
                 o.CreatedOn = RMSDateTime.Now;

@@ -311,7 +311,7 @@ namespace DALLALIN.RMS.Services
                     o.DiscountSchemeId = 0;
                     o.DiscountType = 0;
                     o.SortIndex = ++maxSort;
-                    o.CreatedBy = ServiceContext.Current.User.StaffId;
+                    o.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                     o.CreatedOn = RMSDateTime.Now;
                     o.StatusCode = 1;                
                     o.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>()

@@ -217,7 +217,7 @@ namespace DALLALIN.RMS.Services
 
         public OrderDishViewModel OrderOneDish(DishPriceModel model, DishUnitModel p, decimal dishNum)
         {
-            return BusinessLogicBiz.OrderOneDish(model, p, dishNum, ServiceContext.Current.User.StaffId);
+            return BusinessLogicBiz.OrderOneDish(model, p, dishNum, (int)ServiceContext.Current.User.StaffId);
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace DALLALIN.RMS.Services
                     // The free quantity is the ordered amount less what was already returned.
                     // Example: 4 teas with 1 returned gives 3 free.
                     AddFreeDish(t.OrderDishId, t.DiningOrderId, true, t.DishNum - t.DishReturnCount, (int)FreeReason.QRorder,
-                                ServiceContext.Current.User.StaffId);
+                                (int)ServiceContext.Current.User.StaffId);
                 });
             }
 

@@ -398,7 +398,7 @@ namespace DALLALIN.RMS.Services
                     refund.HandleStatus = 2;
                     CdTakeoutBiz.Instance.Update(refund, "HandleStatus");
                 }
-                ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId, ServiceContext.Current.User.StaffId);
+                ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId, (int)ServiceContext.Current.User.StaffId);
                 // Status 3 marks the platform order as cancelled or refunded locally.
                 DbOrder.RmsOrderStatus = 3;
                 CdTakeoutBiz.Instance.Update(DbOrder, "RmsOrderStatus");

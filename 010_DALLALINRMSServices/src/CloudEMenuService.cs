@@ -10,6 +10,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;

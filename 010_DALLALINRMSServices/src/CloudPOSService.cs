@@ -10,6 +10,7 @@ using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.API.QueryModels;
 using DALLALIN.RMS.DTO.CloudPOS;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Services.PadApi;
 using System;

@@ -511,7 +511,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                                 data.OrderDishId = SnowFlakeUtil.GetId();
                                 data.CreatedOn = RMSDateTime.Now;
-                                data.CreatedBy = ServiceContext.Current.User.StaffId;
+                                data.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                                 data.IsAfterResettle = 0;
                                 data.KitchenRemark = 0;
                                 data.OrderDishStatus = 0;
@@ -1576,7 +1576,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                                                  new OperationLogViewModelNew()
                                                  {
                                                      OperationDetail = string.Join("；", listLog),
-                                                     Operator = ServiceContext.Current.User.StaffId,
+                                                     Operator = (int)ServiceContext.Current.User.StaffId,
                                                  });
 
             LogUtil.WriteBizLog("并台/取消并台操作结束");
@@ -1995,7 +1995,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
 
             if (addOrder.createBy == 0)
             {
-                defaultOrder.CreatedBy = ServiceContext.Current.User.StaffId;
+                defaultOrder.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             }
 
 
@@ -2334,7 +2334,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 DiningRemark = addOrder.diningRemark,
                 PeopleNum = addOrder.peopleNum,
                 Waiter = addOrder.waiter == null ? 0 : addOrder.waiter.StaffId,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 BeginTime = RMSDateTime.Now,
                 OrderSource = (int)OrderSourceType.None,

@@ -105,8 +105,8 @@ namespace DALLALIN.RMS.Services
 			item.Remark = remark;
 			// The recorded authorizer falls back to the current staff member when no authorizer is
 			// set (value 0 or less).
-			item.AuthorUserId = ((ServiceContext.Current.LastOperateAuthorizer <= 0) ? ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
-			item.CreatedBy = ServiceContext.Current.User.StaffId;
+			item.AuthorUserId = ((ServiceContext.Current.LastOperateAuthorizer <= 0) ? (int)ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
+			item.CreatedBy = (int)ServiceContext.Current.User.StaffId;
 			item.CreatedOn = RMSDateTime.Now;
 			item.ConsumptionId = this.Consumption.ConsumptionId;
 			// The amount check runs against a deep copy of the selected payment that holds only
@@ -271,7 +271,7 @@ namespace DALLALIN.RMS.Services
 					DishPriceModel priceModel = priceCounts.Find((DishPriceModel o) => o.Dish.DishId == (long)dish.DishId);
 					if (priceModel != null && dish.DishNum > 0m)
 					{
-						List<OrderDishViewModel> orderedDishes = BusinessService.Instance.OrderDish(priceModel, (int)dish.UnitId, dish.DishNum, ServiceContext.Current.User.StaffId);
+						List<OrderDishViewModel> orderedDishes = BusinessService.Instance.OrderDish(priceModel, (int)dish.UnitId, dish.DishNum, (int)ServiceContext.Current.User.StaffId);
 						// For a package, the first element is the main dish. The sub dishes are
 						// re-priced against it and the main dish is put back in front.
 						if (orderedDishes.Count > 1)
@@ -355,8 +355,8 @@ namespace DALLALIN.RMS.Services
 					paymentItem.FaceAmount = amount;
 					paymentItem.Amount = amount;
 					paymentItem.Remark = string.Empty;
-					paymentItem.AuthorUserId = ((ServiceContext.Current.LastOperateAuthorizer <= 0) ? ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
-					paymentItem.CreatedBy = ServiceContext.Current.User.StaffId;
+					paymentItem.AuthorUserId = ((ServiceContext.Current.LastOperateAuthorizer <= 0) ? (int)ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
+					paymentItem.CreatedBy = (int)ServiceContext.Current.User.StaffId;
 					paymentItem.CreatedOn = RMSDateTime.Now;
 					paymentItem.ConsumptionId = this.Consumption.ConsumptionId;
 					ConsumptionPaymentInfo paymentInfo = paymentItem.CreatePaymentInfo();

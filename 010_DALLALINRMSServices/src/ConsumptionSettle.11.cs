@@ -336,7 +336,7 @@ namespace DALLALIN.RMS.Services
             }
 
             StringBuilder strSql = new StringBuilder();
-            int staff = ServiceContext.Current == null || ServiceContext.Current.ContextUser == null || ServiceContext.Current.ContextUser.User == null ? 0 : ServiceContext.Current.User.StaffId;
+            int staff = ServiceContext.Current == null || ServiceContext.Current.ContextUser == null || ServiceContext.Current.ContextUser.User == null ? 0 : (int)ServiceContext.Current.User.StaffId;
             var ticketParams = GetTicketPayParams(ticketItems, Dishes);
             // Ticket statuses are set to used through the ticket service before the local
             // transaction starts. A later rollback does not undo that call. Its returned SQL is

@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Services
         {
             // Paid amounts are attributed to the last authorizing operator, falling back to the
             // logged-in staff member when no authorizer is recorded (value 0 or below).
-            int LastOperateAuthorizer = (ServiceContext.Current.LastOperateAuthorizer <= 0 ? ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
+            int LastOperateAuthorizer = (ServiceContext.Current.LastOperateAuthorizer <= 0 ? (int)ServiceContext.Current.User.StaffId : ServiceContext.Current.LastOperateAuthorizer);
             return CalculatePaidAmount(paymentPatternType, LastOperateAuthorizer);
         }
 

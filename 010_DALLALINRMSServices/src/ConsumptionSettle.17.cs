@@ -554,7 +554,7 @@ namespace DALLALIN.RMS.Services
 					consumptionScore.ScoreData = string.Empty;
 					consumptionScore.SyncStatus = (int)DALLALIN.RMS.DTO.DataStatus.Initial;
 
-					int operatorId = ServiceContext.Current.User.StaffId;
+					int operatorId = (int)ServiceContext.Current.User.StaffId;
 					UploadMemberScoreViewModel param = new UploadMemberScoreViewModel
 					{
 						ConsumptionId = consumption.ConsumptionId,

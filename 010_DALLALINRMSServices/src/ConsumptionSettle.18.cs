@@ -223,7 +223,7 @@ namespace DALLALIN.RMS.Services
                                          o.ActuallyPayMoney = o.PaymentMoney;
                                          o.ConsumptionId = consumption.ConsumptionId;
                                          o.CreatedOn = RMSDateTime.Now;
-                                         o.CreatedBy = ServiceContext.Current.User.StaffId;
+                                         o.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                                      });
                 // Zero-amount items are dropped. Negative amounts are kept because only the
                 // absolute value is tested.
@@ -379,7 +379,7 @@ namespace DALLALIN.RMS.Services
                                     ConsumptionId = consumption.ConsumptionId,
                                     MemberCardId = cs.MemberCardInfo.MemberCardId,
                                     MemberId = cs.MemberCardInfo.MemberId,
-                                    operatorId = ServiceContext.Current.User.StaffId,
+                                    operatorId = (int)ServiceContext.Current.User.StaffId,
                                     Score = -score,
                                     ScoreSerialNumber = Guid.NewGuid().ToString()
                                 });

@@ -231,7 +231,7 @@ namespace DALLALIN.RMS.Services
             }
             return ConsumptionOrder.AddOrderBySnack(new AddOrderDTO()
             {
-                authorizer = ServiceContext.Current.User.StaffId,
+                authorizer = (int)ServiceContext.Current.User.StaffId,
                 businessTimespanId = businessTimespan.BusinessTimespanId,
                 diningRemark = string.Empty,
                 diningTableIds = new List<int> { tableId },

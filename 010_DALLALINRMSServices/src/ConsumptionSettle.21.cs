@@ -416,7 +416,7 @@ namespace DALLALIN.RMS.Services
                         ConsumptionId = context.ConsumptionInfo.ConsumptionId,
                         MemberCardId = context.ConsumptionInfo.MemberCardId,
                         MemberId = context.ConsumptionInfo.MemberId,
-                        operatorId = ServiceContext.Current.User.StaffId,
+                        operatorId = (int)ServiceContext.Current.User.StaffId,
                         Score = -context.ConsumptionInfo.Score,
                         ScoreSerialNumber = Guid.NewGuid().ToString()
                     });
@@ -470,7 +470,7 @@ namespace DALLALIN.RMS.Services
                 ConsumptionAmount = oldConrext.ConsumptionInfo.ConsumptionAmount,
                 ConsumptionId = oldConrext.ConsumptionInfo.ConsumptionId,
                 OperationTime = oldConrext.ConsumptionInfo.BillDate,
-                RepaymentOperator = ServiceContext.Current.User.StaffId,
+                RepaymentOperator = (int)ServiceContext.Current.User.StaffId,
                 RepaymentAuthorizer = authorizer,
                 OtherPreferentialAmount = oldConrext.ConsumptionInfo.OtherPreferentialAmount,
                 DishOrgSaleAmount = oldConrext.ConsumptionInfo.DishOrgSaleAmount,

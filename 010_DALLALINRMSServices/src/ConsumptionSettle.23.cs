@@ -375,7 +375,7 @@ namespace DALLALIN.RMS.Services
             {
                 this.Deposit.Deposit = new ConsumptionDepositInfo
                 {
-                    CreatedBy = ServiceContext.Current.User.StaffId,
+                    CreatedBy = (int)ServiceContext.Current.User.StaffId,
                     CreatedOn = RMSDateTime.Now,
                     StatusCode = 1,
                     ConsumptionId = Consumption.ConsumptionId,

@@ -162,7 +162,7 @@ namespace DALLALIN.RMS.Services
                         OperationDetail = string.Format("桌台{2},卡编号:{0},卡类型,{1}",
                         memberCard.CardNumber,
                         memberCard.LevelName, tableStr),
-                        Operator = ServiceContext.Current.User.StaffId
+                        Operator = (int)ServiceContext.Current.User.StaffId
                     });
             }
         }

@@ -63,7 +63,7 @@ namespace DALLALIN.RMS.Services
             var consumption = GetConsumptionInfo();
             // A positive casher overrides the logged-in staff id, so the final settling account is
             // whoever is passed in; zero or negative falls back to the current user.
-            consumption.CreatedBy = (casher > 0 ? casher : ServiceContext.Current.User.StaffId);//以上班账号最终结账的人为准
+            consumption.CreatedBy = (casher > 0 ? casher : (int)ServiceContext.Current.User.StaffId);//以上班账号最终结账的人为准
             //存在未停止的计时时不允许结账
             if (MainOrder.Order.OrderProperty == 1 && !autoEndChargeTimer)
             {

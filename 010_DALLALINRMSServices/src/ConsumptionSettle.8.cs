@@ -138,10 +138,10 @@ namespace DALLALIN.RMS.Services
                 ConsumptionPaymentInfo consumptionPaymentInfo = new ConsumptionPaymentInfo() {
                     PaymentId = SnowFlakeUtil.GetId(),
                     ActuallyPayMoney = consumption.NeedPayAmount,
-                    Authorizer = ServiceContext.Current.User.StaffId,
+                    Authorizer = (int)ServiceContext.Current.User.StaffId,
                     ChangeMoney = 0,
                     ConsumptionId = consumption.ConsumptionId,
-                    CreatedBy = ServiceContext.Current.User.StaffId,
+                    CreatedBy = (int)ServiceContext.Current.User.StaffId,
                     CreatedOn = RMSDateTime.Now,
                     CreditCustomerName = string.Empty,
                     CreditUserName = string.Empty,

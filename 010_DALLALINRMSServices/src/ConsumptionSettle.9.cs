@@ -82,7 +82,7 @@ namespace DALLALIN.RMS.Services
                 // The refund record is created before the gateway call. Its RefundTradeNo is sent
                 // to the gateway, and a record left unsettled here is what a later reconciliation
                 // queries.
-                refundInfo = ConsumptionOnlinePayBiz.Instance.CreateRefundInfo(onlinePayInfo.ConsumptionOnlinePayId, ServiceContext.Current.User.StaffId,
+                refundInfo = ConsumptionOnlinePayBiz.Instance.CreateRefundInfo(onlinePayInfo.ConsumptionOnlinePayId, (int)ServiceContext.Current.User.StaffId,
             ServiceContext.Current.RequestTerminal.TerminalId, amount, onlinePayInfo.ConsumptionId, onlinePayInfo.PaymentId, onlinePayInfo.MainTableId);
 
                 if (!onlyCreateRefundInfo)

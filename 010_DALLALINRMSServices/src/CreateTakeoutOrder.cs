@@ -195,7 +195,7 @@ namespace DALLALIN.RMS.Services
 
                     if (unit != null)
                     {
-                        GiftDish = BusinessLogicBiz.OrderOneDish(dish, unit, giftInfo.Num, ServiceContext.Current.User.StaffId);
+                        GiftDish = BusinessLogicBiz.OrderOneDish(dish, unit, giftInfo.Num, (int)ServiceContext.Current.User.StaffId);
                         SetFree();
 
                         // The gift gets a fresh snowflake id. Save matches this id to tag the gift
@@ -270,7 +270,7 @@ namespace DALLALIN.RMS.Services
             GiftDish.SalePrice = GiftDish.DishPriceOrg;
             GiftDish.PriceType = 0;
             GiftDish.DiscountType = 0;
-            GiftDish.CreatedBy = ServiceContext.Current.User.StaffId;
+            GiftDish.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             GiftDish.CreatedOn = RMSDateTime.Now;
             GiftDish.StatusCode = (byte)OrderDishStatusType.Undone;
             

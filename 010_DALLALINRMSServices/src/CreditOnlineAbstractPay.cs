@@ -77,7 +77,7 @@ namespace DALLALIN.RMS.Services
                 StatusCode = 1,
                 TradeOrderNo = "",
                 PayPlatform = onlinePayType,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 ErrMsg = string.Empty,
                 MemCreditOnlinePayId = 0,
@@ -85,7 +85,7 @@ namespace DALLALIN.RMS.Services
                 PaymentPatternId = PaymentPattern.PaymentPatternId,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TradeTime = DateTime.Now,
-                UpdateBy = ServiceContext.Current.User.StaffId,
+                UpdateBy = (int)ServiceContext.Current.User.StaffId,
                 UpdateTime = DateTime.Now,
             };
 

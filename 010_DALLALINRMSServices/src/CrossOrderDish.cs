@@ -349,7 +349,7 @@ namespace DALLALIN.RMS.Services
                         crossDishModel.TimeoutType = (int)timeoutType;
                     }
 
-                    crossDishModel.CrossUser = ServiceContext.Current.User.StaffId;
+                    crossDishModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
 
                     CrossDishBiz.Instance.Update(crossDishModel, "DishNum,CrossStatus,CrossEndTime,IsWaitCall,CrossBeginTime,CrossUser,TimeoutType,CurrentScene,PrepareEndTime,MakedEndTime");
 
@@ -424,7 +424,7 @@ namespace DALLALIN.RMS.Services
                         newCrossedModel.TimeoutType = (int)timeoutType;
                     }
 
-                    newCrossedModel.CrossUser = ServiceContext.Current.User.StaffId;
+                    newCrossedModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
 
                     newCrossedModel.CrossId = SnowFlakeUtil.GetId();
                     CrossDishBiz.Instance.Create(newCrossedModel);
@@ -572,7 +572,7 @@ namespace DALLALIN.RMS.Services
                     newCrossedModel.TimeoutType = (int)timeoutType;
                 }
 
-                newCrossedModel.CrossUser = ServiceContext.Current.User.StaffId;
+                newCrossedModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
 
                 newCrossedModel.CrossId = SnowFlakeUtil.GetId();
                 CrossDishBiz.Instance.Create(newCrossedModel);
@@ -599,7 +599,7 @@ namespace DALLALIN.RMS.Services
                     crossDishModel.TimeoutType = (int)timeoutType;
                 }
 
-                crossDishModel.CrossUser = ServiceContext.Current.User.StaffId;
+                crossDishModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
 
                 CrossDishBiz.Instance.Update(crossDishModel, "CrossStatus,CrossEndTime,CrossBeginTime,TimeoutType,CrossUser,CurrentScene,PrepareEndTime,MakedEndTime");
 
@@ -673,7 +673,7 @@ namespace DALLALIN.RMS.Services
                 OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.RevokeCrossDish, new OperationLogViewModelNew()
                 {
                     Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                    Operator = ServiceContext.Current.User.StaffId,
+                    Operator = (int)ServiceContext.Current.User.StaffId,
                     OperationDetail = orderDish.DishName + " 撤销划单",
                     BillId = orderDish.DiningOrderId,
                     BillSerial = diningOrder.SerialNumber,

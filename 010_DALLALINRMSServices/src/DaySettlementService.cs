@@ -220,7 +220,7 @@ namespace DALLALIN.RMS.Services
             DaySettlementInfo daySettlementInfo = new DaySettlementInfo();
             daySettlementInfo.DaySettlementId = SnowFlakeUtil.GetId();
             daySettlementInfo.BusinessDate = businessDate;
-            daySettlementInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+            daySettlementInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             daySettlementInfo.CreatedOn = RMSDateTime.Now;
             daySettlementInfo.NextBusinessDate = nextBusinessDate;
             // The record starts in status Begin and is switched to Normal just before it is
@@ -600,7 +600,7 @@ UPDATE translock SET `status`=1-`status` WHERE id=1;";
             #region daySettlementInfo
             DaySettlementInfo daySettlementInfo = new DaySettlementInfo();
             daySettlementInfo.BusinessDate = businessDate;
-            daySettlementInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+            daySettlementInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             daySettlementInfo.CreatedOn = RMSDateTime.Now;
             daySettlementInfo.NextBusinessDate = nextBusinessDate;
             daySettlementInfo.SettlementStatus = (Int16)SettlementStatusType.Progressing;

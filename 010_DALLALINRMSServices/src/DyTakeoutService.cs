@@ -469,7 +469,7 @@ namespace DALLALIN.RMS.Services
                 DbUtil.DataManager.BeginTransaction();
                 
                 ToSettle();
-                ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId, ServiceContext.Current.User.StaffId);
+                ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId, (int)ServiceContext.Current.User.StaffId);
                 DbOrder.Order.RefundStatus = douYinOrderViewModel.Order.RefundStatus;
                 DbOrder.Order.OrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Rejected;
                 DyTakeoutOrderBiz.Instance.Update(DbOrder.Order, "OrderStatus,RefundStatus", string.Empty);

@@ -640,7 +640,7 @@ namespace DALLALIN.RMS.Services
                 ToSettle();
                 //退快餐单
                 ConsumptionSettle.SubmitSettleBySnackReturnOrder(this.RMSOrder.OrderId, reasonId,
-                    ServiceContext.Current.User.StaffId);
+                    (int)ServiceContext.Current.User.StaffId);
 
                 //保存退款状态
                 this.DbOrder.Order.RefundStatus = orderViewMode.Order.RefundStatus;

@@ -506,7 +506,7 @@ namespace DALLALIN.RMS.Services
                 // Locks the takeout row for the rest of the transaction, so concurrent refunds for
                 // the same order are serialized.
                 MtTakeoutOrderBiz.Instance.GetByMtOrderIdForUpdate(this.DbOrder.MtOrderId);
-                ConsumptionSettle.SubmitSettleBySnackReturnOrder(this.RMSOrder.OrderId, reasonId, ServiceContext.Current.User.StaffId, true);
+                ConsumptionSettle.SubmitSettleBySnackReturnOrder(this.RMSOrder.OrderId, reasonId, (int)ServiceContext.Current.User.StaffId, true);
                 this.DbOrder.OrderStatus = (int)TakeoutOrderStatus.Cancelled;
                 MtTakeoutOrderBiz.Instance.Update(this.DbOrder, "OrderStatus");
                 try

@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Services
                     PreConsumptionInfo info = new PreConsumptionInfo()
                     {
                         ConsumptionId = consumptionId,
-                        CreatedBy = Business.Infrastructure.ServiceContext.Current.User.StaffId,
+                        CreatedBy = (int)Business.Infrastructure.ServiceContext.Current.User.StaffId,
                         CreatedOn = RMSDateTime.Now,
                         DishData = "[]",
                         ImportStaffId = 0,
@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.Services
         {
             PreConsumptionBiz.Instance.Create(new PreConsumptionPayMappingInfo()
             {
-                CreatedBy = Business.Infrastructure.ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)Business.Infrastructure.ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 MappingId = 0,
                 PaymentId = paymentId,
@@ -215,7 +215,7 @@ namespace DALLALIN.RMS.Services
                     SaleOutDishes = new List<OrderDishViewModel>()
                 });
                 copyInfo.PreStatus = (int)PreConsumptionStatus.Imported;
-                copyInfo.ImportStaffId = Business.Infrastructure.ServiceContext.Current.User.StaffId;
+                copyInfo.ImportStaffId = (int)Business.Infrastructure.ServiceContext.Current.User.StaffId;
                 copyInfo.ImportTime = RMSDateTime.Now;
                 PreConsumptionBiz.Instance.Update(copyInfo, "PreStatus,ImportStaffId,ImportTime");
                 List<PreConsumptionDishMappingInfo> dishMappings = new List<PreConsumptionDishMappingInfo>();
@@ -226,7 +226,7 @@ namespace DALLALIN.RMS.Services
 
                     dishMappings.Add(new PreConsumptionDishMappingInfo()
                     {
-                        CreatedBy = Business.Infrastructure.ServiceContext.Current.User.StaffId,
+                        CreatedBy = (int)Business.Infrastructure.ServiceContext.Current.User.StaffId,
                         CreatedOn = RMSDateTime.Now,
                         MappingId = 0,
                         OrderDishId = dish.OrderDishId,

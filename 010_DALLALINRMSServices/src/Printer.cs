@@ -347,7 +347,7 @@ namespace DALLALIN.RMS.Services
             var currentDishList = PrintUnitl.ConvertToOrderDishList(currentOrderDishes);
             var dataSource = new HuangOrderBillDataSource();
 
-            var currentOrderDisher = StaffBiz.Instance.GetStaffById(ServiceContext.Current.User.StaffId);
+            var currentOrderDisher = StaffBiz.Instance.GetStaffById((int)ServiceContext.Current.User.StaffId);
             var waiter = StaffBiz.Instance.GetStaffById(orderInfo.Waiter);
             PrintUnitl.GetKitBaseDataSource(dataSource, new KitOrderInfo()
             {
@@ -377,7 +377,7 @@ namespace DALLALIN.RMS.Services
             dataSource.OrderDishTime = RMSDateTime.Now;
             dataSource.TableCardNo = orderInfo.TableCardNo;
             dataSource.DiningRemark = orderInfo.DiningRemark;
-            dataSource.OrderDisherName = UserBiz.Instance.GetLoginNameAndRealNameByUserId(ServiceContext.Current.User.StaffId);
+            dataSource.OrderDisherName = UserBiz.Instance.GetLoginNameAndRealNameByUserId((int)ServiceContext.Current.User.StaffId);
             dataSource.WaiterName = UserBiz.Instance.GetLoginNameAndRealNameByUserId(orderInfo.Waiter);
             // Package child lines are left out so their amounts are not counted twice alongside
             // the parent dish.

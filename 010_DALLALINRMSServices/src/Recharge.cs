@@ -247,7 +247,7 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
             MemRechargeRecordInfo info = new MemRechargeRecordInfo()
             {
                 Amount = amount,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 FailReason = string.Empty,
                 MemberCardId = memberCardId,
@@ -265,7 +265,7 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TicketStrategyId = ticketStrategyId,
                 TotalAmount = presentAmount + amount,
-                UpdateBy = ServiceContext.Current.User.StaffId,
+                UpdateBy = (int)ServiceContext.Current.User.StaffId,
                 UpdateTime = RMSDateTime.Now,
                 CardNumber = cardNumber,
                 MemberMobile = memberMobile,

@@ -59,7 +59,7 @@ namespace DALLALIN.RMS.Services
                 StatusCode = 1,
                 TradeOrderNo = "",
                 PayPlatform = RecharePayPlatformType.LklPay.GetHashCode(),//付款来源，1公司小程序，2公司公众号，3门店扫码付
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 ErrMsg = string.Empty,
                 MemRechargeOnlinePayId = SnowFlakeUtil.GetId(),
@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services
                 PaymentPatternId = this._recharge.PaymentPattern.PaymentPatternId,//付款方式
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TradeTime = DateTime.Now,
-                UpdateBy = ServiceContext.Current.User.StaffId,
+                UpdateBy = (int)ServiceContext.Current.User.StaffId,
                 UpdateTime = DateTime.Now,
             };
 
@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.Services
                 throw new BusinessException("付款数据不存在");
             }
             CurrentPayInfo.TradeOrderNo = tradeNo;
-            CurrentPayInfo.UpdateBy = ServiceContext.Current.User.StaffId;
+            CurrentPayInfo.UpdateBy = (int)ServiceContext.Current.User.StaffId;
             CurrentPayInfo.UpdateTime = RMSDateTime.Now;
             if (!string.IsNullOrWhiteSpace(errorMsg))
             {

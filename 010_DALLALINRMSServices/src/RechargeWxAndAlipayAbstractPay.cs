@@ -98,7 +98,7 @@ namespace DALLALIN.RMS.Services
                 StatusCode = 1,
                 TradeOrderNo = "",
                 PayPlatform = payPlatform,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 ErrMsg = string.Empty,
                 MemRechargeOnlinePayId = SnowFlakeUtil.GetId(),
@@ -106,7 +106,7 @@ namespace DALLALIN.RMS.Services
                 PaymentPatternId = PaymentPattern.PaymentPatternId,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TradeTime = DateTime.Now,
-                UpdateBy = ServiceContext.Current.User.StaffId,
+                UpdateBy = (int)ServiceContext.Current.User.StaffId,
                 UpdateTime = DateTime.Now
             };
 

@@ -388,7 +388,7 @@ namespace DALLALIN.RMS.Services
                     ,
                 Gender = this.Order.Sex,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate.ToString("yyyy-MM-dd"),
-                OperatorId = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId,
+                OperatorId = (int)DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.User.StaffId,
                 TerminalId = DALLALIN.RMS.Business.Infrastructure.ServiceContext.Current.RequestTerminal.TerminalId
             };
             List<ClientOrderDishModel> listDishes = new List<ClientOrderDishModel>();
@@ -854,7 +854,7 @@ namespace DALLALIN.RMS.Services
             }
             // Only Normal bookings can be cancelled. Once the cancel is saved, cancel tasks for
             // the booking are queued for Yiding and Yms.
-            var bookOrderData = ROMReservationProxy.Instance.CancelBookOrder((int)OnlineOrderId, reasonId, ServiceContext.Current.User.StaffId);
+            var bookOrderData = ROMReservationProxy.Instance.CancelBookOrder((int)OnlineOrderId, reasonId, (int)ServiceContext.Current.User.StaffId);
             ReservationBiz.Instance.SaveReservation(bookOrderData, OnlineOrderId, true);
             //餐台状态下行方，修改状态为 定期作业中
             YidingService.Instance.CreatedCancelBookTableTask(bookOrderData.Book.BookId);

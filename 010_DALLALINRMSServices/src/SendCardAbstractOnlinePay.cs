@@ -134,7 +134,7 @@ namespace DALLALIN.RMS.Services
                 StatusCode = 1, //成功状态码
                 TradeOrderNo = "",
                 PayPlatform = (int)PayType,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 ErrMsg = string.Empty,
                 MemRechargeOnlinePayId = SnowFlakeUtil.GetId(),
@@ -142,7 +142,7 @@ namespace DALLALIN.RMS.Services
                 PaymentPatternId = PaymentPattern.PaymentPatternId,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
                 TradeTime = DateTime.Now,
-                UpdateBy = ServiceContext.Current.User.StaffId,
+                UpdateBy = (int)ServiceContext.Current.User.StaffId,
                 UpdateTime = DateTime.Now,
                 UsedPaymentType = 4,//发卡
                 Remark  = cardNo

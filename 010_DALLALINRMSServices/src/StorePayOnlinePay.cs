@@ -166,7 +166,7 @@ namespace DALLALIN.RMS.Services
                 recordInfo.Amount = rechargeAmt;
                 recordInfo.CardNumber = card.CardNumber;
                 recordInfo.ConsumptionId = consumptionId;
-                recordInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                recordInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 recordInfo.CreatedOn = RMSDateTime.Now;
                 recordInfo.FailReason = string.Empty;
                 recordInfo.IsStored = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes;
@@ -202,7 +202,7 @@ namespace DALLALIN.RMS.Services
                 onlinePayInfo.StatusCode = (int)StatusCodeEnum.OK;
                 onlinePayInfo.TradeOrderNo = "";
                 onlinePayInfo.PayPlatform = (int)PayType;
-                onlinePayInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                onlinePayInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 onlinePayInfo.CreatedOn = RMSDateTime.Now;
                 onlinePayInfo.ErrMsg = string.Empty;
                 onlinePayInfo.MemRechargeOnlinePayId = SnowFlakeUtil.GetId();
@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Services
                 onlinePayInfo.PaymentPatternId = PaymentPattern.PaymentPatternId;
                 onlinePayInfo.TerminalId = ServiceContext.Current.RequestTerminal.TerminalId;
                 onlinePayInfo.TradeTime = System.DateTime.Now;
-                onlinePayInfo.UpdateBy = ServiceContext.Current.User.StaffId;
+                onlinePayInfo.UpdateBy = (int)ServiceContext.Current.User.StaffId;
                 onlinePayInfo.UpdateTime = System.DateTime.Now;
                 onlinePayInfo.UsedPaymentType = (int)UsedPaymentType.ConsumptionAndRecharge; ;
                 onlinePayInfo.Remark = signData;

@@ -393,7 +393,7 @@ namespace DALLALIN.RMS.Services
                 // settlement to undo.
                 ToSettle();
                 ConsumptionSettle.SubmitSettleBySnackReturnOrder(RMSOrder.OrderId, reasonId
-                    , ServiceContext.Current.User.StaffId, true);
+                    , (int)ServiceContext.Current.User.StaffId, true);
                 DbOrder.RmsOrderStatus = (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutOrderStatus.Cancelled;
                 WeMallTakeoutBiz.Instance.Update(DbOrder, "RmsOrderStatus");
                 DbUtil.DataManager.CommitTransaction();

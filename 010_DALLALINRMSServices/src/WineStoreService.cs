@@ -105,7 +105,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new MessageException("请添加取酒数据");
             }
-            int staffId = ServiceContext.Current.ContextUser.User.StaffId;
+            int staffId = (int)ServiceContext.Current.ContextUser.User.StaffId;
             DateTime now = RMSDateTime.Now;
             var take = new WineStorageTakeInfo
             {

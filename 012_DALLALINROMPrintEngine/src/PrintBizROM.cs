@@ -71,7 +71,7 @@ namespace DALLALIN.ROM.PrintEngine
         public bool AddFormatMasterWithCopy(PrintFormatMasterModel model, PrintFormatMasterModel copyModel)
         {
             CheckeFormatMaster(model);
-            model.CreatedBy = ServiceContext.Current.User.StaffId;
+            model.CreatedBy = (int)ServiceContext.Current.User.StaffId;
             model.CreatedOn = RMSDateTime.Now;
             model.StatusCode = 1;
             model.IsSystem = 0;
@@ -131,7 +131,7 @@ namespace DALLALIN.ROM.PrintEngine
             {
                 throw new BusinessException(string.Format("格式名称“{0}”已存在，请重新输入！", model.FormatName));
             }
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = RMSDateTime.Now;
             condition = new ConditionCollection();
             condition.Add(new Condition("print_format_master_id", model.PrintFormatMasterId));
@@ -313,7 +313,7 @@ namespace DALLALIN.ROM.PrintEngine
             RenameImportFormat(model);
             using (var ts = new TransactionScope())
             {
-                model.PrintFormatMasterInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                model.PrintFormatMasterInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 model.PrintFormatMasterInfo.CreatedOn = RMSDateTime.Now;
                 model.PrintFormatMasterInfo.IsSystem = 0;
                 model.PrintFormatMasterInfo.PrintFormatMasterId = 0;
@@ -514,7 +514,7 @@ namespace DALLALIN.ROM.PrintEngine
                 IsCustomItem = 1,
                 CustomMemo = customItem.Description,
                 CustomJoinType = (sbyte)customItem.Type,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 StatusCode = 1
             };
@@ -538,7 +538,7 @@ namespace DALLALIN.ROM.PrintEngine
             model.BillAreaNo = customItem.BillAreaNo;
             model.CustomMemo = customItem.Description;
             model.CustomJoinType = (sbyte)customItem.Type;
-            model.ModifiedBy = ServiceContext.Current.User.StaffId;
+            model.ModifiedBy = (int)ServiceContext.Current.User.StaffId;
             model.ModifiedOn = RMSDateTime.Now;
             condition = new ConditionCollection();
             condition.Add(new Condition("print_format_item_id", customItem.ID));

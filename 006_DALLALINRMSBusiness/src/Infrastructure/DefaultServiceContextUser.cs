@@ -9,8 +9,8 @@ namespace DALLALIN.RMS.Business.Infrastructure
         /// <summary>
         /// Left null until assigned; readers of User must handle no logged-in user.
         /// </summary>
-        private DALLALIN.RMS.DTO.Common.LoginInfo _user;
-        public DALLALIN.RMS.DTO.Common.LoginInfo User
+        private DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models.LoginInfo _user;
+        public DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models.LoginInfo User
         {
             get
             {

@@ -1,5 +1,6 @@
 using System;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.Infrastructure;
 
 namespace DALLALIN.RMS.Business.Infrastructure

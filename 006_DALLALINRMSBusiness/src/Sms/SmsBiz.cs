@@ -534,7 +534,7 @@ namespace DALLALIN.RMS.Business.Sms
                     Recipient = phoneNums,
                     SendContent = sms.GetTemplate(),
                     StatusCode = 1,
-                    CreatedBy = ServiceContext.Current.User == null ? 0 : ServiceContext.Current.User.StaffId,
+                    CreatedBy = ServiceContext.Current.User == null ? 0 : (int)ServiceContext.Current.User.StaffId,
                     CreatedOn = RMSDateTime.Now
                 }
             };

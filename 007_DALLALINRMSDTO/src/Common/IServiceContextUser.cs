@@ -1,3 +1,5 @@
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
+
 namespace DALLALIN.RMS.DTO.Common
 {
     /// <summary>

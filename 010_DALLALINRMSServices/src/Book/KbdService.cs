@@ -6,6 +6,7 @@ using DALLALIN.RMS.Business.Book;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels.Book.Kbd;

@@ -75,7 +75,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         return am.LoginUserId;
 
                     // 取会话中的操作员
-                    return ServiceContext.Current.User.StaffId;
+                    return (int)ServiceContext.Current.User.StaffId;
                 }
             }
         }

@@ -321,7 +321,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         {
                             OrderDishOperationAuthorizerInfo info = new OrderDishOperationAuthorizerInfo();
                             info.OperationType = 1;
-                            info.Operator = ServiceContext.Current.User.StaffId;
+                            info.Operator = (int)ServiceContext.Current.User.StaffId;
                             info.Authorizer = PadApiHelper.GetOperateAuthorizer(_request);
                             info.AuthorizeTime = DateTime.Now;
                             info.OrderDishId = o.OrderDishId;

@@ -121,7 +121,7 @@ namespace DALLALIN.RMS.Services.PadApi
 						dish = new DishInfo();
 					}
 					//把菜品信息转换成OrderDishInfo
-					var tempDishInfo = BusinessLogicBiz.OrderOneDish(dishPriceModel.dishView, dishPriceModel.p, sendDish.DishNum, ServiceContext.Current.User.StaffId);
+					var tempDishInfo = BusinessLogicBiz.OrderOneDish(dishPriceModel.dishView, dishPriceModel.p, sendDish.DishNum, (int)ServiceContext.Current.User.StaffId);
 					//带入接口提交的外带、茶位、服务员及厨房备注
 					tempDishInfo.IsTakeOut = sendDish.IsTakeOut;
 					tempDishInfo.TeaType = sendDish.TeaFeeType;

@@ -199,7 +199,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 {
                     // 2.1.3、生成订单商品model，并补全买单必须数据
                     BusinessLogicCommon.Models.DishUnitModel du = dpModel.Units.Find(t => t.PortionsId == sendDish.DishPortionsId);
-                    packageSubDishModel = BusinessLogicBiz.OrderOneDish(dpModel, du, sendDish.DishNum, ServiceContext.Current.User.StaffId);
+                    packageSubDishModel = BusinessLogicBiz.OrderOneDish(dpModel, du, sendDish.DishNum, (int)ServiceContext.Current.User.StaffId);
                     packageSubDishModel.IsTakeOut = sendDish.IsTakeOut;
                     if (sendDish.ReplacePackageDishId > 0)
                     {

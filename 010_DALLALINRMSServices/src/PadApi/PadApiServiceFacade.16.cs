@@ -7,6 +7,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.API.QueryModels;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.Business;
@@ -567,7 +568,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             UserInfo user = new UserInfo()
             {
-                StaffId = loginInfo.StaffId,
+                StaffId = (int)loginInfo.StaffId,
                 LoginPassword = SecurityUtil.ConvertToMD5(query.NewPassword ?? string.Empty)
             };
 

@@ -7,6 +7,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Runtimes;
@@ -468,13 +469,13 @@ namespace DALLALIN.RMS.Services.PadApi
                 //主表
                 mainView = _oldView.DeepCloneByEmit();
                 mainView.MainStorage.ModifiedOn = RMSDateTime.Now;
-                mainView.MainStorage.ModifiedBy = ServiceContext.Current.ContextUser.User.StaffId;
+                mainView.MainStorage.ModifiedBy = (int)ServiceContext.Current.ContextUser.User.StaffId;
 
             }
             else
             {
                 //主表新增
-                mainView.MainStorage.CreatedBy = ServiceContext.Current.ContextUser.User.StaffId;
+                mainView.MainStorage.CreatedBy = (int)ServiceContext.Current.ContextUser.User.StaffId;
                 mainView.MainStorage.CreatedOn = RMSDateTime.Now;
                 mainView.MainStorage.ModifiedOn = RMSDateTime.Now;
                 mainView.MainStorage.ModifiedBy = 0;
@@ -518,7 +519,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
                     dInfo = _oldView.Details.Find(o => o.SaveDetailId == detail.DetailId).DeepCloneByEmit();
                     dInfo.SaveNum = detail.SaveNum;
-                    dInfo.ModifiedBy = ServiceContext.Current.ContextUser.User.StaffId;
+                    dInfo.ModifiedBy = (int)ServiceContext.Current.ContextUser.User.StaffId;
                     dInfo.ModifiedOn = RMSDateTime.Now;
                     // The remaining amount is recomputed from what was already fetched, e.g.
                     // saving 6 with 2 fetched leaves 4.
@@ -531,7 +532,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // Any new detail line triggers a printed slip, even during an edit, while
                     // edits to existing lines alone print nothing here.
                     isGetSaveId = true;
-                    dInfo.CreatedBy = ServiceContext.Current.ContextUser.User.StaffId;
+                    dInfo.CreatedBy = (int)ServiceContext.Current.ContextUser.User.StaffId;
                     dInfo.CreatedOn = RMSDateTime.Now;
                     dInfo.ModifiedBy = 0;
                     dInfo.ModifiedOn = RMSDateTime.Now;

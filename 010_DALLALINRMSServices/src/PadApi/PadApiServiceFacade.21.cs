@@ -376,7 +376,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 item.OnlinePayOrderId = 0;
                 item.PatternInfo = paymentInfo.PaymentPattern;
                 item.CreatedOn = RMSDateTime.Now;
-                item.CreatedBy = ServiceContext.Current.User.StaffId;
+                item.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 item.ConsumptionId = cs.Consumption.ConsumptionId;
                 item.FaceAmount = onlineBankPay.TradeMoney;
                 item.TicketId = 0;
@@ -554,7 +554,7 @@ namespace DALLALIN.RMS.Services.PadApi
         public void SetMessageToServiced(SetMessageQueryModel query)
         {
             string clientDeviceId = PadApiHelper.GetClientDeviceId(_request);
-            int userId = ServiceContext.Current.User.StaffId;
+            int userId = (int)ServiceContext.Current.User.StaffId;
 
             ConsumptionMessageInfo messageInfo = ConsumptionMessageBiz.Instance.GetConsumptionMessageInfoByMessageId(query.MessageId);
             if (messageInfo != null)
@@ -632,7 +632,7 @@ namespace DALLALIN.RMS.Services.PadApi
             order.EditTables.Add(new OlBookTableInfo()
             {
                 BookTableId = 0,
-                CreatedBy = ServiceContext.Current.User.StaffId,
+                CreatedBy = (int)ServiceContext.Current.User.StaffId,
                 CreatedOn = RMSDateTime.Now,
                 CreatedOrg = ShopConfig.Instance.ShopOrg,
                 DiningTableId = query.TableId,

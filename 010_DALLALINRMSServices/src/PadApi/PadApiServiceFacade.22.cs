@@ -86,7 +86,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     reservation.EditTables.Add(new OlBookTableInfo
                     {
                         BookTableId = 0,
-                        CreatedBy = ServiceContext.Current.User.StaffId,
+                        CreatedBy = (int)ServiceContext.Current.User.StaffId,
                         CreatedOn = RMSDateTime.Now,
                         CreatedOrg = DALLALIN.RMS.Business.Infrastructure.ShopConfig.Instance.ShopOrg,
                         DiningTableId = tableId,

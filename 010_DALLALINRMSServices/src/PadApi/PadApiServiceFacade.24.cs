@@ -13,6 +13,7 @@ using System.Net.Http;
 using Evt.Framework.DataAccess;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using System.Transactions;
 using System.Data;
 using System.Data.SqlClient;
@@ -192,7 +193,7 @@ namespace DALLALIN.RMS.Services.PadApi
             LoginInfo user = ServiceContext.Current.GetUserWithoutError();
             List<RoleDishOperationViewModel> roleDishOperationList = null;
             //如果不是超级管理员则过滤部分
-            if (user != null && user.IsSupperAdmin == false && RoleBiz.Instance.GetRoleDishOperation(user.StaffId, RoleDishOperationType.Order, out roleDishOperationList))
+            if (user != null && user.IsSupperAdmin == false && RoleBiz.Instance.GetRoleDishOperation((int)user.StaffId, RoleDishOperationType.Order, out roleDishOperationList))
             {
                 allDishList = allDishList.FindAll(delegate (DishPriceModel o)
                 {

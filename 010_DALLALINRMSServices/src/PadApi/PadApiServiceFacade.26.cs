@@ -12,6 +12,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Utils;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
@@ -293,7 +294,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         
                         var authorizer = new OrderDishOperationAuthorizerInfo();
                         authorizer.OperationType = (int)DALLALIN.RMS.DTO.OperationAuthoredType.Discount;
-                        authorizer.Operator = loginInfo == null ? 0 : loginInfo.StaffId;
+                        authorizer.Operator = loginInfo == null ? 0 : (int)loginInfo.StaffId;
                         authorizer.Authorizer = PadApiHelper.GetOperateAuthorizer(_request);
                         authorizer.AuthorizeTime = DateTime.Now;
                         authorizer.OrderDishId = dishInfo.OrderDishId;

@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 return;
             }
             string base64UnCompress = Encoding.UTF8.GetString(Infrastructure.Util.CompressUtil.UnCompressByZstd(Convert.FromBase64String(query.Dishes)));
-            HangOrderDishBiz.Instance.Create(base64UnCompress, query.OrderId, ServiceContext.Current.User.StaffId, 1);
+            HangOrderDishBiz.Instance.Create(base64UnCompress, query.OrderId, (int)ServiceContext.Current.User.StaffId, 1);
             cookieSession.SaveSession();
         }
 
@@ -254,7 +254,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var log = RMSPayApiService.CreateMemberPayRefund(query.RefundAmount,
                 memberItem.Amount, memberItem.PrincipalAmount, memberItem.ConsumptionId,
                 item.PaymentId, memberItem.MemberCardId, memberItem.MemberId,
-                ServiceContext.Current.User.StaffId, memberItem.PatternInfo.PaymentPatternId, string.Empty);
+                (int)ServiceContext.Current.User.StaffId, memberItem.PatternInfo.PaymentPatternId, string.Empty);
 
             var succ = false;
             for (int i = 0; i < 30; i++)
@@ -546,7 +546,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         settle.SelectPaymentItem(item);
                     }
 
-                    var memberLog = RMSPayApiService.CreateMemberPayLog(query.Amount, settle.Consumption.ConsumptionId, item.PaymentPattern.PaymentPatternId, consumptionMemberCardInfo.MemberCardId, consumptionMemberCardInfo.MemberId, ServiceContext.Current.User.StaffId,
+                    var memberLog = RMSPayApiService.CreateMemberPayLog(query.Amount, settle.Consumption.ConsumptionId, item.PaymentPattern.PaymentPatternId, consumptionMemberCardInfo.MemberCardId, consumptionMemberCardInfo.MemberId, (int)ServiceContext.Current.User.StaffId,
                         consumptionMemberCardInfo.MC,
                         settle.Consumption.NeedPayAmount,
                         GetConsumptionLimitUseCardBalanceDishAmount(settle.Orders));
@@ -683,7 +683,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                     }
 
-                    var newPayment = RMSPayApiService.CreateTicketPayLog(settle.Consumption.ConsumptionId, item.PaymentPattern.PaymentPatternId, ServiceContext.Current.User.StaffId, ticket.TicketId);
+                    var newPayment = RMSPayApiService.CreateTicketPayLog(settle.Consumption.ConsumptionId, item.PaymentPattern.PaymentPatternId, (int)ServiceContext.Current.User.StaffId, ticket.TicketId);
                     var paySuccess = false;
                     for (int i = 0; i < 30; i++)
                     {

@@ -137,7 +137,7 @@ namespace DALLALIN.RMS.Services.PadApi
         public void ScoreFillMoney(ScoreFillMoneyQueryModel query)
         {
             var card = MemberBiz.Instance.TryGetFormCacheFirst(query.CardId, "", false);
-            ROMMemberProxy.Instance.ScoreFillMoney((uint)card.MemberCardId, (uint)card.MemberId, 0, query.Score, query.Amount, ServiceContext.Current.User.StaffId);
+            ROMMemberProxy.Instance.ScoreFillMoney((uint)card.MemberCardId, (uint)card.MemberId, 0, query.Score, query.Amount, (int)ServiceContext.Current.User.StaffId);
         }
 
         public object QueryCanUseChangeOrderTable(long diningOrderId)

@@ -58,7 +58,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.WholeBillTakeup, new OperationLogViewModelNew()
                     {
                         Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                        Operator = ServiceContext.Current.User.StaffId,
+                        Operator = (int)ServiceContext.Current.User.StaffId,
                         BillId = order?.OrderId ?? 0,
                         BillSerial = order?.SerialNumber,
                         OperationDetail = $"整单起菜",
@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.DishTypeTakeup, new OperationLogViewModelNew()
                 {
                     Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                    Operator = ServiceContext.Current.User.StaffId,
+                    Operator = (int)ServiceContext.Current.User.StaffId,
                     BillId = order?.OrderId ?? 0,
                     BillSerial = order?.SerialNumber,
                     OperationDetail = $"类别起菜 商品类别:{dishTypeNames}",
@@ -189,7 +189,7 @@ namespace DALLALIN.RMS.Services.PadApi
             OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.Takeup, new OperationLogViewModelNew()
             {
                 Authorizer = ServiceContext.Current.LastOperateAuthorizer,
-                Operator = ServiceContext.Current.User.StaffId,
+                Operator = (int)ServiceContext.Current.User.StaffId,
                 BillId = order?.OrderId ?? 0,
                 BillSerial = order?.SerialNumber,
                 OperationDetail = operDetail,

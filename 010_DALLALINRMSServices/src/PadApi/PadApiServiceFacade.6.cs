@@ -5,6 +5,7 @@ using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataDTO;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
@@ -64,7 +65,7 @@ namespace DALLALIN.RMS.Services.PadApi
 					OrderDishOperationAuthorizerInfo item = new OrderDishOperationAuthorizerInfo
 					{
 						OperationType = 1,
-						Operator = ((loginInfo == null) ? 0 : loginInfo.StaffId),
+						Operator = ((loginInfo == null) ? 0 : (int)loginInfo.StaffId),
 						Authorizer = PadApiHelper.GetOperateAuthorizer(this._request),
 						AuthorizeTime = DateTime.Now,
 						OrderDishId = orderDishViewModel.OrderDishId,

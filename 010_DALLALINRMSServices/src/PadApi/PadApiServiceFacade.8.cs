@@ -14,6 +14,7 @@ using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.API;
 using DALLALIN.RMS.DTO.CloudPOS;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Print;
@@ -104,7 +105,7 @@ namespace DALLALIN.RMS.Services.PadApi
             List<OrderDishViewModel> dishes = SerializerUtil.DeserializeWithJSON<List<OrderDishViewModel>>(jsonDishes);
             foreach (OrderDishViewModel dish in dishes)
             {
-                dish.CreatedBy = ServiceContext.Current.User.StaffId;
+                dish.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 dish.CreatedOn = RMSDateTime.Now;
                 dish.StatusCode = 1;
                 if (dish.IsMainPackage)

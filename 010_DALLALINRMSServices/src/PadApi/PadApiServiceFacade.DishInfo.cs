@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 preSubmitInfo.DishAmount = orderDish.Where(d => !d.IsPackageDishChild).Sum(d => d.DishSaleAmount);  // 修复清洗表历史数据金额总计为负数的问题
                 preSubmitInfo.PreStatus = (int)PreConsumptionStatus.Submit;
                 preSubmitInfo.SerialNumber = OrderSerialNumBiz.Instance.GenOrderToPayNumber();
-                preSubmitInfo.CreatedBy = ServiceContext.Current.User.StaffId;
+                preSubmitInfo.CreatedBy = (int)ServiceContext.Current.User.StaffId;
                 // Only the four named columns are written; other fields of the pre-settlement
                 // record keep their stored values.
                 PreConsumptionBiz.Instance.Update(preSubmitInfo, "PreStatus,SerialNumber,CreatedBy,DishAmount");  // 若此订单当日已经是数据清洗生成的订单，则会由于UpdatedOn的变化而导致同步上传错误

@@ -1,5 +1,6 @@
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -44,6 +44,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models
         /// </summary>
         public DateTime LastLoginTime { get; set; }
         /// <summary>
+        /// 上次结账时间
+        /// </summary>
+        public DateTime LastSettleTime { get; set; }
+        /// <summary>
         /// 操作权限码
         /// </summary>
         public int[] Operations { get; set; }

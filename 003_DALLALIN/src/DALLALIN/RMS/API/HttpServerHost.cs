@@ -18,6 +18,7 @@ using DALLALIN.DataSyncServiceClient.Services;
 using DALLALIN.RMS.API.Handels;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.DataModel;
 using System.Threading.Tasks;
 using System.ServiceModel;

@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 using System.Security.Authentication;
 using DALLALIN.RMS.DTO.DataModel.ViewModels;
 using DALLALIN.RMS.DTO.Common;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 
 namespace DALLALIN.RMS.API
 {

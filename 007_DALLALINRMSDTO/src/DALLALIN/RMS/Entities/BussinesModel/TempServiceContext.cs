@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.Infrastructure;
 

@@ -413,7 +413,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     ErrMsg = string.Empty
                 };
             }
-            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge || recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge)
+            else if (recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.Unknown || recharge.RechargeInfo.RechargeStatus == (int)RechargeStatus.PreRecharge)
             {
                 var pay = RechargeWxAndAlipayPayFactory.CreatOnlinePay(recharge);
                 if (pay.CurrentPayInfo.PayStatus == (int)DTO.PayStatus.Paying

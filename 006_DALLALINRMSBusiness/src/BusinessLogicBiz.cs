@@ -245,7 +245,7 @@ namespace DALLALIN.RMS.Business
                     bool isSaleOut = false;
                     foreach (var sub in packageDishes)
                     {
-                        if (findDish.PackageCategory == (int)DishPropertyType.GroupPackageDish) //固定套餐
+                        if (findDish.PackageCategory == (int)PackageCategoryType.Normal) //固定套餐
                         {
                             // For fixed packages, every child must still be in the price list.
                             // Other package kinds are checked against package data only when

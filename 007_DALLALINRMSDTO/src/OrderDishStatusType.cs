@@ -14,7 +14,10 @@ namespace DALLALIN.RMS.DTO
         /// 下单完成
         /// </summary>
         Done,
-        Cancel = 3,
+        /// <summary>
+        /// 已销单（即已划单）
+        /// </summary>
+        Cancel = 2,
         /// <summary>
         /// 已划单（与 OrderBiz、PadApi 中的 OrderDishStatus == 2 一致）
         /// </summary>

@@ -224,7 +224,7 @@ namespace DALLALIN.RMS.Services
             {
                 throw new BusinessException("赠送或兑换的商品不能退");
             }
-            if (info.DishProperty == (int)DishPropertyType.GroupPackageDish)
+            if (info.DishProperty == (int)DishPropertyType.ChildDish)
             {
                 throw new BusinessException("套餐中的菜不能退！");
             }
@@ -297,7 +297,7 @@ namespace DALLALIN.RMS.Services
                         // still open on this line.
                         returnRequest = CreateAllReturnDishRequest(currentDish.OrderDishId, orderRequests);
                     }
-                    else if (currentDish.DishProperty == (int)DishPropertyType.GroupPackageDish)
+                    else if (currentDish.DishProperty == (int)DishPropertyType.ChildDish)
                     {
                         // Package child lines get no options on a partial return.
                         returnRequest = new List<OrderDishRequestMappingInfo>();
@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
                     // nothing left to return stops the whole return.
                     if (orgDish.DishNum - orgDish.DishReturnCount <= 0)
                         throw new MessageException(ROMConfig.ReturnDishDescption + "错误，不能重复退货！");
-                    var updateProperty = CalculateDishInfoAmount(o);
+                    var updateProperty = OrderBiz.Instance.CalculateDishInfoAmount(o);
                     // Only the quantity, the return count and the amount fields named by
                     // CalculateDishInfoAmount are written back.
                     OrderBiz.Instance.UpdateOrderDish(o, "DishNum,DishReturnCount," + string.Join(",", updateProperty));
@@ -386,7 +386,7 @@ namespace DALLALIN.RMS.Services
                     });
                     o.Item1.CookingPrice = cookiePrice * -1;
                     o.Item1.OrderDishId = SnowFlakeUtil.GetId();
-                    if (o.Item1.DishProperty == (int)DishPropertyType.GroupPackageDish)
+                    if (o.Item1.DishProperty == (int)DishPropertyType.ChildDish)
                     {
                         o.Item1.BelongOrderDishId = mainOrderDishId;
                         mainDishCookingPrice += o.Item1.CookingPrice;

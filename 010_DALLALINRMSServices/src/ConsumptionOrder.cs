@@ -82,7 +82,7 @@ namespace DALLALIN.RMS.Services
             {
                 // All() on an empty RelatedOrders returns true. The same holds for the status
                 // checks below.
-                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
+                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Take);
             }
         }
 
@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Bill || o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
+                return RelatedOrders.All(o => o.Order.OrderStatus == (int)DiningOrderStatus.Take || o.Order.OrderStatus == (int)DiningOrderStatus.Bill);
             }
         }
 
@@ -349,7 +349,7 @@ namespace DALLALIN.RMS.Services
 
                 // The lock is taken before any write, and it accepts both open and pre-billed
                 // states. A concurrently settled order fails here.
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill, DiningOrderStatus.Bill });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Take, DiningOrderStatus.Bill });
 
                 //处理切换主台的情形（下单后，通过修改主台功能切换了主台）
                 if (updateOrderInfo.IsMain == 0 && updateOrderInfo.GroupSerial > 0 && modifyTable.IsMainTable)
@@ -405,7 +405,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                 //处理消费记录内部市别（因为较正功能启用12和13，有些未下单消费记录处理）
                 sql = "UPDATE consumption SET business_timespan_id = '{0}' WHERE consumption_id = '{1}' AND consumption_status='{2}'";
-                sql = string.Format(sql, updateOrderInfo.BusinessTimespanId, updateOrderInfo.OrderId, (int)DiningOrderStatus.Bill);
+                sql = string.Format(sql, updateOrderInfo.BusinessTimespanId, updateOrderInfo.OrderId, (int)DiningOrderStatus.Take);
                 DbUtil.DataManager.IData.ExecuteNonQuery(sql);
 
                 //2.更新餐台信息
@@ -886,7 +886,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             {
                 DbUtil.DataManager.BeginTransaction();
 
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Take });
 
                 //更新订单信息
                 EnterOrder.Order.StatusCode = 0;
@@ -1068,7 +1068,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 //锁定要换的目标餐台
                 TableBiz.Instance.LockTableStatus(aimTableId);
                 //锁定要换的主台及餐台
-                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Bill, DiningOrderStatus.Bill });
+                LockOrder(OrderId, new List<DiningOrderStatus>() { DiningOrderStatus.Take, DiningOrderStatus.Bill });
 
                 //找到目标餐台信息，找到的是空台（虚拟空台可能找到多个）
                 newTable = OrderBiz.Instance.FindDiningTable(aimTableId).Find(o => o.VirtualTableSerial == 0);
@@ -1600,7 +1600,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
         /// <param name="subTable"></param>
         private void CheckSubTableCanMerge(DiningOrderInfo subTable)
         {
-            if (subTable == null || (int)DiningOrderStatus.Bill != subTable.OrderStatus)
+            if (subTable == null || (int)DiningOrderStatus.Take != subTable.OrderStatus)
             {
                 throw new BusinessException("1060009"); //并台只能合并占台的餐桌
             }
@@ -1984,7 +1984,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 BusinessTimespanId = addOrder.businessTimespanId,
                 OrderProperty = (int)addOrderProperty.orderProperty,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
-                OrderStatus = (int)DiningOrderStatus.Bill,
+                OrderStatus = (int)DiningOrderStatus.Take,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                 StatusCode = (int)YesOrNo.Yes,
                 TableCardNo = addOrder.tableCardNo,
@@ -2342,7 +2342,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
                 OrderProperty = (int)OrderPropertyType.Snack,
                 SnackType = (int)SnackOrderType.Room,
                 TerminalId = ServiceContext.Current.RequestTerminal.TerminalId,
-                OrderStatus = (int)DiningOrderStatus.Bill,
+                OrderStatus = (int)DiningOrderStatus.Take,
                 BusinessDate = BusinessSettingBiz.Instance.CurrentBusinessDate,
                 StatusCode = (int)YesOrNo.Yes,
                 TableCardNo = addOrder.tableCardNo

@@ -8,12 +8,12 @@ public enum DishPropertyType
     /// <summary>
     /// 普通菜品
     /// </summary>
-    Common = 0,
+    Common = 1,
 
     /// <summary>
     /// 组合套餐
     /// </summary>
-    GroupPackageDish = 1,
+    GroupPackageDish = 5,
 
     /// <summary>
     /// 临时套餐
@@ -24,7 +24,7 @@ public enum DishPropertyType
     /// 宴席套餐
     /// </summary>
     YanXiPackageDish = 3,
-    ChildDish = 4,
+    ChildDish = 2,
     MealSetted = 5,
     Weight = 6,
     CouponDish = 7,

@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Services.PadApi
              var order = OrderBiz.Instance.GetOrder(query.OrderId);
             // Fees can only be added to an order in the normal state. A missing order is rejected
             // with the same message.
-            if(order==null || order.OrderStatus!=(int)OrderDishStatusType.Done)
+            if(order==null || order.OrderStatus!=(int)DiningOrderStatus.Take)
             {
                 throw new BusinessException("当前订单状态不能点单");
             }
@@ -504,7 +504,7 @@ namespace DALLALIN.RMS.Services.PadApi
             var order = OrderBiz.Instance.GetOrder(orderDish.DiningOrderId);
             // A StatusCode of 0 or any non-normal order state is treated as a missing or already
             // settled order.
-            if (order == null || order.StatusCode == 0 || order.OrderStatus != (int)OrderDishStatusType.Done)
+            if (order == null || order.StatusCode == 0 || order.OrderStatus != (int)DiningOrderStatus.Take)
             {
                 throw new BusinessException("订单不存在或者订单已结账");
             }

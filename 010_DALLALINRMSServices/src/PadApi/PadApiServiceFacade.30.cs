@@ -150,7 +150,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new MessageException($"此单被{POSLocalDataCache.Instance.GetLoginNameAndRealNameByUserId(lockInfo.LockUser)}锁定，暂不能操作！");
             }
             string tableName = settle.EnterOrder.Table.TableName;
-            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.Taken);
+            var tables = OrderBiz.Instance.FindDiningTableList(0, DiningTableStatusType.Free);
             var tableModels = tables.Select(o => new { name = o.TableName, tableId = o.DiningTableId, area = o.FloorSettingId, timeChargeType = o.TimeChargeType }).ToList();
             //首先获取所有的区域信息
             var list_floor = ObjectCopyUtil.DeepCloneByEmit(FloorBiz.Instance.FindFloorList());

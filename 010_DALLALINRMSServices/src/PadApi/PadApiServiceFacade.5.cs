@@ -38,7 +38,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 // Only dishes that can still be served count here: not a return row, some quantity
                 // left after returns, normal status and already ordered.
-                List<OrderDishViewModel> removeReturnDishes = allDishes.FindAll(o => o.ReturnOrderDishId <= 0 && (o.DishNum - o.DishReturnCount) > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Done && o.IsDoneOrder == true);
+                List<OrderDishViewModel> removeReturnDishes = allDishes.FindAll(o => o.ReturnOrderDishId <= 0 && (o.DishNum - o.DishReturnCount) > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Undone && o.IsDoneOrder == true);
                 if (removeReturnDishes == null || removeReturnDishes.Count == 0) throw new MessageException($"该餐台没有点单无需整单{ROMConfig.TakeCalledDescption}");
                 if (query.QcType == QcCallType.Recall)
                 {

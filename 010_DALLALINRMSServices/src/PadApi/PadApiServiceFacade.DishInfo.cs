@@ -442,7 +442,7 @@ namespace DALLALIN.RMS.Services.PadApi
 
             //菜品
             List<DishPriceModel> allDishes = OrderBiz.Instance.FindDishPriceViewList(RMSDateTime.Now);
-            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == (int)DishPropertyType.Common && o.Dish.PackageCategory <= (int)PackageCategoryType.Normal && o.Dish.IsEnable == (int)YesOrNo.Yes);//过滤掉套餐子菜
+            allDishes = allDishes.FindAll(o => o.Dish.DishProperty == DishPropertyType.Common && o.Dish.PackageCategory <= (int)PackageCategoryType.Normal && o.Dish.IsEnable == (int)YesOrNo.Yes);//过滤掉套餐子菜
 
             #endregion
 

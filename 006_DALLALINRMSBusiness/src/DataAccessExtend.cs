@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using Evt.Framework.Common;
 using Evt.Framework.DataAccess;
+using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.ORM;
 
 namespace DALLALIN.RMS.Business
@@ -275,12 +276,18 @@ namespace DALLALIN.RMS.Business
         #region 新增
 
         /// <summary>
-        /// 新增一行。主键未赋值（默认值）时由数据库生成，生成的值写回实体并返回；否则返回影响行数
+        /// 新增一行，值为 null 的字段不写入，取数据库默认值。主键未赋值（默认值）时：不是自增列的 BIGINT 主键取雪花ID，
+        /// 写回实体，返回影响行数；否则由数据库生成，生成的值写回实体并返回；主键已赋值时返回影响行数
         /// </summary>
         public int Create(T model)
         {
             bool autoKey = _primaryKey != null && IsDefault(_primaryKey.Property.GetValue(model, null));
-            var fields = _fields.Where(f => !(autoKey && f.PrimaryKey)).ToList();
+            if (autoKey && (_primaryKey.Property.PropertyType == typeof(long) || _primaryKey.Property.PropertyType == typeof(ulong)) && !IsAutoIncrementKey())
+            {
+                _primaryKey.Property.SetValue(model, ConvertTo(SnowFlakeUtil.GetId(), _primaryKey.Property.PropertyType), null);
+                autoKey = false;
+            }
+            var fields = _fields.Where(f => !(autoKey && f.PrimaryKey) && f.Property.GetValue(model, null) != null).ToList();
             ParameterCollection pc = new ParameterCollection();
             for (int i = 0; i < fields.Count; i++)
             {
@@ -372,19 +379,19 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// 按主键修改指定字段（逗号分隔，属性名或字段名）
+        /// 按主键修改指定字段（逗号分隔，属性名或字段名），为空时修改全部字段
         /// </summary>
         public int Update(T model, string fields)
         {
-            return Update(model, ParseFields(fields));
+            return string.IsNullOrWhiteSpace(fields) ? Update(model) : Update(model, ParseFields(fields));
         }
 
         /// <summary>
-        /// 按条件修改指定字段（逗号分隔，属性名或字段名），值取自实体
+        /// 按条件修改指定字段（逗号分隔，属性名或字段名），为空时修改主键外全部字段，值取自实体
         /// </summary>
         public int Update(T model, ConditionCollection cc, string fields)
         {
-            var list = ParseFields(fields);
+            var list = string.IsNullOrWhiteSpace(fields) ? _fields.Where(f => !f.PrimaryKey).ToList() : ParseFields(fields);
             if (list.Count == 0)
             {
                 return 0;
@@ -575,6 +582,18 @@ namespace DALLALIN.RMS.Business
             sb.Append(string.Join(",", list.Select(m => "(" + string.Join(",", fields.Select(f => ToSqlLiteral(f.Property.GetValue(m, null)))) + ")")));
             sb.Append(";");
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// 主键是否数据库自增列
+        /// </summary>
+        private bool IsAutoIncrementKey()
+        {
+            ParameterCollection pc = new ParameterCollection();
+            pc.Add("@table", _tableName);
+            pc.Add("@field", _primaryKey.FieldName);
+            var extra = DBManager.IData.ExecuteScalar("SELECT EXTRA FROM information_schema.COLUMNS WHERE TABLE_SCHEMA=DATABASE() AND TABLE_NAME=@table AND COLUMN_NAME=@field", pc);
+            return Convert.ToString(extra, CultureInfo.InvariantCulture).IndexOf("auto_increment", StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         private static bool IsDefault(object value)

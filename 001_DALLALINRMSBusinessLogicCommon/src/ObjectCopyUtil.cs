@@ -94,8 +94,6 @@ public static class ObjectCopyUtil
     {
         if (source is null) return default(TResult);
         var info = new TResult();
-        // The new instance only satisfies the null check; the mapping builds and returns a
-        // separate object.
         return CopyFrom(source, info);
     }
 
@@ -105,8 +103,7 @@ public static class ObjectCopyUtil
         try
         {
             if (result is null) return default(TResult);
-            // A new TResult is mapped and returned, and result itself is not filled in.
-            return source.BuildAdapter().AdaptToType<TResult>();
+            return source.Adapt(result);
         }
         catch (System.Exception f)
         {

@@ -208,7 +208,7 @@ namespace Mapster
                 var links = new List<MemberLink>();
                 foreach (var member in Writable(destinationType))
                 {
-                    if (sources.TryGetValue(strategy.Key(MappedName(member)), out var from))
+                    if (sources.TryGetValue(strategy.Key(MappedName(member)), out var from) && CanMap(MemberType(from), MemberType(member)))
                     {
                         links.Add(new MemberLink
                         {
@@ -273,6 +273,16 @@ namespace Mapster
         }
 
         private static Type MemberType(MemberInfo member) => member is PropertyInfo p ? p.PropertyType : ((FieldInfo)member).FieldType;
+
+        /// <summary>
+        /// A simple value (number, text, date...) and an object with members do not map into each other, except into
+        /// text; a destination member of the other kind is left as it is, so one such member does not fail the whole copy.
+        /// </summary>
+        private static bool CanMap(Type sourceType, Type destinationType)
+        {
+            return sourceType == typeof(object) || destinationType == typeof(object) || destinationType == typeof(string)
+                || IsSimple(sourceType) == IsSimple(destinationType);
+        }
 
         private static bool IsSimple(Type type)
         {

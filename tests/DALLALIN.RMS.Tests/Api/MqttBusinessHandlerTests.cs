@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.Tests.Api
 
         public void Dispose()
         {
-            Insert("DELETE FROM dish_type WHERE dish_type_id=7301; DELETE FROM floor_setting WHERE floor_setting_id IN (7401, 7402);" +
+            Insert("DELETE FROM dish_type WHERE dish_type_id=7301; DELETE FROM floor_setting WHERE floor_setting_id IN (7401, 7402, 7403);" +
                 "DELETE FROM staff WHERE staff_id=7101; DELETE FROM bi_staff_organization_map WHERE staff_id=7101", "staff", "floor_setting");
             _cloud.Dispose();
         }
@@ -79,8 +79,9 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public async Task CloudPosRequestIsAnsweredOnTheDevicesTopicAndAStaleOneIsNot()
         {
+            // Two floors of the shop and one it deleted.
             Insert("INSERT INTO floor_setting (floor_setting_id, floor_name, status_code, created_org, created_on) VALUES " +
-                "(7401, '大厅', 1, 10001, '2026-01-01'), (7402, '包间', 1, 10001, '2026-01-02')", "floor_setting");
+                "(7401, '大厅', 1, 10001, '2026-01-01'), (7402, '包间', 1, 10001, '2026-01-02'), (7403, '旧厅', 0, 10001, '2026-01-03')", "floor_setting");
             // The business classes read which cached tables changed at most every 0.8 s.
             Thread.Sleep(900);
             string device = "cpos-" + Guid.NewGuid().ToString("N");

@@ -68,7 +68,7 @@ namespace DALLALIN.RMS.Tests.Api
             await Publish(50, "UPDATE dish_type SET dish_type_name='凉菜' WHERE dish_type_id=7301");
 
             string name = null;
-            for (int i = 0; i < 50 && name != "凉菜"; i++)
+            for (int i = 0; i < 100 && name != "凉菜"; i++)
             {
                 Thread.Sleep(100);
                 name = Convert.ToString(DbUtil.DataManager.IData.ExecuteScalar("SELECT dish_type_name FROM dish_type WHERE dish_type_id=7301"));

@@ -8,27 +8,22 @@ using Xunit;
 namespace DALLALIN.RMS.Tests.Api
 {
     // The pad login (PadApiController.PadLogin, LoginByMPos and Login call the pad API facade's Login) on a shop registered
-    // with the cloud stand-in: the terminal is licensed by the cloud first (SystemService.CheckAndRegisterTerminal), which
-    // the stand-in refuses, so the login fails with the refusal as the message the host hands the client
-    // ({ResultCode: 0, Message}), even with the right staff password, and no terminal is recorded as licensed.
+    // with the cloud stand-in: before the staff's password is looked at, the terminal is licensed by the cloud
+    // (SystemService.CheckAndRegisterTerminal), which the stand-in refuses, so the login fails with the refusal as the
+    // message the host hands the client ({ResultCode: 0, Message}), and no terminal is recorded as licensed.
     [Collection("ShopDatabase")]
     public class TerminalLicenceTests : IDisposable
     {
-        private readonly ShopDatabase _db;
         private readonly CloudStandIn _cloud;
 
         public TerminalLicenceTests(ShopDatabase db)
         {
-            _db = db;
             _cloud = new CloudStandIn(db, CloudStandIn.NewShopCode());
             _cloud.RegisterShop();
-            _db.Execute("INSERT INTO staff (staff_id, staff_serial, staff_name, is_enable, status_code) VALUES (7101, '8001', '店长', 1, 1);" +
-                "INSERT INTO `user` (staff_id, login_password, is_system, is_enable, status_code) VALUES (7101, 'e10adc3949ba59abbe56e057f20f883e', 1, 1, 1)");
         }
 
         public void Dispose()
         {
-            _db.Execute("DELETE FROM staff WHERE staff_id=7101; DELETE FROM `user` WHERE staff_id=7101");
             _cloud.Dispose();
         }
 

@@ -374,7 +374,7 @@ namespace DALLALIN.DataSyncServiceClient.Services
                     try
                     {
                         downloadDataService.SyncDownloadData(syncConfigs, localDownoadData);
-                        downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.Synchronized);
+                        downloadDataService.UpdateLocalDownloadDataStatus(localDownoadData.DataID, DataStatus.Uploaded);
                         downLoadDataIds.Add(localDownoadData.DataID.ToString());
                     }
                     catch (Exception e)

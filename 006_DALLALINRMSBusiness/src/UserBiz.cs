@@ -72,7 +72,7 @@ namespace DALLALIN.RMS.Business
                 throw new ArgumentException("1010001");
             }
             UserInfo entity = UserBiz.Instance.GetUserInfoByLoginName(loginName);
-            if (entity == null || entity.UserStatus == (int)UserStatusType.OK)
+            if (entity == null || entity.UserStatus == (int)UserStatusType.UnRegister)
             {
                 throw new BusinessException("登录账号不存在或者密码错误！");
             }

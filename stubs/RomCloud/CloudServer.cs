@@ -1,6 +1,7 @@
 // Stand-in for the vendor's cloud (ROM server): an HTTP server on 127.0.0.1 that answers the ROM*Proxy requests
 // from its stored shops. Every answer is the envelope {status, statecode, data, msg}: status 1 with the data, or
-// status 0 with the reason in data and msg (statecode -1 bad request, -2 server error, -3 verification failed).
+// status 0 with the reason in data and msg (statecode -1 bad request, -2 server error, -3 verification failed);
+// only Download answers with the data itself. Each exchange ends with its answer (Connection: close).
 // Terminal and data authorization are always refused.
 using System.Collections.Specialized;
 using System.Data;
@@ -24,6 +25,11 @@ namespace RomCloud
         /// Base data queued per shop for DownloadMulti until the shop confirms it.
         /// </summary>
         private readonly Dictionary<string, List<JObject>> _downloads = new Dictionary<string, List<JObject>>();
+        /// <summary>
+        /// The calls whose callers unzip the answer when they send "compressed: 1"; elsewhere that header
+        /// describes the request body.
+        /// </summary>
+        private static readonly HashSet<string> ZippedAnswers = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "DownloadMulti", "Download" };
         private readonly object _lock = new object();
 
         public CloudServer(string dataFile, string receivedFolder, int port)
@@ -44,6 +50,8 @@ namespace RomCloud
                 { "DownloadMulti", DownloadMulti },
                 { "UpdateDownloadDataStatusMulti", (r, s) => ConfirmDownloads(s, JsonConvert.DeserializeObject<List<string>>(r["dataIDs"] ?? "[]")) },
                 { "UpdateDownloadDataStatus", (r, s) => ConfirmDownloads(s, new List<string> { r["dataID"] }) },
+                { "Download", (r, s) => Answer.Bytes(s.OnlineOrderData()) },
+                { "DownloadedCallback", DownloadedCallback },
                 { "UploadCompressedSingleTable", UploadSingleTables },
                 { "UploadOrderTableDataForWindows", UploadOrder },
                 { "UploadSaleoutDataForWindows", (r, s) => Store(s, "saleout.json", CloudShop.GUnzip(r.Body)) },
@@ -103,17 +111,16 @@ namespace RomCloud
             Console.WriteLine("{0:HH:mm:ss} {1} {2} -> {3}{4}", DateTime.Now, request?.ShopCode, request?.Path, answer.status,
                 answer.status == 1 ? string.Empty : " " + answer.msg);
 
-            byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
-            // "compressed: 1" without compressed-type asks for a gzip answer (DownloadMulti); with compressed-type
-            // it describes the request body instead.
-            bool compress = context.Request.Headers["compressed"] == "1" && context.Request.Headers["compressed-type"] == null;
+            byte[] body = answer.Raw ?? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+            bool compress = context.Request.Headers["compressed"] == "1" && request?.Method != null && ZippedAnswers.Contains(request.Method);
             if (compress)
             {
                 body = CloudShop.GZip(body);
             }
             try
             {
-                context.Response.ContentType = compress ? "application/octet-stream" : "application/json; charset=utf-8";
+                context.Response.KeepAlive = false;
+                context.Response.ContentType = compress || answer.Raw != null ? "application/octet-stream" : "application/json; charset=utf-8";
                 context.Response.ContentLength64 = body.Length;
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
@@ -122,6 +129,7 @@ namespace RomCloud
             {
                 // The listener may have answered already (e.g. 411 for a POST without length), or the client left.
                 Console.WriteLine("{0:HH:mm:ss} answer not sent: {1}", DateTime.Now, ex.Message);
+                context.Response.Abort();
             }
         }
 
@@ -193,6 +201,15 @@ namespace RomCloud
                 _downloads.TryGetValue(shop.Code, out pending);
                 return Answer.Ok(new JArray((pending ?? new List<JObject>()).Take(count)));
             }
+        }
+
+        /// <summary>
+        /// The shop confirms the online orders it took from Download (header data: [{TableName, PK, TimeStamp}]).
+        /// </summary>
+        private Answer DownloadedCallback(CloudRequest request, CloudShop shop)
+        {
+            Log(shop, "DownloadedCallback", request.Header("data"));
+            return Answer.Ok(true);
         }
 
         private Answer ConfirmDownloads(CloudShop shop, List<string> dataIds)
@@ -351,10 +368,20 @@ namespace RomCloud
         public int statecode { get; set; }
         public object data { get; set; }
         public string msg { get; set; }
+        /// <summary>
+        /// An answer that is the data itself, not the envelope.
+        /// </summary>
+        [JsonIgnore]
+        public byte[] Raw { get; set; }
 
         public static Answer Ok(object data)
         {
             return new Answer { status = 1, statecode = 0, data = data, msg = string.Empty };
+        }
+
+        public static Answer Bytes(byte[] data)
+        {
+            return new Answer { status = 1, Raw = data };
         }
 
         public static Answer Fail(int statecode, string message)

@@ -1,8 +1,9 @@
-// Stand-in for the vendor's cloud (ROM server): one stored shop (profile, staff, menu) from RomCloud.json, and the
+// Stand-in for the vendor's cloud (ROM server): one stored shop (profile, base data, online orders) from RomCloud.json, and the
 // encryption that the POS side undoes (SecurityUtil.SqlDesDecrypt for GetShopInfo/GetMqttConfigInfo, DesDecrypt for
 // the head-office connection string).
 using System.Data;
 using System.IO.Compression;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -38,6 +39,10 @@ namespace RomCloud
         /// Base data rows by table name, with the column names of the shop database.
         /// </summary>
         public JObject Tables { get; set; }
+        /// <summary>
+        /// Online orders (takeout, bookings) waiting for the shop, rows by table name.
+        /// </summary>
+        public JObject OnlineOrders { get; set; }
 
         /// <summary>
         /// The shop key as the POS sends it (shopKey parameter): MD5 of the key.
@@ -110,8 +115,38 @@ namespace RomCloud
         /// </summary>
         public string TableData(string tableName, bool compress)
         {
+            using (DataSet ds = new DataSet())
+            using (MemoryStream ms = new MemoryStream())
+            {
+                ds.Tables.Add(ToDataTable(tableName, Rows(tableName)));
+                ds.WriteXml(ms, XmlWriteMode.WriteSchema);
+                byte[] bytes = ms.ToArray();
+                return Convert.ToBase64String(compress ? GZip(bytes) : bytes);
+            }
+        }
+
+        /// <summary>
+        /// The online orders as a DataSet in binary form (Download).
+        /// </summary>
+        public byte[] OnlineOrderData()
+        {
+            using (DataSet ds = new DataSet())
+            using (MemoryStream ms = new MemoryStream())
+            {
+                foreach (JProperty table in (OnlineOrders ?? new JObject()).Properties())
+                {
+                    ds.Tables.Add(ToDataTable(table.Name, table.Value.Cast<JObject>()));
+                }
+                ds.RemotingFormat = SerializationFormat.Binary;
+                new BinaryFormatter().Serialize(ms, ds);
+                return ms.ToArray();
+            }
+        }
+
+        private static DataTable ToDataTable(string tableName, IEnumerable<JObject> rows)
+        {
             DataTable table = new DataTable(tableName);
-            foreach (JObject row in Rows(tableName))
+            foreach (JObject row in rows)
             {
                 foreach (JProperty column in row.Properties())
                 {
@@ -127,14 +162,7 @@ namespace RomCloud
                 }
                 table.Rows.Add(dr);
             }
-            using (DataSet ds = new DataSet())
-            using (MemoryStream ms = new MemoryStream())
-            {
-                ds.Tables.Add(table);
-                ds.WriteXml(ms, XmlWriteMode.WriteSchema);
-                byte[] bytes = ms.ToArray();
-                return Convert.ToBase64String(compress ? GZip(bytes) : bytes);
-            }
+            return table;
         }
 
         private static Type ColumnType(JToken value)

@@ -542,6 +542,10 @@ namespace DALLALIN.RMS.API
                 try
                 {
                     var dateTime = ROMBaseDataProxy.Instance.GetROMDateTime();
+                    if (dateTime == DateTime.MinValue)
+                    {
+                        return;
+                    }
                     var timeZone = ConfigUtil.TimeZone;
                     // With a configured zone of 1 to 24 hours, the server time is only converted
                     // and never applied. The clock corrections below run only when no such zone is

@@ -68,7 +68,7 @@ namespace DALLALIN.RMS.Tests.Business
                 : Path.Combine(dir.FullName, "003_DALLALIN", "Data", "schema.sql");
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Settings.Intance.DBConnectionString = _oldConnection;
             DbUtil.SetRMSDataManage();

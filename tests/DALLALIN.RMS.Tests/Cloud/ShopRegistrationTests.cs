@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Tests.Cloud
             return Convert.ToString(DbUtil.DataManager.IData.ExecuteScalar("SELECT `value` FROM system_config WHERE `key`='" + key + "'"));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -110,14 +110,14 @@ namespace DALLALIN.RMS.Tests.Cloud
             return port;
         }
 
-        private static string RomCloudExe([CallerFilePath] string source = "")
+        internal static string RomCloudExe([CallerFilePath] string source = "")
         {
             string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "..", "stubs", "RomCloud", "bin"));
             return Directory.GetFiles(bin, "RomCloud.exe", SearchOption.AllDirectories)
                 .OrderByDescending(File.GetLastWriteTimeUtc).First();
         }
 
-        private class AppSettingsOverride : IInternalConfigSystem
+        internal class AppSettingsOverride : IInternalConfigSystem
         {
             private readonly IInternalConfigSystem _inner;
             private readonly NameValueCollection _appSettings;

@@ -39,7 +39,7 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Equal("1", Row("SELECT is_main FROM dining_order WHERE order_id=" + a));
 
             _shop.Ok("CutTable", new { DiningTableId = 3, PeopleNum = 1, BusinessTimespanId = Dinner });
-            Assert.Equal("1", Row("SELECT COUNT(*) FROM dining_order WHERE dining_table_id=3 AND virtual_table_serial=1 AND order_status=1"));
+            Assert.Equal("1", Row("SELECT COUNT(*) FROM dining_order WHERE dining_table_id=3 AND virtual_table_serial=1 AND status_code=1"));
 
             Assert.Equal("", (string)_shop.Ok("LockTableForSettle", new { WholeOrderId = a }));
             Assert.Contains("此台正在被8001【店长】进行结账", (string)_shop.Ok("LockTableForSettle", new { WholeOrderId = a }, "waiter"));
@@ -249,7 +249,7 @@ namespace DALLALIN.RMS.Tests.Api
             _shop.Ok("DoOrder", DoOrder(order, "box-1", new DishLine(1, 1)));
 
             var created = _shop.Ok("CreateBoxPay", new { ConsumptionId = order, PaymentPatternId = 4, PaymentType = 1, Amount = 38 });
-            int boxPay = (int)created["OnlineBankPayId"];
+            long boxPay = (long)created["OnlineBankPayId"];
             Assert.Equal("38.0000", Row("SELECT trade_money FROM online_bank_pay WHERE online_bank_pay_id=" + boxPay));
 
             _shop.Ok("UpdateBoxPay", new { OnlineBankPayId = boxPay, IsOk = true, TradeNo = "T0001", PaymentPatternId = 4, UsedPaymentType = 1 });
@@ -265,18 +265,18 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void WineIsStoredAndFetched()
         {
-            var stored = _shop.Ok("AddSaveWineStorage", new
+            _shop.Ok("AddSaveWineStorage", new
             {
                 Mobile = "13900000001", CustomerName = "王先生", ExpiryDate = DateTime.Today.AddYears(1),
                 Details = new[] { new { DishId = 4, DishName = "矿泉水", UnitId = 2, UnitName = "瓶", SaveNum = 6, AssessPrice = 3 } }
             });
-            Assert.True((bool)stored["IsSuccess"], stored.ToString());
             string detail = Row("SELECT d.save_detail_id FROM wine_storage_save_detail d JOIN wine_storage_save s ON s.storage_save_id=d.storage_save_id WHERE s.mobile='13900000001'");
             long save = long.Parse(Row("SELECT storage_save_id FROM wine_storage_save_detail WHERE save_detail_id=" + detail));
             Assert.Contains("王先生", _shop.Ok("GetSaveWineList", new { BeginTime = DateTime.Today.AddDays(-1), EndTime = DateTime.Today.AddDays(1), keyWord = "", Status = -1 }).ToString());
 
             _shop.Ok("AddFetchWine", new { StorageSaveId = save, FetchUserName = "王先生", FetchDetails = new[] { new { SaveDetailId = long.Parse(detail), DishName = "矿泉水", FetchNum = 2 } } });
             Assert.Equal("2.0000 4.0000", Row("SELECT CONCAT(fetch_num,' ',left_num) FROM wine_storage_save_detail WHERE save_detail_id=" + detail));
+            Assert.Equal("王先生 2.0000", Row("SELECT CONCAT(t.take_customer_name,' ',d.fetch_num) FROM wine_storage_take_detail d JOIN wine_storage_take t ON t.storage_take_id=d.storage_take_id WHERE d.save_detail_id=" + detail));
         }
 
         [Fact]

@@ -214,10 +214,7 @@ namespace DALLALIN.RMS.Tests.Api
         public void PayFirstSnackOrderIsSettledWithItsDishes()
         {
             long order = (long)_shop.Ok("CreateSnackOrder", new { })["OrderId"];
-            var water = new { OrderDishId = 7001, DishId = 4, DishName = "矿泉水", DishNum = 2, DishPortionsId = 2, DishPortions = "瓶", DiningOrderId = order,
-                SalePrice = 3, DishPriceOrg = 3, MemberPrice = 3, SpecialPrice = 3, Discount = 100, NormalDiscount = 100, MemberDiscount = 100, PriceType = 1, PriceOfferId = 1, DishTypeId = 2 };
-
-            Assert.Equal(6m, (decimal)_shop.Ok("GetSnackSettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(new[] { water }) })["TotalPayableAmount"]);
+            Assert.Equal(6m, (decimal)_shop.Ok("GetSnackSettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(new[] { PadDish(order, 4, "矿泉水", 2, 2, 3, 2) }) })["TotalPayableAmount"]);
             _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 6 });
             _shop.Ok("SubmitSettle", new { OrderId = order, SettleMode = 2 });
 
@@ -302,10 +299,12 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Contains("芙蓉厅", Unzip((string)_shop.Ok("PadFindDiningTableList", new { })));
             long order = (long)_shop.Ok("PadOpenTable", new { diningTableIds = new[] { 6 }, peopleNum = 4, businessTimespanId = Dinner });
 
-            var dishes = new[] { new { OrderDishId = 9001, DishId = 1, DishName = "宫保鸡丁", DishNum = 2, DishPortionsId = 1, DishPortions = "份", DiningOrderId = order,
-                SalePrice = 38, DishPriceOrg = 38, MemberPrice = 38, SpecialPrice = 38, Discount = 100, NormalDiscount = 100, MemberDiscount = 100, PriceType = 1, PriceOfferId = 1, DishTypeId = 1 } };
+            var dishes = new[] { PadDish(order, 1, "宫保鸡丁", 2, 1, 38, 1), PadDish(order, 4, "矿泉水", 1, 2, 3, 2) };
             _shop.Ok("PadSaveOrderDishes", new { SessionId = Guid.NewGuid().ToString(), Dishes = Convert.ToBase64String(CompressUtil.CompressByZstd(JsonConvert.SerializeObject(dishes))), OrderIds = new[] { order }, EnabledKitPrint = false });
             Assert.Equal("2.0000 76.0000", Row("SELECT CONCAT(dish_num,' ',dish_sale_amount) FROM order_dish WHERE dish_id=1 AND dining_order_id=" + order));
+            long water = long.Parse(Row("SELECT order_dish_id FROM order_dish WHERE dish_id=4 AND dining_order_id=" + order));
+            _shop.Ok("PadReturnDish", new { DiningOrderId = order, OrderDishId = water, DishNum = 1 });
+            Assert.Equal("1.0000", Row("SELECT dish_return_count FROM order_dish WHERE order_dish_id=" + water));
 
             _shop.Ok("PadLockTable", new { WholeBillId = order, StatusType = 2 });
             Assert.Contains("宫保鸡丁", Unzip((string)_shop.Ok("PadGetSettleData", new { Id = order })));
@@ -369,6 +368,13 @@ namespace DALLALIN.RMS.Tests.Api
         private static object DoOrder(long order, string token, params DishLine[] dishes)
         {
             return new { OrderToken = token, DiningOrderIds = order.ToString(), DishInfo = JsonConvert.SerializeObject(dishes.Select((d, i) => new { OrderDishId = i + 1, d.DishId, d.DishNum, d.DishPortionsId })) };
+        }
+
+        // A dish line as the pads price it themselves from the base data (sale scheme 1).
+        private static object PadDish(long order, int dishId, string name, decimal num, int unit, decimal price, int type)
+        {
+            return new { OrderDishId = 9000 + dishId, DishId = dishId, DishName = name, DishNum = num, DishPortionsId = unit, DiningOrderId = order, SalePrice = price,
+                DishPriceOrg = price, MemberPrice = price, SpecialPrice = price, Discount = 100, NormalDiscount = 100, MemberDiscount = 100, PriceType = 1, PriceOfferId = 1, DishTypeId = type };
         }
 
         private static JToken Dish(JToken menu, int dishId)

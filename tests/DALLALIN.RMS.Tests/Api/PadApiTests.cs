@@ -40,6 +40,10 @@ namespace DALLALIN.RMS.Tests.Api
 
             _shop.Ok("CutTable", new { DiningTableId = 3, PeopleNum = 1, BusinessTimespanId = Dinner });
             Assert.Equal("1", Row("SELECT COUNT(*) FROM dining_order WHERE dining_table_id=3 AND virtual_table_serial=1 AND status_code=1"));
+            var offered = _shop.Ok("QueryCanUseChangeOrderTable", new { DiningOrderId = a })["tables"].Select(t => (int)t["tableId"]).ToList();
+            Assert.Contains(4, offered);
+            Assert.DoesNotContain(2, offered);
+            Assert.DoesNotContain(3, offered);
 
             Assert.Equal("", (string)_shop.Ok("LockTableForSettle", new { WholeOrderId = a }));
             Assert.Contains("此台正在被8001【店长】进行结账", (string)_shop.Ok("LockTableForSettle", new { WholeOrderId = a }, "waiter"));
@@ -175,7 +179,7 @@ namespace DALLALIN.RMS.Tests.Api
         }
 
         [Fact]
-        public void BillShowsCutMoneyAndDiscount()
+        public void BillShowsCutMoneyAndDiscountAndIsPreBilledOnceServed()
         {
             long order = Open(12);
             _shop.Ok("DoOrder", DoOrder(order, "bill-1", new DishLine(1, 2), new DishLine(3, 1)));
@@ -188,6 +192,16 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Contains("(-)减免金额 8.00", bill["AmountInfo"].Select(a => (string)a["Name"] + " " + (string)a["Value"]));
             Assert.Equal(80.2m, (decimal)_shop.Ok("GetConsumptionInfo", new { ConsumptionId = order })["TotalOrderAmount"]);
             Assert.Equal("98.0000 8.0000 80.2000", Row("SELECT CONCAT(consumption_amount,' ',manual_cut_money,' ',need_pay_amount) FROM consumption WHERE consumption_id=" + order));
+
+            // Pre-billing (预结) needs every dish crossed off as served.
+            foreach (var dish in Row("SELECT GROUP_CONCAT(order_dish_id) FROM order_dish WHERE dining_order_id=" + order).Split(','))
+            {
+                _shop.Ok("SetFinishOrderDish", new { OrderDishId = long.Parse(dish) });
+            }
+            Assert.Equal("预结成功", (string)_shop.Ok("PayOrCancelOrder", new { OrderId = order, IsPay = 1 }));
+            Assert.Equal("2 3", Row("SELECT CONCAT(o.order_status,' ',m.table_status) FROM dining_order o JOIN table_status_mapping m ON m.dining_order_id=o.order_id WHERE o.order_id=" + order));
+            Assert.Equal("取消预结成功", (string)_shop.Ok("PayOrCancelOrder", new { OrderId = order, IsPay = 0 }));
+            Assert.Equal("1 2", Row("SELECT CONCAT(o.order_status,' ',m.table_status) FROM dining_order o JOIN table_status_mapping m ON m.dining_order_id=o.order_id WHERE o.order_id=" + order));
         }
 
         [Fact]

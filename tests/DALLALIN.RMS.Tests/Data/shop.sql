@@ -154,6 +154,7 @@ INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_ma
   (1,1,100100,'TableName','台号',1,'台号',32,9,'',0,1,1,0),
   (2,1,100100,'ReceivedAmount','实收',1,'实收',32,9,'#,##0.00',1,2,1,0);
 
--- The snack (pay-first) counter's table, K01.
+-- The snack (pay-first) counter's table K01 (Snack 3); served dishes are crossed off (DiningConfig 30).
 INSERT INTO `dictionary_data` (`data_type`,`data_key`,`data_value`,`data_value1`,`data_value2`,`data_value3`,`data_description`,`sort_index`,`status_code`,`created_by`,`modified_by`,`created_org`) VALUES
-  (3,'snack_dining_table','K01',0,0,'','',0,1,0,0,0);
+  (3,'snack_dining_table','K01',0,0,'','',0,1,0,0,0),
+  (30,'is_mark_serving_dish','1',0,0,'','',0,1,0,0,0);

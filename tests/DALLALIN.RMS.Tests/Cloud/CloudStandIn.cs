@@ -58,10 +58,7 @@ namespace DALLALIN.RMS.Tests.Cloud
             string dataFile = Path.Combine(_folder, "RomCloud.json");
             File.WriteAllText(dataFile, data.ToString());
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             _server = Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("RomCloud.CloudServer"), dataFile, Path.Combine(_folder, "received"), port);
             _server.Start();
 
@@ -114,14 +111,23 @@ namespace DALLALIN.RMS.Tests.Cloud
             Directory.Delete(_folder, true);
         }
 
-        private static string RomCloudExe([CallerFilePath] string source = "")
+        internal static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        internal static string RomCloudExe([CallerFilePath] string source = "")
         {
             string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "..", "stubs", "RomCloud", "bin"));
             return Directory.GetFiles(bin, "RomCloud.exe", SearchOption.AllDirectories)
                 .OrderByDescending(File.GetLastWriteTimeUtc).First();
         }
 
-        private class AppSettingsOverride : IInternalConfigSystem
+        internal class AppSettingsOverride : IInternalConfigSystem
         {
             private readonly IInternalConfigSystem _inner;
             private readonly NameValueCollection _appSettings;

@@ -6,12 +6,16 @@ ROOT=$(pwd)
 CONF=${CONFIGURATION:-Release}
 OUT=net48
 export MONO_IOMAP=all
+# The programs and tests run under the zh-CN culture the code was written for: it writes dates into SQL in that format.
+ZH_CN="env -u LC_ALL LANG=zh_CN.UTF-8"
 SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
 XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
 setup() {
     $SUDO apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus fonts-wqy-microhei mariadb-server mosquitto >/dev/null
+    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus fonts-wqy-microhei locales mariadb-server mosquitto >/dev/null
+    # The zh-CN culture the programs run under (see ZH_CN), with its UTF-8 character set.
+    $SUDO sed -i 's/^# *\(zh_CN.UTF-8 UTF-8\)/\1/' /etc/locale.gen && $SUDO locale-gen >/dev/null
     dotnet restore DALLALIN.RMS.sln
 }
 
@@ -40,7 +44,7 @@ test() {
     local xml=$ROOT/tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/results.xml
     rm -f "$xml"
     local rc=0
-    xvfb-run -a mono "$XUNIT" tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/DALLALIN.RMS.Tests.dll -xml "$xml" || rc=$?
+    $ZH_CN xvfb-run -a mono "$XUNIT" tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/DALLALIN.RMS.Tests.dll -xml "$xml" || rc=$?
     python3 - "$xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 try:
@@ -53,7 +57,7 @@ PY
 }
 
 start_sleep() {
-    mono 002_DALLALINSOLRITRASleep/bin/$CONF/$OUT/DALLALIN.SOLRITRA.Sleep.exe "$@"
+    $ZH_CN mono 002_DALLALINSOLRITRASleep/bin/$CONF/$OUT/DALLALIN.SOLRITRA.Sleep.exe "$@"
 }
 
 cmd=${1:-}; shift || true

@@ -16,6 +16,10 @@ setup() {
     DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete xvfb xauth libgdiplus fonts-wqy-microhei locales mariadb-server mosquitto >/dev/null
     # The zh-CN culture the programs run under (see ZH_CN), with its UTF-8 character set.
     $SUDO sed -i 's/^# *\(zh_CN.UTF-8 UTF-8\)/\1/' /etc/locale.gen && $SUDO locale-gen >/dev/null
+    # The label printer draws with the Windows font 黑体 (SimHei): the Chinese font installed above stands for it.
+    printf '%s\n' '<?xml version="1.0"?>' '<!DOCTYPE fontconfig SYSTEM "fonts.dtd">' \
+        '<fontconfig><alias binding="strong"><family>黑体</family><prefer><family>WenQuanYi Micro Hei</family></prefer></alias></fontconfig>' \
+        | $SUDO tee /etc/fonts/conf.d/90-rms-simhei.conf >/dev/null
     dotnet restore DALLALIN.RMS.sln
 }
 

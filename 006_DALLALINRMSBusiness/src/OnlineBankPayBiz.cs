@@ -77,7 +77,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         /// <param name="onlineBankPayId">网银Id</param>
         /// <returns></returns>
-        public OnlineBankPayInfo GetOnlineBankPay(int onlineBankPayId)
+        public OnlineBankPayInfo GetOnlineBankPay(long onlineBankPayId)
         {
             return GetRepository<OnlineBankPayInfo>().GetModel(onlineBankPayId);
         }

@@ -221,15 +221,14 @@ namespace DALLALIN.RMS.DTO.API
     }
 
     /// <summary>
-    /// Result report for a box payment started through CreateBoxPayQueryModel. OnlineBankPayId is
-    /// an int here, while the other box-payment ids are long.
+    /// Result report for a box payment started through CreateBoxPayQueryModel.
     /// </summary>
     public class UpdateBoxPayQueryModel
     {
         /// <summary>
         /// 在线支付ID
         /// </summary>
-        public int OnlineBankPayId { get; set; }
+        public long OnlineBankPayId { get; set; }
 
         /// <summary>
         /// 是否成功

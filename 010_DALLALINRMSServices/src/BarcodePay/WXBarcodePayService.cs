@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             {
                 _dic_wx_paysetting[applyScene] = Business.ROMOnlineBarPayProxy.Instance.GetWxPaySetting(applyScene);
             }
-            if (applyScene == PaymentAccountApplyScene.AndroidPOSRestaurant)
+            if (applyScene == PaymentAccountApplyScene.WindowsPOSRestaurant)
             {
                 if (tableId > 0)
                 {

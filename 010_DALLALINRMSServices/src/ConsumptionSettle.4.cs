@@ -328,7 +328,7 @@ namespace DALLALIN.RMS.Services
 
             // Self-service orders (except on clones) and group-buy orders first recompute their
             // order amounts.
-            if (Mode == SettleMode.SelfOrder && !IsClone || MainOrder.Order.SnackType == (int)SnackOrderType.GroupBuy)
+            if (Mode == SettleMode.SnackDining && !IsClone || MainOrder.Order.SnackType == (int)SnackOrderType.GroupBuy)
             {
                 this.CalculateOrderAmountBySnack();
             }

@@ -99,7 +99,19 @@ namespace DALLALIN.RMS.Tests.Api
         public void ClassicPadOrderingWritesDishesAndSetChildren()
         {
             long order = Open(8);
-            var request = DoOrder(order, "classic-1", new DishLine(1, 2), new DishLine(7, 1, 5));
+            // The pad sends the set's children itself, each under its set line (BelongOrderDishId) and package row.
+            var request = new
+            {
+                OrderToken = "classic-1", DiningOrderIds = order.ToString(),
+                DishInfo = JsonConvert.SerializeObject(new object[]
+                {
+                    new { OrderDishId = 1, DishId = 1, DishNum = 2, DishPortionsId = 1 },
+                    new { OrderDishId = 2, DishId = 7, DishNum = 1, DishPortionsId = 5, DishProperty = 1 },
+                    new { OrderDishId = 3, DishId = 1, DishNum = 1, DishPortionsId = 1, DishProperty = 2, BelongOrderDishId = 2, PackageDishId = 1 },
+                    new { OrderDishId = 4, DishId = 3, DishNum = 1, DishPortionsId = 1, DishProperty = 2, BelongOrderDishId = 2, PackageDishId = 2 },
+                    new { OrderDishId = 5, DishId = 5, DishNum = 2, DishPortionsId = 2, DishProperty = 2, BelongOrderDishId = 2, PackageDishId = 3 }
+                })
+            };
 
             _shop.Ok("DoOrder", request);
             Assert.Equal(99, (int)_shop.Pad("DoOrder", request)["ResultCode"]);

@@ -519,7 +519,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // The table-lock check runs on the whole bill before the price is changed.
             CheckTableLocked(order.WholeBillId);
             BusinessService.Instance.ChangeOrderDishPrice(orderDish.DiningOrderId, orderDish.OrderDishId, query.Price,
-                query.ReasonId, string.Empty, authorizer, OrderDishPriceType.ModifyPrice);
+                query.ReasonId, string.Empty, authorizer, OrderDishPriceType.Special);
         }
 
         /// <summary>

@@ -147,12 +147,13 @@ INSERT IGNORE INTO `bi_price_scheme_dish_detail` (`price_scheme_dish_detail_id`,
   (7,7,5,88,88,88,1,1,1,1001,'2025-01-01 00:00:00'),
   (8,3,4,32,32,32,1,1,1,1001,'2025-01-01 00:00:00');
 
--- A cash bill format (PrtBillType.CashBill 100, head area 100100): table name and amount received.
+-- A cash bill format (PrtBillType.CashBill 100, head area 100100): table name and the amount paid (ShowPayAmount, the
+-- settled bill's need-pay amount; ReceivedAmount is filled only on the pre-bill).
 INSERT INTO `pos_print_format_master` (`print_format_master_id`,`bill_type_no`,`format_no`,`format_name`,`is_enable`,`is_system`,`status_code`) VALUES
   (1,100,'01','收银单',1,0,1);
 INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_master_id`,`bill_area_no`,`item_code`,`item_name`,`enable_title`,`title`,`byte_width`,`font_size`,`data_format`,`data_type`,`item_sort`,`enable_line`,`print_empty`) VALUES
   (1,1,100100,'TableName','台号',1,'台号',32,9,'',0,1,1,0),
-  (2,1,100100,'ReceivedAmount','实收',1,'实收',32,9,'#,##0.00',1,2,1,0);
+  (2,1,100100,'ShowPayAmount','实付',1,'实付',32,9,'#,##0.00',1,2,1,0);
 
 -- The snack (pay-first) counter's table K01 (Snack 3); served dishes are crossed off (DiningConfig 30).
 INSERT INTO `dictionary_data` (`data_type`,`data_key`,`data_value`,`data_value1`,`data_value2`,`data_value3`,`data_description`,`sort_index`,`status_code`,`created_by`,`modified_by`,`created_org`) VALUES

@@ -63,7 +63,7 @@ namespace DALLALIN.RMS.API
         /// <summary>
         /// HTTP服务端
         /// </summary>
-        HttpSelfHostServer _server;
+        HttpListenerServer _server;
         /// <summary>
         /// 微信业务线程
         /// </summary>
@@ -313,7 +313,8 @@ namespace DALLALIN.RMS.API
                 {
                     _checkMacTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _checkMacTaskTimer.Change(0, interval);
         }
 
    
@@ -358,7 +359,8 @@ namespace DALLALIN.RMS.API
                 {
                     _kbdTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _kbdTaskTimer.Change(0, interval);
 
         }
 
@@ -395,7 +397,8 @@ namespace DALLALIN.RMS.API
                 {
                     _yiDingTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _yiDingTaskTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -525,7 +528,8 @@ namespace DALLALIN.RMS.API
                 {
                     _downBookAndTakeout.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            this._downBookAndTakeout.Change(0, interval);
         }
 
         System.Threading.Timer _timeSyncTimer;
@@ -583,7 +587,8 @@ namespace DALLALIN.RMS.API
                 {
                     _timeSyncTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _timeSyncTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -763,7 +768,8 @@ namespace DALLALIN.RMS.API
                 {
                     _checkBarcodePayResultTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _checkBarcodePayResultTimer.Change(0, interval);
         }
 
 
@@ -822,7 +828,8 @@ namespace DALLALIN.RMS.API
                 // Re-armed at the end rather than in a finally. Each step catches its own errors,
                 // so this is always reached.
                 _takeoutBusinessTimer.Change(sleepTime, sleepTime);
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _takeoutBusinessTimer.Change(0, sleepTime);
         }
         /// <summary>
         /// 微信业务守护线程
@@ -1013,7 +1020,8 @@ namespace DALLALIN.RMS.API
                 {
                     _logLevelTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _logLevelTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -1069,7 +1077,8 @@ namespace DALLALIN.RMS.API
                 {
                     _netCheckTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _netCheckTimer.Change(0, interval);
         }
 
 
@@ -1094,7 +1103,8 @@ namespace DALLALIN.RMS.API
                 {
                     _updateMessageQueueTimer.Change(30000, 30000);
                 }
-            }, null, 0, 30000);
+            }, null, Timeout.Infinite, 30000);
+            _updateMessageQueueTimer.Change(0, 30000);
         }
 
         /// <summary>
@@ -1200,10 +1210,8 @@ namespace DALLALIN.RMS.API
                 config.Services.Replace(typeof(IHttpControllerSelector), new AppSignHttpControllerSelector(config));
                 
                 ConfigureApi(config);
-                _server = new HttpSelfHostServer(config);
-                // OpenAsync is not awaited. The logged time covers only setup, and a bind failure
-                // raised later is not caught here.
-                _server.OpenAsync();
+                _server = new HttpListenerServer(config, this.GetWebAPIPort());
+                _server.Open();
                 sw.Stop();
                 LogUtil.Info("启动HttpServer 耗时:" + sw.ElapsedMilliseconds.ToString()+"毫秒");
 
@@ -1451,7 +1459,8 @@ namespace DALLALIN.RMS.API
                 {
                     _syncConsumptionTimer.Change(sleepTime, sleepTime);
                 }
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _syncConsumptionTimer.Change(0, sleepTime);
         }
 
         void StartDeamonSyncConsumptinData()
@@ -1777,7 +1786,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 // There is no finally around this re-arm. Every block above catches its own
                 // errors, which is what keeps this line reachable.
                 _timerBusinessTimer.Change(sleepTime, sleepTime);
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _timerBusinessTimer.Change(0, sleepTime);
         }
 
 
@@ -1814,7 +1824,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 {
                     _downloadBaseTimer?.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _downloadBaseTimer.Change(0, interval);
 
         }
 
@@ -1925,7 +1936,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 }
                 _wineStoreSendSmsAndAutoDaySettleTimer.Change(interval, interval);
 
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _wineStoreSendSmsAndAutoDaySettleTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -2027,7 +2039,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                     syncFixDataErrorTimes = 0;
                     syncFixDataTimer.Change(sleepTime, sleepTime);
                 }
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            syncFixDataTimer.Change(0, sleepTime);
         }
     }
 }

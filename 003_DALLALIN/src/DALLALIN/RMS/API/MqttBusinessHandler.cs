@@ -190,7 +190,8 @@ namespace DALLALIN.RMS.API
                 catch
                 { }
                 finally { _hightTaskTimer.Change(100, 100); }
-            }, null, 0, 100);
+            }, null, Timeout.Infinite, 100);
+            _hightTaskTimer.Change(0, 100);
 
 
             _lowerTaskTimer = new System.Threading.Timer(_ =>
@@ -217,7 +218,8 @@ namespace DALLALIN.RMS.API
                 catch
                 { }
                 finally { _lowerTaskTimer.Change(400, 400); }
-            }, null, 0, 400);
+            }, null, Timeout.Infinite, 400);
+            _lowerTaskTimer.Change(0, 400);
 
 
             _printDataTimer = new System.Threading.Timer(_ =>
@@ -247,7 +249,8 @@ namespace DALLALIN.RMS.API
                 {
                     _printDataTimer.Change(1500, 1500);
                 }
-            }, null, 0, 1500);
+            }, null, Timeout.Infinite, 1500);
+            _printDataTimer.Change(0, 1500);
 
         }
 
@@ -745,7 +748,8 @@ namespace DALLALIN.RMS.API
                     interval = 2 * 60 * 1000;
                 }
                 finally { setShopOnlineTimer.Change(interval, interval); }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            setShopOnlineTimer.Change(0, interval);
         }
         #endregion
     }

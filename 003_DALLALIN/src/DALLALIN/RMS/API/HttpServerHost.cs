@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.API
         /// <summary>
         /// HTTP服务端
         /// </summary>
-        HttpSelfHostServer _server;
+        HttpListenerServer _server;
         /// <summary>
         /// 微信业务线程
         /// </summary>
@@ -314,7 +314,8 @@ namespace DALLALIN.RMS.API
                 {
                     _checkMacTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _checkMacTaskTimer.Change(0, interval);
         }
 
    
@@ -359,7 +360,8 @@ namespace DALLALIN.RMS.API
                 {
                     _kbdTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _kbdTaskTimer.Change(0, interval);
 
         }
 
@@ -396,7 +398,8 @@ namespace DALLALIN.RMS.API
                 {
                     _yiDingTaskTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _yiDingTaskTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -526,7 +529,8 @@ namespace DALLALIN.RMS.API
                 {
                     _downBookAndTakeout.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            this._downBookAndTakeout.Change(0, interval);
         }
 
         System.Threading.Timer _timeSyncTimer;
@@ -588,7 +592,8 @@ namespace DALLALIN.RMS.API
                 {
                     _timeSyncTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _timeSyncTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -768,7 +773,8 @@ namespace DALLALIN.RMS.API
                 {
                     _checkBarcodePayResultTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _checkBarcodePayResultTimer.Change(0, interval);
         }
 
 
@@ -827,7 +833,8 @@ namespace DALLALIN.RMS.API
                 // Re-armed at the end rather than in a finally. Each step catches its own errors,
                 // so this is always reached.
                 _takeoutBusinessTimer.Change(sleepTime, sleepTime);
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _takeoutBusinessTimer.Change(0, sleepTime);
         }
         /// <summary>
         /// 微信业务守护线程
@@ -1018,7 +1025,8 @@ namespace DALLALIN.RMS.API
                 {
                     _logLevelTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _logLevelTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -1074,7 +1082,8 @@ namespace DALLALIN.RMS.API
                 {
                     _netCheckTimer.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _netCheckTimer.Change(0, interval);
         }
 
 
@@ -1099,7 +1108,8 @@ namespace DALLALIN.RMS.API
                 {
                     _updateMessageQueueTimer.Change(30000, 30000);
                 }
-            }, null, 0, 30000);
+            }, null, Timeout.Infinite, 30000);
+            _updateMessageQueueTimer.Change(0, 30000);
         }
 
         /// <summary>
@@ -1205,10 +1215,8 @@ namespace DALLALIN.RMS.API
                 config.Services.Replace(typeof(IHttpControllerSelector), new AppSignHttpControllerSelector(config));
                 
                 ConfigureApi(config);
-                _server = new HttpSelfHostServer(config);
-                // OpenAsync is not awaited. The logged time covers only setup, and a bind failure
-                // raised later is not caught here.
-                _server.OpenAsync();
+                _server = new HttpListenerServer(config, this.GetWebAPIPort());
+                _server.Open();
                 sw.Stop();
                 LogUtil.Info("启动HttpServer 耗时:" + sw.ElapsedMilliseconds.ToString()+"毫秒");
 
@@ -1456,7 +1464,8 @@ namespace DALLALIN.RMS.API
                 {
                     _syncConsumptionTimer.Change(sleepTime, sleepTime);
                 }
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _syncConsumptionTimer.Change(0, sleepTime);
         }
 
         void StartDeamonSyncConsumptinData()
@@ -1782,7 +1791,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 // There is no finally around this re-arm. Every block above catches its own
                 // errors, which is what keeps this line reachable.
                 _timerBusinessTimer.Change(sleepTime, sleepTime);
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            _timerBusinessTimer.Change(0, sleepTime);
         }
 
 
@@ -1819,7 +1829,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 {
                     _downloadBaseTimer?.Change(interval, interval);
                 }
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _downloadBaseTimer.Change(0, interval);
 
         }
 
@@ -1930,7 +1941,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 }
                 _wineStoreSendSmsAndAutoDaySettleTimer.Change(interval, interval);
 
-            }, null, 0, interval);
+            }, null, Timeout.Infinite, interval);
+            _wineStoreSendSmsAndAutoDaySettleTimer.Change(0, interval);
         }
 
         /// <summary>
@@ -2032,7 +2044,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                     syncFixDataErrorTimes = 0;
                     syncFixDataTimer.Change(sleepTime, sleepTime);
                 }
-            }, null, 0, sleepTime);
+            }, null, Timeout.Infinite, sleepTime);
+            syncFixDataTimer.Change(0, sleepTime);
         }
     }
 }

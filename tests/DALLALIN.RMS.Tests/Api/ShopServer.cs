@@ -66,12 +66,6 @@ namespace DALLALIN.RMS.Tests.Api
             RMSDateTime.InitDateTime(SystemService.Instance.GetSystemDateTime());
             SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.API);
             ServerHostService.WebAPIPort = _port;
-            // Under Mono each waiting receive of the self-host (MaxConcurrentRequests, 100 a processor, as many as the pool's
-            // threads by default) holds a pool thread: the pool gets room beside them, or requests wait for threads that never
-            // come once all are taken.
-            int workers, ports;
-            ThreadPool.GetMaxThreads(out workers, out ports);
-            ThreadPool.SetMaxThreads(3 * workers, ports);
             _host.Start();
             Login(Device, "8001");
             Login("waiter", "8002");

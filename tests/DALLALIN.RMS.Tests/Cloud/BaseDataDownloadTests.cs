@@ -31,9 +31,17 @@ namespace DALLALIN.RMS.Tests.Cloud
         [Fact]
         public void AppliesTheCloudRowsAndStaffLogInWithThem()
         {
+            // The program's upgrades, which the server runs before its download; they check their columns under the name rmsdb.
+            using (var shop = new MySql.Data.MySqlClient.MySqlConnection(DALLALIN.RMS.Infrastructure.Settings.Intance.DBConnectionString))
+            {
+                foreach (var upgrade in typeof(SqlUpgradeManger).Assembly.GetTypes().Where(t => typeof(ISqlUpgrade).IsAssignableFrom(t) && !t.IsInterface))
+                {
+                    new MySql.Data.MySqlClient.MySqlScript(shop, ((ISqlUpgrade)Activator.CreateInstance(upgrade)).Sql.Replace("'rmsdb'", "DATABASE()")).Execute();
+                }
+            }
             Assert.Equal(string.Empty, SystemService.Instance.RegisterShop(_cloud.ShopCode, "8001", "123456"));
 
-            new DataSyncService().DownloadBaseData(ROMBaseDataProxy.Instance.ApiUrl);
+            Task.Run(() => new DataSyncService().DownloadBaseData(ROMBaseDataProxy.Instance.ApiUrl)).Wait();
 
             Assert.Equal("8001,8002", Scalar("SELECT GROUP_CONCAT(staff_serial ORDER BY staff_id) FROM staff WHERE staff_id IN (1001, 1002)"));
             Assert.Equal("1001:e10adc3949ba59abbe56e057f20f883e,1002:e10adc3949ba59abbe56e057f20f883e",

@@ -15,7 +15,7 @@ namespace Evt.Framework.DataAccess
     /// <summary>
     /// 数据管理基类：派生类给出连接串、数据库类型和上下文ID。
     /// 不在事务中时每条命令使用连接池中的一个连接；事务按线程保持，
-    /// 同一线程在事务内的命令都走该事务的连接。
+    /// 同一线程在事务内的命令都走该事务的连接；TransactionScope中的命令走该环境事务的一个连接。
     /// </summary>
     public abstract class DataManager
     {
@@ -28,6 +28,11 @@ namespace Evt.Framework.DataAccess
         private static Dictionary<string, DbContext> _threadContexts;
 
         private readonly IData _data;
+
+        /// <summary>
+        /// TransactionScope（环境事务）中的命令共用该事务的一个连接，事务结束时关闭
+        /// </summary>
+        private readonly Dictionary<System.Transactions.Transaction, MySqlConnection> _scopeConnections = new Dictionary<System.Transactions.Transaction, MySqlConnection>();
 
         protected DataManager()
         {
@@ -260,12 +265,43 @@ namespace Evt.Framework.DataAccess
         }
 
         /// <summary>
+        /// 当前环境事务的连接（首次使用时打开并加入该事务）；没有环境事务时返回null
+        /// </summary>
+        private MySqlConnection ScopeConnection()
+        {
+            System.Transactions.Transaction tx = System.Transactions.Transaction.Current;
+            if (tx == null)
+            {
+                return null;
+            }
+            lock (_scopeConnections)
+            {
+                MySqlConnection conn;
+                if (!_scopeConnections.TryGetValue(tx, out conn))
+                {
+                    conn = OpenConnection();
+                    _scopeConnections.Add(tx, conn);
+                    tx.TransactionCompleted += (sender, e) =>
+                    {
+                        lock (_scopeConnections)
+                        {
+                            _scopeConnections.Remove(tx);
+                        }
+                        conn.Dispose();
+                    };
+                }
+                return conn;
+            }
+        }
+
+        /// <summary>
         /// 在当前线程的事务连接（或新连接）上执行命令
         /// </summary>
         internal TResult Execute<TResult>(string sql, ParameterCollection parameters, bool isStoredProcedure, int commandTimeout, bool changesData, Func<MySqlCommand, TResult> action)
         {
             DbContext ctx = CurrentContext;
-            MySqlConnection conn = ctx != null ? ctx.Connection : OpenConnection();
+            MySqlConnection scopeConn = ctx == null ? ScopeConnection() : null;
+            MySqlConnection conn = ctx != null ? ctx.Connection : scopeConn ?? OpenConnection();
             TResult result;
             try
             {
@@ -296,7 +332,7 @@ namespace Evt.Framework.DataAccess
             }
             finally
             {
-                if (ctx == null)
+                if (ctx == null && scopeConn == null)
                 {
                     conn.Dispose();
                 }

@@ -16,29 +16,22 @@ namespace DALLALIN.RMS.Tests.Cloud
         private readonly ShopDatabase _db;
         private readonly CloudStandIn _cloud;
 
-        public BaseDataDownloadTests(ShopDatabase db)
+        // A shop database of its own: the download's rows stay out of the collection's shared one.
+        public BaseDataDownloadTests()
         {
-            _db = db;
-            _cloud = new CloudStandIn(db, CloudStandIn.NewShopCode());
+            _db = new ShopDatabase();
+            _cloud = new CloudStandIn(_db, CloudStandIn.NewShopCode());
         }
 
         public void Dispose()
         {
             _cloud.Dispose();
-            ShopDatabase.ForgetRepositories();
+            _db.Dispose();
         }
 
         [Fact]
         public void AppliesTheCloudRowsAndStaffLogInWithThem()
         {
-            // The program's upgrades, which the server runs before its download; they check their columns under the name rmsdb.
-            using (var shop = new MySql.Data.MySqlClient.MySqlConnection(DALLALIN.RMS.Infrastructure.Settings.Intance.DBConnectionString))
-            {
-                foreach (var upgrade in typeof(SqlUpgradeManger).Assembly.GetTypes().Where(t => typeof(ISqlUpgrade).IsAssignableFrom(t) && !t.IsInterface))
-                {
-                    new MySql.Data.MySqlClient.MySqlScript(shop, ((ISqlUpgrade)Activator.CreateInstance(upgrade)).Sql.Replace("'rmsdb'", "DATABASE()")).Execute();
-                }
-            }
             Assert.Equal(string.Empty, SystemService.Instance.RegisterShop(_cloud.ShopCode, "8001", "123456"));
 
             Task.Run(() => new DataSyncService().DownloadBaseData(ROMBaseDataProxy.Instance.ApiUrl)).Wait();

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using log4net;
 using log4net.Appender;
 using log4net.Core;
+using log4net.Filter;
 using log4net.Layout;
 using log4net.Repository.Hierarchy;
 using Logger = DALLALIN.Common.Logging.Logger;
@@ -26,7 +27,8 @@ namespace DALLALIN.RMS.Infrastructure
     }
 
     /// <summary>
-    /// 日志工具。系统日志经 Logger 写入，业务日志和打印日志各写一个文件，都在程序目录的 Log 文件夹下。
+    /// 日志工具。系统日志经 Logger 按级别各写一个文件，业务日志和打印日志各写一个文件，都在程序目录的 Log 文件夹下；
+    /// 文件名以级别结尾（*_error.txt、*_warn.txt、*_info.txt、*_debug.txt、*_biz.txt），日志收集按此查找。
     /// </summary>
     public static class LogUtil
     {
@@ -92,15 +94,21 @@ namespace DALLALIN.RMS.Infrastructure
                 Hierarchy hierarchy = (Hierarchy)LogManager.GetRepository();
                 var systemLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(typeof(Logger).FullName);
                 systemLogger.Level = Level.All;
-                ReplaceAppender(systemLogger, CreateAppender(SYSTEM_APPENDER, string.Empty, "%message%newline"));
+                foreach (Level level in new[] { Level.Error, Level.Warn, Level.Info, Level.Debug })
+                {
+                    RollingFileAppender appender = CreateAppender(SYSTEM_APPENDER + level.Name, string.Empty, level.Name, "%message%newline");
+                    appender.AddFilter(new LevelMatchFilter { LevelToMatch = level });
+                    appender.AddFilter(new DenyAllFilter());
+                    ReplaceAppender(systemLogger, appender);
+                }
 
                 var bizLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(BIZ_LOGGER);
                 bizLogger.Additivity = false;
-                ReplaceAppender(bizLogger, CreateAppender(BIZ_LOGGER, "Biz", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %message%newline"));
+                ReplaceAppender(bizLogger, CreateAppender(BIZ_LOGGER, "Biz", "biz", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %message%newline"));
 
                 var printLogger = (log4net.Repository.Hierarchy.Logger)hierarchy.GetLogger(PRINT_LOGGER);
                 printLogger.Additivity = false;
-                ReplaceAppender(printLogger, CreateAppender(PRINT_LOGGER, "Print", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %-5level %message%newline"));
+                ReplaceAppender(printLogger, CreateAppender(PRINT_LOGGER, "Print", "print", "%date{yyyy-MM-dd HH:mm:ss.fff} [%thread] %-5level %message%newline"));
 
                 hierarchy.Configured = true;
             }
@@ -117,9 +125,9 @@ namespace DALLALIN.RMS.Infrastructure
         }
 
         /// <summary>
-        /// 按日期滚动的文件，如 Log\API_20240101.log、Log\Biz\API_20240101.log
+        /// 按日期滚动的文件，如 Log\API_20240101_error.txt（只记该级别）、Log\Biz\API_20240101_biz.txt
         /// </summary>
-        private static IAppender CreateAppender(string name, string subDir, string pattern)
+        private static RollingFileAppender CreateAppender(string name, string subDir, string fileLevel, string pattern)
         {
             PatternLayout layout = new PatternLayout(pattern);
             layout.ActivateOptions();
@@ -129,7 +137,7 @@ namespace DALLALIN.RMS.Infrastructure
             appender.AppendToFile = true;
             appender.StaticLogFileName = false;
             appender.RollingStyle = RollingFileAppender.RollingMode.Date;
-            appender.DatePattern = "'" + _systemType.ToString() + "_'yyyyMMdd'.log'";
+            appender.DatePattern = "'" + _systemType.ToString() + "_'yyyyMMdd'_" + fileLevel.ToLower() + ".txt'";
             appender.Encoding = new UTF8Encoding(false);
             appender.LockingModel = new FileAppender.MinimalLock();
             appender.Layout = layout;
@@ -246,7 +254,7 @@ namespace DALLALIN.RMS.Infrastructure
                         return;
                     }
                     DateTime deadline = DateTime.Now.Date.AddDays(-reserveDays);
-                    foreach (string file in Directory.GetFiles(LogPath, "*.log", SearchOption.AllDirectories))
+                    foreach (string file in Directory.GetFiles(LogPath, "*.txt", SearchOption.AllDirectories))
                     {
                         try
                         {

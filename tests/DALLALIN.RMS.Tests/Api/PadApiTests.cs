@@ -421,7 +421,7 @@ namespace DALLALIN.RMS.Tests.Api
 
         private static string ServerLog()
         {
-            return string.Concat(Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log"), "API_*.log")
+            return string.Concat(Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log"), "API_*.txt")
                 .Select(f => { using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return r.ReadToEnd(); }));
         }
 

@@ -56,6 +56,7 @@ namespace RomCloud
                 { "UploadOrderTableDataForWindows", UploadOrder },
                 { "UploadSaleoutDataForWindows", (r, s) => Store(s, "saleout.json", CloudShop.GUnzip(r.Body)) },
                 { "UploadCookingSaleoutData", (r, s) => Store(s, "cooking_saleout.json", CloudShop.GUnzip(r.Body)) },
+                { "UploadLogs", (r, s) => Store(s, Path.Combine("logs", Path.GetFileName(r["fn"])), r.Body) },
                 // Terminal and data authorization stay with the vendor: refused here.
                 { "CheckUniqueCodeIsEnable", (r, s) => Answer.Ok(false) },
                 { "BindUniqueCode", (r, s) => Answer.Fail(-3, "终端授权须由厂商云端办理，本云端不授权终端") },

@@ -114,7 +114,7 @@ namespace DALLALIN.RMS.Services.PadApi
                                         query.CashBillId
                                     );
                 PGrid _pGrid = PrtEngine.Instance.GetCashBill(_lstCash, query.CashBillId);
-                Print.LocalPrint.Instance.Print(_pGrid, devicePrinter, (byte)PrtBillType.CashBill);
+                Print.LocalPrint.Instance.Print(_pGrid, devicePrinter);
             }
             else
             {

@@ -1,4 +1,7 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
@@ -335,7 +338,15 @@ namespace DALLALIN.RMS.Tests.Api
             _shop.Ok("PadLockTable", new { WholeBillId = order, StatusType = 2 });
             Assert.Contains("宫保鸡丁", Unzip((string)_shop.Ok("PadGetSettleData", new { Id = order })));
             _shop.Ok("PadSettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 76 });
-            Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order }));
+            // The cash bill goes to the pad's LAN printer (a listener here), once.
+            var printer = new TcpListener(IPAddress.Loopback, 0);
+            printer.Start();
+            var received = new MemoryStream();
+            var reading = Task.Run(() => { using (var client = printer.AcceptTcpClient()) client.GetStream().CopyTo(received); });
+            Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order, CashBillId = 1, PrinterIp = "127.0.0.1", PrinterPort = ((IPEndPoint)printer.LocalEndpoint).Port.ToString() }));
+            Assert.True(reading.Wait(10000));
+            printer.Stop();
+            Assert.Single(Regex.Matches(Encoding.GetEncoding("GBK").GetString(received.ToArray()), "芙蓉厅").Cast<Match>());
             Assert.Equal("99 76.0000", Row("SELECT CONCAT(order_status,' ',need_pay_amount) FROM dining_order WHERE order_id=" + order));
         }
 

@@ -318,7 +318,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                         saleout.DishId = query.DishId;
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
                         saleout.Num = query.Num;
                         saleout.IsWeight = query.IsWeight;
                         DishSaleOutBiz.Instance.AddSaleOut(saleout, dishInfo.Dish.DishName);
@@ -326,7 +326,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     else
                     {
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
                         saleout.Num = query.Num;
                         saleout.IsWeight = query.IsWeight;
                     }
@@ -359,7 +359,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                         saleout.DishId = query.DishId;
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
                         // The dish total is the sum of portion amounts, e.g. portions with 4 and 6
                         // available give Num 10.
                         saleout.Num = query.DishPortionSaleout.Sum(x => x.AvailableNum);
@@ -368,7 +368,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     else
                     {
                         saleout.SaleOutType = 2;
-                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsRate;
+                        saleout.PortionsMode = (int)DishSaleOutPortionsMode.PortionsNum;
                         saleout.IsWeight = 0;
                         saleout.Num = query.DishPortionSaleout.Sum(x => x.AvailableNum);
                     }

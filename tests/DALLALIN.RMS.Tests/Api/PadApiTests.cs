@@ -99,6 +99,26 @@ namespace DALLALIN.RMS.Tests.Api
         }
 
         [Fact]
+        public void PortionSoldOutInBothPadModesAllowsThreeOfThree()
+        {
+            // Pad mode 1: 3 of the dish, a 小份 counting 1; mode 2: 3 小份 and 2 大份 available (5 of the dish).
+            var modes = new[]
+            {
+                new { DishId = 3, Type = 1, PortionsMode = 1, Num = 3, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 1, AvailableNum = 0 } } },
+                new { DishId = 3, Type = 1, PortionsMode = 2, Num = 0, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 0, AvailableNum = 3 }, new { DishPortionsId = 4, Num = 0, AvailableNum = 2 } } }
+            };
+            long order = Open(4);
+            foreach (var mode in modes)
+            {
+                _shop.Ok("DishSaleOut", mode);
+                Assert.Contains("下单失败", (string)_shop.Pad("DoOrder", DoOrder(order, "portions-4-" + mode.PortionsMode, new DishLine(3, 4)))["Message"]);
+                _shop.Ok("DoOrder", DoOrder(order, "portions-3-" + mode.PortionsMode, new DishLine(3, 3)));
+                _shop.Ok("DishSaleOut", new { DishId = 3, Type = 2 });
+            }
+            Assert.Equal("3.0000,3.0000", Row("SELECT GROUP_CONCAT(dish_num) FROM order_dish WHERE dish_id=3 AND dining_order_id=" + order));
+        }
+
+        [Fact]
         public void ClassicPadOrderingWritesDishesAndSetChildren()
         {
             long order = Open(8);

@@ -266,8 +266,8 @@ namespace DALLALIN.RMS.Services.PadApi
             foreach (var pattern in patterns
                 .FindAll(o => o.IsEnable == (int)DALLALIN.RMS.BusinessLogicCommon.Enums.YesOrNo.Yes)
                 .OrderByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.BankCard && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTPay)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.AliPay)
-                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.Voucher && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.WXPay)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.AliPay)
+                .ThenByDescending(o => o.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && o.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.WXPay)
                 .ToList())
             {
                 if (pattern.PaymentPatternType == (int)PaymentPatternType.BankCard)
@@ -277,7 +277,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         addedPaymentPatterns.Add(pattern);
                     }
                 }
-                else if (pattern.PaymentPatternType == (int)PaymentPatternType.Voucher)
+                else if (pattern.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay)
                 {
                     if (pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.WXPay || pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.AliPay || pattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.Lklpay)
                     {

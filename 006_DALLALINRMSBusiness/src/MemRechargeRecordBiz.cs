@@ -159,7 +159,7 @@ WHERE r.consumption_id = {0} AND r.is_stored = 1 AND (pay.pay_status <> 3 OR r.r
             // Only self-service and POS terminals are supported. Any other terminal type returns
             // an empty list without touching the database.
             int isStore = 0;
-            if (terminalsType == TerminalsType.Other)
+            if (terminalsType == TerminalsType.MPOS)
             {
                 isStore = (int)terminalsType;
             }

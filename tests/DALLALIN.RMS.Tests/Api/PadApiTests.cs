@@ -1,4 +1,7 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
@@ -93,6 +96,26 @@ namespace DALLALIN.RMS.Tests.Api
 
             _shop.Ok("DishSaleOut", new { DishId = 2, Type = 2 });
             Assert.Equal(0, (int)Dish(_shop.Ok("GetDishList", new { DiningTableId = 7 }), 2)["SalesOutType"]);
+        }
+
+        [Fact]
+        public void PortionSoldOutInBothPadModesAllowsThreeOfThree()
+        {
+            // Pad mode 1: 3 of the dish, a 小份 counting 1; mode 2: 3 小份 and 2 大份 available (5 of the dish).
+            var modes = new[]
+            {
+                new { DishId = 3, Type = 1, PortionsMode = 1, Num = 3, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 1, AvailableNum = 0 } } },
+                new { DishId = 3, Type = 1, PortionsMode = 2, Num = 0, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 0, AvailableNum = 3 }, new { DishPortionsId = 4, Num = 0, AvailableNum = 2 } } }
+            };
+            long order = Open(4);
+            foreach (var mode in modes)
+            {
+                _shop.Ok("DishSaleOut", mode);
+                Assert.Contains("下单失败", (string)_shop.Pad("DoOrder", DoOrder(order, "portions-4-" + mode.PortionsMode, new DishLine(3, 4)))["Message"]);
+                _shop.Ok("DoOrder", DoOrder(order, "portions-3-" + mode.PortionsMode, new DishLine(3, 3)));
+                _shop.Ok("DishSaleOut", new { DishId = 3, Type = 2 });
+            }
+            Assert.Equal("3.0000,3.0000", Row("SELECT GROUP_CONCAT(dish_num) FROM order_dish WHERE dish_id=3 AND dining_order_id=" + order));
         }
 
         [Fact]
@@ -335,7 +358,15 @@ namespace DALLALIN.RMS.Tests.Api
             _shop.Ok("PadLockTable", new { WholeBillId = order, StatusType = 2 });
             Assert.Contains("宫保鸡丁", Unzip((string)_shop.Ok("PadGetSettleData", new { Id = order })));
             _shop.Ok("PadSettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 76 });
-            Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order }));
+            // The cash bill goes to the pad's LAN printer (a listener here), once.
+            var printer = new TcpListener(IPAddress.Loopback, 0);
+            printer.Start();
+            var received = new MemoryStream();
+            var reading = Task.Run(() => { using (var client = printer.AcceptTcpClient()) client.GetStream().CopyTo(received); });
+            Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order, CashBillId = 1, PrinterIp = "127.0.0.1", PrinterPort = ((IPEndPoint)printer.LocalEndpoint).Port.ToString() }));
+            Assert.True(reading.Wait(10000));
+            printer.Stop();
+            Assert.Single(Regex.Matches(Encoding.GetEncoding("GBK").GetString(received.ToArray()), "芙蓉厅").Cast<Match>());
             Assert.Equal("99 76.0000", Row("SELECT CONCAT(order_status,' ',need_pay_amount) FROM dining_order WHERE order_id=" + order));
         }
 

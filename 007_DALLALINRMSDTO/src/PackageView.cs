@@ -14,17 +14,17 @@ namespace DALLALIN.RMS.DTO
         /// <summary>
         /// 分组套餐的分组
         /// </summary>
-        public List<PackageGroupDishView> PackageGroupList { get; set; }
+        public List<PackageGroupDishView> PackageGroupList { get; set; } = new List<PackageGroupDishView>();
 
         /// <summary>
         /// 必选子菜品
         /// </summary>
-        public List<PackageDishView> MustPackageDishList { get; set; }
+        public List<PackageDishView> MustPackageDishList { get; set; } = new List<PackageDishView>();
 
         /// <summary>
         /// 可选子菜品
         /// </summary>
-        public List<PackageDishView> NotMustPackageDishList { get; set; }
+        public List<PackageDishView> NotMustPackageDishList { get; set; } = new List<PackageDishView>();
 
         /// <summary>
         /// 全部子菜品（必选、可选及各分组中的子菜品）

@@ -174,6 +174,10 @@ namespace DALLALIN.RMS.Tests.Api
             var first = BaseData(new PadV2Requests.PadGetBaseDataRequest());
             Assert.Contains("店长", first.Response.Staffs.Select(s => s.StaffName));
             Assert.Null(BaseData(first.Request).Response.Staffs);
+
+            // The pad's menu cache: the sets with their dishes, a plain set (7) among them.
+            var sets = _shop.Ok("LoadBaseDataCache", new { })["dishPackageFlags"]["Result"];
+            Assert.Equal(new[] { 1, 3, 5 }, sets.Single(p => (int)p["DishId"] == 7)["PackageMains"].Select(m => (int)m["PackageDish"]["DishId"]));
         }
 
         [Fact]

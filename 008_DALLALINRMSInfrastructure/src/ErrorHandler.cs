@@ -11,7 +11,7 @@ namespace DALLALIN.RMS.Infrastructure
         static Dictionary<String, String> _errorMessages = null;
 
         const String ERROR_FILE_NAME = "ErrorMessages.xml";
-        const String ERROR_FILE_DIR = "DATA";
+        const String ERROR_FILE_DIR = "Data";
 
         /// <summary>
         /// Loads once per process, so edits to the XML file after first use are not seen.

@@ -161,6 +161,12 @@ namespace DALLALIN.RMS.Tests.Api
         }
 
         [Fact]
+        public void BusinessErrorCodeReachesThePadAsItsText()
+        {
+            Assert.Equal("订单商品不存在！", (string)_shop.Pad("SetFinishOrderDish", new { OrderDishId = 999 })["Message"]);
+        }
+
+        [Fact]
         public void ShopConfigAndBaseData()
         {
             Assert.Equal("达拉林示范餐厅", (string)_shop.Ok("GetShopConfigInfo", new { })["ShopName"]);

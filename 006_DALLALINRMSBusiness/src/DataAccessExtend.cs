@@ -329,10 +329,15 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// 一条 INSERT 语句新增多行
+        /// 一条 INSERT 语句新增多行；主键未赋值的行同 Create：不是自增列的 BIGINT 主键取雪花ID，写回实体
         /// </summary>
         public int CreateBatch(List<T> list)
         {
+            var unkeyed = _primaryKey == null || list == null ? new List<T>() : list.FindAll(m => IsDefault(_primaryKey.Property.GetValue(m, null)));
+            if (unkeyed.Count > 0 && (_primaryKey.Property.PropertyType == typeof(long) || _primaryKey.Property.PropertyType == typeof(ulong)) && !IsAutoIncrementKey())
+            {
+                unkeyed.ForEach(m => _primaryKey.Property.SetValue(m, ConvertTo(SnowFlakeUtil.GetId(), _primaryKey.Property.PropertyType), null));
+            }
             string sql = GetCreateSQL(list);
             return string.IsNullOrEmpty(sql) ? 0 : DBManager.IData.ExecuteNonQuery(sql);
         }

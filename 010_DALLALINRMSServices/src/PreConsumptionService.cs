@@ -41,17 +41,17 @@ namespace DALLALIN.RMS.Services
         }
         public PreConsumptionInfo PreSubmitInfo
         {
-            // Returns the first pre-order still in the 下单 state, or null when none is held.
-            get { return PreConsumptions.Find(o => o.PreStatus == (int)PreConsumptionStatus.Submit); }
+            // Returns the first pre-order still in the 待下单 state, or null when none is held.
+            get { return PreConsumptions.Find(o => o.PreStatus == (int)PreConsumptionStatus.PreSubmit); }
         }
         public PreConsumptionService(long consumptionId, PreConsumptionStatus? status, bool autoCreate = true)
         {
             if (status != null)
             {
                 PreConsumptions = PreConsumptionBiz.Instance.GetByConsumptionIdAndStatus(consumptionId, status.Value);
-                // With 下单 and autoCreate, there is always one pre-order in that state after
+                // With 待下单 and autoCreate, there is always one pre-order in that state after
                 // construction: an empty one is stored and added if none exists.
-                if (status == PreConsumptionStatus.Submit && autoCreate == true && PreSubmitInfo == null)
+                if (status == PreConsumptionStatus.PreSubmit && autoCreate == true && PreSubmitInfo == null)
                 {
                     PreConsumptionInfo info = new PreConsumptionInfo()
                     {
@@ -62,7 +62,7 @@ namespace DALLALIN.RMS.Services
                         ImportStaffId = 0,
                         ImportTime = RMSDateTime.Now,
                         PreConsumptionId = 0,
-                        PreStatus = (int)PreConsumptionStatus.Submit,
+                        PreStatus = (int)PreConsumptionStatus.PreSubmit,
                         SerialNumber = "",
                         StatusCode = 1,
 
@@ -99,7 +99,7 @@ namespace DALLALIN.RMS.Services
 
             var orderDishes = GetOrderDishes(preInfo);
             ConsumptionSettle settle = null;
-            settle = new ConsumptionSettle(preInfo.ConsumptionId, SettleMode.Restaurant, LoadROMDataType.FromROM);
+            settle = new ConsumptionSettle(preInfo.ConsumptionId, SettleMode.SnackDining, LoadROMDataType.FromROM);
             //清空用户点菜数据,只有结算中的菜品，如果没有使用下单菜品，将无法支付
 
             settle.Orders.ForEach(o => o.AllDishes = new List<OrderDishViewModel>());
@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.Services
         public void SavePreSumbitDishes(List<OrderDishViewModel> dishes)
         {
             var preSubmitInfo = PreSubmitInfo;
-            // Without a pre-order in the 下单 state the dishes are silently not saved.
+            // Without a pre-order in the 待下单 state the dishes are silently not saved.
             if (preSubmitInfo != null)
             {
                 preSubmitInfo.DishData = Newtonsoft.Json.JsonConvert.SerializeObject(dishes);

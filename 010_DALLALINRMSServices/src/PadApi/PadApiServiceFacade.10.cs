@@ -344,7 +344,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // A fresh settle object is built per call, and each order's dish list is emptied right
             // after, so the dishes submitted in this call are the only ones that end up in the
             // bill.
-            ds = new ConsumptionSettle(query.OrderId, SettleMode.Restaurant, LoadROMDataType.FromROM);
+            ds = new ConsumptionSettle(query.OrderId, SettleMode.SnackDining, LoadROMDataType.FromROM);
             ds.Orders.ForEach(o => o.AllDishes = new List<OrderDishViewModel>());
             // The pre-settlement service only covers waiting bills for this consumption. Submitted
             // dishes are saved to it. With none submitted, the dishes already saved on the waiting

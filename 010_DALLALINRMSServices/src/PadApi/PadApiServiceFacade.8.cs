@@ -135,7 +135,7 @@ namespace DALLALIN.RMS.Services.PadApi
             ConsumptionSettle settle = null;
             if (order.OrderProperty == 3)
             {
-                settle = new ConsumptionSettle(orderId, SettleMode.Restaurant, loadROMDataType);
+                settle = new ConsumptionSettle(orderId, SettleMode.SnackDining, loadROMDataType);
             }
             else
             {

@@ -240,12 +240,31 @@ namespace DALLALIN.RMS.Tests.Api
         public void PayFirstSnackOrderIsSettledWithItsDishes()
         {
             long order = (long)_shop.Ok("CreateSnackOrder", new { })["OrderId"];
-            Assert.Equal(6m, (decimal)_shop.Ok("GetSnackSettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(new[] { PadDish(order, 4, "矿泉水", 2, 2, 3, 2) }) })["TotalPayableAmount"]);
-            _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 6 });
+            var dishes = new[] { PadDish(order, 1, "宫保鸡丁", 1, 1, 38, 1), PadDish(order, 4, "矿泉水", 2, 2, 3, 2) };
+            Assert.Equal(44m, (decimal)_shop.Ok("GetSnackSettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(dishes) })["TotalPayableAmount"]);
+            Assert.Equal(24m, (decimal)_shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 20 })["TotalObligationAmount"]);
+            _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 24 });
             _shop.Ok("SubmitSettle", new { OrderId = order, SettleMode = 2 });
 
             Assert.Equal("99 17", Row("SELECT CONCAT(order_status,' ',dining_table_id) FROM dining_order WHERE order_id=" + order));
-            Assert.Equal("4 2.0000", Row("SELECT CONCAT(dish_id,' ',dish_num) FROM order_dish WHERE dining_order_id=" + order));
+            Assert.Equal("1 1.0000,4 2.0000", Row("SELECT GROUP_CONCAT(CONCAT(dish_id,' ',dish_num) ORDER BY dish_id) FROM order_dish WHERE dining_order_id=" + order));
+            Assert.Equal("99 44.0000 44.0000", Row("SELECT CONCAT(c.consumption_status,' ',c.consumption_amount,' ',c.need_pay_amount) FROM consumption c JOIN dining_order o ON o.consumption_id=c.consumption_id WHERE o.order_id=" + order));
+        }
+
+        [Fact]
+        public void PayToOrderPreOrderListsAndPrintsItsDishes()
+        {
+            long order = Open(21);
+            var dishes = new[] { PadDish(order, 1, "宫保鸡丁", 1, 1, 38, 1), PadDish(order, 5, "可乐", 2, 2, 6, 2) };
+            Assert.Equal(50m, (decimal)_shop.Ok("GetConsumptionPaySettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(dishes) })["TotalPayableAmount"]);
+            Assert.Equal(new[] { "宫保鸡丁 38", "可乐 12" }, _shop.Ok("GetPayToOrderDishes", new { OrderId = order }).Select(d => (string)d["DishName"] + " " + (decimal)d["DishSaleAmount"]));
+            _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 50, IsPayToOrder = true });
+
+            _shop.Ok("SaveConsumptionPaySettle", new { OrderId = order });
+            long pre = long.Parse(Row("SELECT pre_consumption_id FROM pre_consumption WHERE pre_status=3 AND dish_amount=50 AND consumption_id=" + order));
+            string grid = _shop.Ok("GetPayToOrderPrintData", new { PreConsumptionId = pre, CashBillId = 21 }).ToString();
+            Assert.Contains("宫保鸡丁", grid);
+            Assert.Contains("可乐", grid);
         }
 
         [Fact]

@@ -112,7 +112,9 @@ INSERT IGNORE INTO `dining_table` (`dining_table_id`,`dining_table_type_id`,`tab
   (17,1,'K01','快餐','KC',0,0,0,1,1,1,0,17,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
   (18,1,'A15','A15','A15',0,1,1,1,4,1,0,18,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
   (19,1,'A16','A16','A16',0,1,1,1,4,1,0,19,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
-  (20,1,'A17','A17','A17',0,1,1,1,4,1,0,20,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001);
+  (20,1,'A17','A17','A17',0,1,1,1,4,1,0,20,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
+  (21,1,'A18','A18','A18',0,1,1,1,4,1,0,21,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
+  (22,1,'A19','A19','A19',0,1,1,1,4,1,0,22,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001);
 
 INSERT IGNORE INTO `payment_pattern` (`payment_pattern_id`,`payment_pattern_serial`,`payment_pattern_name`,`payment_pattern_type`,`third_payment_type`,`payment_property`,`symbol`,`shortcut_key`,`is_system`,`is_invoice`,`is_change`,`is_allow_negative`,`is_online_ticket`,`denomination_amount`,`real_amount`,`is_enable`,`sort_index`,`status_code`,`created_by`,`created_on`,`is_all_organization`,`is_allow_cashbox`,`is_allow_score`,`is_base_currency`,`max_amount`,`modified_by`,`modified_on`,`unit`) VALUES
   (1,'01','现金',1,0,0,'¥','',1,1,1,0,0,0,0,1,1,1,1001,'2025-01-01 00:00:00',1,1,1,1,0,1001,'2025-01-01 00:00:00','元'),
@@ -154,6 +156,12 @@ INSERT INTO `pos_print_format_master` (`print_format_master_id`,`bill_type_no`,`
 INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_master_id`,`bill_area_no`,`item_code`,`item_name`,`enable_title`,`title`,`byte_width`,`font_size`,`data_format`,`data_type`,`item_sort`,`enable_line`,`print_empty`) VALUES
   (1,1,100100,'TableName','台号',1,'台号',32,9,'',0,1,1,0),
   (2,1,100100,'ShowPayAmount','实付',1,'实付',32,9,'#,##0.00',1,2,1,0);
+-- A cash bill format 21 with the dishes area (100200): each dish's name and amount.
+INSERT INTO `pos_print_format_master` (`print_format_master_id`,`bill_type_no`,`format_no`,`format_name`,`is_enable`,`is_system`,`status_code`) VALUES
+  (21,100,'21','收银单(菜品)',1,0,1);
+INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_master_id`,`bill_area_no`,`item_code`,`item_name`,`enable_title`,`title`,`byte_width`,`font_size`,`data_format`,`data_type`,`item_sort`,`enable_line`,`print_empty`) VALUES
+  (21,21,100200,'DishName','菜名',0,'',20,9,'',0,1,0,0),
+  (22,21,100200,'DishAmount','金额',0,'',12,9,'#,##0.00',1,2,1,0);
 
 -- The snack (pay-first) counter's table K01 (Snack 3); served dishes are crossed off (DiningConfig 30).
 INSERT INTO `dictionary_data` (`data_type`,`data_key`,`data_value`,`data_value1`,`data_value2`,`data_value3`,`data_description`,`sort_index`,`status_code`,`created_by`,`modified_by`,`created_org`) VALUES

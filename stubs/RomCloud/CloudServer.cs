@@ -57,6 +57,8 @@ namespace RomCloud
                 { "UploadSaleoutDataForWindows", (r, s) => Store(s, "saleout.json", CloudShop.GUnzip(r.Body)) },
                 { "UploadCookingSaleoutData", (r, s) => Store(s, "cooking_saleout.json", CloudShop.GUnzip(r.Body)) },
                 { "UploadLogs", (r, s) => Store(s, Path.Combine("logs", Path.GetFileName(r["fn"])), r.Body) },
+                { "GetSettlementShiftData2", SettlementShiftData },
+                { "DeleteOrderDishes", DeleteOrderDishes },
                 // Terminal and data authorization stay with the vendor: refused here.
                 { "CheckUniqueCodeIsEnable", (r, s) => Answer.Ok(false) },
                 { "BindUniqueCode", (r, s) => Answer.Fail(-3, "终端授权须由厂商云端办理，本云端不授权终端") },
@@ -284,6 +286,45 @@ namespace RomCloud
             }
         }
 
+        /// <summary>
+        /// The online part of each queried operator's shift (queryList: [{UserId, ...}]): member cards, recharges,
+        /// deposits and credit, which this cloud does not serve, so each shift gets the fourteen tables the POS reads,
+        /// without rows, keyed by UserId.
+        /// </summary>
+        private Answer SettlementShiftData(CloudRequest request, CloudShop shop)
+        {
+            return Answer.Ok(JArray.Parse(request["queryList"] ?? "[]").ToDictionary(q => (int)q["UserId"], q =>
+            {
+                DataSet ds = new DataSet();
+                for (int i = 0; i < 14; i++)
+                {
+                    ds.Tables.Add();
+                }
+                return ds;
+            }));
+        }
+
+        /// <summary>
+        /// Dishes moved to another table (orderDishId: a JSON list of ids) leave the orders kept from UploadOrder.
+        /// </summary>
+        private Answer DeleteOrderDishes(CloudRequest request, CloudShop shop)
+        {
+            List<long> ids = JsonConvert.DeserializeObject<List<long>>(request["orderDishId"] ?? "[]");
+            string folder = Path.Combine(_receivedFolder, shop.Code, "orders");
+            foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.json") : new string[0])
+            {
+                JObject order = JObject.Parse(File.ReadAllText(file));
+                List<JToken> dishes = (order["OrderDishes"] ?? new JArray()).Where(d => ids.Contains((long)d["OrderDishId"])).ToList();
+                if (dishes.Count > 0)
+                {
+                    dishes.ForEach(d => d.Remove());
+                    File.WriteAllText(file, order.ToString(Formatting.None));
+                }
+            }
+            Log(shop, "DeleteOrderDishes", "orderDishId=" + string.Join(",", ids));
+            return Answer.Ok(true);
+        }
+
         private Answer Store(CloudShop shop, string fileName, byte[] data)
         {
             string file = Path.Combine(_receivedFolder, shop.Code, fileName);
@@ -306,8 +347,8 @@ namespace RomCloud
 
     /// <summary>
     /// A request as the proxies build it: {apiUrl}/{shop}/app_posapi/api/{Method}, {host}/app_posapi/{shop}/api/{Method},
-    /// {romApiUrl}/{shop}/api/{Method} or {apiUrl}/RouterCommon/{Method}?sc={shop}; parameters in the query and in a
-    /// form body.
+    /// {romApiUrl}/{shop}/api/{Method}, {apiUrl}/RouterCommon/{Method}?sc={shop} or {ROMUrl}/app_posapi/api/{Method}?sc={shop};
+    /// parameters in the query and in a form body.
     /// </summary>
     public class CloudRequest
     {
@@ -345,7 +386,7 @@ namespace RomCloud
             if (api > 0 && api == segments.Length - 2)
             {
                 Method = segments[api + 1];
-                ShopCode = segments.Take(api).FirstOrDefault(s => !s.Equals("app_posapi", StringComparison.OrdinalIgnoreCase));
+                ShopCode = segments.Take(api).FirstOrDefault(s => !s.Equals("app_posapi", StringComparison.OrdinalIgnoreCase)) ?? this["sc"];
             }
         }
 

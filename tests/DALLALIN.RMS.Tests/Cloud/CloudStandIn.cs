@@ -14,9 +14,9 @@ using Newtonsoft.Json.Linq;
 namespace DALLALIN.RMS.Tests.Cloud
 {
     // The cloud stand-in (stubs/RomCloud) serving the demo shop of its RomCloud.json under a shop code of the test's own,
-    // on a free port; while a test runs, the program finds it through the apiUrl/romApiUrl app settings, which this
-    // process answers with the stand-in's address. What the program keeps of the cloud's shop profile and the shop
-    // database's system_config are put back afterwards.
+    // on a free port, which the shop's profile names as its ROMUrl; while a test runs, the program finds it through the
+    // apiUrl/romApiUrl app settings, which this process answers with the stand-in's address. What the program keeps of the
+    // cloud's shop profile and the shop database's system_config are put back afterwards.
     public class CloudStandIn : IDisposable
     {
         private static readonly FieldInfo ConfigField = typeof(ConfigurationManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
@@ -51,6 +51,8 @@ namespace DALLALIN.RMS.Tests.Cloud
             JObject data = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(exe), "RomCloud.json")));
             JObject shop = (JObject)data["shops"][0];
             shop["code"] = shopCode;
+            int port = FreePort();
+            shop["profile"]["ROMUrl"] = "http://127.0.0.1:" + port;
             ShopCode = shopCode;
             ShopKey = (string)shop["key"];
             _shopOrg = (string)shop["organizationId"];
@@ -58,7 +60,6 @@ namespace DALLALIN.RMS.Tests.Cloud
             string dataFile = Path.Combine(_folder, "RomCloud.json");
             File.WriteAllText(dataFile, data.ToString());
 
-            int port = FreePort();
             _server = Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("RomCloud.CloudServer"), dataFile, Path.Combine(_folder, "received"), port);
             _server.Start();
 

@@ -140,6 +140,18 @@ namespace DALLALIN.RMS.Tests.Api
         }
 
         [Fact]
+        public void DishMovesToAnotherOpenTable()
+        {
+            long from = Open(6), to = Open(20);
+            _shop.Ok("DoOrder", DoOrder(from, "movedish-1", new DishLine(1, 1)));
+            long dish = long.Parse(Row("SELECT order_dish_id FROM order_dish WHERE dining_order_id=" + from));
+            _shop.Ok("ChangeDishDiningTable", new { OrderDishId = dish, OriginalTableId = 6, OriginalDiningOrderId = from, AimTableId = 20, AimOrderId = to });
+            Assert.Equal(to.ToString(), Row("SELECT dining_order_id FROM order_dish WHERE order_dish_id=" + dish));
+            // 芙蓉厅 (6), left without dishes, is free again for the pad V2 test.
+            _shop.Ok("CancelTable", new { OrderId = from });
+        }
+
+        [Fact]
         public void DishOperationsReturnFreeDiscountAndWeight()
         {
             long order = Open(10);

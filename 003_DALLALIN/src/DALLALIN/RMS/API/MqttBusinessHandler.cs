@@ -548,6 +548,8 @@ namespace DALLALIN.RMS.API
                 }
                 if (log.ClientType == 0 || log.ClientType == 2)
                 {
+                    // The server's own upload (terminal 0) takes its day from a mission, as the POS terminals' do.
+                    DALLALIN.RMS.Business.UploadLogBiz.Instance.CreateMission(new List<int> { 0 }, log.LogDate);
                     var RMSUploadLogService = new UploadLogService(ClientType.API, log.LogDate, 0);
                     RMSUploadLogService.Start();
                 }

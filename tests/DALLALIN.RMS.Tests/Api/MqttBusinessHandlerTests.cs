@@ -1,9 +1,12 @@
+using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using DALLALIN.RMS.API;
 using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Infrastructure.Util;
+using DALLALIN.RMS.Services;
 using DALLALIN.RMS.Tests.Business;
 using DALLALIN.RMS.Tests.Cloud;
 using MQTTnet.Core;
@@ -11,6 +14,7 @@ using MQTTnet.Core.Client;
 using MQTTnet.Core.Packets;
 using MQTTnet.Core.Protocol;
 using MQTTnet.Implementations;
+using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -115,6 +119,42 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Equal(0, (int)reply["status"]);
             var floors = JArray.Parse(CompressUtil.ZipDeCompressString((string)reply["data"]));
             Assert.Equal(new[] { "包间", "大厅" }, floors.Select(f => (string)f["floor_name"]).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+        }
+
+        // The collect-log job (51): the server's own upload (terminal 0) zips the day's log files of every level, found in the
+        // folders of the rolling log files, and posts them to the ROMUrl of the shop's cloud profile, here the stand-in, which
+        // keeps them under the shop's received/logs folder.
+        [Fact]
+        public async Task CollectLogUploadsTheServersLogFilesToTheCloud()
+        {
+            // The program's upgrade that makes the table of the upload missions.
+            new MySqlScript(new MySqlConnection(Settings.Intance.DBConnectionString), new SqlUpgradeV8120210305().Sql).Execute();
+            string mark = Guid.NewGuid().ToString("N");
+            LogUtil.OpenAllLogFile();
+            LogUtil.Error("error " + mark);
+            LogUtil.Warn("warn " + mark);
+            LogUtil.Info("info " + mark);
+            LogUtil.Debug("debug " + mark);
+            LogUtil.WriteBizLog("biz " + mark);
+
+            await Publish(51, JsonConvert.SerializeObject(new { ClientType = 2, LogDate = DateTime.Today }));
+
+            string logs = _cloud.Received("logs");
+            for (int i = 0; i < 300 && !Directory.Exists(logs); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(500);
+            using (var zip = new ZipArchive(File.OpenRead(Assert.Single(Directory.GetFiles(logs, ShopCode + "_*.zip")))))
+            {
+                foreach (string level in new[] { "error", "warn", "info", "debug", "biz" })
+                {
+                    var entry = zip.Entries.Single(e => e.Name == "API_" + DateTime.Today.ToString("yyyyMMdd") + "_" + level + ".txt");
+                    string text = new StreamReader(entry.Open()).ReadToEnd();
+                    Assert.Contains(level + " " + mark, text);
+                    Assert.Single(new[] { "error", "warn", "info", "debug", "biz" }, l => text.Contains(l + " " + mark));
+                }
+            }
         }
 
         // Rows written as the program writes them: the cached copies of the tables are marked stale.

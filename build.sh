@@ -46,9 +46,14 @@ test() {
     build
     services
     local xml=$ROOT/tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/results.xml
-    rm -f "$xml"
     local rc=0
-    $ZH_CN xvfb-run -a mono "$XUNIT" tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/DALLALIN.RMS.Tests.dll -xml "$xml" || rc=$?
+    # Mono's runner can hang unloading the test domain after the last test (a timer thread aborted mid-sort):
+    # it is stopped after 10 minutes and run once more if it left no results.
+    for attempt in 1 2; do
+        rm -f "$xml"; rc=0
+        $ZH_CN xvfb-run -a timeout 600 mono "$XUNIT" tests/DALLALIN.RMS.Tests/bin/$CONF/$OUT/DALLALIN.RMS.Tests.dll -xml "$xml" || rc=$?
+        [ -f "$xml" ] && break
+    done
     python3 - "$xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 try:

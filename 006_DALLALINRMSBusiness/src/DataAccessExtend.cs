@@ -282,7 +282,7 @@ namespace DALLALIN.RMS.Business
         public int Create(T model)
         {
             bool autoKey = _primaryKey != null && IsDefault(_primaryKey.Property.GetValue(model, null));
-            if (autoKey && (_primaryKey.Property.PropertyType == typeof(long) || _primaryKey.Property.PropertyType == typeof(ulong)) && !IsAutoIncrementKey())
+            if (autoKey && TakesSnowFlakeKey())
             {
                 _primaryKey.Property.SetValue(model, ConvertTo(SnowFlakeUtil.GetId(), _primaryKey.Property.PropertyType), null);
                 autoKey = false;
@@ -334,7 +334,7 @@ namespace DALLALIN.RMS.Business
         public int CreateBatch(List<T> list)
         {
             var unkeyed = _primaryKey == null || list == null ? new List<T>() : list.FindAll(m => IsDefault(_primaryKey.Property.GetValue(m, null)));
-            if (unkeyed.Count > 0 && (_primaryKey.Property.PropertyType == typeof(long) || _primaryKey.Property.PropertyType == typeof(ulong)) && !IsAutoIncrementKey())
+            if (unkeyed.Count > 0 && TakesSnowFlakeKey())
             {
                 unkeyed.ForEach(m => _primaryKey.Property.SetValue(m, ConvertTo(SnowFlakeUtil.GetId(), _primaryKey.Property.PropertyType), null));
             }
@@ -587,6 +587,14 @@ namespace DALLALIN.RMS.Business
             sb.Append(string.Join(",", list.Select(m => "(" + string.Join(",", fields.Select(f => ToSqlLiteral(f.Property.GetValue(m, null)))) + ")")));
             sb.Append(";");
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// 主键是 BIGINT 且不是自增列：未赋值时取雪花ID
+        /// </summary>
+        private bool TakesSnowFlakeKey()
+        {
+            return (_primaryKey.Property.PropertyType == typeof(long) || _primaryKey.Property.PropertyType == typeof(ulong)) && !IsAutoIncrementKey();
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace DALLALIN.RMS.Services
             {
                 case OperationAuthoredType.Present:
                     exceptionType = OrderExceptionType.PresentDish;
-                    exceptionAmount = dish.DishPrice * dish.DishNum;
+                    exceptionAmount = dish.PresentAmount;
                     break;
                 case OperationAuthoredType.Return:
                     exceptionType = OrderExceptionType.ReturnDish;

@@ -90,7 +90,7 @@ namespace DALLALIN.RMS.Services.PadApi
 					{
 						prtOrderCollection.Add(orderDTO.OrderId, orderDTO.ListOrderDishId);
 					}
-					List<PGrid> tableBillLocalGrid = PrintBiz.Instance.GetTableBillLocalGrid(prtOrderCollection.ListPrtOrder.ToDictionary((PrtOrderDTO k) => k.OrderId, (PrtOrderDTO v) => v.ListOrderDishId), query.TableBillId, KitPrintType.ChangeDishTable, true);
+					List<PGrid> tableBillLocalGrid = PrintBiz.Instance.GetTableBillLocalGrid(prtOrderCollection.ListPrtOrder.ToDictionary((PrtOrderDTO k) => k.OrderId, (PrtOrderDTO v) => v.ListOrderDishId), query.TableBillId, KitPrintType.TableBill, true);
 					if (tableBillLocalGrid != null)
 					{
 						Task.Factory.StartNew(delegate(object ctx)

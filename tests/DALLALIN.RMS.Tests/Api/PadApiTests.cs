@@ -193,6 +193,11 @@ namespace DALLALIN.RMS.Tests.Api
 
             _shop.Ok("ConfirmWeight", new { OrderDishId = line(6), Weight = 1.5m });
             Assert.Equal("1.5000 102.0000", column(6, "CONCAT(dish_num,' ',dish_sale_amount)"));
+
+            // The settle records the gift (type PresentDish 1) with the gifted dish's amount.
+            _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 162.8m });
+            _shop.Ok("SubmitSettle", new { OrderId = order, SettleMode = 1 });
+            Assert.Equal("麻婆豆腐 22.0000", Row("SELECT CONCAT(dish_name,' ',exception_amount) FROM upload_order_exception WHERE exception_type=1 AND consumption_id=" + order));
         }
 
         [Fact]
@@ -390,7 +395,10 @@ namespace DALLALIN.RMS.Tests.Api
             long order = (long)_shop.Ok("PadOpenTable", new { diningTableIds = new[] { 6 }, peopleNum = 4, businessTimespanId = Dinner });
 
             var dishes = new[] { PadDish(order, 1, "宫保鸡丁", 2, 1, 38, 1), PadDish(order, 4, "矿泉水", 1, 2, 3, 2) };
-            _shop.Ok("PadSaveOrderDishes", new { SessionId = Guid.NewGuid().ToString(), Dishes = Convert.ToBase64String(CompressUtil.CompressByZstd(JsonConvert.SerializeObject(dishes))), OrderIds = new[] { order }, EnabledKitPrint = false });
+            // The saved dishes' table bill (format 31) goes to the pad's LAN printer, once.
+            string tableBill = Printed(port => _shop.Ok("PadSaveOrderDishes", new { SessionId = Guid.NewGuid().ToString(), Dishes = Convert.ToBase64String(CompressUtil.CompressByZstd(JsonConvert.SerializeObject(dishes))), OrderIds = new[] { order }, EnabledKitPrint = false, PrinterIp = "127.0.0.1", PrinterPort = port, TableBillId = 31 }));
+            Assert.Single(Regex.Matches(tableBill, "宫保鸡丁").Cast<Match>());
+            Assert.Contains("矿泉水", tableBill);
             Assert.Equal("2.0000 76.0000", Row("SELECT CONCAT(dish_num,' ',dish_sale_amount) FROM order_dish WHERE dish_id=1 AND dining_order_id=" + order));
             long water = long.Parse(Row("SELECT order_dish_id FROM order_dish WHERE dish_id=4 AND dining_order_id=" + order));
             _shop.Ok("PadReturnDish", new { DiningOrderId = order, OrderDishId = water, DishNum = 1 });
@@ -400,15 +408,22 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Contains("宫保鸡丁", Unzip((string)_shop.Ok("PadGetSettleData", new { Id = order })));
             _shop.Ok("PadSettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 76 });
             // The cash bill goes to the pad's LAN printer (a listener here), once.
+            string cashBill = Printed(port => Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order, CashBillId = 1, PrinterIp = "127.0.0.1", PrinterPort = port })));
+            Assert.Single(Regex.Matches(cashBill, "芙蓉厅").Cast<Match>());
+            Assert.Equal("99 76.0000", Row("SELECT CONCAT(order_status,' ',need_pay_amount) FROM dining_order WHERE order_id=" + order));
+        }
+
+        /// <summary>What the pad's LAN printer (a listener here) receives while <paramref name="print"/> runs.</summary>
+        private static string Printed(Action<string> print)
+        {
             var printer = new TcpListener(IPAddress.Loopback, 0);
             printer.Start();
             var received = new MemoryStream();
             var reading = Task.Run(() => { using (var client = printer.AcceptTcpClient()) client.GetStream().CopyTo(received); });
-            Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order, CashBillId = 1, PrinterIp = "127.0.0.1", PrinterPort = ((IPEndPoint)printer.LocalEndpoint).Port.ToString() }));
+            print(((IPEndPoint)printer.LocalEndpoint).Port.ToString());
             Assert.True(reading.Wait(10000));
             printer.Stop();
-            Assert.Single(Regex.Matches(Encoding.GetEncoding("GBK").GetString(received.ToArray()), "芙蓉厅").Cast<Match>());
-            Assert.Equal("99 76.0000", Row("SELECT CONCAT(order_status,' ',need_pay_amount) FROM dining_order WHERE order_id=" + order));
+            return Encoding.GetEncoding("GBK").GetString(received.ToArray());
         }
 
         [Fact]

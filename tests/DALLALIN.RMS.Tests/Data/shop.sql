@@ -161,6 +161,12 @@ INSERT INTO `pos_print_format_master` (`print_format_master_id`,`bill_type_no`,`
 INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_master_id`,`bill_area_no`,`item_code`,`item_name`,`enable_title`,`title`,`byte_width`,`font_size`,`data_format`,`data_type`,`item_sort`,`enable_line`,`print_empty`) VALUES
   (21,21,100200,'DishName','菜名',0,'',20,9,'',0,1,0,0),
   (22,21,100200,'DishAmount','金额',0,'',12,9,'#,##0.00',1,2,1,0);
+-- A table bill format 31 (PrtBillType.TableBill 999): the table name and each dish's name.
+INSERT INTO `pos_print_format_master` (`print_format_master_id`,`bill_type_no`,`format_no`,`format_name`,`is_enable`,`is_system`,`status_code`) VALUES
+  (31,999,'31','客户单',1,0,1);
+INSERT INTO `pos_print_format_detail` (`print_format_detail_id`,`print_format_master_id`,`bill_area_no`,`item_code`,`item_name`,`enable_title`,`title`,`byte_width`,`font_size`,`data_format`,`data_type`,`item_sort`,`enable_line`,`print_empty`) VALUES
+  (31,31,999100,'TableName','台号',1,'台号',32,9,'',0,1,1,0),
+  (32,31,999200,'DishName','菜名',0,'',32,9,'',0,1,1,0);
 
 -- The snack (pay-first) counter's table K01 (Snack 3); served dishes are crossed off (DiningConfig 30).
 INSERT INTO `dictionary_data` (`data_type`,`data_key`,`data_value`,`data_value1`,`data_value2`,`data_value3`,`data_description`,`sort_index`,`status_code`,`created_by`,`modified_by`,`created_org`) VALUES

@@ -31,8 +31,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
             SingleCutLimit = -1;
             DailyCutLimit = -1;
             MonthlyCutLimit = -1;
-            // Order-free and round-off limits get the -1 default here, but operator + does not
-            // merge them.
+            // Order-free and round-off limits get the -1 default here, and operator + merges them
+            // like the other amounts.
             SingleOrderFreeLimit = -1;
             DailyOrderFreeLimit = -1;
             MonthlyOrderFreeLimit = -1;
@@ -205,8 +205,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
             // Builds a new instance on every read, so callers can change the result freely.
             get
             {
-                // Discount 100 with zero amounts denies discount, free, return and cut. The fields
-                // not set here keep the -1 default from the constructor.
+                // Discount 100 with zero amounts denies discount, free, return, cut, order-free and
+                // round-off. The fields not set here keep the -1 default from the constructor.
                 return new RolePermissionVModel()
                 {
                     DiscountLimit = 100,
@@ -221,7 +221,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
                     MonthlyReturnLimit = 0,
                     SingleCutLimit = 0,
                     DailyCutLimit = 0,
-                    MonthlyCutLimit = 0
+                    MonthlyCutLimit = 0,
+                    SingleOrderFreeLimit = 0,
+                    DailyOrderFreeLimit = 0,
+                    MonthlyOrderFreeLimit = 0,
+                    SingleRoundOffLimit = 0,
+                    DailyRoundOffLimit = 0,
+                    MonthlyRoundOffLimit = 0
                 };
             }
         }
@@ -242,9 +248,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
             o1.MonthlyDiscountLimit = GetMaxAmountLimit(o1.MonthlyDiscountLimit, o2.MonthlyDiscountLimit);
 
             o1.SingleFreeLimit = GetMaxAmountLimit(o1.SingleFreeLimit, o2.SingleFreeLimit);
-            // Type 1 wins if either role has it. Otherwise the result is 0, even if both roles had
-            // 2.
-            o1.SingleFreeLimitType = o1.SingleFreeLimitType == 1 || o2.SingleFreeLimitType == 1 ? 1 : 0;
+            // Type 1 wins if either role has it. Otherwise type 2 wins if either role has it, and
+            // the result is 0 only if neither has 1 or 2.
+            o1.SingleFreeLimitType = o1.SingleFreeLimitType == 1 || o2.SingleFreeLimitType == 1 ? 1 : (o1.SingleFreeLimitType == 2 || o2.SingleFreeLimitType == 2 ? 2 : 0);
             o1.DailyFreeLimit = GetMaxAmountLimit(o1.DailyFreeLimit, o2.DailyFreeLimit);
             o1.MonthlyFreeLimit = GetMaxAmountLimit(o1.MonthlyFreeLimit, o2.MonthlyFreeLimit);
 
@@ -255,6 +261,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
             o1.SingleCutLimit = GetMaxAmountLimit(o1.SingleCutLimit, o2.SingleCutLimit);
             o1.DailyCutLimit = GetMaxAmountLimit(o1.DailyCutLimit, o2.DailyCutLimit);
             o1.MonthlyCutLimit = GetMaxAmountLimit(o1.MonthlyCutLimit, o2.MonthlyCutLimit);
+
+            o1.SingleOrderFreeLimit = GetMaxAmountLimit(o1.SingleOrderFreeLimit, o2.SingleOrderFreeLimit);
+            o1.DailyOrderFreeLimit = GetMaxAmountLimit(o1.DailyOrderFreeLimit, o2.DailyOrderFreeLimit);
+            o1.MonthlyOrderFreeLimit = GetMaxAmountLimit(o1.MonthlyOrderFreeLimit, o2.MonthlyOrderFreeLimit);
+
+            o1.SingleRoundOffLimit = GetMaxAmountLimit(o1.SingleRoundOffLimit, o2.SingleRoundOffLimit);
+            o1.DailyRoundOffLimit = GetMaxAmountLimit(o1.DailyRoundOffLimit, o2.DailyRoundOffLimit);
+            o1.MonthlyRoundOffLimit = GetMaxAmountLimit(o1.MonthlyRoundOffLimit, o2.MonthlyRoundOffLimit);
 
 
             // No -1 special case here. For example, merging 30 and -1 gives 30.

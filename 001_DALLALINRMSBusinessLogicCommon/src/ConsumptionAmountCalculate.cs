@@ -1343,7 +1343,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                     if (!twoStep)
                     {
                         //先送免
-                        ticketPay.Amount = ticketPay.FaceAmount = listDishes.FindAll(o => o.IsFreeDish == (int)IsFreeDishType.TicketExchange && o.CouponOfferId == ticket.TicketId).Sum(o => o.DishSaleAmount);
+                        ticketPay.Amount = ticketPay.FaceAmount = _calculatedDishes.FindAll(o => o.IsFreeDish == (int)IsFreeDishType.TicketExchange && o.CouponOfferId == ticket.TicketId && o.DishProperty != 2).Sum(o => o.DishSaleAmount);
                         return;
                     }
 
@@ -1417,7 +1417,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                         foreach (var subOldDish in subOldDishes)
                         {
                             var subNewModel = LogicCommonUtil.DeepClone(subOldDish);
-                            subNewModel.OrderDishId = oldDish.OrderDishId;
+                            subNewModel.OrderDishId = Guid.NewGuid().ToString().GetHashCode();
+                            subNewModel.BelongOrderDishId = oldDish.OrderDishId;
                             subNewModel.DishNum = Math.Abs(subOldDish.DishNum);
                             subNewModel.CookingPrice = Math.Abs(subOldDish.CookingPrice);
 

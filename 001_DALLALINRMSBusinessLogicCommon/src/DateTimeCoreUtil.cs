@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
 
         public static DateTime GetDateTime(long second)
         {
-            DateTime startTime = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1, 0, 0, 0), TimeZoneInfo.Local); // 当地时区
+            DateTime startTime = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc), TimeZoneInfo.Local); // 当地时区
             return startTime.AddSeconds(second);
         }
 
@@ -372,7 +372,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             // 判断时间正负
             string sign = timeDifference.TotalSeconds < 0 ? "-" : "";
 
-            string hourStr = Math.Abs(timeDifference.Hours) > 0 ? $"{Math.Abs(timeDifference.Hours)}小时" : "";
+            string hourStr = Math.Abs((int)timeDifference.TotalHours) > 0 ? $"{Math.Abs((int)timeDifference.TotalHours)}小时" : "";
 
             string minStr = Math.Abs(timeDifference.Minutes) > 0 ? $"{Math.Abs(timeDifference.Minutes)}分" : "";
             string secStr = Math.Abs(timeDifference.Seconds) > 0 ? $"{Math.Abs(timeDifference.Seconds)}秒" : "";
@@ -412,6 +412,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             public ushort vHour;
             public ushort vMinute;
             public ushort vSecond;
+            public ushort vMilliseconds;
         }
     }
 }

@@ -155,10 +155,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon
 
 
 
-                    // One spec that cannot sell right now marks the whole dish as disabled, even
-                    // if its other specs can sell. With no specs, All() is true and Any() is
-                    // false, so the dish stays SaleNoTimeSpan.
-                    if (!dishPriceSaleInfos.All(f => f.CanSale))
+                    // The dish is disabled only when none of its specs can sell right now. With
+                    // no specs, neither check matches, so the dish stays SaleNoTimeSpan.
+                    if (dishPriceSaleInfos.Count > 0 && !dishPriceSaleInfos.Any(f => f.CanSale))
                     {
                         sortResultDishPrice.InitSaleStatus = DishPriceModelInitSaleStatus.CurrentTimeSpanDisabledSale;
                     }

@@ -73,7 +73,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 t.DiscountType = (int)DishDiscountType.None;
                 t.CookingPrice = t.ActualCookingPrice = 0.00m;
                 t.PriceType = 0; // 不知道为什么需要清除
-                t.SalePrice = cloneModel.DishPriceOrg; // 原价
+                t.SalePrice = t.DishPriceOrg; // 原价
                 t.DishReturnCount = 0; // 清除急单菜品的退菜数量，
                 t.ReturnOrderDishId = 0; // 清除急单菜品的退菜id （退菜时会用到）
                 t.IsDerivedByTicketUsing = true;

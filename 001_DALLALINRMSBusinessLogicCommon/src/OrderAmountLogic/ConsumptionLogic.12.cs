@@ -25,7 +25,7 @@ public partial class ConsumptionLogic
 
         // Only promotions that carry an ExtraVm have per-dish effects. A promotion without one can
         // never match a dish below.
-        var existsPromos = ConsumptionPromos.Where(m => m.ExtraVm != null);  //有效果的优惠
+        var existsPromos = (ConsumptionPromos ?? []).Where(m => m.ExtraVm != null);  //有效果的优惠
         // Only payments that carry third-party group-buy voucher details are considered, because
         // only those list deducted dishes.
         var existsThirdCouponPayments = Pays.Where(m => m.Pay is { ThirdCouponExtraVm: not null });//有使用第三方券支付的支付方式
@@ -39,7 +39,7 @@ public partial class ConsumptionLogic
         {
             List<OrderItemPromoInfoVModel> resultPromos = new();
 
-            foreach (var promo in ConsumptionPromos) //便利优惠方式
+            foreach (var promo in existsPromos) //便利优惠方式
             {
                 var itemPromos = promo.ExtraVm?.PromoItems;  //当前优惠生效的菜品结构
                 IEnumerable<long> itemIds = [];
@@ -72,7 +72,7 @@ public partial class ConsumptionLogic
                                 if (cp != null)   //已添加，直接合并
                                 {
                                     cp.CouponNum += 1;
-                                    cp.PromoAmount += ep.Sum(m => m.PromoAmount);
+                                    cp.PromoAmount += ep.Where(m => mainDishIds.Contains(m.Id)).Sum(m => m.PromoAmount);
                                     // The merged coupon must not also be added as a new entry, so
                                     // the loop moves on.
                                     continue;

@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         private bool IsOrderId(long id)
         {
-            return !Orders.Any(a => a.Order.Id == id);
+            return Orders.Any(a => a.Order.Id == id);
         }
 
         private bool IsSelectedOrder(OrderModel a)

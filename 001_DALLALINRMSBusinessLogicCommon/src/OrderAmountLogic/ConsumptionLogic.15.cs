@@ -137,8 +137,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         //将ShopScoreItems转换为展示的VModel，注意GroupUniFlag是标识了一个实体，例如一个订单项里的的子菜品
         public List<ShowOrderItemVModel> GetShowShopScoreItemVModels(List<OrderItemData> ShopScoreItems)
         {
-            // Here each cohere child takes its Id from the parent's GroupUniFlag, not from its
-            // own.
+            // Here each cohere child takes its Id from its own GroupUniFlag.
             var shopItemVModels = ShopScoreItems.Select(by => new ShowOrderItemVModel
             {
                 Item = by,
@@ -146,7 +145,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 CohereChildItems = (by.CohereChildItems?.Select(by1 => new ShowOrderItemVModel
                 {
                     Item = by1,
-                    Id = by.GroupUniFlag
+                    Id = by1.GroupUniFlag
                 }) ?? Array.Empty<ShowOrderItemVModel>()).ToList(),
             }).ToList();
 

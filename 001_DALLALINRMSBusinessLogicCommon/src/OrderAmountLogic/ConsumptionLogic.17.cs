@@ -18,7 +18,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// <returns></returns>
         private GroupCouponVerfityDetailVModel[] FilterRelationRefundCouponDetails(IEnumerable<GroupCouponVerfityDetailVModel> refundCouponDetails)
         {
-            return refundCouponDetails.Where(by => !refundCouponDetails.Any(by1 => by1.VerifyRecordDetailId == by.VerifyRecordDetailId)).ToArray();
+            var details = refundCouponDetails.ToArray();
+            return details.Where(by => !details.Any(by1 => !ReferenceEquals(by1, by) && by1.VerifyRecordDetailId == by.VerifyRecordDetailId)).ToArray();
         }
         /// <summary>
         /// 过滤冲销的团购核销

@@ -47,10 +47,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                 if (preItem == null) continue;
-                // All lines sharing uniKey are removed from every order before the replacement
+                // All lines sharing uniKey are removed from this order before the replacement
                 // items are built. preItem is captured first so its SortIndex survives and the new
                 // items take the old position.
-                RemoveShopCartItem(uniKey);
+                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
+                    order.RemoveShopCartItem(old.Id);
 
                 // Each order gets its own clone with new ids, so the same incoming list can be
                 // added to several orders without sharing item instances.
@@ -86,7 +87,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                 if (preItem == null) continue;
-                RemoveShopCartItem(uniKey);
+                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
+                    order.RemoveShopCartItem(old.Id);
 
                 var multilItems = newMultilItems.DeepCloneByEmit();
                 SetNewItemId(multilItems);
@@ -120,7 +122,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                 if (preItem == null) continue;
-                RemoveShopCartItem(uniKey);
+                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
+                    order.RemoveShopCartItem(old.Id);
 
                 AddNewPackageChilds(newPackageItems, order, preItem);
             }
@@ -162,6 +165,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         {
             foreach (var order in Orders)
             {
+                OrderItemData firstItem = null;
                 foreach (var uniKey in dishKeys)
                 {
                     // Each key is looked up again after earlier removals. Keys that are no longer
@@ -170,11 +174,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     if (preItem != null)
                     {
                         RemoveShopCartItem(uniKey);
-                        // Every matched key is replaced by the same full editItems list, so
-                        // several matched keys in one order add that list several times.
-                        AddNewPackageChilds(editItems, order, preItem);
+                        // All matched keys are replaced by the full editItems list, added once
+                        // at the position of the first match.
+                        firstItem ??= preItem;
                     }
                 }
+                if (firstItem != null)
+                    AddNewPackageChilds(editItems, order, firstItem);
             }
             CalcConsumptionAmount();
         }
@@ -395,10 +401,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     continue;
                 var manyItems = new List<OrderItemData> { item };
                 // Direct sub-items, which are side options, follow the main item. For package,
-                // optional-choice and set-meal mains the loop below adds each child again together
-                // with that child's own sub-items, so a direct child can appear twice in
-                // manyItems.
-                manyItems.AddRange(items.Where(p => p.ParentItemId == item.Id)); // 配餐项
+                // optional-choice and set-meal mains the loop below adds each child together
+                // with that child's own sub-items.
                 if (item.PackageFlag == OrderDishPackageFlag.Main || item.MultiFlag == OrderDishMultiFlag.Main || item.CohereFlag == OrderDishCohereFlag.Main)
                 {
                     // 子项有配餐项则添加
@@ -407,6 +411,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                         manyItems.Add(subItem);
                         manyItems.AddRange(items.Where(p => p.ParentItemId == subItem.Id));
                     }
+                }
+                else
+                {
+                    manyItems.AddRange(items.Where(p => p.ParentItemId == item.Id)); // 配餐项
                 }
                 var tempItems = AddToOrderCarts(manyItems, sameItemNumAddUp, autoBanquentNum, orderedIds);
 

@@ -142,8 +142,8 @@ public partial class ConsumptionLogic
                     }
                 }
             }
-            // Items without any qualifying promo are not touched here, so they keep whatever promo
-            // amount they already had.
+            // Items without any qualifying promo are reset, so they carry no promo amount or
+            // promo extras.
             foreach (var orderItem in OrderItems)
             {
                 if (itemPromoMaps.TryGetValue(orderItem.Id, out var promoExtras))
@@ -153,7 +153,12 @@ public partial class ConsumptionLogic
                     // ItemPromoAmount and TotalPromoAmount get this same sum.
                     orderItem.ItemPromoAmount = orderItem.TotalPromoAmount = promoExtras.Sum(c => c.Amount);
                     orderItem.RefreshPromoExtra(promoExtras);
-                }   
+                }
+                else
+                {
+                    orderItem.ItemPromoAmount = orderItem.TotalPromoAmount = 0;
+                    orderItem.RefreshPromoExtra(new List<ItemPromoExtraVModel>());
+                }
             }
             foreach (var orderFee in OrderFees)
             {

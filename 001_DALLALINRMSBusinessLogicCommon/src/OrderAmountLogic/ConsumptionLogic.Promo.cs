@@ -146,7 +146,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             clone.CalcConsumptionAmount();
 
             var promos = ConsumptionPromos ?? [];
-            return ComparePromoData(promos, clone.PromoEngine?.PromoOfItems?.Keys.ToList() ?? [])!;
+            return ComparePromoData(promos, clone.PromoEngine?.PromoOfItems?.Keys.ToList() ?? []) ?? [];
         }
 
         /// <summary>

@@ -346,9 +346,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
 
             OrderItemData feedContainItem = OrderItems.FirstOrDefault(o => o.Id == feedingId);
-            // The extra must belong to the given dish; any item not typed as Feeding is rejected
-            // here, so the following Cooking check never adds a case.
-            if (feedContainItem == null || feedContainItem.ItemType != OrderDishItemType.Feeding || feedContainItem.ParentItemId != itemId)
+            // The extra must belong to the given dish; the following check limits it to Feeding
+            // or Cooking items.
+            if (feedContainItem == null || feedContainItem.ParentItemId != itemId)
             {
                 throw new BusinessLogicException("参数错误");
             }
@@ -378,8 +378,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             var mustRequestType = mustRequestExtraVm?.MustRequestTypes?.FirstOrDefault(o => o.TypeId == compItem.RequestTypeId);
             // Capped request types only accept additions while the sum of MultipleNum for that
-            // type stays within MaxNum; this path returns without recalculating the amount and
-            // never removes the item.
+            // type stays within MaxNum; this path recalculates the amount and never removes the
+            // item.
             if (mustRequestType != null && mustRequestType.MinNum > 0 && type == 1)
             {
                 // Example: MaxNum 2 with two selections already gives 2 < 3, so the add is
@@ -390,6 +390,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 }
                 compItem.MultipleNum += 1;
                 SetChangeFeedingOrCookingNum(compItem, item.ItemNum);
+                CalcFeedingOrCookingAmount(compItem);
                 return;
             }
 

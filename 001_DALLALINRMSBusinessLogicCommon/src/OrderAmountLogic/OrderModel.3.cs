@@ -111,6 +111,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             item.Id = ConsumptionLogic.GetSnowFlakeId.Invoke();
             // Only one box set per dish: old boxes are cleared from the dish before the new one is
             // added.
+            dish.BoxItems?.ForEach(box => OrderItems.RemoveAll(temp => temp.Id == box.Id));
             dish.BoxItems?.Clear();
             item.ConsumptionId = Order.ConsumptionId;
 
@@ -440,10 +441,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
             foreach (var item in items.Where(p => p.PackageFlag == OrderDishPackageFlag.Child))
             {
-                RefreshDishChildItemNum(item);
                 // Package children scale with the main dish. Example: main quantity 2 and
                 // MultipleNum 3 gives 6.
                 item.ItemNum = mainItem.ItemNum * item.MultipleNum;
+                RefreshDishChildItemNum(item);
             }
         }
 

@@ -29,12 +29,12 @@ public partial class OrderModel
         {
             chargeItems.Add(item, new List<ServiceFeeTimeRange>());
         }
-        for (DateTime d = chargeStart.Date; d <= chargeEnd.Date; d = d.AddDays(1))//按天累计
+        for (DateTime d = chargeStart.Date.AddDays(-1); d <= chargeEnd.Date; d = d.AddDays(1))//按天累计
         {
             foreach (var item in chargeItems)
             {
                 // Each surcharge item's BeginTime and EndTime are time-of-day offsets, placed onto
-                // every calendar day from the service start to the service end. The same item can
+                // every calendar day from the day before the service start to the service end. The same item can
                 // therefore add one range per day.
                 var itemChargeStart = d.Add(item.Key.BeginTime);
                 var itemChargeEnd = d.Add(item.Key.EndTime);

@@ -404,9 +404,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     feedingVm.OtherPromoAmount += feedItem.ItemPayPromoAmount + feedItem.OtherIncomePromoAmount;
 
                     serviceAmount += feedItem.ServiceIncomeAmount;
-                    // This adds the running group total, not just this row's amount, so for two
-                    // rows a and b it adds a + (a + b).
-                    otherPromoAmount += feedingVm.OtherPromoAmount;
+                    // This adds only this row's amount, so for two rows a and b it adds a + b.
+                    otherPromoAmount += feedItem.ItemPayPromoAmount + feedItem.OtherIncomePromoAmount;
                     feedItem.TotalActualAmount = feedItem.ItemActualAmount;
                     feedItem.TotalPromoAmount = feedItem.ItemPromoAmount;
                     otherIncomePromoAmount += feedItem.OtherIncomePromoAmount;
@@ -435,7 +434,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     cookVm.OtherPromoAmount += cookItem.ItemPayPromoAmount + cookItem.OtherIncomePromoAmount;
 
                     serviceAmount += cookItem.ServiceIncomeAmount;
-                    otherPromoAmount += cookVm.OtherPromoAmount;
+                    otherPromoAmount += cookItem.ItemPayPromoAmount + cookItem.OtherIncomePromoAmount;
                     cookItem.TotalActualAmount = cookItem.ItemActualAmount;
                     cookItem.TotalPromoAmount = cookItem.ItemPromoAmount;
                     otherIncomePromoAmount += cookItem.OtherIncomePromoAmount;
@@ -464,7 +463,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     boxVm.OtherPromoAmount += boxItem.ItemPayPromoAmount + boxItem.OtherIncomePromoAmount;
 
                     serviceAmount += boxItem.ServiceIncomeAmount;
-                    otherPromoAmount += boxVm.OtherPromoAmount;
+                    otherPromoAmount += boxItem.ItemPayPromoAmount + boxItem.OtherIncomePromoAmount;
                     boxItem.TotalActualAmount = boxItem.ItemActualAmount;
                     boxItem.TotalPromoAmount = boxItem.ItemPromoAmount;
                     otherIncomePromoAmount += boxItem.OtherIncomePromoAmount;

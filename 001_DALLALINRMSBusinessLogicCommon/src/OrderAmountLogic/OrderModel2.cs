@@ -111,7 +111,7 @@ public partial class OrderModel
                 {
                     DateTime beginTime = Order.BeginTime;
                     // TimeDelay is measured in seconds from the order's BeginTime.
-                    if (beginTime.AddSeconds(rule.TimeDelay) >= now)
+                    if (beginTime.AddSeconds(rule.TimeDelay) <= now)
                     {
                         feeData.ServiceTimeRecord.Status = ServiceFeeTimeStatus.Ruining;
                         feeData.ServiceTimeRecord.BeginTime = now;

@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                             (new decimal(10) - (shareRate * new decimal(10))), decimal.Zero, false);
 
                     promoResult.AddRange(createItemPromo);
-                    shareAmount -= promoItems.GetValueOrDefault(key.Id) + promoResult.Where(m => m.Id == key.Id).Sum(m => m.PromoAmount);
+                    shareAmount -= promoResult.Where(m => m.Id == key.Id).Sum(m => m.PromoAmount);
                 }
                 // Any leftover from rounding is pushed onto the last dish so the lines sum to
                 // promoAmount.
@@ -138,6 +138,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 PromoBaseVModel.NotShareDirectlyToItem(items, promoAmount, promoResult, promoItems, decimal.Zero);
             }
             // Runs even when promoAmount is 0, so delivery-fee entries are still recorded.
+            if (!productPromoMaps.ContainsKey(this))
+                productPromoMaps[this] = [];
             productPromoMaps[this].AddRange(promoResult);
             foreach (var prult in promoResult)
             {

@@ -41,7 +41,7 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
         if (productItem.PackageFlag == OrderDishPackageFlag.Child
             || productItem.ItemType == OrderDishItemType.Cooking)
         {
-            return true;
+            return false;
         }
         var dishIs = DishConfigs;
         if (ScopeConfig.IsAllDish)

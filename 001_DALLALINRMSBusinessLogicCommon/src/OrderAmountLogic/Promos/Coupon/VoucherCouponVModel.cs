@@ -340,11 +340,10 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
         applyItems = [];
         fees2 = [];
 
-        // num counts today's prior uses plus coupons of the same group already applied to this
-        // order. It feeds the daily limit and, when no order limit is set, the AmountSatisfy
-        // threshold below.
-        var num = DayUseCount + result.Keys.Where(x => x is BaseCouponVModel c && c.GroupId == this.GroupId).Count();
-        if (PromoRuleVm.IsDayLimitMaxNum && num >= PromoRuleVm.DayLimitMaxNum)
+        // num counts coupons of the same group already applied to this order. Today's prior uses
+        // are added to it for the daily limit, and it feeds the AmountSatisfy threshold below.
+        var num = result.Keys.Where(x => x is BaseCouponVModel c && c.GroupId == this.GroupId).Count();
+        if (PromoRuleVm.IsDayLimitMaxNum && DayUseCount + num >= PromoRuleVm.DayLimitMaxNum)
         {
             NotUseReason = "已超过每天每人使用张数限制";
             return false;
@@ -352,8 +351,8 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
 
         if (PromoRuleVm.IsOrderLimitMaxNum)
         {
-            // When an order limit is set, num is reassigned to the in-order count only. The
-            // AmountSatisfy threshold then uses this value instead of the daily total.
+            // When an order limit is set, num is recomputed as the in-order count, the same value
+            // the AmountSatisfy threshold uses.
             num = result.Keys.Where(x => x is BaseCouponVModel c && c.GroupId == this.GroupId).Count();
             if (num >= PromoRuleVm.OrderLimitMaxNum)
             {

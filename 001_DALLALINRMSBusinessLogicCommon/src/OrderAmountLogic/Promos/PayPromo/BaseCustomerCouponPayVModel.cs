@@ -548,12 +548,12 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             }
         }
 
-        // When even one face value exceeds the amount, a single voucher is used and deducts only
-        // the amount. Example: face 50, amount 30 deducts 30 with one voucher.
+        // When even one face value exceeds the amount, a single voucher is used, if the cap leaves
+        // one, and deducts only the amount. Example: face 50, amount 30 deducts 30 with one voucher.
         if (counts == 0)
         {
             // 如果最小面额比金额大的情况下， 就特殊处理
-            if (amount < couponInfo.BasicConfig.FaceValue)
+            if (amount < couponInfo.BasicConfig.FaceValue && maxCounts > 0)
             {
                 counts = 1;
                 moneyAmount = amount;
@@ -876,8 +876,8 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             ConsumptionLogic.LogError?.Invoke($"计算抵扣券错误！", exp);
         }
         var entries = this.orderItems.Where(p => FilterItem(p));
-        // Unlike Calc, this check does not filter service fees by the AllowUseCoupon plan flag.
-        var fees = this.orderFees.Where(p => p.FeeType == OrderFeeType.ServiceFee);
+        // As in Calc, only service fees whose plan allows vouchers are considered.
+        var fees = this.orderFees.Where(p => p.FeeType == OrderFeeType.ServiceFee && p.FeeRuleVm.ServiceFeePlan.AllowUseCoupon == 1);
         var availableFeeItems = new List<OrderFeeData>();
 
         foreach (var serviceFee in fees)

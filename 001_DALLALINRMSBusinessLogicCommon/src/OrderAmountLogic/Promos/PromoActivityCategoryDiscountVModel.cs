@@ -141,7 +141,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             applyItemQuery = applyItemQuery.Where(x =>
                 x.ItemType == OrderDishItemType.Dish &&
                 x.PackageFlag != OrderDishPackageFlag.Child &&
-                DishConfigs.Any(c => c.DataId == x.ItemTypeExtraVm.SmallDishTypeId));
+                DishConfigs != null && DishConfigs.Any(c => c.DataId == x.ItemTypeExtraVm.SmallDishTypeId));
 
             if (!applyItemQuery.Any())
             {
@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
         {
             if (!CheckScopeIsOk) return false;
 
-            if (!ScopeConfig.Channels.Contains(order.ChannelType))
+            if (ScopeConfig.Channels?.Contains(order.ChannelType) == false)
             {
                 NotUseReason = "当前渠道不可用";
                 return false;
@@ -266,8 +266,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
             if (ScopeConfig != null)
             {
-                // A null channel list allows every channel here, whereas the item-level CanApply
-                // requires the list.
+                // A null channel list allows every channel here, as it does in the item-level
+                // CanApply.
                 if (ScopeConfig.Channels?.Contains(order.ChannelType) == false)
                 {
                     NotUseReason = $"当前渠道不可用";

@@ -97,17 +97,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
 
             foreach (var fee in fees)
             {
+                // A fee that already carries a non-shareable promotion is skipped, like dishes.
+                if (productPromoMaps.TryGetValue(fee.Id, out var promos) && !CanApplyRule(promos, out var nonSharedPromo))
+                {
+                    NotUseReason = $"适用菜品已命中与当前优惠互斥的优惠:[{nonSharedPromo.Name}]";
+                    continue;
+                }
+
                 if (CanApply(order, fee))
                 {
                     usedFees.Add(fee);
                     canUsedAmount += fee.OriginAmount - promoItems.GetValueOrDefault(fee.Id);
-                }
-
-                // This check only sets the reason text; the fee has already been added above
-                // whether or not it conflicts.
-                if (productPromoMaps.TryGetValue(fee.Id, out var promos) && !CanApplyRule(promos, out var nonSharedPromo))
-                {
-                    NotUseReason = $"适用菜品已命中与当前优惠互斥的优惠:[{nonSharedPromo.Name}]";
                 }
             }
             // The reduction is capped at what is still unreduced; e.g. 30 requested on 25 eligible
@@ -153,9 +153,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 {
                     // Fill takes a ten-based rate, so proportion 0.25 becomes 7.5 (pay 75%).
                     items.AddRange(PromoBaseVModel.ItemCalcPromoValue(item, promoItems, 10m - proportion * 10));
-                    // Remain drops by everything recorded for the item, including reductions
-                    // applied before this promotion.
-                    remain -= promoItems.GetValueOrDefault(item.Id) + items.Where(g => g.Id == item.Id).Sum(g => g.PromoAmount);
+                    // Remain drops by what this promotion recorded for the item.
+                    remain -= items.Where(g => g.Id == item.Id).Sum(g => g.PromoAmount);
                 }
 
                 //分摊误差

@@ -111,13 +111,13 @@ public class PassDishPrintModel : BasePrintModel
 
         // The order type is the enum's description text, as in the sample "收银POS-堂食".
         OrderType = orderInfo.OrderType.GetDescription();
-        // TableNo is assigned the table card number here.
-        TableNo = orderInfo.TableCardNo;
+        // BrandNo is assigned the order's plate number here.
+        BrandNo = orderInfo.BrandNo;
         PeopleNum = $"{orderInfo.PeopleNum}人";
         OrderNo = orderInfo.SerialNumber;
         TakeNumber = orderInfo.SnackTakeNumber;
         FlowNo = orderInfo.FlowNo;
-        // TableNo is assigned again here from the display table name.
+        // TableNo is assigned here from the display table name.
         TableNo = orderInfo.DisplayTableName;
         // The grid lists every order item, but the totals below count only Dish items.
         DishItems = DishGridPrintModels(orderData.OrderItems);

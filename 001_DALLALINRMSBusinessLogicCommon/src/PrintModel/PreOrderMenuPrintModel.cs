@@ -55,6 +55,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             TicketName = ticketData.TicketName;
             OrgName = ticketData.OrgName;
             OrderMemo = ticketData.OrderMemo;
+            PreOrderMenuMemo = ticketData.PreOrderMenuMemo;
             PreOrderMenuName = ticketData.PreOrderMenuName;
 
             TicketName = ticketData.TicketName;

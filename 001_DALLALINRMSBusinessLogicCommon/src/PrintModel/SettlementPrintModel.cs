@@ -173,6 +173,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                             // The origin amount is recomputed from the summed quantity. For
                             // example, 2 + 3 at 10 gives 5 and 50.
                             firstItem.ItemOriginAmount = firstItem.ItemNum * firstItem.ItemOriginPrice;
+                            firstItem.ItemActualAmount += item.ItemActualAmount;
                             // Merged lines are removed so the outer index never revisits them as
                             // separate lines.
                             orderDishList.Remove(item);
@@ -192,10 +193,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                         // index in order, keeping the dish's position in the list. For example,
                         // [A×3, B] becomes [A, A, A, B].
                         orderDishList.RemoveAt(i);
+                        var remainingActual = firstItem.ItemActualAmount;
                         for (int k = 0; k < firstItem.ItemNum; k++)
                         {
-                            // Each unit is a full copy of the source line, so only quantity and
-                            // origin amount differ from it.
+                            // Each unit is a full copy of the source line, so only quantity,
+                            // origin amount and actual amount differ from it.
                             var newItem = ObjectCopyUtil.CopyFrom<OrderItemData, OrderItemData>(firstItem);
                             if (k == (int)firstItem.ItemNum)
                             {
@@ -207,6 +209,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                                 newItem.ItemNum = 1;
                                 newItem.ItemOriginAmount = firstItem.ItemOriginPrice;
                             }
+                            newItem.ItemActualAmount = k + 1 < firstItem.ItemNum ? (firstItem.ItemActualAmount * newItem.ItemNum / firstItem.ItemNum).ToFixed(2) : remainingActual;
+                            remainingActual -= newItem.ItemActualAmount;
                             orderDishList.Insert(i, newItem);
                             // Each copy pushes the next insert one place further on. After A×3 at
                             // index 0, i ends at 3.

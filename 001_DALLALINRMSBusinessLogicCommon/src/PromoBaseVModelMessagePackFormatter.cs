@@ -77,8 +77,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             {
                 return deserializeItemDelegate(ref reader, options);
             }
-            // An unknown type name returns null and leaves the payload unread, which can break
-            // reading of whatever follows.
+            // An unknown type name returns null after the payload is skipped.
+            reader.Skip();
             return default;
         }
 

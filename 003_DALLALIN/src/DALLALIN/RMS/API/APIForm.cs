@@ -87,7 +87,7 @@ namespace DALLALIN.RMS.API
                 this.Invoke(new Action(() =>
                 {
                     label1.Text = string.Format("HttpServer已启动，端口{0}。\r\n\r\n数据库地址：{1}。"
-                        , ServerHostService.WebAPIPort.ToString(), Settings.Intance.DBConnectionString.Replace(";", "\r\n"));
+                        , ServerHostService.WebAPIPort.ToString(), GetSafeConnectionString(Settings.Intance.DBConnectionString).Replace(";", "\r\n"));
                 }));
 
             }

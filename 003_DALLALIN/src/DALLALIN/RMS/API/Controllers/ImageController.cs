@@ -33,6 +33,8 @@ namespace DALLALIN.RMS.API.Controllers
 
         private static string _oemImgPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OEM", "images");
 
+        private static readonly string[] _imageExtensions = { ".png", ".jpg", ".jpeg", ".gif", ".bmp" };
+
 
         [AcceptVerbs("GET")]
         [SkipAuthorize]
@@ -85,14 +87,6 @@ namespace DALLALIN.RMS.API.Controllers
         public HttpResponseMessage GetImageFile(UpLoadImgType upLoadImgType, string imageName, string imageFolder)
         {
             var etaghead = Request.Headers.IfNoneMatch.FirstOrDefault();
-            if (Request.Headers.IfModifiedSince != null && etaghead != null)
-            {
-                if (etaghead.Tag.Length > 0)
-                {
-                    //没有改变
-                    return new HttpResponseMessage(HttpStatusCode.NotModified);
-                }
-            }
 
             string imagesFolder = string.Empty;
             string rootFolder = null;
@@ -125,6 +119,14 @@ namespace DALLALIN.RMS.API.Controllers
             if (!imageInfo.Exists)
             {
                 return new HttpResponseMessage(HttpStatusCode.NotFound); //404 Request．
+            }
+            if (Request.Headers.IfModifiedSince != null && etaghead != null)
+            {
+                if (etaghead.Tag == $"\"{imageName}\"" && imageInfo.LastWriteTimeUtc <= Request.Headers.IfModifiedSince.Value.UtcDateTime)
+                {
+                    //没有改变
+                    return new HttpResponseMessage(HttpStatusCode.NotModified);
+                }
             }
             FileStream fileStream = null;
 
@@ -191,6 +193,10 @@ namespace DALLALIN.RMS.API.Controllers
                         }
                         byte[] fileContent = reader.ReadBytes((int)stream.Length);
                         FileInfo fileInfo = new FileInfo(file.Headers.ContentDisposition.FileName.Replace("\"", ""));
+                        if (!_imageExtensions.Contains(fileInfo.Extension.ToLower()))
+                        {
+                            return Failed("图片上传失败,图片格式不正确");
+                        }
                         var tempFileName = Guid.NewGuid().ToString() + fileInfo.Extension.ToLower();
                         string imageFolder = string.Empty;
 

@@ -93,7 +93,7 @@ namespace DALLALIN.RMS.API.Controllers
                     }
                     response.Content = new StringContent(versionText);
                     response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
-                    response.Content.Headers.ContentLength = versionText.Length;
+                    response.Content.Headers.ContentLength = Encoding.UTF8.GetByteCount(versionText);
                 }
                 catch
                 {
@@ -155,7 +155,7 @@ namespace DALLALIN.RMS.API.Controllers
 
             response.Content = new StringContent(data);
             response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
-            response.Content.Headers.ContentLength = data.Length;
+            response.Content.Headers.ContentLength = Encoding.UTF8.GetByteCount(data);
 
 
             return response;                     
@@ -176,7 +176,7 @@ namespace DALLALIN.RMS.API.Controllers
             {
                 LogUtil.Error("线下强制升级error", ex);
             }
-            return null;
+            return this.Request.CreateResponse();
         }
     }
 }

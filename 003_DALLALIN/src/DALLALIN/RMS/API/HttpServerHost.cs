@@ -1911,9 +1911,14 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                 }
                 if (counter % 2 == 0)
                 {
-                   // This call has no try here. An exception from it ends the callback before the
-                   // final Change, and the timer then stays stopped.
-                   Services.PadApi.WineStoreSmsHandle.Send();
+                   try
+                   {
+                       Services.PadApi.WineStoreSmsHandle.Send();
+                   }
+                   catch (Exception ex)
+                   {
+                       LogUtil.Error("存酒短信发送error", ex);
+                   }
                 }
 
                 if(counter%10==0)

@@ -43,7 +43,7 @@ namespace DALLALIN.RMS.API
                     case MqttMsgActionType.ForceUpgrade:
                         lock (_lockLowerMsgLocker)
                         {
-                            if (!mqttLowerMsgActionTypes.Exists(t => t.At == actionType))
+                            if (!mqttLowerMsgActionTypes.Exists(t => t.At == actionType && (t.Msg == data.Msg || (actionType != MqttMsgActionType.ExecuteSql && actionType != MqttMsgActionType.CollectLog))))
                             {
                                 mqttLowerMsgActionTypes.Add(data);
                             }

@@ -24,7 +24,8 @@ namespace DALLALIN.RMS.API.Upgrade
             this.clientVersion = clientVersion;
             this.CurrentServiceVersion = this.GetLocalServiceVersion();
             this.UpgradePackage = ROMShopProxy.Instance.GetLastPOSServiceVersion(clientVersion);
-            this.UpgradePackage.UpgradePackageName = this.UpgradePackage.UpgradeVersion;
+            if (this.UpgradePackage != null)
+                this.UpgradePackage.UpgradePackageName = this.UpgradePackage.UpgradeVersion;
         }
 
         public CheckUpgradeDTO GetUpgradeInfo()
@@ -120,10 +121,11 @@ namespace DALLALIN.RMS.API.Upgrade
             {
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(URL);
                 httpWebRequest.Timeout = 43200000;
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                using (Stream responseStream = httpWebResponse.GetResponseStream())
+                using (Stream stream = new FileStream(filename, FileMode.Create))
+                {
                 long contentLength = httpWebResponse.ContentLength;
-                Stream responseStream = httpWebResponse.GetResponseStream();
-                Stream stream = new FileStream(filename, FileMode.Create);
                 long num = 0L;
                 byte[] array = new byte[1024];
                 int num2 = responseStream.Read(array, 0, array.Length);
@@ -139,6 +141,7 @@ namespace DALLALIN.RMS.API.Upgrade
                 }
                 stream.Close();
                 responseStream.Close();
+                }
                 if (this.CheckFileMD5(true))
                 {
                     AddLog("【升级】下载的文件MD5正确");

@@ -202,10 +202,14 @@ namespace DALLALIN.RMS.API.Upgrade
                     SetMessageInner("正在升级数据库", false);
                     try
                     {
-                        var upgradeInfo = upInfoList[upInfoList.Count - 1];
-                        Task sqlTask = Task.Factory.StartNew(this.ExeSqlFile, upgradeInfo);
-                        Task recoveryTask = Task.Factory.StartNew(RecoveryFiles, upgradeInfo); ;
-                        Task.WaitAll(new Task[] { sqlTask, recoveryTask });
+                        var startIndex = currentInfoIndex >= 0 ? currentInfoIndex : upInfoList.Count - 1;
+                        for (var i = startIndex; i < upInfoList.Count; i++)
+                        {
+                            var upgradeInfo = upInfoList[i];
+                            Task sqlTask = Task.Factory.StartNew(this.ExeSqlFile, upgradeInfo);
+                            Task recoveryTask = Task.Factory.StartNew(RecoveryFiles, upgradeInfo); ;
+                            Task.WaitAll(new Task[] { sqlTask, recoveryTask });
+                        }
                         this.UpdateUpgradeProcess(80);
                         this.SetMessageInner("服务文件覆盖成功", false);
                     }
@@ -213,6 +217,8 @@ namespace DALLALIN.RMS.API.Upgrade
                     {
                         LogUtil.Error("服务文件覆盖失败", ex);
                         SetMessageInner("服务文件覆盖失败:" + ex.Message, false);
+                        OnError?.Invoke("服务文件覆盖失败:" + ex.Message);
+                        throw;
                     }
                     RMSDbUtil.UpdateSystemConfigUpgradeFlag(VersionFlag);
                     RMSDbUtil.UpdateSystemConfigDBUseVersion(VersionFlag);

@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Skins.ControlStyles
                     POS_btn_zhuxiao_pressed = PeacockBluePOS.btn_zhuxiao_pressed;
                     POS_btn_fanhui_normal = PeacockBluePOS.fanhui_normal;
                     POS_btn_fanhui_pressed = PeacockBluePOS.fanhui_pressed;
-                    POS_Img_zuoyouqieh = PeacockBluePOS.zuoyoutieh;
+                    POS_Img_zuoyouqieh = POS_Img_zuoyoutieh = PeacockBluePOS.zuoyoutieh;
                     POS_check_user_bg = PeacockBluePOS.权限账号登陆;
                     POS_check_user_swiping_bg = PeacockBluePOS.权限刷卡登陆;
 
@@ -113,7 +113,7 @@ namespace DALLALIN.RMS.Skins.ControlStyles
                     POS_btn_zhuxiao_pressed = EnergyYellowPOS.btn_zhuxiao_pressed;
                     POS_btn_fanhui_normal = EnergyYellowPOS.fanhui_normal;
                     POS_btn_fanhui_pressed = EnergyYellowPOS.fanhui_pressed;
-                    POS_Img_zuoyoutieh = EnergyYellowPOS.zuoyoutieh;
+                    POS_Img_zuoyoutieh = POS_Img_zuoyouqieh = EnergyYellowPOS.zuoyoutieh;
                     POS_check_user_bg = EnergyYellowPOS.权限账号登陆;
                     POS_check_user_swiping_bg = EnergyYellowPOS.权限刷卡登陆;
 

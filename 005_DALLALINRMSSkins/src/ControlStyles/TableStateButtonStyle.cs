@@ -53,10 +53,12 @@ namespace DALLALIN.RMS.Skins.ControlStyles
             // The marker is 16 px wide at y = 12, so its centre sits at 12 + 8 = 20, half the 40
             // px height.
             var bmp = new Bitmap(120, 40);
-            var g = Graphics.FromImage(bmp);
-            g.SmoothingMode = SmoothingMode.HighQuality;
-            g.FillRectangle(new SolidBrush(back), 0, 0, bmp.Width, bmp.Height);
-            g.FillEllipse(new SolidBrush(flag), 14, 12, 16, 16);
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.SmoothingMode = SmoothingMode.HighQuality;
+                g.FillRectangle(new SolidBrush(back), 0, 0, bmp.Width, bmp.Height);
+                g.FillEllipse(new SolidBrush(flag), 14, 12, 16, 16);
+            }
             return bmp;
         }
     }

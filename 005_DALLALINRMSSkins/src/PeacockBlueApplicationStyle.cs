@@ -450,13 +450,13 @@ namespace DALLALIN.RMS.Skins
                 this.TextBoxStyles.Clear();
             }
 
-            // The text colour here is black (#000000) on a dark back colour.
+            // The text colour here is light grey (#cccccc) on a dark back colour.
             this.TextBoxStyles.Add(new TextBoxStyle
             {
                 RegionType = BodyOrDialogRegionType.Body,
                 BorderColor = TryConvertUtil.ToColor("#3c3d3a"),
                 BackColor = TryConvertUtil.ToColor("#3b3c39"),
-                ForeColor = TryConvertUtil.ToColor("#000000"),
+                ForeColor = TryConvertUtil.ToColor("#cccccc"),
                 DefaultMessageColor = TryConvertUtil.ToColor("#808080"),
                 Font = ControlStyle.DefaultFont
             });

@@ -106,11 +106,11 @@ public class ShopApi : BaseApi
             if (shopInfo is not null)
             {
                 var globalConfig=DataCache.Instance.OfflineConfigClone;
-                if (!shopInfo.OEM_CONTACT.Equals(globalConfig.OEM_CONTACT)
-                    || !shopInfo.OEM_LOGO.Equals(globalConfig.OEM_LOGO)
-                    || !shopInfo.OEM_LOGINBG.Equals(globalConfig.OEM_LOGINBG)
-                    || !shopInfo.OEM_LOCKERBG.Equals(globalConfig.OEM_LOCKERBG)
-                    || !shopInfo.OEM_STARTBG.Equals(globalConfig.OEM_STARTBG)
+                if (!Equals(shopInfo.OEM_CONTACT, globalConfig.OEM_CONTACT)
+                    || !Equals(shopInfo.OEM_LOGO, globalConfig.OEM_LOGO)
+                    || !Equals(shopInfo.OEM_LOGINBG, globalConfig.OEM_LOGINBG)
+                    || !Equals(shopInfo.OEM_LOCKERBG, globalConfig.OEM_LOCKERBG)
+                    || !Equals(shopInfo.OEM_STARTBG, globalConfig.OEM_STARTBG)
                     || globalConfig.EnableKds != shopInfo.EnableKds)
                 {
                     globalConfig.OEM_CONTACT = shopInfo.OEM_CONTACT;

@@ -78,13 +78,13 @@ namespace DALLALIN.RMS.Business
         /// Shared by all instances and keyed by type name, so the first DataManager passed for a
         /// type is the one kept; later dm arguments for that type are ignored.
         /// </summary>
-        private static Dictionary<string, object> dic = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, object> dic = new ConcurrentDictionary<string, object>();
         private static object locker = new object();
         public DataAccessExtend<T> GetRepository<T>(DataManager dm = null) where T : Evt.Framework.DataAccess.Model, new()
         {
             string key = typeof(T).ToString();
             // Double-checked add: the outer read avoids the lock on the hot path, the inner read
-            // stops two threads from both adding the same key, which would throw on Add.
+            // stops two threads from both creating a repository for the same key.
             if (!dic.ContainsKey(key))
             {
                 lock (locker)
@@ -94,7 +94,7 @@ namespace DALLALIN.RMS.Business
                         try
                         {
                             DataAccessExtend<T> dataAccess = new DataAccessExtend<T>(dm == null ? DbUtil.DataManager : dm);
-                            dic.Add(key, dataAccess);
+                            dic.TryAdd(key, dataAccess);
                         }
                         catch (Exception ex)
                         {
@@ -214,6 +214,7 @@ namespace DALLALIN.RMS.Business
                 catch (Exception ex)
                 {
                     LogUtil.Error("在删除数据获取数据依赖关系的时候,发生异常", ex);
+                    throw;
                 }
 
                 if (result != DBNull.Value && result != null && result.ToString() == "1")

@@ -122,9 +122,9 @@ namespace DALLALIN.RMS.Business.BaseDataCache
                         dishViewModel.Dish.OrderUnitName = orderUnitInfo.UnitName;
                     }
                     dishViewModel.DishType = dishTypeInfo != null ? dishTypeInfo.CopyToDishTypeModel() : new DishTypeModel();
-                    // Indexes directly, so a category whose parent id is not in the category table
-                    // throws KeyNotFoundException and aborts the whole build.
-                    dishViewModel.ParentDishType = dic_dishTypeMaps[dishTypeInfo.ParentId].CopyToDishTypeModel();
+                    // A category whose parent id is not in the category table gets an empty
+                    // parent category.
+                    dishViewModel.ParentDishType = dic_dishTypeMaps.TryGetValue(dishTypeInfo.ParentId, out var parentTypeInfo) ? parentTypeInfo.CopyToDishTypeModel() : new DishTypeModel();
                     dishViewModel.DishType.BigDishTypeName = dishViewModel.ParentDishType.DishTypeName;
                     dishViewModel.Specs = new List<DishSpecViewModel>();
                     if (dic_dishSepcMaps.ContainsKey(dish.DishId))

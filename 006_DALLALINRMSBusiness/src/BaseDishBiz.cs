@@ -234,7 +234,7 @@ namespace DALLALIN.RMS.Business
                 }
                 if ((condition.KeyType & DishKeyType.Serial) == DishKeyType.Serial)
                 {
-                    isMatch = isMatch || dish.DishSerial.ToLower().IndexOf(key) >= 0;
+                    isMatch = isMatch || (dish.DishSerial != null && dish.DishSerial.ToLower().IndexOf(key) >= 0);
                 }
                 if ((condition.KeyType & DishKeyType.Code) == DishKeyType.Code)
                 {
@@ -310,7 +310,7 @@ namespace DALLALIN.RMS.Business
             {
                 throw new BusinessException("名称已存在！");
             }
-            if (dishs.Exists(o => o.DishId != dishView.Dish.DishId && o.DishSerial == dishView.Dish.DishSerial))
+            if (!string.IsNullOrEmpty(dishView.Dish.DishSerial) && dishs.Exists(o => o.DishId != dishView.Dish.DishId && o.DishSerial == dishView.Dish.DishSerial))
             {
                 throw new BusinessException("编号已存在！");
             }

@@ -146,7 +146,8 @@ namespace DALLALIN.RMS.Business
                 OnlinePayOrderId = OnlinePayOrderId,
                 PrincipalAmount = PrincipalAmount,
                 FixedTicketNumber = FixedTicketNumber,
-                TicketId = TicketId
+                TicketId = TicketId,
+                IsDeposit = IsDeposit ? 1 : 0
             };
             return p;
         }

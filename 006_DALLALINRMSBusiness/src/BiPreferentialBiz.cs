@@ -100,13 +100,13 @@ namespace DALLALIN.RMS.Business
             var marketingActivitys = GetFromCache<List<MarketingActivityModel>>(MemMarketingActivityCacheKey);
             if (marketingActivitys == null)
             {
-                // The begin time is compared to the full timestamp but the end time only to the
-                // date string, so an activity stays active for the whole of its end day, e.g.
+                // The begin time is left to the time check in FindPreferentialDeductions; the end
+                // time is compared only to the date string, so an activity stays active for the whole of its end day, e.g.
                 // end_time 2020-05-01 00:00:00 still matches at 2020-05-01 23:00.
                 var sql = $@"
 SELECT a.* FROM `mem_marketing_activity` a
 WHERE  a.`activity_type` = 303 
-AND a.`status_code` = 1 AND a.`activity_status` = 1 AND a.`begin_time` <= '{RMSDateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}' AND a.`end_time` >= '{RMSDateTime.Now.ToString("yyyy-MM-dd")}'
+AND a.`status_code` = 1 AND a.`activity_status` = 1 AND a.`end_time` >= '{RMSDateTime.Now.ToString("yyyy-MM-dd")}'
 ";
                 DataTable dt = DataManager.IData.ExecuteDataTable(sql, false);
                 marketingActivitys = GetRepository<MarketingActivityModel>().ListModel(dt);

@@ -87,10 +87,10 @@ namespace DALLALIN.RMS.Business.Book
                     {
                         foreach (string deskid in ids)
                         {
-                            // Each entry's desk id is the whole DeskIds string, so a booking for
-                            // desks "3,5" produces two entries, both keyed "3,5", each carrying
-                            // the full People count.
-                            deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = model.DeskIds, people = TryConvertUtil.ToInt(model.People) });
+                            // Each entry is keyed by its own desk id, so a booking for desks
+                            // "3,5" produces entries "3" and "5", each carrying the full People
+                            // count.
+                            deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = deskid, people = TryConvertUtil.ToInt(model.People) });
                         }
                     }
                     model.deskpeople = JsonConvert.SerializeObject(deskpeoplelist);
@@ -112,10 +112,9 @@ namespace DALLALIN.RMS.Business.Book
                     model.DeskIds.Split(',').ToList().ForEach(
                         (string newDeskId) =>
                         {
-                            // This is a substring test on the comma-joined string, not a
-                            // comparison of ids. An existing "12" makes a new "2" look present, so
-                            // "2" is not appended.
-                            if (!kbdOrderinfo.DeskIds.Contains(newDeskId))
+                            // The stored string is split into ids and compared id by id, so an
+                            // existing "12" does not make a new "2" look present.
+                            if (!kbdOrderinfo.DeskIds.Split(',').Contains(newDeskId))
                                 kbdOrderinfo.DeskIds += $",{newDeskId}";
                         });
 
@@ -150,8 +149,11 @@ namespace DALLALIN.RMS.Business.Book
                 this.GetRepository<KbdOrderInfo>().Update(model);
                 return;
             }
-            // A plain re-save overwrites every field with the incoming model, including PosBookId
-            // and DiningOrderId, which are not copied from the stored row here.
+            // A plain re-save overwrites the fields with the incoming model, but Id, PosBookId
+            // and DiningOrderId are copied from the stored row first.
+            model.Id = kbdOrderinfo.Id;
+            model.PosBookId = kbdOrderinfo.PosBookId;
+            model.DiningOrderId = kbdOrderinfo.DiningOrderId;
             model.ModifiedOn = DateTime.Now;
             this.GetRepository<KbdOrderInfo>().Update(model);
         }

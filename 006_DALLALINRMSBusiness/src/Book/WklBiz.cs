@@ -281,12 +281,12 @@ namespace DALLALIN.RMS.Business.Book
             if (yds == null && olOrderId > 0)
             {
                 var sql = $"SELECT book_id FROM ol_book WHERE ol_order_id={olOrderId};";
-                // A missing mapping yields the conversion default, and that value is still used to
-                // query pos_book_id.
+                // A missing mapping yields the conversion default, and no pos_book_id lookup is
+                // made for it.
                 int posBookId = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql));
                 ConditionCollection conds = new ConditionCollection();
                 conds.Add(new Condition("pos_book_id", posBookId));
-                yds = this.GetRepository<WklOrderInfo>().GetModel(conds);
+                yds = posBookId > 0 ? this.GetRepository<WklOrderInfo>().GetModel(conds) : null;
                 if (yds != null)
                 {
                     //更新点菜单ID

@@ -111,7 +111,7 @@ namespace DALLALIN.RMS.Business.Business
                 IOrderedEnumerable<FixedPriceSchemeModel> schemeOfCurrent =
                     schemes.Where(s =>
                             s.FixedPriceScheme.ValidBeginDate.Date <= timeDate &&       //开始日期
-                            timeDate <= s.FixedPriceScheme.ValidEndDate.Date &&         //结束日期
+                            timeDate.Date <= s.FixedPriceScheme.ValidEndDate.Date &&         //结束日期
                             s.FixedPriceSchemeTimespans.Exists(z => timeDate.TimeOfDay >= z.BeginTime &&     //开始时间
                                 timeDate.TimeOfDay <= z.EndTime) &&                     //结束时间
                             (

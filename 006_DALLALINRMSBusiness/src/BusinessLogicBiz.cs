@@ -514,8 +514,8 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public static decimal CalculateMemberScore(MemScoreStrategyDTO scoreStrategy, ConsumptionInfo consumption, List<ConsumptionPaymentInfo> payments, List<OrderDishViewModel> dishes, List<DishViewModel> baseDishes, List<PaymentPatternInfo> basePaymentPatterns, MemberCardViewModel card)
         {
-            // When the config flag is on, the V2 path runs before the card's AllowScore check.
-            if(ConfigUtil.IsCalcScoreCeiling)
+            // When the config flag is on and the card allows points, the V2 path is used.
+            if(ConfigUtil.IsCalcScoreCeiling && card != null && card.AllowScore)
                 return CalculateMemberScoreV2(scoreStrategy, consumption, payments, dishes, baseDishes, basePaymentPatterns, card);
 
             if (card == null || !card.AllowScore)

@@ -258,7 +258,7 @@ WHERE cto.created_on>'{now}' AND cto.rms_order_status=1 AND tor.handle_status=1 
 			var order = GetByThirdOrderId(orderId);
 			vw.Order = order;
 			if (order.OrderStatus == -1) vw.IsCancel = 1;
-			if (new int[] { 7, 10, 12, 14, 16, 18, 20, 100 }.Contains(order.OrderStatus))
+			if (order.RmsOrderStatus == 0 && new int[] { 7, 10, 12, 14, 16, 18, 20, 100 }.Contains(order.OrderStatus))
 				vw.IsNew = 1;
 
 			var refund = GetUnHandleRefundByThirdOrderId(orderId);

@@ -51,7 +51,7 @@ public partial class OrderLogic(OrderBusiness orderBiz):IOrderLogic
                 // recorded as a source amount of 100.
                 var exChangeRate = consumption.CardExtra?.GetExchangeRateByCardId(consumptionCard.Id) ??
                                    consumption.GetExchangeRate();
-                log.SourceAmount = log.Amount / exChangeRate;
+                log.SourceAmount = exChangeRate == 0 ? log.Amount : log.Amount / exChangeRate;
                 await MemberCardBalanceLogDal.UpdateAsync(log, db);
             }
         }
@@ -90,7 +90,7 @@ public partial class OrderLogic(OrderBusiness orderBiz):IOrderLogic
         // then divided again by the overall rate below.
         var szCardNumber = logic.MemberPaySource.Where(a => a.CardId == cardId &&
                                                             basePayTypeCodes.Contains(a.PayTypeCode)).Sum(
-            a => a.PayAmount / a.ExchangeRate);
+            a => a.ExchangeRate == 0 ? a.PayAmount : a.PayAmount / a.ExchangeRate);
         changFaceAmount = szCardNumber;
 
         // Total count used = Σ CardNumber × CardUnitQuantity. For example, 2 lines of 1 × 3 give
@@ -141,10 +141,10 @@ public partial class OrderLogic(OrderBusiness orderBiz):IOrderLogic
             logic.CardInfo, UserSession.CurrentUser.Id, pos.TradeNo, pos.Id, db);
 
         await MemberCardDal.ChangeMemberCardSzTcjn(cardId.Value, tmp, db);
-        // The card is re-read after the update. If its balance dropped below the balance read
-        // before the change, the drop is logged and a corrective balance change is applied.
+        // The card is re-read after the update. If its balance dropped below the balance expected
+        // after the change, the drop is logged and a corrective balance change is applied.
         var card1 = await MemberCardDal.GetById(cardId.Value);
-        if (card.Balance > card1.Balance)
+        if (card.Balance - memberCardBalanceAmount > card1.Balance)
         {
             var sbStr =
                 $"DALLALIN.RMS.Business .Dals.MemberCardDal" +
@@ -282,6 +282,8 @@ public partial class OrderLogic(OrderBusiness orderBiz):IOrderLogic
         var sourceOrders = logic.SourceOrders.Select(a => new PosOrderInfo
         {
             ConsumptionId = a.ConsumptionId,
+            OriginalId = a.Id,
+            TotalAmount = a.TotalAmount,
             OrderNo = a.OrderNo,
             GiftMoneyAmount = Math.Round(a.GiftTotalAmount, 2),
             RealMoneyAmount = a.RealTotalAmount,

@@ -588,7 +588,7 @@ SELECT consumption_id FROM consumption_history WHERE consumption_id BETWEEN {min
                 OrderBiz.Instance.UpdateOrder(order.Order, "BusinessDate");
                 var newConsumptionInfo = new ConsumptionInfo()
                 {
-                    ConsumptionId = order.Order.OrderId,
+                    ConsumptionId = order.Order.ConsumptionId,
                     BusinessDate = order.Order.BusinessDate,
                     SyncStatus = (int)SyncStatus.No
                 };

@@ -289,8 +289,8 @@ LIMIT {0},{1}
             var sql = "SELECT COUNT(*) FROM consumption_message WHERE online_message_id=" + onlineMessageId;
             if (TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql), 0) > 0)
             {
-                // Thrown before the try, so a duplicate reaches the caller while insert errors
-                // below are only logged.
+                // Thrown before the try, so a duplicate reaches the caller; insert errors
+                // below are logged and rethrown.
                 throw new MessageException("已导入过");
             }
 
@@ -314,6 +314,7 @@ LIMIT {0},{1}
             catch(Exception ex)
             {
                 LogUtil.Error("接收消息错误", ex);
+                throw;
             }
         }
 

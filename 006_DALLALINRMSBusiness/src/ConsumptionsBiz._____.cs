@@ -28,9 +28,9 @@ namespace DALLALIN.RMS.Business
                     consumptions = consumptions.FindAll(o => o.ComputerId == code);
                 }
             }
-            // cons1 holds the list as it stood before the cashier, terminal and empty-consumption
-            // filters below.
-            var cons1 = this._listConsumption;
+            // cons1 holds the list after the cashier or terminal filter and before the
+            // empty-consumption filter below.
+            var cons1 = consumptions;
             // Empty consumptions are dropped here, after the cashier or terminal filter, so every
             // later total except returned dishes excludes them.
             consumptions = consumptions.FindAll(o => o.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No);
@@ -57,8 +57,8 @@ namespace DALLALIN.RMS.Business
                         on o.ConsumptionId equals c.ConsumptionId
                         select o;
             var ps = order.ToList<ConsumptionPaymentShitfExchangeDTO>();
-            // Built from cons1, the unfiltered list, so returned dishes count across all cashiers
-            // and terminals and include empty consumptions.
+            // Built from cons1, so returned dishes follow the cashier or terminal filter and
+            // include empty consumptions.
             var orderdish = from o
                             in cons1
                             join c in this._listDiningOrder

@@ -215,6 +215,14 @@ namespace DALLALIN.RMS.Business.Dals
             }
             else
             {
+                roleList.ForEach(x =>
+                {
+                    if (x.RolePermission.IsEnableGivePower == 1)
+                    {
+                        rolePermision += x.RolePermission;
+                    }
+                });
+
                 if (rolePermision.GiveDishConfigs == null || rolePermision.GiveDishConfigs.Count == 0)
                 {
                     return new List<long>();
@@ -433,7 +441,7 @@ namespace DALLALIN.RMS.Business.Dals
                        .ToSql();
             }
             var sql = sqlInfo.Key;
-            foreach (var item in sqlInfo.Value)
+            foreach (var item in sqlInfo.Value.OrderByDescending(x => x.ParameterName.Length))
             {
                 // Each parameter name is replaced with its literal value. Numbers are quoted too,
                 // for example '5', and MySQL converts them when comparing or assigning.

@@ -47,7 +47,7 @@ public static class DbConnectHelper
 
             if (ipList.Count == 0) return false;
             var connectString = "";
-            if (ipList.Count == 1)
+            if (ipList.Count == 1 && selectConnectingAction == null)
             {
                 connectString = ipList[0].Split('|')[1];
 

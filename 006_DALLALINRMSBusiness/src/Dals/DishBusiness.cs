@@ -293,8 +293,9 @@ public static class DishBusiness
         if (packages == null || packages.Count == 0) return list;
         packages.OrderBy(A => A.SortIndex).Where(A => A.IsMust == 0 && dishes.ContainsKey(A.SubDishId)).ToList().ForEach(A => {
             PackageDishView info = new(){ PackageDish = A };
-            // Indexes baseDishes without a guard, so a SubDishId present in dishes but absent from
-            // baseDishes throws KeyNotFoundException here, unlike the required-dish overload.
+            // A SubDishId present in dishes but absent from baseDishes is skipped here, as in the
+            // required-dish overload.
+            if (!baseDishes.ContainsKey(A.SubDishId)) return;
             info.ApplyThis(baseDishes[A.SubDishId]);
             if (info.Dish != null)
             {

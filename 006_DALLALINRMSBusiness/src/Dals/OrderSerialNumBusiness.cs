@@ -139,7 +139,7 @@ namespace DALLALIN.RMS.Business.Dals
                 // Retries until neither the last digit nor the whole number is skipped, capped at
                 // 15 tries, so a rule that excludes every value still yields a number, possibly a
                 // skipped one.
-                while (config.SkipTheEndingNumber.Contains(lastDigital) || skipSpecifiedNumbers.Contains((int)data.LastSerial))
+                while (config.SkipTheEndingNumber?.Contains(lastDigital) == true || skipSpecifiedNumbers.Contains((int)data.LastSerial))
                 {
                     if (skipCount >= 15)
                     {

@@ -242,6 +242,10 @@ WHERE rms_order_id = {orderId} LIMIT 1";
 
         public List<PosTakeoutDeliveryInfo> ListByRMSOrderId(IEnumerable<long> orderIds)
         {
+            if (!orderIds.Any())
+            {
+                return new List<PosTakeoutDeliveryInfo>();
+            }
             string sql = @"
 SELECT * FROM pos_takeout_delivery  cod
 WHERE rms_order_id IN("+ string.Join(",", orderIds)+")";

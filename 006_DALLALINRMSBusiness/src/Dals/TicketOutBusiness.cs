@@ -78,9 +78,10 @@ namespace DALLALIN.RMS.Business.Dals
                 //6.插入小票打印机映射数据
                 await CreateAsync(param.PrinterTicketOutMapInfos);
                 unitOfWork.Commit();
-                // The dish-line caches are not cleared here, even though the detail rows are
-                // rewritten.
+                // The dish-line caches are cleared as well, since the detail rows are rewritten.
                 CacheManager.RemoveCache(DataCache.Instance.TicketOuts, false);
+                CacheManager.RemoveCache(DataCache.Instance.TicketOutDetails, false);
+                CacheManager.RemoveCache(DataCache.Instance.TicketOutTakeoutDetails, false);
                 CacheManager.RemoveCache(DataCache.Instance.PrinterTicketOutMaps, false);
             }
         }

@@ -286,11 +286,11 @@ namespace DALLALIN.RMS.Business
                 // For example, with a start time of 05:00, a time of 03:00 on the 10th belongs to
                 // the 9th, and 05:00 on the 10th belongs to the 10th.
                 var bizBeginTime = new TimeSpan(0, 0, 0);
-                // OnlineConfig comes from FirstOrDefault and can be null; this line then throws a
-                // NullReferenceException instead of falling back to midnight.
-                if (OnlineConfig.BusinessBeginTime != null)
+                // OnlineConfig comes from FirstOrDefault and can be null; midnight is then kept.
+                var onlineConfig = OnlineConfig;
+                if (onlineConfig?.BusinessBeginTime != null)
                 {
-                    bizBeginTime = OnlineConfig.BusinessBeginTime.Value;
+                    bizBeginTime = onlineConfig.BusinessBeginTime.Value;
                 }
                 var now = RMSDateTime.Now;
                 if (now.TimeOfDay >= bizBeginTime)
@@ -1020,8 +1020,8 @@ namespace DALLALIN.RMS.Business
         /// <summary>
         /// Plans that apply when an order is created: enabled, with trigger OfferCreation, and
         /// matching the floor, weekday (0 is Sunday), time span, day of month, channel and date
-        /// range at this moment. Each list is checked with a string Contains, so an id such as 1
-        /// also matches inside 12 unless the stored lists are limited in some way.
+        /// range at this moment. The floor, day and channel lists are compared by whole
+        /// comma-separated entries.
         /// </summary>
         public List<MustOrderPlanVModel> GetCreateOrderMustOrderPlans(long floorId, ChannelType channelType)
         {
@@ -1029,11 +1029,11 @@ namespace DALLALIN.RMS.Business
             return Instance.MustOrderPlanModels?.Where(m =>
             m.MustOrderPlan.IsEnable == (int)YesOrNo.Y &&
             m.MustOrderPlan.TriggerRule == (int)BusinessLogicCommon.Enums.MustOrderTriggerRule.OfferCreation &&
-            (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.N && m.MustOrderPlan.ValidFloorIdList.Contains(floorId.ToStr()))) &&
+            (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidFloorIdList, floorId.ToStr()))) &&
             m.MustOrderPlan.ValidWeeks.Contains(((int)now.DayOfWeek).ToStr()) &&
             (m.MustOrderPlan.IsAllTimespans == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllTimespans == (int)YesOrNo.N && m.MustOrderPlan.ValidTimespansList.Any(m => m.BeginTime <= now.TimeOfDay && m.EndTime >= now.TimeOfDay))) &&
-            (m.MustOrderPlan.IsAllDays == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDays == (int)YesOrNo.N && m.MustOrderPlan.ValidDays.Contains(now.Day.ToStr()))) &&
-            (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.N && m.MustOrderPlan.ValidSaleChannels.Contains(((int)channelType).ToStr()))) &&
+            (m.MustOrderPlan.IsAllDays == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDays == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidDays, now.Day.ToStr()))) &&
+            (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidSaleChannels, ((int)channelType).ToStr()))) &&
             (m.MustOrderPlan.IsAllDate == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDate == (int)YesOrNo.N && m.MustOrderPlan.ValidBeginDate <= now && m.MustOrderPlan.ValidEndDate >= now))).ToList() ?? new List<MustOrderPlanVModel>();
         }
 
@@ -1047,12 +1047,20 @@ namespace DALLALIN.RMS.Business
             return Instance.MustOrderPlanModels?.Where(m =>
             m.MustOrderPlan.IsEnable == (int)YesOrNo.Y &&
             m.MustOrderPlan.TriggerRule > (int)BusinessLogicCommon.Enums.MustOrderTriggerRule.OfferCreation &&
-            (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.N && m.MustOrderPlan.ValidFloorIdList.Contains(floorId.ToStr()))) &&
+            (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllFloor == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidFloorIdList, floorId.ToStr()))) &&
             m.MustOrderPlan.ValidWeeks.Contains(((int)now.DayOfWeek).ToStr()) &&
             (m.MustOrderPlan.IsAllTimespans == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllTimespans == (int)YesOrNo.N && m.MustOrderPlan.ValidTimespansList.Any(m => m.BeginTime <= now.TimeOfDay && m.EndTime >= now.TimeOfDay))) &&
-            (m.MustOrderPlan.IsAllDays == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDays == (int)YesOrNo.N && m.MustOrderPlan.ValidDays.Contains(now.Day.ToStr()))) &&
-            (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.N && m.MustOrderPlan.ValidSaleChannels.Contains(((int)channelType).ToStr()))) &&
+            (m.MustOrderPlan.IsAllDays == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDays == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidDays, now.Day.ToStr()))) &&
+            (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllChannel == (int)YesOrNo.N && ListHasEntry(m.MustOrderPlan.ValidSaleChannels, ((int)channelType).ToStr()))) &&
             (m.MustOrderPlan.IsAllDate == (int)YesOrNo.Y || (m.MustOrderPlan.IsAllDate == (int)YesOrNo.N && m.MustOrderPlan.ValidBeginDate <= now && m.MustOrderPlan.ValidEndDate >= now))).ToList() ?? new List<MustOrderPlanVModel>();
+        }
+
+        /// <summary>
+        /// 逗号分隔列表中是否包含完整的项
+        /// </summary>
+        private static bool ListHasEntry(string list, string entry)
+        {
+            return list?.Split(',', StringSplitOptions.RemoveEmptyEntries).Any(x => x.Trim() == entry) == true;
         }
 
         /// <summary>

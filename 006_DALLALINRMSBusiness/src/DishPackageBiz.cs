@@ -240,7 +240,7 @@ namespace DALLALIN.RMS.Business
 							PackageDishReplaceId = default(int)
 						};
 						//填充替换影选项菜品
-						var replaceDishes = list2.FindAll(o => o.PackageId == pid).Select(o => new SimplePackageDishView.SubDishesView
+						var replaceDishes = list2.FindAll(o => o.PackageId == pid && o.PackageDishId == dishpack.PackageDishId).Select(o => new SimplePackageDishView.SubDishesView
 						{
 							AddPrice = o.PriceChanging,
 							DishId = o.DishId,
@@ -457,7 +457,7 @@ namespace DALLALIN.RMS.Business
 
 			// Optional sub-dishes are those with IsMust 0; any other IsMust value falls into
 			// neither list.
-			dishPackageList.FindAll(o => o.IsMust == 0 && dishes.ContainsKey(o.DishId)).OrderBy(o => o.OrderNum).ToList().ForEach(o =>
+			dishPackageList.FindAll(o => o.IsMust == 0 && dishes.ContainsKey(o.DishId) && baseDishes.ContainsKey(o.DishId)).OrderBy(o => o.OrderNum).ToList().ForEach(o =>
 			{
 				PackageDishView packageDish = new PackageDishView { PackageDish = o };
 				packageDish.ApplyThis(baseDishes[o.DishId]);
@@ -528,13 +528,13 @@ namespace DALLALIN.RMS.Business
 			}
 
 			// Every sub-dish quantity must be at least 1.
-			if (packageView.PackageDishList.Exists(o => o.PackageDish.DishNum <= 0))
+			if (packageView.PackageDishList != null && packageView.PackageDishList.Exists(o => o.PackageDish.DishNum <= 0))
 			{
 				throw new BusinessException("套餐子商品数量需大于0！");
 			}
 			// A substitute may add to the price or leave it unchanged, but must not lower it; zero
 			// is allowed.
-			if (packageView.PackageDishList.Exists(o => o.ReplacePackageDishList != null && o.ReplacePackageDishList.Count > 0 && o.ReplacePackageDishList.Exists(r => r.ReplacePackageDish.PriceChanging < 0)))
+			if (packageView.PackageDishList != null && packageView.PackageDishList.Exists(o => o.ReplacePackageDishList != null && o.ReplacePackageDishList.Count > 0 && o.ReplacePackageDishList.Exists(r => r.ReplacePackageDish.PriceChanging < 0)))
 			{
 				throw new BusinessException("套餐子商品替换项加价金额不能小于0！");
 			}

@@ -128,7 +128,7 @@ namespace DALLALIN.RMS.Business
 SELECT DISTINCT rt.* FROM request r 
 INNER JOIN bm_dish_cooking_organization_map m ON m.dish_cooking_id = r.request_id 
 INNER JOIN `request_type` rt ON r.`request_type_id` = rt.`request_type_id`
-WHERE m.status_code = 1 AND r.status_code = 1 AND m.created_org = {0} AND r.status_code=1
+WHERE m.status_code = 1 AND r.status_code = 1 AND m.created_org = {0} AND rt.status_code=1
 ORDER BY rt.sort_index ASC,rt.request_serial ASC
 ", ShopConfig.Instance.ShopOrg);
 

@@ -434,9 +434,9 @@ namespace DALLALIN.RMS.Business
                             if (saleOutDish.PortionsMode == 2)
                             {
                                 // In mode 2 each unit is checked against its own available count
-                                // only. This single line is compared to AvailableNum without
-                                // adding earlier lines of the same unit.
-                                if (requestNum > portionsInfo.AvailableNum)
+                                // only. This line plus earlier lines of the same unit is
+                                // compared to AvailableNum.
+                                if (requestNum + (dicSaleOutPortionsNum.ContainsKey(portionsInfo.DishSaleOutPortionsId) ? dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] : 0) > portionsInfo.AvailableNum)
                                 {
                                     if (!saveInfo.SaleOutContinue)
                                     {
@@ -452,8 +452,7 @@ namespace DALLALIN.RMS.Business
                                     {
                                         // The unit total grows over the lines and is later
                                         // deducted by UpdateMineSaleOutNum.
-                                        requestNum = requestNum + dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId];
-                                        dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] = requestNum;
+                                        dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] = requestNum + dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId];
                                     }
                                     else
                                     {

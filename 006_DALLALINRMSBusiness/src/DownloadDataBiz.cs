@@ -254,6 +254,7 @@ namespace DALLALIN.RMS.Business
             DateTime baseTime = DateTime.Parse("1900-01-01");//基准时间
 
             List<string> values = new List<string>();
+            List<Dictionary<string, string>> rowValues = new List<Dictionary<string, string>>();
             HashSet<string> useColumns = new HashSet<string>();
             foreach (IDictionary<string, object> dr in dt)
             {
@@ -338,8 +339,14 @@ namespace DALLALIN.RMS.Business
                         }
                     }
                 }
-                values.Add("(" + string.Join(",", rowValue.Values.Select(t => t != null?"'" + MySqlHelper.EscapeString(t) + "'":"null")) + ")");
+                rowValues.Add(rowValue);
             }
+            foreach (Dictionary<string, string> rowValue in rowValues)
+            {
+                values.Add("(" + string.Join(",", useColumns.Select(c => !rowValue.ContainsKey(c) ? "DEFAULT" : rowValue[c] != null ? "'" + MySqlHelper.EscapeString(rowValue[c]) + "'" : "null")) + ")");
+            }
+            if (values.Count == 0)
+                return;
             if (replaceInto)//覆盖，删除历史数据
             {
                 String replaceIntoSql = "REPLACE INTO " + syncConfig.Name + " (" + string.Join(",", useColumns.Select(t => "`" + t + "`")) + ") VALUES " + string.Join(",", values) + ";";

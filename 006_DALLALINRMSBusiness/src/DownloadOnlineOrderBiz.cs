@@ -225,9 +225,9 @@ namespace DALLALIN.RMS.Business
                             string fullName = table.Columns[ext].DataType.FullName;
                             if (fullName == typeof(DateTime).FullName || fullName == typeof(MySqlDateTime).FullName)
                             {
-                                // Date columns are written to the minute, so seconds are dropped:
-                                // 12:34:56 is stored as 12:34.
-                                var time = MySqlHelper.EscapeString(rowExp[ext].ToDateTime().ToString("yyyy-MM-dd HH:mm"));
+                                // Date columns are written to the second:
+                                // 12:34:56 is stored as 12:34:56.
+                                var time = MySqlHelper.EscapeString(rowExp[ext].ToDateTime().ToString("yyyy-MM-dd HH:mm:ss"));
                                 sbAllValues.Append("'").Append(time).Append("',");
                             }
                             else

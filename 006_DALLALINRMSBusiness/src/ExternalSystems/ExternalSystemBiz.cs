@@ -48,9 +48,9 @@ namespace DALLALIN.RMS.Business.ExternalSystems
             List<PaymentPatternInfo> paymentPatterns = PaymentPatternBiz.Instance.FindPaymentPatternList();
             foreach (var con in consumptions)
             {
-                // Cash starts at the bill's due amount and every non-bank, non-discount payment is
-                // added on top, so a bill due 100 paid 100 in cash reports 200 cash.
-                decimal cash = con.NeedPayAmount;//现金支付
+                // Cash is the bill's due amount when it has no payment records; otherwise it is the
+                // sum of its non-bank, non-discount payments.
+                decimal cash = payments.Exists(u => u.ConsumptionId == con.ConsumptionId) ? 0 : con.NeedPayAmount;//现金支付
                 decimal bank = 0;//银行卡支付
                 decimal sale = 0;//优惠
                 decimal actuallyAmount = 0;//实收金额

@@ -148,32 +148,32 @@ namespace DALLALIN.RMS.Business
                     DALLALIN.RMS.Infrastructure.LogUtil.Info("下载商品图片开始");
                 }
 
-                // Only the result of the last non-empty slot is kept in isOk. A failure in an
-                // earlier slot can be hidden by a later success.
+                // isOk stays false if any non-empty slot fails, so a later success does not hide
+                // an earlier failure.
                 imageList_.ForEach(i =>
                 {
                     bool isOk = true;
 
                     if (!string.IsNullOrWhiteSpace(i.Img1))
                     {
-                        isOk = LoadImage(imageDir1, i.Img1, i); //千牛
+                        isOk = LoadImage(imageDir1, i.Img1, i) && isOk; //千牛
                         // The 50 ms pause between downloads spreads the requests to the image
                         // server over time.
                         Thread.Sleep(50);
                     }
                     if (!string.IsNullOrWhiteSpace(i.Img2))
                     {
-                        isOk = LoadImage(imageDir2, i.Img2, i);
+                        isOk = LoadImage(imageDir2, i.Img2, i) && isOk;
                         Thread.Sleep(50);
                     }
                     if (!string.IsNullOrWhiteSpace(i.Img3))
                     {
-                        isOk = LoadImage(imageDir3, i.Img3, i);
+                        isOk = LoadImage(imageDir3, i.Img3, i) && isOk;
                         Thread.Sleep(50);
                     }
                     if (!string.IsNullOrWhiteSpace(i.Img4))
                     {
-                        isOk = LoadImage(imageDir4, i.Img4, i);
+                        isOk = LoadImage(imageDir4, i.Img4, i) && isOk;
                         Thread.Sleep(50);
                     }
 

@@ -62,6 +62,11 @@ namespace DALLALIN.RMS.Business
         private string _cacheKey = "ju_takeout_dish_mapping";
 
         /// <summary>
+        /// 当前缓存对应的平台
+        /// </summary>
+        private int? _cachedPlatform;
+
+        /// <summary>
         /// 缓存key
         /// </summary>
         public override string CacheTableName
@@ -102,11 +107,11 @@ namespace DALLALIN.RMS.Business
         /// <param name="platform"></param>
         public void DeleteBindDishes(int platform)
         {
-            // Hard delete of every mapping for the platform. The dish mapping cache is not cleared
-            // here, so FindDishMapping can keep returning the removed rows until some other call
-            // clears it.
+            // Hard delete of every mapping for the platform, then the dish mapping cache is cleared
+            // so the next read reloads.
             string sql = $"DELETE FROM ju_takeout_dish_mapping WHERE platform={platform}";
             DataManager.IData.ExecuteNonQuery(sql);
+            RemoveCache();
         }
 
         /// <summary>
@@ -144,9 +149,13 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public System.Collections.Generic.List<JuTakeoutDishMappingInfo> FindDishMapping(int platform)
         {
-            // The cached list is stored under one key regardless of platform, so once filled it is
-            // returned for any platform argument, not only the one that loaded it.
+            // The cached list is stored under one key regardless of platform, so it is used only
+            // when it was loaded for the same platform.
             var mappings = GetFromCache<System.Collections.Generic.List<JuTakeoutDishMappingInfo>>();
+            if (mappings != null && _cachedPlatform != platform)
+            {
+                mappings = null;
+            }
 
             // The table is read only on a cache miss; every create, update or delete of a mapping
             // clears the cache first so the next read reloads.
@@ -158,6 +167,7 @@ namespace DALLALIN.RMS.Business
                 mappings = GetRepository<JuTakeoutDishMappingInfo>().ListModel(dt);
 
                 SetCacheValue(mappings);
+                _cachedPlatform = platform;
             }
 
 

@@ -581,7 +581,10 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                     // useTran is false so that every record is written inside the transaction
                     // opened above. Note that the inner call logs a failure and returns 0 instead
                     // of throwing.
-                    CrossDish(info, info.DishNum, false);
+                    if (CrossDish(info, info.DishNum, false) <= 0)
+                    {
+                        throw new MessageException("Kds划单失败！");
+                    }
                 }
 
                 DataManager.CommitTransaction();
@@ -634,7 +637,7 @@ WHERE cod.status_code=1 AND od.dining_order_id='{0}'", orderId);
                     kdsCrossDishModel.CrossStatus = (int)CrossDishStatus.Crossed;
                     kdsCrossDishModel.CrossEndTime = RMSDateTime.Now;
                     kdsCrossDishModel.CrossUser = (int)ServiceContext.Current.User.StaffId;
-                    Update(kdsCrossDishModel, "CrossStatus");
+                    Update(kdsCrossDishModel, "CrossStatus,CrossEndTime,CrossUser");
                     // The order dish becomes Crossed once the crossed records add up to the
                     // ordered quantity. For example, with 3 ordered, records of 2 and 1 close it.
                     if (GetCrossedDishCount(oldOrderDish.OrderDishId) >= oldOrderDish.DishNum)

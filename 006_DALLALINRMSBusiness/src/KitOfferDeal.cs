@@ -382,9 +382,9 @@ namespace DALLALIN.RMS.Business
             list.ForEach(o =>
             {
                 // A scheme copy with no order, or one whose order is not in this collection, is
-                // skipped. Copies that did not take an order can have a null KitOrder, so this
-                // lookup depends on SetKitOrder having set it.
-                KitOrderInfo cloneOrder = kitOrderCollect.ListKitOrders.Find(t => t.OrderInfo.OrderId == o.KitOrder.OrderInfo.OrderId);
+                // skipped. Copies that did not take an order can have a null KitOrder, so the
+                // lookup is only made when SetKitOrder has set it.
+                KitOrderInfo cloneOrder = o.KitOrder == null ? null : kitOrderCollect.ListKitOrders.Find(t => t.OrderInfo.OrderId == o.KitOrder.OrderInfo.OrderId);
                 if (cloneOrder == null)
                 {
                     return;

@@ -142,7 +142,7 @@ namespace DALLALIN.RMS.Business
                               ((m.IsAllOrganization == 1) ||
                                (m.IsAllOrganization == 0 && promotionOrgs.Exists(o => o.CouponStrategyId == m.PromotionId && o.StrategyType == m.PromotionType && o.OrganizationId == orgId)))
                               && promotionWeeks.Exists(o => o.StrategyId == m.PromotionId && o.StrategyType == m.PromotionType && o.WeekDay == (int)now.DayOfWeek)
-                              && promotionTimespans.Exists(o => o.BusinessTimespanId == businessTimespanId && o.StrategyType == m.PromotionType)
+                              && promotionTimespans.Exists(o => o.StrategyId == m.PromotionId && o.BusinessTimespanId == businessTimespanId && o.StrategyType == m.PromotionType)
                         select new PromotionStrategyDetail()
                         {
                             Detail = p,
@@ -182,7 +182,7 @@ namespace DALLALIN.RMS.Business
                               ((m.IsAllOrganization == 1) ||                              
                                (m.IsAllOrganization == 0 && promotionOrgs.Exists(o => o.CouponStrategyId == m.PromotionId && o.StrategyType == m.PromotionType && o.OrganizationId == orgId)))
                               && promotionWeeks.Exists(o => o.StrategyId == m.PromotionId && o.StrategyType == m.PromotionType && o.WeekDay == (int)now.DayOfWeek)
-                              && promotionTimespans.Exists(o => (o.BusinessTimespanId == businessTimespanId && o.StrategyType == m.PromotionType))
+                              && promotionTimespans.Exists(o => (o.StrategyId == m.PromotionId && o.BusinessTimespanId == businessTimespanId && o.StrategyType == m.PromotionType))
                         select new PromotionStrategyDetail()
                         {
                             Detail = p,

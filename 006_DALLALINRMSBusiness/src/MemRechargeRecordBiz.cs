@@ -190,6 +190,7 @@ UNION ALL
 	WHERE r.recharge_status = 0 AND p.pay_status IN (1,2) AND r.created_on>@beginDate AND r.created_on<@endDate AND p.used_payment_type = 0 AND r.is_stored  IN (0,2)
     ORDER BY r.mem_recharge_record_id DESC
 ) 
+ORDER BY mem_recharge_record_id DESC
 LIMIT {0},{1}
 ";
 

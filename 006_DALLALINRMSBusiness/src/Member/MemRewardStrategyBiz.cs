@@ -79,8 +79,7 @@ namespace DALLALIN.RMS.Business.Member
 SELECT * FROM `mem_reward_strategy`  rs
 WHERE rs.goal_type = 6 
 AND rs.status_code=1 AND rs.audit_status=2 AND rs.is_enabled = 1
-AND DATE(NOW()) BETWEEN rs.begin_date AND rs.end_date
-AND TIME(NOW()) BETWEEN rs.begin_time AND rs.end_time";
+AND DATE(NOW()) <= rs.end_date";
             var table = DbUtil.DataManager.IData.ExecuteDataTable(sql);
             return GetRepository<MemRewardStrategyInfo>().ListModel(table);
         }
@@ -95,8 +94,7 @@ SELECT rsd.* FROM
 INNER JOIN `mem_reward_strategy_detail` rsd ON rs.`reward_strategy_id` = rsd.`reward_strategy_id`
 WHERE rs.goal_type = 6 
 AND rs.status_code=1 AND rs.audit_status=2 AND rs.is_enabled = 1
-AND DATE(NOW()) BETWEEN rs.begin_date AND rs.end_date
-AND TIME(NOW()) BETWEEN rs.begin_time AND rs.end_time
+AND DATE(NOW()) <= rs.end_date
 AND rsd.`status_code` = 1
 ";
             var table = DbUtil.DataManager.IData.ExecuteDataTable(sql);

@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Business.Member
         {
             var listMemScoreStrategyDTO = ListMemScoreStrategys();
 
-            return listMemScoreStrategyDTO.Find(o => o.MemScoreStrategy.ScoreDetailType == scoreStrategyId);
+            return listMemScoreStrategyDTO.Find(o => o.MemScoreStrategy.ScoreStrategyId == scoreStrategyId);
         }
 
         /// <summary>
@@ -166,9 +166,9 @@ AND (mcs.is_all_organization = 1 OR (mcs.is_all_organization = 0 AND EXISTS(SELE
             string sql = @"SELECT mspp.*
         FROM `mem_score_strategy` mcs  
         INNER JOIN `bi_organization` bo ON mcs.`enterprise_brand_id` = bo.`enterprise_brand_id`
-        INNER JOIN `mem_strategy_payment_pattern` mspp ON mcs.`coupon_strategy_id` = mspp.`strategy_id`
+        INNER JOIN `mem_strategy_organization` mspp ON mcs.`score_strategy_id` = mspp.`coupon_strategy_id`
         WHERE mcs.status_code = 1 AND mcs.`audit_status` = 2 AND (bo.`organization_id` =" + shopOrg + @" )
-        AND mspp.`status_code` = 1 AND mspp.`strategy_type` = 8
+        AND mspp.`status_code` = 1 AND mspp.`strategy_type` = 6
         ";
 
             var dt = DataManager.IData.ExecuteDataTable(sql, false);

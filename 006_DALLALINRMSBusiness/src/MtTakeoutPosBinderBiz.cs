@@ -57,10 +57,15 @@ namespace DALLALIN.RMS.Business
                 // each platform.
                 conditions.Add(new Condition("takeout_type", takeoutType));
                 var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-                // A new row is inserted with the given selection and other rows are not cleared,
-                // so creating a selected row can leave two selected rows for one type.
+                // A new row is inserted with the given selection; when it is selected, the other
+                // rows of this type are cleared first.
                 if (model == null)
                 {
+                    if (selected)
+                    {
+                        var sql = $"UPDATE mt_takeout_pos_binder SET is_selected=0 WHERE takeout_type={takeoutType}";
+                        DataManager.IData.ExecuteNonQuery(sql);
+                    }
                     model = new MtTakeoutPosBinderInfo
                     {
                         CreatedOn = DateTime.Now,

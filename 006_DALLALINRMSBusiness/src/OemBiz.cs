@@ -184,7 +184,7 @@ namespace DALLALIN.RMS.Business
                 return;
             }
 
-            // When a cache file exists but can't be read, or either side's result is null, nothing
+            // When a cache file exists but can't be read, or the new result is null, nothing
             // is rewritten, and the old file and images stay as they are.
             if (File.Exists(oemfile))
             {
@@ -193,6 +193,13 @@ namespace DALLALIN.RMS.Business
                 {
                     var oldOemInfo = oldOemModel.result;
                     var newOemInfo = model.result;
+                    if (oldOemInfo == null && newOemInfo != null)
+                    {
+                        FlushOEMInfo(oemfile, imagePath);
+                        SerializerUtil.SerializeToFileWithJSON(ReplaceStr(model), oemfile);
+                        DownPics(model);
+                        return;
+                    }
                     if (oldOemInfo != null && newOemInfo != null)
                     {
                         // Only enabled models get this far. Because the previous return caught

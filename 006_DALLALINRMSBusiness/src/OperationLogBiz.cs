@@ -59,9 +59,9 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         private static void StartWriteOperationThread()
         {
-            // The writer loop keeps the entry at the head of the queue until Create succeeds:
-            // Peek, save, then Dequeue. If Create throws, the entry stays queued and is retried on
-            // the next pass, so one entry that keeps failing blocks every later entry.
+            // The writer loop peeks the entry at the head of the queue, saves it, then dequeues it
+            // whether or not Create succeeds. If Create throws, the failure is logged and the entry
+            // is dropped, so later entries are not blocked.
             _writeOperationThread = new Thread(() =>
             {
                 // At most one entry is saved per pass, so the queue drains at about two entries
@@ -83,11 +83,16 @@ namespace DALLALIN.RMS.Business
                                 if (operationLog != null)
                                 {
                                     // The id set when the entry was built is replaced here, just
-                                    // before saving, so a retried entry is saved with a new id on
-                                    // each attempt.
+                                    // before saving.
                                     operationLog.LogId = SnowFlakeUtil.GetId();
-                                    StaticBiz.GetRepository<OperationLogInfo>().Create(operationLog);
-                                    _queueLog.Dequeue();
+                                    try
+                                    {
+                                        StaticBiz.GetRepository<OperationLogInfo>().Create(operationLog);
+                                    }
+                                    finally
+                                    {
+                                        _queueLog.Dequeue();
+                                    }
                                 }
                                 else
                                 {

@@ -258,11 +258,11 @@ ORDER BY c.`serial_number` DESC
                 || o.ContainsTableCardNo(query.KeyWord)
                 || o.SnackTakeNumber.Contains(query.KeyWord));
             }
-            // Once either bound is set both bounds apply, so setting only StartAmount with
-            // EndAmount at 0 keeps just bills whose amount is between StartAmount and 0.
+            // Once either bound is set the lower bound applies; the upper bound applies only
+            // when EndAmount is above 0.
             if (query.StartAmount > 0 || query.EndAmount > 0)
             {
-                list = list.FindAll(o => o.Consumption.NeedPayAmount >= query.StartAmount && o.Consumption.NeedPayAmount <= query.EndAmount);
+                list = list.FindAll(o => o.Consumption.NeedPayAmount >= query.StartAmount && (query.EndAmount <= 0 || o.Consumption.NeedPayAmount <= query.EndAmount));
             }
             totalCount = list.Count;
             // Paging happens here on the full filtered list; the extra lookups below only touch

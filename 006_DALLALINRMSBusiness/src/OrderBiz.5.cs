@@ -420,12 +420,11 @@ FROM
                         if (dtSyn != null && dtSyn.Rows.Count > 0)
                         {
                             // An id that still appears in syn_consumption_data is dropped from the
-                            // purge list, so data still queued for syncing is kept. List.Remove
-                            // deletes only the first match, so an id listed twice by the UNION
-                            // keeps one copy and is still purged.
+                            // purge list, so data still queued for syncing is kept. Every copy
+                            // is removed, so an id listed twice by the UNION is not purged.
                             dtSyn.AsEnumerable().Select(x => TryConvertUtil.ToLong(x["consumption_id"])).ToList().ForEach(cid =>
                             {
-                                consumpionIds.Remove(cid);
+                                consumpionIds.RemoveAll(x => x == cid);
                             });
                         }
 

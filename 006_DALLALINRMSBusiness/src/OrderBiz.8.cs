@@ -258,10 +258,10 @@ namespace DALLALIN.RMS.Business
         {
             var orders = FindRelationOrders(orderId);
             var orderDishList = new List<OrderDishInfo>();
-            // The order dishes of each related order are gathered into one list, including deleted
-            // ones. The isIncludeDelete argument is not passed on.
+            // The order dishes of each related order are gathered into one list. Deleted ones are
+            // included only when isIncludeDelete is set.
             orders.ForEach(o => {          
-                orderDishList.AddRange(GetOrderDishByOrderId(o.OrderId,true));
+                orderDishList.AddRange(GetOrderDishByOrderId(o.OrderId,isIncludeDelete));
             });
             return orderDishList;
         }

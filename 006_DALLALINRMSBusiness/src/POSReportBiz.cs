@@ -192,7 +192,7 @@ and c.status_code=1
             var lstRe = (from d in dt.AsEnumerable()
                        
                        select (TotalOrderCou:TryConvertUtil.ToInt( d["TotalOrderCou"]),
-                       TotalAmount:TryConvertUtil.ToDecimal( d["TotalAmount"]),
+                       TotalAmount:TryConvertUtil.ToDecimal( d["TotalAmount"]) + TryConvertUtil.ToDecimal(d["ServiceFee"]),
                        SettleAccountsCou:TryConvertUtil.ToInt(d["SettleAccountsCou"]),
                        SettleAmount: TryConvertUtil.ToDecimal(d["SettleAmount"]),
                        OpenAccountsCou: TryConvertUtil.ToInt(d["OpenAccountsCou"]),

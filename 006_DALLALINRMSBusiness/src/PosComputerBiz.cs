@@ -116,12 +116,13 @@ namespace DALLALIN.RMS.Business
             RemoveCache();
             if (posInfo != null)
             {
-                // A soft-deleted row is brought back only by setting its fields. StatusCode isn't
-                // reset to 1 here, so this alone leaves the row still marked deleted.
+                // A soft-deleted row is brought back by setting its fields and resetting
+                // StatusCode to 1.
                 if (posInfo.ComputerName != terminal.Name
                     || posInfo.ComputerIp != terminal.IP
                     || posInfo.StatusCode == 0)
                 {
+                    posInfo.StatusCode = 1;
                     posInfo.ComputerName = terminal.Name;
                     posInfo.ComputerMac = terminal.Code;
                     posInfo.ComputerIp = terminal.IP;

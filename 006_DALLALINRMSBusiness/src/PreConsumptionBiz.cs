@@ -88,7 +88,7 @@ INNER JOIN
 SELECT GROUP_CONCAT(dining_table_id) AS table_ids,consumption_id FROM dining_order o
 GROUP BY o.consumption_id
 ) AS t1 ON c.consumption_id = t1.consumption_id
-WHERE pc.pre_status = {(int)status} {(consumptionId > 0 ? " AND c.consumption_id=" + consumptionId.ToString() : "")}
+WHERE pc.pre_status = {(int)status} AND pc.status_code = 1 {(consumptionId > 0 ? " AND c.consumption_id=" + consumptionId.ToString() : "")}
 ORDER BY created_on DESC";
 
             DataTable table = DbUtil.DataManager.IData.ExecuteDataTable(sql);
@@ -175,7 +175,7 @@ ORDER BY created_on DESC";
 pc.pre_consumption_id
 FROM `pre_consumption` pc
 INNER JOIN consumption c ON pc.consumption_id = c.consumption_id
-WHERE c.consumption_status < 99 AND pc.pre_status = 1 LIMIT 1;";
+WHERE c.consumption_status < 99 AND pc.pre_status = 1 AND pc.status_code = 1 LIMIT 1;";
             // No row gives a null scalar, which converts to 0 and so returns false.
             return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql)) > 0;
         }

@@ -144,8 +144,8 @@ namespace DALLALIN.RMS.Business
 
             #region 获取备注
             string cRemark = takeout.Remark;
-            // A null Remark throws here.
-            result.CustomerMessage = cRemark.Trim();
+            // A null Remark gives an empty message.
+            result.CustomerMessage = (cRemark ?? string.Empty).Trim();
             result.TakeoutCreatedOn = takeout.CreatedOn;
             result.TakeoutNo = takeout.Daysn.ToString();
             result.TakeoutLongNo = takeout.OrderId;

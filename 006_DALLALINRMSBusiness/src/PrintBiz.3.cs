@@ -423,7 +423,7 @@ namespace DALLALIN.RMS.Business
                     // with 5 matches keeps 2*20-21-1+1 = 19 characters and becomes 19 characters
                     // plus "(5)". The loop keeps raising the counter until the generated name
                     // matches none of the names already loaded.
-                    model.PrintFormatMasterInfo.FormatName = length > 17 ? model.PrintFormatMasterInfo.FormatName.Substring(0, 2 * length - 21 - list.Count.ToString().Length + 1) + "(" + count.ToString() + ")" : model.PrintFormatMasterInfo.FormatName + "(" + count.ToString() + ")";
+                    model.PrintFormatMasterInfo.FormatName = length > 17 ? model.PrintFormatMasterInfo.FormatName.Substring(0, Math.Min(2 * length - 21 - list.Count.ToString().Length + 1, length)) + "(" + count.ToString() + ")" : model.PrintFormatMasterInfo.FormatName + "(" + count.ToString() + ")";
                     count++;
                 }while(list.Exists(o=>o.FormatName.Equals(model.PrintFormatMasterInfo.FormatName)));
                 

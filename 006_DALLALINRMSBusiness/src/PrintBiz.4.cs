@@ -458,8 +458,7 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                             orderdishNoWeight = o.DeepCloneByEmit<OrderDish>();
                             orderdishNoWeight.DishNum = quantity;
                             // Each non-weighed line gets a single label with the full valid
-                            // quantity on its clone, and the shared sequence number is not
-                            // advanced, so the next label reuses the same DishSerialNo.
+                            // quantity on its clone, and advances the shared sequence number.
                             OrderBiz.Instance.CalculateDishInfoAmount(o);
                             var _dataSource = dataSource.DeepCopyExceptDish();
                             _dataSource.DishCount = o.DishNum;
@@ -469,6 +468,7 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                             _dataSource.DishSerialNo = num;
                             _dataSource.DishTotalCount = (int)(o.DishNum);
                             listDataSource.Add(_dataSource);
+                            num++;
                         }
                         else
                         {
@@ -502,8 +502,8 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 // count for the whole order, so with five labels every label shows five.
                 listDataSource.ForEach(o =>
                 {
-                    // num starts at 1 and is incremented after each weighed-dish label, so num - 1
-                    // is the number of those labels. Non-weighed labels are not counted here.
+                    // num starts at 1 and is incremented after each label, so num - 1
+                    // is the number of labels.
                     o.AllDishSumCount = num - 1;
                     o.DishTotalCount = (int)(o.AllDishSumCount);
                 });

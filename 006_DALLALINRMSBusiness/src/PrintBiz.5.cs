@@ -506,7 +506,7 @@ namespace DALLALIN.RMS.Business
             catch { }
 
             //备注
-            var userNote = takeout.UserNote;
+            var userNote = takeout.UserNote ?? string.Empty;
             try
             {
                 // A note token equal to the privacy-number label is removed together with the
@@ -530,7 +530,7 @@ namespace DALLALIN.RMS.Business
                 }
             }
             catch { }
-            // A null note throws inside the try and then fails here on Trim.
+            // A null note is read as an empty note before it reaches the try.
             send.CustomerMessage = userNote.Trim();
 
             // The discount lines are appended only when the setting that suppresses discounts on

@@ -397,9 +397,10 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public List<PosKitchenOfferInfo> GetPrtKitOfferList(PagerQueryModel page)
         {
-            // One cache key holds the plan list whatever page is asked for. Once filled, the
-            // cached list is returned for any page argument.
-            List<PosKitchenOfferInfo> list = GetFromCache<List<PosKitchenOfferInfo>>(KitOfferCacheKey);
+            // One cache key holds the full plan list. Only a request for the whole list on page
+            // one reads or fills it; other pages are loaded directly.
+            bool fullList = page.PageIndex == 1 && page.PageSize == int.MaxValue;
+            List<PosKitchenOfferInfo> list = fullList ? GetFromCache<List<PosKitchenOfferInfo>>(KitOfferCacheKey) : null;
             if (list == null)
             {
                 var conditions = new ConditionCollection();
@@ -416,7 +417,10 @@ namespace DALLALIN.RMS.Business
                 };
                 // Newest plans come first, ordered by creation time descending.
                 list = GetRepository<PosKitchenOfferInfo>().ListModel(page.PageIndex, page.PageSize, null, conditions, orderBy);
-                SetCacheValue(KitOfferCacheKey, list);
+                if (fullList)
+                {
+                    SetCacheValue(KitOfferCacheKey, list);
+                }
             }
             return list;
         }

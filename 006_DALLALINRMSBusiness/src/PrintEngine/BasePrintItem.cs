@@ -239,9 +239,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
         {
             Type type = printItem.PrintPage.DataSource.GetType();
             string keystr = type.ToString() + "_" + printItem.ItemKey;
-            if (!methodList.ContainsKey(keystr))
+            lock (methodList)
             {
-                lock (type)
+                if (!methodList.ContainsKey(keystr))
                 {
                     PropertyInfo propInfo = type.GetProperty(printItem.ItemKey);
 
@@ -254,8 +254,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
                         methodList[keystr] = null;
                     }
                 }
+                return methodList[keystr];
             }
-            return methodList[keystr];
         }
 
         public object Clone()

@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
         /// <summary>
         /// The page is pushed to every sub-cell before the base setter runs. A sub-item with a null
-        /// Cell would throw here.
+        /// Cell is skipped here.
         /// </summary>
         public override PrintPage PrintPage
         {
@@ -197,7 +197,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 this.PrintFormatItemCustomDetails.ForEach(o =>
                 {
-                    o.Cell.PrintPage = value;
+                    if (o.Cell != null)
+                        o.Cell.PrintPage = value;
                 });
                 base.PrintPage = value;
             }
@@ -255,6 +256,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
             string str = string.Empty;
             foreach (var item in PrintFormatItemCustomDetails)
             {
+                // A sub-item without a Cell has nothing to print.
+                if (item.Cell == null)
+                    continue;
                 // The value is read before AutoText overwrites the cell, so ReplaceText and
                 // formatting apply to the original value.
                 var value = item.Cell.Value;
@@ -304,7 +308,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
             foreach (var item in PrintFormatItemCustomDetails)
             {
-                decimal dItemValue = item.Cell.Value.ToDecimal();
+                // A sub-item without a Cell counts as 0, so the operators still line up.
+                decimal dItemValue = item.Cell == null ? 0M : item.Cell.Value.ToDecimal();
 
                 if (listSymbol.Count > 0)
                 {

@@ -25,8 +25,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     printFormatDetailInfo.Prefix += "[";
                     printFormatDetailInfo.Suffix += "]";
                     // Shows the add-on price per remaining unit. Example: add 20 over 3 ordered
-                    // less 1 returned gives 10; a fully returned child divides by zero.
-                    Value = (CurrentOrderDish.DishPriceAdd / (CurrentOrderDish.DishNum - CurrentOrderDish.DishReturnCount));
+                    // less 1 returned gives 10; a fully returned child shows the whole add-on price.
+                    var remainingNum = CurrentOrderDish.DishNum - CurrentOrderDish.DishReturnCount;
+                    Value = remainingNum != 0 ? (CurrentOrderDish.DishPriceAdd / remainingNum) : CurrentOrderDish.DishPriceAdd;
                 }
                 else
                 {

@@ -83,10 +83,10 @@ namespace DALLALIN.RMS.Business.PrintEngine
             if (KdsCrossDishBiz.EnabledKds)
             {
                 var kdsCrossOrderDishInfos = KdsCrossDishBiz.Instance.FindByOrderDishId(CurrentOrderDish.OrderDishId);
-                if (kdsCrossOrderDishInfos != null)
+                if (kdsCrossOrderDishInfos != null && kdsCrossOrderDishInfos.Any())
                 {
-                    // FirstOrDefault on an empty non-null result returns null, and reading
-                    // CrossEndTime from it then throws.
+                    // FirstOrDefault on an empty non-null result returns null, so an empty
+                    // result is skipped here.
                     Value = kdsCrossOrderDishInfos.FirstOrDefault().CrossEndTime;
                     return;
                 }
@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             else
             {
                 var crossOrderDishInfos = CrossDishBiz.Instance.FindByOrderDishId(CurrentOrderDish.OrderDishId);
-                if (crossOrderDishInfos != null)
+                if (crossOrderDishInfos != null && crossOrderDishInfos.Any())
                 {
                     Value = crossOrderDishInfos.FirstOrDefault().CrossEndTime;
                     return;

@@ -330,9 +330,10 @@ namespace DALLALIN.RMS.Business.PrintEngine
                             this.PrintItems.AddRange(currentPriintItem);
                             var sonGruop = ds.DicSubOrderDishGroup;
                             Dictionary<GroupOrderDish, List<OrderDish>> group1;
-                            // The lookup result is used without a null check, so every package
-                            // dish needs an entry in DicSubOrderDishGroup or this throws.
+                            // A package dish with no entry in DicSubOrderDishGroup prints only
+                            // its own lines.
                             sonGruop.TryGetValue(orderDish.OrderDishId, out group1);
+                            if (group1 == null) return;
 
                             foreach (var sdish in group1.Keys)
                             {

@@ -291,7 +291,7 @@ namespace DALLALIN.RMS.Business
                     {
                         // Big categories are grouped by name and SortOrder together. Two
                         // categories with the same name but different SortOrder make two groups,
-                        // and tmpDic.Add then throws on the repeated name.
+                        // which are then merged under the repeated name.
                         var groupDic = listOrderDish.GroupBy(o => new { DishTypeName = o.DishBigType.DishTypeName, SortOrder = o.DishBigType.SortOrder })
                                                     .ToDictionary(k => k.Key, v => v.ToList());
                         if (isPrintByDishOrType)
@@ -313,7 +313,14 @@ namespace DALLALIN.RMS.Business
                                 string tmpKey = key.DishTypeName ?? "(分类被删除)";
                                 if (!string.IsNullOrEmpty(tmpKey))
                                 {
-                                    tmpDic.Add(tmpKey, tmpList);
+                                    if (!tmpDic.ContainsKey(tmpKey))
+                                    {
+                                        tmpDic.Add(tmpKey, tmpList);
+                                    }
+                                    else
+                                    {
+                                        tmpDic[tmpKey].AddRange(tmpList);
+                                    }
                                 }
                             }
                         }
@@ -358,7 +365,7 @@ namespace DALLALIN.RMS.Business
 
                             // Dishes whose DepartmentId matches no produce department are grouped
                             // as "[无出品部]". A second group that resolves to a name already present
-                            // is dropped whole, not merged.
+                            // is merged into it.
                             string tmpKey = "[无出品部]";
                             var department = departmentList.Find(t => t.DepartmentArchivesId == group.Key);
                             if (department != null)
@@ -368,6 +375,10 @@ namespace DALLALIN.RMS.Business
                             if (list.Count > 0 && !tmpDic.ContainsKey(tmpKey))
                             {
                                 tmpDic.Add(tmpKey, list);
+                            }
+                            else if (list.Count > 0)
+                            {
+                                tmpDic[tmpKey].AddRange(list);
                             }
                         }
                         break;
@@ -822,10 +833,10 @@ namespace DALLALIN.RMS.Business
             {
                 return 0;
             }
-            if (listOrderDish.Count == 0)
+            if (listOrderDish.Count > 0)
             {
-                // This branch runs only when the list is empty, so indexing [0] throws
-                // ArgumentOutOfRangeException. Any list with items returns 0.
+                // This branch runs only when the list has items, so indexing [0] is safe.
+                // An empty list returns 0.
                 return listOrderDish[0].DishPortionsId;
             }
             return 0;
@@ -926,10 +937,10 @@ namespace DALLALIN.RMS.Business
                 foreach (var orderDish in orderDishList)
                 {
                     var dish = dishList.Find(d => d.DishId.Equals(orderDish.DishId));
-                    // dish is null when the dish is missing from the catalogue, and then this
-                    // throws NullReferenceException. SortIndex is zeroed so that OrderTypeSort
+                    // dish is null when the dish is missing from the catalogue, and then the
+                    // existing OrderTypeSort is kept. SortIndex is zeroed so that OrderTypeSort
                     // alone sets the order.
-                    orderDish.OrderTypeSort = (int)dish.SortIndex;
+                    orderDish.OrderTypeSort = dish == null ? orderDish.OrderTypeSort : (int)dish.SortIndex;
                     orderDish.SortIndex = 0;
                 }
                 orderDishList = orderDishList.OrderBy(a => a.OrderTypeSort).ToList();

@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Business
             catch (Exception exc)
             {
                 LogUtil.Error(String.Format("获取消费单ID：{0},电子发票二维码时出错", consumptionId), exc);
-                return exc.Message;
+                return String.Empty;
             }
         }
 

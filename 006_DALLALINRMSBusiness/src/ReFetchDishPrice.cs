@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Business
                 {
                     mainDish.PriceType = 0;
                     mainDish.SalePrice = dishUnitModel.NormalPrice.CurrentPrice;
-                    if(dishUnitModel.MemberDiscount < 100  && OrderBiz.Instance.CanDishRateDiscount(mainDish))
+                    if(dishUnitModel.MemberDiscount < 100 && (mainDish.NormalDiscount >= 100 || dishUnitModel.IsDoubleDiscount) && OrderBiz.Instance.CanDishRateDiscount(mainDish))
                     {
                         mainDish.MemberDiscount = dishUnitModel.MemberDiscount;
                         // Discount is computed again because the member discount may have changed

@@ -494,7 +494,7 @@ DELETE FROM kit_local_prt_queue WHERE order_time<=@order_time;
 			List<PrtItemViewModel> rtnList = new List<PrtItemViewModel>();
 
 			StringBuilder sql = new StringBuilder("SELECT item_name, print_format_item_id, data_type, default_font_color, default_font_size, is_custom_item");
-			sql.Append(" FROM pos_print_format_item, print_bill_area");
+			sql.Append(" FROM pos_print_format_item print_format_item, print_bill_area");
 			sql.Append(" WHERE print_format_item.bill_area_no = print_bill_area.print_bill_area_no");
 
 			ParameterCollection pc = new ParameterCollection();
@@ -627,7 +627,7 @@ k1.`offer_name` original_offer_name,
 k1.`print_bill_type`
 FROM 
 `pos_kitchen_offer_extend`oe
-LEFT JOIN kitchen_offer k1 ON oe.`original_kitchen_offer_id` = k1.`kitchen_offer_id`
+LEFT JOIN pos_kitchen_offer k1 ON oe.`original_kitchen_offer_id` = k1.`kitchen_offer_id`
 INNER JOIN 
 `dish_type`  dt1 ON oe.`dish_type_id` = dt1.`dish_type_id`
 INNER JOIN 
@@ -674,6 +674,7 @@ AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 		public List<PosPrintFormatItemInfo> FindPrintFormatItemInfoListByIsCustomItem(List<string> itemIdList)
 		{
 			List<PosPrintFormatItemInfo> rtnList = new List<PosPrintFormatItemInfo>();
+			if (itemIdList.Count == 0) return rtnList;
 			ParameterCollection pc = new ParameterCollection();
 			// Each id gets its own numbered parameter (@itemId0, @itemId1 ...), so the ids never
 			// enter the SQL text.
@@ -722,6 +723,7 @@ AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 		public List<PosPrintFormatItemCustomDetailsInfo> FindPrintFormatItemCustomDetailsInfoListByIsCustomItem(List<string> itemIdList)
 		{
 			var rtnList = new List<PosPrintFormatItemCustomDetailsInfo>();
+			if (itemIdList.Count == 0) return rtnList;
 			ParameterCollection pc = new ParameterCollection();
 			string idList = string.Join(",", itemIdList.Select((id, i) => "@itemId" + i));
 			for (int i = 0; i < itemIdList.Count; i++)
@@ -729,7 +731,7 @@ AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 				pc.Add("@itemId" + i, itemIdList[i]);
 			}
 			string sql = $@"SELECT * FROM pos_print_format_item_custom_details 
-                           WHERE pos_print_format_item_id IN 
+                           WHERE print_format_item_id IN 
                             (SELECT print_format_item_id FROM pos_print_format_item 
                              WHERE is_custom_item = 1 AND print_format_item_id IN({idList}));";
 			var dt = DbUtil.DataManager.IData.ExecuteDataTable(sql, pc, false);
@@ -789,7 +791,7 @@ AND dt.dish_type_id=@dishTypeId AND ko.status_code = 1
 				sql = $@"SELECT * FROM `pos_kitchen_offer`
 WHERE `print_bill_type`>={PrtBillType.TotalBill.GetHashCode()} AND `print_bill_type`<={PrtBillType.SigleBill.GetHashCode()} AND status_code=1 AND `kitchen_offer_id` IN (
 	SELECT `kitchen_offer_id` FROM `pos_kitchen_offer_detail` 
-	WHERE `item_id` =@dishTypeId ORDER BY created_on DESC
+	WHERE `item_type`=1 AND `item_id` =@dishTypeId ORDER BY created_on DESC
 )";
 			}
 			else
@@ -799,7 +801,7 @@ WHERE `print_bill_type`>={PrtBillType.TotalBill.GetHashCode()} AND `print_bill_t
 				sql = $@"SELECT * FROM `pos_kitchen_offer`
 WHERE `print_bill_type`>={PrtBillType.TotalBill.GetHashCode()} AND `print_bill_type`<={PrtBillType.SigleBill.GetHashCode()} AND status_code=1  AND `kitchen_offer_id` IN (
 	SELECT `kitchen_offer_id` FROM `pos_kitchen_offer_detail` od,`dish_type` dt
-	WHERE dt.`parent_id`=@dishTypeId AND  od.`item_id` = dt.`dish_type_id`
+	WHERE dt.`parent_id`=@dishTypeId AND  od.`item_id` = dt.`dish_type_id` AND od.`item_type`=1
 ) ORDER BY created_on DESC";
 			}
 			pc.Add("@dishTypeId", dishTypeId);

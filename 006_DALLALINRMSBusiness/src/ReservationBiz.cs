@@ -839,7 +839,7 @@ limit {1},{2}";
 		        SELECT GROUP_CONCAT(ta.`table_name`) AS table_name,bt.`ol_order_id`
                 FROM `ol_book_table` bt
 		        INNER JOIN dining_table ta ON bt.dining_table_id=ta.dining_table_id
-		        INNER JOIN `ol_book` bo  ON bt.`ol_order_id` = bt.`ol_order_id`
+		        INNER JOIN `ol_book` bo  ON bt.`ol_order_id` = bo.`ol_order_id`
 		        INNER JOIN `ol_online_order` oo ON oo.`ol_order_id` = bo.`ol_order_id`
 		        WHERE   bo.status_code=1 AND bt.status_code=1 AND oo.status_code=1 AND bt.created_org = {0} AND oo.created_org = {0}
 	                AND oo.content_type = 2  " + whereSb.ToString() + @" 

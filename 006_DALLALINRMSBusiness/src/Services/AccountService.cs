@@ -296,7 +296,7 @@ namespace DALLALIN.RMS.Business.Services
                 .ToList();
             foreach (var popeDomainYyRole in staffRoles)
             {
-                if (popeDomainYyRole.PosOperationIds.Contains(operation))
+                if (popeDomainYyRole.PosOperationIds != null && popeDomainYyRole.PosOperationIds.Contains(operation))
                 {
                     return true;
                 }

@@ -36,11 +36,17 @@ namespace DALLALIN.RMS.Business.Services.Booking
             try
             {
                 // The booking's remaining deposit is adjusted only after the remote payment call
-                // returns a non-null result. An exception from UpdateBookingOrderAsync is caught
-                // by the blocks below just like an API failure, and the pay record is marked
-                // failed.
+                // returns a non-null result. An exception from UpdateBookingOrderAsync is logged
+                // on its own and does not mark the pay record failed.
                 DepositOrderResponseModel result = await DepositOrderPayAsync(param, recordInfo);
-                await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.消费);
+                try
+                {
+                    await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.消费);
+                }
+                catch (Exception exUpdate)
+                {
+                    LogUtil.Error($"订金单支付回写预订单：{param.DepositOrderId}失败", exUpdate);
+                }
                 return result;
             }
             catch (MessageException)

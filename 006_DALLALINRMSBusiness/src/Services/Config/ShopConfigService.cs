@@ -40,8 +40,10 @@ namespace DALLALIN.RMS.Business.Services.Config
             }
             catch (Exception ex)
             {
-                // Errors end here and are not rethrown.
+                // Errors are logged, the cache is cleared, and the error is rethrown to the caller.
                 LogUtil.Error($"保存失败失败！", ex);
+                DataCache.Instance.RemoveCache<BiShopConfigInfo>();
+                throw;
             }
 
             // Cleared even when the save failed, so stale settings are not served.

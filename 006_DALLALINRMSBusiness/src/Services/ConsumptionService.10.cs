@@ -66,6 +66,7 @@ public partial class ConsumptionService
     OrderModel order = logic.GetOrderById(((IEnumerable<OrderModel>) logic.Orders).First<OrderModel>().Id);
     // Non-dish items and the current must-order items are taken out here and re-added later.
     // Running the refresh twice therefore does not double them.
+    List<long> tempFeeIds = logic.ShopCartItems.Where<OrderItemData>((Func<OrderItemData, bool>) (o => o.ItemOriginalType == GoodsType.DishTempFee)).Select<OrderItemData, long>((Func<OrderItemData, long>) (o => o.ItemOriginalId)).ToList<long>();
     logic.RemoveShopCartItem(logic.ShopCartItems.Where<OrderItemData>((Func<OrderItemData, bool>) (o => o.ItemOriginalType != GoodsType.Dish)).Select<OrderItemData, long>((Func<OrderItemData, long>) (o => o.ItemOriginalId)).ToList<long>());
     Dictionary<DishMustOrderPlanModel, List<OrderItemData>> mustOrderItems = logic.GetMustOrderItems();
     logic.RemoveShopCartItem(mustOrderItems.SelectMany<KeyValuePair<DishMustOrderPlanModel, List<OrderItemData>>, OrderItemData>((Func<KeyValuePair<DishMustOrderPlanModel, List<OrderItemData>>, IEnumerable<OrderItemData>>) (o => (IEnumerable<OrderItemData>) o.Value)).ToList<OrderItemData>());
@@ -155,8 +156,8 @@ public partial class ConsumptionService
     // Discount history is rebuilt after dishes and boxes are back in the cart and before fees and
     // must-order items are added.
     logic.RebuildOrderItemDataHistoryDiscountInfo();
-    // Temporary fees are re-added by their original ids from items still in the cart.
-    logic.AddShopCartFee(logic.ShopCartItems.Where<OrderItemData>((Func<OrderItemData, bool>) (o => o.ItemOriginalType == GoodsType.DishTempFee)).Select<OrderItemData, long>((Func<OrderItemData, long>) (o => o.ItemOriginalId)));
+    // Temporary fees are re-added by their original ids, taken from the cart before removal.
+    logic.AddShopCartFee(tempFeeIds);
     foreach (OrderItemData orderItemData in mustOrderItems.SelectMany<KeyValuePair<DishMustOrderPlanModel, List<OrderItemData>>, OrderItemData>((Func<KeyValuePair<DishMustOrderPlanModel, List<OrderItemData>>, IEnumerable<OrderItemData>>) (o => (IEnumerable<OrderItemData>) o.Value)).ToList<OrderItemData>())
     {
       bool flag2 = false;
@@ -377,10 +378,10 @@ public partial class ConsumptionService
       return;
     foreach (ConsumptionPromoData newModel in oldShopCartPromos)
     {
-      // An old shopcart promo is added only when the new logic already holds a promo with
+      // An old shopcart promo is added only when the new logic does not already hold a promo with
       // ConsumptionPromoId 0 that matches it on every listed field, so the comparison covers
       // identity, amounts, target object and the ShopCart flag together.
-      if (((IEnumerable<ConsumptionPromoData>) logic.ConsumptionPromos).Any<ConsumptionPromoData>((Func<ConsumptionPromoData, bool>) (o => o.ConsumptionPromoId == 0L && o.CompareExpression(newModel, "PromoId", "PromoType", "DiscountValue", "DiscountPercent", "DiscountedAmount", "DiscountAmount", "DiscountRelationDict", "EachPromoDiscountDetails", "CreateTime", "ObjectId", "ObjectType", "ObjectOriginId", "ShopCart"))))
+      if (!((IEnumerable<ConsumptionPromoData>) logic.ConsumptionPromos).Any<ConsumptionPromoData>((Func<ConsumptionPromoData, bool>) (o => o.ConsumptionPromoId == 0L && o.CompareExpression(newModel, "PromoId", "PromoType", "DiscountValue", "DiscountPercent", "DiscountedAmount", "DiscountAmount", "DiscountRelationDict", "EachPromoDiscountDetails", "CreateTime", "ObjectId", "ObjectType", "ObjectOriginId", "ShopCart"))))
         logic.ConsumptionPromos.Add(newModel);
     }
   }

@@ -551,7 +551,7 @@ public partial class ConsumptionService
                 }
 
                 var oldFee = oldFees[0];
-                var appendConfig = OrderDishConfigExtends.FormatAppendConfig(fee);
+                var appendConfig = OrderDishConfigExtends.FormatAppendConfig(oldFee);
                 // The old fee's rate settings are kept. Only the pack count comes from the
                 // request.
                 appendConfig.FeeRateType = oldFee.FeeRateType;
@@ -832,7 +832,7 @@ public partial class ConsumptionService
         if (consumentSaved != null)
         {
             {
-                new ConsumptionLogic().SaveConsumptionTable(thirdTakeoutOrderInfo.InitMainId, consumentSaved, false);
+                new ConsumptionLogic() { Db2 = dbTran }.SaveConsumptionTable(thirdTakeoutOrderInfo.InitMainId, consumentSaved, false);
                 await new ConsumptionLogic() { Db2 = dbTran }.Takeaway(thirdTakeoutOrderInfo.InitMainId);
             }
 

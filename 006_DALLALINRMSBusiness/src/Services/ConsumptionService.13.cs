@@ -471,13 +471,13 @@ namespace DALLALIN.RMS.Business.Services
                                 new AccountAmountVModel
                                 {
                                     // The recharge amount is the order amount less the coupon
-                                    // total, and the sign is dropped. For example, 100 less 30 in
-                                    // coupons gives 70, and 20 less 30 also gives 10. With no
+                                    // total, and never goes below zero. For example, 100 less 30 in
+                                    // coupons gives 70, and 20 less 30 gives 0. With no
                                     // coupon list, the full amount is used.
                                     RecordType = 1,
                                     AccountType = 1,
                                     AccountModule = 3,
-                                    Amount =  Math.Abs(wctOrderInfo.Amount - (coupons?.Sum(x => x.ActualAmount) ?? 0)),
+                                    Amount =  Math.Max(0, wctOrderInfo.Amount - (coupons?.Sum(x => x.ActualAmount) ?? 0)),
 
                                     CollectionCode = "",
                                     Type = (int) RechargeType.StaffCreate

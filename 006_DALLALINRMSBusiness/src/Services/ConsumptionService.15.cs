@@ -29,13 +29,15 @@ namespace DALLALIN.RMS.Business.Services
         /// </summary>
         internal async Task<(bool Result, string ErrMsg)> PayOtherAsync(BiPaymentPatternInfo pay, CreditPayParamVModel param, ConsumptionLogic logic, SqlSugarClient db, string errMsg)
         {
-            // The external charge sends Consumption.PayableAmount, but this record stores
-            // param.PayAmount, so the saved amount may differ from what the provider charged.
+            // The credit charge sends param.PayAmount, the amount this record stores. The Aoo
+            // charges send Consumption.PayableAmount, so the saved amount may differ from what
+            // the provider charged.
             PosConsumptionPayInfo payInfo = new()
             {
                 ConsumptionId = logic.Consumption.Id,
                 PayNo = logic.Consumption.PayNo,
                 Amount = param.PayAmount,
+                PaymentPatternId = pay.Id,
                 EarningsState = (byte)EarningsPatternState.Done
             };
 
@@ -43,9 +45,8 @@ namespace DALLALIN.RMS.Business.Services
             payInfo.LoadFromOrder(logic.MainOrder);
             StoreSetting? storeSetting = await logic.GetStoreSettingAsync();
 
-            // With no SpecialType, or one not matched below, nothing external is called and
-            // PaymentPatternId stays unset, yet the payment row is still saved and added to the
-            // lists.
+            // With no SpecialType, or one not matched below, nothing external is called and the
+            // payment row is still saved with its PaymentPatternId and added to the lists.
             if (pay.SpecialType.HasValue)
             {
                 switch (pay.SpecialType.Value)
@@ -62,7 +63,7 @@ namespace DALLALIN.RMS.Business.Services
                             var creditUser = param.CreditUser;
 
                             CreditApi creditApi = new CreditApi(logic.StoreId, logic.GetStoreName());
-                            // The charge is for the full payable amount under the bill's PayNo;
+                            // The charge is for the pay amount under the bill's PayNo;
                             // intime uses a 24-hour "yyyy-MM-dd HH:mm:ss" string, for example
                             // "2000-01-02 13:05:09".
                             CustomerCreditResponseModel res = await creditApi.pay_transactionAsync(new CustomerCreditParaModel()
@@ -73,7 +74,7 @@ namespace DALLALIN.RMS.Business.Services
                                 partner = storeSetting?.CreditOrgId,
                                 terminal = storeSetting?.CreditTerminalId,
                                 tid = storeSetting?.CreditStoreId,
-                                total = logic.Consumption.PayableAmount
+                                total = param.PayAmount
                             }, param.PayPassword);
 
                             // The serialized response is appended even when it is null, so the log
@@ -99,8 +100,8 @@ namespace DALLALIN.RMS.Business.Services
                                 var recordList = new List<PosCustomerCreditRecordInfo> {
                                     new PosCustomerCreditRecordInfo
                                     {
-                                        // The record takes the amount stored on the payment row
-                                        // rather than the total sent to the provider.
+                                        // The record takes the amount stored on the payment row,
+                                        // which is the total sent to the provider.
                                         Amount = payInfo.Amount,
                                         CustomerNo = logic.Consumption.CustomerNo,
                                         Id = await SnowflakeIdHelper.NextId(),

@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.Business.Services
             refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.Refunding;
             // The record is inserted whatever the outcome, succeeded or failed, so every revoke
             // attempt leaves a trace.
-            refundInfo.CouponNo = string.Join(",", revokeCodes);
+            refundInfo.CouponNo = string.Join(",", revokeCodes.Select(s => s.Code));
 
             var _refundApi = new ThirdCouponApi();
             ThirdCouponRevokeResponseModel? resp = null;
@@ -237,6 +237,8 @@ namespace DALLALIN.RMS.Business.Services
                 {
                     LogUtil.Error("芯币撤销失败！", ex);
                     errMsg = ex.Message;
+                    refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.RefundFail;
+                    refundInfo.FailMsg = errMsg;
                 }
             }
 
@@ -274,7 +276,7 @@ namespace DALLALIN.RMS.Business.Services
 
             // This repeats the failure assignment for records already marked failed; it reads
             // resp, so it relies on the failure state having been set from a response.
-            if (refundInfo.RefundStatus == ConsumptionPayRefundStatus.RefundFail.ToInt())
+            if (refundInfo.RefundStatus == ConsumptionPayRefundStatus.RefundFail.ToInt() && resp != null)
             {
                 refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.RefundFail;
                 refundInfo.FailMsg = resp.FundsRefundInfos[0].RefundPayInfo[0].FailMsg;
@@ -334,6 +336,7 @@ namespace DALLALIN.RMS.Business.Services
             var payExtra = logic.Pays.FirstOrDefault(f => f.Pay.Id == pay.Id).Pay;
             // The refund count is raised before the call, so it also counts attempts that throw.
             payExtra.RefundTimes += 1;
+            bool recorded = false;
             try
             {
                 //生成退款记录流水，退款成功修改退款状态
@@ -364,6 +367,7 @@ namespace DALLALIN.RMS.Business.Services
                 }
                 //记录退款流水
                 await db.Insertable(refundInfo).ExecuteCommandAsync();
+                recorded = true;
                 //退押金的不修改订单小于金额，通过押金表修改退款状态
                 if (pay.PayType != (int)PosPayType.XinCoinDespoit)
                 {
@@ -372,6 +376,10 @@ namespace DALLALIN.RMS.Business.Services
             }
             catch (Exception ex)
             {
+                if (recorded)
+                {
+                    throw;
+                }
                 refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.RefundFail;
                 // The message is truncated to at most 255 characters before saving, and the
                 // exception is rethrown after the failed record is inserted.

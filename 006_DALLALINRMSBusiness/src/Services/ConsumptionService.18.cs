@@ -32,6 +32,7 @@ namespace DALLALIN.RMS.Business.Services
         public async Task ConfirmOrder(ConsumptionLogic logic, ConfirmOrderParam param, SqlSugarClient db)
         {
             var errMsg = await CheckCrossAreaAsync(param, logic, db);
+            if (!string.IsNullOrEmpty(errMsg)) throw new Common.Exceptions.MessageException(errMsg);
 
             await this.SaveLogic(logic, _orderLogic, db);
         }

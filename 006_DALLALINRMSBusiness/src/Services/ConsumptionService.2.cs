@@ -431,6 +431,7 @@ namespace DALLALIN.RMS.Business.Services
                     // id list to be non-empty.
                     throw new ExceptionWarn("储值活动信息缺失");
                 }
+                await MyContext.Instance.DB.Insertable(orders).ExecuteCommandAsync();
                 OrderLogic.PaymentModeList.Add(new BusinessLogicCommon.Models.PaymentModeDetailVModel
                 {
                     OrderId = OrderLogic.OrderData.OrderId,

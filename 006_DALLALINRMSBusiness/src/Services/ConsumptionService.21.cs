@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.Business.Services
                             ChannelType.堂食POS).FirstOrDefault();
                     // Repricing always uses the dine-in POS channel price for the table's current
                     // period, because the source item may carry a price quoted at order time.
-                    var saleInfo = dishPriceModal.GetSaleInfo(dishPriceModal.Specs
+                    var saleInfo = dishPriceModal?.GetSaleInfo(dishPriceModal.Specs
                         .FirstOrDefault(id => id.SpecId == item.SpecId));
                     // A missing spec or sale info yields 0, and the item then keeps its old origin
                     // price. A found price adds the package surcharge, e.g. 38 plus 5 gives an

@@ -201,13 +201,13 @@ public partial class ConsumptionService
             var bFirst = aimOrder.OrderItems.Count == 0;
             // Sums the Time-type spend records of the source order: each record adds the negated
             // DiscountConsumeTime plus its PromoTime, with a PromoTime of decimal.MaxValue counted
-            // as zero. Aggregate without a seed throws if the order has no Time records.
+            // as zero. With no Time records both sums are zero.
             var times = fromOrder.OrderSpendTimes.Where(T => T.SpendTimeProductType == (int)ProductType.Time).Select(O => new
             {
                 fromTime = -O.DiscountConsumeTime,
                 //开台时间不用
                 PromoTime = O.PromoTime == decimal.MaxValue ? decimal.Zero : O.PromoTime
-            }).Aggregate((l, r) => new
+            }).Aggregate(new { fromTime = decimal.Zero, PromoTime = decimal.Zero }, (l, r) => new
             {
                 fromTime = l.fromTime + r.fromTime,
                 PromoTime = l.PromoTime + r.PromoTime

@@ -156,6 +156,13 @@ namespace DALLALIN.RMS.Business.Services
             {
                 payInfo.PayStatus = (int)PayStatusType.Failed;
                 payInfo.PayFailMsg = errMsg;
+                // The balance moved before the call is put back when the payment fails.
+                if (deposit != null)
+                {
+                    deposit.BalanceAmount += param.Amount;
+                    deposit.PaidAmount -= param.Amount;
+                    await orderService.UpdateAsync(ObjectCopyUtil.CopyFrom<ConsumptionDepositData, PosConsumptionDepositInfo>(deposit), ConsumptionLogic.ConsumptionDepositDataProps).ConfigureAwait(false);
+                }
             }
             // This is 0 when no local deposit exists, which is the case on a failed payment
             // without a ConsumptionDepositId.

@@ -70,8 +70,9 @@ public partial class ConsumptionService
             {
                 errMsg = ex.Message;
                 // A MessageException is a definite rejection from the deposit service, so it is
-                // marked as handled and the query-and-retry step below is skipped.
+                // marked as handled and goes to the caller; the query-and-retry step below is skipped.
                 isSuccess = true;
+                throw;
             }
         }
         // Reached only when the transfer call failed with an exception that was not a

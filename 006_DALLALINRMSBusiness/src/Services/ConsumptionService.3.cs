@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Business.Services
                                 // transaction opened further down.
                                 var promoResult = DataBaseFactory.GeDataBase().CallPorcJson<WriteOffResult>("CALL WS_UsePromo(?v_PromoCodes, ?v_ConsumptionId, ?v_CreatedBy, ?v_CreatedOn)", @params);
 
-                                if (promoResult.ResultCode.IsAny(50000))
+                                if (!promoResult.ResultCode.IsAny(50000))
                                 {
                                     throw new DALLALINBusinessException(promoResult.ResultCode, promoResult.ResultMessage);
                                 }
@@ -302,14 +302,17 @@ namespace DALLALIN.RMS.Business.Services
             }
             catch (DALLALINBusinessException bbe)
             {
+                if (db == null) await connection.RollbackTranAsync();
                 throw new DALLALINBusinessException(bbe.ErrorCode, bbe.Message);
             }
             catch (DALLALINBusinessUIMessageException buimse)
             {
+                if (db == null) await connection.RollbackTranAsync();
                 throw new DALLALINBusinessUIMessageException(buimse.ErrorCode, buimse.Message);
             }
             catch (Exception e)
             {
+                if (db == null) await connection.RollbackTranAsync();
                 TxtLogger.Error($"{DateTimeExtend.UtcTimeNow().ToLocalTime():G}, 订单保存出错. {param.ConsumptionId}. " +
                            $"{param.ToJson(new JsonLibraryAdapter())} , {e}");
                 throw new DALLALINException(" 订单保存出错.");

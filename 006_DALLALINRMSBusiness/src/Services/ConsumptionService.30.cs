@@ -222,10 +222,6 @@ public partial class ConsumptionService
             Console.WriteLine("主订单菜品数：{0}", logic.MainOrder.OrderItems.Count);
         }
 
-        logic.InitConsumptionData();
-        //计算金额
-        logic.CalcConsumptionAmount(false, false, false, false);
-
         // Skip(1) assumes the first table in the request is the main one. Shop-cart items are
         // copied only into the tables that follow it.
         foreach (var item in param.Tables.Skip(1))
@@ -234,11 +230,15 @@ public partial class ConsumptionService
             var items = CopyShopCartItems(param.ShopCartItems, order);
             if (items.Count > 0)
             {
-                // The copied items are inserted after the amounts were calculated, so they are
-                // saved without being included in this calculation.
+                // The copied items are inserted before the amounts are calculated, so they are
+                // included in this calculation.
                 order.OrderItems.InsertRange(0, items);
             }
         }
+
+        logic.InitConsumptionData();
+        //计算金额
+        logic.CalcConsumptionAmount(false, false, false, false);
 
         //主订单菜单
         await SaveConsumptionDataToDb(logic);
@@ -454,10 +454,12 @@ public partial class ConsumptionService
         foreach (var order in param.OrderIds)
         {
             // Each order is converted on its own so that only the designated main order gets
-            // PDA-style main-account handling. This has to happen before the table move below
-            // reloads nothing: the move works on the logic already loaded above.
+            // PDA-style main-account handling. The logic is loaded again after this loop, so the
+            // table move below works on the converted data.
             await ConsumptionTurnToLongAppart([order], db, order == param.MainOrderId);
         }
+
+        logic = await orFact.CreateNotInitOrdersLogic(_orderLogic.MainOrder.Order.Id, param.OrderIds);
 
         CheckOrConvertMainOrderId(param.MainOrderId);
 
@@ -582,17 +584,17 @@ public partial class ConsumptionService
                             // Only the clone is read here, for its Id and Barcode. The clone
                             // itself is never added anywhere.
                             var clonedItem = att.DeepClone();
+                            var clonedTag = freeTag.DeepClone();
 
-                            // The free-tag item is re-parented through the indexer by property
-                            // name. Each pass of this inner loop rewrites the same free-tag
-                            // object, so its parent ends up pointing at the last item visited.
-                            freeTag[nameof(freeTag.StandardFields.ParentId)] = clonedItem[nameof(clonedItem.StandardFields.Id)];
-                            freeTag[nameof(freeTag.StandardFields.ParentIdentifier)] = clonedItem[nameof(clonedItem.StandardFields.Barcode)];
+                            // A copy of the free-tag item is re-parented through the indexer by
+                            // property name, so each copy points at the item of its own pass.
+                            clonedTag[nameof(clonedTag.StandardFields.ParentId)] = clonedItem[nameof(clonedItem.StandardFields.Id)];
+                            clonedTag[nameof(clonedTag.StandardFields.ParentIdentifier)] = clonedItem[nameof(clonedItem.StandardFields.Barcode)];
 
 
-                            // The same free-tag instance is added once per item, not a copy. Every
-                            // entry in the order shares one object and its parent fields.
-                            order.OrderItems.Add(freeTag);
+                            // A separate free-tag copy is added once per item, each with its own
+                            // parent fields.
+                            order.OrderItems.Add(clonedTag);
                         }
                     }
                 }
@@ -611,11 +613,12 @@ public partial class ConsumptionService
                         foreach (var freeTag in mainFreeTagItems)
                         {
                             var clonedItem = att.DeepClone();
+                            var clonedTag = freeTag.DeepClone();
 
-                            freeTag[nameof(freeTag.StandardFields.ParentId)] = clonedItem[nameof(clonedItem.StandardFields.Id)];
-                            freeTag[nameof(freeTag.StandardFields.ParentIdentifier)] = clonedItem[nameof(clonedItem.StandardFields.Barcode)];
+                            clonedTag[nameof(clonedTag.StandardFields.ParentId)] = clonedItem[nameof(clonedItem.StandardFields.Id)];
+                            clonedTag[nameof(clonedTag.StandardFields.ParentIdentifier)] = clonedItem[nameof(clonedItem.StandardFields.Barcode)];
 
-                            order.OrderItems.Add(freeTag);
+                            order.OrderItems.Add(clonedTag);
                         }
                     }
                 }
@@ -1113,7 +1116,6 @@ public partial class ConsumptionService
 
             //保存修改的订单数据
             var orderTable = new TableOrderBusiness(db);
-            await orderTable.UpdateAsync(logic.OrdersWithType);
 
             foreach (var order in logic.Orders)
             {
@@ -1129,6 +1131,8 @@ public partial class ConsumptionService
                 }
             }
 
+            await orderTable.UpdateAsync(logic.OrdersWithType);
+
             //保存修改的订单菜单
             await SaveOrderItems(logic);
 
@@ -1143,10 +1147,7 @@ public partial class ConsumptionService
                 if (curConsumptionPayment.InClCouponDetailList.Any(r => r.WriteoffInfo?.IsComplete == true))
                 {
                     logic.Consumption.ConsumptionStatus = DiningOrderStatus.Write_off;
-                    tab.UpdateAsync(logic.Consumption).ConfigureAwait(false).GetAwaiter().OnCompleted(async () =>
-                    {
-                        await Task.CompletedTask;
-                    });
+                    await tab.UpdateAsync(logic.Consumption);
                 }
             }
             // Custom payment properties are written through dynamic indexing by key, so each key

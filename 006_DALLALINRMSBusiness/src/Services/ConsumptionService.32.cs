@@ -39,7 +39,7 @@ namespace DALLALIN.RMS.Business.Services
             {
                 await UpdateConsumption(logic);
                 logic.SaveConsumptionLogInfo();
-                logic.SyncToDbAsync();
+                await logic.SyncToDbAsync();
                 // 判定需要刷新一下日结表中的金额
                 logic.RefreshDayResult(date, staffIds);
             });
@@ -101,9 +101,9 @@ namespace DALLALIN.RMS.Business.Services
             foreach (var order in logic.Orders)
             {
                 var orderDetails = order.OrderItems;
-                // These are the items that match neither a listed dish nor a listed dish type;
+                // These are the items that match a listed dish or a listed dish type;
                 // they are removed below together with every meal detail and package row.
-                var excludeItems = orderDetails.Where(t => !excludeDishIds.Contains($"{t.ItemId}_{t.SpecId}") && !excludeTypeIds.Contains(t.ItemTypeId))?.ToList();
+                var excludeItems = orderDetails.Where(t => excludeDishIds.Contains($"{t.ItemId}_{t.SpecId}") || excludeTypeIds.Contains(t.ItemTypeId))?.ToList();
                 foreach (var item in orderDetails)
                 {
                     if (
@@ -161,10 +161,10 @@ namespace DALLALIN.RMS.Business.Services
 
         public async Task CalcConsumptionAmountByPayInfo(ConsumptionLogic logic, SqlSugarClient db, bool saveChanged = true)
         {
-            // With saveChanged false nothing is recalculated or stored; the call becomes a no-op.
+            // With saveChanged false the amounts are recalculated but nothing is stored.
+            logic.CalcConsumptionAmount();
             if (saveChanged)
             {
-                logic.CalcConsumptionAmount();
                 await SaveConsumptionChanged(logic, _orderLogic, db);
             }
         }
@@ -436,8 +436,8 @@ namespace DALLALIN.RMS.Business.Services
             var ret = new List<int>() { 0, 0, 0, 0 };
             foreach (var order in orders)
             {
-                // Only items that allow returning get the new discount; the rest keep their own.
-                var items = order.OrderItems.Where(t => t.CanReturnDish).ToList();
+                // Only listed items that allow returning get the new discount; the rest keep their own.
+                var items = order.OrderItems.Where(t => t.CanReturnDish && itemIds.Contains(t.Id)).ToList();
                 if (items.Any())
                 {
                     var newItems = items.ToList();

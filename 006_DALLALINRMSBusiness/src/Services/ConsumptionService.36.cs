@@ -115,9 +115,9 @@ namespace DALLALIN.RMS.Business.Services
                 }
             }
 
-            // Deferred query over the current items; it is evaluated on use below, so it would
-            // also see rows that logic.OrderItemPresent adds.
-            var oldItemIds = logic.OrderItems.Select(f => f.Id);
+            // Snapshot of the current item ids, taken before logic.OrderItemPresent can add
+            // rows.
+            var oldItemIds = logic.OrderItems.Select(f => f.Id).ToList();
             logic.OrderItemPresent(param);
 
             List<OrderItemData> addItems = new List<OrderItemData>();

@@ -123,11 +123,18 @@ public partial class ConsumptionService
                 //提交
                 sugarUnitOfWork.Commit();
 
-                //秒结及会员提交后的处理
-                await AfterDbExecute(conn);
+                try
+                {
+                    //秒结及会员提交后的处理
+                    await AfterDbExecute(conn);
 
-                //在消费上传之后开始上传业务单据
-                UploadConsumptionAction?.Invoke();
+                    //在消费上传之后开始上传业务单据
+                    UploadConsumptionAction?.Invoke();
+                }
+                catch (Exception e)
+                {
+                    LogUtil.Error("导入数据提交后处理错误", e);
+                }
             }
 
             // The commit runs before AfterDbExecute and the upload action, so both see the

@@ -28,8 +28,8 @@ namespace DALLALIN.RMS.Business.Services
             // after signing makes them differ.
             if (!SignScoreData(score.ConsumptionId, score.ScoreData).Equals(score.SignData, StringComparison.OrdinalIgnoreCase))
             {
-                score.SyncStatus = (int)SyncTraceScore.UploadSuccess;
                 score.ErrMsg = "数据被修改，无法上传";
+                score.ErrTimes++;
                 // On a signature mismatch the record is saved with the message and the member
                 // service is never called.
                 await service.UpdateAsync(score).ConfigureAwait(false);

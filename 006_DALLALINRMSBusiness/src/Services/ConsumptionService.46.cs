@@ -282,9 +282,9 @@ namespace DALLALIN.RMS.Business.Services
             var consumptionTables = await (new OrderBusiness()).FindTableOrderList(false);
             var ordersConsumption = consumptionTables.Where(x => x.IsConfirmed == false).ToList();
 
-            // The daily and monthly round-off checks run only when both limits are positive, so a
-            // staff member with just one of them set is not checked here.
-            if (user.DayMaxDiscountAmount > 0 && user.MonthMaxDiscountAmount > 0)
+            // The daily and monthly round-off checks run when either limit is positive; each limit
+            // is then checked on its own below.
+            if (user.DayMaxDiscountAmount > 0 || user.MonthMaxDiscountAmount > 0)
             {
                 // Unlike the discount check, this sum does not exclude consumptionId, so the
                 // current order's own DiscountMoney is included if this staff member updated it.

@@ -227,10 +227,11 @@ public partial class ConsumptionService
 
         #region 退菜金额totalPrice*num
 
-        // Items with IsProvide equal to 1 are left out. The ?? operator binds looser than *, so
-        // CutPrice, when set, replaces Price*ItemNum. Example: Price 12, ItemNum 3 and CutPrice
+        // Items with IsProvide equal to 1 are left out. The existing amount counts only items
+        // already returned (IsReturn 1) outside this request. The ?? operator binds looser than *,
+        // so CutPrice, when set, replaces Price*ItemNum. Example: Price 12, ItemNum 3 and CutPrice
         // null gives 36.
-        var existReturnMoney = allItems.Where(t => t.IsProvide != 1).Where(t => returnItems.ContainsKey(t.Id))
+        var existReturnMoney = allItems.Where(t => t.IsProvide != 1).Where(t => t.IsReturn == 1 && !returnItems.ContainsKey(t.Id))
             .Sum(t => t.CutPrice ?? t.Price * t.ItemNum);
 
         var currentReturnMoney = realReturnItems.Sum(t => t.CutPrice ?? t.Price * t.ItemNum);

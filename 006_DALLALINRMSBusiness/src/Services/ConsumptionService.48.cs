@@ -98,10 +98,10 @@ namespace DALLALIN.RMS.Business.Services
                 var consumptionDeposits = ds.Tables[4].ConvertFromDataTable<PosConsumptionDepositInfo>(logic.DbContext.GetDb());
                 var orderIds = orders.Select(c => c.Id).ToList();
                 // The dish and fee queries key on these ids; when the bill has no active orders
-                // the IN list is empty, so this second batch depends on orders existing for the
-                // bill.
-                sql = $@"SELECT * FROM pos_order_dish WHERE order_id IN({string.Join(",", orderIds)}) AND status_code=1;
-                         SELECT * FROM pos_order_fee WHERE order_id IN({string.Join(",", orderIds)}) AND status_code=1;
+                // the IN list holds NULL, so this second batch returns empty tables.
+                var orderIdList = orderIds.Any() ? string.Join(",", orderIds) : "NULL";
+                sql = $@"SELECT * FROM pos_order_dish WHERE order_id IN({orderIdList}) AND status_code=1;
+                         SELECT * FROM pos_order_fee WHERE order_id IN({orderIdList}) AND status_code=1;
 ";
                 var ds1 = await logic.DbContext.AdoGetDataSetAsync(sql);
                 var orderDishs = ds1.Tables[0].ConvertFromDataTable<PosOrderDishInfo>(logic.DbContext.GetDb());
@@ -177,10 +177,11 @@ namespace DALLALIN.RMS.Business.Services
             var promos = ds.Tables[3].ConvertFromDataTable<PosConsumptionPromoInfo>(orderBusiness.GetDb());
             var consumptionDeposits = ds.Tables[4].ConvertFromDataTable<PosConsumptionDepositInfo>(orderBusiness.GetDb());
             var orderIds = orders.Select(c => c.Id).ToList();
-            // An empty orderIds list makes this IN list empty, so dishes and fees can only be
-            // loaded when the bill has at least one active order.
-            sql = $"SELECT * FROM pos_order_dish WHERE order_id IN({string.Join(",", orderIds)}) AND status_code=1;\r\n"
-                + $"SELECT * FROM pos_order_fee WHERE order_id IN({string.Join(",", orderIds)}) AND status_code=1;\r\n";
+            // An empty orderIds list puts NULL in this IN list, so no dishes or fees are loaded
+            // when the bill has no active order.
+            var orderIdList = orderIds.Any() ? string.Join(",", orderIds) : "NULL";
+            sql = $"SELECT * FROM pos_order_dish WHERE order_id IN({orderIdList}) AND status_code=1;\r\n"
+                + $"SELECT * FROM pos_order_fee WHERE order_id IN({orderIdList}) AND status_code=1;\r\n";
             var ds1 = await orderBusiness.AdoGetDataSetAsync(sql);
             var orderDishs = ds1.Tables[0].ConvertFromDataTable<PosOrderDishInfo>(orderBusiness.GetDb());
             var orderFees = ds1.Tables[1].ConvertFromDataTable<PosOrderFeeInfo>(orderBusiness.GetDb());

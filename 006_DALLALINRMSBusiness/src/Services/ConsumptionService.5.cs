@@ -522,7 +522,7 @@ namespace DALLALIN.RMS.Business.Services
                     ConsumptionLogic.ConsumptionRemarkList.AddRangeIfThereIsAny(oldConsumptionRemarkList.Where(t => t.RemarkType !=1 && ConsumptionLogic.ConsumptionRemarkList.All(m => m.Remark != t.Remark)).ToList());
                     //3. 写入（以挂单为准，处理，这个处理是做了集团账号挂上来的会员信息情况，在挂单时检查会员合法性外）
                     //这个客户名称要不要？会议决定客户名称不要了，前端对应显示
-                    ConsumptionLogic.Consumption.BizLongFields = hangInfo.AuthNoMemberCardExid;
+                    ConsumptionLogic.Consumption.MemberCardExID = hangInfo.AuthNoMemberCardExid;
                     // The member authorisation stored on the hang record is copied onto the bill
                     // so the member can be checked again on the restored order.
                     ConsumptionLogic.Consumption.BizCustomFiled30 = hangInfo.AuthNoCardIdentificationCode;

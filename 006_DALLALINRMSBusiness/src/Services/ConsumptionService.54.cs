@@ -243,11 +243,15 @@ public partial class ConsumptionService
                     rst.Add(parent);
                 }
 
-                parent.ChildItems.Add(item);
+                if (parent.ChildItems.All(a => a.ItemKey != item.ItemKey)) {
+                    parent.ChildItems.Add(item);
+                }
             } else {
-                // A parent that is itself among the keys is added here as well, and may then
-                // appear twice if one of its children was processed first.
-                rst.Add(item);
+                // A parent that is itself among the keys is added here as well, unless one of its
+                // children already added it.
+                if (!rst.Contains(item)) {
+                    rst.Add(item);
+                }
             }
         }
 

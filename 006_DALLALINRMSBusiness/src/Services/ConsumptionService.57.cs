@@ -59,6 +59,7 @@ namespace DALLALIN.RMS.Business.Services
             consumption.StatusCode = 1;
             consumption.ConsumptionStatus = 1;
             consumption.OrderSource = (int)orderData.OrderSource;
+            consumption.ChannelType = (int)ChannelType.WxMiniProgram;
             consumption.BusinessDate = DataCache.Instance.CurrentBusinessDate;
             consumption.ShopCode = ShopConfig.Instance.ShopCode;
             consumption.ShopName = ShopConfig.Instance.ShopName;
@@ -85,7 +86,7 @@ namespace DALLALIN.RMS.Business.Services
             // recalculation that follows sees the same state.
             order.BusinessExtra = JsonConvert.SerializeObject(new OrderBusinessExtraVModel() { HasRevokeActivityPromo = orderData.Order.BusinessExtraVm.HasRevokeActivityPromo });
             CommonUtil.HandConfigNullValue(consumption); //转换特殊字符
-            CommonUtil.HandConfigNullValue(orderAmountData); //转换特殊字符
+            CommonUtil.HandConfigNullValue(order); //转换特殊字符
             // The consumption and order rows must exist before CreateConsumptionLogicByConsumption
             // builds the logic object from them.
             await db.Storageable(consumption).ExecuteCommandAsync();

@@ -50,9 +50,8 @@ namespace DALLALIN.RMS.Business.Services
                 foreach (var item in saveItems)
                 {
                     var oldKey = item.Id; // 菜品ID
-                    // Each saved item gets a fresh snowflake Id here. Everything after this point,
-                    // including the sale-out lookup, the dish rows, the promo lookup by
-                    // OrderItemId and the later removal from OrderItems, uses the new Id.
+                    // Each saved item gets a fresh snowflake Id here. The dish rows and the later
+                    // removal from OrderItems use the new Id; the promo lookup maps it back.
                     oldNewKeys[oldKey] = SnowFlakeUtil.GetId();
                     item.Id = oldNewKeys[oldKey];
                 }
@@ -71,7 +70,7 @@ namespace DALLALIN.RMS.Business.Services
                 // Sale-out records are fetched once per order for all saved items. The same
                 // in-memory models are reduced during validation and then written back in the
                 // sale-out section.
-                var saleOutModels = await saleOutBusiness.GetDishOrCookingSaleOutList(saveItems.Select(x => x.Id).ToList());
+                var saleOutModels = await saleOutBusiness.GetDishOrCookingSaleOutList(saveItems.Select(x => x.ItemId).ToList());
 
                 foreach (var dish in saveItems)
                 {
@@ -213,9 +212,9 @@ namespace DALLALIN.RMS.Business.Services
                         db.Insertable(orderLogInfo).ExecuteCommand();
                     }
 
-                    // Only package items start a row tree here. Their children are added through
+                    // Only top-level items start a row tree here. Their children are added through
                     // childItems.
-                    var packageNewGuid = saveItems.FindAll(x => x.PackageFlag == OrderDishPackageFlag.OrderDishPackageFlag_Package);
+                    var packageNewGuid = saveItems.FindAll(x => x.ParentId == 0);
                     foreach (var item in saveItems)
                     {
                         item.OrderDate = DateTime.Now;
@@ -386,9 +385,10 @@ namespace DALLALIN.RMS.Business.Services
                         {
                             if (logic.ConsumptionPromos.Count > 0)
                             {
-                                // Promotions are matched by the item's new Id, and at most one
+                                // Promotions are matched by the item's original Id, and at most one
                                 // promotion is logged per item.
-                                var promo = logic.ConsumptionPromos.FirstOrDefault(p => p.OrderItemId == item.Id);
+                                var oldItemId = oldNewKeys.FirstOrDefault(k => k.Value == item.Id).Key;
+                                var promo = logic.ConsumptionPromos.FirstOrDefault(p => p.OrderItemId == oldItemId);
                                 if (promo != null)
                                 {
                                     // Only these three promo codes produce a log entry, each with

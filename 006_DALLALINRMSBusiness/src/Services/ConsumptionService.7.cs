@@ -55,7 +55,7 @@ WHERE Isdel = 0 AND StoreId = @storeId AND BrandId = @brandId AND SessionId = @s
         if (uniKeys != null && uniKeys.Count != 0)
         {
             // SqlSugar expands a list parameter used with IN into its elements.
-            sqlBuilder.Append(" AND UniKey IN @uniKeys");
+            sqlBuilder.Append(" AND UniKey IN (@uniKeys)");
             sqlParam["uniKeys"] = uniKeys;
         }
 

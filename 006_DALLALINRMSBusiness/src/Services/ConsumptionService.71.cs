@@ -295,6 +295,10 @@ namespace DALLALIN.RMS.Business.Services
             }
             else
             {
+                if (string.IsNullOrWhiteSpace(errMsg))
+                {
+                    errMsg = "会员卡退款未成功！";
+                }
                 refundData.RefundStatus = 2;
                 refundData.FailMsg = errMsg;
             }

@@ -291,8 +291,8 @@ namespace DALLALIN.RMS.Business.Services
                 var mConsumption = ConvertToConsumption(consumptionLogic);
 
                 var orders = consumptionLogic.Orders.Select(t => t.OrderInfo).ToList();
-                // Only package dish items are written back in this step.
-                var orderItems = consumptionLogic.OrderItems.Where(t => t.Item.IsPackageDish).Select(t => t.Item).ToList();
+                // All order items, package dishes included, are written back in this step.
+                var orderItems = consumptionLogic.OrderItems.Select(t => t.Item).ToList();
 
                 var pays = consumptionLogic.Pays.Select(t => t.Pay).ToList();
                 //更新

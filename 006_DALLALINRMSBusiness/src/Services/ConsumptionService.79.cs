@@ -93,7 +93,11 @@ public partial class ConsumptionService
             var couponPromo = newLogic2.ConsumptionPromos.FirstOrDefault(m => m.PromoCode == PromotionCode.Coupon);
             if(couponPromo != null)
             {
-                await dbBus.CreateAsync<PosConsumptionPromoInfo>(ObjectCopyUtil.CopyFrom<ConsumptionPromoData, PosConsumptionPromoInfo>(couponPromo)).ConfigureAwait(false);
+                var couponRow = ObjectCopyUtil.CopyFrom<ConsumptionPromoData, PosConsumptionPromoInfo>(couponPromo);
+                couponRow.Id = SnowFlakeUtil.GetId();
+                couponRow.StatusCode = 1;
+                couponRow.SpecName ??= string.Empty;
+                await dbBus.CreateAsync<PosConsumptionPromoInfo>(couponRow).ConfigureAwait(false);
             }
         }
         else

@@ -60,8 +60,8 @@ public partial class ConsumptionService
         var cardLevelModuleBuilder = new StringBuilder();
         var scoreItemsDataConfig = DataCache.Instance.CardLevelScoreDishes.Where(c => c.LevelId == cardLevel.Id);
         OrderItemData[] removeDishIdsData = [];
-        // In all-dishes mode the array ends up holding the excluded dishes when exclusions are
-        // configured, but all unremoved dishes when none are. In specific-dishes mode it holds the
+        // In all-dishes mode the array ends up holding the unremoved dishes that are not excluded,
+        // or all unremoved dishes when no exclusions are configured. In specific-dishes mode it holds the
         // included dishes, and it stays empty when nothing is configured, so only fees can earn.
         if (cardLevel.ScoreConfigVm.CardLevelAddScoreConfig.IsAllDish)
         {
@@ -78,7 +78,7 @@ public partial class ConsumptionService
                 // A dish matches by either its spec id or its type id, so one matching type entry
                 // covers every dish of that type.
                 removeDishIdsData = logic.OrderItems.Where(c => c.Item.IsRm == false)
-                    .Where(c => excludeDishIds.Contains(c.Item.DishPkgSpecId) || excludeTypeIds.Contains(c.Item.TypeId))
+                    .Where(c => !(excludeDishIds.Contains(c.Item.DishPkgSpecId) || excludeTypeIds.Contains(c.Item.TypeId)))
                     .ToArray();
             }
         }

@@ -148,9 +148,9 @@ namespace DALLALIN.RMS.Business.Services
                     decimal orderRefundAmount = 0;
                     if (orderDishesRest.Any()) orderRefundAmount += orderDishesRest.Sum(x => x.RealTotalAmount);
                     // Fees are added only when at least one non-deposit fee exists, and then the
-                    // sum includes every unrefunded fee of the order, deposits too.
+                    // sum includes only the non-deposit unrefunded fees of the order.
                     if (orderFee.Any(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee))
-                        orderRefundAmount += orderFee.Sum(x => x.Amount);
+                        orderRefundAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
 
                     totalAmount += orderRefundAmount;
 
@@ -214,7 +214,7 @@ namespace DALLALIN.RMS.Business.Services
 
                     if (orderDishesRest.Any()) cacculAmount += orderDishesRest.Sum(x => x.RealTotalAmount);
                     if (orderFee.Any(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee))
-                        cacculAmount += orderFee.Sum(x => x.Amount);
+                        cacculAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
                     // Greedy split across channels in list order: each order takes from the first
                     // channel with capacity left, and RefundPayByAmount is decremented so later
                     // orders see only what remains. Example: channels with 30 and 50 left and an
@@ -228,8 +228,7 @@ namespace DALLALIN.RMS.Business.Services
                         if (consumptionPayData.RefundPayByAmount == 0) continue;
 
                         // actul is the portion of this order charged to this channel; the refund
-                        // records below are written with the channel's RefundAmount, not with
-                        // actul.
+                        // records below are written with actul.
                         decimal actul = 0;
                         if (consumptionPayData.RefundPayByAmount >= cacculAmount)
                         {
@@ -250,14 +249,14 @@ namespace DALLALIN.RMS.Business.Services
                             PosConsumptionPayId = consumptionPayData.PosConsumptionPayId,
                             PaymentMethodId = consumptionPayData.PaymentMethodId,
                             PayType = consumptionPayData.DallalinPayType,
-                            Amount = consumptionPayData.RefundAmount,
+                            Amount = actul,
                             OutSerialNo = consumptionPayData.OutSerialNo,
                             Remark = "零食退款",
                             IsRefund = false
                         }, OperationContext.AccessCode, OperationContext.Op, tran.SugarDbContext);
                         posConsumptionPayRefunds.Add(posConsumptionPayRefundInfo);
 
-                        data += consumptionPayData.RefundAmount;
+                        data += actul;
                         var remark = param.CanCelType switch
                         {
                             SnackRefundPrepareAmountParam.CanCelTypes.StaffCancli => "客服取消",
@@ -273,7 +272,7 @@ namespace DALLALIN.RMS.Business.Services
                             ConsumptionCode = logic.Consumption.ConsumptionCode,
                             PosConsumptionPayRefundId = posConsumptionPayRefundInfo.PosConsumptionPayRefundId,
                             RefundType = posOrder.OrderType,
-                            AmountBill = consumptionPayData.RefundAmount,
+                            AmountBill = actul,
                             ActualRefundFlag = 1,
                             CommitFlag = "C",
                             Remark = $"账单：{posOrder.OrderCode} 支付方式：{consumptionPayData.DallalinPayType}<br/>"

@@ -77,6 +77,11 @@ namespace DALLALIN.RMS.Business.Services
                 {
                     throw new MessageException($"结算方式[{payData.PaymentSubName}]支付金额{payData.PaidAmount}元，不够退款金额{refundPayAmount}元");
                 }
+
+                if (payData.PaymentPatternType is not (PaymentPatternType.现金 or PaymentPatternType.储值 or PaymentPatternType.会员卡 or PaymentPatternType.银行卡 or PaymentPatternType.扫码支付 or PaymentPatternType.外接pos支付宝部分退款 or PaymentPatternType.拉卡拉支付))
+                {
+                    throw new MessageException($"支付方式【{payData.PaymentSubName}】不支持部分退款");
+                }
             }
 
             // The cloud upload works on a deep copy so that the changes made below do not reach

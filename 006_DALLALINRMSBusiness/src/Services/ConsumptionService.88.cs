@@ -128,7 +128,7 @@ namespace DALLALIN.RMS.Business.Services
             #endregion
             //如果已经获取到优惠作为结账项
             logic.ConsumptionPromos.RemoveAll(p => p.Promo.PromoBasic.ActivityType == ActivityType.use_coupon);
-            foreach (var coupon in coupons)
+            foreach (var coupon in coupons ?? new List<UseCouponParamVModel>())
             {
                 var promoCoupon = (BaseCouponVModel)logic.MemberCoupons.FirstOrDefault(p => p.PromoBasic.CodeNo == coupon.Code);
                 promoCoupon.CurrentUsedNum = coupon.UsedNum;

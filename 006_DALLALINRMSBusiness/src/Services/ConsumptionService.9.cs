@@ -569,7 +569,7 @@ namespace DALLALIN.RMS.Business.Services
                                 }
                             }
 
-                            foreach (var item in result)
+                            foreach (var item in result.Where(r => r.MustOrderPlan == mustOrderPlan.MustOrderPlan))
                             {
                                 if (mustOrderPlan.MustOrderPlan.MustOrderRule == 1)
                                 {
@@ -623,7 +623,7 @@ namespace DALLALIN.RMS.Business.Services
             {
                 foreach (var item in dish.PackageChildItems)
                 {
-                    result[dish.GroupUniFlag] = GetPackingBox(item);
+                    result[item.GroupUniFlag] = GetPackingBox(item);
                 }
             }
 

@@ -78,9 +78,34 @@ public partial class ConsumptionService
             {
                 // Other errors are logged and the loop retries after the same 500ms pause.
                 LogUtil.Error("处理支付结果错误！", e);
-                await Task.Delay(500, cancelToken.Token); //间隔500ms，防止数据库请求过多
+                try
+                {
+                    await Task.Delay(500, cancelToken.Token); //间隔500ms，防止数据库请求过多
+                }
+                catch (TaskCanceledException)
+                {
+                    await HandleOnlinePayCancelAfterError(payment, cancelToken, cision);
+                    break;
+                }
             }
         }
+    }
+
+    /// <summary>
+    /// 记录在错误重试等待期间的取消
+    /// </summary>
+    private async Task HandleOnlinePayCancelAfterError(PosConsumptionPayInfo payment, CancellationSourceWithReason cancelToken, int cision)
+    {
+        OnlinePayResult cancelPayResult = null;
+        if (!cancelToken.CancellationReason.IsNullOrWhiteSpace() && cancelToken.CancellationReason.Equals("M"))
+        {
+            cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "线下操作员取消支付", "", 0);
+        }
+        else
+        {
+            cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "1分钟超时自动取消", "", 0);
+        }
+        await HandleOnlinePayResult(payment, cancelPayResult, cision);
     }
 
     #endregion

@@ -190,8 +190,7 @@ public partial class ConsumptionService
         // 赠送折扣金额
         //单份的赠菜总金额
         var beforePresentPromos =
-            allPresentPromos.Where(x => presentItems.Keys.Contains(x.Target0ItemId) &&
-                                        x.MarketingAction == MarketingActionEnums.目标赠菜手动赠菜)
+            allPresentPromos.Where(x => x.MarketingAction == MarketingActionEnums.目标赠菜手动赠菜)
                 .Sum(x => x.Target0Amount);
         //本间赠菜总金额
         var currentPresentAmount = presentDetails.Sum(x => x.ShouldPayAmount);

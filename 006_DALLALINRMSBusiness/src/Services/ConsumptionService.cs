@@ -509,7 +509,7 @@ namespace DALLALIN.RMS.Business.Services
             await ExecuteAmountLogic(async (logic2, db2) =>
                 {
                     // Replaces all items of the freshly loaded logic with the copy's, so the copy
-                    // must have been built from current data; the data-change check is off for
+                    // must have been built from current data; the data-change check is on for
                     // this call.
                     logic2.OrderItems = logic.OrderItems;
                     //这里需要保证Id不变化，不然前端需要重新赋值，方式：复制原来存在的
@@ -517,7 +517,7 @@ namespace DALLALIN.RMS.Business.Services
 
                     await ServiceFeeStrategyBiz.ExecStrategy(logic2, db2);
                     return new object();
-                }, false, dbTran: db);
+                }, true, dbTran: db);
             // Runs only after the locked write succeeded; if it throws, the request items stay
             // unchanged.
             Utils.ShopCartUtils.ResetToShopCartItems(items);
@@ -757,7 +757,7 @@ namespace DALLALIN.RMS.Business.Services
                 }
             }
 
-            // Runs with the default data-change check, unlike AddToShopCart, so a stale
+            // Runs with the default data-change check, as AddToShopCart does, so a stale
             // _orderLogic fails here instead of overwriting stored items.
             await this.ExecuteAmountLogic(async (logic2, db2) =>
             {

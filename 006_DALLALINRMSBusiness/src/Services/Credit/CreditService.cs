@@ -245,12 +245,16 @@ namespace DALLALIN.RMS.Business.Services.Credit
             {
                 var policy = PolicyFactory.CreateRetryPolicy(3, 30);
                 CreditRepaymentResponseModel result = new();
-                // There is no null check in this delegate, so only exceptions from the API trigger
-                // retries.
+                // A null response is turned into a RetryableException, so it triggers retries like
+                // exceptions from the API do.
                 await policy.ExecuteAsync(async () =>
                 {
                     var responseInfo = new CreditApi().CreditRepaymentReverseAsync(param);
                     result = await responseInfo;
+                    if (result == null)
+                    {
+                        throw new RetryableException("API返回空结果"); // 升级为业务异常，触发重试
+                    }
                 });
                 return result;
             }

@@ -200,7 +200,8 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                             Amount = z.TotalAmount,
                             PayTypeName = z.PayName.Replace(TrdLoginSourceEnum.DY_CPS.ToString(), string.Empty)
                         }).ToList(),
-                    BaiduTakeSaleView = dataRecords.Where(p => p.PayName.Contains(TrdLoginSourceEnum.DY.ToString()))
+                    BaiduTakeSaleView = dataRecords.Where(p => p.PayName.Contains(TrdLoginSourceEnum.DY.ToString()) &&
+                                                               !p.PayName.Contains(TrdLoginSourceEnum.DY_CPS.ToString()))
                         .Select(z => new DaySettlementPayDataViewModel.DaySettlementTakoutPayItem
                         {
                             Amount = z.TotalAmount,

@@ -1551,7 +1551,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 subModel.DiscountType = 0;
                 subModel.ActualCookingPrice = subModel.CookingPrice = 0.00M;
                 subModel.PriceType = (int)PriceTypeDefine.DefaultPrice;
-                subModel.SalePrice = cloneModel.DishPriceOrg;//保险起见需要，这个价格影响了很多东西 这个只有是特价或者手动改价才生效 正常逻辑不生效
+                subModel.SalePrice = d.DishPriceOrg;//保险起见需要，这个价格影响了很多东西 这个只有是特价或者手动改价才生效 正常逻辑不生效
                 subModel.DishReturnCount = 0;//不管原来有没有退过，新免都为0
                 subModel.ReturnOrderDishId = 0;
 

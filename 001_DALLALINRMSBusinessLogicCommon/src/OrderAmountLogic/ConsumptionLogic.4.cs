@@ -173,7 +173,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                     if (preItem != null)
                     {
-                        RemoveShopCartItem(uniKey);
+                        foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
+                            order.RemoveShopCartItem(old.Id);
                         // All matched keys are replaced by the full editItems list, added once
                         // at the position of the first match.
                         firstItem ??= preItem;

@@ -251,7 +251,14 @@ namespace DALLALIN.RMS.Business.Services.Booking
                 // As with payment, the remaining deposit is reduced only after the refund call
                 // returns.
                 DepositRefundResponseModel result = await DepositOrderRefundAsync(param, recordInfo);
-                await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.退款);
+                try
+                {
+                    await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.退款);
+                }
+                catch (Exception exUpdate)
+                {
+                    LogUtil.Error($"订金单退款回写预订单：{param.DepositOrderId}失败", exUpdate);
+                }
                 return result;
             }
             catch (MessageException)

@@ -29,9 +29,7 @@ namespace DALLALIN.RMS.Business.Services
         /// </summary>
         internal async Task<(bool Result, string ErrMsg)> PayOtherAsync(BiPaymentPatternInfo pay, CreditPayParamVModel param, ConsumptionLogic logic, SqlSugarClient db, string errMsg)
         {
-            // The credit charge sends param.PayAmount, the amount this record stores. The Aoo
-            // charges send Consumption.PayableAmount, so the saved amount may differ from what
-            // the provider charged.
+            // The external charge sends param.PayAmount, the amount this record stores.
             PosConsumptionPayInfo payInfo = new()
             {
                 ConsumptionId = logic.Consumption.Id,
@@ -129,7 +127,7 @@ namespace DALLALIN.RMS.Business.Services
                             AooApi aooApi = new(logic.StoreId, rand, logic.OutTradeNoMapValue);
                             var res = await aooApi.RequestPayAsync(new OrderPayVModel()
                             {
-                                amount = logic.Consumption.PayableAmount,
+                                amount = param.PayAmount,
                                 order_no = logic.Consumption.PayNo,
                                 auth_code = param.PayPassword
                             });
@@ -175,7 +173,7 @@ namespace DALLALIN.RMS.Business.Services
                             AooApi aooApi = new(logic.StoreId, rand, logic.OutTradeNoMapValue);
                             OrderPayResultVModel res = await aooApi.RequestPayAsync(new OrderPayVModel()
                             {
-                                amount = logic.Consumption.PayableAmount,
+                                amount = param.PayAmount,
                                 order_no = logic.Consumption.PayNo,
                                 auth_code = param.PayPassword
                             });
@@ -216,7 +214,7 @@ namespace DALLALIN.RMS.Business.Services
                             AooApi aooApi = new(logic.StoreId, rand, logic.OutTradeNoMapValue);
                             OrderPayResultVModel res = await aooApi.RequestPayAsync(new OrderPayVModel()
                             {
-                                amount = logic.Consumption.PayableAmount,
+                                amount = param.PayAmount,
                                 order_no = logic.Consumption.PayNo,
                                 auth_code = param.PayPassword
                             });

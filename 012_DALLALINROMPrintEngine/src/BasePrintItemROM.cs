@@ -130,10 +130,10 @@ namespace DALLALIN.ROM.PrintEngine
         {
             Type type = printItem.PrintPage.DataSource.GetType();
             string key = type.ToString() + "_" + printItem.ItemKey;
-            if (!methodList.ContainsKey(key))
+            // Locks on the shared dictionary itself, so every read and write of it is serialized.
+            lock (methodList)
             {
-                // Locks on the Type object; the ContainsKey check runs outside the lock.
-                lock (type)
+                if (!methodList.ContainsKey(key))
                 {
                     PropertyInfo property = type.GetProperty(printItem.ItemKey);
                     if (!ReferenceEquals(property, null))
@@ -145,8 +145,8 @@ namespace DALLALIN.ROM.PrintEngine
                         methodList[key] = null;
                     }
                 }
+                return methodList[key];
             }
-            return methodList[key];
         }
         /// <summary>
         /// Shallow copy: the cached value, page and format models stay shared with the original.

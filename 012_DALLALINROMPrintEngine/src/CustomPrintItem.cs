@@ -147,8 +147,8 @@ namespace DALLALIN.ROM.PrintEngine
 
             set
             {
-                // Every part needs a Cell here, or this throws a null reference.
-                this.PrintFormatItemCustomDetails.ForEach(o => o.Cell.PrintPage = value);
+                // A part without a Cell is skipped.
+                this.PrintFormatItemCustomDetails.ForEach(o => { if (!ReferenceEquals(o.Cell, null)) o.Cell.PrintPage = value; });
                 base.PrintPage = value;
             }
         }
@@ -213,6 +213,8 @@ namespace DALLALIN.ROM.PrintEngine
             string stringResult = string.Empty;
             foreach (ExPrintFormatItemCustomDetail custom in this.PrintFormatItemCustomDetails)
             {
+                // A part without a Cell has nothing to print.
+                if (ReferenceEquals(custom.Cell, null)) continue;
                 object o = custom.Cell.Value;
                 string stringValue = string.Empty;
                 // Replace mode prints the prefix and replacement text and skips the empty check
@@ -278,7 +280,7 @@ namespace DALLALIN.ROM.PrintEngine
             foreach (ExPrintFormatItemCustomDetail custom in this.PrintFormatItemCustomDetails)
             {
                 // Values that do not convert become 0.
-                decimal decimalValue = TryConvertUtil.ToDecimal(custom.Cell.Value, decimal.Zero);
+                decimal decimalValue = ReferenceEquals(custom.Cell, null) ? decimal.Zero : TryConvertUtil.ToDecimal(custom.Cell.Value, decimal.Zero);
                 if (listOperators.Count > 0)
                 {
                     // Example: A=10 "+", B=5 "-", C=3 gives 10 + 5 - 3 = 12; the last part's

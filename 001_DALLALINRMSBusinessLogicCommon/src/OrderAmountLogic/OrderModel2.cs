@@ -164,7 +164,9 @@ public partial class OrderModel
             itemTimeRangeList.Add(item, new List<ServiceFeeTimeRange>());
         }
 
-        DateTime beginDate = beginTime1.Date;
+        // Starts from the day before the start, so a band crossing midnight also covers an
+        // early-morning start.
+        DateTime beginDate = beginTime1.Date.AddDays(-1);
         //循环将时间段按每日拆分，直至结束时间当日
         while (beginDate <= endTime.Date)
         {

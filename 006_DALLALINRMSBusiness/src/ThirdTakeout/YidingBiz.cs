@@ -103,11 +103,11 @@ namespace DALLALIN.RMS.Business.ThirdTakeout
             if (model == null && olOrderId > 0)
             {
                 string sql = $@"SELECT book_id FROM ol_book WHERE ol_order_id={olOrderId};";
-                // A missing booking row converts to 0, so the query then searches pos_book_id 0.
+                // A missing booking row converts to 0, and no pos_book_id lookup is made for it.
                 var bookId = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql), 0);
                 ConditionCollection wheres = new ConditionCollection();
                 wheres.Add(new Condition("pos_book_id", bookId));
-                model = GetRepository<YidingOrderInfo>().GetModel(wheres);
+                model = bookId > 0 ? GetRepository<YidingOrderInfo>().GetModel(wheres) : null;
                 if (model != null)
                 {
                     // This stores the diningOrderId passed in, which may be 0 or less when only

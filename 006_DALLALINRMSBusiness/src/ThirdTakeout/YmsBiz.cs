@@ -128,12 +128,12 @@ namespace DALLALIN.RMS.Business.ThirdTakeout
                 if (olOrderId > 0)
                 {
                     string sqlOrder = string.Format($"SELECT book_id FROM ol_book WHERE ol_order_id={olOrderId};");
-                    // With no ol_book row this yields 0, and the lookup then searches for
-                    // pos_book_id = 0.
+                    // With no ol_book row this yields 0, and no pos_book_id lookup is made for
+                    // it.
                     int bookId = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sqlOrder), 0);
                     wc = new ConditionCollection();
                     wc.Add(new Condition("pos_book_id", bookId));
-                    model = GetRepository<YmsOrderInfo>().GetModel(wc);
+                    model = bookId > 0 ? GetRepository<YmsOrderInfo>().GetModel(wc) : null;
                     if (model != null)
                     {
                         // The link found through the booking is written back, so the next call

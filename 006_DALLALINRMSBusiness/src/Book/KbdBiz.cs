@@ -122,7 +122,8 @@ namespace DALLALIN.RMS.Business.Book
                     List<KbdRequestModel_PostPayDesk.DeskPeople> deskpeoplelist = new List<KbdRequestModel_PostPayDesk.DeskPeople>();
                     if (string.IsNullOrEmpty(kbdOrderinfo.deskpeople))
                     {
-                        deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = model.DeskIds, people = TryConvertUtil.ToInt(model.People) });
+                        foreach (string deskid in model.DeskIds.Split(','))
+                            deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = deskid, people = TryConvertUtil.ToInt(model.People) });
                     }
                     else
                     {
@@ -131,11 +132,14 @@ namespace DALLALIN.RMS.Business.Book
                         // saved deskpeople becomes the JSON text "null".
                         if (deskpeoplelist != null)
                         {
-                            // The entry keyed by this request's DeskIds string is replaced, not
-                            // summed, so resending the same add-table request leaves one entry
+                            // The entry of each desk id in this request is replaced, not summed,
+                            // so resending the same add-table request leaves one entry per desk
                             // with the latest people count.
-                            deskpeoplelist.RemoveAll(d => d.deskid == model.DeskIds);
-                            deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = model.DeskIds, people = TryConvertUtil.ToInt(model.People) });
+                            foreach (string deskid in model.DeskIds.Split(','))
+                            {
+                                deskpeoplelist.RemoveAll(d => d.deskid == deskid);
+                                deskpeoplelist.Add(new KbdRequestModel_PostPayDesk.DeskPeople { deskid = deskid, people = TryConvertUtil.ToInt(model.People) });
+                            }
                         }
                     }
                     model.deskpeople = JsonConvert.SerializeObject(deskpeoplelist);

@@ -112,10 +112,19 @@ namespace DALLALIN.RMS.Tests.Api
             {
                 _shop.Ok("DishSaleOut", mode);
                 Assert.Contains("下单失败", (string)_shop.Pad("DoOrder", DoOrder(order, "portions-4-" + mode.PortionsMode, new DishLine(3, 4)))["Message"]);
-                _shop.Ok("DoOrder", DoOrder(order, "portions-3-" + mode.PortionsMode, new DishLine(3, 3)));
+                if (mode.PortionsMode == 2)
+                {
+                    // Mode 2 counts a unit over all its lines: 3 大份 in two lines are refused, 3 小份 in three lines pass.
+                    Assert.Contains("下单失败", (string)_shop.Pad("DoOrder", DoOrder(order, "portions-big-2", new DishLine(3, 2, 4), new DishLine(3, 1, 4)))["Message"]);
+                    _shop.Ok("DoOrder", DoOrder(order, "portions-3-2", new DishLine(3, 1), new DishLine(3, 1), new DishLine(3, 1)));
+                }
+                else
+                {
+                    _shop.Ok("DoOrder", DoOrder(order, "portions-3-" + mode.PortionsMode, new DishLine(3, 3)));
+                }
                 _shop.Ok("DishSaleOut", new { DishId = 3, Type = 2 });
             }
-            Assert.Equal("3.0000,3.0000", Row("SELECT GROUP_CONCAT(dish_num) FROM order_dish WHERE dish_id=3 AND dining_order_id=" + order));
+            Assert.Equal("6.0000", Row("SELECT SUM(dish_num) FROM order_dish WHERE dish_id=3 AND dining_order_id=" + order));
         }
 
         [Fact]

@@ -59,19 +59,8 @@ public partial class ConsumptionService
             }
             catch (TaskCanceledException)
             {
-                OnlinePayResult cancelPayResult = null;
-                // A cancellation reason of "M" records the operator-cancel message. Any other
-                // reason, or no reason, records the timeout message.
-                if (!cancelToken.CancellationReason.IsNullOrWhiteSpace() && cancelToken.CancellationReason.Equals("M"))
-                {
-                    cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "线下操作员取消支付", "", 0);
-                }
-                else
-                {
-                    cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "1分钟超时自动取消", "", 0);
-                }
                 // A cancellation is recorded as a failed payment before the loop exits.
-                await HandleOnlinePayResult(payment, cancelPayResult, cision);
+                await HandleOnlinePayCancel(payment, cancelToken, cision);
                 break;
             }
             catch (Exception e)
@@ -84,7 +73,7 @@ public partial class ConsumptionService
                 }
                 catch (TaskCanceledException)
                 {
-                    await HandleOnlinePayCancelAfterError(payment, cancelToken, cision);
+                    await HandleOnlinePayCancel(payment, cancelToken, cision);
                     break;
                 }
             }
@@ -92,11 +81,13 @@ public partial class ConsumptionService
     }
 
     /// <summary>
-    /// 记录在错误重试等待期间的取消
+    /// 记录取消支付
     /// </summary>
-    private async Task HandleOnlinePayCancelAfterError(PosConsumptionPayInfo payment, CancellationSourceWithReason cancelToken, int cision)
+    private async Task HandleOnlinePayCancel(PosConsumptionPayInfo payment, CancellationSourceWithReason cancelToken, int cision)
     {
         OnlinePayResult cancelPayResult = null;
+        // A cancellation reason of "M" records the operator-cancel message. Any other
+        // reason, or no reason, records the timeout message.
         if (!cancelToken.CancellationReason.IsNullOrWhiteSpace() && cancelToken.CancellationReason.Equals("M"))
         {
             cancelPayResult = OnlinePayResult.Get(OnlinePayResultStatus.PayFail, string.Empty, "线下操作员取消支付", "", 0);

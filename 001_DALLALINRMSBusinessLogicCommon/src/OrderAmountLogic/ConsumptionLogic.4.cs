@@ -50,8 +50,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 // All lines sharing uniKey are removed from this order before the replacement
                 // items are built. preItem is captured first so its SortIndex survives and the new
                 // items take the old position.
-                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
-                    order.RemoveShopCartItem(old.Id);
+                RemoveOrderShopCartItems(order, uniKey);
 
                 // Each order gets its own clone with new ids, so the same incoming list can be
                 // added to several orders without sharing item instances.
@@ -87,8 +86,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                 if (preItem == null) continue;
-                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
-                    order.RemoveShopCartItem(old.Id);
+                RemoveOrderShopCartItems(order, uniKey);
 
                 var multilItems = newMultilItems.DeepCloneByEmit();
                 SetNewItemId(multilItems);
@@ -122,8 +120,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             {
                 var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                 if (preItem == null) continue;
-                foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
-                    order.RemoveShopCartItem(old.Id);
+                RemoveOrderShopCartItems(order, uniKey);
 
                 AddNewPackageChilds(newPackageItems, order, preItem);
             }
@@ -173,8 +170,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     var preItem = order.OrderItems.FirstOrDefault(p => p.GroupUniFlag == uniKey);
                     if (preItem != null)
                     {
-                        foreach (var old in order.OrderItems.Where(p => p.GroupUniFlag == uniKey).ToList())
-                            order.RemoveShopCartItem(old.Id);
+                        RemoveOrderShopCartItems(order, uniKey);
                         // All matched keys are replaced by the full editItems list, added once
                         // at the position of the first match.
                         firstItem ??= preItem;
@@ -291,6 +287,15 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             }
 
             CalcConsumptionAmount();
+        }
+
+        /// <summary>
+        /// 删除一个订单中同一groupUniFlag的购物车菜品
+        /// </summary>
+        private static void RemoveOrderShopCartItems(OrderModel order, string groupUniFlag)
+        {
+            foreach (var item in order.OrderItems.Where(p => p.GroupUniFlag == groupUniFlag).ToList())
+                order.RemoveShopCartItem(item.Id);
         }
 
         /// <summary>

@@ -60,6 +60,7 @@ public partial class DaySettlementService : BaseService
         {
             foreach (var item in daySettlement.PayData.ExcludePayRecordSummarys)
             {
+                var startIndex = N_totalReceipts.Count;
                 // A payment kind is listed only when its income is non-zero. The count of orders
                 // is shown in brackets after the amount, for example "120.00(3)".
                 if (item.DepositPay.IncomeAmount != 0)
@@ -94,14 +95,13 @@ public partial class DaySettlementService : BaseService
                         PaymentAmount = $"{item.CreditPay.IncomeAmount.DecimalToStr()}({item.CreditPay.OrderCount})"
                     });
                 }
-                // This checks the whole list, not just the rows added for this item. Insert(0)
-                // puts this item's business name above every row gathered so far, including rows
-                // from earlier items.
-                if (N_totalReceipts.Count != 0)
+                // This checks only the rows added for this item, and puts this item's business
+                // name directly above them.
+                if (N_totalReceipts.Count != startIndex)
                 {
-                    N_totalReceipts.Insert(0, new HandoverPaymentGridPrintModel { BusinessName = item.BusinessType });
+                    N_totalReceipts.Insert(startIndex, new HandoverPaymentGridPrintModel { BusinessName = item.BusinessType });
                 }
-                else
+                else if (N_totalReceipts.Count == 0)
                 {
                     // A placeholder is added only while the list is still empty, so it appears at
                     // most before the first item that contributes rows.
@@ -196,9 +196,9 @@ public partial class DaySettlementService : BaseService
             storedAdjustment.AddRange([
                 new StoredAdjustmentPrintModel{
                     AdjustmentType="调账类型",
-                    FreeStoreAmount="调账笔数",
+                    AdjustmentQuantity="调账笔数",
                     ActualStoreAmount="实储金额",
-                    AdjustmentQuantity="赠储金额"
+                    FreeStoreAmount="赠储金额"
                 },
                 ..memberBalanceChanges.Select(x => new StoredAdjustmentPrintModel
                 {
@@ -220,7 +220,7 @@ public partial class DaySettlementService : BaseService
 
         // Where(_ => true).ToList() makes a separate list, so the filters below read a snapshot
         // rather than the view model's list.
-        var orderRecords = daySettlement.DataRecord.OrderRecords?.Where(_ => true)?.ToList();
+        var orderRecords = daySettlement.DataRecord.OrderRecords?.Where(_ => true)?.ToList() ?? new();
 
         var dineIn = orderRecords.Where(x => x.BusinessType == (int)OrderBusinessType.DineIn);
         var package = orderRecords.Where(x => x.BusinessType == (int)OrderBusinessType.Package);
@@ -301,10 +301,10 @@ public partial class DaySettlementService : BaseService
             DineRevenue = dineOrderTotalAmount.ToFixedStr(2),
             DeliveryRevenue = orderRecords.Where(x => x.BusinessType == (int)OrderBusinessType.TakeOut).Sum(x => x.OriginAmount).ToFixedStr(2),
             OutboundRevenue = orderRecords.Where(x => x.BusinessType == (int)OrderBusinessType.Delivery).Sum(x => x.OriginAmount).ToFixedStr(2),
-            PreDiscountSingleAverage = dineOrderSingleAverageIncome.ToFixedStr(2),
-            PreDiscountCapita = dineOrderCapitaIncome.ToFixedStr(2),
-            AfterDiscountSingleAverage = dineOrderSingleAverage.ToFixedStr(2),
-            AfterDiscountCapita = dineOrderCapita.ToFixedStr(2),
+            PreDiscountSingleAverage = dineOrderSingleAverage.ToFixedStr(2),
+            PreDiscountCapita = dineOrderCapita.ToFixedStr(2),
+            AfterDiscountSingleAverage = dineOrderSingleAverageIncome.ToFixedStr(2),
+            AfterDiscountCapita = dineOrderCapitaIncome.ToFixedStr(2),
             OpeningRate = $"{openingrate.ToFixedStr(2)}%",
             TableTurnoverRate = $"{turnoverrate.ToFixedStr(2)}%",
         };
@@ -370,12 +370,12 @@ public partial class DaySettlementService : BaseService
 
             operatingIndicatorsDetails.AddRange(BuildA(
                 "折后单均",
-                x => x.OriginAmount
+                x => x.IncomeAmount
             ));
 
             operatingIndicatorsDetails.AddRange(BuildA(
                 "折前单均",
-                x => x.IncomeAmount
+                x => x.OriginAmount
             ));
 
             // Opening and turnover rates reuse the values already clamped and rounded above, so

@@ -37,7 +37,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
             }
             else if (daySettlementMode == DaySettlementMode.LocalDay)
             {
-                expression = expression.And(x => x.BeginTime >= orderTime && x.EndTime < orderTime);
+                expression = expression.And(x => x.BeginTime <= orderTime && x.EndTime > orderTime);
             }
 
             // 作废上次日结
@@ -75,6 +75,8 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                 // SubmitDaySettlement receives the recalculated result and the same connection, so
                 // the resubmit runs on the caller's database context.
                 await SubmitDaySettlement(lastBusinessDate, lastResult, db);
+
+                newdb.Commit();
             }
         }
 

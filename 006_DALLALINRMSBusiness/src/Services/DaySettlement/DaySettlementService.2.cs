@@ -147,7 +147,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
             // printed.
             decimal decSellingPriceAmount = Math.Max((daySettlementR.decPayNoNotRefundSum > 0) ? daySettlementR.decPayNoNotRefundSum - daySettlementR.orderReceiveDisAmount : daySettlementR.decPayNoNotRefundSum, daySettlementR.decRealAmountTotal);
             List<HandoverPaymentGridPrintModel> averageSellList = BuildOrderQuantityStatistics("折后单均", (x) => x.orderRealAmount, ref daySettlementR);
-            List<HandoverPaymentGridPrintModel> averagePiceList = BuildOrderAmountStatistics("折前单均", (x) => x.orderReceive, ref daySettlementR);
+            List<HandoverPaymentGridPrintModel> averagePiceList = BuildOrderQuantityStatistics("折前单均", (x) => x.orderReceive, ref daySettlementR);
             List<HandoverPaymentGridPrintModel> amountList = BuildOrderAmountStatistics("优惠明细", (x) => x.discountAmount, ref daySettlementR);
             // Blank rows separate the discount, order-count and ratio sections on the printed
             // slip.

@@ -110,6 +110,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
 
                 //座位数量统计补充
                 dto.OrderRecord = orderList;
+                result.OrderRecord = orderList;
 
 
                 // DiningTableGroupCalc must run before OperationsCalc2. It sets TotalIncome, which
@@ -180,8 +181,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
 
             var payTypeResult = payList.GroupBy(x => x.PaymentAccountType)
                                                         .ToList();
-            // The per-type rates below divide by this total. Decimal division by zero throws, so a
-            // present payment type needs a non-zero day total.
+            // The per-type rates below divide by this total. A zero day total gives zero rates.
             totalIncome = payList.Sum(x => x.IncomeAmount);
 
             daySettlementRecord.PaymentDetail = new List<DaySettlementPayRecordSummaryViewModel>();
@@ -226,7 +226,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
 
                 };
                 // Share as a percentage rounded to two places, for example 45 / 150 * 100 = 30.00.
-                daySettlementRecord.IncomeMpRate = decimal.Round(daySettlementRecord.IncomeMp.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeMpRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeMp.IncomeAmount / totalIncome * 100, 2);
             }
             else
             {
@@ -255,7 +255,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 20,
                     PaymentAccountTypeName = "微信"
                 };
-                daySettlementRecord.IncomeWxRate = decimal.Round(daySettlementRecord.IncomeWx.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeWxRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeWx.IncomeAmount / totalIncome * 100, 2);
             }
             else
             {
@@ -282,7 +282,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 70,
                     PaymentAccountTypeName = "支付宝"
                 };
-                daySettlementRecord.IncomeZfbRate = decimal.Round(daySettlementRecord.IncomeZfb.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeZfbRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeZfb.IncomeAmount / totalIncome * 100, 2);
             }
             else
             {
@@ -308,7 +308,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 30,
                     PaymentAccountTypeName = "现金"
                 };
-                daySettlementRecord.IncomeCashRate = decimal.Round(daySettlementRecord.IncomeCash.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeCashRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeCash.IncomeAmount / totalIncome * 100, 2);
             }
             else
             {
@@ -413,7 +413,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                                                                             from bi_dishcheckitem as bi
                                                                             inner join bi_orderinfo as bo on bi.OrderCode = bo.OrderCode
                                                                             LEFT JOIN bi_cashierflow as bc on bo.FlowCode = bc.FlowCode
-                                                                            where  BusinessDate >= @BeginTime and BusinessDate <= @EndTime and bo.OrderStatus = 100
+                                                                            where  bo.BusinessDate >= @BeginTime and bo.BusinessDate <= @EndTime and bo.OrderStatus = 100
 
                                                                         ")
                                              .AddParameters(new
@@ -451,8 +451,8 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
         public void PromoCalc(DaySettlementDto dto, DaySettlementRecord daySettlementRecord)
         {
             // Promotions come from checkout promotions and from physical coupon batches. They are
-            // merged with SQL UNION, which removes rows that are identical in every selected
-            // column, so two equal promotions on the same code collapse into one.
+            // merged with SQL UNION ALL, which keeps every row, so two equal promotions on the
+            // same code are both counted.
             using var db = DLSugarDbContext.ShopDbContext(dto.DbIndex);
             if (db == null)
             {
@@ -465,7 +465,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                                                                             INNER JOIN bi_checkoutpromotions as bcp   ON bc.flowcode=bcp.flowcode   
                                                                             LEFT JOIN bi_othersetting as bos ON bcp.othersettingid= bos.id               
                                                                             WHERE bc.businessdate>= @BeginTime and bc.businessdate<= @EndTime and (bos.settingType is  null or bos.settingType !=@settingType)
-                                                                            UNION 
+                                                                            UNION ALL
                                                                             SELECT PB.CouponDenomination ,3000001,@couponName,'代金券抵扣' from bi_cashierflow as BC
                                                                             INNER JOIN bi_physicalcouponbatch as PB ON BC.FlowCode= PB.FlowCode 
                                                                             WHERE PB.businessdate>= @BeginTime and PB.businessdate<= @EndTime

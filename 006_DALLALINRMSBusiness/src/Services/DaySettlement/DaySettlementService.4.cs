@@ -434,9 +434,17 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                         switch (exc)
                         {
                             case DaySettlementRecordTypeEnum.Day: dateTimes.Add(filterDateStart); break;
-                            // The Week filter matches only the day after the queried day, not a
-                            // seven-day span.
-                            case DaySettlementRecordTypeEnum.Week:  dateTimes.Add(filterDateStart.AddDays(1)); break;
+                            // This moves back to the Monday of the queried day's week. The Monday
+                            // of the following week is added as a second match.
+                            case DaySettlementRecordTypeEnum.Week:
+                                {
+                                    DateTime weekDateStart = filterDateStart.AddDays(-(((int)filterDateStart.DayOfWeek + 6) % 7));
+                                    dateTimes.Add(weekDateStart);
+                                    if (businessStartDate >= weekDateStart)
+                                    {
+                                        dateTimes.Add(weekDateStart.AddDays(7));
+                                    }
+                                } break;
                             case DaySettlementRecordTypeEnum.Month:
                                 {
                                     // This moves back to the first of the month. For day 15 of

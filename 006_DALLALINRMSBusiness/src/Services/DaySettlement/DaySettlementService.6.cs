@@ -221,9 +221,9 @@ private async Task<List<DaySettlementBusinessException>> GetDaySettlementBusines
 
             // The refund total covers status-2 orders only, like the other totals.
             var totalRefund = orderRecords.Where(c => c.OrderStatus == 2).Sum(c => c.OrderReturnDishAmount).ToDecimal().RoundingDecimal();
-            // The "other" figure counts the waiver total twice. For example, a waiver of 30 and
-            // refunds of 50 give 50 + 60 = 110.
-            var other2 = totalExemption * 2;
+            // The "other" figure counts the waiver total once. For example, a waiver of 30 and
+            // refunds of 50 give 50 + 30 = 80.
+            var other2 = totalExemption;
 
             // The sum goes through a string round trip before it is formatted. The result is a
             // plain number with no percent sign, unlike the two rates.

@@ -168,7 +168,8 @@ public partial class DaySettlementService : BaseService
                       && r.PosBusinessDate <= dateTimeRange.EndDateStr
                       || (!byBusinessDate && r.CreatedOn >= dateTimeRange.StartDateStr
                          && r.CreatedOn <= dateTimeRange.EndDateStr))
-                      &&r.StatusCode == (int)StatusCodeEnum.Avaliable)
+                      &&r.StatusCode == (int)StatusCodeEnum.Avaliable
+                      && c.CouponTypeCode == (int)CouponTypeEnum.GroupCoupon)
                 .GroupBy((r,c) => r.CouponId)
                 .Select((r,c) => new DaySettlementGroupCouponRecord
                 {
@@ -358,7 +359,7 @@ public partial class DaySettlementService : BaseService
             FROM 
                 pos_order_info og
             LEFT JOIN 
-                pos_order_info poi ON og.OrderId = poi.OrderId
+                pos_receive_details_info poi ON og.OrderId = poi.OrderId
             WHERE 
                 " + (byBusinessDate
                     ? "og.PosBusinessDate >= @StartDateStr AND og.PosBusinessDate <= @EndDateStr"

@@ -243,7 +243,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                 GroupCouponDatas = groupCouponDatas.GroupBy(x => x.GrouponOrderNo).ToDictionary(x => x.Key, x => x.ToList()).Select(x => x.Value.First()).ToList(),//-当前营业额
                 MemberData = businessBananceInfo1.MemberDatas,
                 SaleDishData = saleDishData1,
-                ThirdTakeoutOrderDatas = thirdTakeoutOrderDatas.GroupBy(x => x.OrderSourceType).ToDictionary(x => x.Key, x => x.ToList()).Select(x => x.Value.First()).ToList(),
+                ThirdTakeoutOrderDatas = thirdTakeoutOrderDatas.ToList(),
                 PayData = payData1,
                 DataDate = System.DateTime.MaxValue.Date
             };

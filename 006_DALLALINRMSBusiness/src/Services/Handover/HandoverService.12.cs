@@ -69,6 +69,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             // A null summary list is treated as empty, and the loop then adds nothing at all.
             foreach (var summary in businessDayPayData.PayData.ExcludePayRecordSummarys ?? new List<HandoverExcludePayRecordSummarys>())
             {
+                var summaryStart = notIncludedPayment.Count;
                 // Payment kinds with a zero income amount are left off the receipt. Each row shows
                 // the amount with the order count in brackets, for example "120.00(3)".
                 if (summary.DepositPay.IncomeAmount != decimal.Zero)
@@ -88,8 +89,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
                     notIncludedPayment.Add(new HandoverPaymentGridPrintModel { PaymentName = "挂账(笔数)", PaymentAmountAndQuantity = $"{summary.CreditPay.IncomeAmount.DecimalToStr()}({summary.CreditPay.OrderCount})" });
                 }
 
-                if (notIncludedPayment.Count != 0)
-                    notIncludedPayment.Insert(0, new HandoverPaymentGridPrintModel { BusinessName = summary.BusinessType });
+                if (notIncludedPayment.Count != summaryStart)
+                    notIncludedPayment.Insert(summaryStart, new HandoverPaymentGridPrintModel { BusinessName = summary.BusinessType });
                 else
                     notIncludedPayment.Add(new HandoverPaymentGridPrintModel { BusinessName = "~~无收款记录" });
             }

@@ -271,14 +271,14 @@ public partial class HandoverService : BaseService
         }
         var orderPromoList = await this.handoverBusiness.SelectOrderPromoPrim((DateTime)start, (DateTime)end, shopId, posId);
         var result = new List<HandoverPayRecordViewModel>();
-        // Groups by promotion code, taking the promotion name as the element. The display name is
-        // built from the code and the first name in each group.
-        foreach (var ig in orderPromoList.GroupBy(x => x.PromotionCode, x => x.PromotionName))
+        // Groups by promotion code. The display name is built from the code and the first
+        // promotion name in each group, and the amount sums the group's promotion amounts.
+        foreach (var ig in orderPromoList.GroupBy(x => x.PromotionCode))
         {
             var item = new HandoverPayRecordViewModel
             {
                 PayCode = ig.Key,
-                PayName = ig.Key + "=" + ig.First(),
+                PayName = ig.Key + "=" + ig.First().PromotionName,
                 Amount = ig.Sum(x => x.PromoAmount)
             };
           result.Add(item);
@@ -373,7 +373,7 @@ public partial class HandoverService : BaseService
         // Every write below shares this one transaction: the pay, promo, member-charge and
         // exception lists, the closed shift and the new shift. Nothing is committed unless all of
         // them succeed.
-        var transaction = DbClient.Ado.UseTran();
+        using var transaction = DbClient.Ado.UseTran();
         using var tran = this.DbClient.Ado.Transaction;
         try
         {
@@ -508,14 +508,14 @@ public partial class HandoverService : BaseService
 
             // Commit only after the next shift has been inserted, so a shift is never left closed
             // with no following shift to open.
-            tran.Commit();
+            transaction.CommitTran();
         }
         catch (Exception e)
         {
             Log.Error("交班出错:" + e.Message);
-            // Disposing the transaction without a commit discards the partial writes. The
+            // Rolling back the transaction without a commit discards the partial writes. The
             // exception is then rethrown so the caller sees the failure.
-            tran.Dispose();
+            DbClient.Ado.RollbackTran();
             throw;
         }
     }

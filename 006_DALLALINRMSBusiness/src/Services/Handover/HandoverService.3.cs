@@ -128,9 +128,11 @@ namespace DALLALIN.RMS.Business.Services.Handover
             //获取一下本地自己门店的交接班数据做对比
             var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
             // The shift is looked up by HandoverShiftId among the shifts returned for this store.
-            // Its own begin and end times replace the request's range.
+            // When found, its own begin and end times replace the request's range; otherwise the
+            // request's range is kept.
             var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
-            param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             // 获取交接班支付统计
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
@@ -154,8 +156,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
         /// </summary>
         public async Task<(decimal incomeAmount, int quantity)> GetPaymentStatistics(long storeId, DateTime startTime, DateTime endTime)
         {
-            // Only store and time range are set here. The handover shift id stays at its default
-            // for the shift lookup inside GetPaymentSceneStatistics.
+            // Only store and time range are set here. The handover shift id stays at its default,
+            // which matches no shift, so GetPaymentSceneStatistics keeps this time range.
             var param = new HandoverPaymentStatisticsRequestParam(
                 storeId: storeId,
                 firstBeginTime: startTime,
@@ -710,8 +712,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
             handoverPaymentSummary.GiftcardQuantity = 0;
 
             // Stored-value figures come from recharge data and replace the zeros set just above.
-            handoverPaymentSummary.StoreValuePayQuantity = rechargePayment.rechargeCount;
-            handoverPaymentSummary.StoreValuePayAmount = rechargePayment.rechargeTotal;
+            handoverPaymentSummary.StoreValuePayAmount = rechargePayment.rechargeCount;
+            handoverPaymentSummary.StoreValuePayQuantity = rechargePayment.rechargeTotal;
 
 
             // 显示礼品卡支付

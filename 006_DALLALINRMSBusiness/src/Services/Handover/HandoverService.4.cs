@@ -7,7 +7,7 @@ using System.Text;
 
 namespace DALLALIN.RMS.Business.Services.Handover;
 
-public class HandoverService : BaseService
+public partial class HandoverService : BaseService
 {
     /// <summary>
     /// 获取指定操作员最近1次开班记录（交班状态为交班中）

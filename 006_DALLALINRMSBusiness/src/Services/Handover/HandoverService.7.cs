@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                                .Where((rp, ro) => rp.Storeid == handoverInfo.Storeid &&
                                    rp.Businessdate == handoverInfo.Businessdate &&
                                    rp.Modifiedby == handoverInfo.Staffid &&
-                                   SqlFunc.DateIsSame(rp.Modifieddate, handoverInfo.Modifieddate) == false &&
+                                   rp.Modifieddate >= handoverInfo.Modifieddate &&
                                    rp.Paymentid == po.Paymentid && 
                                    ro.SaleType == (int)PosOrderSaleType.Normal)
                                .Count()

@@ -403,8 +403,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             localBusinessPayList.AddRange(onlineData.GiftCardPayList);
             localBusinessPayList.AddRange(onlineData.PaidPayList);
             // OtherPayment rows are split by staff and operator. Rows with both ids above 0 go to
-            // otherPayList, and rows with both at 0 or below go to elementPayList. A row with one
-            // id positive and the other not falls into neither list. paidPayList, refundList and
+            // otherPayList, and all other OtherPayment rows go to elementPayList. paidPayList, refundList and
             // the card, credit, deposit and gift card lists are the online lists as received.
             return new HandoverPayDataViewModel
             {
@@ -430,7 +429,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                 .Where(x => x.ShopUserId > 0 && x.OperatorId > 0).ToList(),
 
                 elementPayList = localBusinessPayList.Where(x => x.PaymentAccountType == (int)PaymentAccountTypeEnum.OtherPayment)
-                .Where(x => x.ShopUserId <= 0 && x.OperatorId <= 0).ToList(),
+                .Where(x => x.ShopUserId <= 0 || x.OperatorId <= 0).ToList(),
                 businessPayList = localBusinessPayList.Where(x => x.PaymentAccountType == (int)PaymentAccountTypeEnum.BusinessPain).ToList(),
                 handoverDiscountList = onlineData.DiscountData.HandoverDiscountList,
                 gratuityList = onlineData.GratuityList,

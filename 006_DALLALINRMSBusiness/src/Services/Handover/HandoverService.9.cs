@@ -64,7 +64,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             var notTodayGroups = notToday.GroupBy(x => x.PaymentAccountTypeName).ToDictionary(k => k.Key, v => v.ToList());
 
             // 计算现金流总额、营业现金流总额、非营业现金流总额（不包含支付中或未支付的）
-            var todayCashAmount = notToday.Where(x => x.BusinessFlowType == BusinessFlowOperation.CashFlow).Sum(x => x.PaymentAmount);
+            var todayCashAmount = notToday.Where(x => x.BusinessFlowType == BusinessFlowOperation.CashFlow && x.PaymentStatus == PaymentStatus.Pass).Sum(x => x.PaymentAmount);
             // Only records with PaymentStatus.Pass count toward these sums.
             var notTodayOperatingCashAmount = notToday.Where(x => x.BusinessFlowType == BusinessFlowOperation.NotOperatingCashFlow && x.PaymentStatus == PaymentStatus.Pass).Sum(x => x.PaymentAmount);
             var todayOperatingCashAmount = notToday.Where(x => x.BusinessFlowType == BusinessFlowOperation.OperatingCashFlow && x.PaymentStatus == PaymentStatus.Pass).Sum(x => x.PaymentAmount);
@@ -75,8 +75,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
                 {
                     BusinessFee = todayOperatingCashAmount + notTodayOperatingCashAmount,
                     TotalCashFee = todayCashAmount,
-                    TotalNotOperatorFee = todayOperatingCashAmount,
-                    TotalOperatorFee = notTodayOperatingCashAmount,
+                    TotalNotOperatorFee = notTodayOperatingCashAmount,
+                    TotalOperatorFee = todayOperatingCashAmount,
                 },
                 NotOperatorRecordSummarys = notToday.Where(x => x.BusinessFlowType == BusinessFlowOperation.NotOperatingCashFlow && x.PaymentStatus == PaymentStatus.Pass)
                         .GroupBy(x => x.PaymentAccountTypeName).ToDictionary(k => k.Key, v => v.ToList())

@@ -231,8 +231,12 @@ namespace DALLALIN.RMS.Business.Services.Handover
             {
                 searchStringSql += " AND BUSINESSDATE BETWEEN @BeginDate AND @EndDate ";
             }
+            if (staffId > 0)
+            {
+                searchStringSql += " AND OPERATORID=@OPERATORID ";
+            }
 
-            return posHandoverInfos = await SqlSugarHelper.Db.Ado.SqlQueryAsync<PosHandoverInfo>(searchStringSql, new { BeginDate = beginDate.ConvertToDateShortStr(), EndDate = endDate.ConvertToDateShortStr() });
+            return posHandoverInfos = await SqlSugarHelper.Db.Ado.SqlQueryAsync<PosHandoverInfo>(searchStringSql, new { BeginDate = beginDate.ConvertToDateShortStr(), EndDate = endDate.ConvertToDateShortStr(), OPERATORID = staffId });
         }
 
         /// <summary>
@@ -519,6 +523,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                                         RefundMoney = refundMoney.ToString(),
                                         RefundNum = "0",
                                         TotalMoney = (sumIncomeMoney - refundMoney).ToString(),
+                                        ReceivederPrice = sumIncomeMoney - refundMoney,
                                         TotalNum = item.Count().ToString()
                                     });
                                 }
@@ -588,6 +593,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                                     RefundMoney = refundMoney.ToString(),
                                     RefundNum = "0",
                                     TotalMoney = (sumIncomeMoney - refundMoney).ToString(),
+                                    ReceivederPrice = sumIncomeMoney - refundMoney,
                                     TotalNum = item.Count().ToString()
                                 });
                             }

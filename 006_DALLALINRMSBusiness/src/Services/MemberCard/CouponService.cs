@@ -69,7 +69,7 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
                 startDate = timeConfig.BeginDate?.Date ?? DateTime.MinValue;
                 // Moves the end to the last second of the end day, so a coupon ending on the 10th
                 // still counts as valid at 23:59:59 on the 10th.
-                endDate = timeConfig.EndDate?.Date.AddDays(1).AddSeconds(-1) ?? DateTime.MinValue; // 当天结束
+                endDate = timeConfig.EndDate?.Date.AddDays(1).AddSeconds(-1) ?? DateTime.MaxValue; // 当天结束
             }
             else if (timeConfig.ValidityPeriodType == ValidityPeriodType.Relative)
             {
@@ -80,9 +80,11 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
                 endDate = startDate.Date.AddDays(timeConfig.EffectiveDay).AddSeconds(-1);
             }
 
-            // The decision uses the raw BeginDate and EndDate from the configuration. A null date
-            // compares false, so a missing bound does not reject the coupon.
-            if (timeConfig.BeginDate > now || timeConfig.EndDate < now)
+            // For a fixed period the decision uses the computed start and end dates. A missing
+            // bound falls back to the widest value, so it does not reject the coupon. A relative
+            // period counts from the day each coupon is received, which the template does not
+            // hold, so it rejects nothing here.
+            if (timeConfig.ValidityPeriodType == ValidityPeriodType.Fixed && (startDate > now || endDate < now))
             {
                 return false;
             }

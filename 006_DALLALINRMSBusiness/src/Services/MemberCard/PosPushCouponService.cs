@@ -135,9 +135,8 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
                 recordInfo.HandoverId = param.HandoverId;
                 recordInfo.CreatedOrg = ShopConfig.Instance.OrgId;
                 recordInfo.StatusCode = 1;
-                // Only the date part is kept, so all records from one day share the same CreatedOn
-                // at midnight.
-                recordInfo.CreatedOn = DateTime.Now.Date;
+                // The full local date and time is kept as CreatedOn.
+                recordInfo.CreatedOn = DateTime.Now;
                 recordInfo.CreatedBy = ServiceContext.Current.User.StaffId;
 
                 await commonBusiness.CreateAsync(recordInfo);

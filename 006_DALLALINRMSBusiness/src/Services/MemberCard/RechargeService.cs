@@ -60,9 +60,8 @@ public class RechargeService : BaseService
             {
                 var policy = PolicyFactory.CreateRetryPolicy();
                 result = new MemberCardRechargeResponse();
-                // The whole lambda is retried, including printing. If the API call succeeds but
-                // printing throws, the next attempt calls Recharge again with the same param and
-                // TradeNo.
+                // Only the API call is retried. Printing runs after the policy, so a print failure
+                // does not call Recharge again.
                 await policy.ExecuteAsync(async () =>
                 {
                     result = await new MemberApi().Recharge(param);
@@ -71,16 +70,23 @@ public class RechargeService : BaseService
                     recordInfo.BusinessNumber = result.VoucherNo;
                     recordInfo.IsSuccess = 1;
                     recordInfo.Response = Newtonsoft.Json.JsonConvert.SerializeObject(result);
-
-                    //打印
-                    var printService = new PrintService();
-                    await printService.PrintMemberRecharge(result);
                 });
 
                 // The success fields are only written to the database after the policy completes.
                 // If every retry fails, the catch below saves the record with whatever fields the
                 // last attempt left set.
                 await dal.UpdateAsync(recordInfo);
+
+                //打印
+                try
+                {
+                    var printService = new PrintService();
+                    await printService.PrintMemberRecharge(result);
+                }
+                catch (Exception printEx)
+                {
+                    LogUtil.Error($"充值打印失败，记录ID: {recordInfo.Id}", printEx);
+                }
 
                 return result;
             }
@@ -89,9 +95,8 @@ public class RechargeService : BaseService
                 //失败的状态更新
                 try
                 {
-                    // IsSuccess is not reset here. If a retry failed after the fields were set,
-                    // for example during printing, the record keeps IsSuccess = 1 together with
-                    // ErrMsg.
+                    // IsSuccess is not reset here. If saving failed after the fields were set,
+                    // the record keeps IsSuccess = 1 together with ErrMsg.
                     recordInfo.ErrMsg = $"支付失败: {ex.Message}"; ;
                     await dal.UpdateAsync(recordInfo);
                 }
@@ -140,6 +145,7 @@ public class RechargeService : BaseService
             // if a TradeNo occurs more than once.
             var recordInfo = dal.QueryFirstOrDefault<PosBusinessPayRecordInfo>(x =>
                 x.BusinessType == 400 &&
+                    x.OperationType != (int)PayOperationType.Query &&
                     x.TradeNo == tradeNo);
 
             if (recordInfo == null)
@@ -264,8 +270,8 @@ public class RechargeService : BaseService
                 {
                     var policy = PolicyFactory.CreateRetryPolicy();
                     result = new MemberCardRechargeResponse();
-                    // As in OrderPayAsync, a print failure after a successful RevokeRecharge makes
-                    // the policy call the revoke API again.
+                    // As in OrderPayAsync, printing runs after the policy, so a print failure
+                    // does not call the revoke API again.
                     await policy.ExecuteAsync(async () =>
                     {
                         result = await new MemberApi().RevokeRecharge(param);
@@ -274,13 +280,20 @@ public class RechargeService : BaseService
                         recordInfo.BusinessNumber = result.RefundVoucherNo;
                         recordInfo.IsSuccess = 1;
                         recordInfo.Response = Newtonsoft.Json.JsonConvert.SerializeObject(result);
-
-                        //打印
-                        var printService = new PrintService();
-                        await printService.PrintMemberRecharge(result);
                     });
 
                     await dal.UpdateAsync(recordInfo);
+
+                    //打印
+                    try
+                    {
+                        var printService = new PrintService();
+                        await printService.PrintMemberRecharge(result);
+                    }
+                    catch (Exception printEx)
+                    {
+                        LogUtil.Error($"退单打印失败，记录ID: {recordInfo.Id}", printEx);
+                    }
 
                     return result;
                 }
@@ -438,12 +451,18 @@ public class RechargeService : BaseService
                 recordInfo.Response = Newtonsoft.Json.JsonConvert.SerializeObject(result);
 
                 // The record is saved before printing, so a print failure still leaves the sale
-                // recorded as successful. The catch below then adds ErrMsg while IsSuccess stays
-                // 1.
+                // recorded as successful. A print failure is logged and the result is returned.
                 await dal.UpdateAsync(recordInfo);
 
-                var printService = new PrintService();
-                await printService.PrintMemberRecharge(result);
+                try
+                {
+                    var printService = new PrintService();
+                    await printService.PrintMemberRecharge(result);
+                }
+                catch (Exception printEx)
+                {
+                    LogUtil.Error($"卡销售打印失败，记录ID: {recordInfo.Id}", printEx);
+                }
 
                 return result;
             }

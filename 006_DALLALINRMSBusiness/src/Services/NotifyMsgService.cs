@@ -189,9 +189,16 @@ namespace DALLALIN.RMS.Business.Services
         /// <returns></returns>
         public static async void ReceiveNewNotifyMsgByMQTT(string msg)
         {
-            var jObject = JsonConvert.DeserializeObject<NotifyMsgVModel>(msg);
-            // Passes a null db to the shared creator.
-            await AddNotifyMsg(null, jObject);
+            try
+            {
+                var jObject = JsonConvert.DeserializeObject<NotifyMsgVModel>(msg);
+                // Passes a null db to the shared creator.
+                await AddNotifyMsg(null, jObject);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("接收推送消息失败", ex);
+            }
         }
 
         /// <summary>

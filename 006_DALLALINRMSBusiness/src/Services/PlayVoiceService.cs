@@ -14,7 +14,8 @@ namespace DALLALIN.RMS.Business.Services
         static ConcurrentQueue<VoiceQueueInfo> ttsTxt = new ConcurrentQueue<VoiceQueueInfo>();
 
         /// <summary>
-        /// Entries for "*" and "?" include surrounding spaces, so a bare "*" or "?" is not removed.
+        /// Entries for "*" and "?" include surrounding spaces, so a bare "*" or "?" is not removed
+        /// here; the normal path strips those itself because its phrases become file names.
         /// </summary>
         static string[] filterStrings = new string[] { @"\", "/", ":", " * ", " ? ", "\"", "<", ">", "|" };
 
@@ -82,6 +83,10 @@ namespace DALLALIN.RMS.Business.Services
                                 if (!File.Exists(playVoiceFile))
                                 {
                                     var base64 = await _api.CreateVipTTs(outNameString).ConfigureAwait(false);
+                                    if (base64.IsNullOrWhiteSpace())
+                                    {
+                                        throw new Exception("获取语音文件错误");
+                                    }
                                     var bts = Convert.FromBase64String(base64);
                                     if (!Directory.Exists(Path.GetDirectoryName(playVoiceFile)))
                                     {
@@ -107,6 +112,8 @@ namespace DALLALIN.RMS.Business.Services
                         {
                             text = text.Replace(str, "");
                         }
+
+                        text = text.Replace("*", "").Replace("?", "");
 
                         if (string.IsNullOrWhiteSpace(text))
                         {

@@ -50,8 +50,8 @@ namespace DALLALIN.RMS.Business.Services
                     // 未绑定则新建绑定记录
                     if (item == null)
                     {
-                        // A new binding is inserted with the requested state, but no reset runs on
-                        // this path, so other bindings of the same type keep their selection.
+                        // A new binding is inserted with the requested state; when selected, the
+                        // other bindings of the same type are reset first.
                         item = new TpTakeoutPosBinderInfo()
                         {
                             CreatedOn = DateTime.Now,
@@ -61,6 +61,13 @@ namespace DALLALIN.RMS.Business.Services
                             Id = SnowFlakeUtil.GetId(),
                             TakeoutType = takeoutType
                         };
+
+                        if (selected)
+                        {
+                            // 如果选中，则当前外卖类型下其他唯一标识设置为未选中
+                            string sql = "UPDATE tp_takeout_pos_binder SET is_selected=0 WHERE takeout_type=@TakeoutType";
+                            await db.Ado.ExecuteCommandAsync(sql, new { TakeoutType = takeoutType });
+                        }
 
                         await bll.CreateAsync(item);
                     }

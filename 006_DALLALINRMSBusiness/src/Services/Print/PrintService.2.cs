@@ -46,7 +46,7 @@ public partial class PrintService : BaseService
         else if (ticketOutVModel.TicketOut.DishMappingType == 3)
         {
             // Matches if any one of the item's cooking methods belongs to the outlet.
-            matched = orderItem.TicketOutId == ticketOutVModel.TicketOut.TicketOutId || orderItem.CookItems.Exists(cookItem => cookingIds.Contains(cookItem.CookingId));
+            matched = orderItem.TicketOutId == ticketOutVModel.TicketOut.TicketOutId || orderItem.CookItems?.Exists(cookItem => cookingIds.Contains(cookItem.CookingId)) == true;
         }
         return matched;
     }
@@ -109,8 +109,8 @@ public partial class PrintService : BaseService
                         ticketOutVModel.DishIds,
                         ticketOutVModel.TypeIds,
                         ticketOutVModel.OutCookingIds,
-                        ticketOutVModel.OutJdDishIds,
                         ticketOutVModel.OutMtDishIds,
+                        ticketOutVModel.OutJdDishIds,
                         ticketOutVModel.OutMtsgDishIds,
                         ticketOutVModel.OutTbsgDishIds
                     )).ToList();
@@ -153,7 +153,7 @@ public partial class PrintService : BaseService
                 // as separate lines. They are marked Normal and Gift, and their parents' feeding
                 // lists are cleared so nothing prints twice.
                 var feedItems = orderItems.SelectMany(x => x.FeedItems).ToList();
-                var feedChildItems = orderItems.SelectMany(x => x.ChildItems).SelectMany(y => y.FeedItems).ToList();
+                var feedChildItems = orderItems.SelectMany(x => x.ChildItems ?? new List<OrderItemData>()).SelectMany(y => y.FeedItems).ToList();
                 feedItems.AddRange(feedChildItems);
 
                 foreach (var oi in orderItems)

@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                         {
                             if (IsTheSameDish(firstItem, dish))
                             {
-                                firstItem.ItemNum += dish.ItemNum;
+                                if (dish != firstItem) firstItem.ItemNum += dish.ItemNum;
                                 firstItem.PrintOrderDishIds.Add(dish.Id);
                                 firstItem.ItemOriginAmount = firstItem.ItemNum * firstItem.ItemOriginPrice;
                                 firstItem.FeedItems.AddRange(dish.FeedItems);
@@ -81,14 +81,14 @@ namespace DALLALIN.RMS.Business.Services.Print
                     continue;
                 }
                 // The search starts from the first item itself, and IsTheSameDish lets an item
-                // match itself. So the first item adds its own count, and ItemNum already holds
-                // the merged total.
+                // match itself. The first item's own count is not added again, so ItemNum ends
+                // up holding the merged total.
                 var dishes = orderItems.Where(o => !mergedAway.Contains(o) && IsTheSameDish(firstItem, o)).ToList();
                 foreach (var dish in dishes)
                 {
                     if (IsTheSameDish(firstItem, dish))
                     {
-                        firstItem.ItemNum += dish.ItemNum;
+                        if (dish != firstItem) firstItem.ItemNum += dish.ItemNum;
                         firstItem.PrintOrderDishIds.Add(dish.Id);
                         firstItem.ItemOriginAmount = firstItem.ItemNum * firstItem.ItemOriginPrice;
                         firstItem.FeedItems.AddRange(dish.FeedItems);
@@ -569,9 +569,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                     .First();
                 if (old != null)
                 {
-                    // EnableSts is flipped on every update of an existing printer, so saving the
-                    // same printer twice switches it back.
-                    printerInfo.EnableSts = printerInfo.EnableSts == 1 ? 0 : 1;
+                    // EnableSts is saved as submitted.
                     return await db.Updateable(printerInfo)
                         .IgnoreColumns(o => new
                         {

@@ -59,11 +59,10 @@ namespace DALLALIN.RMS.Business.Services.Print
                     {
                         //无效菜品
                         var badItems = orderData.OrderItems.Where(w => w.Status == 90).ToList();
-                        // Only items with Status 90 are kept on the cloned order; every other item
-                        // is dropped before FilterOrderItems runs, and the caller's printData is
+                        // Items with Status 90 are dropped from the cloned order before
+                        // FilterOrderItems runs, and the caller's printData is
                         // left untouched because the clone was taken first.
-                        orderData.OrderItems.Clear();
-                        orderData.OrderItems.AddRange(badItems);
+                        orderData.OrderItems.RemoveAll(badItems.Contains);
                     }
                     if (combineData.Logic?.Orders?.Count > 0)
                     {
@@ -76,8 +75,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                                 // The same Status 90 filter runs on every order in Logic.Orders,
                                 // so the combined data and the main order stay consistent for the
                                 // print model built later.
-                                order.OrderItems.Clear();
-                                order.OrderItems.AddRange(badItems);
+                                order.OrderItems.RemoveAll(badItems.Contains);
                             }
                         }
                     }

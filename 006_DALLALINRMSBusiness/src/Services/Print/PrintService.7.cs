@@ -40,6 +40,8 @@ namespace DALLALIN.RMS.Business.Services.Print
                 ConnectionParam = x.ConnectionParam,
                 PaperSize = x.PaperSize,
                 PrintRepeatable = (int)x.PrintRepeatable,
+                TerminalId = x.TerminalId,
+                StandbyPrinterId = x.StandbyPrinterId,
             }).ToList();
 
             // 2. 查询需要的印票口，查询关系映射列表

@@ -111,8 +111,8 @@ namespace DALLALIN.RMS.Business.Services.Print
 
 				var childItems = orderItem.ChildItems ?? new List<OrderItemData>();
 				orderDishIdsArray.AddRange(childItems?.Select(x => x.Id) ?? Array.Empty<long>());
-				orderDishIdsArray.AddRange(childItems?.SelectMany(x => x.ChildItems)?.Select(x => x.Id) ?? Array.Empty<long>());
-				orderDishIdsArray.AddRange(childItems?.SelectMany(x => x.FeedItems)?.Select(x => x.Id) ?? Array.Empty<long>());
+				orderDishIdsArray.AddRange(childItems?.SelectMany(x => x.ChildItems?.Select(y => y.Id) ?? Array.Empty<long>()) ?? Array.Empty<long>());
+				orderDishIdsArray.AddRange(childItems?.SelectMany(x => x.FeedItems?.Select(y => y.Id) ?? Array.Empty<long>()) ?? Array.Empty<long>());
 
 				// Duplicate ids are dropped before they are joined into the comma-separated
 				// OrderDishIds.

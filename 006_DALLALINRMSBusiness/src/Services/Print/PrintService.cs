@@ -339,7 +339,8 @@ namespace DALLALIN.RMS.Business.Services.Print
                         continue;
                     }
                     //检查指定区域
-                    if (ticketoutdetail.Exists(t => t.SectioneType == (int)PrintSectioneType.TableArea))
+                    if (ticketoutdetail.Exists(t => t.SectioneType == (int)PrintSectioneType.TableArea)
+                        && !ticketoutdetail.Exists(t => t.SectioneType == (int)PrintSectioneType.TableArea && t.SectioneValue != null && t.SectioneValue.Split(',').Contains(floorId.ToString())))
                     {
                         continue;
                     }
@@ -447,7 +448,8 @@ namespace DALLALIN.RMS.Business.Services.Print
                 foreach (var ticketVModel in _ticketOutVModels)
                 {
                     var ticketOut = ticketVModel.TicketOut;
-                    var ticketoutdetail = ticketVModel.TicketOutDetails;
+                    var ticketoutdetail = ticketVModel.TicketOutDetails.ToList();
+                    var ticketMode = ticketOut.TicketMode;
                     //是否主打印机，用于标签记录打印车间
                     isMainPrint = ticketOut.TicketMode == (int)PrintModeState.MainPrinter ? true : false;
                     //击硬主板ID
@@ -519,7 +521,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                         // These are the designated printers that are currently offline.
                         var offLinePrintOrderVModel = DataCache.Instance.PrintOrderVModels.Where(w => offLineRelatedIds.Contains(w.ID) && !w.IsOnine).ToList();
                         //离线打印机接单状态
-                        if (offLinePrintOrderVModel.Count != offLineRelatedIds.Count && offLinePrintOrderVModel.Count > 0)
+                        if (offLinePrintOrderVModel.Count > 0)
                         {
                             Logger.Write($"【打印任务】打印机状态在离线数量为{offLinePrintOrderVModel.Count},设置离线指定打印机{offLineRelatedIds.Count}打印机", LogType.Loggin);
                             //这些指定打印机其中有指定打印机离线了，影响到打印任务转移到打印机接单打印中
@@ -551,23 +553,23 @@ namespace DALLALIN.RMS.Business.Services.Print
 
                             //因为其中指定的打印机出现了在离线状态的情况下，将打印机切换成从打印机模式进行打印，为保证其它多个指定打印机打印任务，离线打印机将不再指定打印机打印
                             offLineRelatedIds.RemoveAll(r => offLinePrintOrderVModel.Any(v => v.ID == r));
-                            // This removes the offline printers' terminal rows from the template's
-                            // own detail list, so the waiting-mode matching further down no longer
-                            // sees them.
+                            // This removes the offline printers' terminal rows from this print's
+                            // copy of the detail list, so the waiting-mode matching further down no
+                            // longer sees them.
                             ticketoutdetail.RemoveAll(r => r.SectioneType == (int)PrintSectioneType.Terminal && r.SectioneValue != null && offLinePrintOrderVModel.Any(v => r.SectioneValue.Split(',').Any(r => r == v.ID.ToString())));
 
                             offLinePrintOrderVModel.Clear();
                             Logger.Write($"【打印任务】打印机状态在离线数量为处理后0'，离线指定打印机{offLinePrintOrderVModel.Count}打印机", LogType.Loggin);
                         }
-                        // When designated printers remain, the template's mode is switched to
+                        // When designated printers remain, this print's mode is switched to
                         // printer-waiting. The mode branch below then routes the job to the
                         // waiting-mode path instead of the main-printer save.
                         if (offLineRelatedIds.Count > 0)
                         {
                             //打印机指定存在多个后再进来
                             printOrderVModels.AddRange(DataCache.Instance.PrintOrderVModels
-                                .Where(w => offLineRelatedIds.Contains(w.ID)).ToList());
-                            ticketOut.TicketMode = (int)PrintModeState.PrintingWaitingMode;
+                                .Where(w => offLineRelatedIds.Contains(w.ID) && !printOrderVModels.Any(p => p.ID == w.ID)).ToList());
+                            ticketMode = (int)PrintModeState.PrintingWaitingMode;
                         }
 
                     }
@@ -592,11 +594,11 @@ namespace DALLALIN.RMS.Business.Services.Print
 
                     // The mode is read again here because the block above may have changed it from
                     // main-printer to printer-waiting.
-                    if (ticketOut.TicketMode == (int)PrintModeState.MainPrinter)
+                    if (ticketMode == (int)PrintModeState.MainPrinter)
                     {
                         SaveOrderPrintV2(printOrderVModels, printModel, ticketOut, db);
                     }
-                    else if (ticketOut.TicketMode == (int)PrintModeState.PrintingWaitingMode)
+                    else if (ticketMode == (int)PrintModeState.PrintingWaitingMode)
                     {
                         //查找关联的单据
                         //查找所有的打印单据
@@ -624,7 +626,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                         {
                             Logger.Write($"【打印任务】打印机关联的打印机为0,打印机模板未进行打印机关联", LogType.Loggin);
                             //取消打印
-                            return;
+                            continue;
                         }
 
                         //打印机接单的任务集合与ERP关联不上，准备创建一个默认打印机
@@ -653,7 +655,7 @@ namespace DALLALIN.RMS.Business.Services.Print
                             SaveOrderPrintV2(list, printModel, ticketOut, db);
                         }
                     }
-                    else if (ticketOut.TicketMode == (int)PrintModeState.Wifi)
+                    else if (ticketMode == (int)PrintModeState.Wifi)
                     {
                         SaveOrderPrintV2(printOrderVModels, printModel, ticketOut, db);
                     }

@@ -26,7 +26,7 @@ namespace DALLALIN.RMS.Business.Services
         public async Task ReturnOrderItem(ConsumptionLogic logic, ReturnOrderItemParam param, SqlSugarClient db)
         {
             // 退菜前的商品id集合
-            var oldItemIds = logic.OrderItems.Select(id => id.Id);
+            var oldItemIds = logic.OrderItems.Select(id => id.Id).ToList();
 
             var waitRetrunItems = logic.OrderItems.Where(id => param.ItemIdNumMaps.ContainsKey(id.Id));
             if (waitRetrunItems.IsNullOrEmpty())

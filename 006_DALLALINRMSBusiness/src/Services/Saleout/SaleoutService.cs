@@ -350,8 +350,13 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                         }
                         
                         // On edit the clone comes from the template, so dish and spec identity
-                        // fields are those of the template, not of this dish.
+                        // fields are set again from this dish after copying.
                         model = saleOutModel.CopyFrom<PosDishSaleOutInfo>();
+                        model.DishName = dish.DishName;
+                        model.SpecName = dish.SpecName;
+                        model.DishId = dish.DishId;
+                        model.SpecId = dish.SpecId;
+                        model.ItemType = dish.IsFeedingDish == 1 ? 2 : 1;
                         
                         model.CreatedBy = createdBy;
                         model.CreatedOn = createdOn;
@@ -602,9 +607,8 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                             item.BusinessDate = businessDate;
                             // Refill for the new day is the per-cycle quantity capped by the
                             // overall total. Example: TotalSaleNum 30 and CycleSaleNum 20 gives
-                            // 20; TotalSaleNum -1 (unlimited) gives -1 regardless of the cycle
-                            // quantity.
-                            item.TodaySaleNum = Math.Min(item.TotalSaleNum, item.CycleSaleNum);
+                            // 20; TotalSaleNum -1 (unlimited) gives the cycle quantity.
+                            item.TodaySaleNum = item.TotalSaleNum < 0 ? item.CycleSaleNum : Math.Min(item.TotalSaleNum, item.CycleSaleNum);
                             item.ModifiedBy = ServiceContext.Current.User.StaffId;
                             item.ModifiedOn = RMSDateTime.Now;
                             item.SyncStatus = 0;
@@ -672,9 +676,8 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                         {
                             // Refills only the period that just ended, capped by the total limit.
                             // Example: TotalSaleNum 50 and period TotalNum 80 gives LeftNum 50;
-                            // with TotalSaleNum -1 (unlimited) the cap yields -1, so the period
-                            // shows no stock left.
-                            ts.LeftNum= Math.Min(item.TotalSaleNum, ts.TotalNum);
+                            // with TotalSaleNum -1 (unlimited) the period gets its full TotalNum.
+                            ts.LeftNum= item.TotalSaleNum < 0 ? ts.TotalNum : Math.Min(item.TotalSaleNum, ts.TotalNum);
                             
                         }
 

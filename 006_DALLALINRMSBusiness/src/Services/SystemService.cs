@@ -114,10 +114,10 @@ public class SystemService : BaseService
 
                 if (!has)
                 {
-                    // With all 998 ids taken, the row with the newest time_stamp is reassigned to
+                    // With all 998 ids taken, the row with the oldest time_stamp is reassigned to
                     // this device; its previous owner then shares the id until it calls this
                     // method again.
-                    current = list.OrderByDescending(p => p.lastUpdate).FirstOrDefault();
+                    current = list.OrderBy(p => p.lastUpdate).FirstOrDefault();
                     if (current != null && SnowFlakeIdMapping.Contains(current.workId))
                     {
                         db.Ado.ExecuteCommand($"UPDATE `snowflake_config` SET `device_sn`=@sn,`app_type`='{(int)clientType}' WHERE app_device_id={current.workId}", new SugarParameter("@sn", sn));

@@ -474,6 +474,10 @@ public class TakeNumberService : BaseService
                    x.ConsumptionId == consumptionId
                    && x.StatusCode == 1
                  ));
+            if (takeNumber == null)
+            {
+                return;
+            }
             takeNumber.StatusCode = 0;
             takeNumber.ModifiedBy = ServiceContext.Current.User.StaffId;
             takeNumber.ModifiedOn = DateTime.Now;

@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.Business
             // The waived part of the minimum charge is the original fill less the fill finally
             // charged. For example, 50 − 20 gives 30 waived.
             model.DrpFreeFillMinimumCharge = tempConsumptions.Sum(o => o.SourceFillMinimumCharge - o.FillMinimumCharge);//免最低消费金额
-            model.DrpTotalAmount = _listConsumption.Sum(o => o.ConsumptionAmount);
+            model.DrpTotalAmount = tempConsumptions.Sum(o => o.ConsumptionAmount);
             model.DrpSpecailPreferentialAmount = tempConsumptions.Sum(o => o.SpecailPreferentialAmount);
             model.DrpMemberPreferentialAmount = tempConsumptions.Sum(o => o.MemberPreferentialAmount);
             model.DrpPreferentialAmount = tempConsumptions.Sum(o => o.PreferentialAmount);

@@ -366,7 +366,7 @@ namespace DALLALIN.RMS.Business.Sms
         /// <summary>
         /// Writes the box, its detail mappings and one queue row per detail in a single
         /// transaction. Create must fill SendBoxId and each MappingId before they are copied into
-        /// the children. A failure is rolled back and logged only, so the caller gets no exception.
+        /// the children. A failure is rolled back, logged and rethrown to the caller.
         /// </summary>
         public void CreateSendBox(SmsSendBoxViewModel box)
         {
@@ -399,6 +399,7 @@ namespace DALLALIN.RMS.Business.Sms
             {
                 DataManager.RollbackTransaction();
                 LogUtil.Error("创建发件箱信息出错：" + m.ToString());
+                throw;
             }
         }
 

@@ -48,9 +48,9 @@ namespace DALLALIN.RMS.Business
                 if (rkKitPrt != null)
                 {
                     int isInstall = 0;
-                    // If the IsInstall value is missing, GetValue returns null and ToString
-                    // throws. A value that is present but not numeric parses as 0.
-                    int.TryParse(rkKitPrt.GetValue("IsInstall").ToString(), out isInstall);
+                    // If the IsInstall value is missing, GetValue returns null and it
+                    // parses as 0. A value that is present but not numeric parses as 0.
+                    int.TryParse(System.Convert.ToString(rkKitPrt.GetValue("IsInstall")), out isInstall);
                     object installPath = rkKitPrt.GetValue("InstallPath");
                     if (isInstall == 1 && installPath != null)
                     {

@@ -115,11 +115,11 @@ namespace DALLALIN.RMS.Business
 						}
 					}
 				}
-				// Last resort when all 961 slots are taken: the row with the latest time_stamp is
+				// Last resort when all 961 slots are taken: the row with the oldest time_stamp is
 				// handed to this device. isExists becomes true even if no worker was set.
 				if (!isExists)
 				{
-					model = list.OrderByDescending(t => t.LastUpdate).FirstOrDefault();
+					model = list.OrderBy(t => t.LastUpdate).FirstOrDefault();
 					if (model != null)
 					{
 						if (SnowFlakeIdMapping.ContainsKey(model.DatacenterId))

@@ -92,10 +92,10 @@ namespace DALLALIN.RMS.Business
             DateTime dateTime = date.Date;
 
             // WeekDay is compared with the DayOfWeek cast to int, where Sunday is 0 and Saturday
-            // is 6. This line also requires a non-empty day list that contains today's day of the
-            // month, so a scheme with a null or empty PriceSchemeDays never passes here.
+            // is 6. This line also requires that a null or empty day list, or one containing
+            // today's day of the month, is configured; an empty list means every day applies.
             if (memberPriceScheme.PriceScheme.IsAllMemberType && memberPriceScheme.PriceSchemeWeeks.Exists(t => t.WeekDay == (int)date.DayOfWeek)
-                && memberPriceScheme.PriceSchemeDays != null && memberPriceScheme.PriceSchemeDays.Count > 0 && memberPriceScheme.PriceSchemeDays.Exists(t => t.MonthDay == date.Day))
+                && (memberPriceScheme.PriceSchemeDays == null || memberPriceScheme.PriceSchemeDays.Count <= 0 || memberPriceScheme.PriceSchemeDays.Exists(t => t.MonthDay == date.Day)))
             {
                 if (memberPriceScheme.PriceSchemeDays == null || memberPriceScheme.PriceSchemeDays.Count <= 0 || (memberPriceScheme.PriceSchemeDays != null && memberPriceScheme.PriceSchemeDays.Count > 0 && memberPriceScheme.PriceSchemeDays.Exists(t => t.MonthDay == date.Day)))
                 {

@@ -17,8 +17,8 @@ namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
     public class SyncTicketOutHandle : ISyncDataHandle
     {
         /// <summary>
-        /// Headers and details are deleted as separate statements outside a transaction; takeout
-        /// details are not touched here.
+        /// Headers, details and takeout details are deleted as separate statements outside a
+        /// transaction.
         /// </summary>
         public async Task DeleteAll()
         {
@@ -26,6 +26,8 @@ namespace DALLALIN.RMS.Business.SyncData.BaseDataSyncHandle
             await sugar.Deleteable<BiTicketOutInfo>().ExecuteCommandAsync();
 
             await sugar.Deleteable<BiTicketOutDetailInfo>().ExecuteCommandAsync();
+
+            await sugar.Deleteable<BiTicketOutDetailTakeoutInfo>().ExecuteCommandAsync();
 
             ClearCache();
         }

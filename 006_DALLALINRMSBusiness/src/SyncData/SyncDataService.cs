@@ -565,11 +565,23 @@ public class SyncDataService
         var apiResult = await syncDataApi.SyncAllData(syncDataTypes);
         if (apiResult != null)
         {
-            if (apiResult.DataTypeLastSyncTimeMap?.Count > 0)
+            if (apiResult.DataTypeLastSyncTimeMap?.Count > 0 && !string.IsNullOrWhiteSpace(apiResult.Data))
             {
                 // The server has answered, so the requested types are wiped before reloading. The
-                // wipe is skipped only when the timestamp map is empty. If the map has entries but
-                // Data is blank, the tables stay empty.
+                // wipe is skipped when the timestamp map is empty, when Data is blank, or when
+                // Data cannot be decoded.
+                try
+                {
+                    SerializerUtil.MessagePackDeserialize<SyncDataVModel>(
+                        CompressUtil.UnCompressByZstd(
+                            Convert.FromBase64String(apiResult.Data)));
+                }
+                catch (Exception e)
+                {
+                    LogUtil.Error($"数据同步异常！", e);
+                    throw new MessageException(e.Message);
+                }
+
                 foreach (var syncDataType in syncDataTypes)
                 {
                     if (syncDataHandleMapForDataType.TryGetValue(syncDataType, out var handle))

@@ -323,7 +323,7 @@ namespace DALLALIN.RMS.Business
             }
             // When unlockOther is true and another session already holds a lock, no new lock is
             // created and the blocking lock is returned to the caller. A null return therefore
-            // means either that a lock was created or that creation failed in the catch block.
+            // means that a lock was created; a failure to create one is thrown to the caller.
             if (unlockOther)
             {
                 //检查锁桌情况
@@ -352,8 +352,8 @@ namespace DALLALIN.RMS.Business
 
                 if (staffId == 0)
                 {
-                    // This is thrown inside the try block, so the catch below swallows it and the
-                    // method returns null as if the lock had succeeded.
+                    // This is thrown inside the try block, and the catch below rethrows it to the
+                    // caller.
                     throw new BusinessException("操作人不能为空！");
                 }
 
@@ -376,7 +376,7 @@ namespace DALLALIN.RMS.Business
             }
             catch
             {
-                return null;
+                throw;
             }
         }
 

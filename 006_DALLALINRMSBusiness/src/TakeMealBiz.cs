@@ -2,6 +2,7 @@ using MySql.Data.MySqlClient;
 using DALLALIN.RMS.Infrastructure;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using static DALLALIN.RMS.Business.Infrastructure.DbUtil;
 
@@ -71,13 +72,13 @@ AND od.dining_order_id = {orderId} AND cross_status=0";
         {
             // Deletes rows created at or before now minus beforeDay days. With beforeDay 0, every
             // row up to this moment is removed.
-            string sql = $@"DELETE FROM cross_takemeal WHERE created_on<='{RMSDateTime.Now.AddDays(-beforeDay)}'";
+            string sql = $@"DELETE FROM cross_takemeal WHERE created_on<='{RMSDateTime.Now.AddDays(-beforeDay).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)}'";
             DataManager.IData.ExecuteNonQuery(sql);
         }
 
         public static List<TakeMealSerialViewModel> GetTakeMealSerial(int beforeMinutes)
         {
-            string sql = $@"SELECT * FROM cross_takemeal WHERE created_on >= '{RMSDateTime.Now.AddMinutes(-beforeMinutes)}'";
+            string sql = $@"SELECT * FROM cross_takemeal WHERE created_on >= '{RMSDateTime.Now.AddMinutes(-beforeMinutes).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)}'";
             // A row whose is_play_voice is missing or not numeric maps to 1, so it reads as
             // already played.
             return DataManager.IData.ExecuteDataTable(sql, false).AsEnumerable().Select(dr => new TakeMealSerialViewModel

@@ -55,10 +55,11 @@ SELECT * FROM `ol_takeout` WHERE  `ol_order_id` = '{0}' AND status_code=1;";
                 cmdCollection = string.Format(cmdCollection, onlineOrderId);
                 DataTable dtTakeOutInfo = DbUtil.DataManager.IData.ExecuteDataTable(cmdCollection, false);
 
-                // This reads the first row with no check on the count. An order with no live
-                // takeout row throws here, unlike the overload below, which checks for exactly one
+                // This reads the first row when there is one. An order with no live takeout row
+                // leaves takeoutInfo unset, while the overload below checks for exactly one
                 // row.
-                takeoutInfo = GetRepository<OlTakeoutInfo>(null).GetModel(dtTakeOutInfo.Rows[0]);
+                if (dtTakeOutInfo.Rows.Count > 0)
+                    takeoutInfo = GetRepository<OlTakeoutInfo>(null).GetModel(dtTakeOutInfo.Rows[0]);
             }
         }
         /// <summary>

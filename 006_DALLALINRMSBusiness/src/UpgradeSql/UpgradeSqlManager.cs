@@ -446,8 +446,9 @@ CREATE TABLE IF NOT EXISTS `pos_sql_upgrade_record` (
             string token = scanner.NextToken();
             while (token != null)
             {
-                // Tokens flagged as comments never end a statement or change the delimiter.
-                if (scanner.IsComment)
+                // Tokens flagged as comments, and quoted tokens, never end a statement or change
+                // the delimiter.
+                if (scanner.IsComment || (token.Length > 0 && (token[0] == '\'' || token[0] == '"' || token[0] == '`')))
                 {
                     token = scanner.NextToken();
                     continue;

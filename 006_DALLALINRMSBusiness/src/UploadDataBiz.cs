@@ -298,10 +298,14 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public string GetPrimaryKey(string tableName)
         {
-            // Returns an empty string for any table name not in DicTableKey. Callers treat that as
-            // "do not update".
+            // Returns an empty string for any table name not in DicTableKey and not one of the two
+            // tables resolved through their repository below. Callers treat that as "do not update".
             if (DicTableKey.ContainsKey(tableName))
                 return DicTableKey[tableName];
+            else if (tableName == EleOrderInfo.RMS_MAIN_TABLE)
+                return GetRepository<EleOrderInfo>().ReceivePrimaryKeyName;
+            else if (tableName == KdsStaffAttendanceLogInfo.RMS_MAIN_TABLE)
+                return GetRepository<KdsStaffAttendanceLogInfo>().ReceivePrimaryKeyName;
             else
                 return string.Empty;
         }

@@ -271,7 +271,7 @@ WHERE s.`status_code`=1 AND s.is_enable=1 AND (m.`organization_id`=@shopOrg OR s
             {
                 var condition = new ConditionCollection();
                 condition.Add(new Condition("StatusCode", 1));
-                userInfoList = GetRepository<UserInfo>().ListModel(condition);
+                userInfoList = FindUserList();
 
                 SetCacheValue(userInfoList);
             }

@@ -318,6 +318,13 @@ namespace DALLALIN.RMS.Business
             if (_needSaveFile && orderData == null)
             {
                 orderData = CreateOrderDataFromFile();
+                if (orderData != null)
+                {
+                    lock (synLocker)
+                    {
+                        _dishData[sessionId] = orderData;
+                    }
+                }
             }
 
             if (orderData != null)

@@ -166,8 +166,8 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// Reads Ticket.SoldAmt for the principal, so it needs a loaded Ticket. SaleIncome follows
-        /// the same rules as CalcSaleIncome.
+        /// Reads Ticket.SoldAmt for the principal, or keeps the item's own PrincipalAmount when no
+        /// Ticket is loaded. SaleIncome follows the same rules as CalcSaleIncome.
         /// </summary>
         public override ConsumptionPaymentInfo CreatePaymentInfo()
         {
@@ -187,7 +187,7 @@ namespace DALLALIN.RMS.Business
             // SaleIncome unset.
             if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
-                payment.SaleIncome = Ticket.SoldAmt;
+                payment.SaleIncome = Ticket == null ? 0m : Ticket.SoldAmt;
             }
             else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {
@@ -199,7 +199,7 @@ namespace DALLALIN.RMS.Business
             }
             payment.TicketId = TicketId;
             payment.TicketPattern = TicketPattern;
-            payment.PrincipalAmount = Ticket.SoldAmt;
+            payment.PrincipalAmount = Ticket == null ? PrincipalAmount : Ticket.SoldAmt;
             return payment;
 
         }

@@ -20,6 +20,21 @@ namespace DALLALIN.RMS.DTO
             CreateAmountItems();
         }
 
+        private static AmountShowInfo CopyItem(AmountShowInfo o)
+        {
+            return new AmountShowInfo
+            {
+                LabelName = o.LabelName,
+                Amount = o.Amount,
+                DisplaySort = o.DisplaySort,
+                AmountSort = o.AmountSort,
+                Visible = o.Visible,
+                AmountSuffix = o.AmountSuffix,
+                LabelPrefix = o.LabelPrefix,
+                ShowLabelPrefix = o.ShowLabelPrefix
+            };
+        }
+
         private void CreateAmountItems()
         {
             // Original amount shows only when some preferential amount exists; otherwise it equals
@@ -95,11 +110,10 @@ namespace DALLALIN.RMS.DTO
                 }
 
                 // Final Take(5) is a guard; after the top-up steps the list never exceeds five.
-                items = items.OrderBy(o => o.DisplaySort).Take(5).ToList();
+                items = items.OrderBy(o => o.DisplaySort).Take(5).Select(CopyItem).ToList();
                 items.ForEach(o =>
                 {
-                    // The prefix is prepended to the shared item's label, so reading this property
-                    // twice prefixes the label twice.
+                    // The prefix is prepended to the label of a copy of the shared item.
                     if (o.ShowLabelPrefix)
                     {
                         o.LabelName = o.LabelPrefix + o.LabelName;
@@ -154,13 +168,13 @@ namespace DALLALIN.RMS.DTO
                     }
                 }
 
-                items = items.OrderBy(o => o.DisplaySort).ToList();
+                items = items.OrderBy(o => o.DisplaySort).Select(CopyItem).ToList();
                 items.ForEach(o =>
                 {
                     if (o.ShowLabelPrefix)
                     {
                         // Colon is stripped from the label here, unlike the settlement view; this
-                        // also mutates the shared item.
+                        // changes only a copy of the shared item.
                         o.LabelName = o.LabelPrefix + o.LabelName.Replace(":", "");
                     }
                 });

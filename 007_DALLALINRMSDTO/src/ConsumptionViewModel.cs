@@ -44,9 +44,9 @@ namespace DALLALIN.RMS.DTO
 
             // TableCardNo holds several card numbers separated by commas.
             string[] roomnames = TableCardNo.Split(',');
-            // This is a substring match, not an exact one. Searching for "1" also matches "12".
+            // This is an exact match, not a substring one. Searching for "1" does not match "12".
             // Split never returns null or an empty array.
-            if (roomnames != null && roomnames.Length > 0 && roomnames.ToList().Exists(t => t.Contains(tableCardNo)))
+            if (roomnames != null && roomnames.Length > 0 && roomnames.ToList().Exists(t => t == tableCardNo))
             {
                 return true;
             }

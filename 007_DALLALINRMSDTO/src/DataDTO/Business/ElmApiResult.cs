@@ -167,7 +167,7 @@ namespace DALLALIN.RMS.DTO.DataDTO.Business
             /// <summary>
             /// 等级个数对应气泡等级描述
             /// </summary>
-            public List<short> numRatings { get; set; }
+            public List<int> numRatings { get; set; }
             /// <summary>
             /// 0:不支持在线支付; 1:支持在线支付
             /// </summary>
@@ -792,7 +792,7 @@ namespace DALLALIN.RMS.DTO.DataDTO.Business
                 /// <summary>
                 /// 菜品重量，为空表示SKU没有设置重量单位：g
                 /// </summary>
-                public int weight { get; set; }
+                public int? weight { get; set; }
                 /// <summary>
                 /// 活动等级
                 /// </summary>

@@ -1608,8 +1608,8 @@ namespace DALLALIN.RMS.DTO
         {
             // 配置文件路径
             string path = configPath;
-            // An empty or blank argument means the default XML location. The JSON path is always
-            // the default location, whatever path was passed.
+            // An empty or blank argument means the default XML location. The default JSON file is
+            // consulted only when no path was passed.
             if (string.IsNullOrWhiteSpace(path))
             {
                 path = GetConfigFilePath();
@@ -1620,7 +1620,7 @@ namespace DALLALIN.RMS.DTO
 
             if (!File.Exists(path))
             {
-                if (File.Exists(configJsonFile))
+                if (string.IsNullOrWhiteSpace(configPath) && File.Exists(configJsonFile))
                 {
                     try
                     {
@@ -1700,9 +1700,9 @@ namespace DALLALIN.RMS.DTO
                 return cfg;
             }
 
-            // The XML file exists here, but JSON still wins: when it loads, it is returned at once
-            // without the reader-list defaults that are applied further down.
-            if (File.Exists(configJsonFile))
+            // The XML file exists here, but for the default path JSON still wins: when it loads, it
+            // is returned at once without the reader-list defaults that are applied further down.
+            if (string.IsNullOrWhiteSpace(configPath) && File.Exists(configJsonFile))
             {
                 try
                 {
@@ -1896,8 +1896,8 @@ namespace DALLALIN.RMS.DTO
         /// <returns></returns>
         public static DeviceConfig LoadFromConfig(string configPath)
         {
-            // Only the XML location can be overridden; JSON is still read from the default Data
-            // folder. The result is not stored in Default.
+            // Only the given XML file is read; the default JSON file is not consulted. The result
+            // is not stored in Default.
             return DeviceConfig.Load(configPath);
         }
 

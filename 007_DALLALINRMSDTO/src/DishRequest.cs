@@ -56,7 +56,8 @@ namespace DALLALIN.RMS.DTO {
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            int nameHash = this.RequestName == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(this.RequestName);
+            return this.RequestId.GetHashCode() ^ nameHash;
         }
     }
 }

@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Infrastructure
             List<FuncItem> newList = new List<FuncItem>();
             list.ForEach(o =>
             {
-                var item = dataSource.Find(f => f.Name == o.Name);
+                var item = o.Name == -1 ? null : dataSource.Find(f => f.Name == o.Name);
                 if (item != null)
                 {
                     item.ShortcutKey = o.ShortcutKey;

@@ -87,9 +87,10 @@ namespace DALLALIN.RMS.Infrastructure
         /// <returns></returns>
         public static double PixelsWidthToMillimeters(int pixel)
         {
-            // Pixels per millimetre is rounded to an int first. At 96 dpi 3.78 becomes 4, so 100
-            // px gives 25 mm.
-            double oneMm = MillimetersToPixelsWidth(1d);
+            // Pixels per millimetre is kept unrounded. At 96 dpi it is 3.78, so 100
+            // px gives about 26.5 mm.
+            MillimetersToPixelsWidth(1d);
+            double oneMm = _dpi / (double)25.4;
             return pixel / oneMm;
         }
         /// <summary>

@@ -126,7 +126,7 @@ namespace DALLALIN.RMS.Infrastructure
                 {
                     // Copies the items into the existing list, so later changes to the caller's
                     // list do not show here. A null value throws in AddRange.
-                    _funcList = _funcList == null ? new List<FuncItem>() : _funcList;
+                    _funcList = _funcList == null || ReferenceEquals(_funcList, value) ? new List<FuncItem>() : _funcList;
                     _funcList.Clear();
                     _funcList.AddRange(value);
                 }
@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Infrastructure
             {
                 // A null or empty value clears the groups. The values are copied, so the caller's
                 // list stays independent.
-                _groupList = _groupList == null ? new List<int>() : _groupList;
+                _groupList = _groupList == null || ReferenceEquals(_groupList, value) ? new List<int>() : _groupList;
                 _groupList.Clear();
                 if (value != null && value.Count > 0)
                 {

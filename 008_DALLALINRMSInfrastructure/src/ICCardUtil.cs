@@ -87,8 +87,10 @@ namespace DALLALIN.RMS.Infrastructure
         /// <param name="param">附加参数</param>
         public void ScanReadCardBody(object param)
         {
-            // This loop runs on a thread-pool thread, and _param must be set before the class is
-            // built with thread = true. Close() sets _icdev to -1, and that is what ends the loop.
+            // This loop runs on a thread-pool thread, and it waits until _param has been set
+            // through ReadCardParam. Close() sets _icdev to -1, and that is what ends the loop.
+            while (_param == null)
+                Thread.Sleep(500);
             _icdev = rf_init(_param.Port, _param.Baud);
             if (_icdev >= 0)
             {
@@ -129,6 +131,7 @@ namespace DALLALIN.RMS.Infrastructure
             {
                 if (!SeekCard())//寻卡
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("读卡ID寻卡失败！");
                 }
 
@@ -205,6 +208,7 @@ namespace DALLALIN.RMS.Infrastructure
             {
                 if (!SeekCard())//寻卡
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("读卡寻卡失败！");
                 }
 
@@ -225,6 +229,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                 if (pwdFlag <= 0)
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("读卡密码错误！");
                 }
 
@@ -280,6 +285,7 @@ namespace DALLALIN.RMS.Infrastructure
             {
                 if (!SeekCard())//寻卡
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("写卡寻卡失败！");
                 }
 
@@ -297,6 +303,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                 if (pwdFlag <= 0)
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("写卡密码错误！");
                 }
 
@@ -307,7 +314,10 @@ namespace DALLALIN.RMS.Infrastructure
                 {
                     pwdFlag = pwds.Keys.FirstOrDefault();
                     if (!ChangeCardKey(pwds[pwdFlag]))
+                    {
+                        Close();
                         throw new Evt.Framework.Common.MessageException("写卡改卡密码失败！");
+                    }
                 }
 
                 data = DataEncoderCallback(data, pwdFlag, context);
@@ -315,6 +325,7 @@ namespace DALLALIN.RMS.Infrastructure
                 // One block holds 16 bytes, so the encoded data must be exactly 32 hex digits.
                 if (data.Length != 32)
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException(string.Format("写卡数据长度不等于32！当前长度：{0}", data.Length));
                 }
 
@@ -332,6 +343,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                 if (i != data.Length)
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("写卡数据必须为十六进制数！");
                 }
 
@@ -369,6 +381,7 @@ namespace DALLALIN.RMS.Infrastructure
             {
                 if (!SeekCard())//寻卡
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("复位寻卡失败！");
                 }
 
@@ -387,6 +400,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                 if (pwdFlag <= 0)
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("复位密码错误！");
                 }
 
@@ -395,6 +409,7 @@ namespace DALLALIN.RMS.Infrastructure
                 // in. The returned value is the key that matched before the reset.
                 if (!ChangeCardKey(_param.InitPwd))//更换密码
                 {
+                    Close();
                     throw new Evt.Framework.Common.MessageException("复位改卡密码失败！");
                 }
 

@@ -56,8 +56,8 @@ namespace DALLALIN.RMS.Infrastructure
         }
 
         /// <summary>
-        /// With thread set, polling starts on a pool thread at once, so ReadCardParam must be
-        /// assigned before the pool runs it, or _param is null.
+        /// With thread set, polling starts on a pool thread at once and waits until
+        /// ReadCardParam is assigned.
         /// </summary>
         public ICTouchCardUtil(bool thread = false)
         {
@@ -73,6 +73,8 @@ namespace DALLALIN.RMS.Infrastructure
         public void ScanReadCardBody(object param)
         {
             string miId = string.Empty;
+            while (_param == null)
+                Thread.Sleep(500);
             _icdev = ic_init(_param.Port, _param.Baud);
             if (_icdev < 0) return;
 
@@ -219,6 +221,7 @@ namespace DALLALIN.RMS.Infrastructure
                 // match.
                 if (rightpwd <= 0)
                 {
+                    Close();
                     throw new MessageException("写卡密码错误！");
                 }
 
@@ -231,6 +234,7 @@ namespace DALLALIN.RMS.Infrastructure
                     rightpwd = pwdId;
                     if (!ChangeCardKey(pwds[rightpwd]))
                     {
+                        Close();
                         throw new MessageException("写卡改卡密码失败！");
                     }
                 }
@@ -241,6 +245,7 @@ namespace DALLALIN.RMS.Infrastructure
                 // written to the card.
                 if (headData.Length != 32)
                 {
+                    Close();
                     throw new MessageException(string.Format("写卡数据长度不等于32！当前长度：{0}", headData.Length));
                 }
 
@@ -254,12 +259,13 @@ namespace DALLALIN.RMS.Infrastructure
                 }
                 if (st != headData.Length)
                 {
+                    Close();
                     throw new MessageException("写卡数据必须为十六进制数！");
                 }
                 byte[] Snr = new byte[16];
 
                 // asc_hex is given 32 ASCII digits and fills the 16-byte Snr, two digits per byte.
-                asc_hex(Encoding.ASCII.GetBytes(headData), Snr, 32);
+                asc_hex(Encoding.ASCII.GetBytes(headData), Snr, 16);
                 // Writes the same 16 bytes at the same offset that ReadCard reads, so a number
                 // written here reads back unchanged.
                 short crs = swr_4442(_icdev, (short)(_sector * 64 + _block * 16), 16, Snr);
@@ -271,6 +277,7 @@ namespace DALLALIN.RMS.Infrastructure
                 }
                 else if (crs == -129)
                 {
+                    Close();
                     throw new MessageException("此卡已被锁死，请换新卡！");
                 }
                 Close();
@@ -297,6 +304,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                 if (rightpwd <= 0)
                 {
+                    Close();
                     throw new MessageException("复位卡密码错误！");
                 }
 
@@ -304,6 +312,7 @@ namespace DALLALIN.RMS.Infrastructure
                 // returned id is the one that matched, not the new one.
                 if (!ChangeCardKey(_param.InitPwd))
                 {
+                    Close();
                     throw new MessageException("复位改卡密码失败！");
                 }
 
@@ -313,7 +322,7 @@ namespace DALLALIN.RMS.Infrastructure
             }
 
             // 0 means the device could not be opened; a wrong password or a failed change throws
-            // instead and leaves the device open.
+            // instead.
             return 0;
         }
 

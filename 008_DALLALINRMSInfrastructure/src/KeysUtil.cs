@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Infrastructure {
             // Map type 2 asks the OS for the unshifted character of a virtual key under the
             // current keyboard layout. It returns 0 when the key has no character, which gives
             // '\0' here.
-            return Convert.ToChar(MapVirtualKey((uint)k, 2));
+            return Convert.ToChar(MapVirtualKey((uint)k, 2) & 0xFFFF);
         }
 
         public static string KeyCodeToStr(Keys k) {
@@ -370,6 +370,12 @@ namespace DALLALIN.RMS.Infrastructure {
                     break;
                 case Keys.Insert:
                 case Keys.Delete:
+                case Keys.Home:
+                case Keys.End:
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
                 case Keys.F1:
                 case Keys.F2:
                 case Keys.F3:

@@ -253,10 +253,10 @@ namespace DALLALIN.RMS.Infrastructure
         {
             // 验证
             if (_dataSource == null ||
-                _dataSource.Count <= PageSize ||
+                _dataSource.Count <= PageSize - DynamicPlaceHolderCount ||
                 PageSize - DynamicPlaceHolderCount <= 0)
             {
-                // A null list, a list no longer than PageSize, or no room left after placeholders
+                // A null list, a list no longer than the items per page, or no room left after placeholders
                 // all give a single page.
                 PageCount = 1;
                 return;

@@ -277,10 +277,10 @@ namespace DALLALIN.RMS.Infrastructure
                 if (newList.Count > 1)//说明有注入过
                 {
                     // Keeps the "other" entry and any injected item whose id is still in the
-                    // current data. Two things to know: the test subtracts extendMinValue from the
-                    // tuple id, not from the Name as in the insert, and the pruned newList is not
-                    // written back to patternGroup.FuncList.
-                    newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 - extendMinValue == o.Name));
+                    // current data, and writes the pruned list back to patternGroup.FuncList with
+                    // its blank slots kept.
+                    newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 + extendMinValue == o.Name));
+                    patternGroup.FuncList = patternGroup.FuncList.FindAll(o => o.Name == -1 || newList.Contains(o));
                 }
                 else
                 {
@@ -303,15 +303,15 @@ namespace DALLALIN.RMS.Infrastructure
             var otherPattern = _funcList.Find(f => f.Name == (int)PaymentFuncType.OtherPaymentPattern);
             if (otherPattern != null)
             {
-                // newList is reused; clearing it also empties the list just assigned to
-                // patternGroup.FuncList when the first-injection branch ran.
-                newList.Clear();
+                // A fresh list is used here, so the list just assigned to patternGroup.FuncList
+                // stays intact.
+                newList = new List<FuncItem>();
                 newList.AddRange(otherPattern.FuncList);
                 //移除当前配置中，支付组不存在的选项
-                newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 - extendMinValue == o.Name));//移除已不存在的扩展付款方式
-                // Adds every extended method that has no entry in the pattern group, so no method
-                // is lost to the direct-slot limit.
-                _extendPaymentPatternData.FindAll(o => !patternGroup.FuncList.Exists(f => f.Name - extendMinValue == o.Item1)).ForEach(o =>
+                newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 + extendMinValue == o.Name));//移除已不存在的扩展付款方式
+                // Adds every extended method that has no entry in the pattern group or in this
+                // list, so no method is lost to the direct-slot limit and none is listed twice.
+                _extendPaymentPatternData.FindAll(o => !patternGroup.FuncList.Exists(f => f.Name - extendMinValue == o.Item1) && !newList.Exists(f => f.Name - extendMinValue == o.Item1)).ForEach(o =>
                 {
                     newList.Add(new FuncItem(false) { Name = extendMinValue + o.Item1, Desc = o.Item2, ShortcutKey = o.Item3, GroupList = new List<int> { (int)PaymentFuncType.PaymentPattern, (int)PaymentFuncType.OtherPaymentPattern } });//补足新增的扩展付款方式
                 });

@@ -221,28 +221,32 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     byte[] data2 = new byte[] { 0x1D, 0x61, 0xFF };
                     Write(data2);
                     byte[] receiveData = Contact.Read(100);
-                    LogUtil.Debug($"开启自动回复，{receiveData[0]}， {receiveData[1]}， {receiveData[2]}， {receiveData[3]}");
-                    // The first four reply bytes are logged before the length check, so a reply
-                    // shorter than 4 bytes throws.
-                    if (receiveData.Length != 0 && ((receiveData[3] & (0x4F)) == (0x4F)))
+                    if (receiveData.Length >= 4)
+                        LogUtil.Debug($"开启自动回复，{receiveData[0]}， {receiveData[1]}， {receiveData[2]}， {receiveData[3]}");
+                    // The first four reply bytes are logged only when the reply holds at least
+                    // 4 bytes.
+                    if (receiveData.Length >= 4 && ((receiveData[3] & (0x4F)) == (0x4F)))
                     {
                         byte[] data3 = new byte[] { 0x1B, 0x41 };
                         Write(data3);//清除禁止打印标志
                         byte[] receiveData1 = Contact.Read(100);
-                        LogUtil.Debug($"清除禁止打印，{receiveData1[0]}， {receiveData1[1]}， {receiveData1[2]}， {receiveData1[3]}");
+                        if (receiveData1.Length >= 4)
+                            LogUtil.Debug($"清除禁止打印，{receiveData1[0]}， {receiveData1[1]}， {receiveData1[2]}， {receiveData1[3]}");
 
                         byte[] data4 = new byte[] { 0x10, 0x06, 0x07, 0x08, 0x04 };
                         Write(data4);//清除已完成清除禁止打印状态标志
                         byte[] receiveData2 = Contact.Read(100);
-                        LogUtil.Debug($"清除已完成清除禁止打印状态标志，{receiveData2[0]}， {receiveData2[1]}， {receiveData2[2]}， {receiveData2[3]}");
-                        // If the low 4 bits of the fourth status byte are not all set after the
-                        // clear, a further clear-state command is sent.
-                        if ((receiveData2[3] & (0x0F)) != (0x0F))//如果自动回复状态依旧是禁止打印状态，则复位打印机
+                        if (receiveData2.Length >= 4)
+                            LogUtil.Debug($"清除已完成清除禁止打印状态标志，{receiveData2[0]}， {receiveData2[1]}， {receiveData2[2]}， {receiveData2[3]}");
+                        // If the reply is short, or the low 4 bits of the fourth status byte are
+                        // not all set after the clear, a further clear-state command is sent.
+                        if (receiveData2.Length < 4 || (receiveData2[3] & (0x0F)) != (0x0F))//如果自动回复状态依旧是禁止打印状态，则复位打印机
                         {
                             byte[] data5 = new byte[] { 0x10, 0x06, 0x07, 0x08, 0x08 };
                             Write(data5);//消除已完成打印项目的状态
                             byte[] receiveData3 = Contact.Read(100);
-                            LogUtil.Debug($"复位打印机状态，{receiveData3[0]}， {receiveData3[1]}， {receiveData3[2]}， {receiveData3[3]}");
+                            if (receiveData3.Length >= 4)
+                                LogUtil.Debug($"复位打印机状态，{receiveData3[0]}， {receiveData3[1]}， {receiveData3[2]}， {receiveData3[3]}");
                         }
                     }
                 }
@@ -390,12 +394,12 @@ namespace DALLALIN.RMS.Infrastructure.Print
             // rows. The original timeout is put back afterwards.
             Contact.Timeout = 700 * rowsCount + 7000 + rowsCount / 10 * 1000;
             LogUtil.Info("Read开始时间:" + System.DateTime.Now);
-            // Read returns a buffer of the requested length whether or not any data arrived. An
-            // unanswered query therefore reads as 0, and 0 passes as a normal cutter state.
-            var data = Read(1);
+            // The byte count actually read decides whether the query was answered.
+            var data = new byte[1];
+            var readLength = Contact.Read(data);
             LogUtil.Info("Read结束时间:" + System.DateTime.Now);
             Contact.Timeout = timeOut;
-            if (data.Length == 0)
+            if (readLength <= 0)
             {
                 LogUtil.Info($"查询切刀状态未返回，");
                 return false;
@@ -545,8 +549,9 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     cmdBytes = new byte[] { (byte)16, (byte)4, (byte)2 };
                     contact.Write(cmdBytes);
                     var data2 = contact.Read(1);
+                    contact.Close();
                     // Bit 5 of the second reply means paper out. Anything else is reported as a
-                    // fault, and on this path the connection is left open.
+                    // fault, and the connection is closed on this path too.
                     if ((data2[0] & (byte)32) == (byte)32)//如果是打印机缺纸
                     {
                         printerStatus = PrinterStatus.PaperOut;

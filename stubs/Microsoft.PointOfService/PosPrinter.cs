@@ -23,6 +23,9 @@ namespace Microsoft.PointOfService
 
     public abstract class PosPrinter : PosCommon
     {
+        // Width argument of the bitmap calls that prints a bitmap at its own pixel size.
+        public const int PrinterBitmapAsIs = -11;
+
         public abstract bool AsyncMode { get; set; }
 
         public abstract int CharacterSet { get; set; }

@@ -488,7 +488,9 @@ namespace DALLALIN.RMS.Infrastructure.Print
                 {
                     Status = PrinterStatus.Fault;
                 }
-                // This path leaves the device opened and claimed, and Opened stays false.
+                // Opened is set so that Close releases the opened and claimed device.
+                Opened = true;
+                Close();
                 return new ActionMessage(false, $"无法启用设备{LogicalName}", "fault");
             }
 
@@ -508,6 +510,8 @@ namespace DALLALIN.RMS.Infrastructure.Print
                 {
                     Status = PrinterStatus.Fault;
                 }
+                Opened = true;
+                Close();
                 return new ActionMessage(false, $"OPOS中设置的打印机{LogicalName}不支持打印中文，请选择相应的型号", "fault");
             }
 
@@ -652,7 +656,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     {
                         // Prints at the bitmap's own width, with alignment argument 1 as passed to
                         // the driver.
-                        Printer.PrintMemoryBitmap(PrinterStation.Receipt, bitmap, bitmap.Width, 1);
+                        Printer.PrintMemoryBitmap(PrinterStation.Receipt, bitmap, PosPrinter.PrinterBitmapAsIs, 1);
                         printFlag = true;
                     }
                     catch (PosControlException error)
@@ -691,8 +695,8 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     try
                     {
                         // Stores the file as bitmap 1 at half the receipt line width, with -2 as
-                        // the alignment (the value GetPhotoAlignment uses for centre). It does not
-                        // print it; a later print of the bitmap escape sequence does.
+                        // the alignment (the value GetPhotoAlignment uses for centre). The bitmap
+                        // escape sequence printed after the loop prints it.
                         Printer.SetBitmap(1, PrinterStation.Receipt, photoPath, Printer.RecLineWidth / 2, -2);
                         printFlag = true;
                     }
@@ -710,6 +714,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                 {
                     return new ActionMessage(false, string.Format("无法打印图片{0}", photoPath));
                 }
+                Printer.PrintNormal(PrinterStation.Receipt, "\x1b|1B");
                 return new ActionMessage(true);
             }
             else

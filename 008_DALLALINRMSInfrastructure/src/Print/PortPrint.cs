@@ -283,16 +283,16 @@ namespace DALLALIN.RMS.Infrastructure.Print
             if (barCodeType == 1)//code128
             {
                 Write(new byte[] { 0x1d, 0x77, 4 });//设置数据宽度4
-                // Code128 (0x43) is sent with a fixed length byte of 12, whatever the length of
-                // barCode, followed by a trailing 0.
-                sendbytes = new List<byte> { 0x1D, 0x6b, 0x43, 0x0C };//最后以00结束
+                // Code128 (0x49) is sent with code set B selected, using the content length plus
+                // the two code-set bytes, followed by a trailing 0.
+                sendbytes = new List<byte> { 0x1D, 0x6b, 0x49, (byte)(barCode.Length + 2), 0x7B, 0x42 };//最后以00结束
             }
             else//code39
             {
                 Write(new byte[] { 0x1d, 0x77, 2 });//设置数据宽度2
                 // Code39 is sent using function B with the real content length. Each char is cut
                 // to one byte.
-                sendbytes = new List<byte> { 0x1D, 0x6b, 0x49, (byte)barCode.Length };
+                sendbytes = new List<byte> { 0x1D, 0x6b, 0x45, (byte)barCode.Length };
             }
             Array.ForEach(barCode.ToArray(), c =>
             {

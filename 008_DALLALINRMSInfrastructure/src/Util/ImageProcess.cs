@@ -321,8 +321,9 @@ namespace DALLALIN.RMS.Infrastructure.Util
             _imageStream = new MemoryStream();
             // The image is copied into the stream before disposal. Every later step reloads it
             // from this stream.
-            _image.Save(_imageStream, _image.RawFormat);
-            _imageFormat = _image.RawFormat;
+            ImageFormat sourceFormat = _image.RawFormat.Guid == ImageFormat.MemoryBmp.Guid ? ImageFormat.Png : _image.RawFormat;
+            _image.Save(_imageStream, sourceFormat);
+            _imageFormat = sourceFormat;
             this._oldSize.Width = _image.Width;
             this._oldSize.Height = _image.Height;
             this._targetSize.Width = this._oldSize.Width;
@@ -357,15 +358,16 @@ namespace DALLALIN.RMS.Infrastructure.Util
             float p = Math.Min(wp, hp);
             this._targetSize.Width = width;
             this._targetSize.Height = height;
-            // Shrinks when either side is too large. A landscape source fills the full width and
-            // is centred vertically: in the example, 400x200 drawn at Y 100. A portrait source
+            // Shrinks when either side is too large. A landscape source is scaled by p and
+            // centred: in the example, 400x200 drawn at Y 100. A portrait source
             // fills the height and is centred horizontally.
             if (this._oldSize.Width > width || this._oldSize.Height > height)
             {
                 if (this._oldSize.Width > this._oldSize.Height)
                 {
-                    this._positionEnd.X = (int)(width);
+                    this._positionEnd.X = (int)(this._oldSize.Width * p);
                     this._positionEnd.Y = (int)(this._oldSize.Height * p);
+                    this._positionStart.X = (int)(width / 2f - this._positionEnd.X / 2f);
                     this._positionStart.Y = (int)(height / 2f - this._positionEnd.Y / 2f);
                 }
                 else
@@ -415,6 +417,10 @@ namespace DALLALIN.RMS.Infrastructure.Util
             this._positionStart.Y = 0;
             this._positionEnd.X = this._oldSize.Width;
             this._positionEnd.Y = this._oldSize.Height;
+            this._cutStart.X = 0;
+            this._cutStart.Y = 0;
+            this._cutEnd.X = this._oldSize.Width;
+            this._cutEnd.Y = this._oldSize.Height;
             this._image = Image.FromStream(_imageStream);
             return new Size(this._oldSize.Width, this._oldSize.Height);
         }
@@ -446,7 +452,10 @@ namespace DALLALIN.RMS.Infrastructure.Util
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
                     this._bitmap.Save(memoryStream, ImageFormat.Bmp);
-                    this._image = Image.FromStream(memoryStream);
+                    using (Image streamImage = Image.FromStream(memoryStream))
+                    {
+                        this._image = new Bitmap(streamImage);
+                    }
                 }
             }
             this._cutStart.X = startX;

@@ -161,9 +161,9 @@ namespace DALLALIN.RMS.Infrastructure.Util
             if (this.Opened)
             {
                 bytes = new byte[length];
-                // Returns null when not open. The received count is ignored, so unfilled bytes
-                // stay zero.
-                this._socket.Receive(bytes, bytes.Length, SocketFlags.None);
+                // Returns null when not open. The array is trimmed to the received count.
+                int k = this._socket.Receive(bytes, bytes.Length, SocketFlags.None);
+                if (k < bytes.Length) Array.Resize(ref bytes, k);
             }
             return bytes;
         }

@@ -98,6 +98,7 @@ namespace DALLALIN.RMS.Infrastructure.Util
         {
             // Port is a device name such as "LPT1". It is opened write-only and unshared, so a
             // second open fails while this handle is held.
+            this.Close();
             m_lpt = CreateFile(
                 Port,                     // pointer to name of the file
                 GENERIC_WRITE,             // access (read-write) mode

@@ -577,6 +577,7 @@ namespace DALLALIN.RMS.Infrastructure
                         }
                         WeightApi.ClosePort(_steelyardParam);
                         break;
+                    case SteelyardBrandEnum.托利多iSmart或FreshWayPC秤:
                     case SteelyardBrandEnum.容大PC秤:
                         if (timer != null)
                         {
@@ -3383,11 +3384,11 @@ namespace DALLALIN.RMS.Infrastructure
                                 // Unit code "001" halves the value, so 3.000 is reported as 1.500.
                                 weight = controlResult / 2;
                                 break;
-                            case "0x2":
+                            case "010":
                                 //磅
                                 weight = controlResult * 0.454M;
                                 break;
-                            case "0x4":
+                            case "100":
                                 //盎司
                                 weight = controlResult * 0.028M;
                                 break;
@@ -3660,7 +3661,7 @@ namespace DALLALIN.RMS.Infrastructure
                             CloseEngine();
                             System.Threading.Thread.Sleep(500);
                             _clearZeroResult = WeightApi.ClearZero(_steelyardParam);
-                            StartEngine(null);
+                            StartEngine(_steelyardParam);
                             break;
                     }
                 }
@@ -3753,7 +3754,7 @@ namespace DALLALIN.RMS.Infrastructure
                             CloseEngine();
                             System.Threading.Thread.Sleep(500);
                             _peelSkinResult = WeightApi.PeelSkin(_steelyardParam);
-                            StartEngine(null);
+                            StartEngine(_steelyardParam);
                             break;
                     }
                 }
@@ -3836,14 +3837,14 @@ namespace DALLALIN.RMS.Infrastructure
                 if (_steelyardParam != null)
                 {
                     // For this model the serial engine is stopped so that the library can use the
-                    // port, then restarted. StartEngine is passed null here.
+                    // port, then restarted. StartEngine is passed the current settings here.
                     if (_steelyardParam.Name == SteelyardBrandEnum.顶尖PS1X)
                     {
 
 
                         CloseEngine();
                         allvalue = WeightApi.GetAllValue(_steelyardParam);
-                        StartEngine(null);
+                        StartEngine(_steelyardParam);
                     }
                     else
                     {

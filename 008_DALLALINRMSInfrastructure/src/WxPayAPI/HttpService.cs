@@ -57,7 +57,7 @@ namespace DALLALIN.RMS.Infrastructure.WxPayAPI
                 {
                     string path = certPath;
                     LogUtil.Info("path=" + path + ";" + "pwd=******");
-                    X509Certificate2 cert = new X509Certificate2(path, certPwd, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
+                    X509Certificate2 cert = new X509Certificate2(path, certPwd, X509KeyStorageFlags.MachineKeySet);
                     request.ClientCertificates.Add(cert);
                     LogUtil.Debug("WxPayApi:PostXml used cert");
                 }

@@ -60,8 +60,9 @@ namespace DALLALIN.RMS.Print.BillPrints
         private int _maxPageIndex = 0; //总页码数 从0页开始
 
         /// <summary>
-        /// Set when every row fits on the first page; then no subtotal text is drawn and the total
-        /// row takes the line right under the last detail row.
+        /// Set when every row fits on the first page, with room left for a header or footer that
+        /// prints only on the end page; then no subtotal text is drawn and the total row takes the
+        /// line right under the last detail row.
         /// </summary>
         private bool _isSinglePage = false; //单页数据标记
         private int _totalDetailCount = 0; //明细信息总数
@@ -232,8 +233,30 @@ namespace DALLALIN.RMS.Print.BillPrints
                 }
                 else
                 {
-                    _isSinglePage = true;
-                    _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
+                    //只有一页时首页也是尾页，还需扣除只在尾页打印的表头表尾高度
+                    int endPageHeight = pageHeight;
+                    if (Data.Header.PrintMode == EHeaderOrBottomPrintMode.OnlyEndPage)
+                    {
+                        endPageHeight -= Data.Header.Size.Height;
+                    }
+                    if (Data.Bottom.PrintMode == EHeaderOrBottomPrintMode.OnlyEndPage)
+                    {
+                        endPageHeight -= Data.Bottom.Size.Height;
+                    }
+                    int endPageCapacity = (endPageHeight / Data.Detail.PerLineHeight) - 1 - (Data.Detail.IsPrintSubTotal ? 1 : 0);
+
+                    if (_totalDetailCount <= endPageCapacity)
+                    {
+                        _isSinglePage = true;
+                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
+                    }
+                    else
+                    {
+                        //首页放下全部明细，尾页只打印表头表尾及总计
+                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
+                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(_totalDetailCount, _totalDetailCount - 1));
+                        _maxPageIndex = 1;
+                    }
 
                 }
 
@@ -323,6 +346,15 @@ namespace DALLALIN.RMS.Print.BillPrints
 
                     //比最大容纳行数小,预留一行
                     perPageCapacity--;
+
+                    if (total > perPageCapacity)
+                    {
+                        //尾页放不下的行先单独占一页
+                        int lastPageRows = Math.Max(perPageCapacity, 0);
+                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(y, this._totalDetailCount - lastPageRows - 1));
+                        y = this._totalDetailCount - lastPageRows;
+                        _maxPageIndex = _maxPageIndex + 1;
+                    }
 
                     _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(y, this._totalDetailCount - 1));
 

@@ -221,6 +221,10 @@ namespace DALLALIN.RMS.Print.PrintDevice
                 ErrorCode ec = ErrorCode.LibUSB_IO_ERROR;
                 try
                 {
+                    if (copies == 0)
+                    {
+                        return new ActionMessage(true);
+                    }
                     usbDevice = UsbDevice.OpenUsbDevice(usbFinder);
                     if (usbDevice == null)
                     {
@@ -242,8 +246,9 @@ namespace DALLALIN.RMS.Print.PrintDevice
                         endPoint = _currentSelectEp;
                     }
 
-                    // The writer starts on endpoint 1 or on the endpoint that last succeeded, and
-                    // any endpoint that fails a write bumps the number and reopens, up to 15.
+                    // The writer starts on endpoint 1 or on the endpoint that last succeeded. If the
+                    // remembered endpoint fails a write, it is forgotten and the search restarts at
+                    // 1; any other endpoint that fails bumps the number and reopens, up to 15.
                     writer = usbDevice.OpenEndpointWriter((WriteEndpointID)(byte)endPoint);
                     reader = usbDevice.OpenEndpointReader(ReadEndpointID.Ep01);
 
@@ -267,7 +272,15 @@ namespace DALLALIN.RMS.Print.PrintDevice
                         ec = writer.Write(res2, writeTimeOut, out bytesWrite);
                         if (ec != ErrorCode.None)
                         {
-                            endPoint++;
+                            if (_currentSelectEp > 0)
+                            {
+                                endPoint = 1;
+                                _currentSelectEp = -1;
+                            }
+                            else
+                            {
+                                endPoint++;
+                            }
                             writer.Dispose();
                             writer = usbDevice.OpenEndpointWriter((WriteEndpointID)(byte)endPoint);
                         }
@@ -276,8 +289,8 @@ namespace DALLALIN.RMS.Print.PrintDevice
                     if (ec == ErrorCode.None)
                     {
                         // The probe write printed one copy, so only the remaining copies are sent
-                        // in the loop below. With copies 0 the byte wraps to 255 and 255 more
-                        // labels would be written.
+                        // in the loop below. Copies is at least 1 here, because a job with no
+                        // copies returns before the device is opened.
                         copies--;
                         // The endpoint that worked is remembered for every later job and device,
                         // so the next job skips the search.

@@ -202,14 +202,14 @@ namespace DALLALIN.RMS.Print.PrintEngine
 
         /// <summary>
         /// Returns the printed width of the text, scaling the string's BLength by the width
-        /// multiplier for the mode; only absolute sizes 3, 4, 6, 7 and 20 widen it.
+        /// multiplier for the mode; only mode codes 3, 4, 6, 7 and 20 widen it.
         /// </summary>
         public int GetCellTextBn()
         {
             // This reads _text directly, so the space padding added by Txt for blank cells is
             // counted only after Txt has been read once.
             int iCount = _text.BLength();
-            switch ((int)Math.Abs(Fs))
+            switch ((int)Fst)
             {
                 case 3:
                 case 4:

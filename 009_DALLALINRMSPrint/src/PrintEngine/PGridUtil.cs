@@ -18,7 +18,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
         protected PRow CopyPrintRowStyle(PRow prtRow)
         {
             PRow newPrtRow = BusinessLogicCommon.ObjectCopyUtil.DeepCloneByEmit(prtRow);
-            newPrtRow.Cl.ForEach(cell => cell.Txt = "".PadBLeft(cell.Bn, ' '));
+            newPrtRow.Cl.ForEach(cell => { cell.Txt = "".PadBLeft(cell.Bn, ' '); cell.Img = string.Empty; cell.Barcode = string.Empty; cell.QRCode = string.Empty; cell.CellType = PCellType.Text; });
             return newPrtRow;
         }
 

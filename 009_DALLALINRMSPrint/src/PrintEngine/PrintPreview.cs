@@ -176,7 +176,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                                                     tx = (size.Width - image.Width) / 2;
                                                 }
                                             }
-                                            g.DrawImage(image, new PointF(tx, y));
+                                            g.DrawImage(image, new PointF(x + tx, y));
                                             x += size.Width;
                                             maxWidth = Math.Max(x, maxWidth);
                                         }
@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
                                                             tx = (size.Width - image.Width) / 2;
                                                         }
                                                     }
-                                                    g.DrawImage(image, new PointF(tx, y));
+                                                    g.DrawImage(image, new PointF(x + tx, y));
                                                     // Barcode rows take a fixed height of 70 regardless
                                                     // of the image height.
                                                     itemHeight = 70;

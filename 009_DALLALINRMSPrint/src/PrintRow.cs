@@ -115,8 +115,8 @@ namespace DALLALIN.RMS.Print
         /// </summary>
         public void ClearCell(PrintCell cell)
         {
-            // Empties the whole Cells list.
-            Cells.Clear();
+            // Removes the given cell from the Cells list.
+            Cells.Remove(cell);
         }
     }
 }

@@ -61,6 +61,8 @@ namespace DALLALIN.RMS.Print.PrinterService
             {
                 var task = Task.Run(() =>
                 {
+                    _statusStream?.Close();
+                    _statusClient?.Close();
                     _statusClient = new TcpClient();
                     try
                     {

@@ -352,7 +352,7 @@ namespace DALLALIN.RMS.Print
                 outList.Add(outCurStr);
                 if (itemStr.Length > outCurStr.Length)
                 {
-                    itemStr = itemStr.Substring(0, outCurStr.Length);
+                    itemStr = itemStr.Substring(outCurStr.Length);
                 }
             }
             outList.Add(outCurStr);

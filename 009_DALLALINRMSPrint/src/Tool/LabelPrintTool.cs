@@ -276,9 +276,8 @@ public class LabelPrintTool : BaseTool
 		int offsetY = PrinterInfo?.OffsetY ?? 0;
 		var w = bitmapWidth;
 		var h = bitmapHeight;
-		// The offset is taken off the canvas size here, so with a nonzero offset the field no
-		// longer holds the paper size after this call; a second call on the same instance shrinks
-		// it again.
+		// The offset is taken off the canvas size here while the rows are drawn; the paper size
+		// is put back in the fields once drawing is done.
 		bitmapWidth = bitmapWidth - offsetX;
 		bitmapHeight = bitmapHeight - offsetY;
 
@@ -380,6 +379,8 @@ public class LabelPrintTool : BaseTool
 				}
 			}
 		}
+		bitmapWidth = w;
+		bitmapHeight = h;
 		// When an offset is set, the shrunk drawing is pasted into a paper-sized white bitmap at
 		// (offsetX, offsetY), e.g. 320x240 with offset 8,0 draws a 312x240 image at x=8. Under
 		// upside-down printing it is pasted at 0,0, because after the 180 degree turn the margin

@@ -59,6 +59,12 @@ public class UsbScanBox : IDisposable
     {
         try
         {
+            lock (_lockObj)
+            {
+                _timer?.Stop();
+                _timer?.Dispose();
+                _timer = null;
+            }
             _destroy();
         }
         catch
@@ -131,8 +137,14 @@ public class UsbScanBox : IDisposable
         }
         finally
         {
-            _timer.Interval = t;
-            _timer.Start();
+            lock (_lockObj)
+            {
+                if (ReferenceEquals(_timer, sender))
+                {
+                    _timer.Interval = t;
+                    _timer.Start();
+                }
+            }
         }
     }
 

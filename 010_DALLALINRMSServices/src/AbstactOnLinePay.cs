@@ -458,12 +458,16 @@ namespace DALLALIN.RMS.Services
                                 {
                                     LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：" + ex.Message);
                                     // After rollback the same success result is handled again from
-                                    // the start after 100 ms. The status checks above keep a
-                                    // payment that did commit from being booked twice. This path
-                                    // does not touch the retry counter.
+                                    // the start after 100 ms, while the record's retry count stays
+                                    // below 100. The status checks above keep a payment that did
+                                    // commit from being booked twice.
                                     DbUtil.DataManager.RollbackTransaction();
-                                    System.Threading.Thread.Sleep(100);
-                                    DisposeResult(result, pay);
+                                    AddRetryCount(pay.ConsumptionOnlinePayId);
+                                    if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
+                                    {
+                                        System.Threading.Thread.Sleep(100);
+                                        DisposeResult(result, pay);
+                                    }
                                 }
                             }
                             else
@@ -476,6 +480,11 @@ namespace DALLALIN.RMS.Services
                                     // WeChat uses ThirdPaymentType 2. Every other platform
                                     // reaching this branch is booked as UnionPay with type 12.
                                     payment = settle.PaymentItems.Find(o => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 2);
+                                    if (payment == null)
+                                    {
+                                        LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
+                                        break;
+                                    }
                                     item = new Business.WxPayPaymentItem()
                                     {
                                         SaleIncome = pay.TradeMoney,
@@ -493,6 +502,11 @@ namespace DALLALIN.RMS.Services
                                 else
                                 {
                                     payment = settle.PaymentItems.Find(o => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 12);
+                                    if (payment == null)
+                                    {
+                                        LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
+                                        break;
+                                    }
                                     item = new Business.UnionPayPaymentItem()
                                     {
                                         SaleIncome = pay.TradeMoney,
@@ -508,9 +522,8 @@ namespace DALLALIN.RMS.Services
                                     };
                                 }
 
-                                // The log comes after the item is built, so a missing pattern has
-                                // already thrown at payment.PaymentPattern and this line is
-                                // reached only when payment was found.
+                                // A missing pattern is already logged in the branches above, so
+                                // this line is reached only when payment was found.
                                 if (payment == null)
                                 {
                                     LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
@@ -546,8 +559,12 @@ namespace DALLALIN.RMS.Services
                                 {
                                     LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：" + ex.Message);
                                     DbUtil.DataManager.RollbackTransaction();
-                                    System.Threading.Thread.Sleep(100);
-                                    DisposeResult(result, pay);
+                                    AddRetryCount(pay.ConsumptionOnlinePayId);
+                                    if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
+                                    {
+                                        System.Threading.Thread.Sleep(100);
+                                        DisposeResult(result, pay);
+                                    }
                                 }
                             }
 
@@ -580,16 +597,20 @@ namespace DALLALIN.RMS.Services
                             LogUtil.Error("支付失败", ex);
 
                             // Only this message ends the record as cancelled. Any other failure
-                            // re-runs the success handling after 100 ms, with no limit on the
-                            // number of repeats.
+                            // re-runs the success handling after 100 ms, while the record's
+                            // retry count stays below 100.
                             if (ex.Message.Contains("订单状态已发生变化"))
                             {
                                 UpdateOnlinePayInfo(pay, PayStatus.PayCancel, result.TransactionId, pay.PaymentId, pay.ConsumptionId, pay.OrderWholeBillId, result.ErrMsg);
                             }
                             else
                             {
-                                System.Threading.Thread.Sleep(100);
-                                DisposeResult(result, pay);
+                                AddRetryCount(pay.ConsumptionOnlinePayId);
+                                if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
+                                {
+                                    System.Threading.Thread.Sleep(100);
+                                    DisposeResult(result, pay);
+                                }
                             }
                         }
 

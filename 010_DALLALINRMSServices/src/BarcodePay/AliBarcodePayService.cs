@@ -66,17 +66,16 @@ namespace DALLALIN.RMS.Services.BarcodePay
             {
                 if (tableId > 0)
                 {
-                    // Unlike the two singletons below, this check is not repeated inside the lock,
-                    // so two callers racing on a new table can each build an instance and the
-                    // later write wins.
-                    if (!_dic_instance_by_table.ContainsKey(tableId))
+                    // The check, the write and the read all happen inside the lock, so callers
+                    // racing on a new table share one instance.
+                    lock (_lockObject)
                     {
-                        lock (_lockObject)
+                        if (!_dic_instance_by_table.ContainsKey(tableId))
                         {
                             _dic_instance_by_table[tableId] = new AliBarcodePayService(applyScene, tableId, _dic_ali_paysetting[applyScene]);
                         }
+                        return _dic_instance_by_table[tableId];
                     }
-                    return _dic_instance_by_table[tableId];
 
                 }
                 else
@@ -241,6 +240,10 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     if (!retryFlag)
                     {
                         lastResult = this.Pay.RefundPay(outTradeNo, outRefundNo, refundAmount, totalAmount);
+                        if (lastResult.Status == OnlinePayResultStatus.TimeOut || lastResult.Status == OnlinePayResultStatus.Unknown)
+                        {
+                            throw new Exception("可能网络错误，尝试重试");
+                        }
                     }
                     else
                     {

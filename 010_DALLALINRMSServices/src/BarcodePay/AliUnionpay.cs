@@ -176,7 +176,34 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public OnlinePayResult RefundPayQuery(string tradeNo, string outTradeNo, string outRequestNo)
         {
-            return LoopQuery(outTradeNo);
+            UnionQueryResult result = null;
+            try
+            {
+                UnionQueryModel reqModel = new UnionQueryModel();
+                reqModel.merchantOrderId = outTradeNo;
+                result = this.Api.UnionQuery(reqModel);
+            }
+            catch (Exception ex)
+            {
+                if (ex is System.Net.WebException)
+                {
+                    return OnlinePayResult.Get(OnlinePayResultStatus.Error, string.Empty, ex.Message);
+                }
+                else
+                {
+                    return OnlinePayResult.Get(OnlinePayResultStatus.Fail, string.Empty, ex.Message);
+                }
+
+            }
+            // A completed refund shows as the refunded state ("3").
+            if (result.errCode == "00" && result.queryResCode == "3")
+            {
+                return OnlinePayResult.Get(OnlinePayResultStatus.Success, result.orderId, this.GetQueryResult(result));
+            }
+            else
+            {
+                return OnlinePayResult.Get(OnlinePayResultStatus.Fail, result.orderId, result.errInfo);
+            }
         }
 
         /// <summary>

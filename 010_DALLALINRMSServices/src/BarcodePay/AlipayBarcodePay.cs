@@ -145,9 +145,9 @@ namespace DALLALIN.RMS.Services.BarcodePay
         public OnlinePayResult BarCodePay(BarCodePayModel model)
         {
             StringBuilder biz_content = new StringBuilder();
-            // The business JSON is built by string joining, so the values are placed in it without
-            // escaping.
-            biz_content.Append(@"{""out_trade_no"":""" + model.SerialNum + @""",");
+            // The business JSON is built by string joining; the order number, scanned code and shop
+            // name are escaped, other values are placed in it without escaping.
+            biz_content.Append(@"{""out_trade_no"":" + JsonStr(model.SerialNum) + @",");
             biz_content.Append(@"""scene"":""bar_code"",");
             if (!string.IsNullOrWhiteSpace(model.SellerId))
             {
@@ -159,10 +159,10 @@ namespace DALLALIN.RMS.Services.BarcodePay
             {
                 biz_content.Append(@"""extend_params"":{""sys_service_provider_id"":""" + sys_service_provider_id + @"""},");
             }
-            biz_content.Append(@"""auth_code"":""" + model.BarCode + @""",");
+            biz_content.Append(@"""auth_code"":" + JsonStr(model.BarCode) + @",");
             // Amounts are sent with two decimals, for example 12.5 becomes "12.50".
             biz_content.Append(@"""total_amount"":""" + model.PayAmount.ToString("F2") + @""",""discountable_amount"":""0.00"",");
-            biz_content.Append(@"""subject"":""" + ShopConfig.Instance.ShopName + @""",""body"":""" + ShopConfig.Instance.ShopName + @""",");
+            biz_content.Append(@"""subject"":" + JsonStr(ShopConfig.Instance.ShopName) + @",""body"":" + JsonStr(ShopConfig.Instance.ShopName) + @",");
             biz_content.Append(@"""goods_detail"":" + JsonConvert.SerializeObject(model.GoodsDetail) + @",");
             biz_content.AppendFormat(@"""operator_id"":""{0}"",""store_id"":""{1}"",""terminal_id"":""{2}"",", model.OperatorId, model.StoreId, model.TerminalId);
 
@@ -444,11 +444,15 @@ namespace DALLALIN.RMS.Services.BarcodePay
             try
             {
                 AlipayTradeFastpayRefundQueryResponse response = Client.Execute<AlipayTradeFastpayRefundQueryResponse>(request);
-                // Only the response code is checked, so a successful query answer is reported as
-                // success without looking at any refund amount or status.
-                if (response.Code == AliResultCode.SUCCESS)
+                // A successful query answer counts as refunded only when it carries a refund amount;
+                // otherwise the refund is still awaited.
+                if (response.Code == AliResultCode.SUCCESS && !string.IsNullOrEmpty(response.RefundAmount))
                 {
                     return OnlinePayResult.Get(OnlinePayResultStatus.SUCCESS, response.TradeNo, string.Empty);
+                }
+                else if (response.Code == AliResultCode.SUCCESS)
+                {
+                    return OnlinePayResult.Get(OnlinePayResultStatus.Wait, response.TradeNo, string.Empty);
                 }
                 else
                 {
@@ -467,6 +471,11 @@ namespace DALLALIN.RMS.Services.BarcodePay
         private void SetTimeOut(int seconds)
         {
             ((DefaultAopClient)Client).SetTimeout(seconds);
+        }
+
+        private static string JsonStr(string value)
+        {
+            return JsonConvert.ToString(value ?? string.Empty);
         }
     }
 }

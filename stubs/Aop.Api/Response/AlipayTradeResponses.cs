@@ -53,12 +53,20 @@ namespace Aop.Api.Response
 
     public class AlipayTradeRefundResponse : AopResponse
     {
+        // Refund amounts granted so far, by out_request_no, for the refund query.
+        internal static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> Refunded =
+            new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+
         [JsonProperty("trade_no")]
         public string TradeNo { get; set; }
 
         internal override void Answer(JObject bizContent, bool successful, string appId)
         {
             TradeNo = successful ? AlipayTradePayResponse.TradeNoOf(bizContent, appId) : null;
+            if (successful && bizContent["out_request_no"] != null)
+            {
+                Refunded[(string)bizContent["out_request_no"]] = (string)bizContent["refund_amount"];
+            }
         }
     }
 
@@ -67,9 +75,13 @@ namespace Aop.Api.Response
         [JsonProperty("trade_no")]
         public string TradeNo { get; set; }
 
+        [JsonProperty("refund_amount")]
+        public string RefundAmount { get; set; }
+
         internal override void Answer(JObject bizContent, bool successful, string appId)
         {
             TradeNo = successful ? AlipayTradePayResponse.TradeNoOf(bizContent, appId) : null;
+            RefundAmount = successful && AlipayTradeRefundResponse.Refunded.TryGetValue((string)bizContent["out_request_no"] ?? string.Empty, out string amount) ? amount : null;
         }
     }
 }

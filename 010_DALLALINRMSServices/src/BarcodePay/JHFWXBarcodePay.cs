@@ -123,6 +123,10 @@ namespace DALLALIN.RMS.Services.BarcodePay
 
             //order_status=3  3 支付成功 
             //没返回 进行支付等待支付结果
+            if (result.resp_code == "2")
+            {
+                return OnlinePayResult.Get(OnlinePayResultStatus.MaybeSuccess, string.Empty, string.Empty);
+            }
             if (result.resp_code != "0")
             {
                 return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, result.resp_msg+"|"+result.result_msg);

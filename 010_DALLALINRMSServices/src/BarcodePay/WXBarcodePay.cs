@@ -271,11 +271,20 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 {
                     if (wxRefundPayQueryResult.GetValue("return_code").ToString() == "SUCCESS")
                     {
-                        // A successful result_code is treated as refund success without reading
-                        // the refund status field.
+                        // A successful result_code is treated as refund success only when the
+                        // refund status field also says SUCCESS.
                         if (wxRefundPayQueryResult.GetValue("result_code").ToString() == "SUCCESS")
                         {
-                            return OnlinePayResult.Get(OnlinePayResultStatus.Success, string.Empty, string.Empty);
+                            var refundStatus = Convert.ToString(wxRefundPayQueryResult.GetValue("refund_status_0"));
+                            if (refundStatus == "SUCCESS")
+                            {
+                                return OnlinePayResult.Get(OnlinePayResultStatus.Success, string.Empty, string.Empty);
+                            }
+                            if (refundStatus == "PROCESSING")
+                            {
+                                return OnlinePayResult.Get(OnlinePayResultStatus.Unknown, string.Empty, refundStatus);
+                            }
+                            return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, refundStatus);
                         }
                         else
                         {

@@ -60,9 +60,12 @@ namespace DALLALIN.RMS.Services.BarcodePay
         {
             // The setting for each scene is loaded once and cached for the life of the process, so
             // later changes to it are not picked up here.
-            if (!_dic_wx_paysetting.ContainsKey(applyScene))
+            lock (_lockObject)
             {
-                _dic_wx_paysetting[applyScene] = Business.ROMOnlineBarPayProxy.Instance.GetWxPaySetting(applyScene);
+                if (!_dic_wx_paysetting.ContainsKey(applyScene))
+                {
+                    _dic_wx_paysetting[applyScene] = Business.ROMOnlineBarPayProxy.Instance.GetWxPaySetting(applyScene);
+                }
             }
             if (applyScene == PaymentAccountApplyScene.WindowsPOSRestaurant)
             {
@@ -70,14 +73,14 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 {
                     // The per-table instance is created once and then reused, so its payment
                     // channel stays fixed after the first call for that table.
-                    if (!_dic_instance_by_table.ContainsKey(tableId))
+                    lock (_lockObject)
                     {
-                        lock (_lockObject)
+                        if (!_dic_instance_by_table.ContainsKey(tableId))
                         {
                             _dic_instance_by_table[tableId] = new WXBarcodePayService(applyScene, tableId, _dic_wx_paysetting[applyScene]);
                         }
+                        return _dic_instance_by_table[tableId];
                     }
-                    return _dic_instance_by_table[tableId];
                 }
                 else
                 {

@@ -69,9 +69,8 @@ namespace DALLALIN.RMS.Services.BarcodePay
             }
             catch (Exception e)
             {
-                // The branches here are the reverse of BarCodePay: a WebException gives Failed,
-                // any other exception gives Exception.
-                if (!(e is WebException))
+                // As in BarCodePay: a WebException gives Exception, any other exception gives Failed.
+                if (e is WebException)
                 {
                     return OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, e.Message, "", 0);
                 }
@@ -122,8 +121,27 @@ namespace DALLALIN.RMS.Services.BarcodePay
         public override OnlinePayResult RefundPayQuery(string outTradeNo, string outRefundNo)
         {
             // Refund status is read from the original order's query, so outRefundNo is ignored and
-            // success means the order query returned state "0".
-            return LoopQuery(outTradeNo);
+            // success means the order query returned state "3".
+            UnionQueryResult query = null;
+            try
+            {
+                UnionQueryModel queryModel = new UnionQueryModel();
+                queryModel.merchantOrderId = outTradeNo;
+                query = Api.UnionQuery(queryModel);
+            }
+            catch (Exception e)
+            {
+                if (e is WebException)
+                {
+                    return OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, e.Message, "", 0);
+                }
+                return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, e.Message, "", 0);
+            }
+            if (query.errCode == "00" && query.queryResCode == "3")
+            {
+                return OnlinePayResult.Get(OnlinePayResultStatus.Success, query.orderId, GetQueryResult(query), "", 0);
+            }
+            return OnlinePayResult.Get(OnlinePayResultStatus.Failed, query.orderId, query.errInfo, "", 0);
         }
 
         /// <summary>

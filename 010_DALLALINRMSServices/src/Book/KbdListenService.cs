@@ -117,11 +117,13 @@ namespace DALLALIN.RMS.Services.Book
                     maxCount = 0;
                     lastConnectTime = RMSDateTime.Now;
                 }
-                // The break happens when maxCount is above 10, so up to 11 attempts run per hour;
-                // after that the listener stays down until a later shutdown event arrives after
-                // the hour has passed.
+                // When maxCount is above 10, up to 11 attempts have run this hour; after that the
+                // loop waits until the hour has passed and then tries again.
                 if (maxCount > 10)
-                    break;
+                {
+                    Thread.Sleep(3000);
+                    continue;
+                }
                 maxCount++;
                 // The loop stops when cleanup fails, leaving the listener disconnected, or when
                 // Consume succeeds; otherwise it waits 3 seconds and tries again.

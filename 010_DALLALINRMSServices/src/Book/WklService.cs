@@ -264,8 +264,12 @@ namespace DALLALIN.RMS.Services.Book
                                 var posdishList = ConvertToDishList(dishList, syncOrder.YudingCanbiao);
 
                                 var bookId = SaveBookOrder(ydOrderId, syncOrder, posdishList);
-                                // SaveBookOrder returns 0 when saving fails, and that 0 is what
-                                // gets stored as the booking id.
+                                // SaveBookOrder returns 0 when saving fails; the log is then left
+                                // undone instead of storing that 0 as the booking id.
+                                if (bookId <= 0)
+                                {
+                                    throw new InvalidOperationException("保存【旺客来】线上预订单失败");
+                                }
                                 WklBiz.Instance.UpdateBookId(syncOrder.YudingId, bookId);
                                 break;
                             case WklOrderStatus.CancenlBook:
@@ -404,7 +408,7 @@ namespace DALLALIN.RMS.Services.Book
                                             RequestNum = num,
                                             RequestNumOriginal = num,
                                             RequestPrice = sys_method.RequestPrice,
-                                            DishNumMultiple = sys_method.IsRequestNumWithDish == 1 ? num : 0
+                                            DishNumMultiple = sys_method.IsRequestNumWithDish == 1 ? 1 : 0
                                         };
                                         if (requestEntry.DishNumMultiple > 0)
                                             requestEntry.RequestNum = requestEntry.DishNumMultiple * num;
@@ -802,6 +806,8 @@ namespace DALLALIN.RMS.Services.Book
                                          var postData = JsonConvert.SerializeObject(_param);
                                          string postString = NetUtil.Post(Wkl_Pos_Cancel, postData);
                                          JsonConvert.DeserializeAnonymousType(postString, new { code = "0", msg = "" });
+                                         uploadStatus = true;
+                                         uploadResult = postString;
                                      }
                                      catch (Exception e)
                                      {
@@ -845,6 +851,8 @@ namespace DALLALIN.RMS.Services.Book
                                          var postData = JsonConvert.SerializeObject(_param);
                                          string postString = NetUtil.Post(Wkl_Pos_Open, postData);
                                          JsonConvert.DeserializeAnonymousType(postString, new { code = "0", msg = "" });
+                                         uploadStatus = true;
+                                         uploadResult = postString;
                                      }
                                      catch (Exception e)
                                      {
@@ -893,6 +901,8 @@ namespace DALLALIN.RMS.Services.Book
                                              var postData = JsonConvert.SerializeObject(_param);
                                              string postString = NetUtil.Post(Wkl_Order_Settle, postData);
                                              JsonConvert.DeserializeAnonymousType(postString, new { code = "0", msg = "" });
+                                             uploadStatus = true;
+                                             uploadResult = postString;
                                          }
                                          catch (Exception e2)
                                          {
@@ -948,6 +958,8 @@ namespace DALLALIN.RMS.Services.Book
                                          var postData = JsonConvert.SerializeObject(_param);
                                          string postString = NetUtil.Post(Wkl_Pos_SwapTable, postData);
                                          JsonConvert.DeserializeAnonymousType(postString, new { code = "0", msg = "" });
+                                         uploadStatus = true;
+                                         uploadResult = postString;
                                      }
                                      catch (Exception e)
                                      {

@@ -71,12 +71,10 @@ namespace DALLALIN.RMS.Services.Book
                     return _yidingSetting;
                 }
 
-                // The field is set to an empty settings object before the fetch. If the fetch or
-                // parse fails, that empty object stays cached and is never re-fetched. AccessToken
-                // then always sees an empty AppId and returns an empty string.
+                // The settings are cached only once a fetch returns them. If the fetch or parse
+                // fails, an empty settings object is returned and the next read tries again.
                 try
                 {
-                    _yidingSetting = new DTO.DataModel.ViewModels.ThirdTakeout.Yiding.YidingSettingVModel();
                     var settingJson = DALLALIN.RMS.Business.ROM.ROMYdBookProxy.Instance.GetYidingSetting();
                     if (!string.IsNullOrEmpty(settingJson))
                     {
@@ -88,7 +86,7 @@ namespace DALLALIN.RMS.Services.Book
                 {
                     LogUtil.Error("易订获取配置错误,请检查易订配置!", ex);
                 }
-                return _yidingSetting;
+                return _yidingSetting ?? new DTO.DataModel.ViewModels.ThirdTakeout.Yiding.YidingSettingVModel();
 
             }
         }
@@ -175,12 +173,12 @@ namespace DALLALIN.RMS.Services.Book
                                 if (x.status == (int)YidingOrderStatus.Unconfirmed || x.status == (int)YidingOrderStatus.Change)  //待确认 & 变更订单 
                                 {
                                     // An unconfirmed order more than 3 minutes past its creation
-                                    // time gets a rejection sent first. Processing still goes on
-                                    // below, so the same order can later get a second reply based
-                                    // on whether the save worked.
+                                    // time gets a rejection sent, and processing of that order
+                                    // stops there.
                                     if (x.status == (int)YidingOrderStatus.Unconfirmed && (RMSDateTime.Now - TryConvertUtil.ToDateTime(x.created_at)).TotalMinutes > 3)
                                     {
                                         ConfirmBookOrder(obj.requestId, new List<string>() { x.resv_order }, false);
+                                        return;
                                     }
                                     var odModel = YidingBiz.Instance.GetModelByResvOrder(x.resv_order);
                                     var yidingModel = x.ToYidingOrderDataModel();

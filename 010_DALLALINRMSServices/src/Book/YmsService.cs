@@ -679,7 +679,7 @@ namespace DALLALIN.RMS.Services.Book
                                                         RequestNum = _dishNum,
                                                         RequestNumOriginal = _dishNum,
                                                         RequestPrice = r.RequestPrice,
-                                                        DishNumMultiple = r.IsRequestNumWithDish == 1 ? _dishNum : 0,
+                                                        DishNumMultiple = r.IsRequestNumWithDish == 1 ? 1 : 0,
                                                     };
                                                     if (_RequestMappingInfo.DishNumMultiple > 0)
                                                     {

@@ -295,6 +295,7 @@ namespace DALLALIN.RMS.Services
                 sl.Start();
 
                 var cookingNotUseCanRateDiscount = BusinessSettingBiz.Instance.GetDiningConfig().CookingNotUseCanRateDiscount;
+                var submittedDishNums = model.OrderDishes.Select(o => o.DishNum).ToList();
 
                 //先锁住，不变更状态
                 foreach (var order in eatingOrders)
@@ -377,11 +378,11 @@ namespace DALLALIN.RMS.Services
                         }
 
                         //更新人数
-                        if (order.OrderDishCount == 1 && info.TeaType == 1)
+                        if (info.TeaType == 1)
                         {
                             // The people count applies only on this first order; on later orders
                             // the submitted quantity is kept.
-                            info.DishNum = order.PeopleNum;
+                            info.DishNum = order.OrderDishCount == 1 ? order.PeopleNum : submittedDishNums[lstDetail.IndexOf(info)];
                         }
 
                     }
@@ -613,7 +614,10 @@ namespace DALLALIN.RMS.Services
                     {
                         long[] temp1 = lstCombinedSetMealOrderDishIds.ToArray();
                         //剔除压单菜
-                        prtOrders.ListPrtOrder[0].ListOrderDishId.RemoveAll(a => temp1.Contains(a));
+                        foreach (var prtOrder in prtOrders.ListPrtOrder)
+                        {
+                            prtOrder.ListOrderDishId.RemoveAll(a => temp1.Contains(a));
+                        }
                     }
                     lsPrtTicket = PrintKitBill(prtOrders, model.IsPrintKit, model.IsPrintTableBill);
                 }

@@ -299,9 +299,8 @@ namespace DALLALIN.RMS.Services
             // reflect the final cooking prices.
             list.ForEach(p => DALLALIN.RMS.Business.OrderBiz.Instance.CalculateDishInfoAmount(p)
             );
-            // If the transaction fails it is rolled back and only logged. The method still writes
-            // the weighing log and returns true with an empty errMsg, so callers cannot detect the
-            // failure from the result.
+            // If the transaction fails it is rolled back and logged, and the method returns false
+            // with an error message instead of writing the weighing log.
             try
             {
                 DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.BeginTransaction();
@@ -321,6 +320,8 @@ namespace DALLALIN.RMS.Services
             {
                 DALLALIN.RMS.Business.Infrastructure.DbUtil.DataManager.RollbackTransaction();
                 DALLALIN.RMS.Infrastructure.LogUtil.Error("称重失败", ex);
+                errMsg = "称重失败";
+                return false;
             }
             WriteDishWeight(list, order);
             errMsg = string.Empty;

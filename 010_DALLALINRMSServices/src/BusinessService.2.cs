@@ -400,7 +400,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                         if (o.OrderId != 0 && groupOrderMap.Contains(o.OrderId) == false)
                         {
                             o.OrderAmount = o.OrderAmount + o.TimerAmount;
-                            o.ObligationAmount = o.NeedPayAmount - o.HasPayAmount;
+                            o.ObligationAmount = o.NeedPayAmount + o.TimerAmount - o.HasPayAmount;
                             if (o.ObligationAmount < 0)
                             {
                                 o.ObligationAmount = 0;
@@ -412,7 +412,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                         if (o.OrderId != 0 && groupOrderMap.Contains(o.OrderId) == false)
                         {
                             o.OrderAmount = o.OrderAmount + o.TimerAmount;
-                            o.ObligationAmount = o.NeedPayAmount - o.HasPayAmount;
+                            o.ObligationAmount = o.NeedPayAmount + o.TimerAmount - o.HasPayAmount;
                             if (o.ObligationAmount < 0)
                             {
                                 o.ObligationAmount = 0;

@@ -398,9 +398,8 @@ namespace DALLALIN.RMS.Services
         /// </summary>
         public void CancelFreeOrderDishes(DiningOrderInfo order, List<OrderDishInfo> updateDishes, MemberCardViewModel memberCard, bool useTransaction = true, List<OrderDishInfo> allDishes = null)
         {
-            // Only a null order is checked. An empty updateDishes fails at the index below, and a
-            // null allDishes fails at line 365. Both failures happen before the try block, or
-            // inside it without any guarded recovery.
+            // Only a null order is checked. An empty updateDishes fails at the index below, before
+            // the try block. A null allDishes leaves the copied list empty.
             if (order == null)
                 throw new MessageException("赠送参数错误！");
             // freeAmount is never changed, so the logged amount is always 0.
@@ -430,7 +429,7 @@ namespace DALLALIN.RMS.Services
                 // The repricer works on copies that are marked as already ordered, so the caller's
                 // OrderDishInfo objects are not changed by repricing.
                 updateDishes.ForEach(o => { var temp = ObjectCopyUtil.CopyFrom<OrderDishInfo, OrderDishViewModel>(o); temp.IsDoneOrder = true; _updateDishes.Add(temp); });
-                allDishes.ForEach(o => { var temp = ObjectCopyUtil.CopyFrom<OrderDishInfo, OrderDishViewModel>(o); temp.IsDoneOrder = true; _allDishes.Add(temp); });
+                allDishes?.ForEach(o => { var temp = ObjectCopyUtil.CopyFrom<OrderDishInfo, OrderDishViewModel>(o); temp.IsDoneOrder = true; _allDishes.Add(temp); });
                 // Member pricing applies only when the consumption allows it for this card. A
                 // missing table falls back to table type 0.
                 var reFetcher = new ReFetchDishPrice(ConsumptionOrder.IsCanUseMemberPreferential(order.ConsumptionId, memberCard) ? memberCard : null, diningTable == null ? 0 : diningTable.DiningTableTypeId);

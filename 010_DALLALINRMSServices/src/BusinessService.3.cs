@@ -106,6 +106,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
             // When the staff member has type settings, dishes with no matching detail keep their
             // current discount instead of being reset to 100.
             var isDishTypeSet = dishTypeSet != null && dishTypeSet.Count > 0;
+            var discountDetails = scheme.PriceSchemeDiscountDetails;
             //如果当前账号的菜品类型授权后（折扣率设置）改变了原本可以使用的折扣方案折扣，那么折扣方案requestdiscount下面的折扣需要改动具体的菜品折扣。
             if (dishTypeSet != null && dishTypeSet.Count > 0)
             {
@@ -127,10 +128,9 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                         });
                     }
                 });
-                // This replaces the detail list on the scheme object found in
-                // SpecialPriceSchemeBiz.Instance.DiscountPriceSchemes, so the filtered list stays
-                // on that shared object for later lookups of the same scheme.
-                scheme.PriceSchemeDiscountDetails = allowPriceDetails;
+                // The filtered list is used for this call only; the shared scheme object in
+                // SpecialPriceSchemeBiz.Instance.DiscountPriceSchemes keeps its full detail list.
+                discountDetails = allowPriceDetails;
             }
 
             //当前订单下所有菜品
@@ -148,7 +148,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                         OrderDishViewModel dishView = orderDish;
                         // Food-only schemes match on dish and portion; other schemes match on the
                         // dish's type below.
-                        var discountDetail = scheme.PriceSchemeDiscountDetails.Find(t => t.DishId == dishView.DishId && t.PortionsId == dishView.DishPortionsId);
+                        var discountDetail = discountDetails.Find(t => t.DishId == dishView.DishId && t.PortionsId == dishView.DishPortionsId);
                         if (discountDetail != null)
                         {
                             OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.DiscountOffer, true);
@@ -174,7 +174,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                         if (dish != null)
                         {
                             OrderDishViewModel dishView = orderDish;
-                            var discountDetail = scheme.PriceSchemeDiscountDetails.Find(t => t.DishTypeId == dish.DishTypeId);
+                            var discountDetail = discountDetails.Find(t => t.DishTypeId == dish.DishTypeId);
                             if (discountDetail != null)
                             {
                                 OrderBiz.Instance.ApplyDiscount(ref dishView, discountDetail.DiscountRate, OrderDishDiscountType.DiscountOffer, true);

@@ -226,7 +226,7 @@ namespace DALLALIN.RMS.Services
 
                         // The original line keeps the charge for its returned requests only. Its
                         // actual charge becomes zero because that part is no longer billed.
-                        o.CookingPrice = o.DishRequestList.FindAll(t => t.ReturnRequestNum > 0).Sum(r => r.RequestNum * r.RequestPrice);
+                        o.CookingPrice = o.DishRequestList == null ? 0.0m : o.DishRequestList.FindAll(t => t.ReturnRequestNum > 0).Sum(r => r.RequestNum * r.RequestPrice);
 
                         o.ActualCookingPrice = 0.0m;
 
@@ -396,6 +396,8 @@ namespace DALLALIN.RMS.Services
                     childDishes = OrderBiz.Instance.CalculatePackageSubDishPrice(posendeDish, childDishes);
 
                     list.AddRange(childDishes);
+
+                    childDishes.ForEach(o => subList.Add(o));
 
                     childDishes.ForEach(o =>
                     {

@@ -147,7 +147,7 @@ namespace DALLALIN.RMS.Services
                     {
                         // Pre-consumption data is rebuilt from the whole order: the gifted rows
                         // first, then every other row of the same state.
-                        childDishes.AddRange(dishes.FindAll(t => t.OrderDishId != dish.OrderDishId));
+                        childDishes.AddRange(dishes.FindAll(t => !childDishes.Contains(t)));
                         preConsumption.DishData = JsonConvert.SerializeObject(childDishes);
                         PreConsumptionBiz.Instance.Update(preConsumption);
                     }
@@ -273,7 +273,7 @@ namespace DALLALIN.RMS.Services
                             // Only requests that were partly returned keep a price on the old row.
                             // For example, 2 requests at 3.00 each with 1 returned give a
                             // CookingPrice of 1 × 3.00 = 3.00.
-                            o.CookingPrice = o.DishRequestList.FindAll(t => t.ReturnRequestNum > 0).Sum(r => r.RequestNum * r.RequestPrice);
+                            o.CookingPrice = o.DishRequestList?.FindAll(t => t.ReturnRequestNum > 0).Sum(r => r.RequestNum * r.RequestPrice) ?? 0.0M;
                              o.ActualCookingPrice = 0.0M;                            
                             updateDoneDishes.Add(o);
                         });

@@ -55,6 +55,7 @@ namespace DALLALIN.RMS.Services
                 o.DiscountSchemeId = 0;
                 o.DiscountType = 0;
                 o.IsAfterResettle = isAfterResettle ? 1 : 0;
+                o.SalePrice = o.DishPriceOrg;
                 o.PriceType = 0;
                 o.DiscountType = 0;
 

@@ -407,9 +407,10 @@ namespace DALLALIN.RMS.Services
             catch (Exception err)
             {
                 LogUtil.Error("处理退款错误！", err);
-                // Failures are logged and rolled back but not rethrown, so the caller sees success
-                // even when the local return failed.
+                // Failures are logged, rolled back and rethrown, so the caller sees when the local
+                // return failed.
                 DbUtil.DataManager.RollbackTransaction();
+                throw;
             }
         }
 

@@ -445,10 +445,9 @@ namespace DALLALIN.RMS.Services
 
             //验证是否重复请求
             DateTime result;
-            if (_hasHandlerRequests.TryGetValue(this.Request.RequestId, out result))
+            if (!_hasHandlerRequests.TryAdd(this.Request.RequestId, DateTime.Now))
                 throw new MessageException("该次操作为重复操作，请确认后再操作!");
 
-            _hasHandlerRequests.TryAdd(this.Request.RequestId, DateTime.Now);
             if (_hasHandlerRequests.Count > 0)
             {
                 List<string> needRemoveKeys = new List<string>();

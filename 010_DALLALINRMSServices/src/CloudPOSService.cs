@@ -42,16 +42,16 @@ namespace DALLALIN.RMS.Services
                     {
                         requestGuid= param.RequestGuid.Split('/')[1];
                     }
-                    if (CloudPOSService.dictOpera.ContainsKey(requestGuid))
+                    lock (CloudPOSService.lockOpera)
                     {
-                        LogUtil.Error("云POS接收到重复请求，请求内容:" + CommonUtil.ToJSON2(param));
-                        status = 1;
-                        result = "该次操作为重复操作，请确认后再操作!";
-                        return;
-                    }
-                    else
-                    {
-                        lock (CloudPOSService.lockOpera)
+                        if (CloudPOSService.dictOpera.ContainsKey(requestGuid))
+                        {
+                            LogUtil.Error("云POS接收到重复请求，请求内容:" + CommonUtil.ToJSON2(param));
+                            status = 1;
+                            result = "该次操作为重复操作，请确认后再操作!";
+                            return;
+                        }
+                        else
                         {
                             CloudPOSService.dictOpera.Add(requestGuid, RMSDateTime.Now);
                         }
@@ -196,6 +196,7 @@ namespace DALLALIN.RMS.Services
                         break;
                     //保存并结账
                     case CloudPOSMqttRequestType.SaveSettleOrderDishes:
+                        verifyOperationRight(staff.StaffId, Operation.POINT_DISH);
                         result = SaveSettleOrderDishes(JsonConvert.DeserializeObject<SaveOrderDishesQueryModel>(param.Param), param, service);
                         break;
                     //撤台

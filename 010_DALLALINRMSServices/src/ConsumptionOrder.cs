@@ -377,14 +377,13 @@ namespace DALLALIN.RMS.Services
                     {
                         //反结账数据
                         sql = sql + @"
-UPDATE repayment_consumption SET consumption_id='{1}' WHERE consumption_id = '{0}'; #修复反结账数据
+UPDATE repayment_consumption SET consumption_id='{0}' WHERE consumption_id = '{1}'; #修复反结账数据
 UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.serial_number='' WHERE c2.consumption_id='{1}' AND c1.consumption_id='{0}';#修复消费数据
 ";
                     }
 
                     // {0} is the order being promoted to main. {1} is the previous whole bill id.
-                    // Every statement except the repayment block moves rows from the old id to the
-                    // new one.
+                    // Every statement moves rows from the old id to the new one.
                     sql = string.Format(sql, consumptionId, wholeBillId);
 
                     DbUtil.DataManager.IData.ExecuteNonQuery(sql);
@@ -2482,6 +2481,7 @@ AND consumption_status = 1 AND status_code=1 AND order_property=1;
             {
                 LogUtil.Error("修改订单金额错误", ex);
                 DbUtil.DataManager.RollbackTransaction();
+                throw;
             }
 
         }

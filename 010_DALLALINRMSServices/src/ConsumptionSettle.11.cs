@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Services
                     // If the replacement item was passed in, its new payment is undone (the
                     // member-card charge is refunded, or the row deleted) and removed from the
                     // selection, so the bill is not paid twice. The MessageException thrown here
-                    // is caught by the outer handler below, so the caller does not see it.
+                    // is passed on to the caller by the outer handler below.
                     if (item != null)
                     {
                         if (item.PatternType == PaymentPatternType.MemberCard)
@@ -130,8 +130,8 @@ namespace DALLALIN.RMS.Services
                     List<ConsumptionScoreInfo> scoreInfos = new List<ConsumptionScoreInfo>();
                     try
                     {
-                        // Score errors are logged and swallowed. Sale income and change money are
-                        // still updated and committed even when rescoring fails.
+                        // Score errors are logged and rethrown, so the whole transaction is
+                        // rolled back when rescoring fails.
                         if (MemberCardInfo != null && MemberCardInfo.AllowScore)
                         {
                             int oldScore = Consumption.Score;
@@ -192,6 +192,7 @@ namespace DALLALIN.RMS.Services
                     {
                         LogUtil.Error("重算积分错误！", ex);
                         LogUtil.WriteBizLog("修改付款重算积分错误！");
+                        throw;
                     }
                     // Sale income is the sum over all payment rows. For example, rows with 50 and
                     // 30 give 80.
@@ -238,10 +239,14 @@ namespace DALLALIN.RMS.Services
                 catch (Exception ex)
                 {
                     DbUtil.DataManager.RollbackTransaction();
-                    // throw ex resets the stack trace. The outer catch then logs and swallows the
-                    // error, and the POS log is still written.
+                    // throw ex resets the stack trace. Unless it is a MessageException, the outer
+                    // catch then logs and swallows the error, and the POS log is still written.
                     throw ex;
                 }
+            }
+            catch (MessageException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -279,15 +284,17 @@ namespace DALLALIN.RMS.Services
             {
                 return;
             }
-            // A failed insert of a third-party payment is swallowed. item.PaymentId then keeps its
-            // earlier value.
+            // A failed insert of a third-party payment is logged and passed on to the caller.
+            // item.PaymentId then keeps its earlier value.
             try
             {
                 ConsumptionPaymentBiz.Instance.Add(payment);
                 item.PaymentId = payment.PaymentId;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogUtil.Error("第三方付款保存错误！", ex);
+                throw;
             }
 
         }

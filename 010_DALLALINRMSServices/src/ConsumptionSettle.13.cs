@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services
                                 // the count is then used up.
                                 cutDish.DishNum = exchangeCount;
                                 cutDish.DishReturnCount = 0;
-                                cutDish.SalePrice = cutDish.DishOrgSaleAmount;
+                                cutDish.SalePrice = cutDish.DishPriceOrg;
                                 cutDish.IsFreeDish = 3;
                                 OrderBiz.Instance.CalculateDishInfoAmount(cutDish);
                                 dishAmount += cutDish.DishSaleAmount;

@@ -104,11 +104,11 @@ namespace DALLALIN.RMS.Services
                 bool hasMatchedDish = false;
                 foreach (TicketExchangeDishModel model in ticket.ExchangeDishes)
                 {
-                    // The total is taken over every non-child dish line, not only the lines
-                    // matching this ticket entry.
-                    decimal dishNum = notExistsPackageSubDishes.Sum(dish => dish.RealDishNum);
+                    // The total is taken only over non-child dish lines already made free that
+                    // match this ticket entry.
+                    decimal dishNum = notExistsPackageSubDishes.FindAll(o => o.IsFreeDish != 0 && ((o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId))).Sum(dish => dish.RealDishNum);
                     // An entry counts as matched when a dish, or one of a dish's single-dish
-                    // relations, has the same dish id and unit id and the order total differs from
+                    // relations, has the same dish id and unit id and the freed total differs from
                     // the entry's quantity.
                     if (dishNum != model.DishNum && notExistsPackageSubDishes.Exists(o => (o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId)))
                     {

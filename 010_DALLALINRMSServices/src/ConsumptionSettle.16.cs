@@ -233,7 +233,7 @@ namespace DALLALIN.RMS.Services
                     SaleOutCanOrder = isThirdTakeout,
                     SaleOutContinue = isThirdTakeout,
                     SaleOutDishes = new List<OrderDishViewModel>(),
-                    IsThirdTakeout = true
+                    IsThirdTakeout = isThirdTakeout
                 };                //打印厨房
                 var nonPrintGridDTO = BusinessService.Instance.CreateDiningOrderDish(saveOrderView);
                 if (nonPrintGridDTO != null)

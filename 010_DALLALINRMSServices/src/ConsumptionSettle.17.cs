@@ -635,19 +635,33 @@ namespace DALLALIN.RMS.Services
 				}
 
 				#region 退回积分数据同步到会员积分消费流水
-				if (consumptionSettle.MemberCardInfo != null)
+				try
 				{
-					MemberCardViewModel memberCard = MemberBiz.Instance.GetMemberCardByCardId(consumptionSettle.MemberCardInfo.MemberCardId);
-					SettleConsumptionMemberTrade(consumption, memberCard, true);
+					if (consumptionSettle.MemberCardInfo != null)
+					{
+						MemberCardViewModel memberCard = MemberBiz.Instance.GetMemberCardByCardId(consumptionSettle.MemberCardInfo.MemberCardId);
+						SettleConsumptionMemberTrade(consumption, memberCard, true);
+					}
+				}
+				catch (Exception ex)
+				{
+					LogUtil.Error("退单后同步会员积分消费流水出现异常！", ex);
 				}
 				#endregion
 
 				// A refund record created during this void is processed right away as an offline
 				// refund.
-				onlinePayRefundInfo = ConsumptionOnlinePayBiz.Instance.GetNeedRefundInfo(consumption.ConsumptionId);
-				if (onlinePayRefundInfo != null)
+				try
 				{
-					ReturnOfflineRefundPay(onlinePayRefundInfo);
+					onlinePayRefundInfo = ConsumptionOnlinePayBiz.Instance.GetNeedRefundInfo(consumption.ConsumptionId);
+					if (onlinePayRefundInfo != null)
+					{
+						ReturnOfflineRefundPay(onlinePayRefundInfo);
+					}
+				}
+				catch (Exception ex)
+				{
+					LogUtil.Error("退单后处理线下退款出现异常！", ex);
 				}
 				#endregion
 

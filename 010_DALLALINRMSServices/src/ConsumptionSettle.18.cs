@@ -175,6 +175,7 @@ namespace DALLALIN.RMS.Services
                      || parameter.PaymentItems.Exists(o => o.TicketId > 0);
 
             TransactionManager tm = null;
+            bool committed = false;
             List<DALLALIN.RMS.DTO.DataModel.OrderDishInfo> returnDishResult = null;
 
             List<LocalPrintReturnResult> localPrintResult = null;
@@ -462,6 +463,7 @@ namespace DALLALIN.RMS.Services
                 {
                     DbUtil.DataManager.CommitTransaction();
                 }
+                committed = true;
                 //发送退款MQ
                 if (refundAlipayMq && payOrderIdMq != null && payOrderIdMq.Count > 0)
                 {
@@ -557,6 +559,11 @@ namespace DALLALIN.RMS.Services
             }
             catch (BusinessException ex)
             {
+                if (committed)
+                {
+                    LogUtil.Error("退货结账提交后处理发生异常", ex);
+                    return;
+                }
                 if (needXaDtc)
                 {
                     tm.XARollback();
@@ -579,6 +586,10 @@ namespace DALLALIN.RMS.Services
                     innerException = "服务器连接失败";
                 }
                 LogUtil.Error("退货结账发生异常", ex);
+                if (committed)
+                {
+                    return;
+                }
                 if (needXaDtc)
                 {
                     tm.XARollback();

@@ -196,6 +196,15 @@ namespace DALLALIN.RMS.Services
                     {
                         throw new MessageException("同一张会员卡请分开退款");
                     }
+                    if (memInfo.Count == 1 && memInfo[0].IsReturnAll)
+                    {
+                        result.Add(memInfo[0]);
+                        var singleDto = ROMMemberProxy.Instance.MemberConsume(memInfo[0]);
+                        if (singleDto != null && !string.IsNullOrWhiteSpace(singleDto.Sql))
+                        {
+                            sql.Append(singleDto.Sql);
+                        }
+                    }
                 }
                 // If some refund is still left after all of this card's payments, the card paid
                 // less on this bill than the amount asked back.

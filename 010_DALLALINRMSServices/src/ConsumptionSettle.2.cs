@@ -505,8 +505,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
             }
 
             // The order amount, the kitchen print data and the dish rows change inside one
-            // transaction. Any failure is logged and rolled back and is not rethrown, so the
-            // caller gets no signal that the quantity stayed unchanged.
+            // transaction. Any failure is logged, rolled back and rethrown to the caller.
             try
             {
                 DbUtil.DataManager.BeginTransaction();
@@ -547,6 +546,7 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
             {
                 LogUtil.Error("修改已下单商品数量异常", er);
                 DbUtil.DataManager.RollbackTransaction();
+                throw;
             }
         }
 
@@ -678,9 +678,12 @@ SELECT * FROM consumption_coupon_detail WHERE  consumption_id = '{0}' AND status
                 Consumption.SyncStatus = (int)SyncStatus.No;
                 ConsumptionBiz.Instance.UpdateConsumption(Consumption, "SyncStatus");
                 ConsumptionOrder.UpdateOrderAmount(MainOrder.Order.OrderId);
+                InitOrder(MainOrder.Order.OrderId);
             }
-
-            InitOrder(MainOrder.Order.OrderId);
+            else
+            {
+                RefreshAllAmount();
+            }
 
             return true;
         }

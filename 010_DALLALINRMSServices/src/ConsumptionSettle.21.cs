@@ -263,6 +263,7 @@ namespace DALLALIN.RMS.Services
                     DbUtil.DataManager.RollbackTransaction();
                 }
                 LogUtil.Error("替换支付错误！", ex);
+                throw;
             }
 
 

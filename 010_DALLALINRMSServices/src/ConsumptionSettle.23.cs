@@ -167,9 +167,9 @@ namespace DALLALIN.RMS.Services
                 data.VipCardNo = memberCardModel == null ? string.Empty : memberCardModel.MemberCardNo;//会员注册号
                 data.VipCardType = memberCardInfo == null ? string.Empty : memberCardInfo.LevelName;//卡类型
                 // An expiry date equal to the sentinel 9998-12-31 prints as permanent; otherwise
-                // the date is shown as yyyy-MM-dd. A member with no expiry value set would throw
-                // here and fall to the catch.
-                data.ExpireDate = memberCardInfo == null ? "" : memberCardInfo.ExpiredDate.Value.ToString("yyyy-MM-dd") == "9998-12-31" ? "永久有效" : memberCardInfo.ExpiredDate.Value.ToString("yyyy-MM-dd");//期限
+                // the date is shown as yyyy-MM-dd. A member with no expiry value set also prints
+                // as permanent.
+                data.ExpireDate = memberCardInfo == null ? "" : memberCardInfo.ExpiredDate == null || memberCardInfo.ExpiredDate.Value.ToString("yyyy-MM-dd") == "9998-12-31" ? "永久有效" : memberCardInfo.ExpiredDate.Value.ToString("yyyy-MM-dd");//期限
                 data.CardScroe = score;//本次积分
                 data.CardTotolScroe = memberCardInfo == null ? 0 : memberCardInfo.TotalScore;//总积分
                 data.Scroe = memberCardInfo == null ? 0 : memberCardInfo.Score;  //可用积分

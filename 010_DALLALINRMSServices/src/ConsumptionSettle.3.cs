@@ -281,15 +281,13 @@ namespace DALLALIN.RMS.Services
                         serviceFeeAmount = serviceFeeAmount + (peopleNum * tableType.TypeFee);
                         break;
                     case (int)TableTypeFeeCalculateType.Rate:
-                        // This reset has no effect because serviceFeeAmount is still zero here.
-                        // The percentage branch below runs in every case, so a null dishes list
-                        // reaches dishes.FindAll.
+                        // With no dishes or no positive rate the fee stays zero and the
+                        // percentage branch below is skipped.
                         if (dishes == null || dishes.Count == 0 || tableType.TypeFee <= 0)
                         {
                             serviceFeeAmount = 0.00M;
                         }
-
-                        if (serviceFeeAmount <= 0)
+                        else if (serviceFeeAmount <= 0)
                         {
                             //判断桌台是否启用优惠后金额来计算服务费
                             if (isServiceFreeUseDiscounted)

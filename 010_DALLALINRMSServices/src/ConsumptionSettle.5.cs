@@ -48,7 +48,8 @@ namespace DALLALIN.RMS.Services
             decimal exchangeDishMoney = CalculateTickExchageDishMoneyPayment(ticketPayments, exchangeDishMoneyCanPayAmount);
 
             // This can go below zero when the exchange tickets cover more than needPayAmount. The
-            // discount step below subtracts from it without clamping.
+            // discount step below subtracts from it without clamping; the result is clamped at 0
+            // before the voucher and cash tickets are worked out.
             decimal lastNeedPayAmount = needPayAmount - exchangeDishMoney;
 
             // A dish line that one discount ticket has used is left out for the other discount
@@ -139,6 +140,8 @@ namespace DALLALIN.RMS.Services
                     o.Remark = string.Join(",", detailInfo);
                 }
             });
+
+            if (lastNeedPayAmount < 0M) lastNeedPayAmount = 0M;
 
             //再计算其他券的支付金额
             ticketPayments.ForEach(o =>

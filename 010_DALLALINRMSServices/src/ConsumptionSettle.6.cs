@@ -33,11 +33,12 @@ namespace DALLALIN.RMS.Services
                 int floorId = diningOrder.Table.FloorSettingId;
                 // 重新获取菜品价格
                 ReFetchDishPrice refetch = new ReFetchDishPrice(memberCard, tableTypeId, floorId);
-                // This is the order's own list, not a copy, so adding the entered dishes below
-                // also adds them to diningOrder.Dishes.
+                // This is the order's own list; for the entry order a copy is taken so that the
+                // entered dishes are not added to diningOrder.Dishes.
                 orderDishes = diningOrder.Dishes;
                 if (diningOrder.Order.OrderId == settle.EnterOrder.Order.OrderId)
                 {
+                    orderDishes = new List<OrderDishViewModel>(orderDishes);
                     orderDishes.AddRange(enterOrderDishes);
                 }
                 // ReFetch takes the list by ref, so it may replace orderDishes; the loop below
@@ -122,11 +123,10 @@ namespace DALLALIN.RMS.Services
                     if (memberCard == null || (memberCard != null && !memberCard.IsCrossMember(ShopConfig.Instance.ShopCode)))
                     {
                         OrderBiz.Instance.UpdateOrder(order.Order, "MemberCardId,MemberDiscount,MemberId,UsedMemberDiscount,OnlineFansId");
-                        // is_use_member_discount is always written as '1' here, including when the
-                        // card is being removed.
-                        var sql = "UPDATE consumption SET member_card_id='{0}', member_id='{1}',is_use_member_discount='1' WHERE consumption_id ='{2}';";
+                        // is_use_member_discount follows the order's UsedMemberDiscount value.
+                        var sql = "UPDATE consumption SET member_card_id='{0}', member_id='{1}',is_use_member_discount='{3}' WHERE consumption_id ='{2}';";
 
-                        sql = string.Format(sql, order.Order.MemberCardId, order.Order.MemberId, order.Order.OrderId);
+                        sql = string.Format(sql, order.Order.MemberCardId, order.Order.MemberId, order.Order.OrderId, order.Order.UsedMemberDiscount);
                         DbUtil.DataManager.IData.ExecuteNonQuery(sql);
                     }
 

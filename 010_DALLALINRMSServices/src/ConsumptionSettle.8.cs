@@ -78,7 +78,7 @@ namespace DALLALIN.RMS.Services
                 OrderBiz.Instance.UpdateOrder(this.MainOrder.Order);
 
                 //重置订单菜品编码
-                Dishes.ForEach(o => o.OrderDishId = SnowFlakeUtil.GetId());
+                Dishes.ForEach(o => { if (!o.IsMainPackage && !o.IsMultiDishChild) o.OrderDishId = SnowFlakeUtil.GetId(); });
 
                 //重新修改子套餐与多做半成品的 OrderDishId 与  BelongOrderDishId
                 foreach (var item in Dishes) {
@@ -102,10 +102,10 @@ namespace DALLALIN.RMS.Services
                 foreach (var dish in Dishes) {
                     if (!dish.IsMultiDishChild && !dish.IsPackageDishChild) {
                         dish.DiningOrderId = this.MainOrder.Order.OrderId;
-                        // The id is replaced again here, after the children were linked in the
-                        // previous loop, so a top-level set-meal main gets a different id from the
-                        // one written into its children's BelongOrderDishId.
-                        dish.OrderDishId = SnowFlakeUtil.GetId();
+                        // The id is replaced again here only when no child points at the dish, so
+                        // a top-level set-meal main keeps the id written into its children's
+                        // BelongOrderDishId.
+                        if (!OrderDishExtend.GetPackageChildAndMultiDishes(Dishes, dish.OrderDishId).Any()) dish.OrderDishId = SnowFlakeUtil.GetId();
                         dish.CreatedOn = RMSDateTime.Now;
                         dish.OrderDate = RMSDateTime.Now;
                         // ReturnOrderDishId is set to the dish's own new id, which marks it as a

@@ -545,7 +545,7 @@ namespace DALLALIN.RMS.Services
                 if (dish.IsPackageDishChild || dish.IsMultiDishChild)
                 {
                     // Children are skipped here because they are emitted under their parent.
-                    dish.OrderDishId++;
+                    continue;
                 }
                 else
                 {

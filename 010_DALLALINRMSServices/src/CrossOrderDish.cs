@@ -196,12 +196,12 @@ namespace DALLALIN.RMS.Services
                                             };
                                         }).ToList();
 
-                // Each detail row gets a cloned copy of its group's details, matched by DishId, so
-                // the panel's summary and detail lists do not share objects.
+                // Each detail row gets a cloned copy of its group's details, matched by name and
+                // unit, so the panel's summary and detail lists do not share objects.
                 var copysummarydetailList = ObjectCopyUtil.DeepCloneByEmit(sumList);
                 resultList.ForEach(dish =>
                 {
-                    var summarydetail = copysummarydetailList.Find((o) => o.DishId == dish.DishId);
+                    var summarydetail = copysummarydetailList.Find((o) => o.DishName == dish.DishName && o.UnitName == dish.UnitName);
                     if (summarydetail != null && summarydetail.Details != null)
                     {
                         dish.Details = summarydetail.Details;
@@ -799,7 +799,10 @@ namespace DALLALIN.RMS.Services
                     item.CurrentScene = (int)CrossDishFlowStatus.None;
                     // Nested calls pass useTran false so all records commit or roll back together
                     // with the outer transaction.
-                    CrossDish(item, GetTimeoutType(GetElapsedTime(item), level), item.DishNum,createTakeoutMealOffineType, false, false);
+                    if (CrossDish(item, GetTimeoutType(GetElapsedTime(item), level), item.DishNum,createTakeoutMealOffineType, false, false) == 0)
+                    {
+                        throw new MessageException("划单失败！");
+                    }
                 }
 
                 DbUtil.DataManager.CommitTransaction();

@@ -102,8 +102,8 @@ namespace DALLALIN.DataSyncServiceClient.Services
             // Only a change in the MD5 of the sold-out list leads to an upload.
             if (saleoutFlag == lastSaleoutDataFlag) return;//没有修改数据,不推送
 
-            // The flag is saved before the upload; if the upload then fails, the same data is not
-            // pushed again until it changes or the process restarts.
+            // The flag is saved before the upload; if the upload then fails, the flag is cleared so
+            // the same data is pushed again on the next call.
             lastSaleoutDataFlag = saleoutFlag;
 
             //修改的数据标识加入业务状态，当日关店的时候，如果脚本关机停用，此标识会丢失，关闭营业日的时候不会推送数据，启动时候，重新推送一次
@@ -118,6 +118,7 @@ namespace DALLALIN.DataSyncServiceClient.Services
             }
             catch (Exception e)
             {
+                lastSaleoutDataFlag = string.Empty;
                 throw e;
             }
         }

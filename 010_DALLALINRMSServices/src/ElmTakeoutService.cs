@@ -682,10 +682,11 @@ namespace DALLALIN.RMS.Services
             }
             catch (Exception e)
             {
-                // Errors are logged and rolled back but not rethrown, so the caller gets no
-                // exception from a failed refund.
+                // Errors are logged, rolled back and rethrown, so the caller learns that the
+                // refund failed.
                 LogUtil.Error("处理退款错误！", e);
                 DbUtil.DataManager.RollbackTransaction();
+                throw;
             }
         }
         #endregion
@@ -746,9 +747,11 @@ namespace DALLALIN.RMS.Services
                             }
                             //构造临时菜品
                             OrderDishViewModel temp = null;
-                            // The box line copies the first dish already built as a template, then
-                            // overwrites its identity, unit, discounts and price.
-                            temp = ObjectCopyUtil.DeepCloneByEmit(listDishes[0]);
+                            // The box line copies the first dish already built as a template, or
+                            // starts blank when none exists, then overwrites its identity, unit,
+                            // discounts and price.
+                            temp = listDishes.Count > 0 ? ObjectCopyUtil.DeepCloneByEmit(listDishes[0]) : new OrderDishViewModel { IsConfirmWeight = 1 };
+                            temp.OrderDishId = SnowFlakeUtil.GetId();
                             temp.DishName = DishBox.DishName;
                             temp.DishId = DishBox.DishId;
                             temp.PackageDishId = 0;

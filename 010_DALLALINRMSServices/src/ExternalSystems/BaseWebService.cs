@@ -131,15 +131,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 this.objInvoke = Activator.CreateInstance(type);
                 this.objInvoke.GetType().GetProperty("Url").SetValue(this.objInvoke, WebServiceUrl);
             }
-            if (!m_MethodDic.ContainsKey(methodName))
+            var methodKey = this.objInvoke.GetType().AssemblyQualifiedName + ":" + methodName;
+            if (!m_MethodDic.ContainsKey(methodKey))
             {
                 var method = this.objInvoke.GetType().GetMethod(methodName);
                 if (method != null)
                 {
-                    m_MethodDic.Add(methodName, method);
+                    m_MethodDic.Add(methodKey, method);
                 }
             }
-            return m_MethodDic[methodName];
+            return m_MethodDic[methodKey];
         }
     }
 }

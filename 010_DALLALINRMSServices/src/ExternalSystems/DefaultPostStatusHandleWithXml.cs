@@ -17,8 +17,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         private XDocument xDoc;
         private object saveLock = new object();
         /// <summary>
-        /// This is a snapshot of the root's children taken in Init. Nodes that Write appends later
-        /// are not in it, so they are neither retried nor archived until Init runs again.
+        /// This is a snapshot of the root's children taken in Init. Write also adds every node it
+        /// appends later, so those nodes are retried and archived as well.
         /// </summary>
         private List<XElement> xElements = new List<XElement>();
         string xmlFileFullPath = string.Empty;
@@ -132,6 +132,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     node.Add(mapIdAttr, conIdAttr, serNumAttr, totalAmountAttr, cashAmountAttr, bankAmountAttr, ticketAmountAttr, otherAmountAttr, saleDateAttr, businessDateAttr, statusAttr, lastSendTimeAttr, sendCountAttr);
 
                     xDoc.Root.Add(node);
+                    xElements.Add(node);
                 }
 
                 this.Save();

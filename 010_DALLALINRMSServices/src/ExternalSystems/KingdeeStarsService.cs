@@ -320,9 +320,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
         /// <summary>
         /// Looks a name up and saves it when no exact match is found; other lookups follow the same
-        /// pattern. The match is an exact, case-sensitive name comparison. With per_page = 1 only
-        /// one row comes back, so an exact match that is not the first row leads to a duplicate
-        /// save.
+        /// pattern. The match is an exact, case-sensitive name comparison. The page size is the
+        /// match count reported by the service, so every matching row is checked.
         /// </summary>
         public long GetDish(string dishName, long unitId)
         {
@@ -330,7 +329,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_DISH, dishName),
                     search_key = dishName
                 };
 
@@ -424,7 +423,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_Unit, unitName),
                     search_key = unitName
                 };
 
@@ -514,7 +513,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_Customer, customerName),
                     search_key = customerName
                 };
 
@@ -604,7 +603,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_Warehouse, WarehouseName),
                     search_key = WarehouseName
                 };
 
@@ -703,7 +702,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_SettleAccount, SettleAccountName),
                     search_key = SettleAccountName
                 };
 
@@ -793,7 +792,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 var define = new
                 {
-                    per_page = 1,
+                    per_page = CountMatches(URL_Search_PayType, PayTypeName),
                     search_key = PayTypeName
                 };
 
@@ -1013,6 +1012,39 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             headers.Add("groupName", this.GroupName);
             headers.Add("accountId", this.AccountId);
             return NetUtil.SendRequest("POST", url, null, body, "application/json", headers);
+        }
+
+        /// <summary>
+        /// Returns the number of rows the service reports for a search, at least 1.
+        /// </summary>
+        private int CountMatches(string urlFormat, string searchKey)
+        {
+            var define = new
+            {
+                per_page = 1,
+                search_key = searchKey
+            };
+
+            var resultStr = Post(string.Format(urlFormat, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
+
+            if (!string.IsNullOrEmpty(resultStr))
+            {
+                var defineResp = new
+                {
+                    data = new
+                    {
+                        total = 0
+                    }
+                };
+
+                var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
+
+                if (result != null && result.data != null && result.data.total > 1)
+                {
+                    return result.data.total;
+                }
+            }
+            return 1;
         }
 
         private string GetTimeStamp()

@@ -92,6 +92,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
                 this._externalSystems.ForEach(sys =>
                 {
+                    try
+                    {
                     if (sys.Enabled)
                     {
                         // CreateHandle makes a new handle every pass, which reloads the XML log
@@ -108,6 +110,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                 needRePostConsumptions.ForEach(f => sys.PostConsumption2(f));
                             }
                         }
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtil.Error("重试推送失败数据发生异常", ex);
                     }
                 });
                 Thread.Sleep(reTryTime);

@@ -358,6 +358,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 // Every date folder is checked; folders whose zip was already deleted after a
                 // successful send are skipped.
                 var directoryInfo = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Transactions", "ShanYi"));
+                if (!directoryInfo.Exists)
+                {
+                    return;
+                }
                 var fileInfos = directoryInfo.GetDirectories();
                 foreach (DirectoryInfo item in fileInfos)
                 {

@@ -121,6 +121,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
 
 
+            try
+            {
             if (TaldeNixConfig.ExistsConfigFile && TaldeNixConfig.Intance.isenable)
             {
                 //需要发送的数据文件列表
@@ -212,7 +214,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     Thread.Sleep(50);
                 }
             }
-            _isStarted = false;
+            }
+            finally
+            {
+                _isStarted = false;
+            }
         }
 
         #region 文件处理

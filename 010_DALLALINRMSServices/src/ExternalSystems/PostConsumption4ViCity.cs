@@ -142,11 +142,12 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // are retried on each bill.
             FileInfo[] files = directoryInfo.GetFiles();
             List<string> existsFiles = CRMAPIUtil.CallRemotingFTPFileList(remotingftp, ViCityConfig.Intance.ftpuserid, ViCityConfig.Intance.ftppassword);
+            string currentFileName = ViCityConfig.Intance.storecode + consumption.BusinessDate.ToString("yyyyMMdd") + "235959.txt";
             foreach (FileInfo item in files)
             {
-                // A file is skipped once its name exists remotely, so lines appended after the
-                // first upload of that day's file are never sent again.
-                if (!existsFiles.Contains(item.Name))
+                // A file is skipped once its name exists remotely, except the file of this bill's
+                // business date, which is sent again so lines appended to it reach the remote side.
+                if (!existsFiles.Contains(item.Name) || string.Equals(item.Name, currentFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     bool success = CRMAPIUtil.CallRemotingFTPUpload(remotingftp, ViCityConfig.Intance.ftpuserid, ViCityConfig.Intance.ftppassword, item);
                     string msg = string.Format("向喜荟城FTP地址：{0} 发送文件{1}", remotingftp, item.Name);

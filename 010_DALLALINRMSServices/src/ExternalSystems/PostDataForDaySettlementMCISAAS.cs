@@ -507,8 +507,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 throw new NullReferenceException("paramMap cannot be null!");
             }
             
-            // Only the top-level keys are sorted. The default comparer orders strings by the
-            // current culture. buildObject writes nested keys in Hashtable enumeration order.
+            // Keys are sorted at every level. The default comparer orders strings by the
+            // current culture. buildObject sorts nested keys the same way.
             ArrayList keys = new ArrayList(paramMap.Keys);
             keys.Sort();
             string signStr = "";
@@ -577,10 +577,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         string buildObject(Hashtable paramMap)
         {
             string signStr = "";
-            foreach (DictionaryEntry par in paramMap)
+            ArrayList keys = new ArrayList(paramMap.Keys);
+            keys.Sort();
+            foreach (var k in keys)
             {
-                var k = par.Key;
-                var v = par.Value;
+                var v = paramMap[k];
                 if (v is Array)
                 {
                     signStr += k?.ToString();

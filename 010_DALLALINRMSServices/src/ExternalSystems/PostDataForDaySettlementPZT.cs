@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                     if (task.name.Contains("丰体收入"))
                                     {
                                         //上传数据
-                                        List<UploadData> businessData = GetBusinessData(begeinDate,endDate);
+                                        List<UploadData> businessData = UpdateKMDM(GetBusinessData(begeinDate,endDate), task.name);
                                         // Data is uploaded before the local copy is written. If
                                         // the upload throws, no file is kept for that task.
                                         UploadDataByTask(task.id, task.name, businessData);
@@ -153,7 +153,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                     else if(task.name.Contains("丰体会员"))
                                     {
                                         //上传数据    会员收入
-                                        List<UploadData_Member> businessData = GetBusinessData_Member(begeinDate,endDate);
+                                        List<UploadData_Member> businessData = UpdateKMDM_Member(GetBusinessData_Member(begeinDate,endDate), task.name);
                                         // Membership rows use the member overload, which sends the
                                         // reduced UploadData_Member shape.
                                         UploadDataByTask(task.id, task.name, businessData);
@@ -196,7 +196,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                     if (task.name.Contains("李明收入"))
                                     {
                                         //上传数据
-                                        List<UploadData> businessData = GetBusinessData(begeinDate,endDate);
+                                        List<UploadData> businessData = UpdateKMDM(GetBusinessData(begeinDate,endDate), task.name);
                                         // Same upload-then-save order as the other branches.
                                         UploadDataByTask(task.id, task.name, businessData);
                                         //保存数据到文件
@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                     else if(task.name.Contains("李明会员"))
                                     {
                                         //上传数据    会员收入
-                                        List<UploadData_Member> businessData = GetBusinessData_Member(begeinDate,endDate);
+                                        List<UploadData_Member> businessData = UpdateKMDM_Member(GetBusinessData_Member(begeinDate,endDate), task.name);
                                         // Same upload-then-save order as the other branches.
                                         UploadDataByTask(task.id, task.name, businessData);
                                         //保存数据到文件

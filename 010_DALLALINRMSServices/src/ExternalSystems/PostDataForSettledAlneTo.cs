@@ -61,7 +61,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // The timestamp becomes part of both the signature and the file names, so it has to be
             // formatted once and reused.
             double timestampNow = ConvertDateTimeInt(RMSDateTime.Now);
-            string timeStamp = timestampNow.ToString();
+            string timeStamp = ((long)timestampNow).ToString();
             Guid myuuid = Guid.NewGuid();
             // Next(10, 99) gives a two-digit nonce from 10 to 98.
             nonce = new Random(myuuid.GetHashCode()).Next(10, 99).ToString();
@@ -145,16 +145,20 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // The list is taken before the lock, so files added during the run wait for the next
             // call.
             string[] files = Directory.GetFiles(_failPath, "*.txt");
+            List<string> claimed = new List<string>();
             lock (locker)
             {
                 foreach (string f in files)
                 {
                     if (!_hasSentOrders.Contains(f))
+                    {
                         _hasSentOrders.Add(f);
+                        claimed.Add(f);
+                    }
                 }
             }
 
-            foreach (string f in files)
+            foreach (string f in claimed)
             {
                 lock (locker)
                 {
@@ -174,7 +178,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
                     string nonce;
                     double timestampNow = ConvertDateTimeInt(RMSDateTime.Now);
-                    string timeStamp = timestampNow.ToString();
+                    string timeStamp = ((long)timestampNow).ToString();
                     Guid myuuid = System.Guid.NewGuid();
                     nonce = new System.Random(myuuid.GetHashCode()).Next(10, 99).ToString();
                     // A resend needs a fresh timestamp, nonce and signature; the stored Auth is

@@ -271,6 +271,33 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
 
         /// <summary>
+        /// Saves a bill that could not be written now, using the same file name as DatabaseOperate.
+        /// </summary>
+        private static void SaveForRetry(t_hlss_h info)
+        {
+            if (info == null)
+            {
+                return;
+            }
+            try
+            {
+                var filePathString = Path.Combine(filePath, info.saleno + "_" + info.saledate.ToString("HHmmss") + ".txt");
+                if (!Directory.Exists(filePath))
+                {
+                    Directory.CreateDirectory(filePath);
+                }
+                if (!File.Exists(filePathString))
+                {
+                    SerializerUtil.SerializeToFileWithJSON(info, filePathString);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("向[金光华广场]提交数据暂存失败。", ex);
+            }
+        }
+
+        /// <summary>
         /// 碧桃系统Sql数据库添加
         /// </summary>
         /// <param name="info">数据</param>
@@ -278,9 +305,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
 
             // Only one write runs at a time. A call made while another is in progress returns at
-            // once, without writing the bill and without saving it to disk.
+            // once, after saving the bill to disk so that PostFailData sends it later.
             if (_isStarted)
             {
+                SaveForRetry(info);
                 return;
             }
             lock (locker)
@@ -291,6 +319,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     _isStarted = true;
                 else
                 {
+                    SaveForRetry(info);
                     return;
                 }
             }

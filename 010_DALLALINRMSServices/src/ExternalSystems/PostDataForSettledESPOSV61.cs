@@ -267,16 +267,19 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     return;
                 }
                 var list = Directory.GetFiles(filePath, "*.txt");
+                var claimed = new List<string>();
 
                 // 确保多线程访问共享资源列表时的线程安全
                 foreach (var path in list)
                 {
-                    // First pass: claim every file found in this scan before any of them is sent.
+                    // First pass: claim every file found in this scan that no other run holds,
+                    // before any of them is sent.
                     lock (locker)
                     {
                         if (!_hasSentOrders.Contains(path))
                         {
                             _hasSentOrders.Add(path);
+                            claimed.Add(path);
                         }
                     }
                 }
@@ -286,7 +289,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     lock (locker)
                     {
                         // 确保多线程访问共享资源列表时的线程安全
-                        if (!_hasSentOrders.Contains(path)) continue;
+                        if (!claimed.Contains(path)) continue;
                     }
 
                     try

@@ -180,7 +180,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
             //获取一下本地自己门店的交接班数据做对比
             var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
             var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
-            param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
             if (result == null) return new();
@@ -366,7 +367,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
             var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
             // Only the first scene row's deposit record is returned. It is null when there are no
             // rows.
-            param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             // 获取交接班支付统计（包含储值记录）
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
@@ -394,7 +396,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
             var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
             // Only the first scene row's credit repayment record is returned. It is null when
             // there are no rows.
-            param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             // 获取交接班支付统计（包含赊账记录）
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
@@ -421,7 +424,8 @@ namespace DALLALIN.RMS.Business.Services.Handover
             var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
             var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
             // Only the begin time comes from the shift. The end time stays as the request gave it.
-            param = param with { FirstBeginTime = currentShift.ShiftBeginTime };
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime };
 
             // 获取点餐营业统计
             var result = await RequestHandoverInfoService.GetOrderBusinessStatistics(param);

@@ -10,7 +10,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
     /// <summary>
     /// 日结数据服务
     /// </summary>
-    public class DaySettlementService : BaseService
+    public partial class DaySettlementService : BaseService
     {
         /// <summary>
         /// 获取门店日结数据

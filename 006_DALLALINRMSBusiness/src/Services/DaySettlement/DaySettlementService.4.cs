@@ -11,7 +11,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
     /// <summary>
     /// 日结服务
     /// </summary>
-    public class DaySettlementService : BaseService
+    public partial class DaySettlementService : BaseService
     {
         #region 业绩统计-菜品（按部门/主分类/菜品）
         /// <summary>

@@ -18,7 +18,7 @@ namespace DALLALIN.RMS.Business.Services
     /// Order saving, free orders and checkout for both standard and snack consumptions. Standard
     /// paths use ConsumptionLogic, snack paths ShopCartLogic.
     /// </summary>
-    public class ConsumptionService
+    public partial class ConsumptionService
     {
         public async Task StandartFreeOrder(FreeOrderParamVModel param)
         {

@@ -199,7 +199,7 @@ namespace DALLALIN.RMS.DTO.DataDTO.Business
             /// <summary>
             /// 星级
             /// </summary>
-            public List<short>? numRatings { get; set; }
+            public List<int>? numRatings { get; set; }
 
             /// <summary>
             /// 门店是否支持在线支付

@@ -600,8 +600,9 @@ namespace DALLALIN.RMS.Infrastructure.Print
         public override byte[] Read(int length)
         {
             var data = new byte[length];
-            // The byte count actually read is ignored. Unfilled bytes stay 0.
-            Contact.Read(data);
+            // The array is trimmed to the byte count actually read.
+            int k = Contact.Read(data);
+            if (k < data.Length) Array.Resize(ref data, k);
             return data;
         }
         /// <summary>

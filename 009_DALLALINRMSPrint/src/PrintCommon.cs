@@ -636,7 +636,7 @@ namespace DALLALIN.RMS.Print
                                     float alignPanding = 0f;
                                     // Alignment padding applies only when the `Bn` character field
                                     // is wider than the image. Left alignment, or a wider image,
-                                    // draws at x = 0.
+                                    // draws with no padding.
                                     if (sf0.Width > image.Width)
                                     {
                                         if (cell.Hl == TextAlign.Right)
@@ -648,10 +648,10 @@ namespace DALLALIN.RMS.Print
                                             alignPanding = (sf0.Width - image.Width) / 2;
                                         }
                                     }
-                                    // Images, barcodes and QR codes are drawn from the left margin
-                                    // plus padding, not from `right`, so they ignore earlier cells
-                                    // in the row.
-                                    g.DrawImage(image, new PointF(alignPanding, h));
+                                    // Images and barcodes are drawn after the earlier cells in the
+                                    // row, at `right` plus padding; QR codes are drawn from the left
+                                    // margin plus padding.
+                                    g.DrawImage(image, new PointF(right + alignPanding, h));
                                     right += alignPanding + image.Width;
                                 }
                             }
@@ -680,7 +680,7 @@ namespace DALLALIN.RMS.Print
                                                     baralignPandingBarCode = (bsf.Width - barCode.Width) / 2;
                                                 }
                                             }
-                                            g.DrawImage(barCode, new PointF(baralignPandingBarCode, h));
+                                            g.DrawImage(barCode, new PointF(right + baralignPandingBarCode, h));
                                             right += baralignPandingBarCode + barCode.Width;
                                             // A barcode taller than the text row raises the row
                                             // height to the barcode height plus 10, so the next

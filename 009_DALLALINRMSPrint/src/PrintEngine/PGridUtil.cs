@@ -759,11 +759,11 @@ namespace DALLALIN.RMS.Print.PrintEngine
         }
 
         /// <summary>
-        /// The argument is not used; every cell in the row is cleared.
+        /// Removes the given cell from the row.
         /// </summary>
         public void ClearCell(PCell cell)
         {
-            Cl.Clear();
+            Cl.Remove(cell);
         }
 
         private int rs = 30;

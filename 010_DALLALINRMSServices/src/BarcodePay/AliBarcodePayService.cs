@@ -57,9 +57,12 @@ namespace DALLALIN.RMS.Services.BarcodePay
         {
             // The scene's account setting is fetched once and cached for the process lifetime, so
             // later changes to the account are only picked up after a restart.
-            if (!_dic_ali_paysetting.ContainsKey(applyScene))
+            lock (_lockObject)
             {
-                _dic_ali_paysetting[applyScene] = ROMOnlineBarPayProxy.Instance.GetAliPaySetting(applyScene);
+                if (!_dic_ali_paysetting.ContainsKey(applyScene))
+                {
+                    _dic_ali_paysetting[applyScene] = ROMOnlineBarPayProxy.Instance.GetAliPaySetting(applyScene);
+                }
             }
 
             if (applyScene == PaymentAccountApplyScene.WindowsPOSRestaurant)

@@ -243,6 +243,12 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     if (!hasRequest)
                     {
                         result = Pay.BarCodePayRefund(outTradeNo, outRefundNo, refundAmount, totalAmount);
+                        // An unknown answer may hide a refund that went through, so its status is
+                        // queried like after a network error.
+                        if (result.Status == OnlinePayResultStatus.Unknown)
+                        {
+                            throw new Exception("可能网络错误，尝试重试");
+                        }
                     }
                     else
                     {

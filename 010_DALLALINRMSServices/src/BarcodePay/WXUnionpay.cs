@@ -104,7 +104,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             }
             catch (Exception ex)
             {
-                if (!(ex is WebException))
+                if (ex is WebException)
                 {
                     return OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, ex.Message, "", 0);
                 }

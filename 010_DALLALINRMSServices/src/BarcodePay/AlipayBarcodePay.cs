@@ -238,7 +238,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
             AlipayTradeCancelRequest request = new AlipayTradeCancelRequest();
             // The out_trade_no is the only field in the cancel request, and it is reused unchanged
             // for the retry.
-            object o = @"{""out_trade_no"":""" + outTradeNo + @"""}";
+            object o = @"{""out_trade_no"":" + JsonStr(outTradeNo) + @"}";
             request.BizContent = o.ToString();
             LogUtil.Info("撤销条码付款请求：单号：" + outTradeNo);
             try
@@ -317,7 +317,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public OnlinePayResult LoopQuery(string outTradeNo)
         {
-            object o = @"{""out_trade_no"":""" + outTradeNo + @"""}";
+            object o = @"{""out_trade_no"":" + JsonStr(outTradeNo) + @"}";
             AlipayTradeQueryRequest request = new AlipayTradeQueryRequest();
             request.BizContent = o.ToString();
             var dic_param = (Dictionary<string, string>)request.GetParameters();

@@ -119,6 +119,11 @@ namespace DALLALIN.RMS.Business.Services.BarcodePay
             {
                 return OnlinePayResult.Get(OnlinePayResultStatus.支付已成功, result.order_no);
             }
+            // 处理中，继续轮询
+            else if (result.resp_code == "2")
+            {
+                return OnlinePayResult.Get(OnlinePayResultStatus.请开始轮询, string.Empty);
+            }
             // 支付失败
             else if (result.resp_code != "0")
             {

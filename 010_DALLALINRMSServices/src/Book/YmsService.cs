@@ -156,8 +156,8 @@ namespace DALLALIN.RMS.Services.Book
             get
             {
                 // Read once and then cached for the life of the instance. A change to Yms_AppId or
-                // Yms_Secret in the dictionary is not seen until restart. If the read throws, the
-                // half-filled model is still kept, with its AppId and Secret left unset.
+                // Yms_Secret in the dictionary is not seen until restart. If the read throws,
+                // nothing is cached, an empty model is returned and the next read tries again.
                 if (this._YmsSetting == null)
                 {
                     try
@@ -169,10 +169,11 @@ namespace DALLALIN.RMS.Services.Book
                     catch (Exception ex)
                     {
                         LogUtil.Error("宴秘书获取配置错误,请检查宴秘书配置!", ex);
+                        this._YmsSetting = null;
                     }
                 }
 
-                return this._YmsSetting;
+                return this._YmsSetting ?? new YmsSettingVModel();
             }
         }
 

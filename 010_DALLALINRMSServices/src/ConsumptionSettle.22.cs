@@ -193,7 +193,7 @@ namespace DALLALIN.RMS.Services
                     member_card_id = memberCardModel == null ? 0 : memberCardModel.MemberCardId,
                     VipCardNo = memberCardModel == null ? string.Empty : memberCardModel.MemberCardNo,
                     VipCardType = memberCardModel == null ? string.Empty : memberCardModel.LevelName,
-                    ExpireDate = memberCardModel == null ? "" : memberCardModel.ExpiredDate.Value.ToString("yyyy-MM-dd")=="9998-12-31"? "永久有效" : memberCardModel.ExpiredDate.Value.ToString("yyyy-MM-dd"),
+                    ExpireDate = memberCardModel == null ? "" : memberCardModel.ExpiredDate == null || memberCardModel.ExpiredDate.Value.ToString("yyyy-MM-dd")=="9998-12-31"? "永久有效" : memberCardModel.ExpiredDate.Value.ToString("yyyy-MM-dd"),
                     CardScroe = consumption == null ? 0 : consumption.Score,
                     CardTotolScroe = memberCardModel == null ? 0 : memberCardModel.TotalScore,
                     Scroe = memberCardModel == null ? 0 : memberCardModel.Score,

@@ -206,7 +206,14 @@ namespace DALLALIN.RMS.Business.Services
         /// </summary>
         public static async void AddNotifyMsg(NotifyMsgVModel msg)
         {
-            await AddNotifyMsg(null, msg);
+            try
+            {
+                await AddNotifyMsg(null, msg);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("添加消息失败", ex);
+            }
         }
     }
 }

@@ -186,6 +186,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 ttsText = ttsText.Replace(item, "");
                             }
+                            ttsText = ttsText.Replace("*", "").Replace("?", "");
                             if (string.IsNullOrWhiteSpace(ttsText))
                             {
                                 System.Threading.Thread.Sleep(100);
@@ -249,7 +250,8 @@ namespace DALLALIN.RMS.Services
 
         /// <summary>
         /// Characters removed before a text is used as a file name. " * " and " ? " only match when
-        /// surrounded by spaces.
+        /// surrounded by spaces; the normal path strips bare ones itself, as its fragments become
+        /// file names.
         /// </summary>
         static string[] filterStrings = new string[] { @"\", @"/", @":", @" * ", @" ? ", "\"", "<", ">", "|" };
     }

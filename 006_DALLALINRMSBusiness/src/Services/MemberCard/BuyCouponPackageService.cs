@@ -60,9 +60,8 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
           // 2. 调用支付API
           var result = new MemberBuyCouponPackageResponse();
           var retryPolicy = PolicyFactory.CreateRetryPolicy(3, 70, null);
-          // The record fields are set inside the retried delegate, so a retry after a successful
-          // call (for example when printing fails) calls the remote service again and overwrites
-          // them with the newer response.
+          // Only the purchase call is retried. Printing runs after the policy, so a print failure
+          // does not call the remote service again.
           await retryPolicy.ExecuteAsync(async () =>
           {
             MemberApi api = new MemberApi();
@@ -72,15 +71,20 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
             recordInfo.BusinessNumber = result.VoucherNo;
             recordInfo.IsSuccess = 1;
             recordInfo.Response = JsonConvert.SerializeObject(result);
-
-            PrintService printService = new PrintService();
-            // Printing runs inside the retry, so a print failure counts as a failed attempt and
-            // repeats the purchase call.
-            await printService.PrintCouponPackageBuy(result);
           });
 
           // 4. 更新记录
           await dal.UpdateAsync(recordInfo);
+
+          try
+          {
+            PrintService printService = new PrintService();
+            await printService.PrintCouponPackageBuy(result);
+          }
+          catch (Exception printEx)
+          {
+            LogUtil.Error($"券包购买打印失败，记录ID: {recordInfo.Id}", printEx);
+          }
 
           // The success update runs only after the whole retry block completes; if it throws, the
           // outer catch records the failure message on a record already marked successful.
@@ -126,7 +130,7 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
         CommonBusiness dal = new CommonBusiness();
         // The lookup is by trade number within the coupon-package business type only; a trade
         // number from another business type is reported as not found.
-        var recordInfo = dal.QueryFirstOrDefault<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.BuyCouponPackageOrder && x.TradeNo == tradeNo);
+        var recordInfo = dal.QueryFirstOrDefault<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.BuyCouponPackageOrder && x.OperationType != (int)PayOperationType.QueryBuyCouponPackage && x.TradeNo == tradeNo);
         if (recordInfo == null)
         {
           throw new MessageException("未找到支付流水！");
@@ -252,21 +256,28 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
           await retryPolicy.ExecuteAsync(async () =>
           {
             MemberApi api = new MemberApi();
-            // As with purchase, a print failure after a successful revoke repeats the revoke call
-            // on retry.
+            // As with purchase, printing runs after the policy, so a print failure does not
+            // repeat the revoke call.
             result = await api.RevokeCouponPackage(param);
             // 4. 更新支付记录成功信息
             recordInfo.BusinessId = result.OrderId;
             recordInfo.BusinessNumber = result.VoucherNo;
             recordInfo.IsSuccess = 1;
             recordInfo.Response = JsonConvert.SerializeObject(result);
-
-            PrintService printService = new PrintService();
-            await printService.PrintCouponPackageBuy(result);
           });
 
           // 7. 更新记录
           await dal.UpdateAsync(recordInfo);
+
+          try
+          {
+            PrintService printService = new PrintService();
+            await printService.PrintCouponPackageBuy(result);
+          }
+          catch (Exception printEx)
+          {
+            LogUtil.Error($"券包退单打印失败，记录ID: {recordInfo.Id}", printEx);
+          }
           return result;
         }
         catch (Exception ex)

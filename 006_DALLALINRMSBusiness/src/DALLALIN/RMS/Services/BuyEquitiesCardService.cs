@@ -51,8 +51,8 @@ namespace DALLALIN.RMS.Services
                 MemberBuyEquitiesCardResponse result = null;
                 try
                 {
-                    // Everything inside the lambda is retried as one unit. If printing throws, the
-                    // policy runs the member call again as well, not just the print.
+                    // Only the member call is retried. Printing runs after the policy, so a print
+                    // failure does not run the member call again.
                     var policy = PolicyFactory.CreateRetryPolicy(retryCount: 3, delayTime: 70);
                     result = new MemberBuyEquitiesCardResponse();
                     await policy.ExecuteAsync(async () => 
@@ -63,15 +63,21 @@ namespace DALLALIN.RMS.Services
 
                         recordInfo.IsSuccess = 1;
                         recordInfo.Response = JsonConvert.SerializeObject(result);
-
-                        //打印
-                        var printService = new PrintService();
-                        await printService.PrintEquityCardBuy(result);
                     });
 
-                    // This update runs only after the member call and the print have both
-                    // completed inside the policy.
+                    // This update runs only after the member call has completed inside the policy.
                     await dal.UpdateAsync(recordInfo);
+
+                    //打印
+                    try
+                    {
+                        var printService = new PrintService();
+                        await printService.PrintEquityCardBuy(result);
+                    }
+                    catch (Exception printEx)
+                    {
+                        LogUtil.Error($"权益卡购买打印失败，记录ID: {recordInfo.Id}", printEx);
+                    }
 
                     return result;
                 }
@@ -120,6 +126,7 @@ namespace DALLALIN.RMS.Services
                 // in this method are written to it.
                 var recordInfo = dal.QueryFirstOrDefault<PosBusinessPayRecordInfo>(
                     x => x.BusinessType == (int)BusinessType.BuyEquitiesCard &&
+                         x.OperationType != (int)PayOperationType.Query &&
                          x.TradeNo == tradeNo);
                 if (recordInfo == null)
                 {
@@ -306,15 +313,22 @@ namespace DALLALIN.RMS.Services
 
                         recordInfo.IsSuccess = 1;
                         recordInfo.Response = JsonConvert.SerializeObject(result);
-
-                        // 打印退款凭证
-                        var printService = new PrintService();
-                        // The refund receipt is printed with the same print routine as a purchase.
-                        // A print failure retries the revoke call too.
-                        await printService.PrintEquityCardBuy(result);
                     });
 
                     await dal.UpdateAsync(recordInfo);
+
+                    // 打印退款凭证
+                    try
+                    {
+                        var printService = new PrintService();
+                        // The refund receipt is printed with the same print routine as a purchase.
+                        // A print failure does not retry the revoke call.
+                        await printService.PrintEquityCardBuy(result);
+                    }
+                    catch (Exception printEx)
+                    {
+                        LogUtil.Error($"权益卡退款打印失败，记录ID: {recordInfo.Id}", printEx);
+                    }
 
                     return result;
                 }

@@ -114,6 +114,7 @@ namespace DALLALIN.RMS.Business.Services.Booking
             // The original payment record is looked up before taking the lock. Only records of
             // business type 订金支付单 with this trade number match.
             var payRecord = new CommonBusiness().QueryFirstOrDefault<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.订金支付单
+                                    && x.OperationType != (int)PayOperationType.消费查询
                                     && x.TradeNo == tradeNo);
 
             if (payRecord == null)
@@ -531,6 +532,7 @@ namespace DALLALIN.RMS.Business.Services.Booking
             // The refund record is looked up under business type 订金支付单 using the refund trade
             // number.
             var recordInfo = new CommonBusiness().QueryFirstOrDefault<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.订金支付单
+                                    && x.OperationType != (int)PayOperationType.退款查询
                                     && x.TradeNo == refundTradeNo);
 
             if (recordInfo == null)

@@ -100,7 +100,7 @@ namespace DALLALIN.RMS.Business.Services.Credit
         {
             // The record is looked up before taking the lock, so an unknown trade number fails at
             // once without waiting behind other operations.
-            var recordInfo = await new CommonBusiness().QueryFirstOrDefaultAsync<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.挂账收款 && x.TradeNo == tradeNo);
+            var recordInfo = await new CommonBusiness().QueryFirstOrDefaultAsync<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.挂账收款 && x.OperationType != (int)PayOperationType.PaySearch && x.TradeNo == tradeNo);
             if (recordInfo == null)
             {
                 throw new MessageException("未找到支付流水！");
@@ -275,7 +275,7 @@ namespace DALLALIN.RMS.Business.Services.Credit
         {
             // The lookup filters on BusinessType 挂账收款 and matches the refund trade number against
             // TradeNo.
-            var recordInfo = await new CommonBusiness().QueryFirstOrDefaultAsync<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.挂账收款 && x.TradeNo == refundTradeNo);
+            var recordInfo = await new CommonBusiness().QueryFirstOrDefaultAsync<PosBusinessPayRecordInfo>(x => x.BusinessType == (int)BusinessType.挂账收款 && x.OperationType != (int)PayOperationType.ReverseSearch && x.TradeNo == refundTradeNo);
             if (recordInfo == null)
             {
                 throw new MessageException("未找到退款流水！");

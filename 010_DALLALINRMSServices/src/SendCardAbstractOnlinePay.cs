@@ -312,21 +312,28 @@ namespace DALLALIN.RMS.Services
                         {
                             LogUtil.WriteBizLog($"发卡：支付标识：{pay.PaySerialNum}；线下结果：失败；原因：{ex.Message}");
                             DbUtil.DataManager.RollbackTransaction();
-                            //等待0.1秒再捕获
-                            System.Threading.Thread.Sleep(100);
-                            // Retries Success handling after a rollback with the same result;
-                            // there is no retry cap on this path, so a persistent database failure
-                            // keeps recursing every 0.1 seconds.
-                            DisposeResult(result, pay);
+                            // Retries Success handling after a rollback with the same result,
+                            // while the record's retry count stays below 100.
+                            AddRetryCount(pay.MemRechargeOnlinePayId);
+                            if (GetRetryCount(pay.MemRechargeOnlinePayId) < 100)
+                            {
+                                //等待0.1秒再捕获
+                                System.Threading.Thread.Sleep(100);
+                                DisposeResult(result, pay);
+                            }
                         }
                     }
                     catch (Exception ex)
                     {
                         LogUtil.WriteBizLog($"发卡：支付标识：{pay.PaySerialNum}；线下结果：失败；原因：{ex.Message}");
                         LogUtil.Error("发卡：支付失败", ex);
-                        //等待0.1秒再捕获
-                        System.Threading.Thread.Sleep(100);
-                        DisposeResult(result, pay);
+                        AddRetryCount(pay.MemRechargeOnlinePayId);
+                        if (GetRetryCount(pay.MemRechargeOnlinePayId) < 100)
+                        {
+                            //等待0.1秒再捕获
+                            System.Threading.Thread.Sleep(100);
+                            DisposeResult(result, pay);
+                        }
                     }
                     #endregion
                     break;

@@ -467,19 +467,26 @@ namespace DALLALIN.RMS.Services
                             {
                                 LogUtil.WriteBizLog("小额储值：支付标识：" + OnlinePayInfo.PaySerialNum + "；线下结果：失败；原因：" + exCms.Message);
                                 DbUtil.DataManager.RollbackTransaction();
-                                System.Threading.Thread.Sleep(100);
                                 // A database failure rolls back, waits 100 ms and re-runs the same
-                                // success result; there is no limit, so this keeps going until the
-                                // write succeeds.
-                                DisposeResult(result);
+                                // success result, while the record's retry count stays below 100.
+                                AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
+                                if (GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId) < 100)
+                                {
+                                    System.Threading.Thread.Sleep(100);
+                                    DisposeResult(result);
+                                }
                             }
                         }
                         catch (System.Exception cex)
                         {
                             LogUtil.WriteBizLog("小额储值：支付标识：" + OnlinePayInfo.PaySerialNum + "；线下结果：失败；原因：" + cex.Message);
                             LogUtil.Error("小额储值：支付失败", cex);
-                            System.Threading.Thread.Sleep(100);
-                            DisposeResult(result);
+                            AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
+                            if (GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId) < 100)
+                            {
+                                System.Threading.Thread.Sleep(100);
+                                DisposeResult(result);
+                            }
                         }
                     }
                     break;

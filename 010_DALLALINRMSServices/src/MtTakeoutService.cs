@@ -536,9 +536,10 @@ namespace DALLALIN.RMS.Services
             catch (Exception ex)
             {
                 LogUtil.Error("处理退款错误！", ex);
-                // Refund errors are logged and rolled back without being rethrown, so callers get
-                // no exception.
+                // Refund errors are logged, rolled back and rethrown, so the caller learns that the
+                // refund failed.
                 DbUtil.DataManager.RollbackTransaction();
+                throw;
             }
         }
 

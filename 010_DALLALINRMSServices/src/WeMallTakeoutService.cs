@@ -478,11 +478,11 @@ namespace DALLALIN.RMS.Services
                         else
                         {
                             OrderDishViewModel dish = null;
-                            // The clone starts from the first dish already converted, so a
-                            // lunch-box line listed before any goods line finds an empty list and
-                            // the indexer throws; every field that must differ is then overwritten
-                            // below.
-                            dish = ObjectCopyUtil.DeepCloneByEmit(listDishes[0]);
+                            // The clone starts from the first dish already converted, or blank
+                            // when a lunch-box line is listed before any goods line; every field
+                            // that must differ is then overwritten below.
+                            dish = listDishes.Count > 0 ? ObjectCopyUtil.DeepCloneByEmit(listDishes[0]) : new OrderDishViewModel { IsConfirmWeight = 1 };
+                            dish.OrderDishId = SnowFlakeUtil.GetId();
                             dish.DishName = o.goods_name;
                             dish.DishId = _dishBox.DishId;
                             dish.PackageDishId = 0;

@@ -192,7 +192,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             if (EnjoyITConfig.ExistsConfigFile && EnjoyITConfig.Intance.isenable)
             {
                 {
+                    if (!Directory.Exists(filePath))
+                        return;
                     string[] postFiles = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Transactions", "EnjoyIT"), "*.txt");
+                    List<string> claimed = new List<string>();
                     foreach (string postFile in postFiles)
                     {
                         lock (locker)
@@ -200,6 +203,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                             if (!_hasSentOrders.Contains(postFile))
                             {
                                 _hasSentOrders.Add(postFile);
+                                claimed.Add(postFile);
                             }
                         }
                     }
@@ -208,7 +212,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     {
                         lock (locker)
                         {
-                            if (!_hasSentOrders.Contains(postFile))
+                            if (!claimed.Contains(postFile))
                             {
                                 continue;
                             }

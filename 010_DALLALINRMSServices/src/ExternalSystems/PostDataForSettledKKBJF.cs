@@ -256,17 +256,22 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             if (!KKBJFConfig.Intance.isenable)//对接科传[80:前门北京坊接口]
                 return;
 
+            if (!Directory.Exists(dirPath))
+                return;
+
             //历史记录
             string[] files = Directory.GetFiles(dirPath, "*.txt");
+            List<string> claimed = new List<string>();
             foreach(var file in files)
             {
-                // First every current file is claimed. A concurrent pass that finishes and
-                // releases a file makes the second loop skip it.
+                // First every current file that no other pass holds is claimed, and the second
+                // loop sends only the files this pass claimed.
                 lock (locker)
                 {
                     if (!_hasSentOrders.Contains(file))
                     {
                         _hasSentOrders.Add(file);
+                        claimed.Add(file);
 
                     }
                 }
@@ -276,7 +281,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 lock (locker)
                 {
-                    if (!_hasSentOrders.Contains(file))
+                    if (!claimed.Contains(file))
                         continue;
                 }
 

@@ -169,8 +169,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             //只有配置文件存在且启用时才执行上传任务
             if (!TianHuiConfig.ExistsConfigFile || !TianHuiConfig.Intance.isenable) return;
 
+            if (!Directory.Exists(filePath)) return;
+
             //获取目录下文件
             var list = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Transactions", "TianHui"), "*.xml");
+            var claimed = new List<string>();
 
             //添加读取通知
             lock (locker)
@@ -180,6 +183,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     if (!_hasSentOrders.Contains(fileName))
                     {
                         _hasSentOrders.Add(fileName);
+                        claimed.Add(fileName);
                     }
                 }
             }
@@ -190,7 +194,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 //判断账单是否被读取
                 lock (locker)
                 {
-                    if (!_hasSentOrders.Contains(fileName)) continue;
+                    if (!claimed.Contains(fileName)) continue;
                 }
 
                 try

@@ -212,10 +212,14 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         /// </summary>
         public void PostFailData()
         {
-            // Uses the same condition as IsEnabled. If the folder has never been created,
-            // Directory.GetFiles throws, because nothing here catches that.
+            // Uses the same condition as IsEnabled. If the folder has never been created, there
+            // is nothing to resend.
             if (TongYiConfig.ExistsConfigFile && TongYiConfig.Intance.isenable)
             {
+                if (!Directory.Exists(filePath))
+                {
+                    return;
+                }
                 var orders = Directory.GetFiles(filePath, "*.txt");
 
                 //增加已发送的订单跟踪号，防止多线程并发误增

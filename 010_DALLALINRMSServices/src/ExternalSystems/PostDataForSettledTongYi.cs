@@ -284,6 +284,12 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
         public static void DatabaseOperate(BilSaleM_out info)
         {
+            //文件夹不存在时创建
+            if (!Directory.Exists(filePath))
+            {
+                Directory.CreateDirectory(filePath);
+            }
+
             // The unlocked check is a fast exit. The check inside the lock is what makes sure only
             // one caller sets the flag. A call that loses this race drops its bill and writes no
             // file.
@@ -316,11 +322,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // The retry file name is the bill code plus the payment time as HHmmss. A successful
             // send deletes the same path.
             string fileInfo = Path.Combine(filePath, $"{info.XS_BILL}_{info.VALIDDATE.ToString("HHmmss")}.txt");
-            //文件夹不存在时创建
-            if (!Directory.Exists(filePath))
-            {
-                Directory.CreateDirectory(filePath);
-            }
 
             SqlConnection connection = null;
             SqlTransaction sqlTransaction = null;

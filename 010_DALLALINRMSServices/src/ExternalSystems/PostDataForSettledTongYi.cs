@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
         /// <summary>
         /// Only one DatabaseOperate runs at a time in the process. While it is set, any other call
-        /// returns at once without sending and without saving a file.
+        /// saves its bill to a file for PostFailData and returns at once without sending.
         /// </summary>
         static bool _isStarted = false;
 
@@ -282,6 +282,29 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
         }
 
+        /// <summary>
+        /// Saves a bill that could not be written now, using the same file name as DatabaseOperate.
+        /// </summary>
+        private static void SaveForRetry(BilSaleM_out info)
+        {
+            if (info == null)
+            {
+                return;
+            }
+            try
+            {
+                string fileInfo = Path.Combine(filePath, $"{info.XS_BILL}_{info.VALIDDATE.ToString("HHmmss")}.txt");
+                if (!File.Exists(fileInfo))
+                {
+                    SerializerUtil.SerializeToFileWithJSON(info, fileInfo);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("向通驿高速数据采集[TongYi]接口提交数据暂存失败。", ex);
+            }
+        }
+
         public static void DatabaseOperate(BilSaleM_out info)
         {
             //文件夹不存在时创建
@@ -291,10 +314,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
 
             // The unlocked check is a fast exit. The check inside the lock is what makes sure only
-            // one caller sets the flag. A call that loses this race drops its bill and writes no
-            // file.
+            // one caller sets the flag. A call that loses this race saves its bill to a file so
+            // that PostFailData sends it later.
             if (_isStarted)
             {
+                SaveForRetry(info);
                 return;
             }
             else
@@ -303,6 +327,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 {
                     if (_isStarted)
                     {
+                        SaveForRetry(info);
                         return;
                     }
                     else

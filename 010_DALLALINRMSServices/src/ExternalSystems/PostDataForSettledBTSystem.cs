@@ -303,6 +303,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         /// <param name="info">数据</param>
         public static void DatabaseOperate(t_hlss_h info)
         {
+            if (!Directory.Exists(filePath))
+            {
+                Directory.CreateDirectory(filePath);
+            }
 
             // Only one write runs at a time. A call made while another is in progress returns at
             // once, after saving the bill to disk so that PostFailData sends it later.
@@ -330,11 +334,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 // example S001_143005.txt. The same bill always maps to the same file, so a retry
                 // deletes or keeps the very file it came from.
                 var filePathString = Path.Combine(filePath, info.saleno + "_" + info.saledate.ToString("HHmmss") + ".txt");
-
-                if (!Directory.Exists(filePath))
-                {
-                    Directory.CreateDirectory(filePath);
-                }
 
                 // Any value other than "sqlserver", including an empty one, selects the Sybase
                 // path.

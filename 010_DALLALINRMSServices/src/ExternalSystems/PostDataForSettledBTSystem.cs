@@ -211,16 +211,18 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
                 // 扫描文件
                 var filePaths = Directory.GetFiles(failData, "*.txt");
+                var claimed = new List<string>();
                 // 记录发送过的文件
                 foreach (var path in filePaths)
                 {
-                    // The first pass claims every file found. The second pass sends only the files
-                    // still claimed.
+                    // The first pass claims every file that no other pass holds. The second pass
+                    // sends only the files this pass claimed.
                     lock (locker)
                     {
                         if (!_hasSentOrders.Contains(path))
                         {
                             _hasSentOrders.Add(path);
+                            claimed.Add(path);
                         }
                     }
                 }
@@ -229,7 +231,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 {
                     lock (locker)
                     {
-                        if (!_hasSentOrders.Contains(path))
+                        if (!claimed.Contains(path))
                         {
                             continue;
                         }

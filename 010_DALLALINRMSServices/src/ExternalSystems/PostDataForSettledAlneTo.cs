@@ -142,6 +142,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 return;
             }
+            if (!Directory.Exists(_failPath))
+            {
+                return;
+            }
             // The list is taken before the lock, so files added during the run wait for the next
             // call.
             string[] files = Directory.GetFiles(_failPath, "*.txt");

@@ -420,6 +420,17 @@ namespace DALLALIN.RMS.Tests.Api
             string cashBill = Printed(port => Assert.True((bool)_shop.Ok("PadSubmitSettle", new { OrderId = order, CashBillId = 1, PrinterIp = "127.0.0.1", PrinterPort = port })));
             Assert.Single(Regex.Matches(cashBill, "芙蓉厅").Cast<Match>());
             Assert.Equal("99 76.0000", Row("SELECT CONCAT(order_status,' ',need_pay_amount) FROM dining_order WHERE order_id=" + order));
+
+            // A per-person line (TeaType 1) saved to two tables at once: the table ordering for the first time takes its
+            // people count, the table already ordering keeps the quantity sent.
+            long first = (long)_shop.Ok("PadOpenTable", new { diningTableIds = new[] { 22 }, peopleNum = 3, businessTimespanId = Dinner });
+            long second = (long)_shop.Ok("PadOpenTable", new { diningTableIds = new[] { 23 }, peopleNum = 5, businessTimespanId = Dinner });
+            Func<long[], object[], object> save = (ids, lines) => _shop.Ok("PadSaveOrderDishes", new { SessionId = Guid.NewGuid().ToString(), Dishes = Convert.ToBase64String(CompressUtil.CompressByZstd(JsonConvert.SerializeObject(lines))), OrderIds = ids, EnabledKitPrint = false });
+            save(new[] { second }, new[] { PadDish(second, 1, "宫保鸡丁", 1, 1, 38, 1) });
+            var perPerson = JObject.FromObject(PadDish(first, 4, "矿泉水", 2, 2, 3, 2));
+            perPerson["TeaType"] = 1;
+            save(new[] { first, second }, new object[] { perPerson });
+            Assert.Equal("3.0000 2.0000", Row("SELECT GROUP_CONCAT(dish_num ORDER BY dining_order_id SEPARATOR ' ') FROM order_dish WHERE dish_id=4 AND dining_order_id IN (" + first + "," + second + ")"));
         }
 
         /// <summary>What the pad's LAN printer (a listener here) receives while <paramref name="print"/> runs.</summary>

@@ -92,6 +92,11 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <param name="outTradeNo"></param>
         public OnlinePayResult LoopQuery(string outTradeNo)
         {
+            return LoopQuery(outTradeNo, "0");
+        }
+
+        private OnlinePayResult LoopQuery(string outTradeNo, string successState)
+        {
             UnionQueryResult result = null;
             try
             {
@@ -111,9 +116,9 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 }
 
             }
-            // Success needs both the call ("00") and the transaction state ("0") to succeed.
-            // Timeout, revoked, unknown and similar states all fall to Fail.
-            if (result.errCode == "00" && result.queryResCode == "0")
+            // Success needs both the call ("00") and the transaction state asked for (paid "0",
+            // refunded "3"). Timeout, revoked, unknown and similar states all fall to Fail.
+            if (result.errCode == "00" && result.queryResCode == successState)
             {
                 return OnlinePayResult.Get(OnlinePayResultStatus.Success, result.orderId, this.GetQueryResult(result));
             }
@@ -176,34 +181,8 @@ namespace DALLALIN.RMS.Services.BarcodePay
         /// <returns></returns>
         public OnlinePayResult RefundPayQuery(string tradeNo, string outTradeNo, string outRequestNo)
         {
-            UnionQueryResult result = null;
-            try
-            {
-                UnionQueryModel reqModel = new UnionQueryModel();
-                reqModel.merchantOrderId = outTradeNo;
-                result = this.Api.UnionQuery(reqModel);
-            }
-            catch (Exception ex)
-            {
-                if (ex is System.Net.WebException)
-                {
-                    return OnlinePayResult.Get(OnlinePayResultStatus.Error, string.Empty, ex.Message);
-                }
-                else
-                {
-                    return OnlinePayResult.Get(OnlinePayResultStatus.Fail, string.Empty, ex.Message);
-                }
-
-            }
             // A completed refund shows as the refunded state ("3").
-            if (result.errCode == "00" && result.queryResCode == "3")
-            {
-                return OnlinePayResult.Get(OnlinePayResultStatus.Success, result.orderId, this.GetQueryResult(result));
-            }
-            else
-            {
-                return OnlinePayResult.Get(OnlinePayResultStatus.Fail, result.orderId, result.errInfo);
-            }
+            return LoopQuery(outTradeNo, "3");
         }
 
         /// <summary>

@@ -60,6 +60,11 @@ namespace DALLALIN.RMS.Services.BarcodePay
 
         public override OnlinePayResult LoopQuery(string outTradeNo)
         {
+            return LoopQuery(outTradeNo, "0");
+        }
+
+        private OnlinePayResult LoopQuery(string outTradeNo, string successState)
+        {
             UnionQueryResult query = null;
             try
             {
@@ -77,13 +82,11 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, e.Message, "", 0);
             }
 
-            // Success needs both a good call (errCode "00") and a successful transaction state
-            // (queryResCode "0"); timeout, revoked, unknown and the other states all return
-            // Failed.
-            if (query.errCode == "00" && query.queryResCode == "0")
+            // Success needs both a good call (errCode "00") and the transaction state asked for
+            // (queryResCode "0" paid, "3" refunded); timeout, revoked, unknown and the other
+            // states all return Failed.
+            if (query.errCode == "00" && query.queryResCode == successState)
             {
-                // Only queryResCode "0" reaches this call, so the message text here is always the
-                // success label.
                 return OnlinePayResult.Get(OnlinePayResultStatus.Success, query.orderId, GetQueryResult(query), "", 0);
             }
             return OnlinePayResult.Get(OnlinePayResultStatus.Failed, query.orderId, query.errInfo, "", 0);
@@ -122,26 +125,7 @@ namespace DALLALIN.RMS.Services.BarcodePay
         {
             // Refund status is read from the original order's query, so outRefundNo is ignored and
             // success means the order query returned state "3".
-            UnionQueryResult query = null;
-            try
-            {
-                UnionQueryModel queryModel = new UnionQueryModel();
-                queryModel.merchantOrderId = outTradeNo;
-                query = Api.UnionQuery(queryModel);
-            }
-            catch (Exception e)
-            {
-                if (e is WebException)
-                {
-                    return OnlinePayResult.Get(OnlinePayResultStatus.Exception, string.Empty, e.Message, "", 0);
-                }
-                return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, e.Message, "", 0);
-            }
-            if (query.errCode == "00" && query.queryResCode == "3")
-            {
-                return OnlinePayResult.Get(OnlinePayResultStatus.Success, query.orderId, GetQueryResult(query), "", 0);
-            }
-            return OnlinePayResult.Get(OnlinePayResultStatus.Failed, query.orderId, query.errInfo, "", 0);
+            return LoopQuery(outTradeNo, "3");
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using System;
@@ -18,21 +19,6 @@ namespace DALLALIN.RMS.DTO
         {
             _consumption = consumption;
             CreateAmountItems();
-        }
-
-        private static AmountShowInfo CopyItem(AmountShowInfo o)
-        {
-            return new AmountShowInfo
-            {
-                LabelName = o.LabelName,
-                Amount = o.Amount,
-                DisplaySort = o.DisplaySort,
-                AmountSort = o.AmountSort,
-                Visible = o.Visible,
-                AmountSuffix = o.AmountSuffix,
-                LabelPrefix = o.LabelPrefix,
-                ShowLabelPrefix = o.ShowLabelPrefix
-            };
         }
 
         private void CreateAmountItems()
@@ -110,7 +96,7 @@ namespace DALLALIN.RMS.DTO
                 }
 
                 // Final Take(5) is a guard; after the top-up steps the list never exceeds five.
-                items = items.OrderBy(o => o.DisplaySort).Take(5).Select(CopyItem).ToList();
+                items = items.OrderBy(o => o.DisplaySort).Take(5).Select(o => o.DeepClone()).ToList();
                 items.ForEach(o =>
                 {
                     // The prefix is prepended to the label of a copy of the shared item.
@@ -168,7 +154,7 @@ namespace DALLALIN.RMS.DTO
                     }
                 }
 
-                items = items.OrderBy(o => o.DisplaySort).Select(CopyItem).ToList();
+                items = items.OrderBy(o => o.DisplaySort).Select(o => o.DeepClone()).ToList();
                 items.ForEach(o =>
                 {
                     if (o.ShowLabelPrefix)

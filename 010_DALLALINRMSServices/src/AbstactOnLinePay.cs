@@ -462,12 +462,7 @@ namespace DALLALIN.RMS.Services
                                     // below 100. The status checks above keep a payment that did
                                     // commit from being booked twice.
                                     DbUtil.DataManager.RollbackTransaction();
-                                    AddRetryCount(pay.ConsumptionOnlinePayId);
-                                    if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
-                                    {
-                                        System.Threading.Thread.Sleep(100);
-                                        DisposeResult(result, pay);
-                                    }
+                                    RetryDisposeResult(result, pay);
                                 }
                             }
                             else
@@ -559,12 +554,7 @@ namespace DALLALIN.RMS.Services
                                 {
                                     LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：" + ex.Message);
                                     DbUtil.DataManager.RollbackTransaction();
-                                    AddRetryCount(pay.ConsumptionOnlinePayId);
-                                    if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
-                                    {
-                                        System.Threading.Thread.Sleep(100);
-                                        DisposeResult(result, pay);
-                                    }
+                                    RetryDisposeResult(result, pay);
                                 }
                             }
 
@@ -605,12 +595,7 @@ namespace DALLALIN.RMS.Services
                             }
                             else
                             {
-                                AddRetryCount(pay.ConsumptionOnlinePayId);
-                                if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
-                                {
-                                    System.Threading.Thread.Sleep(100);
-                                    DisposeResult(result, pay);
-                                }
+                                RetryDisposeResult(result, pay);
                             }
                         }
 
@@ -618,6 +603,20 @@ namespace DALLALIN.RMS.Services
 
                     }
 
+            }
+        }
+
+        /// <summary>
+        /// Handles the same success result again after 100 ms, while the record's retry count
+        /// stays below 100.
+        /// </summary>
+        private void RetryDisposeResult(OnlinePayResult result, ConsumptionOnlinePayInfo pay)
+        {
+            AddRetryCount(pay.ConsumptionOnlinePayId);
+            if (GetRetryCount(pay.ConsumptionOnlinePayId) < 100)
+            {
+                System.Threading.Thread.Sleep(100);
+                DisposeResult(result, pay);
             }
         }
 

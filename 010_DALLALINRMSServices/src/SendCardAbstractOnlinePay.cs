@@ -314,26 +314,14 @@ namespace DALLALIN.RMS.Services
                             DbUtil.DataManager.RollbackTransaction();
                             // Retries Success handling after a rollback with the same result,
                             // while the record's retry count stays below 100.
-                            AddRetryCount(pay.MemRechargeOnlinePayId);
-                            if (GetRetryCount(pay.MemRechargeOnlinePayId) < 100)
-                            {
-                                //等待0.1秒再捕获
-                                System.Threading.Thread.Sleep(100);
-                                DisposeResult(result, pay);
-                            }
+                            RetryDisposeResult(result, pay);
                         }
                     }
                     catch (Exception ex)
                     {
                         LogUtil.WriteBizLog($"发卡：支付标识：{pay.PaySerialNum}；线下结果：失败；原因：{ex.Message}");
                         LogUtil.Error("发卡：支付失败", ex);
-                        AddRetryCount(pay.MemRechargeOnlinePayId);
-                        if (GetRetryCount(pay.MemRechargeOnlinePayId) < 100)
-                        {
-                            //等待0.1秒再捕获
-                            System.Threading.Thread.Sleep(100);
-                            DisposeResult(result, pay);
-                        }
+                        RetryDisposeResult(result, pay);
                     }
                     #endregion
                     break;
@@ -343,6 +331,21 @@ namespace DALLALIN.RMS.Services
         }
 
     
+        /// <summary>
+        /// Handles the same success result again after 100 ms, while the record's retry count
+        /// stays below 100.
+        /// </summary>
+        private void RetryDisposeResult(OnlinePayResult result, MemRechargeOnlinePayInfo pay)
+        {
+            AddRetryCount(pay.MemRechargeOnlinePayId);
+            if (GetRetryCount(pay.MemRechargeOnlinePayId) < 100)
+            {
+                //等待0.1秒再捕获
+                System.Threading.Thread.Sleep(100);
+                DisposeResult(result, pay);
+            }
+        }
+
         /// <summary>
         /// 获取当前MemRechargeOnlinePayInfo.MemRechargeOnlinePayId已经重试次数
         /// </summary>

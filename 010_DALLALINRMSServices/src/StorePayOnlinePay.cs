@@ -469,24 +469,14 @@ namespace DALLALIN.RMS.Services
                                 DbUtil.DataManager.RollbackTransaction();
                                 // A database failure rolls back, waits 100 ms and re-runs the same
                                 // success result, while the record's retry count stays below 100.
-                                AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
-                                if (GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId) < 100)
-                                {
-                                    System.Threading.Thread.Sleep(100);
-                                    DisposeResult(result);
-                                }
+                                RetryDisposeResult(result);
                             }
                         }
                         catch (System.Exception cex)
                         {
                             LogUtil.WriteBizLog("小额储值：支付标识：" + OnlinePayInfo.PaySerialNum + "；线下结果：失败；原因：" + cex.Message);
                             LogUtil.Error("小额储值：支付失败", cex);
-                            AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
-                            if (GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId) < 100)
-                            {
-                                System.Threading.Thread.Sleep(100);
-                                DisposeResult(result);
-                            }
+                            RetryDisposeResult(result);
                         }
                     }
                     break;
@@ -494,6 +484,20 @@ namespace DALLALIN.RMS.Services
         }
         #endregion
         #endregion
+
+        /// <summary>
+        /// Handles the same success result again after 100 ms, while the record's retry count
+        /// stays below 100.
+        /// </summary>
+        private void RetryDisposeResult(OnlinePayResult result)
+        {
+            AddRetryCount(OnlinePayInfo.MemRechargeOnlinePayId);
+            if (GetRetryCount(OnlinePayInfo.MemRechargeOnlinePayId) < 100)
+            {
+                System.Threading.Thread.Sleep(100);
+                DisposeResult(result);
+            }
+        }
 
         #region 重试
         static object lockerTry = new object();

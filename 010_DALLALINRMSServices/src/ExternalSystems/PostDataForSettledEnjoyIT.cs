@@ -113,13 +113,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     else
                     {
                         // Code 004 means the token has expired, as the SalesMain.Token note says.
-                        // The token is renewed and PostData runs again on a new task, without
-                        // saving the current request.
+                        // The token is renewed, and if it changed PostData runs again on a new task,
+                        // without saving the current request; otherwise the request is saved.
                         if (res.Exception.Code == "004")
                         {
                             CheckToken(true);
-                            PostData(consumption, paymentList, dishes);
-                            return;
+                            if (EnjoyITConfig.Intance.token != data.Token)
+                            {
+                                PostData(consumption, paymentList, dishes);
+                                return;
+                            }
                         }
                         //文件保存
                         SerializerUtil.SerializeToFileWithJSON(data, postFile);

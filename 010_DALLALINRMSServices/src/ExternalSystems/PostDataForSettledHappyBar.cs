@@ -71,7 +71,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
         /// <summary>
         /// Uploads one file; if another upload is in progress this call is dropped, and the file
-        /// stays where it is.
+        /// is moved to FailPath for PostFailData to retry.
         /// </summary>
         private static void PostConsumption(string fileName)
         {
@@ -87,6 +87,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     }
                     else
                     {
+                        MoveToFailPath(fileName);
                         return;
                     }
                 }
@@ -104,6 +105,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     if (result)
                     {
                         LogUtil.Info(msg + "成功");
+                        if (fileInfo.FullName.Equals(System.IO.Path.Combine(_failPath, fileInfo.Name)))
+                        {
+                            fileInfo.Delete();
+                        }
                     }
                     else
                     {
@@ -132,6 +137,31 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     // Always cleared, even after an exception, so later uploads are not blocked.
                     _isStarted = false;
                 }
+            }
+            else
+            {
+                MoveToFailPath(fileName);
+            }
+        }
+
+        private static void MoveToFailPath(string fileName)
+        {
+            try
+            {
+                if (!System.IO.Directory.Exists(_failPath))
+                {
+                    System.IO.Directory.CreateDirectory(_failPath);
+                }
+                System.IO.FileInfo fileInfo = new System.IO.FileInfo(fileName);
+                string failFile = System.IO.Path.Combine(_failPath, fileInfo.Name);
+                if (fileInfo.Exists && !fileInfo.FullName.Equals(failFile))
+                {
+                    fileInfo.MoveTo(failFile);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtil.Error("移动[欢乐海岸]文件" + fileName + "失败", ex);
             }
         }
 

@@ -81,6 +81,8 @@ CREATE TABLE IF NOT EXISTS finger_tmp
                 #endregion
 
                 List<FingerStaffModel> newList = new List<FingerStaffModel>();
+                if (!SqlFingerStaff.ExistsConfig || (SqlFingerStaff as SqlServerFinger)?.Config == null)
+                    throw new MessageException("同步指纹数据错误:配置文件不存在或读取失败");
                 List<FingerStaffModel> list = SqlFingerStaff.GetStaffs(GetCountAction);
                 // Rows are deleted only after GetStaffs succeeds, so if the external read fails,
                 // the old local data is kept.

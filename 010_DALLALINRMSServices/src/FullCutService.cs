@@ -279,9 +279,9 @@ namespace DALLALIN.RMS.Services
             }
             if (payAmount > 0)
             {
-                // Gifts are always looked up with channel 1, whatever IsTakeout says. Unlike
+                // Gifts are looked up with the same channel as discounts. Unlike
                 // discounts, there is no check of the amount against a subtraction.
-                List<PreferentialGiftModel> models = BiPreferentialBiz.Instance.FindPreferentialGifts(1, payAmount, Card).OrderByDescending(o => o.Threshold).ToList();
+                List<PreferentialGiftModel> models = BiPreferentialBiz.Instance.FindPreferentialGifts(IsTakeout ? 1 : 2, payAmount, Card).OrderByDescending(o => o.Threshold).ToList();
                 foreach (PreferentialGiftModel model in models)
                 {
                     if (payAmount >= model.Threshold)

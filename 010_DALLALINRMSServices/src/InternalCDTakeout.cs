@@ -122,6 +122,7 @@ namespace DALLALIN.RMS.Services
                         catch (Exception ex)
                         {
                             LogUtil.Error("创建餐道退款申请错误", ex);
+                            DbUtil.DataManager.RollbackTransaction();
                             isError = true;
                         }
                     }

@@ -488,8 +488,8 @@ namespace DALLALIN.RMS.Services
                     takeoutSerial = (mtTakeotMain?.DaySeq ?? 0).ToString();
                     remark = PrintUnitl.FormatMtCaution(mtTakeotMain?.Caution);
                     takeoutPlatform = Consts.RMS_PrintPlat_MeiTuan;
-                    isLeaveOut = mtTakeotMain.PickType == 1;
-                    expectArriveTime = mtTakeotMain.DeliveryTime == 0
+                    isLeaveOut = mtTakeotMain?.PickType == 1;
+                    expectArriveTime = mtTakeotMain == null || mtTakeotMain.DeliveryTime == 0
                         ? DateTime.MinValue
                         : DateTimeUtil.GetDateTime(mtTakeotMain.DeliveryTime);
                 }
@@ -499,8 +499,8 @@ namespace DALLALIN.RMS.Services
                     takeoutSerial = (elmTakeoutMain?.Order?.DaySn ?? 0).ToString();
                     remark = elmTakeoutMain?.Order?.Description;
                     takeoutPlatform = Consts.RMS_PrintPlat_ELeme;
-                    isLeaveOut = elmTakeoutMain.Order.Book == 1;
-                    expectArriveTime = elmTakeoutMain.Order.DeliverTime;
+                    isLeaveOut = elmTakeoutMain?.Order?.Book == 1;
+                    expectArriveTime = elmTakeoutMain?.Order?.DeliverTime ?? DateTime.MinValue;
                 }
                 else if (order.OrderSource == Consts.RMS_Order_OrderSource_DouYin)
                 {
@@ -508,8 +508,8 @@ namespace DALLALIN.RMS.Services
                     takeoutSerial = dyTakeoutMaindetail?.Order?.shopNumber;
                     remark = dyTakeoutMaindetail?.Order?.remark;
                     takeoutPlatform = Consts.RMS_PrintPlat_DouYin;
-                    isLeaveOut = dyTakeoutMaindetail.Order.isBook == 1;
-                    expectArriveTime = dyTakeoutMaindetail.Order.sysExpectTime ?? DateTime.MinValue;
+                    isLeaveOut = dyTakeoutMaindetail?.Order?.isBook == 1;
+                    expectArriveTime = dyTakeoutMaindetail?.Order?.sysExpectTime ?? DateTime.MinValue;
                 }else if (order.OrderSource == Consts.RMS_Order_OrderSource_JingDong)
                 {
                     var jdTakeotMain = JdTakeoutOrderBiz.Instance.GetByRMSOrderId(order.OrderId);
@@ -532,9 +532,9 @@ namespace DALLALIN.RMS.Services
                     takeoutSerial = takeout?.ShortOrderNo;
                     remark = onlineOrder?.UserRemark;
 
-                    isLeaveOut = takeout.SelfTaken == 1;
-                    expectArriveTime = takeout.ExpectedArrival;
-                    if (onlineOrder.OrderPlatform == Consts.RMS_OL_DishOrigin_WM)
+                    isLeaveOut = takeout?.SelfTaken == 1;
+                    expectArriveTime = takeout?.ExpectedArrival ?? DateTime.MinValue;
+                    if (onlineOrder?.OrderPlatform == Consts.RMS_OL_DishOrigin_WM)
                     {
                         takeoutPlatform = Consts.RMS_PrintPlat_WaiMai;
                     }
@@ -650,6 +650,7 @@ namespace DALLALIN.RMS.Services
                         KdsCrossDishBiz.Instance.SetCrossDishMark(crossDish.CrossId, CrossDishMarkType.ReturnDish);
                         KdsCrossDishBiz.Instance.UpdateReturnNum(crossDish.CrossId, crossDish.DishNum);
                         deltaNum -= crossDish.DishNum - crossDish.ReturnDishNum;
+                        crossDish.ReturnDishNum = crossDish.DishNum;
                     }
                     else
                     {

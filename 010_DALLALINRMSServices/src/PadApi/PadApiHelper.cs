@@ -251,14 +251,13 @@ namespace DALLALIN.RMS.Services.PadApi
         public static Dictionary<string, object> ApiSession(HttpRequestMessage request)
         {
             var sid = GetSessionId(request);
-            if (!_apiSession.ContainsKey(sid))
-                lock (lockerSession)
-                {
-                    if (!_apiSession.ContainsKey(sid))
-                        _apiSession.Add(sid, new Dictionary<string, object>());
-                }
+            lock (lockerSession)
+            {
+                if (!_apiSession.ContainsKey(sid))
+                    _apiSession.Add(sid, new Dictionary<string, object>());
 
-            return _apiSession[sid];
+                return _apiSession[sid];
+            }
         }
 
         public static string GetSessionId(HttpRequestMessage request)
@@ -327,7 +326,11 @@ namespace DALLALIN.RMS.Services.PadApi
 
         public static void RemoveSession(HttpRequestMessage request)
         {
-            _apiSession.Remove(GetSessionId(request));
+            var sid = GetSessionId(request);
+            lock (lockerSession)
+            {
+                _apiSession.Remove(sid);
+            }
         }
 
         public static string GetOperationDescription(Operation op)
@@ -471,7 +474,10 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public bool CheckExists()
         {
-            return _dic.ContainsKey(_sessionId);
+            lock (locker)
+            {
+                return _dic.ContainsKey(_sessionId);
+            }
         }
 
         public void SaveSession()

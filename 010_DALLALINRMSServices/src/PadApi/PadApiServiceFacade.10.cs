@@ -304,10 +304,9 @@ namespace DALLALIN.RMS.Services.PadApi
             // each dish had.
             orderDishes.ForEach(o => o.Waiter = query.WaiterId);
 
-            // Free dishes are checked only when the request asks for user authorization. When that
-            // flag is not 1, a free dish goes through with no permission check and no
-            // authorization record.
-            if (query.IsUserAuth == 1)
+            // Free dishes are always checked for permission and get an authorization record,
+            // whatever the request's user authorization flag says.
+            if (orderDishes.Exists(o => o.IsFreeDish == 1))
             {
                 // The count is turned into a string and back into a number. Only a result above
                 // zero triggers the free-dish permission check.

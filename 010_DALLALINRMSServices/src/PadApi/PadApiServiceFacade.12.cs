@@ -189,18 +189,23 @@ namespace DALLALIN.RMS.Services.PadApi
                     // 销售价
                     case "2":
                         // Falls back to the first portion when none is marked default; a dish with
-                        // no portions throws here, since Portions[0] is read before any count
-                        // check.
+                        // no portions has no price and sorts after dishes that have one.
                         ApiDishPortionsViewModel p1 = d1.Portions.Find(p => p.IsDefault == 1);
                         ApiDishPortionsViewModel p2 = d2.Portions.Find(p => p.IsDefault == 1);
-                        if (p1 == null)
+                        if (p1 == null && d1.Portions.Count > 0)
                         {
                             p1 = d1.Portions[0];
                         }
 
-                        if (p2 == null)
+                        if (p2 == null && d2.Portions.Count > 0)
                         {
                             p2 = d2.Portions[0];
+                        }
+
+                        if (p1 == null || p2 == null)
+                        {
+                            n = (p1 == null).CompareTo(p2 == null);
+                            break;
                         }
 
                         var p1Price = p1.Price;

@@ -106,10 +106,10 @@ namespace DALLALIN.RMS.Services.PadApi
 					return new { p = c.Units.Find(t => t.PortionsId == sendDish.DishPortionsId), dishView = c };
 				}).ToList();
 
-				if (_dishPrices != null)
+				if (_dishPrices != null && _dishPrices.Count > 0)
 				{
-					// The first matching price entry is used. If the dish or portion has no price
-					// entry, this is null and the dereferences below fail.
+					// The first matching price entry is used. A dish or portion with no price
+					// entry is skipped by the check above.
 					var dishPriceModel = _dishPrices.FirstOrDefault();
 
 					// A missing dish record is replaced by an empty DishInfo, so the temporary and

@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("未找到要导入的菜单！");
             OnlineOrderVModel model = onlineorders.Orders[0];
             //精确错误判断，如果线上单绑定订单ID小于0或等于传入的订单ID视为可订单, 否则提示已绑定其他订单
-            if (model.Order.DiningOrderId > 0 && model.Order.DiningOrderId != dinerOrder.OrderId)
+            if (model.Order.DiningOrderId > 0 && model.Order.DiningOrderId != (dinerOrder != null ? dinerOrder.OrderId : 0))
             {
                 throw new Evt.Framework.Common.MessageException("订单已与其他餐台关联，不能导入到当前餐台");
             }
@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.Services.PadApi
             MemberCardViewModel onlineCardModel = ObjectCopyUtil.CopyFrom<MemberCardVModel, MemberCardViewModel>(model.Card);
 
             // 4、重新算价格
-            List<MenuOrderViewModel> newOrders = OnlineOrderService.Instance.FindOnlineOrderDishesPrice(dinerOrder.OrderId, RMSDateTime.Now, curCard ?? onlineCardModel, tableTypeId, floorId, specialDishConfig, new List<OnlineOrderVModel> { model }, true);
+            List<MenuOrderViewModel> newOrders = OnlineOrderService.Instance.FindOnlineOrderDishesPrice(dinerOrder != null ? dinerOrder.OrderId : 0, RMSDateTime.Now, curCard ?? onlineCardModel, tableTypeId, floorId, specialDishConfig, new List<OnlineOrderVModel> { model }, true);
             List<ConfirmDishMenuViewModel.MenuDishViewModel> dishViewList = new List<ConfirmDishMenuViewModel.MenuDishViewModel>();
             List<OrderDishViewModel> dishes = newOrders[0].OrderDishList.FindAll(o => !o.IsDisable && !o.IsDelete && !o.IsSaleOut).Select(o => o.OrderDish).ToList();
             dishes.ForEach(o =>

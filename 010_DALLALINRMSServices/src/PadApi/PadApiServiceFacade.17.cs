@@ -557,6 +557,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 dInfo.SyncStatus = (int)SyncStatus.Yes;
 
 
+                mainView.Details.RemoveAll(o => dInfo.SaveDetailId > 0 && o.SaveDetailId == dInfo.SaveDetailId);
                 mainView.Details.Add(dInfo);
             }
 

@@ -492,13 +492,13 @@ namespace DALLALIN.RMS.Services.PadApi
                         CurrentDishPortionId = d.CurrentDishPortion?.DishPortionsId ?? default,
                         DishId = d.Dish?.DishId ?? default,
                         PackageDishId = d.PackageDish?.PackageDishId ?? default,
-                        ReplacePackageDishList = d.ReplacePackageDishList.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
+                        ReplacePackageDishList = d.ReplacePackageDishList?.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
                         {
                             DishId = m.Dish?.DishId ?? default,
                             CurrentDishPortionId = m.CurrentDishPortion?.DishPortionsId ?? default,
                             ReplacePackageDishId = m.ReplacePackageDish?.PackageDishReplaceId ?? default,
                             UnitIds = m.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
-                        }).ToList(),
+                        }).ToList() ?? new List<BaseDataViewModels.ResReplacePackageDishView>(),
                         UnitIds = d.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
                     }).ToList() ?? new List<BaseDataViewModels.ResPackageDishView>(),
                     UnitIds = t.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>(),
@@ -511,13 +511,13 @@ namespace DALLALIN.RMS.Services.PadApi
                                 CurrentDishPortionId = d.CurrentDishPortion?.DishPortionsId ?? default,
                                 DishId = d.Dish?.DishId ?? default,
                                 PackageDishId = d.PackageDish?.PackageDishId ?? default,
-                                ReplacePackageDishList = d.ReplacePackageDishList.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
+                                ReplacePackageDishList = d.ReplacePackageDishList?.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
                                 {
                                     DishId = m.Dish?.DishId ?? default,
                                     CurrentDishPortionId = m.CurrentDishPortion?.DishPortionsId ?? default,
                                     ReplacePackageDishId = m.ReplacePackageDish?.PackageDishReplaceId ?? default,
                                     UnitIds = m.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
-                                }).ToList(),
+                                }).ToList() ?? new List<BaseDataViewModels.ResReplacePackageDishView>(),
                                 UnitIds = d.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
                             }).ToList() ?? new List<BaseDataViewModels.ResPackageDishView>(),
                         PackageGroupNotMustDishList = p.PackageGroupNotMustDishList?.Select(d =>
@@ -526,13 +526,13 @@ namespace DALLALIN.RMS.Services.PadApi
                                 CurrentDishPortionId = d.CurrentDishPortion?.DishPortionsId ?? default,
                                 DishId = d.Dish?.DishId ?? default,
                                 PackageDishId = d.PackageDish?.PackageDishId ?? default,
-                                ReplacePackageDishList = d.ReplacePackageDishList.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
+                                ReplacePackageDishList = d.ReplacePackageDishList?.Select(m => new BaseDataViewModels.ResReplacePackageDishView()
                                 {
                                     DishId = m.Dish?.DishId ?? default,
                                     CurrentDishPortionId = m.CurrentDishPortion?.DishPortionsId ?? default,
                                     ReplacePackageDishId = m.ReplacePackageDish?.PackageDishReplaceId ?? default,
                                     UnitIds = m.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
-                                }).ToList(),
+                                }).ToList() ?? new List<BaseDataViewModels.ResReplacePackageDishView>(),
                                 UnitIds = d.PortionsList?.Select(u => u.DishPortionsId).ToList() ?? new List<int>()
                             }).ToList() ?? new List<BaseDataViewModels.ResPackageDishView>()
                     }).ToList() ?? new List<BaseDataViewModels.ResPackageGroupDishView>()

@@ -247,11 +247,11 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         IsChanged = true,
                         Flag = Guid.NewGuid().GetHashCode(),
-                        Result = multiMapList.GroupBy(x => x.MainDishId).Select(x => new
+                        Result = multiMapList.GroupBy(x => new { x.MainDishId, x.MainDishPortionsId }).Select(x => new
                         {
-                            DishId = x.Key,
-                            PortionsId = x.FirstOrDefault().MainDishPortionsId,
-                            DishList = x.Where(z => z.MainDishId == x.Key).Select(z => new
+                            DishId = x.Key.MainDishId,
+                            PortionsId = x.Key.MainDishPortionsId,
+                            DishList = x.Where(z => z.MainDishId == x.Key.MainDishId).Select(z => new
                             {
                                 DishId = z.SubDishId,
                                 PortionsId = z.SubDishPortionsId,

@@ -229,6 +229,8 @@ namespace DALLALIN.RMS.Services.PadApi
                     {
                         throw ex2;
                     }
+                    LogUtil.Error("团购券支付记录失败!", ex2);
+                    throw;
                 }
                 if (tickPaymentModel.Pattern == 1 || tickPaymentModel.Pattern == 5)
                 {

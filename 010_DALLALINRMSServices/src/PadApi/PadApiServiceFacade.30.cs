@@ -238,7 +238,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
 
             //验证母单是否被锁定
-            CheckTableLocked(query.OrderId);
+            CheckTableLocked(order.WholeBillId);
             //订单对象
             var orderEntity = new ConsumptionOrder(query.OrderId, false);
             orderEntity.AddOrderByAddMoreTable(

@@ -121,6 +121,11 @@ namespace DALLALIN.RMS.Services.PadApi
 				}
 				text = ex.Message;
 			}
+			if (!string.IsNullOrEmpty(text))
+			{
+				UserOrderDishDataBiz.Instance.ClearOrderData();
+				throw new MessageException(text);
+			}
 			saveOrderDishSession.SaveSession();
 			if (UserOrderDishDataBiz.Instance.OrderData != null)
 			{

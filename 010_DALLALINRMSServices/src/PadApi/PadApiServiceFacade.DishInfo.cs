@@ -542,7 +542,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 MidImage = GetDishImagePath((int)dishInfo.Dish.DishId, ImageType.Mid),
                 SmallImage = GetDishImagePath((int)dishInfo.Dish.DishId, ImageType.Small),
                 Introduction = dishInfo.Dish.DishSummary,  //菜品介绍描述，字段暂用不到，先预留
-                Price = dishInfo.Units.FirstOrDefault(t => t.IsDefault).CurrentPrice.CurrentPrice,
+                Price = dishInfo.Units.FirstOrDefault(t => t.IsDefault)?.CurrentPrice.CurrentPrice ?? 0,
                 IsConfirmWeight = dishInfo.Dish.IsConfirmWeight
             };
 

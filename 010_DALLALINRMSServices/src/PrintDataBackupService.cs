@@ -109,13 +109,7 @@ namespace DALLALIN.RMS.Services
             // and single quotes are doubled so each key stays one SQL literal: a key like a'b
             // becomes 'a''b'. A null key is turned into an empty literal.
             var settings = (backup.PrintSettings ?? new List<DictionaryDataInfo>()).Select(t => t.DataKey).Distinct().Select(t => "'" + (t ?? string.Empty).Replace("'", "''") + "'").ToList();
-            // Skipping the DELETE when there are no keys avoids sending "IN ()", which MySQL
-            // rejects as a syntax error.
-            if (settings.Count > 0)
-            {
-                truncateSql = "DELETE FROM dictionary_data WHERE data_key IN (" + string.Join(",", settings) + ")";
-                DbUtil.DataManager.IData.ExecuteNonQuery(truncateSql);
-            }
+            var settingDB = new DataAccessExtend<DictionaryDataInfo>(DbUtil.DataManager);
             var printerDB = new DataAccessExtend<PosPrinterInfo>(DbUtil.DataManager);
             var printBrandDB = new DataAccessExtend<PrinterBrandInfo>(DbUtil.DataManager);
             var printModelDB = new DataAccessExtend<PrinterModelInfo>(DbUtil.DataManager);
@@ -129,6 +123,17 @@ namespace DALLALIN.RMS.Services
             try
             {
                 DbUtil.DataManager.BeginTransaction();
+                // Skipping the DELETE when there are no keys avoids sending "IN ()", which MySQL
+                // rejects as a syntax error.
+                if (settings.Count > 0)
+                {
+                    truncateSql = "DELETE FROM dictionary_data WHERE data_key IN (" + string.Join(",", settings) + ")";
+                    DbUtil.DataManager.IData.ExecuteNonQuery(truncateSql);
+                }
+                foreach (var setting in backup.PrintSettings ?? new List<DictionaryDataInfo>())
+                {
+                    settingDB.Create(setting);
+                }
                 // Printers, brands and models are inserted one row at a time through Create. The
                 // remaining tables are each loaded with a single generated multi-row statement.
                 foreach (var printer in backup.ListPrinter)
@@ -188,8 +193,8 @@ namespace DALLALIN.RMS.Services
             }
             catch (Exception ex)
             {
-                // Only the inserts made inside the transaction are undone here; the earlier
-                // TRUNCATE and DELETE statements are already committed.
+                // Only the statements made inside the transaction are undone here; the earlier
+                // TRUNCATE statements are already committed.
                 DbUtil.DataManager.RollbackTransaction();
                 throw ex;
             }

@@ -67,12 +67,11 @@ namespace DALLALIN.RMS.Services
                             var ods = OrderBiz.Instance.GetOrdersByConsumptionId(arg.ConsumptionId);
                             if (ods != null && ods.Count > 0)
                             {
-                                // Each order under the consumption triggers a tag print, but every
-                                // call passes the dining order id and only varies the business
-                                // date.
+                                // Each order under the consumption triggers a tag print with its
+                                // own order id and business date.
                                 ods.ForEach(order =>
                                 {
-                                    PrintTagBill(arg.DiningOrderId, order.BusinessDate);
+                                    PrintTagBill(order.OrderId, order.BusinessDate);
                                 });
                             }
                         }

@@ -42,6 +42,8 @@ namespace DALLALIN.RMS.Services.RabbitMQ
             ConnectionFactory _factory = RabbitMQFactory.Instance.CreateProductFactory();
             IConnection conn = _factory.CreateConnection($"pritero:{RMSDateTime.Now.ToString("yyyyMMdd-HHmmss")}");//创建连接
             LogUtil.Info($"开始创建MQ连接发送消息");
+            try
+            {
             using (IModel channel = conn.CreateModel())
             {
                 //设置请求超时时间
@@ -66,13 +68,17 @@ namespace DALLALIN.RMS.Services.RabbitMQ
                     basicProperties: properties,
                     body: body);
             }
-            // The connection is closed only while it is still open; if BasicPublish or
-            // QueueDeclare throws, this block is skipped and the connection is not closed here.
+            }
+            finally
+            {
+            // The connection is closed only while it is still open, and is disposed in every case,
+            // including when BasicPublish or QueueDeclare throws.
             if (conn.IsOpen)
             {
                 conn.Close();
                 conn.Abort();
-                conn.Dispose();
+            }
+            conn.Dispose();
             }
         }
     }

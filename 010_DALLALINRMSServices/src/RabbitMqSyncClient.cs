@@ -96,7 +96,7 @@ public class RabbitMqSyncClient : IDisposable
             }
             catch (Exception e)
             {
-
+                LogUtil.Error("队列:" + QueneName + "处理消息失败", e);
             }
 
         };
@@ -110,12 +110,12 @@ public class RabbitMqSyncClient : IDisposable
     private void Reconnect()
     {
         LogUtil.Info("队列:" + QueneName + "断开连接...");
-        // Dispose sets the connection to null, and a null connection fails the IsOpen == false
-        // test, so the retry loop below does not run.
+        // Dispose leaves the connection null, or closed when Close throws; both count as not
+        // open, so the retry loop below runs.
         Dispose();
-        // While the old connection is still held and closed, each failed attempt is logged and
+        // While there is no open connection, each failed attempt is logged and
         // retried every 5 seconds with no upper limit, blocking the calling thread.
-        while (_connection?.IsOpen == false)
+        while (_connection == null || !_connection.IsOpen)
         {
             try
             {

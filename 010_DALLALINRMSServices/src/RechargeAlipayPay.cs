@@ -51,10 +51,17 @@ namespace DALLALIN.RMS.Services
                         // later queries can use them.
                         if (!result.JHFMerchantCode.IsNullEmptyWhiteSpace() || !result.JHFAesKey.IsNullEmptyWhiteSpace() || !result.JHFPrivateKey.IsNullEmpty())
                         {
-                            MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo,
-                                                                             result.JHFMerchantCode,
-                                                                             result.JHFAesKey,
-                                                                             result.JHFPrivateKey);
+                            try
+                            {
+                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo,
+                                                                                 result.JHFMerchantCode,
+                                                                                 result.JHFAesKey,
+                                                                                 result.JHFPrivateKey);
+                            }
+                            catch (Exception se)
+                            {
+                                LogUtil.Error("保存商户信息异常：" + onlinePay.CurrentPayInfo.PaySerialNum, se);
+                            }
                         }
                     }
                     catch (Exception e)

@@ -141,9 +141,16 @@ namespace DALLALIN.RMS.Services
                             {
                                 // The status is written only when the gateway returned a result.
                                 // After an exception the rows keep their earlier status.
-                                if (res != null)
+                                try
                                 {
-                                    SmsBiz.Instance.UpdateSmsSendStatus(_queueSms.Peek().Item2, res);
+                                    if (res != null)
+                                    {
+                                        SmsBiz.Instance.UpdateSmsSendStatus(_queueSms.Peek().Item2, res);
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    LogUtil.Error("短信发送状态更新失败：" + ex.ToString());
                                 }
                                 // Each item is dequeued whatever the result, so a failing item
                                 // cannot block the ones behind it.

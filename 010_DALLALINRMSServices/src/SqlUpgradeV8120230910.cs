@@ -40,7 +40,9 @@ THEN
     ALTER TABLE `remind_message` ADD COLUMN `message_data_id` INT(10) DEFAULT 0 NOT NULL COMMENT '消息数据id' AFTER `message_data_type`;
 END IF;	  
 
-IF NOT EXISTS(SELECT 1 FROM information_schema.statistics WHERE table_name = 'remind_message' AND index_name = 'idx_businss_type') THEN 
+IF NOT EXISTS(SELECT 1 FROM information_schema.statistics WHERE table_name = 'remind_message' AND index_name = 'idx_businss_type')
+and EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = dbName AND TABLE_NAME = 'remind_message')
+THEN 
 	ALTER TABLE `remind_message` ADD  KEY `idx_businss_type` (`message_data_type`);
 END IF;
 

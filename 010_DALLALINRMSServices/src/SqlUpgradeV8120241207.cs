@@ -38,7 +38,7 @@ BEGIN
       `id` BIGINT(20) UNSIGNED NOT NULL COMMENT '项目ID',
       `name` VARCHAR(50) NOT NULL DEFAULT '' COMMENT '项目名称',
       `description` VARCHAR(250) NOT NULL DEFAULT '' COMMENT '项目描述',
-      `snapshot` MEDIUMTEXT DEFAULT '' COMMENT '项目快照',
+      `snapshot` MEDIUMTEXT COMMENT '项目快照',
       `size` VARCHAR(50) COMMENT '设备尺寸',
       `direction` VARCHAR(50) COMMENT '设备方向',
       `width` INT NOT NULL DEFAULT 0 COMMENT '宽',

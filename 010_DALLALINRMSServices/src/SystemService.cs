@@ -445,18 +445,17 @@ namespace DALLALIN.RMS.Services
             {
                 // Backticks in the table name are doubled so the name stays one quoted identifier
                 // inside the statement.
-                deleteSql = string.Format("TRUNCATE TABLE `{0}`", tableName.Replace("`", "``"));
+                deleteSql = string.Format("DELETE FROM `{0}`", tableName.Replace("`", "``"));
             }
 
-            // The delete or truncate runs before the transaction starts. If the insert below fails
-            // and rolls back, the table stays emptied. TRUNCATE also commits implicitly in MySQL,
-            // so it could not be rolled back anyway.
-            Business.Infrastructure.DbUtil.DataManager.IData.ExecuteNonQuery(deleteSql);
+            // The delete runs inside the same transaction as the insert below. If the insert fails
+            // and rolls back, the deleted rows are restored.
             try
             {
                 try
                 {
                     Business.Infrastructure.DbUtil.DataManager.BeginTransaction();
+                    Business.Infrastructure.DbUtil.DataManager.IData.ExecuteNonQuery(deleteSql);
                     new DownloadDataBiz().SaveDataWithNoConfigColumnMapping(table, syncTable);
                     Business.Infrastructure.DbUtil.DataManager.CommitTransaction();
                 }

@@ -43,8 +43,8 @@ namespace DALLALIN.RMS.Services
                         hasError = true;
                         LogUtil.Error("获取外卖详细错误", ex);
                     }
-                    // If the detail fetch or the save failed, o2 stays null and is still added
-                    // below, so the lists can hold null entries.
+                    // If the detail fetch or the save failed, o2 stays null and is not added
+                    // to either list below.
                     if (n != null)
                     {
                         try
@@ -63,6 +63,10 @@ namespace DALLALIN.RMS.Services
                     }
                     // order_type 1 is a new order and 2 is a refund; any other type is saved but
                     // put in neither list.
+                    if (o2 == null)
+                    {
+                        continue;
+                    }
                     switch (o.order_type)
                     {
                         case 1:

@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.WinControls.BM
             // is attached.
             this.DisplayMember = "Text";
             this.ValueMember = "Value";
-            this.DataSource = _itemsStrExt;
+            this.DataSource = new List<keyValue>(_itemsStrExt);
         }
 
         /// <summary>

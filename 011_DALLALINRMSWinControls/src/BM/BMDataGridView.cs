@@ -666,11 +666,14 @@ namespace DALLALIN.RMS.WinControls.BM
         }
 
 
+        private bool _rightClickHooked = false;
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (this.SelectRowWhenRightClicked)
+            if (this.SelectRowWhenRightClicked && !_rightClickHooked)
             {
+                _rightClickHooked = true;
                 // Right-clicking a data cell makes it current. Right-clicking a row with no column
                 // index selects that row, and clears other selections only if the row was not
                 // already selected.
@@ -1205,7 +1208,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     }
                     if (defaultSetting)
                     {
-                        if (value.GetType().Equals(typeof(decimal)))
+                        if (value != null && value.GetType().Equals(typeof(decimal)))
                         {
                             alignment = DataGridViewContentAlignment.MiddleRight;
                         }
@@ -1468,7 +1471,7 @@ namespace DALLALIN.RMS.WinControls.BM
                             // Decimal values are right-aligned and everything else is centred. A
                             // Func formatter returns a string, so formatted columns are always
                             // centred.
-                            if (value.GetType().Equals(typeof(decimal)))
+                            if (value != null && value.GetType().Equals(typeof(decimal)))
                             {
                                 alignment = DataGridViewContentAlignment.MiddleRight;
                             }
@@ -1548,7 +1551,7 @@ namespace DALLALIN.RMS.WinControls.BM
                                         dataGridView1.Rows[rowindex].Cells[key].Value = value;
                                         defaultSetting = false;
 
-                                        if (value.GetType().Equals(typeof(decimal)))
+                                        if (value != null && value.GetType().Equals(typeof(decimal)))
                                         {
                                             alignment = DataGridViewContentAlignment.MiddleRight;
                                         }

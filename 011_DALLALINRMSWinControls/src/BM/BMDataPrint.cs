@@ -213,9 +213,12 @@ namespace DALLALIN.RMS.WinControls.BM
                 ppvw.Document = printDoc;
 
                 // Add a BeginPrint event handler to initialize several variables
+                printDoc.BeginPrint -= new PrintEventHandler(PrintDoc_BeginPrint);
                 printDoc.BeginPrint += new PrintEventHandler(PrintDoc_BeginPrint);
-                // These handlers are added on every call and are removed only in Dispose.
+                // Each handler is removed before it is added, so repeated calls attach it once.
+                printDoc.PrintPage -= new PrintPageEventHandler(PrintDoc_PrintPage);
                 printDoc.PrintPage += new PrintPageEventHandler(PrintDoc_PrintPage);
+                printDoc.EndPrint -= new PrintEventHandler(printDoc_EndPrint);
                 printDoc.EndPrint += new PrintEventHandler(printDoc_EndPrint);
 
                 // This blocks until the preview closes, and the preview raises the print events
@@ -359,9 +362,8 @@ namespace DALLALIN.RMS.WinControls.BM
                     // Every page starts at the top margin plus the full title and column header
                     // height, because DrawPrintHeader repeats them on each sheet.
                     posRow = relativeMargins.Top;
-                    // GetHeaderHeight adds the HeaderHeight field. CalculatePaperColumnProperty
-                    // sets that field later, during PrintPage, so until then it holds its earlier
-                    // value, which is 0 on a first run.
+                    // GetHeaderHeight measures the column header band itself, so the result
+                    // does not depend on the HeaderHeight field set later during PrintPage.
                     posRow += GetHeaderHeight(relativeMargins);
                     firstPage = false;
                 }
@@ -567,9 +569,8 @@ namespace DALLALIN.RMS.WinControls.BM
                                 // Draws a fixed 14 by 14 box, centered in a white bitmap the size
                                 // of the cell.
                                 CellCheckBox.Size = new Size(14, 14);
-                                // A null or non-bool value throws here. The catch below shows the
-                                // message and this sheet stops.
-                                CellCheckBox.Checked = (bool)dcell.Value;
+                                // A null or non-bool value is drawn unchecked.
+                                CellCheckBox.Checked = dcell.Value is bool && (bool)dcell.Value;
                                 Bitmap bmp = new Bitmap((int)ColumnWidths[column.Name], (int)CellHeight);
                                 Graphics g = Graphics.FromImage(bmp);
                                 g.FillRectangle(Brushes.White, new Rectangle(0, 0, bmp.Width, bmp.Height));
@@ -660,6 +661,7 @@ namespace DALLALIN.RMS.WinControls.BM
             int tmpLeft = e.MarginBounds.Left;
             int striderWith = 0;
             int pageNum = 1;
+            HeaderHeight = 0;
             foreach (DataGridViewColumn col in dgv.dataGridView1.Columns)
             {
                 if (SelectedColumns.Contains(col.Name))
@@ -686,9 +688,9 @@ namespace DALLALIN.RMS.WinControls.BM
                             pageAndCols[pageNum].Add(col.Name);
                         }
                     }
-                    // This is overwritten for every column, so it ends as the header height of the
-                    // last selected column, wrapped to that column's width, plus 11.
-                    HeaderHeight = (int)e.Graphics.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11;
+                    // This keeps the tallest header of the selected columns, each wrapped to its
+                    // column's width, plus 11.
+                    HeaderHeight = Math.Max(HeaderHeight, (int)e.Graphics.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11);
 
                     // Existing entries are kept, so positions recorded earlier stay in place until
                     // ResetPager clears them.
@@ -898,7 +900,19 @@ namespace DALLALIN.RMS.WinControls.BM
             height += 4;
 
             //列头高度
-            height += HeaderHeight;
+            int colHeaderHeight = 0;
+            foreach (DataGridViewColumn col in dgv.dataGridView1.Columns)
+            {
+                if (SelectedColumns.Contains(col.Name))
+                {
+                    colHeaderHeight = Math.Max(colHeaderHeight, (int)graphics.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11);
+                }
+            }
+            if (dgv.SpanColumns != null && dgv.SpanColumns.Count > 0)
+            {
+                colHeaderHeight = 42;
+            }
+            height += colHeaderHeight;
             // A Graphics object from CreateGraphics has to be disposed by the caller.
             graphics.Dispose();
             return height;

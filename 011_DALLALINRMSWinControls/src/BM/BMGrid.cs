@@ -1210,6 +1210,7 @@ namespace DALLALIN.RMS.WinControls.BM
 
             if (count <= 0)
             {
+                this.AfterFillData();
                 return;
             }
             // With no subtotal or total rows the insertion point is the end, so Rows simply grows.
@@ -1334,7 +1335,7 @@ namespace DALLALIN.RMS.WinControls.BM
             }
             else
             {
-                grid1.InsertRow(endRowIndex, 1);
+                grid1.InsertRow(newRowIndex, 1);
             }
             this.SetRowKeyData(newRowIndex, rowData);
             if (_isShowRowNum)
@@ -1935,7 +1936,7 @@ namespace DALLALIN.RMS.WinControls.BM
         public int GetFirstSelectRowIndex()
         {
             int[] rowIndexs = this.GetSelectRowIndexs();
-            if (rowIndexs != null)
+            if (rowIndexs != null && rowIndexs.Length > 0)
             {
                 return rowIndexs.First();
             }

@@ -161,7 +161,7 @@ namespace DALLALIN.RMS.WinControls.BM
         /// </summary>
         public static BMGridColumn CreateColumn(BMGridColumnType type,string dataMember, string headerText, Func<object, object> data)
         {
-            BMGridColumn column = Activator.CreateInstance(Type.GetType(string.Format("DALLALIN.RMS.BM.Controls.BMGrid{0}Column", type.ToString()))) as BMGridColumn;
+            BMGridColumn column = Activator.CreateInstance(Type.GetType(string.Format("{0}.BMGrid{1}Column", typeof(BMGridColumn).Namespace, type.ToString()))) as BMGridColumn;
 
             // Catches a type that is found but is not a BMGridColumn, because the "as" cast then
             // yields null.

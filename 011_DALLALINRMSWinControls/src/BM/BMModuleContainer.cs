@@ -209,8 +209,18 @@ namespace DALLALIN.RMS.WinControls.BM
             }
             // All tiles are replaced, so the pressed state is lost; call SetItemSelected again
             // after a rebuild.
+            var oldControls = fplBody.Controls.Cast<Control>().ToList();
             fplBody.Controls.Clear();
             this.fplBody.Controls.AddRange(btnList.ToArray());
+            foreach (var old in oldControls)
+            {
+                var region = old.Region;
+                old.Dispose();
+                if (region != null)
+                {
+                    region.Dispose();
+                }
+            }
         }
 
         /// <summary>

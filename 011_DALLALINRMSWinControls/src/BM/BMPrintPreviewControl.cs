@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.WinControls.BM
                         // At least the control height, so height - Height is never negative.
                         var height = Math.Max(Height, ((Size)_virtualSize.GetValue(this)).Height );
 
-                        StartPage -= Columns;
+                        StartPage = Math.Max(0, StartPage - Columns);
                         scrollAmount = height - Height;
                     }
 

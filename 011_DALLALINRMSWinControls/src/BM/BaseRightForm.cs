@@ -552,6 +552,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     catch (Exception ex)
                     {
                         DALLALIN.RMS.Infrastructure.LogUtil.Error("导出报表报错", ex);
+                        throw;
                     }
                 }
             }

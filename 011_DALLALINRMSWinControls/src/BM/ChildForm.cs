@@ -43,12 +43,13 @@ namespace DALLALIN.RMS.WinControls.BM
                     try
                     {
                         // A blank or whitespace subtitle is passed as a single null entry. Export
-                        // failures are only logged, not rethrown, so the caller gets no error.
+                        // failures are logged and rethrown, so the caller sees the error.
                         targetGrid.ExportExcel(saveDialog.FileName, exportReportName, exportReportName, new[] { string.IsNullOrWhiteSpace(exportSubTitleStr) ? null : exportSubTitleStr });
                     }
                     catch (Exception ex)
                     {
                         LogUtil.Error("导出报表报错", ex);
+                        throw;
                     }
                 }
             }

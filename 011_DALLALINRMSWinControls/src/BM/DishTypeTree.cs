@@ -177,6 +177,7 @@ namespace DALLALIN.RMS.WinControls.BM
             // Runs after DoWork and binds the nodes built on the worker thread. IsInited is set
             // only after binding, so the AfterSelect raised by setting SelectedNode during binding
             // does not raise DishTypeSelected.
+            this.IsInited = false;
             if (this._root != null)
             {
                 this._root.Expand();

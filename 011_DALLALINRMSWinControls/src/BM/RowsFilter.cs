@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Evt.Framework.Common;
@@ -153,6 +154,7 @@ namespace DALLALIN.RMS.WinControls.BM
                         {
                             throw new MessageException($"“{column.HeaderText}”只能输入有效数字");
                         }
+                        vaule = r.ToString(CultureInfo.InvariantCulture);
 
                     }
 
@@ -240,6 +242,8 @@ namespace DALLALIN.RMS.WinControls.BM
             {
                 var column = (dgvMain.Rows[e.RowIndex].Tag as BMGridColumn);
                 string columnName = column.Name;
+                if (!ColumnTypes.ContainsKey(columnName))
+                    return;
                 List<string> list = new List<string>();
                 int DecimalLength = 0;
 

@@ -85,6 +85,7 @@ namespace DALLALIN.RMS.WinControls.BM
 
                         table = func(startIndex, select);
                         HasLoadDataRowCounts += table == null ? 0 : table.Rows.Count;
+                        if (table == null) { break; }
 
                         {
                             //如果查询出的数据大于0追加到原数据集中

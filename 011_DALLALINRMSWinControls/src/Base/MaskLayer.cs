@@ -82,6 +82,8 @@ namespace DALLALIN.RMS.WinControls.Base
             }
             // The bitmap takes the panel's size; a width or height of zero makes the Bitmap
             // constructor throw ArgumentException.
+            if (this.Width <= 0 || this.Height <= 0)
+                return;
             bgImg = new System.Drawing.Bitmap(this.Width, this.Height);
             Graphics g = Graphics.FromImage(bgImg); // g context.
             //填充矩形区域.表示全屏的透明度区域
@@ -100,6 +102,8 @@ namespace DALLALIN.RMS.WinControls.Base
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (bgImg != null)
+                e.Graphics.DrawImage(bgImg, 0, 0);
         }
         protected override void OnLayout(LayoutEventArgs levent)
         {

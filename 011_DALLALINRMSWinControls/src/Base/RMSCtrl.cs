@@ -34,14 +34,15 @@ namespace DALLALIN.RMS.WinControls.Base
         public static SizeF GetStringLength(string str, Font font)
         {
             //建立画布
-            System.Drawing.Bitmap bitmap = new Bitmap(500, 500);
+            using (System.Drawing.Bitmap bitmap = new Bitmap(500, 500))
 
             //绘画环境
-            Graphics g = Graphics.FromImage(bitmap);
-
-            // MeasureString without a layout size is not limited by the 500x500 bitmap; the bitmap
-            // only supplies a Graphics.
-            return g.MeasureString(str, font);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                // MeasureString without a layout size is not limited by the 500x500 bitmap; the bitmap
+                // only supplies a Graphics.
+                return g.MeasureString(str, font);
+            }
         }
 
         #endregion
@@ -111,10 +112,10 @@ namespace DALLALIN.RMS.WinControls.Base
             path.AddArc(rect.X + rect.Width - rightUp, rect.Y, rightUp, rightUp, 270, 90);  
   
             //加入右下角  
-            path.AddArc(rect.X + rect.Width - leftDowm, rect.Y + rect.Height - leftDowm, leftDowm, leftDowm, 360, 90);
+            path.AddArc(rect.X + rect.Width - rightDown, rect.Y + rect.Height - rightDown, rightDown, rightDown, 360, 90);
   
             //加入左下角  
-            path.AddArc(rect.X, rect.Y + rect.Height - rightDown, rightDown, rightDown, 90, 90);  
+            path.AddArc(rect.X, rect.Y + rect.Height - leftDowm, leftDowm, leftDowm, 90, 90);  
   
             //关闭图形  
             path.CloseFigure();  

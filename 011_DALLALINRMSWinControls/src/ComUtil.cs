@@ -379,9 +379,15 @@ namespace DALLALIN.RMS.WinControls
             }
             catch
             {
-                // Any failure in the read closes the reader. For contact and non-contact readers
+                // Any failure in the read closes the reader. A failure after a password opened the
+                // card is passed on to the caller. Otherwise, for contact and non-contact readers
                 // it then falls back to the chip's id and returns it as the data with success. A
                 // Star reader falls through and returns false because systemPasswordId is still 0.
+                if (systemPasswordId > 0)
+                {
+                    _readCardBase.Close();
+                    throw;
+                }
                 try
                 {
                     _readCardBase.Close();
@@ -765,7 +771,7 @@ namespace DALLALIN.RMS.WinControls
 
                 listCell.Add(VisualCardCell.NewCell(content, d.FontSize));
                 // A title-only item or a TwoFormat item closes the row at once. In OneFormat a row
-                // closes after two cells, so an odd last value item is never added to the grid.
+                // closes after two cells, and an odd last value item gets its own row after the loop.
                 if (itemCode == MemberFormatItemType.None || formatType == MemberFormatType.TwoFormat) //单栏
                 {
                     grid.Rows.Add(new VisualCardRow(listCell));
@@ -781,6 +787,10 @@ namespace DALLALIN.RMS.WinControls
                 }
 
             });
+            if (listCell.Count > 0)
+            {
+                grid.Rows.Add(new VisualCardRow(listCell));
+            }
             return grid;
         }
 

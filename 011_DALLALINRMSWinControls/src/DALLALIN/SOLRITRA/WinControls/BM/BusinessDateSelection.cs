@@ -38,8 +38,8 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
             dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(int)(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
             // Day 18 gives AddDays(-17), which is the 1st of the month.
             dicDate.Add("本月", Tuple.Create(curDate.AddDays(-curDate.Day + 1), curDate));
-            // August gives (8 - 1) % 3 = 1, so it steps back one month to July, then to day 1.
-            dicDate.Add("本季度", Tuple.Create(curDate.AddMonths(0 - (curDate.Month - 1) % 3).AddDays(1 - curDate.Day), curDate));
+            // August gives (8 - 1) % 3 = 1, so it moves to day 1, then steps back one month to July 1.
+            dicDate.Add("本季度", Tuple.Create(curDate.AddDays(1 - curDate.Day).AddMonths(0 - (curDate.Month - 1) % 3), curDate));
             dicDate.Add("本年", Tuple.Create(new DateTime(curDate.Year, 1, 1), curDate));
             var bindingSource = new BindingSource();
             bindingSource.DataSource = dicDate;

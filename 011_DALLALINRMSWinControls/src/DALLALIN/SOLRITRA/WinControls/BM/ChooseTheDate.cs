@@ -92,7 +92,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
                 return;
             }
             var date = (KeyValuePair<string, Tuple<DateTime, DateTime>>)bmComboBox1.SelectedItem;
-            if (date.Value.Item1 == minDate)
+            if (bmComboBox1.SelectedIndex == 0)
             {
                 return;
             }

@@ -93,6 +93,7 @@ namespace DALLALIN.RMS.WinControls
         }
 
         private bool _SelectRowWhenRightClicked = true;
+        private bool _rightClickHooked = false;
         public bool ShowPagingBar
         {
             get;
@@ -341,15 +342,15 @@ namespace DALLALIN.RMS.WinControls
                 // Y + hight * DownRows reaches the bottom of the run. With a row height of 26 and
                 // 2 rows left including this one, the text baseline area ends 52 pixels below this
                 // cell's top.
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y + hight * DownRows - (maxHeight));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y + hight * DownRows - (maxHeight));
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.BottomLeft)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y + hight * DownRows - (maxHeight));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y + hight * DownRows - (maxHeight));
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.BottomRight)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y + hight * DownRows - (maxHeight));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y + hight * DownRows - (maxHeight));
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.MiddleCenter)
             {
@@ -357,31 +358,31 @@ namespace DALLALIN.RMS.WinControls
                 // hight * count. For example, with a row height of 26, a 4-row run and this being
                 // its second row, the top is Y - 26 and the text starts (104 - maxHeight) / 2
                 // below that.
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.MiddleLeft)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.MiddleRight)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.TopCenter)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)));
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.TopLeft)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y - (hight * (UpRows - 1)));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X, e.CellBounds.Y - (hight * (UpRows - 1)));
             }
             else if (e.CellStyle.Alignment == DataGridViewContentAlignment.TopRight)
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y - (hight * (UpRows - 1)));
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + cellwidth - width, e.CellBounds.Y - (hight * (UpRows - 1)));
             }
             else
             {
-                e.Graphics.DrawString((string)e.Value, e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
+                e.Graphics.DrawString(Convert.ToString(e.Value), e.CellStyle.Font, ft, e.CellBounds.X + (cellwidth - width) / 2, e.CellBounds.Y - (hight * (UpRows - 1)) + (hight * count - maxHeight) / 2);
             }
         }
         #endregion
@@ -396,8 +397,9 @@ namespace DALLALIN.RMS.WinControls
                 pnlPagingBar.Visible = false;
             }
 
-            if (this.SelectRowWhenRightClicked)
+            if (this.SelectRowWhenRightClicked && !_rightClickHooked)
             {
+                _rightClickHooked = true;
                 dataGridView1.CellMouseDown += (obj, ev) =>
                 {
                     if (ev.Button == MouseButtons.Right)
@@ -537,7 +539,7 @@ namespace DALLALIN.RMS.WinControls
             {
                 OnRefresh.Invoke(this);
             }
-            else
+            else if (_DataSource != null)
             {
                 Bind();
             }

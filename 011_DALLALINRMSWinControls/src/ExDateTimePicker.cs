@@ -60,7 +60,7 @@ namespace DALLALIN.RMS.WinControls
                 _style = ApplicationStyle.Current.DateTimePickerStyles.FirstOrDefault(t => t.RegionType == _regionType);
                 if (_regionType != BodyOrDialogRegionType.None && _style != null)
                 {
-                    this.SetStyle(ControlStyles.UserPaint, false);
+                    this.SetStyle(ControlStyles.UserPaint, true);
                     this.BackColor = _style.BackColor;
                     this.ForeColor = _style.ForeColor;
                     this.Font = _style.Font;
@@ -220,8 +220,11 @@ namespace DALLALIN.RMS.WinControls
 
         private void SetOriginalValue()
         {
-            this.Format = _originalFormat;
-            this.CustomFormat = _originalCustomFormat;
+            if (_hasCustom)
+            {
+                this.Format = _originalFormat;
+                this.CustomFormat = _originalCustomFormat;
+            }
             _isEmptyValue = false;
         }
 
@@ -354,8 +357,8 @@ namespace DALLALIN.RMS.WinControls
 
             if (RegionType != BodyOrDialogRegionType.None && _style != null)
             {
-                // The using block disposes e.Graphics, which belongs to the paint event.
-                using (Graphics g = e.Graphics)
+                // e.Graphics belongs to the paint event and is not disposed here.
+                Graphics g = e.Graphics;
                 using (Brush backBrush = new SolidBrush(this.BackColor))
                 {
                     ComboBoxState state;

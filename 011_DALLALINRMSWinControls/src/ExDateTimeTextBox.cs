@@ -113,8 +113,7 @@ namespace DALLALIN.RMS.WinControls
             DataTimeBoard.Instance.BringToFront();
 
             this.Focus();
-            // OnClick is raised from mouse down, so Click handlers fire on press.
-            base.OnClick(e);
+            // Click is raised once, by the text box on release.
 
         }
 

@@ -92,6 +92,9 @@ namespace DALLALIN.RMS.WinControls
         public bool ExHideVirtualKey { get; set; }
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            // MouseDown is raised before the keyboard opens, so hide handlers that other boxes
+            // hooked on this one do not close it again.
+            base.OnMouseDown(e);
             if (!ExHideVirtualKey)
             {
                 // Hide handlers are attached once, on the first mouse down, to the parent chain as
@@ -108,7 +111,6 @@ namespace DALLALIN.RMS.WinControls
                 ShowVirtualKeyboard(p);
             }
             Focus();
-            base.OnClick(e);
         }
 
         private object _synInput = new object();

@@ -294,7 +294,8 @@ namespace DALLALIN.RMS.WinControls
                     // Pressed or selected: the box is filled with the caption brush and the text
                     // is drawn in white. The unpressed branch below reverses the two colours.
                     pe.Graphics.FillRectangle(_solidBrush, new Rectangle(0, 0, this.Size.Width, this.Size.Height));
-                    pe.Graphics.DrawRectangle(new Pen(Consts.GrayBrush), new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
+                    using (Pen borderPen = new Pen(Consts.GrayBrush))
+                        pe.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
                     if (_manualPoint)
                         pe.Graphics.DrawString(_text, _font, Consts.WhiteBrush, _point);
                     else
@@ -312,7 +313,8 @@ namespace DALLALIN.RMS.WinControls
                 else
                 {
                     pe.Graphics.FillRectangle(Consts.WhiteBrush, new Rectangle(0, 0, this.Size.Width, this.Size.Height));
-                    pe.Graphics.DrawRectangle(new Pen(Consts.GrayBrush), new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
+                    using (Pen borderPen = new Pen(Consts.GrayBrush))
+                        pe.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
                     if (_manualPoint)
                         pe.Graphics.DrawString(_text, _font, _solidBrush, _point);
                     else
@@ -380,19 +382,24 @@ namespace DALLALIN.RMS.WinControls
                                 pe.Graphics.CompositingQuality = CompositingQuality.HighQuality;
                                 pe.Graphics.SmoothingMode = SmoothingMode.HighQuality;
                                 string number = numInt > 99 ? "99+" : _num.ToString();
-                                Font numYesFont = numInt > 99 ? new Font("宋体", 7.5f, FontStyle.Bold) : new Font("宋体", 9f, FontStyle.Bold);
-                                // The circle is always sized from "99+" in the smaller font. Every
-                                // count therefore gets the same diameter, and only the text font
-                                // changes above 99.
-                                SizeF minSpace = pe.Graphics.MeasureString("99+", new System.Drawing.Font("宋体", 7.5f, FontStyle.Bold));
-                                Point _orgPoint = new Point(this.Width - (int)minSpace.Width / 2, (int)minSpace.Height);
-                                SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                                // The centre sits half the "99+" width in from the right edge and
-                                // one text height down. The circle is offset by a further 2.5 px
-                                // up and left.
-                                pe.Graphics.FillEllipse(new SolidBrush(System.Drawing.Color.Red), _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
-                                PointF pointText = new PointF(_orgPoint.X - ((_sizeText.Width / 2) + 2), _orgPoint.Y - (minSpace.Height - 5) / 2 - 5);
-                                pe.Graphics.DrawString(number, numYesFont, new SolidBrush(System.Drawing.Color.White), pointText);
+                                using (Font numYesFont = numInt > 99 ? new Font("宋体", 7.5f, FontStyle.Bold) : new Font("宋体", 9f, FontStyle.Bold))
+                                using (Font minSpaceFont = new System.Drawing.Font("宋体", 7.5f, FontStyle.Bold))
+                                using (SolidBrush redBrush = new SolidBrush(System.Drawing.Color.Red))
+                                using (SolidBrush whiteBrush = new SolidBrush(System.Drawing.Color.White))
+                                {
+                                    // The circle is always sized from "99+" in the smaller font. Every
+                                    // count therefore gets the same diameter, and only the text font
+                                    // changes above 99.
+                                    SizeF minSpace = pe.Graphics.MeasureString("99+", minSpaceFont);
+                                    Point _orgPoint = new Point(this.Width - (int)minSpace.Width / 2, (int)minSpace.Height);
+                                    SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
+                                    // The centre sits half the "99+" width in from the right edge and
+                                    // one text height down. The circle is offset by a further 2.5 px
+                                    // up and left.
+                                    pe.Graphics.FillEllipse(redBrush, _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
+                                    PointF pointText = new PointF(_orgPoint.X - ((_sizeText.Width / 2) + 2), _orgPoint.Y - (minSpace.Height - 5) / 2 - 5);
+                                    pe.Graphics.DrawString(number, numYesFont, whiteBrush, pointText);
+                                }
                             }
                             else//默认样式
                             {
@@ -408,9 +415,12 @@ namespace DALLALIN.RMS.WinControls
                     {
                         #region 文职
                         string number = _num;
-                        Font numYesFont = new Font("微软雅黑", 9f, FontStyle.Bold);
-                        SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                        pe.Graphics.DrawString(number, numYesFont, new SolidBrush(System.Drawing.Color.Red), new PointF(this.Width - _sizeText.Width, 0));
+                        using (Font numYesFont = new Font("微软雅黑", 9f, FontStyle.Bold))
+                        using (SolidBrush redBrush = new SolidBrush(System.Drawing.Color.Red))
+                        {
+                            SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
+                            pe.Graphics.DrawString(number, numYesFont, redBrush, new PointF(this.Width - _sizeText.Width, 0));
+                        }
                         #endregion
                     }
                 }

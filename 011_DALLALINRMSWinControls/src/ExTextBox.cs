@@ -100,10 +100,13 @@ namespace DALLALIN.RMS.WinControls
             get { return _exDefaultMessage; }
             set
             {
-                _exDefaultMessage = value;
                 // PasswordChar is captured before the placeholder clears it to '\0', so it can be
                 // put back once real text is entered.
-                _passwordChar = PasswordChar;
+                if (string.IsNullOrEmpty(_exDefaultMessage) || Text != _exDefaultMessage)
+                {
+                    _passwordChar = PasswordChar;
+                }
+                _exDefaultMessage = value;
                 if (!string.IsNullOrEmpty(_exDefaultMessage) && string.IsNullOrEmpty(Text))
                 {
                     Text = _exDefaultMessage;
@@ -172,7 +175,7 @@ namespace DALLALIN.RMS.WinControls
         /// <summary>
         /// 空值是否自动填充为0.00
         /// </summary>
-        [Browsable(true), Description("设置空值是否自动填充0.00"), DefaultValue(false)]
+        [Browsable(true), Description("设置空值是否自动填充0.00"), DefaultValue(true)]
         public bool ExAutoFillText
         {
             get { return _exAutoFillText; }
@@ -395,7 +398,7 @@ namespace DALLALIN.RMS.WinControls
                 if ((int)m.WParam == 8)
                 {
                     // Positions 2 and 5 are the colons in "HH:mm:ss" and are never overwritten.
-                    if (SelectionStart != 2 && SelectionStart != 5)
+                    if (SelectionStart != 2 && SelectionStart != 5 && SelectionStart < Text.Length)
                     {
                         char[] s = Text.ToArray();
                         s[SelectionStart] = '0';

@@ -172,9 +172,12 @@ namespace DALLALIN.RMS.WinControls
 			path.AddRectangle(new Rectangle(0, 0, Width - 1, Height - 1));
 			// EndColor is passed as the brush's first colour, so the gradient runs from EndColor
 			// at the start edge to StartColor at the far edge.
-			LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle, endColor, startColor, _linearGradientMode);
+			if (rectangle.Width > 0 && rectangle.Height > 0)
+			{
+				LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle, endColor, startColor, _linearGradientMode);
 
-			e.Graphics.FillPath(linearGradientBrush, path);
+				e.Graphics.FillPath(linearGradientBrush, path);
+			}
 
 			// 画边框
 			Pen pen = new Pen(_borderColor);

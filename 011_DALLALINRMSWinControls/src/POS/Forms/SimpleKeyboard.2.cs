@@ -439,6 +439,10 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 this.TopMost = true;
                 // Besides being top-most, the keyboard is shown as an owned window of the form
                 // that holds the control.
+                if (this.Visible == true)
+                {
+                    return;
+                }
                 this.Show(((Control)control).FindForm());
             }
         }

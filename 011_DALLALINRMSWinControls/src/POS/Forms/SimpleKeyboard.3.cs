@@ -170,7 +170,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                                 string prefix = string.Empty;
                                 if (lastIndexOfSpell != -1)
                                 {
-                                    lastString = stringResult.Substring(0, lastIndexOfSpell + 1);
+                                    lastString = stringResult.Substring(lastIndexOfSpell + 1);
                                     lastString = lastString.Remove(lastString.Length - 1, 1);
                                     prefix = lastString.Substring(0, 2);
                                 }
@@ -194,10 +194,11 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                                     if (getYunMuByShengMu(prefix).Contains(lastString.Substring(2)))
                                     {
                                         // The consonant is removed and the syllable closed again
-                                        // ("fang" becomes "fan'"). i-- makes the consonant be read
-                                        // again as the start of the next syllable.
+                                        // ("fang" becomes "fan'"). Stepping back makes the consonant
+                                        // be read again as the initial of the next syllable.
                                         stringResult = stringResult.Remove(stringResult.Length - 1, 1).TrimEnd('\'') + "'";
-                                        i--;
+                                        i -= 2;
+                                        continue;
                                     }
                                 }
                                 else
@@ -206,7 +207,8 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                                     if (getYunMuByShengMu(ch.ToString()).Contains(lastString.Substring(1)))
                                     {
                                         stringResult = stringResult.Remove(stringResult.Length - 1, 1).TrimEnd('\'') + "'";
-                                        i--;
+                                        i -= 2;
+                                        continue;
                                     }
                                 }
 
@@ -215,8 +217,8 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                             var full = 0;
                             var lastI = i;
                             // The final is searched after the current character, so the current
-                            // character is the separator or the handed-back consonant. For
-                            // "xi'an", preFix is "an" and the result is "xi'an'".
+                            // character is the separator. For "xi'an", preFix is "an" and the
+                            // result is "xi'an'".
                             var preFix = pinyin.Substring(i + 1);
                             foreach (var y in yunmuA.ToList().OrderByDescending(o => o.Length).ToList())
                             {

@@ -27,14 +27,17 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
 
         #region 获取当前控件的位置
         /// <summary>
-        /// Adds up Location along the Parent chain; a null control gives (0, 0). The top-level
-        /// form's Location is in screen coordinates. A box at (10, 20) in a panel at (100, 50) on a
-        /// form at (200, 300) gives (310, 370).
+        /// Maps Location through the parent's client area to the screen, so borders and title
+        /// bars are included; a null control gives (0, 0). A control with no parent gives its own
+        /// Location. A box at (10, 20) in a panel at (100, 50) on a borderless form at (200, 300)
+        /// gives (310, 370).
         /// </summary>
         public static Point GetControlPoint(Control control)
         {
             if (control == null)
                 return new Point(0, 0);
+            if (control.Parent != null)
+                return control.Parent.PointToScreen(control.Location);
 
             Point point = GetControlPoint(control.Parent);
             Point location = control.Location;

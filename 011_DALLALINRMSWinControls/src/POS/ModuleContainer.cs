@@ -234,10 +234,13 @@ namespace DALLALIN.RMS.WinControls.POS
         /// </summary>
         private void InitControl()
         {
-            // Cached popups are dropped without being disposed. Only the current subForm is
-            // disposed.
+            // Cached popups are disposed and dropped. The current subForm is disposed as well.
             if (subForms != null)
             {
+                foreach (var form in subForms.Values)
+                {
+                    form.Dispose();
+                }
                 subForms.Clear();
             }
             if (subForm != null)
@@ -333,15 +336,17 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
             }
 
-            // Old buttons are removed but not disposed.
+            // Old buttons are removed and then disposed.
+            var oldButtons = this.fplBody.Controls.Cast<Control>().ToList();
             this.fplBody.Controls.Clear();
             this.fplBody.Controls.AddRange(buttons.ToArray());
+            oldButtons.ForEach(c => c.Dispose());
         }
 
         /// <summary>
         /// Opens the submenu popup below the pressed button and shifts it back onto the primary
         /// screen if it would overflow the right or bottom edge. The popup is reused from the cache
-        /// when one exists.
+        /// when one exists and has not been closed.
         /// </summary>
         private void moreBtn_MouseDown(object sender, MouseEventArgs e)
         {
@@ -357,7 +362,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 return;
             }
 
-            if (subForms.ContainsKey(item))
+            if (subForms.ContainsKey(item) && !subForms[item].IsDisposed)
             {
                 this.subForm = subForms[item];
             }
@@ -384,9 +389,11 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
                 this.subForm.Location = new Point(width, height);
                 this.subForm.BringToFront();
+                subForms[item] = this.subForm;
             }
-            // This subscribes again on every open, including for cached popups, so one selection
-            // can fire the handler several times.
+            // Unsubscribing first keeps a single subscription per popup, so one selection fires
+            // the handler once.
+            subForm.SelectedData -= frm_SelectedData;
             subForm.SelectedData += frm_SelectedData;
             // An out-of-range value clears the previous selection, so picking the same entry again
             // still registers.
@@ -416,6 +423,14 @@ namespace DALLALIN.RMS.WinControls.POS
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && subForms != null)
+            {
+                foreach (var form in subForms.Values)
+                {
+                    form.Dispose();
+                }
+                subForms.Clear();
             }
             base.Dispose(disposing);
         }

@@ -222,11 +222,10 @@ namespace DALLALIN.RMS.WinControls.POS
             {
                 return;
             }
-            // Parent is dereferenced before the null check below, so the first item must have a
-            // Parent.
-            _showItemCount = _dataSource[0].Parent.ItemCount;
+            // When the first item has no Parent, the count is taken from the body width below.
+            _showItemCount = _dataSource[0].Parent != null ? _dataSource[0].Parent.ItemCount : 0;
             //如果未设置显示个数按界面宽算
-            if (_dataSource[0].Parent != null && _dataSource[0].Parent.ItemCount <= 0)
+            if (_dataSource[0].Parent == null || _dataSource[0].Parent.ItemCount <= 0)
             {
                 // Without a configured count, as many buttons as fit the body width: for example
                 // 600 / (94 + 1 + 1) = 6.
@@ -241,9 +240,9 @@ namespace DALLALIN.RMS.WinControls.POS
             List<ExImageButton> list = new List<ExImageButton>();
             for (int i = 0; i < _showItemCount; i++)
             {
-                // Creates a button only while a later item still exists, so the last data item
-                // never gets a button; with 5 items and a count of 7, only items 0–3 are shown.
-                if (_dataSource.Count > i + 1)
+                // Creates a button only while a data item exists at this index; with 5 items and
+                // a count of 7, items 0–4 are shown.
+                if (_dataSource.Count > i)
                 {
                     ExImageButton btn = CreateButton(_dataSource[i]);
                     list.Add(btn);

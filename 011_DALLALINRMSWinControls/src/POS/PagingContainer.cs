@@ -63,6 +63,11 @@ namespace DALLALIN.RMS.WinControls.POS
         private int _pageIndex;
 
         /// <summary>
+        /// 最近一次刷新时显示的页面
+        /// </summary>
+        private int _shownPageIndex;
+
+        /// <summary>
         /// 获取或设置当前显示的记录数量
         /// </summary>
         private int _recordCount;
@@ -1380,7 +1385,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 else
                 {
                     //2.计算搜索数据项所在页索引
-                    pgIndex = index / (totalCountInPage - 1);
+                    pgIndex = index / _pageSize;
                 }
             }
 
@@ -1599,9 +1604,8 @@ namespace DALLALIN.RMS.WinControls.POS
             this._dataSource = newList;
             this._recordCount = this._dataSource.Count;
 
-            // The page count is recomputed from the current row and column counts through the span
-            // table, whatever the zoom type is.
-            InitPage4AutoNum();
+            // The page count is recomputed for the current zoom type from the current layout.
+            InitPageAndItemSize();
             // The page is pulled back to the last page if the list shrank. With 0 pages this gives
             // -1, which the next check raises to 0.
             if (_pageIndex >= _pageCount - 1)
@@ -1641,11 +1645,12 @@ namespace DALLALIN.RMS.WinControls.POS
         /// </summary>
         private void InitControls()
         {
-            // The page goes back to the first one. The cached paging buttons, the text delegate
-            // and the detected item type are dropped and rebuilt lazily on the next refresh.
+            // The page goes back to the first one. The cached paging buttons, the text and name
+            // delegates and the detected item type are dropped and rebuilt lazily on the next refresh.
             this._pageIndex = 0;
             this._pgBtnsAndExBtns = null;
             this._getItemTextFunc = null;
+            this._getItemNameFunc = null;
 
             this._itemSourceDataType = null;
             // The style is still null during construction until it is assigned, so the size
@@ -2023,6 +2028,7 @@ namespace DALLALIN.RMS.WinControls.POS
             this.OnBeforePage(beforePageEventArgs);
             if (beforePageEventArgs.Cancel)
             {
+                this._pageIndex = this._shownPageIndex;
                 return;
             }
             
@@ -2156,6 +2162,7 @@ namespace DALLALIN.RMS.WinControls.POS
                 return;
             }
 
+            _shownPageIndex = this._pageIndex;
             List<Control> tempToShowList = new List<Control>();
             int pageSize = _pageSize;
             int beginIndex = 0, endIndex = 0;
@@ -2276,12 +2283,21 @@ namespace DALLALIN.RMS.WinControls.POS
 
             //7.切换按钮
             this.SuspendLayout();
+            Control[] oldControls = new Control[this.Controls.Count];
+            this.Controls.CopyTo(oldControls, 0);
             this.Controls.Clear();
             // WrapContents is reset from IsMultiRow on every refresh, so values set from outside
             // do not last.
             this.WrapContents = this._isMultiRow;
             this.Controls.AddRange(tempToShowList.ToArray());
             this.ResumeLayout(true);
+            foreach (Control oldControl in oldControls)
+            {
+                if (!tempToShowList.Contains(oldControl))
+                {
+                    oldControl.Dispose();
+                }
+            }
         }
 
         /// <summary>

@@ -236,8 +236,8 @@ namespace DALLALIN.RMS.WinControls.POS
                 {
                     // The key is matched against Tag by object.Equals, so a string key never
                     // matches a non-string Tag with the same text. The first match wins; with no
-                    // match nothing is highlighted and no event is raised. Selecting here does not
-                    // update _seletedIndex.
+                    // match nothing is highlighted and no event is raised. Selecting here also
+                    // updates _seletedIndex.
                     tabBtn_Click(c, new TabEventArgs(null));
                     break;
                 }
@@ -251,7 +251,7 @@ namespace DALLALIN.RMS.WinControls.POS
         {
             get
             {
-                // Reads the tab at the stored index, not the last clicked one; throws when the
+                // Reads the tab at the stored index, which clicks also update; throws when the
                 // panel has no tabs or the index is out of range.
                 return pnlBody.Controls[_seletedIndex].Tag;
             }
@@ -399,6 +399,7 @@ namespace DALLALIN.RMS.WinControls.POS
                     {
                         sctl.BackColor = SeletedTabBackColor;
                         sctl.ForeColor = SelectedTabForeColor;
+                        _seletedIndex = pnlBody.Controls.IndexOf(sctl);
                     }
                     else
                     {

@@ -205,7 +205,7 @@ namespace DALLALIN.RMS.WinControls
             // Today at midnight, so subtracting it from a day cell yields whole days.
             DateTime dtToday = DateTime.Parse(DateTime.Now.ToShortDateString());
             //所显示选择的时间
-            DateTime dtSellcted = this.btnDateText.Tag != null ? (DateTime)this.btnDateText.Tag : DateTime.MinValue;
+            DateTime dtSellcted = this.btnDateText.Tag is DateTime ? (DateTime)this.btnDateText.Tag : DateTime.MinValue;
             Font font = new Font("", 10);
             Font font2 = new Font("", 8);
             SolidBrush sb = new SolidBrush(Color.Gray);
@@ -347,8 +347,8 @@ namespace DALLALIN.RMS.WinControls
                     {
                         _inputControl.Focus();
 
-                        // GetControlPoint adds Location up the Parent chain, so the top-level
-                        // form's position is included in the result.
+                        // GetControlPoint maps Location through the parent to screen
+                        // coordinates, so the top-level form's position is included in the result.
                         Point pointTemp = GetControlPoint(_inputControl);
                         // Placed 1 px below the control. If that runs past the primary screen's
                         // bottom, it flips above: control at Y=700, height 24, popup 326, screen
@@ -371,9 +371,9 @@ namespace DALLALIN.RMS.WinControls
             if (control == null)
                 return new Point(0, 0);
 
-            Point pointParent = GetControlPoint(control.Parent);
-            Point point = control.Location;
-            return new Point(pointParent.X + point.X, pointParent.Y + point.Y);
+            if (control.Parent == null)
+                return control.Location;
+            return control.Parent.PointToScreen(control.Location);
         }
 
         // 子窗体的 监听 任务

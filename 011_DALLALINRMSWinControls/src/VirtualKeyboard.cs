@@ -295,14 +295,18 @@ namespace DALLALIN.RMS.WinControls
 
 
         /// <summary>
-        /// This adds up Location along the parent chain. The outermost Location is in screen
-        /// coordinates, so the sum is used as a screen point.
+        /// This maps Location through the parent's client area, which includes any border and
+        /// caption offset. A top-level Location is already in screen coordinates.
         /// </summary>
         private Point GetControlPoint(Control control)
         {
             if (control == null)
             {
                 return new Point(0, 0);
+            }
+            if (control.Parent != null)
+            {
+                return control.Parent.PointToScreen(control.Location);
             }
             var parentP = GetControlPoint(control.Parent);
             var myP = control.Location;

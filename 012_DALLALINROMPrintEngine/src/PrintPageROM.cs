@@ -209,7 +209,9 @@ namespace DALLALIN.ROM.PrintEngine
                                 dele =
                                     (CreatePrintItemDelegate)
                                         method.CreateDelegate(typeof(CreatePrintItemDelegate));
-                                _createInstanceDelegateList[objectType] = dele;
+                                var newDelegateList = new Dictionary<Type, CreatePrintItemDelegate>(_createInstanceDelegateList);
+                                newDelegateList[objectType] = dele;
+                                _createInstanceDelegateList = newDelegateList;
                             }
                         }
                     }
@@ -239,7 +241,9 @@ namespace DALLALIN.ROM.PrintEngine
                                 loopDele =
                                     (CreateLoopPrintItemDelegate)
                                         method.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
-                                _createLoopPrintItemDelegateList[objectType] = loopDele;
+                                var newLoopDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>(_createLoopPrintItemDelegateList);
+                                newLoopDelegateList[objectType] = loopDele;
+                                _createLoopPrintItemDelegateList = newLoopDelegateList;
                             }
                         }
                     }

@@ -143,7 +143,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new BusinessException("主单不存在");
             }
-            CheckTableLocked(query.MainOrderId);
+            CheckTableLocked(mainOrder.WholeBillId);
 
             //执行
             var dingtableIds = query.DiningTableIds;

@@ -387,8 +387,7 @@ namespace DALLALIN.RMS.Services.PadApi
             {
                 throw new BusinessException("主单不存在");
             }
-            // Unlike MergeTable, the lock check here gets the order id rather than WholeBillId.
-            CheckTableLocked(query.MainOrderId);//校验是否锁台
+            CheckTableLocked(order.WholeBillId);//校验是否锁台
             List<int> tableIdList = new List<int>();
             CommonUtil.ResolveCommaSeparatedList(query.DiningTableIds).ForEach(t => tableIdList.Add(TryConvertUtil.ToInt(t)));
             // Ids that fail to parse become 0 or less and are dropped, so bad entries are skipped

@@ -65,7 +65,14 @@ namespace DALLALIN.RMS.Services
                         var isSave = !result.JHFMerchantCode.IsNullEmptyWhiteSpace() || !result.JHFAesKey.IsNullEmptyWhiteSpace() || !result.JHFPrivateKey.IsNullEmpty();
                         if (isSave)
                         {
-                            MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error("保存微信商户信息异常：" + pay.CurrentPayInfo.PaySerialNum, saveEx);
+                            }
                         }
                         LogUtil.WriteBizLog("支付标识：" + pay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
                     }

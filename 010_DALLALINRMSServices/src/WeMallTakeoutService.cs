@@ -449,8 +449,8 @@ namespace DALLALIN.RMS.Services
                         if (_dishBox == null || _dishBoxUnit == null)
                         {
                             // When errors are tolerated, an unmapped box fee still becomes a
-                            // priced one-piece line so the settled total keeps matching what the
-                            // channel collected.
+                            // priced line of the channel's quantity so the settled total keeps
+                            // matching what the channel collected.
                             if (!_convertDishNoError)
                                 throw new MessageException("未设置餐盒对应的商品或设置的餐盒商品不存在");
                             else
@@ -464,7 +464,7 @@ namespace DALLALIN.RMS.Services
                                     Discount = 100,
                                     MemberDiscount = 100,
                                     NormalDiscount = 100,
-                                    DishNum = 1,
+                                    DishNum = (decimal)o.goods_num,
                                     ActualCookingPrice = 0,
                                     CookingPrice = 0,
                                     DishPriceOrg = (decimal)o.price,
@@ -507,7 +507,7 @@ namespace DALLALIN.RMS.Services
                     int dishId = 0, unitId = 0;
                     // The SKU is read as "dishId_unitId"; without an underscore both ids stay 0,
                     // the lookup finds no dish, and the line falls into the unmapped branch below.
-                    if (dishInt.IndexOf('_') > -1)
+                    if (!string.IsNullOrEmpty(dishInt) && dishInt.IndexOf('_') > -1)
                     {
                         unitId = TryConvertUtil.ToInt(o.third_goods_sku.Split('_')[1]);
                         dishId = TryConvertUtil.ToInt(o.third_goods_sku.Split('_')[0]);

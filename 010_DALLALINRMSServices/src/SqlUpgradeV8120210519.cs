@@ -19,7 +19,7 @@ BEGIN
    CREATE TABLE IF NOT EXISTS pre_consumption(
 		`pre_consumption_id` INT(10) UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'id',
 		`serial_number`  VARCHAR(20) NOT NULL DEFAULT '' COMMENT '流水号',
-		`dish_data` TEXT NOT NULL DEFAULT '' COMMENT '菜品数据',
+		`dish_data` TEXT NOT NULL COMMENT '菜品数据',
 		`dish_amount` DECIMAL(11,2) NOT NULL DEFAULT '0.00' COMMENT '菜品金额',
 		`pre_status`  TINYint(4) NOT NULL DEFAULT '1' COMMENT '状态，1-等审核 ，2-已拒绝，3-已审核 ',
 		`import_staff_id` MEDIUMINT(8) UNSIGNED NOT NULL DEFAULT '0' COMMENT '导入人ID',

@@ -1240,7 +1240,7 @@ namespace DALLALIN.RMS.WinControls.BM
                                 dataGridView1.Rows[rowIndex].Cells[key].Value = value;
                                 defaultSetting = false;
 
-                                if (value.GetType().Equals(typeof(decimal)))
+                                if (value != null && value.GetType().Equals(typeof(decimal)))
                                 {
                                     alignment = DataGridViewContentAlignment.MiddleRight;
                                 }

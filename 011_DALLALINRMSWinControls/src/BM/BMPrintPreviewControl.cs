@@ -158,7 +158,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     {
                         var height = Math.Max(Height, ((Size)_virtualSize.GetValue(this)).Height);
 
-                        StartPage -= Columns;
+                        StartPage = Math.Max(0, StartPage - Columns);
                         _setPositionNoInvalidateMethod.Invoke(this, new object[] { new Point(position.X, height - Height)});
                     }
                 }

@@ -33,7 +33,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
             dicDate.Add("一年", Tuple.Create(curDate.AddYears(-1), curDate));
             dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(int)(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
             dicDate.Add("本月", Tuple.Create(curDate.AddDays(-curDate.Day + 1), curDate));
-            dicDate.Add("本季度", Tuple.Create(curDate.AddMonths(0 - (curDate.Month - 1) % 3).AddDays(1 - curDate.Day), curDate));
+            dicDate.Add("本季度", Tuple.Create(curDate.AddDays(1 - curDate.Day).AddMonths(0 - (curDate.Month - 1) % 3), curDate));
             dicDate.Add("本年", Tuple.Create(new DateTime(curDate.Year, 1, 1), curDate));
             var source = new BindingSource();
             source.DataSource = dicDate;

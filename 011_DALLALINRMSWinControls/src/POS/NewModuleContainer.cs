@@ -203,13 +203,17 @@ namespace DALLALIN.RMS.WinControls.POS
         }
 
         /// <summary>
-        /// Rebuilds the whole row; cached pop-up panels are forgotten and the current one is
-        /// disposed, so panels are recreated after any data or size change.
+        /// Rebuilds the whole row; cached pop-up panels and the current one are disposed, so
+        /// panels are recreated after any data or size change.
         /// </summary>
         private void InitControl()
         {
             if (subForms != null)
             {
+                foreach (var form in subForms.Values)
+                {
+                    form.Dispose();
+                }
                 subForms.Clear();
             }
 
@@ -248,8 +252,10 @@ namespace DALLALIN.RMS.WinControls.POS
                     list.Add(btn);
                 }
             }
+            var oldButtons = fplBody.Controls.Cast<Control>().ToList();
             fplBody.Controls.Clear();
             fplBody.Controls.AddRange(list.ToArray());
+            oldButtons.ForEach(b => b.Dispose());
         }
 
         /// <summary>
@@ -286,7 +292,7 @@ namespace DALLALIN.RMS.WinControls.POS
             }
             // Panels are cached per FuncItem, so position and contents are fixed when first built,
             // until InitControl clears the cache.
-            if (subForms.ContainsKey(funcItems))
+            if (subForms.ContainsKey(funcItems) && !subForms[funcItems].IsDisposed)
             {
                 subForm = subForms[funcItems];
             }
@@ -322,9 +328,11 @@ namespace DALLALIN.RMS.WinControls.POS
                     y = rect.Height - subForm.Size.Height;
                 subForm.Location = new Point(x, y);
                 subForm.BringToFront();
+                subForms[funcItems] = subForm;
             }
 
-            // Subscribed on every open, including reopening a cached panel.
+            // Unsubscribing first keeps a single subscription per panel.
+            subForm.SelectedData -= frm_SelectedData;
             subForm.SelectedData += frm_SelectedData;
             // Clears the previous choice so the same item can be chosen again.
             subForm.SelectData = null;
@@ -355,6 +363,19 @@ namespace DALLALIN.RMS.WinControls.POS
         private void ModuleContainer_SizeChanged(object sender, EventArgs e)
         {
             InitControl();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && subForms != null)
+            {
+                foreach (var form in subForms.Values)
+                {
+                    form.Dispose();
+                }
+                subForms.Clear();
+            }
+            base.Dispose(disposing);
         }
     }
 }

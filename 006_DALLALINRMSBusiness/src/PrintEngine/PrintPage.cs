@@ -497,7 +497,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
                                     iLGenerator.Emit(OpCodes.Newobj, c);
                                     iLGenerator.Emit(OpCodes.Ret);
                                     d = (CreatePrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreatePrintItemDelegate));
-                                    _createInstanceDelegateList[objectType] = d;
+                                    var newDelegateList = new Dictionary<Type, CreatePrintItemDelegate>(_createInstanceDelegateList);
+                                    newDelegateList[objectType] = d;
+                                    _createInstanceDelegateList = newDelegateList;
                                 }
                             }
                         }
@@ -550,7 +552,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
                                     iLGenerator.Emit(OpCodes.Newobj, c);
                                     iLGenerator.Emit(OpCodes.Ret);
                                     d = (CreateLoopPrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
-                                    _createLoopPrintItemDelegateList[objectType] = d;
+                                    var newLoopDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>(_createLoopPrintItemDelegateList);
+                                    newLoopDelegateList[objectType] = d;
+                                    _createLoopPrintItemDelegateList = newLoopDelegateList;
                                 }
                             }
                         }

@@ -431,6 +431,11 @@ namespace DALLALIN.RMS.Tests.Api
             perPerson["TeaType"] = 1;
             save(new[] { first, second }, new object[] { perPerson });
             Assert.Equal("3.0000 2.0000", Row("SELECT GROUP_CONCAT(dish_num ORDER BY dining_order_id SEPARATOR ' ') FROM order_dish WHERE dish_id=4 AND dining_order_id IN (" + first + "," + second + ")"));
+
+            // A line priced lower than the menu now asks is refused with the dishes named, and nothing is ordered.
+            var stale = _shop.Pad("PadSaveOrderDishes", new { SessionId = Guid.NewGuid().ToString(), Dishes = Convert.ToBase64String(CompressUtil.CompressByZstd(JsonConvert.SerializeObject(new[] { PadDish(first, 1, "宫保鸡丁", 1, 1, 30, 1) }))), OrderIds = new[] { first }, EnabledKitPrint = false });
+            Assert.Contains("宫保鸡丁]的价格或折扣已发生变化", (string)stale["Message"]);
+            Assert.Equal("0", Row("SELECT COUNT(*) FROM order_dish WHERE dish_id=1 AND dining_order_id=" + first));
         }
 
         /// <summary>What the pad's LAN printer (a listener here) receives while <paramref name="print"/> runs.</summary>

@@ -537,7 +537,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             ConsumptionOrder o = new ConsumptionOrder(query.orderId);
             // Throws if the table is locked, before any header change.
-            CheckTableLocked(query.orderId);
+            CheckTableLocked(o.EnterOrder.Order.WholeBillId);
             // Copies only these fields, so other fields sent in the request are never applied.
             var ctDTO = new ModifyTableDTO()
             {

@@ -465,7 +465,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("请选择市别!");
             }
             ConsumptionOrder order = new ConsumptionOrder(query.OrderId);
-            CheckTableLocked(query.OrderId);//校验是否锁台
+            CheckTableLocked(order.EnterOrder.Order.WholeBillId);//校验是否锁台
             // The result is discarded, so an unknown service period id is not rejected here the
             // way it is in OpenTable.
             BusinessTimeSpanBiz.Instance.FindBusinessTimespanById(query.BusinessTimespanId);

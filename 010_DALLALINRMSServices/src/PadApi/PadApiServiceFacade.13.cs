@@ -101,7 +101,7 @@ namespace DALLALIN.RMS.Services.PadApi
                DishSerial = a.d.Dish.DishSerial,
                DishSpell = a.d.Dish.DishSpell,
                IsTemporary = 1,
-               DishPrice = a.d.Units.Find(o => o.IsDefault).CurrentPrice.CurrentPrice,
+               DishPrice = a.d.Units.Find(o => o.IsDefault)?.CurrentPrice.CurrentPrice ?? 0,
            }).ToList();
         }
 

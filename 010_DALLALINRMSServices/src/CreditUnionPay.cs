@@ -51,7 +51,14 @@ namespace DALLALIN.RMS.Services
                         // Any returned JHF merchant code or key is saved onto the pay record.
                         if (!string.IsNullOrWhiteSpace(result.JHFMerchantCode) || !string.IsNullOrWhiteSpace(result.JHFAesKey) || !string.IsNullOrEmpty(result.JHFPrivateKey))
                         {
-                            CreditPayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                CreditPayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error("保存云闪付商户信息异常：" + aliPay.CurrentPayInfo.PaySerialNum, saveEx);
+                            }
                         }
                         LogUtil.WriteBizLog("支付标识：" + aliPay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
 

@@ -57,7 +57,14 @@ namespace DALLALIN.RMS.Services
                         // is skipped only when all three are empty.
                         if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
                         {
-                            ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(alipayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(alipayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error("保存支付宝商户信息异常：" + info.PaySerialNum, saveEx);
+                            }
                         }
                         LogUtil.WriteBizLog("支付宝扫码支付标识：" + info.PaySerialNum + "；结果：" + result.Status.ToString());
                     }

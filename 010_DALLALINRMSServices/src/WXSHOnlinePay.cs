@@ -51,7 +51,14 @@ namespace DALLALIN.RMS.Services
                         // Merchant data is stored unless all three returned values are empty.
                         if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
                         {
-                            ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error("保存微信商户信息异常：" + info.PaySerialNum, saveEx);
+                            }
                         }
                     }
                     catch (Exception ex)

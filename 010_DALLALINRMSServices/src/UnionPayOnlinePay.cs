@@ -51,7 +51,14 @@ namespace DALLALIN.RMS.Services
                         // Saves merchant data when at least one of the three values came back.
                         if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
                         {
-                            ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error("保存云闪付商户信息异常：" + info.PaySerialNum, saveEx);
+                            }
                         }
                     }
                     catch (Exception ex)

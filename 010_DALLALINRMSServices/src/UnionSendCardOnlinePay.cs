@@ -59,7 +59,14 @@ namespace DALLALIN.RMS.Services
                             !result.JHFAesKey.IsNullEmptyWhiteSpace() ||
                             !result.JHFPrivateKey.IsNullEmpty())
                         {
-                            MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePay, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            try
+                            {
+                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePay, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
+                            }
+                            catch (Exception saveEx)
+                            {
+                                LogUtil.Error($"发卡：保存云闪付商户信息异常：{onlinePay.PaySerialNum}", saveEx);
+                            }
                         }
                     }
                     catch (Exception ex)

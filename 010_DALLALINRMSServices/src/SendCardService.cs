@@ -59,7 +59,14 @@ namespace DALLALIN.RMS.Services
                                 // is present, so later queries can use the same account.
                                 if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
                                 {
-                                    MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
+                                    try
+                                    {
+                                        MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
+                                    }
+                                    catch (Exception saveEx)
+                                    {
+                                        LogUtil.Error($"发卡：保存支付宝商户信息异常：{onlinePayInfo.PaySerialNum}", saveEx);
+                                    }
                                 }
                                 LogUtil.WriteBizLog($"发卡：支付宝扫码支付标识：{onlinePayInfo.PaySerialNum}；结果：{payResult.Status.ToString()}");
 
@@ -215,7 +222,14 @@ namespace DALLALIN.RMS.Services
                                 payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                                 if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
                                 {
-                                    MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
+                                    try
+                                    {
+                                        MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
+                                    }
+                                    catch (Exception saveEx)
+                                    {
+                                        LogUtil.Error($"发卡：保存微信商户信息异常：{onlinePayInfo.PaySerialNum}", saveEx);
+                                    }
                                 }
 
                             }

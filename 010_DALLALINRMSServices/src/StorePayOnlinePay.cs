@@ -262,7 +262,14 @@ namespace DALLALIN.RMS.Services
                           if (!cOnlinePayResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFAesKey.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFPrivateKey.IsNullEmpty())
                           {
                               ///更新聚合支付信息
-                              MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(OnlinePayInfo, cOnlinePayResult.JHFMerchantCode, cOnlinePayResult.JHFAesKey, cOnlinePayResult.JHFPrivateKey);
+                              try
+                              {
+                                  MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(OnlinePayInfo, cOnlinePayResult.JHFMerchantCode, cOnlinePayResult.JHFAesKey, cOnlinePayResult.JHFPrivateKey);
+                              }
+                              catch (System.Exception saveEx)
+                              {
+                                  LogUtil.Error("小额储值：保存商户信息异常：" + OnlinePayInfo.PaySerialNum, saveEx);
+                              }
                           }
                           LogUtil.WriteBizLog("小额储值：扫码支付标识：" + OnlinePayInfo.PaySerialNum + "；结果：" + cOnlinePayResult.Status.ToString());
                       }

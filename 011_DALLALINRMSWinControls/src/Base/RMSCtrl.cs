@@ -125,15 +125,19 @@ namespace DALLALIN.RMS.WinControls.Base
 
 
         /// <summary>
-        /// Adds Location up the parent chain until null, so the top-level form's own position is
-        /// included. Form at (100,50), panel at (10,10), control at (5,5) gives (115,65); null
-        /// gives (0,0).
+        /// Maps Location through the parent's client area to the screen, so any border and title
+        /// bar are included. A control with no parent gives its own Location, which for a
+        /// top-level form is in screen coordinates; null gives (0,0).
         /// </summary>
         protected Point GetControlPoint(Control control)
         {
             if (control == null)
             {
                 return new Point(0, 0);
+            }
+            if (control.Parent != null)
+            {
+                return control.Parent.PointToScreen(control.Location);
             }
             Point parentPoint = GetControlPoint(control.Parent);
             Point pt = control.Location;

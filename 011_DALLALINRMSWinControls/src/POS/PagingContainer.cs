@@ -1634,10 +1634,12 @@ namespace DALLALIN.RMS.WinControls.POS
         public static SizeF GetStringLength(string str, Font font)
         {
             //第一步:创建一个graphics对象  
-            Bitmap image = new Bitmap(500, 500);
-            Graphics g = Graphics.FromImage(image);
-            SizeF size = g.MeasureString(str, font);
-            return size;
+            using (Bitmap image = new Bitmap(500, 500))
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                SizeF size = g.MeasureString(str, font);
+                return size;
+            }
         }
 
         /// <summary>

@@ -360,7 +360,8 @@ namespace DALLALIN.RMS.WinControls
                             // OffsetX. The text moves left by half of OffsetX, so it stays centred
                             // in the narrower box.
                             pe.Graphics.FillRectangle(textInfo.BackBrush, new Rectangle(textInfo.Point.X, textInfo.Point.Y - textInfo.OffsetY, (int)(sizeText1.Width) - textInfo.OffsetX, (int)(sizeText1.Height)));
-                            pe.Graphics.DrawRectangle(new Pen(textInfo.SolidBrush), new Rectangle(textInfo.Point.X, textInfo.Point.Y - textInfo.OffsetY, (int)sizeText1.Width - textInfo.OffsetX, (int)sizeText1.Height));
+                            using (Pen borderPen = new Pen(textInfo.SolidBrush))
+                                pe.Graphics.DrawRectangle(borderPen, new Rectangle(textInfo.Point.X, textInfo.Point.Y - textInfo.OffsetY, (int)sizeText1.Width - textInfo.OffsetX, (int)sizeText1.Height));
                             pe.Graphics.DrawString(textInfo.Text, textInfo.Font, textInfo.SolidBrush, new Point(textInfo.Point.X - textInfo.OffsetX / 2, textInfo.Point.Y));
                         }
                     }
@@ -404,9 +405,12 @@ namespace DALLALIN.RMS.WinControls
                             else//默认样式
                             {
                                 string number = numInt > 99 ? "99+" : _num.ToString();
-                                Font numYesFont = numInt > 99 ? new Font("微软雅黑", 8f, FontStyle.Bold) : new Font("微软雅黑", 8f, FontStyle.Bold);
-                                SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                                pe.Graphics.DrawString(number, numYesFont, new SolidBrush(_numColor), new PointF(this.Width - _sizeText.Width, 0));
+                                using (Font numYesFont = numInt > 99 ? new Font("微软雅黑", 8f, FontStyle.Bold) : new Font("微软雅黑", 8f, FontStyle.Bold))
+                                using (SolidBrush numBrush = new SolidBrush(_numColor))
+                                {
+                                    SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
+                                    pe.Graphics.DrawString(number, numYesFont, numBrush, new PointF(this.Width - _sizeText.Width, 0));
+                                }
                             }
                         }
                         #endregion

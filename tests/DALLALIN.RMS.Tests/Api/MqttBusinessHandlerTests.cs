@@ -170,7 +170,15 @@ namespace DALLALIN.RMS.Tests.Api
             await cloud.ConnectAsync(new MqttClientTcpOptions { ClientId = "cloud-" + Guid.NewGuid().ToString("N"), Server = "127.0.0.1", Port = 1883, KeepAlivePeriod = TimeSpan.FromSeconds(30) });
             await cloud.PublishAsync(new MqttApplicationMessage("notify/rms/" + ShopCode.Substring(0, 10) + "/" + ShopCode,
                 Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { At = at, Msg = msg })), MqttQualityOfServiceLevel.AtLeastOnce, false));
-            await cloud.DisconnectAsync();
+            // The broker has acknowledged the message; the client library can lose the race to send its goodbye on a
+            // socket its own reader is closing, which leaves the message delivered.
+            try
+            {
+                await cloud.DisconnectAsync();
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }

@@ -1340,30 +1340,26 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                         t.DishNum -= free;//先红冲已经送过的量
                     }
 
-                    if (!twoStep)
+                    if (twoStep)
                     {
-                        //先送免
-                        ticketPay.Amount = ticketPay.FaceAmount = _calculatedDishes.FindAll(o => o.IsFreeDish == (int)IsFreeDishType.TicketExchange && o.CouponOfferId == ticket.TicketId && o.DishProperty != 2).Sum(o => o.DishSaleAmount);
-                        return;
-                    }
-
-                    ticket.ExchangeDishes.ForEach(t =>
-                    {
-                        var num = t.DishNum;
-                        var newList = listDishes.Where(d => d.IsFreeDish == 0 && d.ReturnOrderDishId == 0 && d.DishNum - d.DishReturnCount > 0 && d.DishId == t.DishId && d.DishPortionsId == t.UnitId).ToList();
-                        foreach (var dish in newList)
+                        ticket.ExchangeDishes.ForEach(t =>
                         {
-                            ExchangeDishes(listDishes, dish, num, ticket);
-                            // Subtracts the line's full DishNum, not the freed part, so returned
-                            // units on a line also count towards the owed quantity.
-                            num -= dish.DishNum;
-
-                            if (num <= 0)
+                            var num = t.DishNum;
+                            var newList = listDishes.Where(d => d.IsFreeDish == 0 && d.ReturnOrderDishId == 0 && d.DishNum - d.DishReturnCount > 0 && d.DishId == t.DishId && d.DishPortionsId == t.UnitId).ToList();
+                            foreach (var dish in newList)
                             {
-                                break;
+                                ExchangeDishes(listDishes, dish, num, ticket);
+                                // Subtracts the line's full DishNum, not the freed part, so returned
+                                // units on a line also count towards the owed quantity.
+                                num -= dish.DishNum;
+
+                                if (num <= 0)
+                                {
+                                    break;
+                                }
                             }
-                        }
-                    });
+                        });
+                    }
                 }
 
                 // Ticket value equals the sale amount of the main dishes it freed. Add-on items

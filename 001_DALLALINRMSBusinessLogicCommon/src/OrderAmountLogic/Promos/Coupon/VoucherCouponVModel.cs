@@ -351,9 +351,6 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
 
         if (PromoRuleVm.IsOrderLimitMaxNum)
         {
-            // When an order limit is set, num is recomputed as the in-order count, the same value
-            // the AmountSatisfy threshold uses.
-            num = result.Keys.Where(x => x is BaseCouponVModel c && c.GroupId == this.GroupId).Count();
             if (num >= PromoRuleVm.OrderLimitMaxNum)
             {
                 NotUseReason = "已超过每单使用张数限制";

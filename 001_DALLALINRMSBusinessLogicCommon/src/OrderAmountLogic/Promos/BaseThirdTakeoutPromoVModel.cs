@@ -89,9 +89,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             var promoAmount = Math.Min(applyAmount, PromoValue);
             if (promoAmount > decimal.Zero)
             {
-                if (!productPromoMaps.ContainsKey(this))
-                    productPromoMaps[this] = [];
-
                 var shareAmount = promoAmount;
                 // Ratio of discount to base; base is positive here because promoAmount > 0, e.g.
                 // 20 / 80 = 0.25.

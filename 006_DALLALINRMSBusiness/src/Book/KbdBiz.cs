@@ -98,15 +98,13 @@ namespace DALLALIN.RMS.Business.Book
                 Add(model);
                 return;
             }
+            // The incoming model replaces the stored row, so its Id and the local booking and
+            // dining-order links are copied over first. Without this the update would clear them.
+            model.Id = kbdOrderinfo.Id;
+            model.PosBookId = kbdOrderinfo.PosBookId;
+            model.DiningOrderId = kbdOrderinfo.DiningOrderId;
             if (isAddTableSave)
             {
-                // The incoming model replaces the stored row, so the local booking and
-                // dining-order links are copied over first. Without this the update would clear
-                // them.
-                model.Id = kbdOrderinfo.Id;
-                model.PosBookId = kbdOrderinfo.PosBookId;
-                model.DiningOrderId = kbdOrderinfo.DiningOrderId;
-
                 if (!string.IsNullOrEmpty(model.DeskIds))
                 {
                     model.DeskIds.Split(',').ToList().ForEach(
@@ -148,16 +146,7 @@ namespace DALLALIN.RMS.Business.Book
                 // The merged desk list from the stored row overwrites the incoming list. A request
                 // carrying only the added desk "7" on an order with "3,5" therefore saves "3,5,7".
                 model.DeskIds = kbdOrderinfo.DeskIds;//桌台单独处理一下
-
-                model.ModifiedOn = DateTime.Now;
-                this.GetRepository<KbdOrderInfo>().Update(model);
-                return;
             }
-            // A plain re-save overwrites the fields with the incoming model, but Id, PosBookId
-            // and DiningOrderId are copied from the stored row first.
-            model.Id = kbdOrderinfo.Id;
-            model.PosBookId = kbdOrderinfo.PosBookId;
-            model.DiningOrderId = kbdOrderinfo.DiningOrderId;
             model.ModifiedOn = DateTime.Now;
             this.GetRepository<KbdOrderInfo>().Update(model);
         }

@@ -48,15 +48,15 @@ namespace DALLALIN.RMS.Business.ExternalSystems
             List<PaymentPatternInfo> paymentPatterns = PaymentPatternBiz.Instance.FindPaymentPatternList();
             foreach (var con in consumptions)
             {
+                // Linear search per bill, so the cost grows with bills times payments for the day.
+                var paymentList = payments.FindAll(u => u.ConsumptionId == con.ConsumptionId);
+
                 // Cash is the bill's due amount when it has no payment records; otherwise it is the
                 // sum of its non-bank, non-discount payments.
-                decimal cash = payments.Exists(u => u.ConsumptionId == con.ConsumptionId) ? 0 : con.NeedPayAmount;//现金支付
+                decimal cash = paymentList.Count > 0 ? 0 : con.NeedPayAmount;//现金支付
                 decimal bank = 0;//银行卡支付
                 decimal sale = 0;//优惠
                 decimal actuallyAmount = 0;//实收金额
-
-                // Linear search per bill, so the cost grows with bills times payments for the day.
-                var paymentList = payments.FindAll(u => u.ConsumptionId == con.ConsumptionId);
 
                 if (paymentList.Count > 0)
                 {

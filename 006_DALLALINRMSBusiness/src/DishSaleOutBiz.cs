@@ -436,7 +436,8 @@ namespace DALLALIN.RMS.Business
                                 // In mode 2 each unit is checked against its own available count
                                 // only. This line plus earlier lines of the same unit is
                                 // compared to AvailableNum.
-                                if (requestNum + (dicSaleOutPortionsNum.ContainsKey(portionsInfo.DishSaleOutPortionsId) ? dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] : 0) > portionsInfo.AvailableNum)
+                                dicSaleOutPortionsNum.TryGetValue(portionsInfo.DishSaleOutPortionsId, out decimal unitNum);
+                                if (requestNum + unitNum > portionsInfo.AvailableNum)
                                 {
                                     if (!saveInfo.SaleOutContinue)
                                     {
@@ -448,16 +449,9 @@ namespace DALLALIN.RMS.Business
                                 }
                                 else
                                 {
-                                    if (dicSaleOutPortionsNum.ContainsKey(portionsInfo.DishSaleOutPortionsId))
-                                    {
-                                        // The unit total grows over the lines and is later
-                                        // deducted by UpdateMineSaleOutNum.
-                                        dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] = requestNum + dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId];
-                                    }
-                                    else
-                                    {
-                                        dicSaleOutPortionsNum.Add(portionsInfo.DishSaleOutPortionsId, requestNum);
-                                    }
+                                    // The unit total grows over the lines and is later deducted
+                                    // by UpdateMineSaleOutNum.
+                                    dicSaleOutPortionsNum[portionsInfo.DishSaleOutPortionsId] = requestNum + unitNum;
                                 }
                             }
                             else

@@ -111,8 +111,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             item.Id = ConsumptionLogic.GetSnowFlakeId.Invoke();
             // Only one box set per dish: old boxes are cleared from the dish before the new one is
             // added.
-            dish.BoxItems?.ForEach(box => OrderItems.RemoveAll(temp => temp.Id == box.Id));
-            dish.BoxItems?.Clear();
+            ClearBoxItems(dish);
             item.ConsumptionId = Order.ConsumptionId;
 
             item.OrderId = Order.Id;
@@ -182,6 +181,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         private void RemoveTackOut(OrderItemData dish)
         {
             dish.IsTakeOut = 0;
+            ClearBoxItems(dish);
+        }
+
+        private void ClearBoxItems(OrderItemData dish)
+        {
             if (dish.BoxItems != null)
             {
                 foreach (var box in dish.BoxItems)

@@ -69,15 +69,10 @@ namespace DALLALIN.RMS.Services
                     await dal.UpdateAsync(recordInfo);
 
                     //打印
-                    try
-                    {
-                        var printService = new PrintService();
-                        await printService.PrintEquityCardBuy(result);
-                    }
-                    catch (Exception printEx)
-                    {
-                        LogUtil.Error($"权益卡购买打印失败，记录ID: {recordInfo.Id}", printEx);
-                    }
+                    // PrintEquityCardBuy logs and swallows its own errors, so a print failure does
+                    // not fail the purchase.
+                    var printService = new PrintService();
+                    await printService.PrintEquityCardBuy(result);
 
                     return result;
                 }
@@ -318,17 +313,11 @@ namespace DALLALIN.RMS.Services
                     await dal.UpdateAsync(recordInfo);
 
                     // 打印退款凭证
-                    try
-                    {
-                        var printService = new PrintService();
-                        // The refund receipt is printed with the same print routine as a purchase.
-                        // A print failure does not retry the revoke call.
-                        await printService.PrintEquityCardBuy(result);
-                    }
-                    catch (Exception printEx)
-                    {
-                        LogUtil.Error($"权益卡退款打印失败，记录ID: {recordInfo.Id}", printEx);
-                    }
+                    var printService = new PrintService();
+                    // The refund receipt is printed with the same print routine as a purchase,
+                    // which logs and swallows its own errors, so a print failure does not retry
+                    // the revoke call.
+                    await printService.PrintEquityCardBuy(result);
 
                     return result;
                 }

@@ -57,15 +57,17 @@ namespace DALLALIN.RMS.Business
                 // each platform.
                 conditions.Add(new Condition("takeout_type", takeoutType));
                 var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-                // A new row is inserted with the given selection; when it is selected, the other
-                // rows of this type are cleared first.
+                // Selecting first clears is_selected on every row of this takeout type, including
+                // this one when it exists, so at most one till per platform stays selected once
+                // this row is written.
+                if (selected)
+                {
+                    var sql = $"UPDATE mt_takeout_pos_binder SET is_selected=0 WHERE takeout_type={takeoutType}";
+                    DataManager.IData.ExecuteNonQuery(sql);
+                }
+                // A new row is inserted with the given selection.
                 if (model == null)
                 {
-                    if (selected)
-                    {
-                        var sql = $"UPDATE mt_takeout_pos_binder SET is_selected=0 WHERE takeout_type={takeoutType}";
-                        DataManager.IData.ExecuteNonQuery(sql);
-                    }
                     model = new MtTakeoutPosBinderInfo
                     {
                         CreatedOn = DateTime.Now,
@@ -82,15 +84,6 @@ namespace DALLALIN.RMS.Business
                 {
                     // Unselecting changes only this row; other rows are left as they are.
                     model.IsSelected = selected ? 1 : 0;
-                    if (selected)
-                    {
-                        model.IsSelected = 1;
-                        // Selecting first clears is_selected on every row of this takeout type,
-                        // including this one, so at most one till per platform stays selected once
-                        // this row is written.
-                        var sql = $"UPDATE mt_takeout_pos_binder SET is_selected=0 WHERE takeout_type={takeoutType}";
-                        DataManager.IData.ExecuteNonQuery(sql);
-                    }
                     // Only the IsSelected column is written; LastAccessTime and the other fields
                     // stay the same.
                     this.GetRepository<MtTakeoutPosBinderInfo>().Update(model, "IsSelected");

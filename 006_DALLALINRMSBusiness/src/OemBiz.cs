@@ -193,19 +193,13 @@ namespace DALLALIN.RMS.Business
                 {
                     var oldOemInfo = oldOemModel.result;
                     var newOemInfo = model.result;
-                    if (oldOemInfo == null && newOemInfo != null)
+                    if (newOemInfo != null)
                     {
-                        FlushOEMInfo(oemfile, imagePath);
-                        SerializerUtil.SerializeToFileWithJSON(ReplaceStr(model), oemfile);
-                        DownPics(model);
-                        return;
-                    }
-                    if (oldOemInfo != null && newOemInfo != null)
-                    {
-                        // Only enabled models get this far. Because the previous return caught
-                        // every disabled one, this branch fires only when the cached copy had
-                        // EnableOem false.
-                        if (oldOemModel.EnableOem != model.EnableOem)
+                        // A cached copy without a result is always replaced. Otherwise, since only
+                        // enabled models get this far (the previous return caught every disabled
+                        // one), the EnableOem check fires only when the cached copy had EnableOem
+                        // false.
+                        if (oldOemInfo == null || oldOemModel.EnableOem != model.EnableOem)
                         {
                             FlushOEMInfo(oemfile, imagePath);
 

@@ -422,10 +422,8 @@ FROM
                             // An id that still appears in syn_consumption_data is dropped from the
                             // purge list, so data still queued for syncing is kept. Every copy
                             // is removed, so an id listed twice by the UNION is not purged.
-                            dtSyn.AsEnumerable().Select(x => TryConvertUtil.ToLong(x["consumption_id"])).ToList().ForEach(cid =>
-                            {
-                                consumpionIds.RemoveAll(x => x == cid);
-                            });
+                            var synIds = new HashSet<long>(dtSyn.AsEnumerable().Select(x => TryConvertUtil.ToLong(x["consumption_id"])));
+                            consumpionIds.RemoveAll(synIds.Contains);
                         }
 
 

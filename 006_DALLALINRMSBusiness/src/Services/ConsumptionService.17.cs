@@ -274,14 +274,6 @@ namespace DALLALIN.RMS.Business.Services
                 }
             }
 
-            // This repeats the failure assignment for records already marked failed; it reads
-            // resp, so it relies on the failure state having been set from a response.
-            if (refundInfo.RefundStatus == ConsumptionPayRefundStatus.RefundFail.ToInt() && resp != null)
-            {
-                refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.RefundFail;
-                refundInfo.FailMsg = resp.FundsRefundInfos[0].RefundPayInfo[0].FailMsg;
-                errMsg = resp.FundsRefundInfos[0].RefundPayInfo[0].FailMsg;
-            }
             // 记录退款记录
             await db.Insertable(refundInfo).ExecuteCommandAsync();
 
@@ -336,7 +328,6 @@ namespace DALLALIN.RMS.Business.Services
             var payExtra = logic.Pays.FirstOrDefault(f => f.Pay.Id == pay.Id).Pay;
             // The refund count is raised before the call, so it also counts attempts that throw.
             payExtra.RefundTimes += 1;
-            bool recorded = false;
             try
             {
                 //生成退款记录流水，退款成功修改退款状态
@@ -367,25 +358,20 @@ namespace DALLALIN.RMS.Business.Services
                 }
                 //记录退款流水
                 await db.Insertable(refundInfo).ExecuteCommandAsync();
-                recorded = true;
-                //退押金的不修改订单小于金额，通过押金表修改退款状态
-                if (pay.PayType != (int)PosPayType.XinCoinDespoit)
-                {
-                    await RefreshOrderAmountData(logic, _orderLogic, db);
-                }
             }
             catch (Exception ex)
             {
-                if (recorded)
-                {
-                    throw;
-                }
                 refundInfo.RefundStatus = (int)ConsumptionPayRefundStatus.RefundFail;
                 // The message is truncated to at most 255 characters before saving, and the
                 // exception is rethrown after the failed record is inserted.
                 refundInfo.FailMsg = ex.Message.Substring(0, Math.Min(ex.Message.Length, 255));
                 await db.Insertable(refundInfo).ExecuteCommandAsync();
                 throw;
+            }
+            //退押金的不修改订单小于金额，通过押金表修改退款状态
+            if (pay.PayType != (int)PosPayType.XinCoinDespoit)
+            {
+                await RefreshOrderAmountData(logic, _orderLogic, db);
             }
         }
 

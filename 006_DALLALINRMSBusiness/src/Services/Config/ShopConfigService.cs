@@ -42,12 +42,13 @@ namespace DALLALIN.RMS.Business.Services.Config
             {
                 // Errors are logged, the cache is cleared, and the error is rethrown to the caller.
                 LogUtil.Error($"保存失败失败！", ex);
-                DataCache.Instance.RemoveCache<BiShopConfigInfo>();
                 throw;
             }
-
-            // Cleared even when the save failed, so stale settings are not served.
-            DataCache.Instance.RemoveCache<BiShopConfigInfo>();
+            finally
+            {
+                // Cleared even when the save failed, so stale settings are not served.
+                DataCache.Instance.RemoveCache<BiShopConfigInfo>();
+            }
         }
     }
 }

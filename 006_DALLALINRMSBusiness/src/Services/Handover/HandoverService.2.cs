@@ -374,7 +374,6 @@ public partial class HandoverService : BaseService
         // exception lists, the closed shift and the new shift. Nothing is committed unless all of
         // them succeed.
         using var transaction = DbClient.Ado.UseTran();
-        using var tran = this.DbClient.Ado.Transaction;
         try
         {
             var posInfo = await this.handoverBusiness.SelectPosInfo(handoverInfo.PosId);

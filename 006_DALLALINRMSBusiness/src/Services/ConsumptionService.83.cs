@@ -147,10 +147,9 @@ namespace DALLALIN.RMS.Business.Services
 
                     decimal orderRefundAmount = 0;
                     if (orderDishesRest.Any()) orderRefundAmount += orderDishesRest.Sum(x => x.RealTotalAmount);
-                    // Fees are added only when at least one non-deposit fee exists, and then the
-                    // sum includes only the non-deposit unrefunded fees of the order.
-                    if (orderFee.Any(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee))
-                        orderRefundAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
+                    // Only the order's non-deposit unrefunded fees are added; with none, the sum
+                    // is 0.
+                    orderRefundAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
 
                     totalAmount += orderRefundAmount;
 
@@ -213,8 +212,7 @@ namespace DALLALIN.RMS.Business.Services
                     var orderFee = posOrderFeeService.GetUnRefundListByOrderId(posOrder.PosOrderId);
 
                     if (orderDishesRest.Any()) cacculAmount += orderDishesRest.Sum(x => x.RealTotalAmount);
-                    if (orderFee.Any(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee))
-                        cacculAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
+                    cacculAmount += orderFee.Where(x => x.FeeType != DALLALIN.RMS.Models.Enums.FeeTypeEnmu.DepositFee).Sum(x => x.Amount);
                     // Greedy split across channels in list order: each order takes from the first
                     // channel with capacity left, and RefundPayByAmount is decremented so later
                     // orders see only what remains. Example: channels with 30 and 50 left and an

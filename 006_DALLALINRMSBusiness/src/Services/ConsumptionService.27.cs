@@ -66,14 +66,9 @@ public partial class ConsumptionService
         catch (Exception ex)
         {
             LogUtil.Error("撤销订金失败！", ex);
-            if (ex is MessageException)
-            {
-                errMsg = ex.Message;
-                // A MessageException is a definite rejection from the deposit service, so it is
-                // marked as handled and goes to the caller; the query-and-retry step below is skipped.
-                isSuccess = true;
-                throw;
-            }
+            // A MessageException is a definite rejection from the deposit service, so it goes to
+            // the caller and the query-and-retry step below is skipped.
+            if (ex is MessageException) throw;
         }
         // Reached only when the transfer call failed with an exception that was not a
         // MessageException and errMsg came in empty; the deposit is then queried to learn where it

@@ -39,14 +39,7 @@ namespace DALLALIN.RMS.Business.Services.Booking
                 // returns a non-null result. An exception from UpdateBookingOrderAsync is logged
                 // on its own and does not mark the pay record failed.
                 DepositOrderResponseModel result = await DepositOrderPayAsync(param, recordInfo);
-                try
-                {
-                    await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.消费);
-                }
-                catch (Exception exUpdate)
-                {
-                    LogUtil.Error($"订金单支付回写预订单：{param.DepositOrderId}失败", exUpdate);
-                }
+                await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.消费);
                 return result;
             }
             catch (MessageException)
@@ -252,14 +245,7 @@ namespace DALLALIN.RMS.Business.Services.Booking
                 // As with payment, the remaining deposit is reduced only after the refund call
                 // returns.
                 DepositRefundResponseModel result = await DepositOrderRefundAsync(param, recordInfo);
-                try
-                {
-                    await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.退款);
-                }
-                catch (Exception exUpdate)
-                {
-                    LogUtil.Error($"订金单退款回写预订单：{param.DepositOrderId}失败", exUpdate);
-                }
+                await this.UpdateBookingOrderAsync(param.DepositOrderId, param.OperationAmount, PayOperationType.退款);
                 return result;
             }
             catch (MessageException)
@@ -664,30 +650,41 @@ namespace DALLALIN.RMS.Business.Services.Booking
         /// <param name="bookingOrderId">预订单Id</param>
         public async Task UpdateBookingOrderAsync(long bookingOrderId, decimal operationAmount, PayOperationType type)
         {
-            var dbParam = new CommonBusiness();
-            dbParam.GetDb();
-            var byIdAsync = await dbParam.GetByIdAsync<PosBookingOrderInfo>(bookingOrderId);
-            // A missing booking is only logged. The method returns normally, so the caller still
-            // reports the payment or refund as done.
-            if (byIdAsync == null)
+            try
             {
-                LogUtil.Error($"订金单支付回写预订单：{bookingOrderId}失败");
-                return;
-            }
+                var dbParam = new CommonBusiness();
+                dbParam.GetDb();
+                var byIdAsync = await dbParam.GetByIdAsync<PosBookingOrderInfo>(bookingOrderId);
+                // A missing booking is only logged. The method returns normally, so the caller
+                // still reports the payment or refund as done.
+                if (byIdAsync == null)
+                {
+                    LogUtil.Error($"订金单支付回写预订单：{bookingOrderId}失败");
+                    return;
+                }
 
-            // Consumption adds to the remaining deposit, and every other type subtracts. For
-            // example, 100 plus a 50 payment gives 150, and a later 30 refund leaves 120.
-            if (type == PayOperationType.消费)
-            {
-                byIdAsync.DepositRemainAmount += operationAmount;
+                // Consumption adds to the remaining deposit, and every other type subtracts. For
+                // example, 100 plus a 50 payment gives 150, and a later 30 refund leaves 120.
+                if (type == PayOperationType.消费)
+                {
+                    byIdAsync.DepositRemainAmount += operationAmount;
+                }
+                else
+                {
+                    byIdAsync.DepositRemainAmount -= operationAmount;
+                }
+                // Only deposit_remain_amount is written, so other booking columns are not
+                // overwritten by this stale copy.
+                await dbParam.UpdateAsync(byIdAsync, new[] { "deposit_remain_amount" });
             }
-            else
+            catch (Exception exUpdate)
             {
-                byIdAsync.DepositRemainAmount -= operationAmount;
+                // Any failure is only logged, so the caller still reports the payment or refund
+                // as done.
+                LogUtil.Error(type == PayOperationType.消费
+                    ? $"订金单支付回写预订单：{bookingOrderId}失败"
+                    : $"订金单退款回写预订单：{bookingOrderId}失败", exUpdate);
             }
-            // Only deposit_remain_amount is written, so other booking columns are not overwritten
-            // by this stale copy.
-            await dbParam.UpdateAsync(byIdAsync, new[] { "deposit_remain_amount" });
         }
     }
 }

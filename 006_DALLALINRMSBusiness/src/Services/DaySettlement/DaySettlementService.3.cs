@@ -183,6 +183,8 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                                                         .ToList();
             // The per-type rates below divide by this total. A zero day total gives zero rates.
             totalIncome = payList.Sum(x => x.IncomeAmount);
+            // Share as a percentage rounded to two places, for example 45 / 150 * 100 = 30.00.
+            decimal Rate(decimal amt) => totalIncome == 0 ? 0 : decimal.Round(amt / totalIncome * 100, 2);
 
             daySettlementRecord.PaymentDetail = new List<DaySettlementPayRecordSummaryViewModel>();
 
@@ -225,8 +227,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountTypeName = "第三方小程序"
 
                 };
-                // Share as a percentage rounded to two places, for example 45 / 150 * 100 = 30.00.
-                daySettlementRecord.IncomeMpRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeMp.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeMpRate = Rate(daySettlementRecord.IncomeMp.IncomeAmount);
             }
             else
             {
@@ -255,7 +256,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 20,
                     PaymentAccountTypeName = "微信"
                 };
-                daySettlementRecord.IncomeWxRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeWx.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeWxRate = Rate(daySettlementRecord.IncomeWx.IncomeAmount);
             }
             else
             {
@@ -282,7 +283,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 70,
                     PaymentAccountTypeName = "支付宝"
                 };
-                daySettlementRecord.IncomeZfbRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeZfb.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeZfbRate = Rate(daySettlementRecord.IncomeZfb.IncomeAmount);
             }
             else
             {
@@ -308,7 +309,7 @@ namespace DALLALIN.RMS.Business.Services.DaySettlement
                     PaymentAccountType = 30,
                     PaymentAccountTypeName = "现金"
                 };
-                daySettlementRecord.IncomeCashRate = totalIncome == 0 ? 0 : decimal.Round(daySettlementRecord.IncomeCash.IncomeAmount / totalIncome * 100, 2);
+                daySettlementRecord.IncomeCashRate = Rate(daySettlementRecord.IncomeCash.IncomeAmount);
             }
             else
             {

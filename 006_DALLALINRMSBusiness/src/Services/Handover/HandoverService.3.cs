@@ -126,13 +126,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             param.CheckParam();
 
             //获取一下本地自己门店的交接班数据做对比
-            var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
-            // The shift is looked up by HandoverShiftId among the shifts returned for this store.
-            // When found, its own begin and end times replace the request's range; otherwise the
-            // request's range is kept.
-            var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
-            if (currentShift != null)
-                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            param = await ApplyShiftRangeAsync(param);
 
             // 获取交接班支付统计
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
@@ -149,6 +143,20 @@ namespace DALLALIN.RMS.Business.Services.Handover
                 .ToList();
 
             return sortedResult;
+        }
+
+        /// <summary>
+        /// The shift is looked up by HandoverShiftId among the shifts returned for this store.
+        /// When found, its own begin and end times replace the request's range; otherwise the
+        /// request's range is kept.
+        /// </summary>
+        private async Task<HandoverPaymentStatisticsRequestParam> ApplyShiftRangeAsync(HandoverPaymentStatisticsRequestParam param)
+        {
+            var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
+            var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
+            if (currentShift != null)
+                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            return param;
         }
 
         /// <summary>
@@ -178,10 +186,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             param.CheckParam();
 
             //获取一下本地自己门店的交接班数据做对比
-            var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
-            var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
-            if (currentShift != null)
-                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
+            param = await ApplyShiftRangeAsync(param);
 
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
             if (result == null) return new();
@@ -363,12 +368,9 @@ namespace DALLALIN.RMS.Business.Services.Handover
             param.CheckParam();
             //获取一下本地自己门店的交接班数据做对比
             //获取一下本地自己门店的交接班数据做对比
-            var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
-            var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
+            param = await ApplyShiftRangeAsync(param);
             // Only the first scene row's deposit record is returned. It is null when there are no
             // rows.
-            if (currentShift != null)
-                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             // 获取交接班支付统计（包含储值记录）
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);
@@ -392,12 +394,9 @@ namespace DALLALIN.RMS.Business.Services.Handover
             param.CheckParam();
             //获取一下本地自己门店的交接班数据做对比
             //获取一下本地自己门店的交接班数据做对比
-            var beginShift = await RequestHandoverInfoService.GetHandoverShiftInfo(param);
-            var currentShift = beginShift.FirstOrDefault(aa => aa.Id == param.HandoverShiftId);
+            param = await ApplyShiftRangeAsync(param);
             // Only the first scene row's credit repayment record is returned. It is null when
             // there are no rows.
-            if (currentShift != null)
-                param = param with { FirstBeginTime = currentShift.ShiftBeginTime, EndTime = currentShift.ShiftEndTime };
 
             // 获取交接班支付统计（包含赊账记录）
             var result = await RequestHandoverInfoService.GetPaymentSceneStatistics(param);

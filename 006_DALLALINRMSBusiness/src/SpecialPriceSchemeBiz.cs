@@ -97,23 +97,19 @@ namespace DALLALIN.RMS.Business
             if (memberPriceScheme.PriceScheme.IsAllMemberType && memberPriceScheme.PriceSchemeWeeks.Exists(t => t.WeekDay == (int)date.DayOfWeek)
                 && (memberPriceScheme.PriceSchemeDays == null || memberPriceScheme.PriceSchemeDays.Count <= 0 || memberPriceScheme.PriceSchemeDays.Exists(t => t.MonthDay == date.Day)))
             {
-                if (memberPriceScheme.PriceSchemeDays == null || memberPriceScheme.PriceSchemeDays.Count <= 0 || (memberPriceScheme.PriceSchemeDays != null && memberPriceScheme.PriceSchemeDays.Count > 0 && memberPriceScheme.PriceSchemeDays.Exists(t => t.MonthDay == date.Day)))
+                // Only the date parts are compared, so both ends are inclusive whole days: a
+                // scheme valid from the 1st to the 31st still applies late on the 31st.
+                if (memberPriceScheme.PriceScheme.ValidBeginDate.Date <= dateTime && dateTime <= memberPriceScheme.PriceScheme.ValidEndDate.Date)
                 {
-
-                    // Only the date parts are compared, so both ends are inclusive whole days: a
-                    // scheme valid from the 1st to the 31st still applies late on the 31st.
-                    if (memberPriceScheme.PriceScheme.ValidBeginDate.Date <= dateTime && dateTime <= memberPriceScheme.PriceScheme.ValidEndDate.Date)
+                    // The time-of-day window is checked against the full current time, not
+                    // just the date.
+                    if (DishPriceLogicBiz.ContainTimeSpan(date, memberPriceScheme.PriceScheme.ValidTimes))
                     {
-                        // The time-of-day window is checked against the full current time, not
-                        // just the date.
-                        if (DishPriceLogicBiz.ContainTimeSpan(date, memberPriceScheme.PriceScheme.ValidTimes))
+                        // A holiday-enabled scheme applies on any day. Otherwise today's
+                        // "yyyy-MM-dd" must be absent from the holiday list.
+                        if (memberPriceScheme.PriceScheme.IsHolidayEnable || (!memberPriceScheme.PriceScheme.IsHolidayEnable && !holidays.Contains(date.ToString("yyyy-MM-dd"))))//节假日不起作用
                         {
-                            // A holiday-enabled scheme applies on any day. Otherwise today's
-                            // "yyyy-MM-dd" must be absent from the holiday list.
-                            if (memberPriceScheme.PriceScheme.IsHolidayEnable || (!memberPriceScheme.PriceScheme.IsHolidayEnable && !holidays.Contains(date.ToString("yyyy-MM-dd"))))//节假日不起作用
-                            {
-                                return memberPriceScheme;
-                            }
+                            return memberPriceScheme;
                         }
                     }
                 }

@@ -47,6 +47,17 @@ namespace DALLALIN.RMS.Business.Services
                     // 先查询一体机已经绑定的外卖唯一标识
                     TpTakeoutPosBinderInfo? item = await bll.QueryFirstOrDefaultAsync<TpTakeoutPosBinderInfo>(t =>
                         t.DeviceSn == deviceSn && t.TakeoutType == takeoutType);
+
+                    if (selected)
+                    {
+                        // 如果选中，则当前外卖类型下其他唯一标识设置为未选中
+                        // The reset clears is_selected for every row of this takeout type,
+                        // this device's row included, so the insert or update below must run
+                        // after it to leave this row selected.
+                        string sql = "UPDATE tp_takeout_pos_binder SET is_selected=0 WHERE takeout_type=@TakeoutType";
+                        await db.Ado.ExecuteCommandAsync(sql, new { TakeoutType = takeoutType });
+                    }
+
                     // 未绑定则新建绑定记录
                     if (item == null)
                     {
@@ -62,32 +73,12 @@ namespace DALLALIN.RMS.Business.Services
                             TakeoutType = takeoutType
                         };
 
-                        if (selected)
-                        {
-                            // 如果选中，则当前外卖类型下其他唯一标识设置为未选中
-                            string sql = "UPDATE tp_takeout_pos_binder SET is_selected=0 WHERE takeout_type=@TakeoutType";
-                            await db.Ado.ExecuteCommandAsync(sql, new { TakeoutType = takeoutType });
-                        }
-
                         await bll.CreateAsync(item);
                     }
                     else
                     {
                         // 已绑定则更新选中状态
                         item.IsSelected = selected ? PosBinderSelectedEnum.Selected : PosBinderSelectedEnum.NoSelected;
-
-                        if (selected)
-                        {
-                            // Repeats the assignment above, so a selected binding always ends as
-                            // Selected before the reset and update.
-                            item.IsSelected = PosBinderSelectedEnum.Selected;
-                            // 如果选中，则当前外卖类型下其他唯一标识设置为未选中
-                            string sql = $"UPDATE tp_takeout_pos_binder SET is_selected=0 WHERE takeout_type={takeoutType}";
-                            // The reset clears is_selected for every row of this takeout type,
-                            // this device's row included, so the UpdateAsync below must run after
-                            // it to set this row back to selected.
-                            await bll.AdoExecuteNoneAsync(sql);
-                        }
 
                         // 修改该唯一标识的选中状态
                         await bll.UpdateAsync<TpTakeoutPosBinderInfo>(item, fields: new string[] { "IsSelected" });

@@ -76,15 +76,8 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
           // 4. 更新记录
           await dal.UpdateAsync(recordInfo);
 
-          try
-          {
-            PrintService printService = new PrintService();
-            await printService.PrintCouponPackageBuy(result);
-          }
-          catch (Exception printEx)
-          {
-            LogUtil.Error($"券包购买打印失败，记录ID: {recordInfo.Id}", printEx);
-          }
+          PrintService printService = new PrintService();
+          await printService.PrintCouponPackageBuy(result);
 
           // The success update runs only after the whole retry block completes; if it throws, the
           // outer catch records the failure message on a record already marked successful.
@@ -269,15 +262,8 @@ namespace DALLALIN.RMS.Business.Services.MemberCard
           // 7. 更新记录
           await dal.UpdateAsync(recordInfo);
 
-          try
-          {
-            PrintService printService = new PrintService();
-            await printService.PrintCouponPackageBuy(result);
-          }
-          catch (Exception printEx)
-          {
-            LogUtil.Error($"券包退单打印失败，记录ID: {recordInfo.Id}", printEx);
-          }
+          PrintService printService = new PrintService();
+          await printService.PrintCouponPackageBuy(result);
           return result;
         }
         catch (Exception ex)

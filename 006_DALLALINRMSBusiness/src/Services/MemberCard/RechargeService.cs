@@ -78,15 +78,7 @@ public class RechargeService : BaseService
                 await dal.UpdateAsync(recordInfo);
 
                 //打印
-                try
-                {
-                    var printService = new PrintService();
-                    await printService.PrintMemberRecharge(result);
-                }
-                catch (Exception printEx)
-                {
-                    LogUtil.Error($"充值打印失败，记录ID: {recordInfo.Id}", printEx);
-                }
+                await PrintMemberRechargeAsync(result, $"充值打印失败，记录ID: {recordInfo.Id}");
 
                 return result;
             }
@@ -285,15 +277,7 @@ public class RechargeService : BaseService
                     await dal.UpdateAsync(recordInfo);
 
                     //打印
-                    try
-                    {
-                        var printService = new PrintService();
-                        await printService.PrintMemberRecharge(result);
-                    }
-                    catch (Exception printEx)
-                    {
-                        LogUtil.Error($"退单打印失败，记录ID: {recordInfo.Id}", printEx);
-                    }
+                    await PrintMemberRechargeAsync(result, $"退单打印失败，记录ID: {recordInfo.Id}");
 
                     return result;
                 }
@@ -409,6 +393,25 @@ public class RechargeService : BaseService
         }
     }
 
+    /// <summary>
+    /// 打印充值小票
+    /// </summary>
+    /// <param name="result">充值结果</param>
+    /// <param name="failureLog">打印失败时记录的日志文本</param>
+    private static async Task PrintMemberRechargeAsync(MemberCardRechargeResponse result, string failureLog)
+    {
+        // Print failures are logged and swallowed, so the saved record and the result stand.
+        try
+        {
+            var printService = new PrintService();
+            await printService.PrintMemberRecharge(result);
+        }
+        catch (Exception printEx)
+        {
+            LogUtil.Error(failureLog, printEx);
+        }
+    }
+
     #region 卡销售全场满送并充值
     /// <summary>
     /// 卡销售全场满送并充值
@@ -454,15 +457,7 @@ public class RechargeService : BaseService
                 // recorded as successful. A print failure is logged and the result is returned.
                 await dal.UpdateAsync(recordInfo);
 
-                try
-                {
-                    var printService = new PrintService();
-                    await printService.PrintMemberRecharge(result);
-                }
-                catch (Exception printEx)
-                {
-                    LogUtil.Error($"卡销售打印失败，记录ID: {recordInfo.Id}", printEx);
-                }
+                await PrintMemberRechargeAsync(result, $"卡销售打印失败，记录ID: {recordInfo.Id}");
 
                 return result;
             }

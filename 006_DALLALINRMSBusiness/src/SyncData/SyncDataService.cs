@@ -570,9 +570,10 @@ public class SyncDataService
                 // The server has answered, so the requested types are wiped before reloading. The
                 // wipe is skipped when the timestamp map is empty, when Data is blank, or when
                 // Data cannot be decoded.
+                SyncDataVModel realData;
                 try
                 {
-                    SerializerUtil.MessagePackDeserialize<SyncDataVModel>(
+                    realData = SerializerUtil.MessagePackDeserialize<SyncDataVModel>(
                         CompressUtil.UnCompressByZstd(
                             Convert.FromBase64String(apiResult.Data)));
                 }
@@ -589,13 +590,9 @@ public class SyncDataService
                         await handle.DeleteAll();
                     }
                 }
-            }
-            
-            if (apiResult.DataTypeLastSyncTimeMap?.Count > 0 && !string.IsNullOrWhiteSpace(apiResult.Data))
-            {
+
                 // 按完整同步
-                await SyncDataAndLastSyncTime(unCompleteLogs!, apiResult);
-                
+                await SyncDataAndLastSyncTime(unCompleteLogs!, apiResult, realData);
             }
         }
     }
@@ -605,13 +602,14 @@ public class SyncDataService
     /// </summary>
     /// <param name="synLogs"></param>
     /// <param name="syncResult"></param>
+    /// <param name="realData">already decoded syncResult.Data; decoded here when null</param>
     /// <exception cref="MessageException"></exception>
     private async Task SyncDataAndLastSyncTime(List<SyncDataLogInfo> synLogs,
-        SyncDataResult syncResult)
+        SyncDataResult syncResult, SyncDataVModel? realData = null)
     {
         try
         {
-            var realData = SerializerUtil.MessagePackDeserialize<SyncDataVModel>(
+            realData ??= SerializerUtil.MessagePackDeserialize<SyncDataVModel>(
                 CompressUtil.UnCompressByZstd(
                     Convert.FromBase64String(syncResult.Data)));
 

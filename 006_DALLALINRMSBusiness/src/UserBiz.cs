@@ -266,15 +266,7 @@ WHERE s.`status_code`=1 AND s.is_enable=1 AND (m.`organization_id`=@shopOrg OR s
 
         public List<StaffInfo> FindStaffBelongUserList()
         {
-            var userInfoList = this.GetFromCache<List<UserInfo>>();
-            if (userInfoList == null)
-            {
-                var condition = new ConditionCollection();
-                condition.Add(new Condition("StatusCode", 1));
-                userInfoList = FindUserList();
-
-                SetCacheValue(userInfoList);
-            }
+            var userInfoList = FindUserList();
             return StaffBiz.Instance.FindStaffList().FindAll(s => userInfoList.Exists(u => u.StaffId == s.StaffId));
         }
 

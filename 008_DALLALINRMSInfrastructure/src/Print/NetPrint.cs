@@ -394,12 +394,12 @@ namespace DALLALIN.RMS.Infrastructure.Print
             // rows. The original timeout is put back afterwards.
             Contact.Timeout = 700 * rowsCount + 7000 + rowsCount / 10 * 1000;
             LogUtil.Info("Read开始时间:" + System.DateTime.Now);
-            // The byte count actually read decides whether the query was answered.
-            var data = new byte[1];
-            var readLength = Contact.Read(data);
+            // Read trims the buffer to the bytes actually read, so an unanswered query gives an
+            // empty array.
+            var data = Read(1);
             LogUtil.Info("Read结束时间:" + System.DateTime.Now);
             Contact.Timeout = timeOut;
-            if (readLength <= 0)
+            if (data.Length == 0)
             {
                 LogUtil.Info($"查询切刀状态未返回，");
                 return false;

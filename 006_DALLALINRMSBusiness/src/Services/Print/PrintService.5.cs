@@ -58,11 +58,10 @@ namespace DALLALIN.RMS.Business.Services.Print
                     if (orderData.OrderItems?.Count > 0)
                     {
                         //无效菜品
-                        var badItems = orderData.OrderItems.Where(w => w.Status == 90).ToList();
                         // Items with Status 90 are dropped from the cloned order before
                         // FilterOrderItems runs, and the caller's printData is
                         // left untouched because the clone was taken first.
-                        orderData.OrderItems.RemoveAll(badItems.Contains);
+                        orderData.OrderItems.RemoveAll(w => w.Status == 90);
                     }
                     if (combineData.Logic?.Orders?.Count > 0)
                     {
@@ -71,11 +70,10 @@ namespace DALLALIN.RMS.Business.Services.Print
                             if (order.OrderItems?.Count > 0)
                             {
                                 //无效菜品
-                                var badItems = order.OrderItems.Where(w => w.Status == 90).ToList();
                                 // The same Status 90 filter runs on every order in Logic.Orders,
                                 // so the combined data and the main order stay consistent for the
                                 // print model built later.
-                                order.OrderItems.RemoveAll(badItems.Contains);
+                                order.OrderItems.RemoveAll(w => w.Status == 90);
                             }
                         }
                     }

@@ -96,7 +96,9 @@ namespace DALLALIN.RMS.Business
              {TakeoutDeliveryInfo.RMS_MAIN_TABLE,"takeout_delivery_id" },
              {CdTakeoutOrderInfo.RMS_MAIN_TABLE,"takeout_order_id" },
              {CdTakeoutOrderRefundInfo.RMS_MAIN_TABLE,"refund_id" },
-             {WemallTakeoutOrderInfo.RMS_MAIN_TABLE,"takeout_order_id" }
+             {WemallTakeoutOrderInfo.RMS_MAIN_TABLE,"takeout_order_id" },
+             {EleOrderInfo.RMS_MAIN_TABLE,"id" },
+             {KdsStaffAttendanceLogInfo.RMS_MAIN_TABLE,"id" }
         };
 
         /// <summary>
@@ -298,14 +300,10 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public string GetPrimaryKey(string tableName)
         {
-            // Returns an empty string for any table name not in DicTableKey and not one of the two
-            // tables resolved through their repository below. Callers treat that as "do not update".
+            // Returns an empty string for any table name not in DicTableKey. Callers treat that as
+            // "do not update".
             if (DicTableKey.ContainsKey(tableName))
                 return DicTableKey[tableName];
-            else if (tableName == EleOrderInfo.RMS_MAIN_TABLE)
-                return GetRepository<EleOrderInfo>().ReceivePrimaryKeyName;
-            else if (tableName == KdsStaffAttendanceLogInfo.RMS_MAIN_TABLE)
-                return GetRepository<KdsStaffAttendanceLogInfo>().ReceivePrimaryKeyName;
             else
                 return string.Empty;
         }

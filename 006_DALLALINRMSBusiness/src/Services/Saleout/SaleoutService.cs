@@ -309,12 +309,6 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                     {
                         model = saleOutModel.CopyFrom<PosDishSaleOutInfo>();
                         model.Id = SnowFlakeUtil.GetId();
-                        model.DishName = dish.DishName;
-                        model.SpecName = dish.SpecName;
-                        model.DishId = dish.DishId;
-                        model.SpecId = dish.SpecId;
-                        // Feeding (add-on) dishes are stored with item type 2, all others with 1.
-                        model.ItemType = dish.IsFeedingDish == 1 ? 2 : 1;
                         model.OrgId = ShopConfig.Instance.OrgId;
                         model.BusinessDate = DataCache.Instance.CurrentBusinessDate;
                         if (saleOutModel.SaleOutType == DishSaleOutType.Times &&
@@ -349,15 +343,7 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                             throw new MessageException("修改的数据不存在！");
                         }
                         
-                        // On edit the clone comes from the template, so dish and spec identity
-                        // fields are set again from this dish after copying.
                         model = saleOutModel.CopyFrom<PosDishSaleOutInfo>();
-                        model.DishName = dish.DishName;
-                        model.SpecName = dish.SpecName;
-                        model.DishId = dish.DishId;
-                        model.SpecId = dish.SpecId;
-                        model.ItemType = dish.IsFeedingDish == 1 ? 2 : 1;
-                        
                         model.CreatedBy = createdBy;
                         model.CreatedOn = createdOn;
                         if (saleOutModel.SaleOutType == DishSaleOutType.Times &&
@@ -378,6 +364,15 @@ namespace DALLALIN.RMS.Business.Services.Saleout
                         updateDatas.Add(model);
                         isEdit = true;
                     }
+
+                    // Both paths copy the model from the template, so dish and spec identity
+                    // fields are set from this dish. Feeding (add-on) dishes are stored with item
+                    // type 2, all others with 1.
+                    model.DishName = dish.DishName;
+                    model.SpecName = dish.SpecName;
+                    model.DishId = dish.DishId;
+                    model.SpecId = dish.SpecId;
+                    model.ItemType = dish.IsFeedingDish == 1 ? 2 : 1;
 
                     PosDishSaleOutLogInfo posLog = model.CopyFrom<PosDishSaleOutLogInfo>();
                     posLog.Id = SnowFlakeUtil.GetId();

@@ -89,8 +89,7 @@ namespace DALLALIN.RMS.Infrastructure
         {
             // Pixels per millimetre is kept unrounded. At 96 dpi it is 3.78, so 100
             // px gives about 26.5 mm.
-            MillimetersToPixelsWidth(1d);
-            double oneMm = _dpi / (double)25.4;
+            double oneMm = Dpi / (double)25.4;
             return pixel / oneMm;
         }
         /// <summary>
@@ -111,24 +110,34 @@ namespace DALLALIN.RMS.Infrastructure
         /// </summary>
         private static float _dpi = -1f;
         /// <summary>
+        /// 屏幕DPI
+        /// </summary>
+        private static float Dpi
+        {
+            get
+            {
+                // -1 marks the DPI as not yet read. A throwaway Panel supplies the window handle
+                // needed to read it. Later calls reuse the cached value.
+                if (_dpi == -1)
+                {
+                    System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel();
+                    System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(panel.Handle);
+                    _dpi = (float)graphics.DpiX;
+                    graphics.Dispose();
+                    panel.Dispose();
+                }
+                return _dpi;
+            }
+        }
+        /// <summary>
         /// 1毫米像素
         /// </summary>
         /// <param name="length"></param>
         /// <returns></returns>
         public static int MillimetersToPixelsWidth(double length)
         {
-            // -1 marks the DPI as not yet read. A throwaway Panel supplies the window handle
-            // needed to read it. Later calls reuse the cached value.
-            if (_dpi == -1)
-            {
-                System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel();
-                System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(panel.Handle);
-                _dpi = (float)graphics.DpiX;
-                graphics.Dispose();
-                panel.Dispose();
-            }
             // Example: at 96 dpi, 10 mm is 37.8 px, which rounds to 38.
-            return Convert.ToInt32((_dpi / (double)25.4) * length);
+            return Convert.ToInt32((Dpi / (double)25.4) * length);
         }
 
         public static int MillimetersToPixelsWidth(decimal length)

@@ -327,43 +327,18 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_DISH, dishName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_DISH, dishName),
-                    search_key = dishName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_DISH, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == dishName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == dishName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-                            // A non-empty rows list with no exact match also leads to a new
-                            // record.
-                            return SaveDish(dishName,unitId);
-                        }
+                        return value.id;
                     }
+                    // A non-empty rows list with no exact match also leads to a new
+                    // record.
+                    return SaveDish(dishName,unitId);
                 }
             }
             catch (Exception ex)
@@ -421,41 +396,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_Unit, unitName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_Unit, unitName),
-                    search_key = unitName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_Unit, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == unitName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == unitName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-                            return SaveUnit(unitName);
-                        }
+                        return value.id;
                     }
+                    return SaveUnit(unitName);
                 }
             }
             catch (Exception ex)
@@ -511,41 +461,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_Customer, customerName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_Customer, customerName),
-                    search_key = customerName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_Customer, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == customerName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == customerName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-                            return SaveCustomer(customerName);
-                        }
+                        return value.id;
                     }
+                    return SaveCustomer(customerName);
                 }
             }
             catch (Exception ex)
@@ -601,42 +526,17 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_Warehouse, WarehouseName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_Warehouse, WarehouseName),
-                    search_key = WarehouseName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_Warehouse, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == WarehouseName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == WarehouseName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-
-                            return SaveWarehouse(WarehouseName);
-                        }
+                        return value.id;
                     }
+
+                    return SaveWarehouse(WarehouseName);
                 }
             }
             catch (Exception ex)
@@ -700,41 +600,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_SettleAccount, SettleAccountName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_SettleAccount, SettleAccountName),
-                    search_key = SettleAccountName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_SettleAccount, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == SettleAccountName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == SettleAccountName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-                            return SaveSettleAccount(SettleAccountName, accountNumber);
-                        }
+                        return value.id;
                     }
+                    return SaveSettleAccount(SettleAccountName, accountNumber);
                 }
             }
             catch (Exception ex)
@@ -790,41 +665,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var define = new
+                var rows = SearchRows(URL_Search_PayType, PayTypeName);
+
+                if (rows != null)
                 {
-                    per_page = CountMatches(URL_Search_PayType, PayTypeName),
-                    search_key = PayTypeName
-                };
-
-                var resultStr = Post(string.Format(URL_Search_PayType, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
-
-                if (!string.IsNullOrEmpty(resultStr))
-                {
-                    var defineResp = new
+                    var value = rows.Find(x => x.name == PayTypeName);
+                    if (value != null)
                     {
-                        data = new
-                        {
-                            total = 0,
-                            rows = new List<unit>()
-                        }
-                    };
-
-                    var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                    if (result != null && result.data != null)
-                    {
-                        var rows = result.data.rows;
-
-                        if (rows != null)
-                        {
-                            var value = rows.Find(x => x.name == PayTypeName);
-                            if (value != null)
-                            {
-                                return value.id;
-                            }
-                            return SavePayType(PayTypeName);
-                        }
+                        return value.id;
                     }
+                    return SavePayType(PayTypeName);
                 }
             }
             catch (Exception ex)
@@ -1015,36 +865,31 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
 
         /// <summary>
-        /// Returns the number of rows the service reports for a search, at least 1.
+        /// Searches by name and returns the rows found, or null when the reply is empty or has no
+        /// data. One row is asked for first; when the service reports more matches, the search is
+        /// sent again with that count as the page size, so every matching row is returned.
         /// </summary>
-        private int CountMatches(string urlFormat, string searchKey)
+        private List<unit> SearchRows(string urlFormat, string searchKey)
         {
-            var define = new
+            var defineResp = new
             {
-                per_page = 1,
-                search_key = searchKey
+                data = new
+                {
+                    total = 0,
+                    rows = new List<unit>()
+                }
             };
 
-            var resultStr = Post(string.Format(urlFormat, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(define));
+            var resultStr = Post(string.Format(urlFormat, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(new { per_page = 1, search_key = searchKey }));
+            var result = string.IsNullOrEmpty(resultStr) ? null : Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
 
-            if (!string.IsNullOrEmpty(resultStr))
+            if (result != null && result.data != null && result.data.total > 1)
             {
-                var defineResp = new
-                {
-                    data = new
-                    {
-                        total = 0
-                    }
-                };
-
-                var result = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
-
-                if (result != null && result.data != null && result.data.total > 1)
-                {
-                    return result.data.total;
-                }
+                resultStr = Post(string.Format(urlFormat, this.AccessToken), Newtonsoft.Json.JsonConvert.SerializeObject(new { per_page = result.data.total, search_key = searchKey }));
+                result = string.IsNullOrEmpty(resultStr) ? null : Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(resultStr, defineResp);
             }
-            return 1;
+
+            return result != null && result.data != null ? result.data.rows : null;
         }
 
         private string GetTimeStamp()

@@ -517,12 +517,6 @@ namespace DALLALIN.RMS.Services
                                     };
                                 }
 
-                                // A missing pattern is already logged in the branches above, so
-                                // this line is reached only when payment was found.
-                                if (payment == null)
-                                {
-                                    LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
-                                }
                                 var paymentInfo = item.CreatePaymentInfo();
                                 paymentInfo.ConsumptionId = settle.Consumption.ConsumptionId;
                                 try

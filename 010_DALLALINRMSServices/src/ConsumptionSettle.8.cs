@@ -102,10 +102,6 @@ namespace DALLALIN.RMS.Services
                 foreach (var dish in Dishes) {
                     if (!dish.IsMultiDishChild && !dish.IsPackageDishChild) {
                         dish.DiningOrderId = this.MainOrder.Order.OrderId;
-                        // The id is replaced again here only when no child points at the dish, so
-                        // a top-level set-meal main keeps the id written into its children's
-                        // BelongOrderDishId.
-                        if (!OrderDishExtend.GetPackageChildAndMultiDishes(Dishes, dish.OrderDishId).Any()) dish.OrderDishId = SnowFlakeUtil.GetId();
                         dish.CreatedOn = RMSDateTime.Now;
                         dish.OrderDate = RMSDateTime.Now;
                         // ReturnOrderDishId is set to the dish's own new id, which marks it as a

@@ -243,21 +243,17 @@ namespace DALLALIN.RMS.Services.BarcodePay
                     if (!retryFlag)
                     {
                         lastResult = this.Pay.RefundPay(outTradeNo, outRefundNo, refundAmount, totalAmount);
-                        if (lastResult.Status == OnlinePayResultStatus.TimeOut || lastResult.Status == OnlinePayResultStatus.Unknown)
-                        {
-                            throw new Exception("可能网络错误，尝试重试");
-                        }
                     }
                     else
                     {
                         //网络错误，继续查询
                         lastResult = this.Pay.RefundPayQuery(string.Empty, outTradeNo, outRefundNo);
-                        // A status query that times out or is unknown is turned into an exception
-                        // so the same retry path handles it.
-                        if (lastResult.Status == OnlinePayResultStatus.TimeOut || lastResult.Status == OnlinePayResultStatus.Unknown)
-                        {
-                            throw new Exception("可能网络错误，尝试重试");
-                        }
+                    }
+                    // A refund or status query that times out or is unknown is turned into an
+                    // exception so the same retry path handles it.
+                    if (lastResult.Status == OnlinePayResultStatus.TimeOut || lastResult.Status == OnlinePayResultStatus.Unknown)
+                    {
+                        throw new Exception("可能网络错误，尝试重试");
                     }
                     break;
                 }

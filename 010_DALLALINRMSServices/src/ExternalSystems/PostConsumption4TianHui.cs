@@ -189,14 +189,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
 
             // Each file is uploaded and removed from the claim list one at a time, 50 ms apart.
-            foreach (var fileName in list)
+            foreach (var fileName in claimed)
             {
-                //判断账单是否被读取
-                lock (locker)
-                {
-                    if (!claimed.Contains(fileName)) continue;
-                }
-
                 try
                 {
                     //上传文件

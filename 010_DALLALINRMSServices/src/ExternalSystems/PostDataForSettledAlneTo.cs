@@ -164,14 +164,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             foreach (string f in claimed)
             {
-                lock (locker)
-                {
-                    // A file is skipped when another run has already finished and removed it from
-                    // the shared list.
-                    if (!_hasSentOrders.Contains(f))
-                        continue;
-                }
-
                 try
                 {
                     AlneToData posteSales = SerializerUtil.DeserializeFormFileWithJSON<AlneToData>(f);

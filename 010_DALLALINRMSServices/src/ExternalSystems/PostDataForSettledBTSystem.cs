@@ -227,16 +227,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     }
                 }
                 // 重发订单
-                foreach (var path in filePaths)
+                foreach (var path in claimed)
                 {
-                    lock (locker)
-                    {
-                        if (!claimed.Contains(path))
-                        {
-                            continue;
-                        }
-                    }
-
                     try
                     {
                         // 如果文件是2天内的，则发送，否则丢弃

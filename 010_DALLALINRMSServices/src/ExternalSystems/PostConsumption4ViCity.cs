@@ -44,6 +44,14 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             _postEndHandle = new PostEndHandle4ExternalSys4ViCity();
             return _postEndHandle;
         }
+        /// <summary>
+        /// One file per store and business date, always stamped 235959, so every bill of a day is
+        /// appended to the same file and a new file appears only when the business date changes.
+        /// </summary>
+        private static string DayFileName(ConsumptionSettlement consumption)
+        {
+            return ViCityConfig.Intance.storecode + consumption.BusinessDate.ToString("yyyyMMdd") + "235959.txt";
+        }
         private void Write2File(ConsumptionSettlement consumption)
         {
             try
@@ -60,10 +68,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LogUtil.Error("创建喜荟城对接接口文件目录[" + _rootFilePath + "]失败", ex);
                 return;
             }
-            // One file per store and business date, always stamped 235959, so every bill of a day
-            // is appended to the same file and a new file appears only when the business date
-            // changes.
-            string filePath = Path.Combine(_rootFilePath, ViCityConfig.Intance.storecode + consumption.BusinessDate.ToString("yyyyMMdd") + "235959.txt");
+            string filePath = Path.Combine(_rootFilePath, DayFileName(consumption));
             StringBuilder b = new StringBuilder();
             b.Append(ViCityConfig.Intance.storecode);
             b.Append("\t");
@@ -142,7 +147,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // are retried on each bill.
             FileInfo[] files = directoryInfo.GetFiles();
             List<string> existsFiles = CRMAPIUtil.CallRemotingFTPFileList(remotingftp, ViCityConfig.Intance.ftpuserid, ViCityConfig.Intance.ftppassword);
-            string currentFileName = ViCityConfig.Intance.storecode + consumption.BusinessDate.ToString("yyyyMMdd") + "235959.txt";
+            string currentFileName = DayFileName(consumption);
             foreach (FileInfo item in files)
             {
                 // A file is skipped once its name exists remotely, except the file of this bill's

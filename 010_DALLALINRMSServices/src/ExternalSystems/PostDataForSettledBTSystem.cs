@@ -265,7 +265,17 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
 
         /// <summary>
+        /// The retry file of a bill: the bill number plus the time of day of the bill date, for
+        /// example S001_143005.txt.
+        /// </summary>
+        private static string RetryFile(t_hlss_h info)
+        {
+            return Path.Combine(filePath, info.saleno + "_" + info.saledate.ToString("HHmmss") + ".txt");
+        }
+
+        /// <summary>
         /// Saves a bill that could not be written now, using the same file name as DatabaseOperate.
+        /// Its callers create the folder first.
         /// </summary>
         private static void SaveForRetry(t_hlss_h info)
         {
@@ -275,11 +285,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
             try
             {
-                var filePathString = Path.Combine(filePath, info.saleno + "_" + info.saledate.ToString("HHmmss") + ".txt");
-                if (!Directory.Exists(filePath))
-                {
-                    Directory.CreateDirectory(filePath);
-                }
+                var filePathString = RetryFile(info);
                 if (!File.Exists(filePathString))
                 {
                     SerializerUtil.SerializeToFileWithJSON(info, filePathString);
@@ -324,10 +330,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             if (info != null)
             {
-                // The file name is the bill number plus the time of day of the bill date, for
-                // example S001_143005.txt. The same bill always maps to the same file, so a retry
-                // deletes or keeps the very file it came from.
-                var filePathString = Path.Combine(filePath, info.saleno + "_" + info.saledate.ToString("HHmmss") + ".txt");
+                // The same bill always maps to the same file, so a retry deletes or keeps the very
+                // file it came from.
+                var filePathString = RetryFile(info);
 
                 // Any value other than "sqlserver", including an empty one, selects the Sybase
                 // path.

@@ -276,14 +276,14 @@ public class LabelPrintTool : BaseTool
 		int offsetY = PrinterInfo?.OffsetY ?? 0;
 		var w = bitmapWidth;
 		var h = bitmapHeight;
-		// The offset is taken off the canvas size here while the rows are drawn; the paper size
-		// is put back in the fields once drawing is done.
-		bitmapWidth = bitmapWidth - offsetX;
-		bitmapHeight = bitmapHeight - offsetY;
+		// The rows are drawn on a canvas the paper size less the offset; the fields keep the
+		// paper size.
+		var drawW = w - offsetX;
+		var drawH = h - offsetY;
 
 		// Turning is set on the canvas before any drawing, so every later draw call is rotated 180
 		// degrees about the centre.
-		var b = new SKBitmap(bitmapWidth, bitmapHeight);
+		var b = new SKBitmap(drawW, drawH);
 		using var canvas = new SKCanvas(b);
 
 		// 翻转打印：旋转180度
@@ -312,9 +312,9 @@ public class LabelPrintTool : BaseTool
 			var rowWidth = item.Width;
 			// Width is clipped to the bitmap edge only when more than 10 px of room is left; a row
 			// that starts nearer the edge keeps its template width and runs off the canvas.
-			if (rowWidth + rowX > bitmapWidth && bitmapWidth - rowX > 10)
+			if (rowWidth + rowX > drawW && drawW - rowX > 10)
 			{
-				rowWidth = bitmapWidth - rowX;
+				rowWidth = drawW - rowX;
 			}
 			var rowHeight = item.Height;
 			if (item.IsBarcode)
@@ -358,9 +358,9 @@ public class LabelPrintTool : BaseTool
 							var bmp = SKBitmap.Decode(url);
 							// Wider pictures are scaled to the canvas width less 20 px, keeping
 							// the aspect ratio, e.g. 600x300 on a 319 px canvas gives 299x149.
-							if (bmp.Width > bitmapWidth)
+							if (bmp.Width > drawW)
 							{
-								var wx = bitmapWidth - 20;
+								var wx = drawW - 20;
 								var hx = wx * bmp.Height / bmp.Width;
 								bmp = bmp.Resize(new SKImageInfo(wx, hx), SKFilterQuality.High);
 							}
@@ -375,12 +375,10 @@ public class LabelPrintTool : BaseTool
 				}
 				else
 				{
-					DrawContent(canvas, paint, item);
+					DrawContent(canvas, paint, item, drawW);
 				}
 			}
 		}
-		bitmapWidth = w;
-		bitmapHeight = h;
 		// When an offset is set, the shrunk drawing is pasted into a paper-sized white bitmap at
 		// (offsetX, offsetY), e.g. 320x240 with offset 8,0 draws a 312x240 image at x=8. Under
 		// upside-down printing it is pasted at 0,0, because after the 180 degree turn the margin
@@ -403,7 +401,7 @@ public class LabelPrintTool : BaseTool
 		return await Task.FromResult(b);
 	}
 
-	private void DrawContent(SKCanvas canvas, SKPaint paint, LabelPrintRowData item)
+	private void DrawContent(SKCanvas canvas, SKPaint paint, LabelPrintRowData item, int canvasWidth)
 	{
 		var font = new SKFont();
 		font.Typeface = SKTypeface.FromFamilyName("黑体");
@@ -424,9 +422,9 @@ public class LabelPrintTool : BaseTool
 		float width = item.Width;
 		float height = item.Height;
 		// 检查是否超出图片宽度
-		if (width + drawX > bitmapWidth && bitmapWidth - drawX > 10)
+		if (width + drawX > canvasWidth && canvasWidth - drawX > 10)
 		{
-			width = bitmapWidth - drawX;
+			width = canvasWidth - drawX;
 		}
 		// Text too wide for the row is first measured again at size 12 when ExceedWidth is 1, and
 		// is wrapped only if it still does not fit.

@@ -81,8 +81,6 @@ CREATE TABLE IF NOT EXISTS finger_tmp
                 #endregion
 
                 List<FingerStaffModel> newList = new List<FingerStaffModel>();
-                if (!SqlFingerStaff.ExistsConfig || (SqlFingerStaff as SqlServerFinger)?.Config == null)
-                    throw new MessageException("同步指纹数据错误:配置文件不存在或读取失败");
                 List<FingerStaffModel> list = SqlFingerStaff.GetStaffs(GetCountAction);
                 // Rows are deleted only after GetStaffs succeeds, so if the external read fails,
                 // the old local data is kept.
@@ -153,13 +151,13 @@ CREATE TABLE IF NOT EXISTS finger_tmp
         }
 
         /// <summary>
-        /// Returns an empty list when there is no config file or it could not be read. Read errors
-        /// are logged and rethrown as MessageException.
+        /// Throws MessageException when there is no config file or it could not be read. Read
+        /// errors are logged and rethrown as MessageException.
         /// </summary>
         public List<FingerStaffModel> GetStaffs(Action<int> act)
         {
-            if (!ExistsConfig) return new List<FingerStaffModel>();
-            if (Config == null) return new List<FingerStaffModel>();
+            if (!ExistsConfig || Config == null)
+                throw new MessageException("同步指纹数据错误:配置文件不存在或读取失败");
 
             List<FingerStaffModel> list = new List<FingerStaffModel>();
 

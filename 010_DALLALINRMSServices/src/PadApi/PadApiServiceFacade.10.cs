@@ -306,34 +306,31 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // Free dishes are always checked for permission and get an authorization record,
             // whatever the request's user authorization flag says.
-            if (orderDishes.Exists(o => o.IsFreeDish == 1))
+            // The count is turned into a string and back into a number. Only a result above
+            // zero triggers the free-dish permission check.
+            var dishCount = orderDishes.Where(o => o.IsFreeDish == 1).Count().ToString();
+            if (Convert.ToInt32(dishCount) > 0)
             {
-                // The count is turned into a string and back into a number. Only a result above
-                // zero triggers the free-dish permission check.
-                var dishCount = orderDishes.Where(o => o.IsFreeDish == 1).Count().ToString();
-                if (Convert.ToInt32(dishCount) > 0)
+                CheckRole(Infrastructure.POSSystem.Operation.赠菜, "");
+                orderDishes.ForEach(o =>
                 {
-                    CheckRole(Infrastructure.POSSystem.Operation.赠菜, "");
-                    orderDishes.ForEach(o =>
+                    if (o.IsFreeDish == 1)         //点免费菜
                     {
-                        if (o.IsFreeDish == 1)         //点免费菜
-                        {
-                            OrderDishOperationAuthorizerInfo info = new OrderDishOperationAuthorizerInfo();
-                            info.OperationType = 1;
-                            info.Operator = (int)ServiceContext.Current.User.StaffId;
-                            info.Authorizer = PadApiHelper.GetOperateAuthorizer(_request);
-                            info.AuthorizeTime = DateTime.Now;
-                            info.OrderDishId = o.OrderDishId;
-                            info.StatusCode = 1;
-                            info.OperationAuthorizerId = SnowFlakeUtil.GetId();
-                            // Each free dish gets a new list, which replaces any authorization
-                            // records it already carried. Operation type 1 and status 1 mark the
-                            // record as a free-dish authorization.
-                            o.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>();
-                            o.OperationAuthorizers.Add(info);
-                        }
-                    });
-                }
+                        OrderDishOperationAuthorizerInfo info = new OrderDishOperationAuthorizerInfo();
+                        info.OperationType = 1;
+                        info.Operator = (int)ServiceContext.Current.User.StaffId;
+                        info.Authorizer = PadApiHelper.GetOperateAuthorizer(_request);
+                        info.AuthorizeTime = DateTime.Now;
+                        info.OrderDishId = o.OrderDishId;
+                        info.StatusCode = 1;
+                        info.OperationAuthorizerId = SnowFlakeUtil.GetId();
+                        // Each free dish gets a new list, which replaces any authorization
+                        // records it already carried. Operation type 1 and status 1 mark the
+                        // record as a free-dish authorization.
+                        o.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>();
+                        o.OperationAuthorizers.Add(info);
+                    }
+                });
             }
 
             // Cached per-user order data is cleared before the settle object loads, so earlier

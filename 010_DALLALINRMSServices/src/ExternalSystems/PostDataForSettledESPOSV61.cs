@@ -284,14 +284,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     }
                 }
 
-                foreach (var path in list)
+                foreach (var path in claimed)
                 {
-                    lock (locker)
-                    {
-                        // 确保多线程访问共享资源列表时的线程安全
-                        if (!claimed.Contains(path)) continue;
-                    }
-
                     try
                     {
                         var order = SerializerUtil.DeserializeFormFileWithJSON<SalesTransLiteV61Request>(path);

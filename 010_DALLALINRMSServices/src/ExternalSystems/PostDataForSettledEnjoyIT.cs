@@ -211,15 +211,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                         }
                     }
 
-                    foreach (string postFile in postFiles)
+                    foreach (string postFile in claimed)
                     {
-                        lock (locker)
-                        {
-                            if (!claimed.Contains(postFile))
-                            {
-                                continue;
-                            }
-                        }
                         try
                         {
                             var modify = SerializerUtil.DeserializeFormFileWithJSON<SalesMain>(postFile);

@@ -277,14 +277,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
             }
 
-            foreach (string file in files)
+            foreach (string file in claimed)
             {
-                lock (locker)
-                {
-                    if (!claimed.Contains(file))
-                        continue;
-                }
-
                 try
                 {
                     var savedata = SerializerUtil.DeserializeFormFileWithJSON<SalesTransLiteV61Request>(file);

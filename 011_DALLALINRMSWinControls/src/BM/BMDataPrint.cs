@@ -661,7 +661,7 @@ namespace DALLALIN.RMS.WinControls.BM
             int tmpLeft = e.MarginBounds.Left;
             int striderWith = 0;
             int pageNum = 1;
-            HeaderHeight = 0;
+            HeaderHeight = MeasureColumnHeaderHeight(e.Graphics);
             foreach (DataGridViewColumn col in dgv.dataGridView1.Columns)
             {
                 if (SelectedColumns.Contains(col.Name))
@@ -688,10 +688,6 @@ namespace DALLALIN.RMS.WinControls.BM
                             pageAndCols[pageNum].Add(col.Name);
                         }
                     }
-                    // This keeps the tallest header of the selected columns, each wrapped to its
-                    // column's width, plus 11.
-                    HeaderHeight = Math.Max(HeaderHeight, (int)e.Graphics.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11);
-
                     // Existing entries are kept, so positions recorded earlier stay in place until
                     // ResetPager clears them.
                     if (!ColumnLefts.ContainsKey(col.Name))
@@ -900,14 +896,7 @@ namespace DALLALIN.RMS.WinControls.BM
             height += 4;
 
             //列头高度
-            int colHeaderHeight = 0;
-            foreach (DataGridViewColumn col in dgv.dataGridView1.Columns)
-            {
-                if (SelectedColumns.Contains(col.Name))
-                {
-                    colHeaderHeight = Math.Max(colHeaderHeight, (int)graphics.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11);
-                }
-            }
+            int colHeaderHeight = MeasureColumnHeaderHeight(graphics);
             if (dgv.SpanColumns != null && dgv.SpanColumns.Count > 0)
             {
                 colHeaderHeight = 42;
@@ -915,6 +904,23 @@ namespace DALLALIN.RMS.WinControls.BM
             height += colHeaderHeight;
             // A Graphics object from CreateGraphics has to be disposed by the caller.
             graphics.Dispose();
+            return height;
+        }
+
+        /// <summary>
+        /// Returns the tallest header of the selected columns, each wrapped to its column's width,
+        /// plus 11, or 0 when no column is selected.
+        /// </summary>
+        private int MeasureColumnHeaderHeight(Graphics g)
+        {
+            int height = 0;
+            foreach (DataGridViewColumn col in dgv.dataGridView1.Columns)
+            {
+                if (SelectedColumns.Contains(col.Name))
+                {
+                    height = Math.Max(height, (int)g.MeasureString(col.HeaderText, PrintFont, col.Width).Height + 11);
+                }
+            }
             return height;
         }
         #endregion

@@ -43,7 +43,6 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
         }
         private bool IsCustom;
         private Dictionary<string, Tuple<DateTime, DateTime>> dicDate = new Dictionary<string, Tuple<DateTime, DateTime>>();
-        private DateTime minDate = DALLALIN.RMS.Infrastructure.RMSDateTime.Now;
         [System.ComponentModel.Browsable(true)]
         public DateTimePicker DtpStartDate
         {

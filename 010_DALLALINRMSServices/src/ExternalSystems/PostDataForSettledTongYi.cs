@@ -283,6 +283,14 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
 
         /// <summary>
+        /// The retry file name is the bill code plus the payment time as HHmmss.
+        /// </summary>
+        private static string RetryFile(BilSaleM_out info)
+        {
+            return Path.Combine(filePath, $"{info.XS_BILL}_{info.VALIDDATE.ToString("HHmmss")}.txt");
+        }
+
+        /// <summary>
         /// Saves a bill that could not be written now, using the same file name as DatabaseOperate.
         /// </summary>
         private static void SaveForRetry(BilSaleM_out info)
@@ -293,7 +301,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
             try
             {
-                string fileInfo = Path.Combine(filePath, $"{info.XS_BILL}_{info.VALIDDATE.ToString("HHmmss")}.txt");
+                string fileInfo = RetryFile(info);
                 if (!File.Exists(fileInfo))
                 {
                     SerializerUtil.SerializeToFileWithJSON(info, fileInfo);
@@ -344,9 +352,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 return;
             }
 
-            // The retry file name is the bill code plus the payment time as HHmmss. A successful
-            // send deletes the same path.
-            string fileInfo = Path.Combine(filePath, $"{info.XS_BILL}_{info.VALIDDATE.ToString("HHmmss")}.txt");
+            // A successful send deletes the retry file.
+            string fileInfo = RetryFile(info);
 
             SqlConnection connection = null;
             SqlTransaction sqlTransaction = null;

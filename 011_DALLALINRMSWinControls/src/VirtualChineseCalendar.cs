@@ -349,7 +349,7 @@ namespace DALLALIN.RMS.WinControls
 
                         // GetControlPoint maps Location through the parent to screen
                         // coordinates, so the top-level form's position is included in the result.
-                        Point pointTemp = GetControlPoint(_inputControl);
+                        Point pointTemp = POS.Forms.SimpleKeyboard.GetControlPoint(_inputControl);
                         // Placed 1 px below the control. If that runs past the primary screen's
                         // bottom, it flips above: control at Y=700, height 24, popup 326, screen
                         // 768 gives 725, then 725-24-2-326=373, ending 1 px above the control.
@@ -364,16 +364,6 @@ namespace DALLALIN.RMS.WinControls
                     }
                 }
             }
-        }
-
-        private Point GetControlPoint(Control control)
-        {
-            if (control == null)
-                return new Point(0, 0);
-
-            if (control.Parent == null)
-                return control.Location;
-            return control.Parent.PointToScreen(control.Location);
         }
 
         // 子窗体的 监听 任务

@@ -272,7 +272,7 @@ namespace DALLALIN.RMS.WinControls
                     if (_inputControl != null)
                     {
                         _inputControl.Focus();
-                        var controlPoint = GetControlPoint(_inputControl);
+                        var controlPoint = POS.Forms.SimpleKeyboard.GetControlPoint(_inputControl);
                         // The keyboard opens 1px below the field. Example: field Y=600, height 30,
                         // screen height 768. 631 + 261 overflows the screen, so Y becomes 631 - 30
                         // - 2 - 261 = 338, which ends 1px above the field.
@@ -291,26 +291,6 @@ namespace DALLALIN.RMS.WinControls
                     }
                 }
             }
-        }
-
-
-        /// <summary>
-        /// This maps Location through the parent's client area, which includes any border and
-        /// caption offset. A top-level Location is already in screen coordinates.
-        /// </summary>
-        private Point GetControlPoint(Control control)
-        {
-            if (control == null)
-            {
-                return new Point(0, 0);
-            }
-            if (control.Parent != null)
-            {
-                return control.Parent.PointToScreen(control.Location);
-            }
-            var parentP = GetControlPoint(control.Parent);
-            var myP = control.Location;
-            return new Point(parentP.X + myP.X, parentP.Y + myP.Y);
         }
 
         /// <summary>

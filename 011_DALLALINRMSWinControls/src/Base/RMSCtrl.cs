@@ -139,9 +139,7 @@ namespace DALLALIN.RMS.WinControls.Base
             {
                 return control.Parent.PointToScreen(control.Location);
             }
-            Point parentPoint = GetControlPoint(control.Parent);
-            Point pt = control.Location;
-            return new Point(parentPoint.X + pt.X, parentPoint.Y + pt.Y);
+            return control.Location;
         }
 
 

@@ -38,11 +38,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 return new Point(0, 0);
             if (control.Parent != null)
                 return control.Parent.PointToScreen(control.Location);
-
-            Point point = GetControlPoint(control.Parent);
-            Point location = control.Location;
-            Point mpoint = new Point(point.X + location.X, point.Y + location.Y);
-            return mpoint;
+            return control.Location;
         }
         #endregion
 

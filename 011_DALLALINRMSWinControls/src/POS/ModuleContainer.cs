@@ -235,14 +235,7 @@ namespace DALLALIN.RMS.WinControls.POS
         private void InitControl()
         {
             // Cached popups are disposed and dropped. The current subForm is disposed as well.
-            if (subForms != null)
-            {
-                foreach (var form in subForms.Values)
-                {
-                    form.Dispose();
-                }
-                subForms.Clear();
-            }
+            DisposeSubForms();
             if (subForm != null)
             {
                 subForm.Dispose();
@@ -336,10 +329,18 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
             }
 
-            // Old buttons are removed and then disposed.
+            ReplaceBodyButtons(buttons.ToArray());
+        }
+
+        /// <summary>
+        /// Puts the given buttons in the body in place of the old ones, which are removed and then
+        /// disposed.
+        /// </summary>
+        protected void ReplaceBodyButtons(Control[] buttons)
+        {
             var oldButtons = this.fplBody.Controls.Cast<Control>().ToList();
             this.fplBody.Controls.Clear();
-            this.fplBody.Controls.AddRange(buttons.ToArray());
+            this.fplBody.Controls.AddRange(buttons);
             oldButtons.ForEach(c => c.Dispose());
         }
 
@@ -424,7 +425,16 @@ namespace DALLALIN.RMS.WinControls.POS
             {
                 components.Dispose();
             }
-            if (disposing && subForms != null)
+            if (disposing)
+            {
+                DisposeSubForms();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void DisposeSubForms()
+        {
+            if (subForms != null)
             {
                 foreach (var form in subForms.Values)
                 {
@@ -432,7 +442,6 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
                 subForms.Clear();
             }
-            base.Dispose(disposing);
         }
 
         #region Windows 窗体设计器生成的代码

@@ -208,14 +208,7 @@ namespace DALLALIN.RMS.WinControls.POS
         /// </summary>
         private void InitControl()
         {
-            if (subForms != null)
-            {
-                foreach (var form in subForms.Values)
-                {
-                    form.Dispose();
-                }
-                subForms.Clear();
-            }
+            DisposeSubForms();
 
             if (subForm != null)
             {
@@ -252,10 +245,7 @@ namespace DALLALIN.RMS.WinControls.POS
                     list.Add(btn);
                 }
             }
-            var oldButtons = fplBody.Controls.Cast<Control>().ToList();
-            fplBody.Controls.Clear();
-            fplBody.Controls.AddRange(list.ToArray());
-            oldButtons.ForEach(b => b.Dispose());
+            ReplaceBodyButtons(list.ToArray());
         }
 
         /// <summary>
@@ -367,7 +357,16 @@ namespace DALLALIN.RMS.WinControls.POS
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && subForms != null)
+            if (disposing)
+            {
+                DisposeSubForms();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void DisposeSubForms()
+        {
+            if (subForms != null)
             {
                 foreach (var form in subForms.Values)
                 {
@@ -375,7 +374,6 @@ namespace DALLALIN.RMS.WinControls.POS
                 }
                 subForms.Clear();
             }
-            base.Dispose(disposing);
         }
     }
 }

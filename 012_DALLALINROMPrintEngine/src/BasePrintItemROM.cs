@@ -4,6 +4,7 @@ using DALLALIN.RMS.DTO.DataModel;
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.PrintModel.ROM;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 namespace DALLALIN.ROM.PrintEngine
@@ -19,9 +20,9 @@ namespace DALLALIN.ROM.PrintEngine
         private PrintFormatDetailModel _PrintFormatDetailModel;
         /// <summary>
         /// Getter cache shared by all items, keyed by "&lt;data source type&gt;_&lt;ItemKey&gt;",
-        /// so reflection runs once per pair; a missing property is cached as null.
+        /// so each pair keeps the first getter stored for it; a missing property is cached as null.
         /// </summary>
-        private static Dictionary<string, MethodInfo> methodList = new Dictionary<string, MethodInfo>();
+        private static readonly ConcurrentDictionary<string, MethodInfo> methodList = new ConcurrentDictionary<string, MethodInfo>();
         public abstract string ItemKey { get; }
         public virtual object Value
         {
@@ -130,23 +131,11 @@ namespace DALLALIN.ROM.PrintEngine
         {
             Type type = printItem.PrintPage.DataSource.GetType();
             string key = type.ToString() + "_" + printItem.ItemKey;
-            // Locks on the shared dictionary itself, so every read and write of it is serialized.
-            lock (methodList)
+            return methodList.GetOrAdd(key, k =>
             {
-                if (!methodList.ContainsKey(key))
-                {
-                    PropertyInfo property = type.GetProperty(printItem.ItemKey);
-                    if (!ReferenceEquals(property, null))
-                    {
-                        methodList[key] = property.GetGetMethod();
-                    }
-                    else
-                    {
-                        methodList[key] = null;
-                    }
-                }
-                return methodList[key];
-            }
+                PropertyInfo property = type.GetProperty(printItem.ItemKey);
+                return ReferenceEquals(property, null) ? null : property.GetGetMethod();
+            });
         }
         /// <summary>
         /// Shallow copy: the cached value, page and format models stay shared with the original.

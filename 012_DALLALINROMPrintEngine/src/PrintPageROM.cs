@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
@@ -169,12 +170,9 @@ namespace DALLALIN.ROM.PrintEngine
         /// <summary>
         /// 根据类型创建实例
         /// </summary>
-        private static Dictionary<Type, CreatePrintItemDelegate> _createInstanceDelegateList = new Dictionary<Type, CreatePrintItemDelegate>();
+        private static readonly ConcurrentDictionary<Type, CreatePrintItemDelegate> _createInstanceDelegateList = new ConcurrentDictionary<Type, CreatePrintItemDelegate>();
 
-        private static Dictionary<Type, CreateLoopPrintItemDelegate> _createLoopPrintItemDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>();
-
-        private static object lockerCreatePrintItemDelegate = new object();
-        private static object lockerCreateLoopPrintItemDelegate = new object();
+        private static readonly ConcurrentDictionary<Type, CreateLoopPrintItemDelegate> _createLoopPrintItemDelegateList = new ConcurrentDictionary<Type, CreateLoopPrintItemDelegate>();
         /// <summary>
         /// 根据类型创建实例
         /// </summary>
@@ -186,68 +184,45 @@ namespace DALLALIN.ROM.PrintEngine
             switch (prtLoopType)
             {
                 case PrtLoopType.None:
-                    CreatePrintItemDelegate dele;
-                    if (!_createInstanceDelegateList.TryGetValue(objectType, out dele))
+                    // Two threads that miss at the same time may both build a delegate, but only
+                    // the first one stored is kept and returned to both, so each type has one.
+                    return _createInstanceDelegateList.GetOrAdd(objectType, type =>
                     {
-                        // Checked once without the lock for speed and again inside it, so two
-                        // threads that miss at the same time build only one delegate per type; the
-                        // second check sees the entry the first thread stored.
-                        lock (lockerCreatePrintItemDelegate)
-                        {
-                            if (!_createInstanceDelegateList.TryGetValue(objectType, out dele))
-                            {
-                                // The generated method only loads its one argument, calls the
-                                // constructor taking a PrintFormatDetailModel and returns the new
-                                // object, which avoids reflection cost on every print item after
-                                // the first of each type.
-                                DynamicMethod method = new DynamicMethod("Create_" + objectType.Name, objectType, new Type[] { typeof(PrintFormatDetailModel) });
-                                var ctor = objectType.GetConstructor(new Type[] { typeof(PrintFormatDetailModel) });
-                                var generator = method.GetILGenerator();
-                                generator.Emit(OpCodes.Ldarg_0);
-                                generator.Emit(OpCodes.Newobj, ctor);
-                                generator.Emit(OpCodes.Ret);
-                                dele =
-                                    (CreatePrintItemDelegate)
-                                        method.CreateDelegate(typeof(CreatePrintItemDelegate));
-                                var newDelegateList = new Dictionary<Type, CreatePrintItemDelegate>(_createInstanceDelegateList);
-                                newDelegateList[objectType] = dele;
-                                _createInstanceDelegateList = newDelegateList;
-                            }
-                        }
-                    }
-                    return dele;
+                        // The generated method only loads its one argument, calls the
+                        // constructor taking a PrintFormatDetailModel and returns the new
+                        // object, which avoids reflection cost on every print item after
+                        // the first of each type.
+                        DynamicMethod method = new DynamicMethod("Create_" + type.Name, type, new Type[] { typeof(PrintFormatDetailModel) });
+                        var ctor = type.GetConstructor(new Type[] { typeof(PrintFormatDetailModel) });
+                        var generator = method.GetILGenerator();
+                        generator.Emit(OpCodes.Ldarg_0);
+                        generator.Emit(OpCodes.Newobj, ctor);
+                        generator.Emit(OpCodes.Ret);
+                        return
+                            (CreatePrintItemDelegate)
+                                method.CreateDelegate(typeof(CreatePrintItemDelegate));
+                    });
                 case PrtLoopType.ExchangeDishLoop:
                 // All three loop types share one delegate cache keyed by item type, since they
                 // call the same two-argument constructor.
                 case PrtLoopType.CreditDetailLoop:
                 case PrtLoopType.PaymentPatternLoop:
-                    CreateLoopPrintItemDelegate loopDele;
-                    if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out loopDele))
+                    return _createLoopPrintItemDelegateList.GetOrAdd(objectType, type =>
                     {
-                        lock (lockerCreateLoopPrintItemDelegate)
-                        {
-                            if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out loopDele))
-                            {
-                                // Loop items need a constructor taking (PrintFormatDetailModel,
-                                // object); the second argument is the current element of the
-                                // repeated list, passed through unchanged.
-                                DynamicMethod method = new DynamicMethod("Create_" + objectType.Name, objectType, new Type[] { typeof(PrintFormatDetailModel), typeof(object) });
-                                var ctor = objectType.GetConstructor(new Type[] { typeof(PrintFormatDetailModel), typeof(object) });
-                                var generator = method.GetILGenerator();
-                                generator.Emit(OpCodes.Ldarg_0);
-                                generator.Emit(OpCodes.Ldarg_1);
-                                generator.Emit(OpCodes.Newobj, ctor);
-                                generator.Emit(OpCodes.Ret);
-                                loopDele =
-                                    (CreateLoopPrintItemDelegate)
-                                        method.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
-                                var newLoopDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>(_createLoopPrintItemDelegateList);
-                                newLoopDelegateList[objectType] = loopDele;
-                                _createLoopPrintItemDelegateList = newLoopDelegateList;
-                            }
-                        }
-                    }
-                    return loopDele;
+                        // Loop items need a constructor taking (PrintFormatDetailModel,
+                        // object); the second argument is the current element of the
+                        // repeated list, passed through unchanged.
+                        DynamicMethod method = new DynamicMethod("Create_" + type.Name, type, new Type[] { typeof(PrintFormatDetailModel), typeof(object) });
+                        var ctor = type.GetConstructor(new Type[] { typeof(PrintFormatDetailModel), typeof(object) });
+                        var generator = method.GetILGenerator();
+                        generator.Emit(OpCodes.Ldarg_0);
+                        generator.Emit(OpCodes.Ldarg_1);
+                        generator.Emit(OpCodes.Newobj, ctor);
+                        generator.Emit(OpCodes.Ret);
+                        return
+                            (CreateLoopPrintItemDelegate)
+                                method.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
+                    });
             }
             // Any other loop type gets null, and the caller's cast then yields null, so calling it
             // throws inside the try and the item is logged and skipped.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -53,14 +54,11 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
         public delegate object CreatePrintItemDelegate(PosPrintFormatDetailInfo format);
 
-        private static Dictionary<Type, CreatePrintItemDelegate> _createInstanceDelegateList = new Dictionary<Type, CreatePrintItemDelegate>();
+        private static readonly ConcurrentDictionary<Type, CreatePrintItemDelegate> _createInstanceDelegateList = new ConcurrentDictionary<Type, CreatePrintItemDelegate>();
 
         public delegate object CreateLoopPrintItemDelegate(PosPrintFormatDetailInfo format, object obj);
 
-        private static Dictionary<Type, CreateLoopPrintItemDelegate> _createLoopPrintItemDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>();
-
-        private static object lockerCreatePrintItemDelegate = new object();
-        private static object lockerCreateLoopPrintItemDelegate = new object();
+        private static readonly ConcurrentDictionary<Type, CreateLoopPrintItemDelegate> _createLoopPrintItemDelegateList = new ConcurrentDictionary<Type, CreateLoopPrintItemDelegate>();
 
         private static readonly string nameSpace = typeof(PrintPage).Namespace;
 
@@ -473,37 +471,25 @@ namespace DALLALIN.RMS.Business.PrintEngine
             {
                 case PrtLoopType.None:
                     {
-                        CreatePrintItemDelegate d;
-                        // Double-checked lookup: the first read is unlocked for speed, the second
-                        // read under the lock keeps two threads from both emitting a method for
-                        // the same type. Each type is compiled once per process and the delegate
-                        // is reused for every later page.
-                        if (!_createInstanceDelegateList.TryGetValue(objectType, out d))
+                        // The first lookup of a type emits its method and the stored delegate is
+                        // reused for every later page. Two threads that miss at the same time may
+                        // both emit one, but only the first stored is kept and returned to both.
+                        return _createInstanceDelegateList.GetOrAdd(objectType, type =>
                         {
-                            lock (lockerCreatePrintItemDelegate)
-                            {
-                                if (!_createInstanceDelegateList.TryGetValue(objectType, out d))
-                                {
-                                    // The generated method pushes the format argument and calls
-                                    // the item type's (PosPrintFormatDetailInfo) constructor, so
-                                    // every NoLoop item type must declare exactly that public
-                                    // constructor; if it is absent, GetConstructor returns null
-                                    // and emitting Newobj fails, which CreatePrintItem logs and
-                                    // turns into a null item.
-                                    DynamicMethod dynamicMethod = new DynamicMethod("Create_" + objectType.Name, objectType, new Type[] { typeof(PosPrintFormatDetailInfo) });
-                                    ConstructorInfo c = objectType.GetConstructor(new Type[] { typeof(PosPrintFormatDetailInfo) });
-                                    ILGenerator iLGenerator = dynamicMethod.GetILGenerator();
-                                    iLGenerator.Emit(OpCodes.Ldarg_0);
-                                    iLGenerator.Emit(OpCodes.Newobj, c);
-                                    iLGenerator.Emit(OpCodes.Ret);
-                                    d = (CreatePrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreatePrintItemDelegate));
-                                    var newDelegateList = new Dictionary<Type, CreatePrintItemDelegate>(_createInstanceDelegateList);
-                                    newDelegateList[objectType] = d;
-                                    _createInstanceDelegateList = newDelegateList;
-                                }
-                            }
-                        }
-                        return d;
+                            // The generated method pushes the format argument and calls
+                            // the item type's (PosPrintFormatDetailInfo) constructor, so
+                            // every NoLoop item type must declare exactly that public
+                            // constructor; if it is absent, GetConstructor returns null
+                            // and emitting Newobj fails, which CreatePrintItem logs and
+                            // turns into a null item.
+                            DynamicMethod dynamicMethod = new DynamicMethod("Create_" + type.Name, type, new Type[] { typeof(PosPrintFormatDetailInfo) });
+                            ConstructorInfo c = type.GetConstructor(new Type[] { typeof(PosPrintFormatDetailInfo) });
+                            ILGenerator iLGenerator = dynamicMethod.GetILGenerator();
+                            iLGenerator.Emit(OpCodes.Ldarg_0);
+                            iLGenerator.Emit(OpCodes.Newobj, c);
+                            iLGenerator.Emit(OpCodes.Ret);
+                            return (CreatePrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreatePrintItemDelegate));
+                        });
                     }
                 case PrtLoopType.OrderDishLoop:
                 case PrtLoopType.PayPatternLoop:
@@ -533,32 +519,21 @@ namespace DALLALIN.RMS.Business.PrintEngine
                 case PrtLoopType.CreditMemberLoop:
                 case PrtLoopType.DiscountSchemeLoop:
                     {
-                        CreateLoopPrintItemDelegate d;
-                        if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out d))
+                        return _createLoopPrintItemDelegateList.GetOrAdd(objectType, type =>
                         {
-                            lock (lockerCreateLoopPrintItemDelegate)
-                            {
-                                if (!_createLoopPrintItemDelegateList.TryGetValue(objectType, out d))
-                                {
-                                    // Loop item types must declare a (PosPrintFormatDetailInfo,
-                                    // object) constructor; the object is the current row of the
-                                    // looped list, for example one OrderDish or one payment
-                                    // record, and the item type casts it itself.
-                                    DynamicMethod dynamicMethod = new DynamicMethod("Create_" + objectType.Name, objectType, new Type[] { typeof(PosPrintFormatDetailInfo), typeof(object) });
-                                    ConstructorInfo c = objectType.GetConstructor(new Type[] { typeof(PosPrintFormatDetailInfo), typeof(object) });
-                                    ILGenerator iLGenerator = dynamicMethod.GetILGenerator();
-                                    iLGenerator.Emit(OpCodes.Ldarg_0);
-                                    iLGenerator.Emit(OpCodes.Ldarg_1);
-                                    iLGenerator.Emit(OpCodes.Newobj, c);
-                                    iLGenerator.Emit(OpCodes.Ret);
-                                    d = (CreateLoopPrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
-                                    var newLoopDelegateList = new Dictionary<Type, CreateLoopPrintItemDelegate>(_createLoopPrintItemDelegateList);
-                                    newLoopDelegateList[objectType] = d;
-                                    _createLoopPrintItemDelegateList = newLoopDelegateList;
-                                }
-                            }
-                        }
-                        return d;
+                            // Loop item types must declare a (PosPrintFormatDetailInfo,
+                            // object) constructor; the object is the current row of the
+                            // looped list, for example one OrderDish or one payment
+                            // record, and the item type casts it itself.
+                            DynamicMethod dynamicMethod = new DynamicMethod("Create_" + type.Name, type, new Type[] { typeof(PosPrintFormatDetailInfo), typeof(object) });
+                            ConstructorInfo c = type.GetConstructor(new Type[] { typeof(PosPrintFormatDetailInfo), typeof(object) });
+                            ILGenerator iLGenerator = dynamicMethod.GetILGenerator();
+                            iLGenerator.Emit(OpCodes.Ldarg_0);
+                            iLGenerator.Emit(OpCodes.Ldarg_1);
+                            iLGenerator.Emit(OpCodes.Newobj, c);
+                            iLGenerator.Emit(OpCodes.Ret);
+                            return (CreateLoopPrintItemDelegate)dynamicMethod.CreateDelegate(typeof(CreateLoopPrintItemDelegate));
+                        });
                     }
             }
             // A loop type not listed above yields null, and the cast-and-invoke in CreatePrintItem

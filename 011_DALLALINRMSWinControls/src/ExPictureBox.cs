@@ -385,8 +385,6 @@ namespace DALLALIN.RMS.WinControls
                                 string number = numInt > 99 ? "99+" : _num.ToString();
                                 using (Font numYesFont = numInt > 99 ? new Font("宋体", 7.5f, FontStyle.Bold) : new Font("宋体", 9f, FontStyle.Bold))
                                 using (Font minSpaceFont = new System.Drawing.Font("宋体", 7.5f, FontStyle.Bold))
-                                using (SolidBrush redBrush = new SolidBrush(System.Drawing.Color.Red))
-                                using (SolidBrush whiteBrush = new SolidBrush(System.Drawing.Color.White))
                                 {
                                     // The circle is always sized from "99+" in the smaller font. Every
                                     // count therefore gets the same diameter, and only the text font
@@ -397,15 +395,15 @@ namespace DALLALIN.RMS.WinControls
                                     // The centre sits half the "99+" width in from the right edge and
                                     // one text height down. The circle is offset by a further 2.5 px
                                     // up and left.
-                                    pe.Graphics.FillEllipse(redBrush, _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
+                                    pe.Graphics.FillEllipse(Brushes.Red, _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
                                     PointF pointText = new PointF(_orgPoint.X - ((_sizeText.Width / 2) + 2), _orgPoint.Y - (minSpace.Height - 5) / 2 - 5);
-                                    pe.Graphics.DrawString(number, numYesFont, whiteBrush, pointText);
+                                    pe.Graphics.DrawString(number, numYesFont, Consts.WhiteBrush, pointText);
                                 }
                             }
                             else//默认样式
                             {
                                 string number = numInt > 99 ? "99+" : _num.ToString();
-                                using (Font numYesFont = numInt > 99 ? new Font("微软雅黑", 8f, FontStyle.Bold) : new Font("微软雅黑", 8f, FontStyle.Bold))
+                                using (Font numYesFont = new Font("微软雅黑", 8f, FontStyle.Bold))
                                 using (SolidBrush numBrush = new SolidBrush(_numColor))
                                 {
                                     SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
@@ -420,10 +418,9 @@ namespace DALLALIN.RMS.WinControls
                         #region 文职
                         string number = _num;
                         using (Font numYesFont = new Font("微软雅黑", 9f, FontStyle.Bold))
-                        using (SolidBrush redBrush = new SolidBrush(System.Drawing.Color.Red))
                         {
                             SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                            pe.Graphics.DrawString(number, numYesFont, redBrush, new PointF(this.Width - _sizeText.Width, 0));
+                            pe.Graphics.DrawString(number, numYesFont, Brushes.Red, new PointF(this.Width - _sizeText.Width, 0));
                         }
                         #endregion
                     }

@@ -626,8 +626,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 && ContainTimeSpan(time, s.PriceScheme.ValidTimes)
                 && (s.PriceScheme.IsHolidayEnable || (!s.PriceScheme.IsHolidayEnable && !holidayList.Contains(time.ToString(SHORTDATE_FORMAT))))
             ).OrderByDescending(s => s.PriceScheme.AuditTime);
-            var returnList = list.ToList();
-            return returnList;
+            return list.ToList();
         }
 
         /// <summary>
@@ -684,8 +683,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 && ContainTimeSpan(time, s.PriceScheme.ValidTimes)
                 && (s.PriceScheme.IsHolidayEnable || (!s.PriceScheme.IsHolidayEnable && !holidayList.Contains(time.ToString(SHORTDATE_FORMAT))))
             ).OrderByDescending(s => s.PriceScheme.AuditTime);
-            var returnList = list.ToList();
-            return returnList;
+            return list.ToList();
         }
 
         /// <summary>

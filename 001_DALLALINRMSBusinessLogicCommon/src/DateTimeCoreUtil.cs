@@ -218,10 +218,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             int tg = china.GetCelestialStem(gzYear);//干
             int dz = china.GetTerrestrialBranch(gzYear);//支
 
-            string strDateTime = string.Format("[{1}]{2}{3}{0}", year, animalsYear[dz], tiangan[tg],
+            return string.Format("[{1}]{2}{3}{0}", year, animalsYear[dz], tiangan[tg],
                 dizhi[dz]);
-
-            return strDateTime;
         }
        
         public static string GetChinaMonth(DateTime dt)

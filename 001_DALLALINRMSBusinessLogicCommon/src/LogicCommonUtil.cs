@@ -436,8 +436,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 // The stream is rewound so that Deserialize reads from the start of what was
                 // written.
                 ms.Position = 0;
-                var newObj = (T)bf.Deserialize(ms);
-                return newObj;
+                return (T)bf.Deserialize(ms);
             }
         }
 

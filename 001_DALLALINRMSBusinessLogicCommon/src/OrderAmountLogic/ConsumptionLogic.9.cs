@@ -401,8 +401,7 @@ public partial class ConsumptionLogic
             return false;
         }
 
-        bool newIsAllow = CheckCanUsePlusActivityPromo(newLogic, equitiesCard, activity, out notUseReason);
-        return newIsAllow;
+        return CheckCanUsePlusActivityPromo(newLogic, equitiesCard, activity, out notUseReason);
     }
 
     /// <summary>

@@ -164,8 +164,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         public List<ConsumptionPromoData> GetOrderDishPromoSummary()
         {
-            var dishPromo = ConsumptionPromos.Where(v => v.TotalPromoAmount > 0 && v.PromoDimension == PromoDimensionType.Item).ToList();
-            return dishPromo;
+            return ConsumptionPromos.Where(v => v.TotalPromoAmount > 0 && v.PromoDimension == PromoDimensionType.Item).ToList();
         }
 
         /// <summary>

@@ -19,9 +19,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             // Keeps only items flagged as in the cart, in their original order. The
             // isAfterConsumption flag does not change the result. An empty input gives an empty
             // list.
-            var goodses = orderItems.Where(by => by.IsShopCart)
+            return orderItems.Where(by => by.IsShopCart)
                 .ToList();
-            return goodses;
         }
     }
 }

@@ -1077,8 +1077,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 return false;
             }
 
-            var mark = threeCouponPromoVModel.Coupon.ThirdCouponTemplateId == Coupon.ThirdCouponTemplateId;
-            return mark;
+            return threeCouponPromoVModel.Coupon.ThirdCouponTemplateId == Coupon.ThirdCouponTemplateId;
         }
 
         protected BaseThridGroupCouponPayVModel()

@@ -454,16 +454,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             // the least-significant base-62 digit first. Example: 125 = 2*62 + 1 gives "21", which
             // becomes "M12".
             var chars = Convert10to62(GetLongLimitMinMax(orderNo, 0L)).Reverse();
-            string mealBarcode = $"M{string.Join("", chars)}";
-            return mealBarcode;
+            return $"M{string.Join("", chars)}";
         }
 
         private string GetELEBarCode(string orderNo)
         {
             // Digits are not reversed here, so the barcode reads most-significant first. Example:
             // 125 = 2*58 + 9 gives keys[2] and keys[9], so "E3a".
-            string mealBarcode = $"E{string.Join("", Base58Encode(GetLongLimitMinMax(orderNo, 0L)))}";
-            return mealBarcode;
+            return $"E{string.Join("", Base58Encode(GetLongLimitMinMax(orderNo, 0L)))}";
         }
 
         private static string _convert62Keys = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";

@@ -1854,8 +1854,7 @@ namespace DALLALIN.RMS.DTO
                 Directory.CreateDirectory(dir);
             }
 
-            string path = System.IO.Path.Combine(dir, SETTING_FILE_NAME);
-            return path;
+            return System.IO.Path.Combine(dir, SETTING_FILE_NAME);
         }
 
         private const string SETTING_FILE_NAME = "Device.config";
@@ -1876,8 +1875,7 @@ namespace DALLALIN.RMS.DTO
                 Directory.CreateDirectory(dir);
             }
 
-            string path = System.IO.Path.Combine(dir, SETTING_JSON_FILE_NAME);
-            return path;
+            return System.IO.Path.Combine(dir, SETTING_JSON_FILE_NAME);
         }
 
         /// <summary>

@@ -350,8 +350,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
         private void DeleteDish(OrderItemData dish)
         {
-            var item = dish;
-            if (item == null)
+            if (dish == null)
             {
                 return;
             }
@@ -359,17 +358,17 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             var removeItems = new List<OrderItemData>();
             // The dish itself is part of removeItems, so it is removed along with its package
             // children, boxes, toppings and cooking options.
-            GetItemAllSubItems(removeItems, item);
-            foreach (var item1 in removeItems)
+            GetItemAllSubItems(removeItems, dish);
+            foreach (var subItem in removeItems)
             {
-                OrderItems.RemoveAll(p => p.Id == item1.Id);
+                OrderItems.RemoveAll(p => p.Id == subItem.Id);
                 // When the last linked child of a main dish goes, the main dish loses its link
                 // flag and its child list.
-                if (item.CohereFlag == OrderDishCohereFlag.Child)
+                if (dish.CohereFlag == OrderDishCohereFlag.Child)
                 {
-                    if (OrderItems.Count(p1 => p1.ParentItemId == item.ParentItemId) == 0)
+                    if (OrderItems.Count(p1 => p1.ParentItemId == dish.ParentItemId) == 0)
                     {
-                        var mainDish = OrderItems.FirstOrDefault(p => p.Id == item.ParentItemId);
+                        var mainDish = OrderItems.FirstOrDefault(p => p.Id == dish.ParentItemId);
                         if (mainDish != null)
                         {
                             mainDish.CohereFlag = OrderDishCohereFlag.None;
@@ -378,7 +377,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     }
                 }
             }
-            if (item.CohereFlag == OrderDishCohereFlag.Main)
+            if (dish.CohereFlag == OrderDishCohereFlag.Main)
             {
                 var cohereChildItems = OrderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 // Children are deleted from last to first, each with its own sub-items. Deleting a
@@ -388,7 +387,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     DeleteDish(cohereChildItems[i]);
                 }
             }
-            else if (item.MultiFlag == OrderDishMultiFlag.Main)
+            else if (dish.MultiFlag == OrderDishMultiFlag.Main)
             {
                 var multiChildItems = OrderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 for (var i = multiChildItems.Count() - 1; i >= 0; i--)
@@ -399,7 +398,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
 
             // Deleting a required dish marks the order once so the deletion can be followed up
             // later.
-            if (item.IsMust == 1 && !Order.BusinessExtraVm.HasDeleteMustDish)
+            if (dish.IsMust == 1 && !Order.BusinessExtraVm.HasDeleteMustDish)
             {
                 Order.BusinessExtraVm.HasDeleteMustDish = true;
                 Order.RefreshExtra(Order.BusinessExtraVm);
@@ -412,21 +411,20 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
         /// </summary>
         private static void DeleteDishWithoutSaveRecord(OrderItemData dish, List<OrderItemData> orderItems)
         {
-            var item = dish;
-            if (item == null)
+            if (dish == null)
             {
                 return;
             }
 
             var removeItems = new List<OrderItemData>();
 
-            GetItemAllSubItems(removeItems, item);
-            foreach (var item1 in removeItems)
+            GetItemAllSubItems(removeItems, dish);
+            foreach (var subItem in removeItems)
             {
-                orderItems.RemoveAll(p => p.Id == item1.Id);
+                orderItems.RemoveAll(p => p.Id == subItem.Id);
             }
 
-            if (item.CohereFlag == OrderDishCohereFlag.Main)
+            if (dish.CohereFlag == OrderDishCohereFlag.Main)
             {
                 var cohereChildItems = orderItems.Where(p => p.ParentItemId == dish.Id).ToList();
                 foreach (var cohereChildItem in cohereChildItems)

@@ -159,12 +159,12 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
             return false;
         }
 
-        List<OrderItemData> userOrderItems2 = [];
+        List<OrderItemData> nonMutexItems = [];
 
         //先过滤互斥菜品
-        foreach (var item1 in dishItems)
+        foreach (var dishItem in dishItems)
         {
-            if (productPromoMaps.TryGetValue(item1.Id, out var l))
+            if (productPromoMaps.TryGetValue(dishItem.Id, out var l))
             {
                 if (!CanApplyRule(l, out var p))
                 {
@@ -175,10 +175,10 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
                 }
             }
 
-            userOrderItems2.Add(item1);
+            nonMutexItems.Add(dishItem);
         }
 
-        if (userOrderItems2.Count == 0)
+        if (nonMutexItems.Count == 0)
         {
             // A mutex reason from the loop above is kept in preference to the generic message.
             if (string.IsNullOrWhiteSpace(NotUseReason))
@@ -194,7 +194,7 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
         // Without a limit this yields 0, and 0 is read below as "no limit".
         var maxDishCount = (RewardConfig.IsLimitDishCount ? RewardConfig.LimitDishCount : 0) * decimal.One;
 
-        foreach (var t in userOrderItems2)
+        foreach (var t in nonMutexItems)
         {
             PromoActivityDetailSettingModel? detailSetting = null;
 

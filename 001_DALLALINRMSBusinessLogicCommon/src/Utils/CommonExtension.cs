@@ -77,24 +77,24 @@ internal static class CommonExtension
 
 
         List<List<T>> list = new List<List<T>>();
-        List<T> list1 = new List<T>();
+        List<T> chunk = new List<T>();
 
         for (int i = 0; i < strList.Count; i++)
         {
-            list1.Add(strList[i]);
+            chunk.Add(strList[i]);
 
             // A full chunk is closed here, so when the length is an exact multiple of count the
             // final check below finds an empty chunk and adds nothing.
             if ((i + 1) % count == 0)
             {
-                list.Add(list1);
-                list1 = new List<T>();
+                list.Add(chunk);
+                chunk = new List<T>();
             }
 
             // Adds the trailing partial chunk only once, at the last index.
-            if (i == strList.Count - 1 && !list1.IsNullOrEmpty())
+            if (i == strList.Count - 1 && !chunk.IsNullOrEmpty())
             {
-                list.Add(list1);
+                list.Add(chunk);
             }
         }
 

@@ -107,14 +107,14 @@ public class PromoManualItemFreeVModel : PromoBaseSystemVModel
                 // Only this dish's reductions are registered, and this happens inside the loop. A
                 // dish freed earlier is therefore seen by ExistMutexRule when a later dish is
                 // checked.
-                foreach (var xx in all_promo_item)
+                foreach (var promoItem in all_promo_item)
                 {
-                    if (!ProductPromoMaps.TryGetValue(xx.Id, out var promotion_list_x))
+                    if (!ProductPromoMaps.TryGetValue(promoItem.Id, out var itemPromos))
                     {
-                        promotion_list_x = new List<PromoBaseVModel>();
-                        ProductPromoMaps[xx.Id] = promotion_list_x;
+                        itemPromos = new List<PromoBaseVModel>();
+                        ProductPromoMaps[promoItem.Id] = itemPromos;
                     }
-                    promotion_list_x.Add(this);
+                    itemPromos.Add(this);
                 }
 
             }

@@ -919,7 +919,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon
             // The parts should add back up to the original amount. Independent 2-place rounding of
             // each part can leave a few cents over. Example: DishOrgSaleAmount 10.00,
             // DishSaleAmount 8.09 and DiscountAmount 1.90 give a residual of 0.01.
-            decimal tempDouble = model.DishOrgSaleAmount - (model.DiscountAmount
+            decimal roundingResidual = model.DishOrgSaleAmount - (model.DiscountAmount
                 + model.DishSaleAmount
                 + model.SpecialPreferentialAmount
                 + model.MemberPreferentialAmount
@@ -928,19 +928,19 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                 + model.PresentAmount);
 
             //处理0.01由于四舍五入导致的问题
-            if (tempDouble != 0 && Math.Abs(tempDouble) < 0.1M)
+            if (roundingResidual != 0 && Math.Abs(roundingResidual) < 0.1M)
             {
                 if (model.DiscountAmount != 0)
                 {
-                    model.DiscountAmount += tempDouble;
+                    model.DiscountAmount += roundingResidual;
                 }
                 if (model.NormalDiscountAmount != 0)
                 {
-                    model.NormalDiscountAmount += tempDouble;
+                    model.NormalDiscountAmount += roundingResidual;
                 }
                 else if (model.MemberDiscountAmount != 0)
                 {
-                    model.MemberDiscountAmount += tempDouble;
+                    model.MemberDiscountAmount += roundingResidual;
                 }
             }
             return dirty;

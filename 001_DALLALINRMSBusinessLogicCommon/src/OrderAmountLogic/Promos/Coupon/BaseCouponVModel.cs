@@ -158,11 +158,10 @@ public abstract class ConsumeCouponVModel<TScoeRule, TPromoRule> : BaseCouponVMo
                 g.EndTime.Date.AddDays(1d).AddSeconds(-1d) > fethchTime));
         if (item != null)
             return false;
-        DateTime dateTime1 = fethchTime;
         if (timeConfigModel.Cycle == MemCycleType.EveryWeek)
         {
             // DayOfWeek counts Sunday as 0, so WeekDays must use 0 to 6 with Sunday as 0.
-            int num1 = (int)dateTime1.DayOfWeek;
+            int num1 = (int)fethchTime.DayOfWeek;
             // An empty or missing WeekDays list rejects every day. Cycles other than weekly or
             // monthly skip the day check.
             if (timeConfigModel.WeekDays == null || timeConfigModel.WeekDays.Count <= 0 ||
@@ -173,15 +172,15 @@ public abstract class ConsumeCouponVModel<TScoeRule, TPromoRule> : BaseCouponVMo
         {
             // Day of month runs from 1 to 31, matched against MonthDays. An empty list rejects
             // every day.
-            int day = dateTime1.Day;
+            int day = fethchTime.Day;
             if (timeConfigModel.MonthDays == null || timeConfigModel.MonthDays.Count <= 0 ||
                 !timeConfigModel.MonthDays.Contains(day))
                 return false;
         }
 
         // Only hour and minute are compared, so seconds are ignored.
-        int hour = dateTime1.Hour;
-        int minute = dateTime1.Minute;
+        int hour = fethchTime.Hour;
+        int minute = fethchTime.Minute;
         bool flag = false;
         if (timeConfigModel.IsAllDay)
         {

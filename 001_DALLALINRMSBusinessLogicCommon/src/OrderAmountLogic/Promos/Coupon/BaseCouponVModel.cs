@@ -161,11 +161,11 @@ public abstract class ConsumeCouponVModel<TScoeRule, TPromoRule> : BaseCouponVMo
         if (timeConfigModel.Cycle == MemCycleType.EveryWeek)
         {
             // DayOfWeek counts Sunday as 0, so WeekDays must use 0 to 6 with Sunday as 0.
-            int num1 = (int)fethchTime.DayOfWeek;
+            int dayOfWeek = (int)fethchTime.DayOfWeek;
             // An empty or missing WeekDays list rejects every day. Cycles other than weekly or
             // monthly skip the day check.
             if (timeConfigModel.WeekDays == null || timeConfigModel.WeekDays.Count <= 0 ||
-                !timeConfigModel.WeekDays.Contains(num1))
+                !timeConfigModel.WeekDays.Contains(dayOfWeek))
                 return false;
         }
         else if (timeConfigModel.Cycle == MemCycleType.EveryMonth)

@@ -154,8 +154,8 @@ public abstract class ConsumeCouponVModel<TScoeRule, TPromoRule> : BaseCouponVMo
         // end date, with both ends exclusive. For example, a 5th–6th range blocks 5th 08:00, but
         // not 5th 00:00:00.
         var item =
-            timeConfigModel.DisableDates?.FirstOrDefault((Func<DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.Activity.CouponTimeConfig.CouponDisableDate, bool>)(g => g.BeginTime.Date < fethchTime &&
-                g.EndTime.Date.AddDays(1d).AddSeconds(-1d) > fethchTime));
+            timeConfigModel.DisableDates?.FirstOrDefault(g => g.BeginTime.Date < fethchTime &&
+                g.EndTime.Date.AddDays(1d).AddSeconds(-1d) > fethchTime);
         if (item != null)
             return false;
         if (timeConfigModel.Cycle == MemCycleType.EveryWeek)

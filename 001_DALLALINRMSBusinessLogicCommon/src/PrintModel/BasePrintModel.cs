@@ -83,22 +83,22 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
             {
                 str += $"({item.SpecName})";
             }
-            string str2 = string.Join("", LogicBiz.GetDishFlags(item).Select(g => $"[{g.Item1}]"));
+            string dishTags = string.Join("", LogicBiz.GetDishFlags(item).Select(g => $"[{g.Item1}]"));
             // The part tag is added only for multi-dish children whose MultiPart parses as an
             // integer. Any other value silently omits the tag.
             if (item.MultiFlag == OrderDishMultiFlag.Child && int.TryParse(item.MultiPart, out int result))
             {
-                str2 += $"[{LogicBiz.ConvertMultiDishPartName(result)}]";
+                dishTags += $"[{LogicBiz.ConvertMultiDishPartName(result)}]";
             }
             if (item.CohereFlag == OrderDishCohereFlag.Child)
             {
-                str2 = $"[子]{str2}";
+                dishTags = $"[子]{dishTags}";
             }
             if (item.IsUrgent == 1)
             {
-                str2 = $"[急]{str2}";
+                dishTags = $"[急]{dishTags}";
             }
-            str = str2 + str;
+            str = dishTags + str;
             return str;
         }
 

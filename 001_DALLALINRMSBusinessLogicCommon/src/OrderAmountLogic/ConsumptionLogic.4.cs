@@ -487,7 +487,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 if (sameItemNumAddUp && tempItems.Count == 1)
                 {
                     var item = tempItems.First();
-                    if (item.IsTemp == 0 && item.PackageFlag == 0 && item.MultiFlag == 0 && item.CohereFlag == 0 && item.BuffetFlag == 0 && !item.DishConfig.IsCurrentPrice && item.ConfirmWeightStatus == OrderDishConfirmWeightType.NotNeedConfirmWeight)
+                    if (item.IsTemp == 0 && item.PackageFlag == OrderDishPackageFlag.None && item.MultiFlag == OrderDishMultiFlag.None && item.CohereFlag == OrderDishCohereFlag.None && item.BuffetFlag == OrderDishBuffetFlag.None && !item.DishConfig.IsCurrentPrice && item.ConfirmWeightStatus == OrderDishConfirmWeightType.NotNeedConfirmWeight)
                     {
                         var shopItems = order.OrderItems.Where(p => p.IsShopCart);
                         var mergeBool = false;

@@ -750,7 +750,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             if (leftShareAmount != 0m)
             {
                 var newPromoItems = itemPromos.GroupBy(p => p.Id).ToDictionary(p => p.Key, p => p.Sum(t => t.PromoAmount));
-                var item = entries.LastOrDefault(p => p.PackageFlag == 0 && p.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(p.Id) - newPromoItems.GetValueOrDefault(p.Id) > 0 && p.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(p.Id) - newPromoItems.GetValueOrDefault(p.Id) > leftShareAmount && itemPromos.Any(t => t.ItemId == p.Id))
+                var item = entries.LastOrDefault(p => p.PackageFlag == OrderDishPackageFlag.None && p.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(p.Id) - newPromoItems.GetValueOrDefault(p.Id) > 0 && p.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(p.Id) - newPromoItems.GetValueOrDefault(p.Id) > leftShareAmount && itemPromos.Any(t => t.ItemId == p.Id))
                     ?? entries.LastOrDefault(p => p.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(p.Id) - newPromoItems.GetValueOrDefault(p.Id) > leftShareAmount);
                 if (item != null)
                 {

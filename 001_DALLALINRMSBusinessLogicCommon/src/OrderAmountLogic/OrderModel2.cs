@@ -152,7 +152,7 @@ public partial class OrderModel
         }
 
         List<DateTimeRange> stopTimes = new List<DateTimeRange>();
-        DateTime beginTime1 = record.BeginTime;
+        DateTime recordBeginTime = record.BeginTime;
         DateTime endTime = record.EndTime;
         stopTimes = record.StopTimes ?? new List<DateTimeRange>();
         //拆分计费时间段
@@ -166,15 +166,15 @@ public partial class OrderModel
 
         // Starts from the day before the start, so a band crossing midnight also covers an
         // early-morning start.
-        DateTime beginDate = beginTime1.Date.AddDays(-1);
+        DateTime beginDate = recordBeginTime.Date.AddDays(-1);
         //循环将时间段按每日拆分，直至结束时间当日
         while (beginDate <= endTime.Date)
         {
             foreach (KeyValuePair<ServiceTimeItemConfig, List<ServiceFeeTimeRange>> kv in itemTimeRangeList)
             {
                 DateTime beginTime = beginDate.Add(kv.Key.BeginTime);
-                DateTime endTime1 = beginDate.Add(kv.Key.EndTime);
-                Tuple<DateTime, DateTime> timeRangeItem = CalIntersectionRange(beginTime, endTime1, beginTime1, endTime);
+                DateTime bandEndTime = beginDate.Add(kv.Key.EndTime);
+                Tuple<DateTime, DateTime> timeRangeItem = CalIntersectionRange(beginTime, bandEndTime, recordBeginTime, endTime);
                 if (timeRangeItem != null)
                 {
                     ServiceFeeTimeRange timeRange = new ServiceFeeTimeRange
@@ -187,7 +187,7 @@ public partial class OrderModel
                     {
                         // Pause ranges are clipped to the band on this day, so only pause time
                         // that falls inside the band is later subtracted from it.
-                        Tuple<DateTime, DateTime> stopRangeItem = CalIntersectionRange(beginTime, endTime1, stopTime.BeginTime, stopTime.EndTime);
+                        Tuple<DateTime, DateTime> stopRangeItem = CalIntersectionRange(beginTime, bandEndTime, stopTime.BeginTime, stopTime.EndTime);
                         if (stopRangeItem != null)
                         {
                             timeRange.StopTime.Add(new DateTimeRange { BeginTime = stopRangeItem.Item1, EndTime = stopRangeItem.Item2 });
@@ -207,7 +207,7 @@ public partial class OrderModel
         bool isFirstArea = true;
         // This is set when charging ends on a later calendar day than it began. It makes the
         // titles show the end time as falling on the next day.
-        bool isOverdue = endTime.Date > beginTime1.Date;
+        bool isOverdue = endTime.Date > recordBeginTime.Date;
         //添加时长计费
         record.ServiceTimeChargeFlows = new List<ServiceTimeChargeFlow>();
         foreach (KeyValuePair<ServiceTimeItemConfig, List<ServiceFeeTimeRange>> kv in itemTimeRangeList)

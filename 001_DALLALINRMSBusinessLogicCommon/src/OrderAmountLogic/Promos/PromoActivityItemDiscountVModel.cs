@@ -136,7 +136,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             else if (RewardConfig.DiscountGoodType == DiscountGoodType.Desc)
                 applyItems = applyItems.OrderByDescending(it => it.ItemOriginPrice);
 
-            var applyItems2 = new List<OrderItemData>();
+            var nonMutexItems = new List<OrderItemData>();
             foreach (var item in applyItems)
             {
                 // Lines already claimed by a promotion that conflicts with this one are skipped.
@@ -146,10 +146,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                     NotUseReason = $"适用菜品已命中与当前优惠互斥的优惠:[{conflictProPromo.Name}]";
                     continue;
                 }
-                applyItems2.Add(item);
+                nonMutexItems.Add(item);
             }
 
-            if (applyItems2.Count == 0)
+            if (nonMutexItems.Count == 0)
             {
                 // Only set the generic reason when the conflict loop left none, so the more
                 // specific conflict message is kept.
@@ -163,7 +163,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             // across all lines.
             decimal purchaseLimitNum = (RewardConfig.IsOrderPurchaseLimit ? RewardConfig.OrderPurchaseLimitNum : 0.00m) * 1.000m;
             var appliedDishAmounts = new Dictionary<long, decimal>();
-            foreach (var item in applyItems2)
+            foreach (var item in nonMutexItems)
             {
                 var applyRule = DishConfigs?.Where(it => it.DataId == item.ItemId && it.SpecId == item.SpecId)?.FirstOrDefault();
 

@@ -765,10 +765,10 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                             if (firstChild != null)
                             {
                                 firstChild.BizExtraVm.PayCouponAmount += leftShareAmount;
-                                var itempromo2 = itemPromos.FirstOrDefault(p => p.ItemId == firstChild.Id);
-                                if (itempromo2 != null)
+                                var childItemPromo = itemPromos.FirstOrDefault(p => p.ItemId == firstChild.Id);
+                                if (childItemPromo != null)
                                 {
-                                    itempromo2.PromoAmount += leftShareAmount;
+                                    childItemPromo.PromoAmount += leftShareAmount;
                                 }
                             }
                         }

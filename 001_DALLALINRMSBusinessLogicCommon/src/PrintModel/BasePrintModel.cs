@@ -179,9 +179,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.PrintModel
                             num++;
                             printModels.Add(packageGroup);
 
-                            bool enableShowDishType2 = gridTitleRow?.Switchs?.FirstOrDefault(a => a.DataName == "showPackageGroupName")?.Value == 0;
+                            bool enableShowPackageGroupName = gridTitleRow?.Switchs?.FirstOrDefault(a => a.DataName == "showPackageGroupName")?.Value == 0;
                             Dictionary<string, List<OrderItemData>> childGroup = new Dictionary<string, List<OrderItemData>>();
-                            if (enableShowDishType2)
+                            if (enableShowPackageGroupName)
                             {
                                 // Set-meal children are grouped by PackageGroupName under the same
                                 // on-when-zero switch rule. A null group name would make

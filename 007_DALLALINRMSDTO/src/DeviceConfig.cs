@@ -1639,8 +1639,8 @@ namespace DALLALIN.RMS.DTO
                                 {
                                     using (StreamWriter writer = new StreamWriter(fs))
                                     {
-                                        XmlSerializer serializer3 = XmlSerializer.FromTypes(new[] { typeof(DeviceConfig) })[0];
-                                        serializer3.Serialize(writer, cfg);
+                                        XmlSerializer serializer = XmlSerializer.FromTypes(new[] { typeof(DeviceConfig) })[0];
+                                        serializer.Serialize(writer, cfg);
                                         writer.Flush();
                                     }
                                 }
@@ -1828,8 +1828,8 @@ namespace DALLALIN.RMS.DTO
                     {
                         using (StreamWriter writer = new StreamWriter(fs))
                         {
-                            XmlSerializer serializer3 = XmlSerializer.FromTypes(new[] { typeof(DeviceConfig) })[0];
-                            serializer3.Serialize(writer, config);
+                            XmlSerializer serializer = XmlSerializer.FromTypes(new[] { typeof(DeviceConfig) })[0];
+                            serializer.Serialize(writer, config);
                             writer.Flush();
                         }
                     }

@@ -306,13 +306,12 @@ public partial class OrderModel
         int freeTime = 0;
         ServiceTimeFixedPriceConfig fixedPrice = itemConfig.TimeFixedConfig;
         decimal totalFee = 0;
-        List<ServiceFeeTimeRange> rangeList = range;
         int totalLength = (int)range.Sum(c => c.Duration);
-        List<DateTimeRange> stopRange = rangeList.SelectMany(c => c.StopTime).ToList();
+        List<DateTimeRange> stopRange = range.SelectMany(c => c.StopTime).ToList();
         int totalStopLength = 0;
         if (stopRange.Count > 0)
         {
-            totalStopLength = (int)rangeList.SelectMany(c => c.StopTime).Sum(c => c.Duration);
+            totalStopLength = (int)range.SelectMany(c => c.StopTime).Sum(c => c.Duration);
         }
 
         //生效时长：开台时长-总暂停时长

@@ -57,11 +57,6 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
     private bool FilterItem(OrderItemData entry) => entry.IsReturn == 0 && entry.ItemOriginAmount > itemPromoAmountMaps.GetValueOrDefault(entry.Id);
     private decimal ItemAmountFunc(OrderItemData entry) => entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
     private decimal ItemAmountFunc(OrderFeeData entry) => entry.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal fee2Amount(OrderFeeData entry) => entry.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal item3Amount(OrderItemData entry) => entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal fee3Amount(OrderFeeData entry) => entry.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal item5Amount(OrderItemData entry) => entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal item7Amount(OrderItemData entry) => entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
 
     /// <summary>
     /// Runs the real calculation against the live order. Errors are logged and not rethrown, so a
@@ -350,7 +345,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             // >=, unlike the strict > used for dish vouchers.
             if (this.orderAmount >= couponInfo.PreferentialConfig.SatisfyAmount)
             {
-                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.item3Amount) + availableFeeItems.Sum(this.fee3Amount);
+                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.ItemAmountFunc) + availableFeeItems.Sum(this.ItemAmountFunc);
                 moneyAmount = this.ApplyDeductionCouponMoneyValue(amount, out counts);
                 if (moneyAmount > 0 && counts > 0)
                 {
@@ -367,7 +362,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         {
             if (this.orderAmount >= couponInfo.PreferentialConfig.SatisfyAmount)
             {
-                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.item7Amount) + availableFeeItems.Sum(this.fee2Amount);
+                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.ItemAmountFunc) + availableFeeItems.Sum(this.ItemAmountFunc);
                 moneyAmount = this.ApplyDeductionCouponMoneyValue2(amount, out counts);
                 if (moneyAmount > 0 && counts > 0)
                 {
@@ -414,7 +409,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             {
                 var subItems = new List<OrderItemData>();
                 OrderModel.GetItemAllSubItems(subItems, entry, false, false);
-                dishAmount += subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(item3Amount);
+                dishAmount += subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(ItemAmountFunc);
             }
 
             if (couponInfo.PreferentialConfig.PreferentialType == DeductionCouponPreferentialType.DishOrderSatisfy)
@@ -714,7 +709,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 var availableItemsSub = subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main);
                 // Package main rows are priced through their parts, so the share is taken from the
                 // child lines and the main row gets the sum of its children's shares.
-                var sum = availableItemsSub.Sum(item5Amount);
+                var sum = availableItemsSub.Sum(ItemAmountFunc);
                 if (sum <= 0) continue;
                 var currentShareAmount = (sum * shareAmount).ToFixed(2);
                 if (availableItemsSub.Any() && entry.ItemOriginAmount > 0)

@@ -613,10 +613,10 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 // 刚好大于
                 if (currentAmount >= maxCounts) break;
                 var currentMaxCount = Math.Min((int)entry.ItemNum, maxCounts - currentAmount);
-                var new2amount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * currentMaxCount / entry.ItemNum).ToFixed(2);
-                if (new2amount > 0)
+                var entryDeductAmount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * currentMaxCount / entry.ItemNum).ToFixed(2);
+                if (entryDeductAmount > 0)
                 {
-                    var item2promo = new ItemPromoVModel()
+                    var entryPromo = new ItemPromoVModel()
                     {
                         ItemAmount = entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id),
                         ItemId = entry.ItemId,
@@ -626,10 +626,10 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                         ItemProperty = entry.DishProperty,
                         IsPayCoupon = true,
                         Num = currentMaxCount,
-                        PromoAmount = new2amount
+                        PromoAmount = entryDeductAmount
                     };
-                    entry.BizExtraVm.PayCouponAmount += new2amount;
-                    itemPromos.Add(item2promo);
+                    entry.BizExtraVm.PayCouponAmount += entryDeductAmount;
+                    itemPromos.Add(entryPromo);
                     // When a whole set meal is covered, its deduction is also spread over its
                     // parts by the covered fraction.
                     if (entry.PackageFlag == OrderDishPackageFlag.Main)
@@ -637,11 +637,11 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                         var subItems = new List<OrderItemData>();
                         OrderModel.GetItemAllSubItems(subItems, entry, false, false);
                         var availableItemsSub = subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main);
-                        var shareAmount = new2amount / (entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id));
-                        itemPromos.AddRange(this.ApplyDeductionCouponValue(shareAmount, new2amount, currentMaxCount, availableItemsSub.ToList()));
+                        var shareAmount = entryDeductAmount / (entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id));
+                        itemPromos.AddRange(this.ApplyDeductionCouponValue(shareAmount, entryDeductAmount, currentMaxCount, availableItemsSub.ToList()));
                     }
                 }
-                moneyAmount += new2amount;
+                moneyAmount += entryDeductAmount;
                 currentAmount += currentMaxCount;
             }
             counts = currentAmount;
@@ -686,7 +686,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             var shareAmount = moneyAmount / amount;
             foreach (var serviceFee in fees)
             {
-                var item2promo = new ItemPromoVModel()
+                var feePromo = new ItemPromoVModel()
                 {
                     ItemAmount = serviceFee.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(serviceFee.Id),
                     ItemId = 0L,
@@ -698,9 +698,9 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                     PromoAmount = ((serviceFee.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(serviceFee.Id)) * shareAmount).ToFixed(2),
                     IsPayCoupon = true
                 };
-                serviceFee.BizExtraVm.DeductionCouponAmount += item2promo.PromoAmount;
-                leftShareAmount -= item2promo.PromoAmount;
-                itemPromos.Add(item2promo);
+                serviceFee.BizExtraVm.DeductionCouponAmount += feePromo.PromoAmount;
+                leftShareAmount -= feePromo.PromoAmount;
+                itemPromos.Add(feePromo);
             }
             foreach (var entry in entries)
             {

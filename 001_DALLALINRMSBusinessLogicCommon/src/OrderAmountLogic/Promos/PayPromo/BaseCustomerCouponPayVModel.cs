@@ -607,12 +607,12 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         var maxCounts = Math.Min(currentCounts, this.PayData.CouponCounts);
         if (maxCounts > 0)
         {
-            var currentAmount = 0;
+            var usedCount = 0;
             foreach (var entry in availableItems)
             {
                 // 刚好大于
-                if (currentAmount >= maxCounts) break;
-                var currentMaxCount = Math.Min((int)entry.ItemNum, maxCounts - currentAmount);
+                if (usedCount >= maxCounts) break;
+                var currentMaxCount = Math.Min((int)entry.ItemNum, maxCounts - usedCount);
                 var entryDeductAmount = ((entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id)) * currentMaxCount / entry.ItemNum).ToFixed(2);
                 if (entryDeductAmount > 0)
                 {
@@ -642,9 +642,9 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                     }
                 }
                 moneyAmount += entryDeductAmount;
-                currentAmount += currentMaxCount;
+                usedCount += currentMaxCount;
             }
-            counts = currentAmount;
+            counts = usedCount;
         }
         return moneyAmount;
     }

@@ -333,12 +333,12 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
         Dictionary<PromoBaseVModel, List<ItemPromoVModel>> result,
         Dictionary<long, decimal> promoItems,
         out decimal promoAmount, out decimal originPromoAmount, out List<OrderItemData> applyItems,
-         out List<OrderFeeData> fees2)
+         out List<OrderFeeData> applicableFees)
     {
         originPromoAmount = default;
         promoAmount = default;
         applyItems = [];
-        fees2 = [];
+        applicableFees = [];
 
         // num counts coupons of the same group already applied to this order. Today's prior uses
         // are added to it for the daily limit, and it feeds the AmountSatisfy threshold below.
@@ -398,8 +398,8 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             return false;
         }
 
-        List<OrderItemData> itemsV1 = [];
-        List<OrderFeeData> feesV1 = [];
+        List<OrderItemData> nonMutexItems = [];
+        List<OrderFeeData> nonMutexFees = [];
         // A dish blocked by a mutex promotion is skipped, and its reason is kept. The coupon still
         // applies when other items remain, in which case the reason is cleared at the end.
         foreach (var pair in unExcludeItems)
@@ -410,7 +410,7 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             }
             else
             {
-                itemsV1.Add(pair);
+                nonMutexItems.Add(pair);
             }
 
             
@@ -423,11 +423,11 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             }
             else
             {
-                feesV1.Add(pair);
+                nonMutexFees.Add(pair);
             }
 
         }
-        if (itemsV1.Count == 0 && feesV1.Count==0)
+        if (nonMutexItems.Count == 0 && nonMutexFees.Count==0)
         {
             // Keep the more specific mutex reason if one was recorded.
             if (string.IsNullOrWhiteSpace(NotUseReason))
@@ -439,7 +439,7 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
 
         if (!PromoRuleVm.IsHaveFeedingDish)
         {
-            foreach (var pair in itemsV1)
+            foreach (var pair in nonMutexItems)
             {
                 List<OrderItemData> itemAllSubItems = [];
                 // Package main rows are dropped and their sub-items are kept, so the amount is
@@ -450,7 +450,7 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
         }
         else
         {
-            foreach (var pair in itemsV1)
+            foreach (var pair in nonMutexItems)
             {
                 List<OrderItemData> itemAllSubItems = [];
                 OrderModel.GetItemAllSubItems(itemAllSubItems, pair, false, false);
@@ -458,14 +458,14 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             }
         }
         
-        fees2 = feesV1;
+        applicableFees = nonMutexFees;
 
         // The base is the original amount minus what earlier promotions already took from each
         // line.
         originPromoAmount += applyItems.Sum(x =>
             x.ItemOriginAmount - promoItems.GetValueOrDefault(x.Id));
         
-        originPromoAmount += feesV1.Sum(x =>x.OriginAmount - promoItems.GetValueOrDefault(x.Id));
+        originPromoAmount += nonMutexFees.Sum(x =>x.OriginAmount - promoItems.GetValueOrDefault(x.Id));
         
         if (originPromoAmount <= 0)
         {

@@ -201,7 +201,7 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
     private bool FindBestProduct(List<OrderItemData> orderItems,
        Dictionary<long, List<PromoBaseVModel>> productPromoMaps,
        Dictionary<PromoBaseVModel, List<ItemPromoVModel>> promoItemMaps,
-       Dictionary<long, decimal> promoItemMaps2,
+       Dictionary<long, decimal> itemAppliedAmount,
        out List<ItemPromoVModel> itemPromos)
     {
         itemPromos = new List<ItemPromoVModel>();
@@ -369,7 +369,7 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
             }
             var originItemAmount = println.Sum(t => t.ItemOriginAmount);
             // 已优惠金额
-            var currentAmount = println.Sum(t => promoItemMaps2.GetValueOrDefault(t.Id));
+            var currentAmount = println.Sum(t => itemAppliedAmount.GetValueOrDefault(t.Id));
             // 优惠金额
             var calculateAmount = LogicCommonUtil.ToFixed((originItemAmount - currentAmount) * ((decimal)curCanDeduction / (productItem.ItemNum - usedNum)), 2);
             if (calculateAmount <= 0)
@@ -382,14 +382,14 @@ public class GoodsCouponVModel : ConsumeCouponVModel<CouponGoodScopeRuleConfig, 
                 // spreads it over each sub item in proportion.
                 var rate = calculateAmount / (originItemAmount - currentAmount);
                 // 按比例生成菜品优惠明细
-                itemPromos.AddRange(ItemCalcPromoAmount(rate, promoItemMaps2, calculateAmount,
+                itemPromos.AddRange(ItemCalcPromoAmount(rate, itemAppliedAmount, calculateAmount,
                     curCanDeduction, println));
                 // For a package main row, the discount spread on its children is also mirrored
                 // onto the main row through ConvertPromo.
                 if (isPack)
                 {
                     PromoBaseVModel.NotShareDirectlyToItem(new List<OrderItemData>() { productItem }, calculateAmount, itemPromos,
-                        promoItemMaps2, curCanDeduction);
+                        itemAppliedAmount, curCanDeduction);
                 }
             }
             useCount -= curCanDeduction;

@@ -419,7 +419,6 @@ public partial class OrderModel
                 DateTime endTime = rang.EndTime;
                 for (DateTime start = rang.BeginTime.Date; start <= rang.EndTime.Date; start = start.AddDays(1))
                 {
-                    List<ServiceFeeTimeRange> dayRange11 = new List<ServiceFeeTimeRange>();
                     ServiceFeeTimeRange rangeItem = new ServiceFeeTimeRange();
                     //跨天
                     if (rang.EndTime.Date > start)

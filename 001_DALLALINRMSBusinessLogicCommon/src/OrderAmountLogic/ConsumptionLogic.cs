@@ -444,9 +444,8 @@ public partial class ConsumptionLogic
     /// <returns></returns>
     public decimal GetPrepareReceivedAmount(List<long> paymentId)
     {
-        // Only the listed payment IDs that are confirmed are summed. Each PaymentId goes through
-        // Convert.ToInt64, so a value that cannot convert throws.
-        return Pays.Where(a => paymentId.Contains(Convert.ToInt64(a.Pay.Id)))
+        // Only the listed payment IDs that are confirmed are summed.
+        return Pays.Where(a => paymentId.Contains(a.Pay.Id))
             .Where(a => a.Pay.IsSuccessPay).Sum(a => a.Pay.PaidAmount);
     }
 

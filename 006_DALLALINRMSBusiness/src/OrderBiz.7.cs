@@ -336,9 +336,8 @@ namespace DALLALIN.RMS.Business
 
     public OrderDishViewModel ConvertToOrderDishViewModel(OrderDishInfo obj)
     {
-      OrderDishInfo obj2 = obj;
-      DishInfo dish = DishBiz.Instance.GetDish(obj2.DishId);
-      StaffInfo staffById = StaffBiz.Instance.GetStaffById(obj2.Waiter);
+      DishInfo dish = DishBiz.Instance.GetDish(obj.DishId);
+      StaffInfo staffById = StaffBiz.Instance.GetStaffById(obj.Waiter);
       // Missing dish or staff records are replaced with empty objects, so the view model still
       // builds with blank names.
       if (dish == null)
@@ -359,7 +358,7 @@ namespace DALLALIN.RMS.Business
       orderDishViewModel.OperationAuthorizers = new List<OrderDishOperationAuthorizerInfo>();
       orderDishViewModel.WaiterName = staffById.StaffName;
       orderDishViewModel.DishName2 = dish.DishName2;
-      orderDishViewModel.DishPortions = DishDealBiz.Instance.GetPortionsNameById(obj2.DishPortionsId);
+      orderDishViewModel.DishPortions = DishDealBiz.Instance.GetPortionsNameById(obj.DishPortionsId);
       orderDishViewModel.DishSerial = dish.DishSerial;
       orderDishViewModel.DishTypeId = ((dishTypeInfo == null) ? 0 : dishTypeInfo.DishTypeId);
       orderDishViewModel.IsTemporary = (dish.IsTemporary == 1);

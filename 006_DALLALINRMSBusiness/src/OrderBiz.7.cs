@@ -380,21 +380,21 @@ namespace DALLALIN.RMS.Business
       {
         // Whole-order take picks rows that are not returns, still have quantity left (DishNum −
         // DishReturnCount > 0), and have status 1.
-        List<OrderDishInfo> list2 = currentOrderAllDish.FindAll((OrderDishInfo o) => o.ReturnOrderDishId == 0L && o.DishNum - o.DishReturnCount > 0m && o.OrderDishStatus == 1);
-        if (list2 == null || list2.Count == 0)
+        List<OrderDishInfo> dishesToTake = currentOrderAllDish.FindAll((OrderDishInfo o) => o.ReturnOrderDishId == 0L && o.DishNum - o.DishReturnCount > 0m && o.OrderDishStatus == 1);
+        if (dishesToTake == null || dishesToTake.Count == 0)
         {
           throw new MessageException("该餐台无需整单" + strOperate);
         }
         // The serial comes from the first row's DiningOrderLogId. If it is 0, nothing prints.
-        if (string.IsNullOrWhiteSpace(this.GetOrderSerialByOrderDishId(list2[0].OrderDishId)))
+        if (string.IsNullOrWhiteSpace(this.GetOrderSerialByOrderDishId(dishesToTake[0].OrderDishId)))
         {
           throw new MessageException("下单号为空不可" + strOperate);
         }
         // Rows are flagged 打厨 before printing. If printing throws, the flags are already set.
-        OrderBiz.Instance.UpdateOrderDishKitchenRemark(list2, KitchenRemarkType.Printed);
+        OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishesToTake, KitchenRemarkType.Printed);
         KitOrderCollection kitOrder = new KitOrderCollection(KitPrintType.CreateDish);
-        // A null id list prints the kitchen menu for the whole order, not just list2.
-        kitOrder.Add(list2[0].DiningOrderId, null, "", false);
+        // A null id list prints the kitchen menu for the whole order, not just dishesToTake.
+        kitOrder.Add(dishesToTake[0].DiningOrderId, null, "", false);
         list.AddRange(PrintBiz.Instance.PrintKitDishBill(kitOrder));
         return list;
       }
@@ -422,19 +422,19 @@ namespace DALLALIN.RMS.Business
       {
         throw new MessageException("只有已下单的商品才可以" + strOperate);
       }
-      List<OrderDishInfo> list3 = new List<OrderDishInfo>();
-      list3.AddRange(currentOrderDish);
+      List<OrderDishInfo> dishesToFlag = new List<OrderDishInfo>();
+      dishesToFlag.AddRange(currentOrderDish);
       List<long> pkgDishId = new List<long>();
-      foreach (OrderDishInfo currentOrderDish2 in currentOrderDish)
+      foreach (OrderDishInfo selectedDish in currentOrderDish)
       {
-        if (currentOrderDish2.DishProperty == 5)
+        if (selectedDish.DishProperty == 5)
         {
           List<OrderDishInfo> packageChildListDish = new List<OrderDishInfo>();
           currentOrderAllDish.ForEach(delegate (OrderDishInfo o)
           {
             // Set-menu children are matched by BelongOrderDishId. TeaType 3 rows are left off the
             // slip and are not flagged.
-            if (o.BelongOrderDishId.Equals(currentOrderDish2.OrderDishId) && o.TeaType != 3)
+            if (o.BelongOrderDishId.Equals(selectedDish.OrderDishId) && o.TeaType != 3)
             {
               packageChildListDish.Add(o);
             }
@@ -444,27 +444,27 @@ namespace DALLALIN.RMS.Business
             KitOrderCollection kitOrder2 = new KitOrderCollection(KitPrintType.CallUpOne);
             // Each set menu gets its own take slip, listing only its child rows and not the parent
             // row.
-            kitOrder2.Add(currentOrderDish2.DiningOrderId, (from o in packageChildListDish
+            kitOrder2.Add(selectedDish.DiningOrderId, (from o in packageChildListDish
                                                             select o.OrderDishId).ToList<long>(), "", false);
             list.AddRange(PrintBiz.Instance.PrintKitDishBill(kitOrder2));
-            list3.AddRange(packageChildListDish);
+            dishesToFlag.AddRange(packageChildListDish);
             pkgDishId.AddRange(from o in packageChildListDish
                                select o.OrderDishId);
           }
         }
-        else if (!pkgDishId.Contains(currentOrderDish2.OrderDishId))
+        else if (!pkgDishId.Contains(selectedDish.OrderDishId))
         {
           KitOrderCollection kitOrder3 = new KitOrderCollection(KitPrintType.CallUpOne);
-          kitOrder3.Add(currentOrderDish2.DiningOrderId, new List<long>
+          kitOrder3.Add(selectedDish.DiningOrderId, new List<long>
                     {
-                        currentOrderDish2.OrderDishId
+                        selectedDish.OrderDishId
                     }, "", false);
           list.AddRange(PrintBiz.Instance.PrintKitDishBill(kitOrder3));
         }
       }
       // The flags cover the selected rows plus the printed set-menu children. They are set only
       // after all slips have printed.
-      OrderBiz.Instance.UpdateOrderDishKitchenRemark(list3, KitchenRemarkType.Printed);
+      OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishesToFlag, KitchenRemarkType.Printed);
       LogUtil.WriteBizLog(strOperate + "操作结束");
       return list;
     }

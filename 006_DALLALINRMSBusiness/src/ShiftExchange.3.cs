@@ -34,7 +34,7 @@ namespace DALLALIN.RMS.Business
 				list = list.Where(d => d.DishProperty != 2 && d.DishProperty != 5).ToList();
 			}
 			DishSalesSummaryLine item;
-			List<DishSalesSummaryLine> list2 = new List<DishSalesSummaryLine>();
+			List<DishSalesSummaryLine> lines = new List<DishSalesSummaryLine>();
 			if (saleReportStatisType == SaleReportStatisType.DishSmallType || saleReportStatisType == SaleReportStatisType.CashierDish || saleReportStatisType == SaleReportStatisType.DishSmallType)
 			{
 				// A dish row with no matching dining order, or an order with no matching
@@ -47,7 +47,7 @@ namespace DALLALIN.RMS.Business
 								  .GroupBy(o => o.CashierId)
 								  .ToDictionary(g => g.Key, g => g.ToList());
 				// Staff list is loaded once and then looked up per line instead of per row.
-				List<StaffInfo> list3 = StaffBiz.Instance.FindStaffList();
+				List<StaffInfo> staffs = StaffBiz.Instance.FindStaffList();
 				foreach (int key in dictionary.Keys)
 				{
 					// In the cashier split, queryTypeId is compared to the cashier id, and the
@@ -62,17 +62,17 @@ namespace DALLALIN.RMS.Business
 						// in DishTypes, or whose type has no parent in DishTypes. A sub-category
 						// with no parent entry therefore disappears from the report, not just from
 						// the category columns.
-						var list4 = (from d in dictionary[key].GroupBy(o => o.OrderDish.DishId).ToDictionary(g => g.Key, g => g)
+						var dishGroups = (from d in dictionary[key].GroupBy(o => o.OrderDish.DishId).ToDictionary(g => g.Key, g => g)
 									 join dish in this.Dishes on d.Key equals dish.DishId
 									 join dt in this.DishTypes on dish.DishTypeId equals dt.DishTypeId
-									 join dt1 in this.DishTypes on dt.ParentId equals dt1.DishTypeId
+									 join bigType in this.DishTypes on dt.ParentId equals bigType.DishTypeId
 									 orderby dish.SortIndex
 									 select new
 									 {
 										 DishName = dish.DishName,
 										 Dish = d,
-										 BigDishTypeId = dt1.DishTypeId,
-										 BigDishTypeName = dt1.DishTypeName,
+										 BigDishTypeId = bigType.DishTypeId,
+										 BigDishTypeName = bigType.DishTypeName,
 										 SmallDishTypeId = dt.DishTypeId,
 										 SmallDishTypeName = dt.DishTypeName,
 										 DepartmentId = DishDepartmentBiz.Instance.GetDishDepartmentID(dish),
@@ -80,12 +80,12 @@ namespace DALLALIN.RMS.Business
 										 CashierId = key,
 										 CashierName = ""
 									 }).ToList();
-						foreach (var info in list4)
+						foreach (var info in dishGroups)
 						{
 							// Find returns null when the department or staff member is missing,
 							// which gives an empty name rather than an error.
 							BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentArchivesId == info.DepartmentId);
-							StaffInfo staffInfo = list3.Find(d => d.StaffId == info.CashierId);
+							StaffInfo staffInfo = staffs.Find(d => d.StaffId == info.CashierId);
 							// Each line sums only this cashier's rows for the dish. The same dish
 							// appears once per cashier who sold it, so summing all lines of the
 							// report still equals the unsplit totals.
@@ -111,7 +111,7 @@ namespace DALLALIN.RMS.Business
 								TableName = string.Empty,
 								UserName = string.Empty
 							};
-							list2.Add(item);
+							lines.Add(item);
 						}
 					}
 					else
@@ -119,18 +119,18 @@ namespace DALLALIN.RMS.Business
 						// Rows are grouped on the order dish's UnitId, but the unit name in the
 						// label comes from dish.UnitId. Two units of one dish can therefore
 						// produce separate lines with the same label.
-						var list5 = (from d in dictionary[key].GroupBy(o => new { DishId = o.OrderDish.DishId, UnitId = o.OrderDish.UnitId }).ToDictionary(g => g.Key, g => g)
+						var dishUnitGroups = (from d in dictionary[key].GroupBy(o => new { DishId = o.OrderDish.DishId, UnitId = o.OrderDish.UnitId }).ToDictionary(g => g.Key, g => g)
 									 join dish in this.Dishes on d.Key.DishId equals dish.DishId
 									 join dt in this.DishTypes on dish.DishTypeId equals dt.DishTypeId
-									 join dt1 in this.DishTypes on dt.ParentId equals dt1.DishTypeId
+									 join bigType in this.DishTypes on dt.ParentId equals bigType.DishTypeId
 									 orderby dish.SortIndex
 									 select new
 									 {
 										 // "[空]" is shown when no unit in DishUnits matches.
 										 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == d.Key.UnitId)?.DishPortionsName ?? "[空]") + ")",
 										 Dish = d,
-										 BigDishTypeId = dt1.DishTypeId,
-										 BigDishTypeName = dt1.DishTypeName,
+										 BigDishTypeId = bigType.DishTypeId,
+										 BigDishTypeName = bigType.DishTypeName,
 										 SmallDishTypeId = dt.DishTypeId,
 										 SmallDishTypeName = dt.DishTypeName,
 										 DepartmentId = DishDepartmentBiz.Instance.GetDishDepartmentID(dish),
@@ -138,33 +138,33 @@ namespace DALLALIN.RMS.Business
 										 CashierId = key,
 										 CashierName = ""
 									 }).ToList();
-						foreach (var info2 in list5)
+						foreach (var info in dishUnitGroups)
 						{
-							BiDepartmentArchivesInfo biDepartmentArchivesInfo2 = Departments.Find(d => d.DepartmentArchivesId == info2.DepartmentId);
-							StaffInfo staffInfo2 = list3.Find(d => d.StaffId == info2.CashierId);
+							BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentArchivesId == info.DepartmentId);
+							StaffInfo staffInfo = staffs.Find(d => d.StaffId == info.CashierId);
 							item = new DishSalesSummaryLine
 							{
-								BigTypeName = info2.BigDishTypeName,
-								Count = info2.Dish.Value.Sum(o => o.OrderDish.DishNum),
+								BigTypeName = info.BigDishTypeName,
+								Count = info.Dish.Value.Sum(o => o.OrderDish.DishNum),
 								CreatedBy = string.Empty,
 								CreatedOn = RMSDateTime.Now,
-								DepartmentName = ((biDepartmentArchivesInfo2 == null) ? string.Empty : biDepartmentArchivesInfo2.DepartmentName),
-								CashierName = ((staffInfo2 == null) ? string.Empty : staffInfo2.StaffName),
+								DepartmentName = ((biDepartmentArchivesInfo == null) ? string.Empty : biDepartmentArchivesInfo.DepartmentName),
+								CashierName = ((staffInfo == null) ? string.Empty : staffInfo.StaffName),
 								DiningTableId = string.Empty,
 								DishPresentReason = string.Empty,
 								DishReturnReason = string.Empty,
 								IsGift = false,
 								IsReturn = false,
-								Name = info2.DishName,
-								DishOrgSaleAmount = info2.Dish.Value.Sum(o => o.OrderDish.DishOrgSaleAmount),
-								DiscountAmount = info2.Dish.Value.Sum(o => o.OrderDish.DiscountAmount),
-								DishSaleAmount = info2.Dish.Value.Sum(o => o.OrderDish.DishSaleAmount),
-								ActualIncome = info2.Dish.Value.Sum(o => o.OrderDish.ActualIncome),
-								SmallTypeName = info2.SmallDishTypeName,
+								Name = info.DishName,
+								DishOrgSaleAmount = info.Dish.Value.Sum(o => o.OrderDish.DishOrgSaleAmount),
+								DiscountAmount = info.Dish.Value.Sum(o => o.OrderDish.DiscountAmount),
+								DishSaleAmount = info.Dish.Value.Sum(o => o.OrderDish.DishSaleAmount),
+								ActualIncome = info.Dish.Value.Sum(o => o.OrderDish.ActualIncome),
+								SmallTypeName = info.SmallDishTypeName,
 								TableName = string.Empty,
 								UserName = string.Empty
 							};
-							list2.Add(item);
+							lines.Add(item);
 						}
 					}
 				}
@@ -174,17 +174,17 @@ namespace DALLALIN.RMS.Business
 				// Without a cashier split there is one line per dish, or per dish and unit, across
 				// the whole shift. For example, 3 rows of a dish with DishNum 1, 2 and 2 give
 				// Count 5.
-				var list6 = (from d in list.GroupBy(o => o.DishId).ToDictionary(g => g.Key, g => g)
+				var dishGroups = (from d in list.GroupBy(o => o.DishId).ToDictionary(g => g.Key, g => g)
 							 join dish in this.Dishes on d.Key equals dish.DishId
 							 join dt in this.DishTypes on dish.DishTypeId equals dt.DishTypeId
-							 join dt1 in this.DishTypes on dt.ParentId equals dt1.DishTypeId
+							 join bigType in this.DishTypes on dt.ParentId equals bigType.DishTypeId
 							 orderby dish.SortIndex
 							 select new
 							 {
 								 DishName = dish.DishName,
 								 Dish = d,
-								 BigDishTypeId = dt1.DishTypeId,
-								 BigDishTypeName = dt1.DishTypeName,
+								 BigDishTypeId = bigType.DishTypeId,
+								 BigDishTypeName = bigType.DishTypeName,
 								 SmallDishTypeId = dt.DishTypeId,
 								 SmallDishTypeName = dt.DishTypeName,
 								 DepartmentId = DishDepartmentBiz.Instance.GetDishDepartmentID(dish),
@@ -202,57 +202,57 @@ namespace DALLALIN.RMS.Business
 					switch (saleReportStatisType)
 					{
 					case SaleReportStatisType.DishBigType:
-						list6 = list6.Where(o => o.BigDishTypeId == queryTypeId).ToList();
+						dishGroups = dishGroups.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DishSmallType:
-						list6 = list6.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
+						dishGroups = dishGroups.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.Department:
-						list6 = list6.Where(o => o.DepartmentId == queryTypeId).ToList();
+						dishGroups = dishGroups.Where(o => o.DepartmentId == queryTypeId).ToList();
 						break;
 					}
 				}
-				foreach (var info3 in list6)
+				foreach (var info in dishGroups)
 				{
-					BiDepartmentArchivesInfo biDepartmentArchivesInfo3 = Departments.Find(d => d.DepartmentArchivesId == info3.DepartmentId);
+					BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentArchivesId == info.DepartmentId);
 					item = new DishSalesSummaryLine
 					{
-						BigTypeName = info3.BigDishTypeName,
-						Count = info3.Dish.Value.Sum(o => o.DishNum),
+						BigTypeName = info.BigDishTypeName,
+						Count = info.Dish.Value.Sum(o => o.DishNum),
 						CreatedBy = string.Empty,
 						CreatedOn = RMSDateTime.Now,
-						DepartmentName = ((biDepartmentArchivesInfo3 == null) ? string.Empty : biDepartmentArchivesInfo3.DepartmentName),
+						DepartmentName = ((biDepartmentArchivesInfo == null) ? string.Empty : biDepartmentArchivesInfo.DepartmentName),
 						CashierName = string.Empty,
 						DiningTableId = string.Empty,
 						DishPresentReason = string.Empty,
 						DishReturnReason = string.Empty,
 						IsGift = false,
 						IsReturn = false,
-						Name = info3.DishName,
-						DishOrgSaleAmount = info3.Dish.Value.Sum(o => o.DishOrgSaleAmount),
-						DiscountAmount = info3.Dish.Value.Sum(o => o.DiscountAmount),
-						DishSaleAmount = info3.Dish.Value.Sum(o => o.DishSaleAmount),
-						ActualIncome = info3.Dish.Value.Sum(o => o.ActualIncome),
-						SmallTypeName = info3.SmallDishTypeName,
+						Name = info.DishName,
+						DishOrgSaleAmount = info.Dish.Value.Sum(o => o.DishOrgSaleAmount),
+						DiscountAmount = info.Dish.Value.Sum(o => o.DiscountAmount),
+						DishSaleAmount = info.Dish.Value.Sum(o => o.DishSaleAmount),
+						ActualIncome = info.Dish.Value.Sum(o => o.ActualIncome),
+						SmallTypeName = info.SmallDishTypeName,
 						TableName = string.Empty,
 						UserName = string.Empty
 					};
-					list2.Add(item);
+					lines.Add(item);
 				}
 			}
 			else
 			{
-				var list7 = (from d in list.GroupBy(o => new { DishId = o.DishId, UnitId = o.UnitId }).ToDictionary(g => g.Key, g => g)
+				var dishUnitGroups = (from d in list.GroupBy(o => new { DishId = o.DishId, UnitId = o.UnitId }).ToDictionary(g => g.Key, g => g)
 							 join dish in this.Dishes on d.Key.DishId equals dish.DishId
 							 join dt in this.DishTypes on dish.DishTypeId equals dt.DishTypeId
-							 join dt1 in this.DishTypes on dt.ParentId equals dt1.DishTypeId
+							 join bigType in this.DishTypes on dt.ParentId equals bigType.DishTypeId
 							 orderby dish.SortIndex
 							 select new
 							 {
 								 DishName = dish.DishName + "(" + (DishUnits.Find(u => u.DishPortionsId == d.Key.UnitId)?.DishPortionsName ?? "[空]") + ")",
 								 Dish = d,
-								 BigDishTypeId = dt1.DishTypeId,
-								 BigDishTypeName = dt1.DishTypeName,
+								 BigDishTypeId = bigType.DishTypeId,
+								 BigDishTypeName = bigType.DishTypeName,
 								 SmallDishTypeId = dt.DishTypeId,
 								 SmallDishTypeName = dt.DishTypeName,
 								 DepartmentId = DishDepartmentBiz.Instance.GetDishDepartmentID(dish),
@@ -265,47 +265,47 @@ namespace DALLALIN.RMS.Business
 					switch (saleReportStatisType)
 					{
 					case SaleReportStatisType.DishBigType:
-						list7 = list7.Where(o => o.BigDishTypeId == queryTypeId).ToList();
+						dishUnitGroups = dishUnitGroups.Where(o => o.BigDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.DishSmallType:
-						list7 = list7.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
+						dishUnitGroups = dishUnitGroups.Where(o => o.SmallDishTypeId == queryTypeId).ToList();
 						break;
 					case SaleReportStatisType.Department:
-						list7 = list7.Where(o => o.DepartmentId == queryTypeId).ToList();
+						dishUnitGroups = dishUnitGroups.Where(o => o.DepartmentId == queryTypeId).ToList();
 						break;
 					}
 				}
-				foreach (var info4 in list7)
+				foreach (var info in dishUnitGroups)
 				{
-					BiDepartmentArchivesInfo biDepartmentArchivesInfo4 = Departments.Find(d => d.DepartmentArchivesId == info4.DepartmentId);
+					BiDepartmentArchivesInfo biDepartmentArchivesInfo = Departments.Find(d => d.DepartmentArchivesId == info.DepartmentId);
 					item = new DishSalesSummaryLine
 					{
-						BigTypeName = info4.BigDishTypeName,
-						Count = info4.Dish.Value.Sum(o => o.DishNum),
+						BigTypeName = info.BigDishTypeName,
+						Count = info.Dish.Value.Sum(o => o.DishNum),
 						CreatedBy = string.Empty,
 						CreatedOn = RMSDateTime.Now,
-						DepartmentName = ((biDepartmentArchivesInfo4 == null) ? string.Empty : biDepartmentArchivesInfo4.DepartmentName),
+						DepartmentName = ((biDepartmentArchivesInfo == null) ? string.Empty : biDepartmentArchivesInfo.DepartmentName),
 						CashierName = string.Empty,
 						DiningTableId = string.Empty,
 						DishPresentReason = string.Empty,
 						DishReturnReason = string.Empty,
 						IsGift = false,
 						IsReturn = false,
-						Name = info4.DishName,
-						DishOrgSaleAmount = info4.Dish.Value.Sum(o => o.DishOrgSaleAmount),
-						DiscountAmount = info4.Dish.Value.Sum(o => o.DiscountAmount),
-						DishSaleAmount = info4.Dish.Value.Sum(o => o.DishSaleAmount),
-						ActualIncome = info4.Dish.Value.Sum(o => o.ActualIncome),
-						SmallTypeName = info4.SmallDishTypeName,
+						Name = info.DishName,
+						DishOrgSaleAmount = info.Dish.Value.Sum(o => o.DishOrgSaleAmount),
+						DiscountAmount = info.Dish.Value.Sum(o => o.DiscountAmount),
+						DishSaleAmount = info.Dish.Value.Sum(o => o.DishSaleAmount),
+						ActualIncome = info.Dish.Value.Sum(o => o.ActualIncome),
+						SmallTypeName = info.SmallDishTypeName,
 						TableName = string.Empty,
 						UserName = string.Empty
 					};
-					list2.Add(item);
+					lines.Add(item);
 				}
 			}
 			// The order is by dish SortIndex within each cashier. Cashier blocks follow the
 			// dictionary's key order. An empty input gives an empty list.
-			return list2;
+			return lines;
 		}
 	}
 }

@@ -102,24 +102,24 @@ namespace DALLALIN.RMS.Business.Models
         public bool IsExtendDish(OrderDish orderDish,int floorId)
         {
             bool flag = false;
-            bool flag2 = false;
+            bool dishMatches = false;
             // When both dish ids are positive, the type is never tried, even if the ids differ.
             if (orderDish.DishId > 0 && extendInfo.DishId>0)
             {
                 if (extendInfo.DishId.Equals(orderDish.DishId))
                 {
-                    flag2 = true;
+                    dishMatches = true;
                 }
             }
             else if (orderDish.Dish!=null && orderDish.Dish.DishTypeId > 0 && extendInfo.DishTypeId > 0)
             {
                 if (extendInfo.DishTypeId.Equals(orderDish.Dish.DishTypeId))
                 {
-                    flag2 = true;
+                    dishMatches = true;
                 }
             }
 
-            if (flag2)
+            if (dishMatches)
             {
                 // A null or empty floor list means every floor applies.
                 if (FloorArray==null || FloorArray.Length==0)

@@ -62,7 +62,7 @@ namespace DALLALIN.RMS.Business
                 list = list.Where((OrderDishShitfExchangeDTO d) => d.DishProperty != 5 && d.DishProperty != 2).ToList();
             }
 
-            List<ShifDepartment> list2 = new List<ShifDepartment>();
+            List<ShifDepartment> departments = new List<ShifDepartment>();
             // Inner joins drop any dish whose order, consumption or dish record is not found, so a
             // dish falls out of every department when its consumption is not in the filtered list.
             foreach (var item in (from d in list
@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.Business
                 // When the department id has no archive entry, the row is still added, with an
                 // empty name.
                 BiDepartmentArchivesInfo departmentInfo = Departments.Find((BiDepartmentArchivesInfo d) => d.DepartmentArchivesId == item.Key);
-                list2.Add(new ShifDepartment
+                departments.Add(new ShifDepartment
                 {
                     SltDepartmentName = ((departmentInfo == null) ? "" : departmentInfo.DepartmentName),
                     SltDepartmentCount = item.Value.Sum(o => o.OrderDish.DishNum),
@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Business
                 });
             }
 
-            return list2;
+            return departments;
         }
 
         #endregion

@@ -359,8 +359,8 @@ namespace DALLALIN.RMS.Business
             }).ToList();
             // Number of categories on each side. A category that appears in one result only
             // changes these counts.
-            int a1 = data2.Count;
-            int a2 = data2B.Count;
+            int dishTypeCount = data2.Count;
+            int dishTypeCountB = data2B.Count;
             #endregion
 
             #endregion

@@ -290,7 +290,7 @@ WHERE cod.`cross_status` = 0 AND cod.status_code=1
                 // This first set keeps only orders with no online mapping. Online orders whose
                 // code has not been scanned appear in neither set.
                 takeoutSql += " AND (m.order_id IS NULL )";
-                var dt1 = DataManager.IData.ExecuteDataTable(takeoutSql);
+                var offlineRows = DataManager.IData.ExecuteDataTable(takeoutSql);
 
                 takeoutSql = @"
 SELECT 
@@ -333,7 +333,7 @@ LEFT JOIN online_order_mapping m ON m.order_id = o.order_id
 WHERE cod.`cross_status` = 0 AND cod.status_code=1 AND m.has_scan_fetch_code = 1
 ORDER BY m.scan_fetch_code_time ASC
 ";
-                var dt2 = DataManager.IData.ExecuteDataTable(takeoutSql);
+                var scannedRows = DataManager.IData.ExecuteDataTable(takeoutSql);
 
 
 
@@ -341,13 +341,13 @@ ORDER BY m.scan_fetch_code_time ASC
                 // order, and then appends orders with no online mapping. Copying by ItemArray
                 // relies on both queries having the same columns in the same order. A row that
                 // fails to copy is logged and skipped.
-                foreach (DataRow dr in dt1.Rows)
+                foreach (DataRow dr in offlineRows.Rows)
                 {
                     try
                     {
-                        DataRow ndr = dt2.NewRow();
+                        DataRow ndr = scannedRows.NewRow();
                         ndr.ItemArray = dr.ItemArray;
-                        dt2.Rows.Add(ndr);
+                        scannedRows.Rows.Add(ndr);
                     }
                     catch (Exception e)
                     {
@@ -358,7 +358,7 @@ ORDER BY m.scan_fetch_code_time ASC
 
 
 
-                return dt2;
+                return scannedRows;
             }
             else
             {

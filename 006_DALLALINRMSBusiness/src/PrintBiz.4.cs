@@ -208,11 +208,11 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 }
                 else if (ppType == PaymentPatternType.MemberCard)
                 {
-                    ConsumptionMemberTradeInfo model2 = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(consumptionId, p.PaymentId);
-                    ConsumptionMemberTradeInfo model3 = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(consumptionId);
-                    if (model3 == null)
+                    ConsumptionMemberTradeInfo paymentTrade = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(consumptionId, p.PaymentId);
+                    ConsumptionMemberTradeInfo latestTrade = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(consumptionId);
+                    if (latestTrade == null)
                     {
-                        model3 = model2;
+                        latestTrade = paymentTrade;
                     }
                     else
                     {
@@ -221,16 +221,16 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                         // instead, the stored score is kept.
                         if (memberCardInfo != null)
                         {
-                            model3.ScoreRemain = memberCardInfo.Score;
+                            latestTrade.ScoreRemain = memberCardInfo.Score;
                         }
                     }
-                    if (model2 != null)
+                    if (paymentTrade != null)
                     {
 
-                        ppp.CardFaceNo = model2.MemberCardNo;   //卡号
-                        ppp.PaymentTypeCardScore = model3.MemberCardId == model2.MemberCardId ? model3.ScoreIncrease : model2.ScoreIncrease; //积分累计
-                        ppp.PaymentTypeCardScoreBalance = model3.MemberCardId == model2.MemberCardId ? model3.ScoreRemain : model2.ScoreRemain; //积分结余
-                        ppp.PaymentTypeCardAmtBalance = model2.MoneyRemain; //储值结余
+                        ppp.CardFaceNo = paymentTrade.MemberCardNo;   //卡号
+                        ppp.PaymentTypeCardScore = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreIncrease : paymentTrade.ScoreIncrease; //积分累计
+                        ppp.PaymentTypeCardScoreBalance = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreRemain : paymentTrade.ScoreRemain; //积分结余
+                        ppp.PaymentTypeCardAmtBalance = paymentTrade.MoneyRemain; //储值结余
                     }
                 }
                 listPaymentPattern.Add(ppp);

@@ -212,12 +212,12 @@ namespace DALLALIN.RMS.Business
 			List<SimplePackageDishView> list = GetFromCache<List<SimplePackageDishView>>(SimplePackageDishCacheName);
 			if (list == null)
 			{
-				var list1 = FindPackageDishList();
-				var list2 = FindDishPackageReplaceList();
+				var packageDishes = FindPackageDishList();
+				var packageReplaces = FindDishPackageReplaceList();
 
 				// Packages are keyed by PackageId; a package with no active sub-dish rows gets no
 				// entry and so no SimplePackageDishView.
-				var dicPackage = list1.GroupBy(o => o.PackageId).ToDictionary(k => k.Key, v => v.ToList());
+				var dicPackage = packageDishes.GroupBy(o => o.PackageId).ToDictionary(k => k.Key, v => v.ToList());
 
 				list = new List<SimplePackageDishView>();
 
@@ -240,7 +240,7 @@ namespace DALLALIN.RMS.Business
 							PackageDishReplaceId = default(int)
 						};
 						//填充替换影选项菜品
-						var replaceDishes = list2.FindAll(o => o.PackageId == pid && o.PackageDishId == dishpack.PackageDishId).Select(o => new SimplePackageDishView.SubDishesView
+						var replaceDishes = packageReplaces.FindAll(o => o.PackageId == pid && o.PackageDishId == dishpack.PackageDishId).Select(o => new SimplePackageDishView.SubDishesView
 						{
 							AddPrice = o.PriceChanging,
 							DishId = o.DishId,

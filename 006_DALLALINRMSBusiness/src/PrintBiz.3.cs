@@ -313,15 +313,15 @@ namespace DALLALIN.RMS.Business
         {
             var model = new PrintFomatDetailImportExportInfo();
             var list = FindPrintFormatDetailList(masterId);
-            var list1 = PrintRepository.Instance.FindCustomDetail(masterId);
+            var customItemKeys = PrintRepository.Instance.FindCustomDetail(masterId);
             model.PrintFormatDetailInfo = list;
             model.PrintFormatMasterInfo = GetRepository<PosPrintFormatMasterInfo>().GetModel(masterId);
-            if (list1.Count > 0)
+            if (customItemKeys.Count > 0)
             {
                 var tempList = new List<string>();
                 // Each custom item key is wrapped in single quotes before being passed to the
                 // repository lookups.
-                list1.ForEach(o => { tempList.Add("'" + o + "'"); });
+                customItemKeys.ForEach(o => { tempList.Add("'" + o + "'"); });
                 model.PrintFormatItemInfo = PrintRepository.Instance.FindPrintFormatItemInfoListByIsCustomItem(tempList);
                 model.PrintFormatItemCustomDetailsInfo = PrintRepository.Instance.FindPrintFormatItemCustomDetailsInfoListByIsCustomItem(tempList);
             }

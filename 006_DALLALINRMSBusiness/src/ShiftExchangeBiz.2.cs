@@ -101,8 +101,8 @@ namespace DALLALIN.RMS.Business
             // 此处需要计算并赋值缴款交款总额
             model.SumCashList(false);
 
-            var shiftPatternList2 = GetSettlementEstimatedPayInfoList(settlementId);
-            GetShiftPatternList(shiftPatternList2, model);
+            var estimatedPayList = GetSettlementEstimatedPayInfoList(settlementId);
+            GetShiftPatternList(estimatedPayList, model);
 
             return model;
         }

@@ -382,20 +382,20 @@ namespace DALLALIN.RMS.Business
                     // The payment type may not appear among the shift's actual takings. In that
                     // case a zero-amount row is added so the declared amount can still be shown.
                     // If the type is no longer in the payment-pattern list, its name stays empty.
-                    ShiftPattern p1 = model.CashSummaryList.Find(p => p.SltPatternId.Equals(o.PaymentTypeId));
-                    if (p1 == null)
+                    ShiftPattern shiftPattern = model.CashSummaryList.Find(p => p.SltPatternId.Equals(o.PaymentTypeId));
+                    if (shiftPattern == null)
                     {
-                        var p1_1 = patternList.Find(p => p.PaymentPatternId.Equals(o.PaymentTypeId));
-                        p1 = new ShiftPattern
+                        var paymentPattern = patternList.Find(p => p.PaymentPatternId.Equals(o.PaymentTypeId));
+                        shiftPattern = new ShiftPattern
                         {
                             SltPatternId = o.PaymentTypeId,
-                            SltPatternName = p1_1 == null ? "" : p1_1.PaymentPatternName,
+                            SltPatternName = paymentPattern == null ? "" : paymentPattern.PaymentPatternName,
                             SltPatternAmount = 0m,
                             SltPatternCount = 0M
                         };
-                        model.CashSummaryList.Add(p1);
+                        model.CashSummaryList.Add(shiftPattern);
                     }
-                    p1.SltPatternInputAmount = o.PaymentMoney;
+                    shiftPattern.SltPatternInputAmount = o.PaymentMoney;
                 });
             }
         }

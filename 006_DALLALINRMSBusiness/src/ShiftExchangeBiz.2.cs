@@ -752,17 +752,17 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
             }
 
             // 默认按上交班时间进行统计
-            string strBaseSQL2 = @"SELECT MIN(bill_date) FROM consumption WHERE settlement_log_id=0 AND consumption_status=99 AND status_code=1 ";
+            string billDateSql = @"SELECT MIN(bill_date) FROM consumption WHERE settlement_log_id=0 AND consumption_status=99 AND status_code=1 ";
             // The shift starts at the earlier of the oldest unsettled local bill and the online
             // start time. Either value is ignored when it is MinValue. Example: local 10:05 and
             // online 09:40 give 09:40. When both are MinValue, the result is MinValue.
             if (shiftExchangeType == ShiftExchangeType.Operator)
             {
-                strBaseSQL2 += $" AND created_by ={userId} ";
-                var tm1 = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(userId, 0);
-                dateTime = IData.ExecuteScalar(strBaseSQL2).ToDateTime(DateTime.MinValue);
+                billDateSql += $" AND created_by ={userId} ";
+                var onlineStartTime = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(userId, 0);
+                dateTime = IData.ExecuteScalar(billDateSql).ToDateTime(DateTime.MinValue);
                 List<DateTime> dtList = new List<DateTime>();
-                if (tm1 != DateTime.MinValue) dtList.Add(tm1);
+                if (onlineStartTime != DateTime.MinValue) dtList.Add(onlineStartTime);
                 if (dateTime != DateTime.MinValue) dtList.Add(dateTime);
                 if (dtList.Count > 0)
                 {
@@ -771,11 +771,11 @@ WHERE sl.status_code=1 AND sl.settlement_log_id='{settlementLogId}' LIMIT 1";
             }
             else if (shiftExchangeType == ShiftExchangeType.Computer)
             {
-                strBaseSQL2 += $" AND terminal_id={ServiceContext.Current.RequestTerminal.TerminalId} ";
-                var time2 = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(0, ServiceContext.Current.RequestTerminal.TerminalId);
-                dateTime = IData.ExecuteScalar(strBaseSQL2).ToDateTime(DateTime.MinValue);
+                billDateSql += $" AND terminal_id={ServiceContext.Current.RequestTerminal.TerminalId} ";
+                var onlineStartTime = ROMSettlementShiftProxy.Instance.GetStartShiftExchangeDateTime(0, ServiceContext.Current.RequestTerminal.TerminalId);
+                dateTime = IData.ExecuteScalar(billDateSql).ToDateTime(DateTime.MinValue);
                 List<DateTime> dtList = new List<DateTime>();
-                if (time2 != DateTime.MinValue) dtList.Add(time2);
+                if (onlineStartTime != DateTime.MinValue) dtList.Add(onlineStartTime);
                 if (dateTime != DateTime.MinValue) dtList.Add(dateTime);
                 if (dtList.Count > 0)
                 {

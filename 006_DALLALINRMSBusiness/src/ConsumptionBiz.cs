@@ -1037,9 +1037,9 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
                         // with no days always matches, otherwise one of its days must equal the
                         // weekday number compared as a month day.
                         var powerFulMemberPriceScheme = memberPriceSchemeModels.FindAll(a => (a.PriceScheme.IsAllMemberType || a.PriceSchemeMemberTypeMappings.Exists(b => b.MemberTypeId == memberCardInfo.CardLevelId))
-                            && a.PriceSchemeWeeks.Exists(b => (int)(orderList == null ? RMSDateTime.Now.DayOfWeek : orderList[0].Order.BillDate.DayOfWeek) == (int)b.WeekDay)
+                            && a.PriceSchemeWeeks.Exists(b => (int)(orderList == null ? RMSDateTime.Now.DayOfWeek : orderList[0].Order.BillDate.DayOfWeek) == b.WeekDay)
                             && (a.PriceSchemeDays == null || a.PriceSchemeDays.Count <= 0 || (a.PriceSchemeDays != null && a.PriceSchemeDays.Count > 0 &&
-                            a.PriceSchemeDays.Exists(t => (int)(orderList == null ? RMSDateTime.Now.DayOfWeek : orderList[0].Order.BillDate.DayOfWeek) == (int)t.MonthDay)
+                            a.PriceSchemeDays.Exists(t => (int)(orderList == null ? RMSDateTime.Now.DayOfWeek : orderList[0].Order.BillDate.DayOfWeek) == t.MonthDay)
                             )))
                             .OrderByDescending(a => a.PriceScheme.AuditTime).FirstOrDefault();
                         if (powerFulMemberPriceScheme != null)

@@ -72,7 +72,7 @@ AND order_whole_bill_id ='{2}' AND status_code=1 AND pay_platform='{3}' LIMIT 1"
         {
             //获取线上支付方式
             List<int> onLinePaymentTypeIds = PaymentPatternBiz.Instance.FindAllPaymentPatternList()
-                .FindAll(x => x.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && new List<int>() { (int)BarcodePayType.WxBarcodePay, (int)BarcodePayType.AliBarcodePay, (int)BarcodePayType.UnionPayBarcodePay }.Contains((int)x.ThirdPaymentType))
+                .FindAll(x => x.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && new List<int>() { (int)BarcodePayType.WxBarcodePay, (int)BarcodePayType.AliBarcodePay, (int)BarcodePayType.UnionPayBarcodePay }.Contains(x.ThirdPaymentType))
                 .Select(x => x.PaymentPatternId).ToList();
             // Returns false without querying when no pattern matches, so the IN list below is
             // never empty.

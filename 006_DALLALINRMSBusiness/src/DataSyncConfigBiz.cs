@@ -56,7 +56,7 @@ namespace DALLALIN.RMS.Business
             // no columns.
             string sql_column = @"select id,table_id,`name`,`type`,`require` from sync_config_column where table_id=@table_id;";
             ParameterCollection pc = new ParameterCollection();
-            pc.Add("@table_id", (int)tableID);
+            pc.Add("@table_id", tableID);
             DataTable table = DataManager.IData.ExecuteDataTable(sql_column, pc, false);
             if (table.Rows.Count == 0)
                 return null;

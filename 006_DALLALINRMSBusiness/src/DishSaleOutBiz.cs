@@ -288,10 +288,10 @@ namespace DALLALIN.RMS.Business
                 // TransactionScope makes the read and both deletes commit or roll back together.
                 using (TransactionScope transactionScope = new TransactionScope())
                 {
-                    var listDish = (List<DishSaleOutInfo>)GetRepository<DishSaleOutInfo>().ListModel(condition);
+                    var listDish = GetRepository<DishSaleOutInfo>().ListModel(condition);
                     // All unit rows are loaded and then matched in memory to the limits of the
                     // requested type.
-                    var listSaleOutDishPortions = (List<DishSaleOutPortionsInfo>)GetRepository<DishSaleOutPortionsInfo>().ListModel();
+                    var listSaleOutDishPortions = GetRepository<DishSaleOutPortionsInfo>().ListModel();
                     var listSaleOutDishIds = listDish.Select(t => t.DishSaleOutId).ToList();
                     // Joined on dish id, so only unit rows of dishes that have a limit of this
                     // type are chosen.

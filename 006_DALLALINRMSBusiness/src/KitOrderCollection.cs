@@ -128,7 +128,7 @@ namespace DALLALIN.RMS.Business
             {
                 // Every line is cast to OrderDishInfo, so any other OrderDish subtype in the list
                 // throws here.
-                order.ListOrderLine = order.ListOrderLine.FindAll(o => o.IsReturn == false && o.ValidateQuantity > 0 && ((OrderDishInfo)o).OrderDishStatus == (int)OrderDishStatusType.Undone);
+                order.ListOrderLine = order.ListOrderLine.FindAll(o => o.IsReturn == false && o.ValidateQuantity > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Undone);
             });
         }
 

@@ -608,8 +608,8 @@ namespace DALLALIN.RMS.Business
                 {
                     if (kitOrderDish.IsPackageMain)
                     {
-                        var kitPackageChildList = packageChildListTobe.GetPackageChildDishes(((OrderDishInfo)kitOrderDish).OrderDishId);
-                        var orderPackageChildList = packageChildList.GetPackageChildDishes(((OrderDishInfo)orderDish).OrderDishId);
+                        var kitPackageChildList = packageChildListTobe.GetPackageChildDishes(kitOrderDish.OrderDishId);
+                        var orderPackageChildList = packageChildList.GetPackageChildDishes(orderDish.OrderDishId);
                         if (PrintEngine.PrtEngine.IsPackageChildEquals(kitPackageChildList, orderPackageChildList))
                         {
                             kitOrderDish.AddOrderDish(orderDish);
@@ -663,7 +663,7 @@ namespace DALLALIN.RMS.Business
             List<OrderDish> listReplaceOrRemark = new List<OrderDish>();
             packageList.ForEach(packageMain =>
                 {
-                    List<OrderDish> tmp = ListAllOrderLine.FindAll(o => o.BelongOrderDishId.Equals(packageMain.OrderDishId) && o.IsReplaceOrRemark&&((OrderDishInfo)o).TeaType!=3);
+                    List<OrderDish> tmp = ListAllOrderLine.FindAll(o => o.BelongOrderDishId.Equals(packageMain.OrderDishId) && o.IsReplaceOrRemark&&o.TeaType!=3);
                     listReplaceOrRemark.AddRange(tmp);
                 });
             ListOrderLine.AddRange(listReplaceOrRemark);
@@ -690,13 +690,13 @@ namespace DALLALIN.RMS.Business
             var listTo = new List<OrderDish>();
             // The GroupBy/ToDictionary chain only yields the distinct main ids of the package
             // children in the list.
-            list.FindAll(o => o.IsPackageChild && ((OrderDishInfo)o).TeaType!=3).GroupBy(o => ((OrderDishInfo)o).BelongOrderDishId).ToDictionary(k => k.Key, v => v).Keys.ToList().ForEach(main =>
+            list.FindAll(o => o.IsPackageChild && o.TeaType!=3).GroupBy(o => o.BelongOrderDishId).ToDictionary(k => k.Key, v => v).Keys.ToList().ForEach(main =>
             {
                 // Mains missing from the list are copied from ListAllOrderLine and placed before
                 // the list's own lines. The input list itself is not changed.
-                if (!list.Exists(o => ((OrderDishInfo)o).OrderDishId.Equals(main)))
+                if (!list.Exists(o => o.OrderDishId.Equals(main)))
                 {
-                    var tmp = this.ListAllOrderLine.Find(o => ((OrderDishInfo)o).OrderDishId.Equals(main));
+                    var tmp = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
                     listTo.Add(tmp.DeepCloneByEmit());
                 }
             });
@@ -712,11 +712,11 @@ namespace DALLALIN.RMS.Business
             var listTo = new List<OrderDish>();
             // Unlike the package version, children with BelongOrderDishId 0 or less are ignored
             // here.
-            list.FindAll(o => o.IsMultiDishChild && ((OrderDishInfo)o).BelongOrderDishId>0 && ((OrderDishInfo)o).TeaType!=3).GroupBy(o => ((OrderDishInfo)o).BelongOrderDishId).ToDictionary(k => k.Key, v => v).Keys.ToList().ForEach(main =>
+            list.FindAll(o => o.IsMultiDishChild && o.BelongOrderDishId>0 && o.TeaType!=3).GroupBy(o => o.BelongOrderDishId).ToDictionary(k => k.Key, v => v).Keys.ToList().ForEach(main =>
             {
-                if (!list.Exists(o => ((OrderDishInfo)o).OrderDishId.Equals(main)))
+                if (!list.Exists(o => o.OrderDishId.Equals(main)))
                 {
-                    var tmp = this.ListAllOrderLine.Find(o => ((OrderDishInfo)o).OrderDishId.Equals(main));
+                    var tmp = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
                     listTo.Add(tmp.DeepCloneByEmit());
                 }
             });
@@ -735,7 +735,7 @@ namespace DALLALIN.RMS.Business
             // copy. A non-child dish, or one whose main is not found, comes back alone.
             if (orderDish.IsPackageChild)
             {
-                var packageMain = this.ListAllOrderLine.Find(o => ((OrderDishInfo)o).OrderDishId.Equals(((OrderDishInfo)orderDish).BelongOrderDishId) && ((OrderDishInfo)o).TeaType!=3);
+                var packageMain = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(orderDish.BelongOrderDishId) && o.TeaType!=3);
                 if (packageMain != null)
                 {
                     packageList.Add(packageMain);
@@ -753,7 +753,7 @@ namespace DALLALIN.RMS.Business
             // the dish, with no copies made.
             if (orderDish.IsMultiDishChild)
             {
-                var multDishMain = this.ListAllOrderLine.Find(o => ((OrderDishInfo)o).OrderDishId.Equals(((OrderDishInfo)orderDish).BelongOrderDishId) && ((OrderDishInfo)o).TeaType!=3);
+                var multDishMain = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(orderDish.BelongOrderDishId) && o.TeaType!=3);
                 if (multDishMain != null)
                 {
                     multDishlList.Add(multDishMain);

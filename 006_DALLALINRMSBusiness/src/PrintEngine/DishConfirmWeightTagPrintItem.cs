@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         {
             string value = string.Empty;
             // Only states 2 and 3 produce a tag; every other value prints an empty string.
-            switch (((OrderDishInfo)this.CurrentOrderDish).IsConfirmWeight)
+            switch (this.CurrentOrderDish.IsConfirmWeight)
             {
                 case 2:
                     value = "(未称重)";

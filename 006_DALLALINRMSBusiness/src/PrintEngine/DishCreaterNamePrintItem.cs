@@ -21,9 +21,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
         {
             string value = string.Empty;
             // Ids of zero or below skip the lookup and print empty.
-            if (((OrderDishInfo)this.CurrentOrderDish).CreatedBy > 0)
+            if (this.CurrentOrderDish.CreatedBy > 0)
             {
-                StaffInfo staff = StaffBiz.Instance.GetStaffById(((OrderDishInfo)this.CurrentOrderDish).CreatedBy);
+                StaffInfo staff = StaffBiz.Instance.GetStaffById(this.CurrentOrderDish.CreatedBy);
                 // An id with no matching staff record also prints empty instead of failing.
                 if (staff != null)
                 {

@@ -20,7 +20,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             : base(printFormatDetailInfo, orderDish)
         {
             // The cast assumes the loop item is an OrderDishInfo; any other type throws here.
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).CreatedBy;
+            this.Value = this.CurrentOrderDish.CreatedBy;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishMemberPreferentialPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).MemberPreferentialAmount;
+            this.Value = this.CurrentOrderDish.MemberPreferentialAmount;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishPreferentialAmountPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            OrderDishInfo dish = (OrderDishInfo)this.CurrentOrderDish;
+            OrderDishInfo dish = this.CurrentOrderDish;
             // For example member 2 plus discount 3 plus special 1 prints 6.
             this.Value = dish.MemberPreferentialAmount + dish.DiscountAmount + dish.SpecialPreferentialAmount;
         }

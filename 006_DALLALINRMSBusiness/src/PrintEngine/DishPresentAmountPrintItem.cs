@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishPresentAmountPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).PresentAmount;
+            this.Value = this.CurrentOrderDish.PresentAmount;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishReminderDatePrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).DishReminderDate;
+            this.Value = this.CurrentOrderDish.DishReminderDate;
         }
     }
 }

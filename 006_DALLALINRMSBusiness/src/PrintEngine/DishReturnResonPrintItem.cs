@@ -26,7 +26,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
             }
             // Zero stays when no authorizer record exists, which leads to the blank result below.
             Int32 reasonId = 0;
-            OrderDishOperationAuthorizerInfo authorInfo = OrderBiz.Instance.FindOperationAuthorizersByOrderDishId(((OrderDishInfo)this.CurrentOrderDish).OrderDishId, OperationAuthoredType.Return);
+            OrderDishOperationAuthorizerInfo authorInfo = OrderBiz.Instance.FindOperationAuthorizersByOrderDishId(this.CurrentOrderDish.OrderDishId, OperationAuthoredType.Return);
             if (authorInfo != null)
             {
                 reasonId = authorInfo.OperationReasonId;

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishSpecailPreferentialPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).SpecialPreferentialAmount;
+            this.Value = this.CurrentOrderDish.SpecialPreferentialAmount;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         {
             // The cast requires the current order dish to be an OrderDishInfo, or construction
             // throws.
-            this.Value = ((OrderDishInfo)this.CurrentOrderDish).WeightCopies;
+            this.Value = this.CurrentOrderDish.WeightCopies;
         }
     }
 }

@@ -229,7 +229,7 @@ namespace DALLALIN.RMS.Business.Member
                     // The return below works like continue. A mapping whose business timespan
                     // cannot be found is logged and skipped, so a scheme can end up with fewer
                     // slots than mappings, or none.
-                    var timespanInfo = BusinessTimeSpanBiz.Instance.FindBusinessTimespanById((int)o.BusinessTimespanId);
+                    var timespanInfo = BusinessTimeSpanBiz.Instance.FindBusinessTimespanById(o.BusinessTimespanId);
                     if (timespanInfo == null)
                     {
                         LogUtil.Warn("设置的会员优惠方案市别不存在！");

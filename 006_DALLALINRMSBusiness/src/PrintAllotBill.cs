@@ -689,7 +689,7 @@ namespace DALLALIN.RMS.Business
                             {
                                 // Each ticket works on deep copies, so the order's own lines keep
                                 // their quantities and amounts.
-                                OrderDish nDish =  (OrderDish)ObjectCopyUtil.DeepCloneByEmit(d);
+                                OrderDish nDish =  ObjectCopyUtil.DeepCloneByEmit(d);
 
                                 // Returns are already left out of ValidateQuantity, so copies
                                 // carry no return count.

@@ -362,7 +362,7 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 string takeoutNo = string.Empty;
                 // The aggregator platforms reuse the snack pick-up number as the takeout number.
                 // Other sources keep an empty takeout number unless an online order id is present.
-                if (orderSource == (int)(int)OrderSourceType.ELETakeout)
+                if (orderSource == (int)OrderSourceType.ELETakeout)
                 {
                     takeoutNo = dataSource.SnackTakeNumber;
                     dataSource.TakeoutSource = "饿了么";

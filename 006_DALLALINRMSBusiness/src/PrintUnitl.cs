@@ -859,7 +859,7 @@ namespace DALLALIN.RMS.Business
                 kitOrder.FilterPackageChild();
             }
             //A单不打印退菜时,排除受影响的母菜对应的子菜
-            if (kitOrder.ListOrderLine.Count > 0 && ((OrderDish)kitOrder.ListOrderLine.First()).ReturnOrderDishId == 0 && !PrintSetting.Instance.KitTableDishReturn)
+            if (kitOrder.ListOrderLine.Count > 0 && kitOrder.ListOrderLine.First().ReturnOrderDishId == 0 && !PrintSetting.Instance.KitTableDishReturn)
             {
                 kitOrder.FilterDishReturn();
             }

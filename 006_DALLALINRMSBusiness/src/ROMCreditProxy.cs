@@ -152,7 +152,7 @@ namespace DALLALIN.RMS.Business
             request.Parameters = new Dictionary<string, object>();
             request.Parameters.Add("model", JsonConvert.SerializeObject(model));
             request.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var result = (String)RemoteCall(request, 60);
+            var result = RemoteCall(request, 60);
             if (!string.IsNullOrWhiteSpace(result))
             {
                 return SerializerUtil.DeserializeWithJSON<CreditCustomerModel>(result);
@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Business
             request.Parameters = new Dictionary<string, object>();
             request.Parameters.Add("customerId", customerId);
             request.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var result = (String)RemoteCall(request, 60);
+            var result = RemoteCall(request, 60);
             return null;
         }
 
@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Business
             request.Parameters = new Dictionary<string, object>();
             request.Parameters.Add("CreditPayVModel", JsonConvert.SerializeObject(param));
             request.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var result = (String)RemoteCall(request, 60);
+            var result = RemoteCall(request, 60);
             if (!String.IsNullOrWhiteSpace(result))
             {
                 return SerializerUtil.DeserializeWithJSON<CreditPayVModel>(result);

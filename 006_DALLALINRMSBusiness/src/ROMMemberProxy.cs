@@ -492,7 +492,7 @@ namespace DALLALIN.RMS.Business
             br.Parameters.Add("cardId", cardId);
             br.Parameters.Add("password", password);
             br.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var r = (string)RemoteCall(br, true);
+            var r = RemoteCall(br, true);
             return "true".Equals(r, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -187,7 +187,7 @@ DELETE FROM kit_local_prt_queue WHERE order_time<=@order_time;
 			// Returns one past the highest item_sort among rows in this master and area whose
 			// default_sort is at or below defaultSort. If those rows hold item_sort 3 and 5, the
 			// result is 6. With no such row the scalar falls back to 0, so the result is 1.
-			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql, pc), (int)0) + 1;
+			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql, pc), 0) + 1;
 		}
 
 		/// <summary>
@@ -212,7 +212,7 @@ DELETE FROM kit_local_prt_queue WHERE order_time<=@order_time;
 			pc.Add("@item_sort", itemSort);
 			pc.Add("@bill_area_no", areaNo);
 			pc.Add("@addIndex", addIndex);
-			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteNonQuery(sql, pc), (int)0);
+			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteNonQuery(sql, pc), 0);
 		}
 
 		/// <summary>
@@ -239,7 +239,7 @@ DELETE FROM kit_local_prt_queue WHERE order_time<=@order_time;
 			pc.Add("@count", count);
 			// True only when at least one row was changed. A wrong master, area or sort number
 			// gives false.
-			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteNonQuery(sql, pc), (int)0) > 0;
+			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteNonQuery(sql, pc), 0) > 0;
 		}
 
 		#endregion

@@ -53,7 +53,7 @@ namespace DALLALIN.RMS.Business.Sms {
         /// </summary>
         protected virtual List<PropertyInfo> FindDTOProperties(ISmsDTO dto) {
             var p = new List<PropertyInfo>();
-            var objProps = ((object)dto).GetType().GetProperties();
+            var objProps = dto.GetType().GetProperties();
             p.AddRange(objProps);
             return p;
         }

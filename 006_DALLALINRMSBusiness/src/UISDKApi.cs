@@ -188,7 +188,7 @@ namespace DALLALIN.RMS.Business
             FlurlClient client = new FlurlClient();
             // Every client shares the one static settings object. A change to it affects all
             // requests.
-            client.Settings = (ClientFlurlHttpSettings)setting;
+            client.Settings = setting;
             return client.Request(url);
         }
         private static MyGlobalFlurlHttpSettings setting = new MyGlobalFlurlHttpSettings();

@@ -28,9 +28,9 @@ namespace DALLALIN.RMS.Business
                     consumptions = consumptions.FindAll(o => o.ComputerId == code);
                 }
             }
-            // cons1 holds the list after the cashier or terminal filter and before the
-            // empty-consumption filter below.
-            var cons1 = consumptions;
+            // consumptionsWithEmpty holds the list after the cashier or terminal filter and before
+            // the empty-consumption filter below.
+            var consumptionsWithEmpty = consumptions;
             // Empty consumptions are dropped here, after the cashier or terminal filter, so every
             // later total except returned dishes excludes them.
             consumptions = consumptions.FindAll(o => o.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No);
@@ -48,19 +48,19 @@ namespace DALLALIN.RMS.Business
             // rather than once per member order.
             ods = ods.Where(a => (a.o.IsMain == (int)BusinessLogicCommon.Enums.YesOrNo.No && a.o.GroupSerial == 0) ||
             (a.o.IsMain == (int)BusinessLogicCommon.Enums.YesOrNo.Yes && a.o.GroupSerial > 0));
-            var ppp = from os
+            var mainOrderQuery = from os
                       in ods
                       select os.o;
-            var omains = ppp.ToList<DiningOrderShitfExchangeDTO>();
+            var omains = mainOrderQuery.ToList<DiningOrderShitfExchangeDTO>();
             var order = from o in this._listConsumptionPayment
                         join c in consumptions
                         on o.ConsumptionId equals c.ConsumptionId
                         select o;
             var ps = order.ToList<ConsumptionPaymentShitfExchangeDTO>();
-            // Built from cons1, so returned dishes follow the cashier or terminal filter and
-            // include empty consumptions.
+            // Built from consumptionsWithEmpty, so returned dishes follow the cashier or terminal
+            // filter and include empty consumptions.
             var orderdish = from o
-                            in cons1
+                            in consumptionsWithEmpty
                             join c in this._listDiningOrder
                             on o.ConsumptionId equals c.ConsumptionId
                             select new
@@ -81,11 +81,11 @@ namespace DALLALIN.RMS.Business
                                };
             // Combination-dish parent rows are skipped, and only rows that point at a returned
             // order dish are kept.
-            var opproses = outorderdish.Where(a => (a.d.DishProperty != (int)DishProperty.Package &&
+            var returnedRows = outorderdish.Where(a => (a.d.DishProperty != (int)DishProperty.Package &&
             a.d.ReturnOrderDishId > 0));
-            var ops = opproses.Select(a => a.d).ToList<OrderDishShitfExchangeDTO>();
-            model.ReturnDishNum = ops.Sum(o => o.DishNum);
-            model.ReturnDishAmount = ops.Sum(o => o.DishSaleAmount);
+            var returnedDishes = returnedRows.Select(a => a.d).ToList<OrderDishShitfExchangeDTO>();
+            model.ReturnDishNum = returnedDishes.Sum(o => o.DishNum);
+            model.ReturnDishAmount = returnedDishes.Sum(o => o.DishSaleAmount);
             model.SltDiscountAmount = consumptions.Sum(o => o.DiscountAmount);
             model.SltManualCutMoney = consumptions.Sum(o => o.ManualCutMoney);
             model.SltFactAmount = ps.Sum(o => o.ActualIncome);
@@ -114,8 +114,8 @@ namespace DALLALIN.RMS.Business
                           select new { c = c, o = o };
             // Counts room bills once per joined main order, so a consumption with two qualifying
             // orders in omains is counted twice.
-            var cons = consums.Where(a => IsRoomOrder(a.o));
-            var roomCons = cons.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
+            var roomOrders = consums.Where(a => IsRoomOrder(a.o));
+            var roomCons = roomOrders.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
             model.SltBillCount = roomCons.Count();
 
             // Distinct consumption ids of room orders; ToDictionary would throw on a duplicate
@@ -132,10 +132,10 @@ namespace DALLALIN.RMS.Business
                                 select new { c = c, o = o };
             // Pack orders count as pack-away; their bills and amounts come from the consumptions
             // joined to them.
-            var consumpProse = consumpProses.Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake);
-            var consumpPross = consumpProse.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
-            model.DrpPackTakeOutAmount = consumpPross.Sum(t => t.NeedPayAmount);
-            model.DrpPackTakeOutCount = consumpPross.Count();
+            var packOrders = consumpProses.Where(a => a.o.SnackType == (int)SnackOrderType.CustomerTake);
+            var packConsumptions = packOrders.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
+            model.DrpPackTakeOutAmount = packConsumptions.Sum(t => t.NeedPayAmount);
+            model.DrpPackTakeOutCount = packConsumptions.Count();
             // A bill counts once however many times it was re-settled.
             model.ReSettleOrderCount = consumptions.Count(t => t.ReSettleCount > 0);
 
@@ -143,23 +143,23 @@ namespace DALLALIN.RMS.Business
                                   join o in omains
                                   on c.ConsumptionId equals o.ConsumptionId
                                   select new { c = c, o = o };
-            var consumproPro = consumproProses.Where(a => a.o.SnackType == (int)SnackOrderType.Send);
-            var consums1 = consumproPro.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
-            model.SltTakeOutAmount = consums1.Sum(o => o.NeedPayAmount);
-            model.SltTakeOutBillCount = consums1.Count();
+            var sendOrders = consumproProses.Where(a => a.o.SnackType == (int)SnackOrderType.Send);
+            var sendConsumptions = sendOrders.Select(a => a.c).ToList<ConsumptionShitfExchangeDTO>();
+            model.SltTakeOutAmount = sendConsumptions.Sum(o => o.NeedPayAmount);
+            model.SltTakeOutBillCount = sendConsumptions.Count();
             // Takeout people are summed over orders, not bills.
             model.SltTakeOutPersonCount = omains.FindAll(a => a.SnackType == (int)SnackOrderType.Send && a.IsEmptyConsumption == (int)BusinessLogicCommon.Enums.YesOrNo.No).Sum(o => o.PeopleNum);
 
             // Takeout rows joined on consumption id; a consumption with several takeout rows
             // contributes each one.
-            var qu1 = from c in consumptions
+            var takeoutQuery = from c in consumptions
                       join o in _listTakeouts
                       on c.ConsumptionId equals o.consumption_id
                       select o;
-            var iisn = qu1.ToList();
+            var takeouts = takeoutQuery.ToList();
             // Adds to the model's existing values rather than resetting them, so the channel
             // totals must start from zero before this call.
-            foreach (var item in iisn)
+            foreach (var item in takeouts)
             {
                 // Codes 3, 2, 0 and 1 each select one channel's order count and amount; any other
                 // code adds to neither.

@@ -53,14 +53,12 @@ namespace DALLALIN.RMS.Business
                 consumptions = consumptions.FindAll(o => o.IsEmptyConsumption == 0);
             }
 
-            var cons = consumptions;
-
             List<ShiftPattern> allPayment = new List<ShiftPattern>();
 
 
          
             //步骤2：对付款方式进行排序。
-            var allPaymentTypeIds = _listConsumptionPayment.Join(cons, o => o.ConsumptionId, c => c.ConsumptionId, (p, c) => p).ToList().
+            var allPaymentTypeIds = _listConsumptionPayment.Join(consumptions, o => o.ConsumptionId, c => c.ConsumptionId, (p, c) => p).ToList().
                  Join(this.PaymentTypes, cp => cp.PaymentTypeId, p => p.PaymentPatternId, (cp, p) => new { cp.PaymentMoney, p.PaymentPatternId, p.PaymentPatternSerial, p.SortIndex,cp.ActualIncome,cp.FixedTicketNumber })
                 .ToList();//付款方式IDList.
 

@@ -93,10 +93,10 @@ namespace DALLALIN.RMS.Business
 
             // Returns null when the reply is empty or whitespace. Callers must handle a missing
             // result.
-            var json2 = (string)RemoteCall(requestUrl, content, 15, customHeaders, true);
-            if (!string.IsNullOrWhiteSpace(json2))
+            var responseJson = (string)RemoteCall(requestUrl, content, 15, customHeaders, true);
+            if (!string.IsNullOrWhiteSpace(responseJson))
             {
-                return SerializerUtil.DeserializeWithJSON<PayQrCodeResult>(json2);
+                return SerializerUtil.DeserializeWithJSON<PayQrCodeResult>(responseJson);
             }
             return null;
         }
@@ -112,12 +112,12 @@ namespace DALLALIN.RMS.Business
             SortedDictionary<string, string> dic = new SortedDictionary<string, string>();
             dic.Add("DiningOrderId", orderId.ToString());
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var json2 = (string)RemoteCall(GetWCTRequestUrl("GetPayments", SignUtil.GetQueryString(dic)), null, 15, true);
+            var responseJson = (string)RemoteCall(GetWCTRequestUrl("GetPayments", SignUtil.GetQueryString(dic)), null, 15, true);
             // An empty reply yields an empty list rather than null.
             List<OnlinePayVModel> result = new List<OnlinePayVModel>();
-            if (!string.IsNullOrWhiteSpace(json2))
+            if (!string.IsNullOrWhiteSpace(responseJson))
             {
-                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayVModel>>(json2);
+                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayVModel>>(responseJson);
             }
 
             return result;
@@ -132,11 +132,11 @@ namespace DALLALIN.RMS.Business
             SortedDictionary<string, string> dic = new SortedDictionary<string, string>();
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
 
-            var json2 = (string)RemoteCall(GetWCTRequestUrl("GetOnlinePaymentRefundInfo", SignUtil.GetQueryString(dic)), null, 15, true);
+            var responseJson = (string)RemoteCall(GetWCTRequestUrl("GetOnlinePaymentRefundInfo", SignUtil.GetQueryString(dic)), null, 15, true);
             List<OnlinePayTradeLogInfo> result = new List<OnlinePayTradeLogInfo>();
-            if (!string.IsNullOrWhiteSpace(json2))
+            if (!string.IsNullOrWhiteSpace(responseJson))
             {
-                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayTradeLogInfo>>(json2);
+                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayTradeLogInfo>>(responseJson);
             }
 
             return result;
@@ -158,11 +158,11 @@ namespace DALLALIN.RMS.Business
             // size is bound by header limits.
             customHeaders.Add("onlinePaymentIds", JsonConvert.SerializeObject(onlinePaymentIds));
 
-            var json2 = (string)RemoteCall(requestUrl, customHeaders, 15, true);
+            var responseJson = (string)RemoteCall(requestUrl, customHeaders, 15, true);
             List<OnlinePayTradeLogInfo> result = new List<OnlinePayTradeLogInfo>();
-            if (!string.IsNullOrWhiteSpace(json2))
+            if (!string.IsNullOrWhiteSpace(responseJson))
             {
-                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayTradeLogInfo>>(json2);
+                result = SerializerUtil.DeserializeWithJSON<List<OnlinePayTradeLogInfo>>(responseJson);
             }
 
             return result;

@@ -170,17 +170,17 @@ WHERE c.status_code = 1 AND p.status_code = 1 AND c.consumption_status = 99";
             // Only active payments are returned in both cases.
             if (GetRepository<ConsumptionInfo>().IsExists(conditions))
             {
-                ConditionCollection conditions2 = new ConditionCollection();
-                conditions2.Add(new Condition("ConsumptionId", consumptionId));
-                conditions2.Add(new Condition("status_code", 1));
-                return GetRepository<RmsConsumptionPayment>().ListModel(conditions2);
+                ConditionCollection paymentConditions = new ConditionCollection();
+                paymentConditions.Add(new Condition("ConsumptionId", consumptionId));
+                paymentConditions.Add(new Condition("status_code", 1));
+                return GetRepository<RmsConsumptionPayment>().ListModel(paymentConditions);
             }
             else
             {
-                ConditionCollection conditions2 = new ConditionCollection();
-                conditions2.Add(new Condition("ConsumptionId", consumptionId));
-                conditions2.Add(new Condition("status_code", 1));
-                var psHistoryList = GetRepository<ConsumptionPaymentHistoryInfo>().ListModel(conditions2);
+                ConditionCollection paymentConditions = new ConditionCollection();
+                paymentConditions.Add(new Condition("ConsumptionId", consumptionId));
+                paymentConditions.Add(new Condition("status_code", 1));
+                var psHistoryList = GetRepository<ConsumptionPaymentHistoryInfo>().ListModel(paymentConditions);
                 List<RmsConsumptionPayment> returnList = new List<RmsConsumptionPayment>();
                 psHistoryList.ForEach(o => returnList.Add(ObjectCopyUtil.CopyFrom<ConsumptionPaymentHistoryInfo, RmsConsumptionPayment>(o)));
                 return returnList;

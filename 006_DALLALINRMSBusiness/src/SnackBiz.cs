@@ -36,12 +36,12 @@ namespace DALLALIN.RMS.Business
         public static string GetKitPrintPath()
         {
             Microsoft.Win32.RegistryKey rkLocalMachine = Microsoft.Win32.Registry.LocalMachine;
-            Microsoft.Win32.RegistryKey rkLocalMachine1 = rkLocalMachine.OpenSubKey("Software");
-            if (rkLocalMachine1 == null)
+            Microsoft.Win32.RegistryKey rkSoftware = rkLocalMachine.OpenSubKey("Software");
+            if (rkSoftware == null)
             {
                 return string.Empty;
             }
-            Microsoft.Win32.RegistryKey rkCyterel = rkLocalMachine1.OpenSubKey("Cyterel");
+            Microsoft.Win32.RegistryKey rkCyterel = rkSoftware.OpenSubKey("Cyterel");
             if (rkCyterel != null)
             {
                 Microsoft.Win32.RegistryKey rkKitPrt = rkCyterel.OpenSubKey("KitPrt");

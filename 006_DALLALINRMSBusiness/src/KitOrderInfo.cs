@@ -696,8 +696,8 @@ namespace DALLALIN.RMS.Business
                 // the list's own lines. The input list itself is not changed.
                 if (!list.Exists(o => o.OrderDishId.Equals(main)))
                 {
-                    var tmp = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
-                    listTo.Add(tmp.DeepCloneByEmit());
+                    var mainDish = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
+                    listTo.Add(mainDish.DeepCloneByEmit());
                 }
             });
             listTo.AddRange(list);
@@ -716,8 +716,8 @@ namespace DALLALIN.RMS.Business
             {
                 if (!list.Exists(o => o.OrderDishId.Equals(main)))
                 {
-                    var tmp = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
-                    listTo.Add(tmp.DeepCloneByEmit());
+                    var mainDish = this.ListAllOrderLine.Find(o => o.OrderDishId.Equals(main));
+                    listTo.Add(mainDish.DeepCloneByEmit());
                 }
             });
             listTo.AddRange(list);

@@ -472,21 +472,21 @@ WHERE img.image_type=11 AND img.status_code=1 AND d.status_code=1";
             var sw = new System.Diagnostics.Stopwatch();
             sw.Restart();
             var dishs = new List<DishView>();
-            var ss = FindDishList(condition, DishKindType.All, isSimple);
+            var baseViews = FindDishList(condition, DishKindType.All, isSimple);
             sw.Stop();
             var t1 = sw.ElapsedMilliseconds;
             sw.Restart();
-            ss.ForEach(o => {
-                DishView a = new DishView();
-                a.ApplyThis(o);
-                a.Department = DishDepartmentBiz.Instance.GetDishDepartment(o.Dish);
+            baseViews.ForEach(o => {
+                DishView dishView = new DishView();
+                dishView.ApplyThis(o);
+                dishView.Department = DishDepartmentBiz.Instance.GetDishDepartment(o.Dish);
                 if (!isSimple)
                 {
                     // Cooking-method mappings are loaded only for the full view, which makes the
                     // simple view cheaper.
-                    a.DishCookieList = DishPracticeBiz.Instance.FindDishCookieMappingList(o.Dish.DishId);
+                    dishView.DishCookieList = DishPracticeBiz.Instance.FindDishCookieMappingList(o.Dish.DishId);
                 }
-                dishs.Add(a);
+                dishs.Add(dishView);
             });
             sw.Stop();
             var t2 = sw.ElapsedMilliseconds;

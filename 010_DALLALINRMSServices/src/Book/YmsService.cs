@@ -1001,7 +1001,7 @@ namespace DALLALIN.RMS.Services.Book
                                     if (param.BookId > 0)
                                     {
                                         int olOrderId = DALLALIN.RMS.Business.ReservationBiz.Instance.GetOnlineOrderIdByBookId(param.BookId);
-                                        OlOnlineOrderInfo obj1 = null;
+                                        OlOnlineOrderInfo onlineOrder = null;
                                         OlBookInfo oBInfo = null;
                                         List<OlBookTableInfo> tList = new List<OlBookTableInfo>();
                                         List<OlOnlineOrderDishInfo> dList = new List<OlOnlineOrderDishInfo>();
@@ -1009,7 +1009,7 @@ namespace DALLALIN.RMS.Services.Book
                                         OlBookDepositInfo bookDeposit = null;
                                         DALLALIN.RMS.Business.ReservationBiz.Instance.GetOnlineOrderInfo(
                                             olOrderId,
-                                            ref obj1,
+                                            ref onlineOrder,
                                             ref oBInfo,
                                             ref tList,
                                             ref dList,
@@ -1020,7 +1020,7 @@ namespace DALLALIN.RMS.Services.Book
                                         // A return here only leaves this task's lambda. The task
                                         // is recorded as failed and the loop continues with the
                                         // next one.
-                                        if (obj1 == null || oBInfo == null || tList == null || tList.Count <= 0) return;
+                                        if (onlineOrder == null || oBInfo == null || tList == null || tList.Count <= 0) return;
 
                                         DiningTableInfo tableModel = TableBiz.Instance.GetDiningTableById(tList[0].DiningTableId);
                                         var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
@@ -1040,10 +1040,10 @@ namespace DALLALIN.RMS.Services.Book
                                                 ResvDate = TryConvertUtil.ToDateTime(oBInfo.ExpectedArrivalTime, DateTime.MinValue),
                                                 TableCode = tableModel.TableSerial,
                                                 AreaCode = "",
-                                                ResvNum = obj1.PeopleNum,
-                                                VipPhone = obj1.Mobile,
-                                                VipName = obj1.RealName,
-                                                VipSex = obj1.Sex == 1 ? "男" : "女",
+                                                ResvNum = onlineOrder.PeopleNum,
+                                                VipPhone = onlineOrder.Mobile,
+                                                VipName = onlineOrder.RealName,
+                                                VipSex = onlineOrder.Sex == 1 ? "男" : "女",
                                                 Remark = "",
                                                 IsDish = 0,
                                                 OrderType = 1,
@@ -1095,7 +1095,7 @@ namespace DALLALIN.RMS.Services.Book
                                     if (param.BookId > 0)
                                     {
                                         int olOrderId = DALLALIN.RMS.Business.ReservationBiz.Instance.GetOnlineOrderIdByBookId(param.BookId);
-                                        OlOnlineOrderInfo obj1 = null;
+                                        OlOnlineOrderInfo onlineOrder = null;
                                         OlBookInfo oBInfo = null;
                                         List<OlBookTableInfo> tList = new List<OlBookTableInfo>();
                                         List<OlOnlineOrderDishInfo> dList = new List<OlOnlineOrderDishInfo>();
@@ -1103,7 +1103,7 @@ namespace DALLALIN.RMS.Services.Book
                                         OlBookDepositInfo bookDeposit = null;
                                         DALLALIN.RMS.Business.ReservationBiz.Instance.GetOnlineOrderInfo(
                                             olOrderId,
-                                            ref obj1,
+                                            ref onlineOrder,
                                             ref oBInfo,
                                             ref tList,
                                             ref dList,
@@ -1111,13 +1111,13 @@ namespace DALLALIN.RMS.Services.Book
                                             ref bookDeposit
                                             );
 
-                                        if (obj1 == null || oBInfo == null || tList == null || tList.Count <= 0) return;
+                                        if (onlineOrder == null || oBInfo == null || tList == null || tList.Count <= 0) return;
 
                                         DiningTableInfo tableModel = TableBiz.Instance.GetDiningTableById(tList[0].DiningTableId);
                                         var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
                                         // Looks the staff up by the order's creator rather than
                                         // the salesman, unlike the BookTable branch.
-                                        StaffInfo staffModel = DALLALIN.RMS.Business.StaffBiz.Instance.GetStaffById(obj1.CreatedBy);
+                                        StaffInfo staffModel = DALLALIN.RMS.Business.StaffBiz.Instance.GetStaffById(onlineOrder.CreatedBy);
                                         YmsOrderInfo YmsOrderInfo = DALLALIN.RMS.Business.ThirdTakeout.YmsBiz.Instance.GetModelByDiningOrderId(0, olOrderId);
                                         // A booking that was never uploaded has no record, so
                                         // there is nothing to cancel remotely.

@@ -226,9 +226,9 @@ namespace DALLALIN.DataSyncServiceClient.Services
                         List<int> tables = new List<int>();
                         if (romDataSet.Tables.Contains("pos_dining_order") && romDataSet.Tables["pos_dining_order"].Rows.Count > 0)
                         {
-                            foreach (DataRow dr1 in romDataSet.Tables["pos_dining_order"].Select("consumption_id=" + consumptionId))
+                            foreach (DataRow orderRow in romDataSet.Tables["pos_dining_order"].Select("consumption_id=" + consumptionId))
                             {
-                                tables.Add(TryConvertUtil.ToInt(dr1["dining_table_id"], 0));
+                                tables.Add(TryConvertUtil.ToInt(orderRow["dining_table_id"], 0));
                             }
                         }
                         // Status 99 wins over payment state and sets the tags back to not open.

@@ -221,23 +221,23 @@ namespace DALLALIN.RMS.Services
                         if (consumptionSerialNumber != null)
                         {
                             //管理前面的订单被删除的错误
-                            long num = consumptionSerialNumber.LastSerial;
+                            long lastSerialBefore = consumptionSerialNumber.LastSerial;
                             // Walks the old suffixes from highest to lowest while each equals the
                             // counter. Example: LastSerial 12 with moved suffixes 12, 11, 9 gives
                             // 12 then 11, stops at 9, and leaves LastSerial 10.
-                            foreach (int num1 in onOrderSerialNums)
+                            foreach (int movedSerial in onOrderSerialNums)
                             {
                                 // A gap means a number below it is still in use or was never
                                 // issued, so the counter must not go lower. The zero check keeps
                                 // it from going negative.
-                                if (num1 != consumptionSerialNumber.LastSerial || consumptionSerialNumber.LastSerial <= 0)
+                                if (movedSerial != consumptionSerialNumber.LastSerial || consumptionSerialNumber.LastSerial <= 0)
                                 {
                                     break;
                                 }
                                 consumptionSerialNumber.LastSerial--;
                             }
                             //有变化 重新产生订单号
-                            if (num != consumptionSerialNumber.LastSerial)
+                            if (lastSerialBefore != consumptionSerialNumber.LastSerial)
                             {
                                 // The stored string form of the counter is offset by 90000000. For
                                 // example, LastSerial 10 gives "90000010".

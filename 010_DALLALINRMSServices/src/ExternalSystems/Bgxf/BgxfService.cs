@@ -74,16 +74,16 @@ namespace DALLALIN.RMS.Services.ExternalSystems.Bgxf
                 {
                     return this._token;
                 }
-                dynamic jsonObj2 = new
+                dynamic tokenRequest = new
                 {
                     key = Infrastructure.ConfigUtil.BgxfCardPaymentSecretId,
                     secret = Infrastructure.ConfigUtil.BgxfCardPaymentSecretKey
                 };
-                string result2 = Infrastructure.Util.NetUtil.Post(BgxfService.GetTokenUrl, Infrastructure.CommonUtil.ToJSON(jsonObj2), "");
-                if (!string.IsNullOrEmpty(result2))
+                string tokenResponse = Infrastructure.Util.NetUtil.Post(BgxfService.GetTokenUrl, Infrastructure.CommonUtil.ToJSON(tokenRequest), "");
+                if (!string.IsNullOrEmpty(tokenResponse))
                 {
-                    var obj2 = new { code = 0, data = new { token = "", expiresIn = 0 } };
-                    dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(result2, obj2);
+                    var responseShape = new { code = 0, data = new { token = "", expiresIn = 0 } };
+                    dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(tokenResponse, responseShape);
                     if (jsonObj != null && jsonObj.code == 200)
                     {
                         this._token = jsonObj.data.token;

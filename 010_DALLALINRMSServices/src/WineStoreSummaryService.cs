@@ -61,24 +61,24 @@ namespace DALLALIN.RMS.Services
             // count, per-drink save/cancel, per-drink fetch, per-drink remaining, per-drink
             // expired.
             var ds = WineStoreBiz.Instance.GetSummaryReport(_beginDate, _endDate, _beginTimspan, _endTimespan);
-            var t1 = ds.Tables[0].AsEnumerable().Select(dr => new { save_order_count = TryConvertUtil.ToInt(dr["save_order_count"]), cancel_order_count = TryConvertUtil.ToInt(dr["cancel_order_count"]) }).FirstOrDefault();//单据统计
-            var t2 = ds.Tables[1];//取酒取消单数       
+            var orderCounts = ds.Tables[0].AsEnumerable().Select(dr => new { save_order_count = TryConvertUtil.ToInt(dr["save_order_count"]), cancel_order_count = TryConvertUtil.ToInt(dr["cancel_order_count"]) }).FirstOrDefault();//单据统计
+            var fetchOrderTable = ds.Tables[1];//取酒取消单数       
             // The display name is dish_name plus "(unit_name)" when the unit is not blank. Dish
             // "A" with unit "bottle" becomes "A(bottle)". Tables 2 to 5 build the name the same
             // way so the merge below can match them.
-            var t3 = ds.Tables[2].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), SaveNum = TryConvertUtil.ToDecimal(dr["save_num"]), CancelNum = TryConvertUtil.ToDecimal(dr["cancel_num"]) }).ToList();//单品存量统计
-            var t4 = ds.Tables[3].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), FetchNum = TryConvertUtil.ToDecimal(dr["fetch_num"]) }).ToList();//单品存量统计
-            var t5 = ds.Tables[4].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), LeftNum = TryConvertUtil.ToDecimal(dr["left_num"]) }).ToList();
-            var t6 = ds.Tables[5].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), LeftNum = TryConvertUtil.ToDecimal(dr["left_num"]) }).ToList();//已过期统计
+            var savedWines = ds.Tables[2].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), SaveNum = TryConvertUtil.ToDecimal(dr["save_num"]), CancelNum = TryConvertUtil.ToDecimal(dr["cancel_num"]) }).ToList();//单品存量统计
+            var fetchedWines = ds.Tables[3].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), FetchNum = TryConvertUtil.ToDecimal(dr["fetch_num"]) }).ToList();//单品存量统计
+            var leftWines = ds.Tables[4].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), LeftNum = TryConvertUtil.ToDecimal(dr["left_num"]) }).ToList();
+            var expiredWines = ds.Tables[5].AsEnumerable().Select(dr => new { DishName = dr["dish_name"].ToString() + (string.IsNullOrWhiteSpace(dr["unit_name"].ToString()) ? "" : $"({dr["unit_name"].ToString()})"), LeftNum = TryConvertUtil.ToDecimal(dr["left_num"]) }).ToList();//已过期统计
 
-            dataSource.SaveOrderCount = t1.save_order_count;
-            dataSource.CancelOrderCount = t1.cancel_order_count;
+            dataSource.SaveOrderCount = orderCounts.save_order_count;
+            dataSource.CancelOrderCount = orderCounts.cancel_order_count;
             // The fetch-slip count is the first cell of the first row of the second table.
-            dataSource.FetchOrderCount = TryConvertUtil.ToInt(t2.Rows[0][0]);
+            dataSource.FetchOrderCount = TryConvertUtil.ToInt(fetchOrderTable.Rows[0][0]);
             dataSource.CancelWineItems = new List<WinItemPrintData>();
             // Only drinks with a voided amount above zero are listed. A drink with 0 voided
             // bottles does not appear in the void section.
-            foreach (var item in t3.FindAll(o => o.CancelNum > 0))
+            foreach (var item in savedWines.FindAll(o => o.CancelNum > 0))
             {
                 dataSource.CancelWineItems.Add(new WinItemPrintData()
                 {
@@ -88,7 +88,7 @@ namespace DALLALIN.RMS.Services
             }
             dataSource.ExpiredWineItems = new List<WinItemPrintData>();
             // Expired drinks with nothing left are dropped from the expired list.
-            foreach (var item in t6.FindAll(o => o.LeftNum > 0))
+            foreach (var item in expiredWines.FindAll(o => o.LeftNum > 0))
             {
                 dataSource.ExpiredWineItems.Add(new WinItemPrintData()
                 {
@@ -98,7 +98,7 @@ namespace DALLALIN.RMS.Services
             }
             dataSource.WineItems = new List<WinItemPrintData>();
             // Only positive saved amounts create or add to an entry here.
-            foreach (var item in t3.FindAll(o => o.SaveNum > 0))
+            foreach (var item in savedWines.FindAll(o => o.SaveNum > 0))
             {
                 // Rows are merged by display name, which includes the unit. Rows "X"/"bottle" and
                 // "X"/"" become two entries, "X(bottle)" and "X". Two rows that are both
@@ -114,7 +114,7 @@ namespace DALLALIN.RMS.Services
             }
             // Fetch rows are not filtered by amount. A drink that was only fetched in the range
             // still gets an entry, with SaveNum 0.
-            foreach (var item in t4)
+            foreach (var item in fetchedWines)
             {
                 var o = dataSource.WineItems.Find(t => t.WineName == item.DishName);
                 if (o == null)
@@ -127,7 +127,7 @@ namespace DALLALIN.RMS.Services
             }
             // Remaining rows are merged the same way. An entry can carry save, fetch and left
             // values gathered from three different tables.
-            foreach (var item in t5)
+            foreach (var item in leftWines)
             {
                 var o = dataSource.WineItems.Find(t => t.WineName == item.DishName);
                 if (o == null)

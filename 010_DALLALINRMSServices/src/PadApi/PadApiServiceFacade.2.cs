@@ -269,9 +269,9 @@ namespace DALLALIN.RMS.Services.PadApi
             // Time-charge offers depend on two lists. Each list's fingerprint is written as
             // decimal text, the two texts are joined, and the joined text is hashed. For example,
             // 17 and -42 give "17-42", and that string's hash is what is compared.
-            var tc1 = TimeChargeOfferBiz.Instance.FindTimeChargeOfferList().GetHashCode().ToString()
+            var timeChargeOfferText = TimeChargeOfferBiz.Instance.FindTimeChargeOfferList().GetHashCode().ToString()
                       + TimeChargeOfferBiz.Instance.FindTimeChargeOfferDetailsList().GetHashCode().ToString();
-            var tco = tc1.GetHashCode();
+            var tco = timeChargeOfferText.GetHashCode();
             if(tco != request.TimeChargeOffersHashCode)
             {
                 request.TimeChargeOffersHashCode = tco;
@@ -394,10 +394,10 @@ namespace DALLALIN.RMS.Services.PadApi
 
             // Fixed price schemes combine the scheme, detail and timespan fingerprints, and send
             // the ready-built FixedPriceSchemes property.
-            var fsp1 = FixedPriceSchemeBiz.Instance.FindValidFixedPriceScheme().GetHashCode().ToString()
+            var fixedPriceSchemeText = FixedPriceSchemeBiz.Instance.FindValidFixedPriceScheme().GetHashCode().ToString()
                        + FixedPriceSchemeBiz.Instance.FindValidPriceSchemeDetail().GetHashCode().ToString()
                        + FixedPriceSchemeBiz.Instance.FindValidPriceSchemeTimespan().GetHashCode().ToString();
-            var fsp = fsp1.GetHashCode();
+            var fsp = fixedPriceSchemeText.GetHashCode();
             if(request.FixedPriceSchemesHashCode != fsp)
             {
                 request.FixedPriceSchemesHashCode = fsp;
@@ -455,7 +455,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // above. It reads the request fingerprints that those blocks have just updated, so the
             // set-meal tree is resent whenever any of them changed. Moving it earlier would
             // combine the tablet's old values instead.
-            var apsstr1 = request.UnitsHashCode.ToString() + request.DishPortionsMappingsHashCode.ToString()
+            var allPackageText = request.UnitsHashCode.ToString() + request.DishPortionsMappingsHashCode.ToString()
                           + request.DishTypesHashCode.ToString() 
                           + request.DishesHashCode.ToString() 
                           + request.DishPackagesHashCode.ToString()
@@ -463,7 +463,7 @@ namespace DALLALIN.RMS.Services.PadApi
                           + request.DishPackageGroupsHashCode.ToString();
             // The seven fingerprints are joined as decimal text with no separator, and that text
             // is hashed.
-            var aphsh = apsstr1.GetHashCode();
+            var aphsh = allPackageText.GetHashCode();
             if(request.AllPackageListHashCode !=aphsh)
             {
                 request.AllPackageListHashCode = aphsh;

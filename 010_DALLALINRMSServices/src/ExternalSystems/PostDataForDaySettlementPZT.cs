@@ -233,305 +233,305 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         /// <returns></returns>
         private List<UploadData> UpdateKMDM(List<UploadData> dataList,string taskName)
         {
-            // Three account-code maps: type0 is keyed by payment method, type1 by dish type for
-            // gross sales, and type2 by dish type for discount rows. If the task name matches no
+            // Three account-code maps: paymentCodes is keyed by payment method, saleCodes by dish type for
+            // gross sales, and discountCodes by dish type for discount rows. If the task name matches no
             // branch, all three stay empty.
-            Dictionary<string, string> type0 = new Dictionary<string, string>();
-            Dictionary<string, string> type1 = new Dictionary<string, string>();
-            Dictionary<string, string> type2 = new Dictionary<string, string>();
+            Dictionary<string, string> paymentCodes = new Dictionary<string, string>();
+            Dictionary<string, string> saleCodes = new Dictionary<string, string>();
+            Dictionary<string, string> discountCodes = new Dictionary<string, string>();
 
             // Branches use Contains on the task name and are checked in order. The first matching
             // fragment picks the whole mapping set.
             if (taskName.Contains("丰体收入"))
             {
-                type0 = new Dictionary<string, string>();
+                paymentCodes = new Dictionary<string, string>();
                 // Dictionary.Add throws on a duplicate key, so every key must appear once per map.
                 // Different keys may share one code.
-                type0.Add("人民币", "112207");
-                type0.Add("会员卡", "12219999");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("美团代收", "112201");
-                type0.Add("饿了么代收", "112203");
-                type0.Add("公关招待", "66010207");
-                type0.Add("签单", "224107");
-                type0.Add("大众点评95券", "112201");
-                type0.Add("饿了么外卖", "112203");
-                type0.Add("大众点评代收", "112201");
-                type0.Add("大众点评90代100券", "112201");
-                type0.Add("47块5代50", "112201");
-                type0.Add("杀猪菜团购", "112201");
-                type0.Add("杀猪菜秒杀", "112201");
-                type0.Add("建行生活代收", "112212");
-                type0.Add("建行生活代金券", "112212");
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("会员卡", "12219999");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("美团代收", "112201");
+                paymentCodes.Add("饿了么代收", "112203");
+                paymentCodes.Add("公关招待", "66010207");
+                paymentCodes.Add("签单", "224107");
+                paymentCodes.Add("大众点评95券", "112201");
+                paymentCodes.Add("饿了么外卖", "112203");
+                paymentCodes.Add("大众点评代收", "112201");
+                paymentCodes.Add("大众点评90代100券", "112201");
+                paymentCodes.Add("47块5代50", "112201");
+                paymentCodes.Add("杀猪菜团购", "112201");
+                paymentCodes.Add("杀猪菜秒杀", "112201");
+                paymentCodes.Add("建行生活代收", "112212");
+                paymentCodes.Add("建行生活代金券", "112212");
                 // Every map needs the "其它" entry. Unknown keys fall back to it, and without it the
                 // lookup throws KeyNotFoundException.
-                type0.Add("其它", "1101");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
 
-                type2 = new Dictionary<string, string>();
-                type2.Add("热菜", "60011501");
-                type2.Add("凉菜", "60011502");
-                type2.Add("烧烤", "60011503");
-                type2.Add("鲜榨", "60011506");
-                type2.Add("茶水", "60011506");
-                type2.Add("鸽子", "60011505");
-                type2.Add("破损", "66010216");
-                type2.Add("大锅", "60011507");
-                type2.Add("铁锅炖", "60011507");
-                type2.Add("面点", "60011508");
-                type2.Add("白酒", "60011509");
-                type2.Add("啤酒", "60011509");
-                type2.Add("红酒", "60011509");
-                type2.Add("饮料", "60011509");
-                type2.Add("黄酒", "60011509");
-                type2.Add("礼盒", "60011510");
-                type2.Add("餐具", "60011512");
-                type2.Add("香烟", "60011513");
-                type2.Add("其它", "605103");
-                type2.Add("炊饼", "60011504");
+                discountCodes = new Dictionary<string, string>();
+                discountCodes.Add("热菜", "60011501");
+                discountCodes.Add("凉菜", "60011502");
+                discountCodes.Add("烧烤", "60011503");
+                discountCodes.Add("鲜榨", "60011506");
+                discountCodes.Add("茶水", "60011506");
+                discountCodes.Add("鸽子", "60011505");
+                discountCodes.Add("破损", "66010216");
+                discountCodes.Add("大锅", "60011507");
+                discountCodes.Add("铁锅炖", "60011507");
+                discountCodes.Add("面点", "60011508");
+                discountCodes.Add("白酒", "60011509");
+                discountCodes.Add("啤酒", "60011509");
+                discountCodes.Add("红酒", "60011509");
+                discountCodes.Add("饮料", "60011509");
+                discountCodes.Add("黄酒", "60011509");
+                discountCodes.Add("礼盒", "60011510");
+                discountCodes.Add("餐具", "60011512");
+                discountCodes.Add("香烟", "60011513");
+                discountCodes.Add("其它", "605103");
+                discountCodes.Add("炊饼", "60011504");
             }
             else if(taskName.Contains("丰体会员"))
             {
                 // The membership maps hold only the payment methods a card top-up can use, plus
                 // "其它".
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
 
-                type2 = new Dictionary<string, string>();
-                type2.Add("热菜", "60011501");
-                type2.Add("凉菜", "60011502");
-                type2.Add("烧烤", "60011503");
-                type2.Add("鲜榨", "60011506");
-                type2.Add("茶水", "60011506");
-                type2.Add("鸽子", "60011505");
-                type2.Add("破损", "66010216");
-                type2.Add("大锅", "60011507");
-                type2.Add("铁锅炖", "60011507");
-                type2.Add("面点", "60011508");
-                type2.Add("白酒", "60011509");
-                type2.Add("啤酒", "60011509");
-                type2.Add("红酒", "60011509");
-                type2.Add("饮料", "60011509");
-                type2.Add("黄酒", "60011509");
-                type2.Add("礼盒", "60011510");
-                type2.Add("餐具", "60011512");
-                type2.Add("香烟", "60011513");
-                type2.Add("其它", "605103");
-                type2.Add("炊饼", "60011504");
+                discountCodes = new Dictionary<string, string>();
+                discountCodes.Add("热菜", "60011501");
+                discountCodes.Add("凉菜", "60011502");
+                discountCodes.Add("烧烤", "60011503");
+                discountCodes.Add("鲜榨", "60011506");
+                discountCodes.Add("茶水", "60011506");
+                discountCodes.Add("鸽子", "60011505");
+                discountCodes.Add("破损", "66010216");
+                discountCodes.Add("大锅", "60011507");
+                discountCodes.Add("铁锅炖", "60011507");
+                discountCodes.Add("面点", "60011508");
+                discountCodes.Add("白酒", "60011509");
+                discountCodes.Add("啤酒", "60011509");
+                discountCodes.Add("红酒", "60011509");
+                discountCodes.Add("饮料", "60011509");
+                discountCodes.Add("黄酒", "60011509");
+                discountCodes.Add("礼盒", "60011510");
+                discountCodes.Add("餐具", "60011512");
+                discountCodes.Add("香烟", "60011513");
+                discountCodes.Add("其它", "605103");
+                discountCodes.Add("炊饼", "60011504");
             }
             else if (taskName.Contains("李明收入"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
                 // This income set maps "会员卡" and "公关招待" to different codes than the first income
                 // set does.
-                type0.Add("会员卡", "112201");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("美团代收", "112201");
-                type0.Add("饿了么代收", "112203");
-                type0.Add("公关招待", "66020207");
-                type0.Add("签单", "224107");
-                type0.Add("大众点评95券", "112201");
-                type0.Add("饿了么外卖", "112203");
-                type0.Add("大众点评代收", "112201");
-                type0.Add("大众点评90代100券", "112201");
-                type0.Add("47块5代50", "112201");
-                type0.Add("杀猪菜团购", "112201");
-                type0.Add("杀猪菜秒杀", "112201");
-                type0.Add("建行生活代收", "112212");
-                type0.Add("建行生活代金券", "112212");
-                type0.Add("其它", "1101");
+                paymentCodes.Add("会员卡", "112201");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("美团代收", "112201");
+                paymentCodes.Add("饿了么代收", "112203");
+                paymentCodes.Add("公关招待", "66020207");
+                paymentCodes.Add("签单", "224107");
+                paymentCodes.Add("大众点评95券", "112201");
+                paymentCodes.Add("饿了么外卖", "112203");
+                paymentCodes.Add("大众点评代收", "112201");
+                paymentCodes.Add("大众点评90代100券", "112201");
+                paymentCodes.Add("47块5代50", "112201");
+                paymentCodes.Add("杀猪菜团购", "112201");
+                paymentCodes.Add("杀猪菜秒杀", "112201");
+                paymentCodes.Add("建行生活代收", "112212");
+                paymentCodes.Add("建行生活代金券", "112212");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
 
-                type2 = new Dictionary<string, string>();
-                type2.Add("热菜", "60011501");
-                type2.Add("凉菜", "60011502");
-                type2.Add("烧烤", "60011503");
-                type2.Add("鲜榨", "60011506");
-                type2.Add("茶水", "60011506");
-                type2.Add("鸽子", "60011505");
-                type2.Add("破损", "66010216");
-                type2.Add("大锅", "60011507");
-                type2.Add("铁锅炖", "60011507");
-                type2.Add("面点", "60011508");
-                type2.Add("白酒", "60011509");
-                type2.Add("啤酒", "60011509");
-                type2.Add("红酒", "60011509");
-                type2.Add("饮料", "60011509");
-                type2.Add("黄酒", "60011509");
-                type2.Add("礼盒", "60011510");
-                type2.Add("餐具", "60011512");
-                type2.Add("香烟", "60011513");
-                type2.Add("其它", "605103");
-                type2.Add("炊饼", "60011504");
+                discountCodes = new Dictionary<string, string>();
+                discountCodes.Add("热菜", "60011501");
+                discountCodes.Add("凉菜", "60011502");
+                discountCodes.Add("烧烤", "60011503");
+                discountCodes.Add("鲜榨", "60011506");
+                discountCodes.Add("茶水", "60011506");
+                discountCodes.Add("鸽子", "60011505");
+                discountCodes.Add("破损", "66010216");
+                discountCodes.Add("大锅", "60011507");
+                discountCodes.Add("铁锅炖", "60011507");
+                discountCodes.Add("面点", "60011508");
+                discountCodes.Add("白酒", "60011509");
+                discountCodes.Add("啤酒", "60011509");
+                discountCodes.Add("红酒", "60011509");
+                discountCodes.Add("饮料", "60011509");
+                discountCodes.Add("黄酒", "60011509");
+                discountCodes.Add("礼盒", "60011510");
+                discountCodes.Add("餐具", "60011512");
+                discountCodes.Add("香烟", "60011513");
+                discountCodes.Add("其它", "605103");
+                discountCodes.Add("炊饼", "60011504");
             }
             else if(taskName.Contains("李明会员"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
 
-                type2 = new Dictionary<string, string>();
-                type2.Add("热菜", "60011501");
-                type2.Add("凉菜", "60011502");
-                type2.Add("烧烤", "60011503");
-                type2.Add("鲜榨", "60011506");
-                type2.Add("茶水", "60011506");
-                type2.Add("鸽子", "60011505");
-                type2.Add("破损", "66010216");
-                type2.Add("大锅", "60011507");
-                type2.Add("铁锅炖", "60011507");
-                type2.Add("面点", "60011508");
-                type2.Add("白酒", "60011509");
-                type2.Add("啤酒", "60011509");
-                type2.Add("红酒", "60011509");
-                type2.Add("饮料", "60011509");
-                type2.Add("黄酒", "60011509");
-                type2.Add("礼盒", "60011510");
-                type2.Add("餐具", "60011512");
-                type2.Add("香烟", "60011513");
-                type2.Add("其它", "605103");
-                type2.Add("炊饼", "60011504");
+                discountCodes = new Dictionary<string, string>();
+                discountCodes.Add("热菜", "60011501");
+                discountCodes.Add("凉菜", "60011502");
+                discountCodes.Add("烧烤", "60011503");
+                discountCodes.Add("鲜榨", "60011506");
+                discountCodes.Add("茶水", "60011506");
+                discountCodes.Add("鸽子", "60011505");
+                discountCodes.Add("破损", "66010216");
+                discountCodes.Add("大锅", "60011507");
+                discountCodes.Add("铁锅炖", "60011507");
+                discountCodes.Add("面点", "60011508");
+                discountCodes.Add("白酒", "60011509");
+                discountCodes.Add("啤酒", "60011509");
+                discountCodes.Add("红酒", "60011509");
+                discountCodes.Add("饮料", "60011509");
+                discountCodes.Add("黄酒", "60011509");
+                discountCodes.Add("礼盒", "60011510");
+                discountCodes.Add("餐具", "60011512");
+                discountCodes.Add("香烟", "60011513");
+                discountCodes.Add("其它", "605103");
+                discountCodes.Add("炊饼", "60011504");
             }
 
             // The checks below run in order and each one overwrites 科目代码. The last matching
             // condition wins.
             foreach (UploadData source in dataList)
             {
-                // Payment rows carry 结算方式. When it is not in type0, they get the "其它" code.
+                // Payment rows carry 结算方式. When it is not in paymentCodes, they get the "其它" code.
                 if (!string.IsNullOrEmpty(source.结算方式))
                 {
-                    if (type0.ContainsKey(source.结算方式))
+                    if (paymentCodes.ContainsKey(source.结算方式))
                     {
-                        source.科目代码 = type0[source.结算方式];
+                        source.科目代码 = paymentCodes[source.结算方式];
                     }
                     else
                     {
-                        source.科目代码 = type0["其它"];
+                        source.科目代码 = paymentCodes["其它"];
                     }
 
                 }
                 // A gross-sales row is one with both 预置字段1 and 预置字段2 set. Its dish type is looked
-                // up in type1.
+                // up in saleCodes.
                 if (!string.IsNullOrEmpty(source.预置字段1) && !string.IsNullOrEmpty(source.预置字段2))
                 {
-                    if (type1.ContainsKey(source.预置字段1))
+                    if (saleCodes.ContainsKey(source.预置字段1))
                     {
-                        source.科目代码 = type1[source.预置字段1];
+                        source.科目代码 = saleCodes[source.预置字段1];
                     }
                     else
                     {
-                        source.科目代码 = type1["其它"];
+                        source.科目代码 = saleCodes["其它"];
                     }
                 }
-                // A discount row is one with 预置字段1 and 预置字段3 set. It is looked up in type2 and
-                // overrides any type1 result.
+                // A discount row is one with 预置字段1 and 预置字段3 set. It is looked up in discountCodes and
+                // overrides any saleCodes result.
                 if (!string.IsNullOrEmpty(source.预置字段1) && !string.IsNullOrEmpty(source.预置字段3))
                 {
-                    if (type2.ContainsKey(source.预置字段1))
+                    if (discountCodes.ContainsKey(source.预置字段1))
                     {
-                        source.科目代码 = type2[source.预置字段1];
+                        source.科目代码 = discountCodes[source.预置字段1];
                     }
                     else
                     {
-                        source.科目代码 = type2["其它"];
+                        source.科目代码 = discountCodes["其它"];
                     }
                 }
                 // Rows with 预置字段9, 预置字段10 or 扩展辅助项1 get fixed codes. These checks come last, so
@@ -559,161 +559,161 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         /// <returns></returns>
         private List<UploadData_Member> UpdateKMDM_Member(List<UploadData_Member> dataList,string taskName)
         {
-            // Member rows are coded by payment method only, so type1 is built but never consulted.
-            Dictionary<string, string> type0 = new Dictionary<string, string>();
-            Dictionary<string, string> type1 = new Dictionary<string, string>();
+            // Member rows are coded by payment method only, so saleCodes is built but never consulted.
+            Dictionary<string, string> paymentCodes = new Dictionary<string, string>();
+            Dictionary<string, string> saleCodes = new Dictionary<string, string>();
 
             if (taskName.Contains("丰体收入"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("会员卡", "12219999");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("美团代收", "112201");
-                type0.Add("饿了么代收", "112203");
-                type0.Add("公关招待", "66010207");
-                type0.Add("签单", "224107");
-                type0.Add("大众点评95券", "112201");
-                type0.Add("饿了么外卖", "112203");
-                type0.Add("大众点评代收", "112201");
-                type0.Add("大众点评90代100券", "112201");
-                type0.Add("47块5代50", "112201");
-                type0.Add("杀猪菜团购", "112201");
-                type0.Add("杀猪菜秒杀", "112201");
-                type0.Add("建行生活代收", "112212");
-                type0.Add("建行生活代金券", "112212");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("会员卡", "12219999");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("美团代收", "112201");
+                paymentCodes.Add("饿了么代收", "112203");
+                paymentCodes.Add("公关招待", "66010207");
+                paymentCodes.Add("签单", "224107");
+                paymentCodes.Add("大众点评95券", "112201");
+                paymentCodes.Add("饿了么外卖", "112203");
+                paymentCodes.Add("大众点评代收", "112201");
+                paymentCodes.Add("大众点评90代100券", "112201");
+                paymentCodes.Add("47块5代50", "112201");
+                paymentCodes.Add("杀猪菜团购", "112201");
+                paymentCodes.Add("杀猪菜秒杀", "112201");
+                paymentCodes.Add("建行生活代收", "112212");
+                paymentCodes.Add("建行生活代金券", "112212");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
             }
             else if(taskName.Contains("丰体会员"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
             }
             else if (taskName.Contains("李明收入"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("会员卡", "112201");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("美团代收", "112201");
-                type0.Add("饿了么代收", "112203");
-                type0.Add("公关招待", "66020207");
-                type0.Add("签单", "224107");
-                type0.Add("大众点评95券", "112201");
-                type0.Add("饿了么外卖", "112203");
-                type0.Add("大众点评代收", "112201");
-                type0.Add("大众点评90代100券", "112201");
-                type0.Add("47块5代50", "112201");
-                type0.Add("杀猪菜团购", "112201");
-                type0.Add("杀猪菜秒杀", "112201");
-                type0.Add("建行生活代收", "112212");
-                type0.Add("建行生活代金券", "112212");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("会员卡", "112201");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("美团代收", "112201");
+                paymentCodes.Add("饿了么代收", "112203");
+                paymentCodes.Add("公关招待", "66020207");
+                paymentCodes.Add("签单", "224107");
+                paymentCodes.Add("大众点评95券", "112201");
+                paymentCodes.Add("饿了么外卖", "112203");
+                paymentCodes.Add("大众点评代收", "112201");
+                paymentCodes.Add("大众点评90代100券", "112201");
+                paymentCodes.Add("47块5代50", "112201");
+                paymentCodes.Add("杀猪菜团购", "112201");
+                paymentCodes.Add("杀猪菜秒杀", "112201");
+                paymentCodes.Add("建行生活代收", "112212");
+                paymentCodes.Add("建行生活代金券", "112212");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
             }
             else if(taskName.Contains("李明会员"))
             {
-                type0 = new Dictionary<string, string>();
-                type0.Add("人民币", "112207");
-                type0.Add("银行卡", "112201");
-                type0.Add("微信支付", "112208");
-                type0.Add("支付宝支付", "112208");
-                type0.Add("其它", "1101");
+                paymentCodes = new Dictionary<string, string>();
+                paymentCodes.Add("人民币", "112207");
+                paymentCodes.Add("银行卡", "112201");
+                paymentCodes.Add("微信支付", "112208");
+                paymentCodes.Add("支付宝支付", "112208");
+                paymentCodes.Add("其它", "1101");
 
-                type1 = new Dictionary<string, string>();
-                type1.Add("热菜", "60011401");
-                type1.Add("凉菜", "60011402");
-                type1.Add("烧烤", "60011403");
-                type1.Add("鲜榨", "60011406");
-                type1.Add("茶水", "60011406");
-                type1.Add("鸽子", "60011405");
-                type1.Add("破损", "66010216");
-                type1.Add("大锅", "60011407");
-                type1.Add("铁锅炖", "60011407");
-                type1.Add("面点", "60011408");
-                type1.Add("白酒", "60011409");
-                type1.Add("啤酒", "60011409");
-                type1.Add("红酒", "60011409");
-                type1.Add("饮料", "60011409");
-                type1.Add("黄酒", "60011409");
-                type1.Add("礼盒", "60011410");
-                type1.Add("餐具", "60011412");
-                type1.Add("香烟", "60011413");
-                type1.Add("其它", "605103");
-                type1.Add("炊饼", "60011404");
+                saleCodes = new Dictionary<string, string>();
+                saleCodes.Add("热菜", "60011401");
+                saleCodes.Add("凉菜", "60011402");
+                saleCodes.Add("烧烤", "60011403");
+                saleCodes.Add("鲜榨", "60011406");
+                saleCodes.Add("茶水", "60011406");
+                saleCodes.Add("鸽子", "60011405");
+                saleCodes.Add("破损", "66010216");
+                saleCodes.Add("大锅", "60011407");
+                saleCodes.Add("铁锅炖", "60011407");
+                saleCodes.Add("面点", "60011408");
+                saleCodes.Add("白酒", "60011409");
+                saleCodes.Add("啤酒", "60011409");
+                saleCodes.Add("红酒", "60011409");
+                saleCodes.Add("饮料", "60011409");
+                saleCodes.Add("黄酒", "60011409");
+                saleCodes.Add("礼盒", "60011410");
+                saleCodes.Add("餐具", "60011412");
+                saleCodes.Add("香烟", "60011413");
+                saleCodes.Add("其它", "605103");
+                saleCodes.Add("炊饼", "60011404");
             }
             // Same fallback rule as above: an unknown payment method takes the "其它" code. A row
             // with an empty 结算方式 keeps its existing code.
@@ -721,13 +721,13 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 if (!string.IsNullOrEmpty(source.结算方式))
                 {
-                    if (type0.ContainsKey(source.结算方式))
+                    if (paymentCodes.ContainsKey(source.结算方式))
                     {
-                        source.科目代码 = type0[source.结算方式];
+                        source.科目代码 = paymentCodes[source.结算方式];
                     }
                     else
                     {
-                        source.科目代码 = type0["其它"];
+                        source.科目代码 = paymentCodes["其它"];
                     }
 
                 }

@@ -787,7 +787,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 // First pass: one row per dish type, carrying only the original sale amount in
                 // 预置字段2.
-                List<UploadData> data0 =  dt.AsEnumerable().Select(x => new UploadData
+                List<UploadData> dishTypeRows =  dt.AsEnumerable().Select(x => new UploadData
                             {
                                 数据库用户 = "",
                                 数据库密码 = "",
@@ -814,11 +814,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                 扩展辅助项1 = "",
                             }).ToList();
 
-                list.AddRange(data0);
+                list.AddRange(dishTypeRows);
 
                 // Second pass over the same table: one row per dish type, carrying the negated
                 // discount, gift, special, member and false-income amounts in fields 3 to 8.
-                data0 = dt.AsEnumerable().Select(x => new UploadData
+                dishTypeRows = dt.AsEnumerable().Select(x => new UploadData
                 {
                     数据库用户 = "",
                     数据库密码 = "",
@@ -845,7 +845,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     扩展辅助项1 = "",
                 }).ToList();
 
-                list.AddRange(data0);
+                list.AddRange(dishTypeRows);
             }
 
             // Payment totals are grouped per payment type, counting only payments with status_code
@@ -867,7 +867,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             if (dt != null && dt.Rows.Count > 0)
             {
                 // One row per payment method. The name goes into 结算方式 and the amount into 本位币金额.
-                var data1 = dt.AsEnumerable().Select(x => new UploadData
+                var paymentRows = dt.AsEnumerable().Select(x => new UploadData
                             {
                                 数据库用户 = "",
                                 数据库密码 = "",
@@ -894,7 +894,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                 扩展辅助项1 = "",
                             }).ToList();
 
-                list.AddRange(data1);
+                list.AddRange(paymentRows);
             }
 
             // This aggregate has no GROUP BY, so it returns exactly one row. The service fee and
@@ -914,9 +914,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             if (dt != null && dt.Rows.Count > 0)
             {
-                // This projection is only a holder for the values picked out of data1[0]. The
+                // This projection is only a holder for the values picked out of summaryRows[0]. The
                 // projected list itself is never added.
-                var data1 = dt.AsEnumerable().Select(x => new UploadData
+                var summaryRows = dt.AsEnumerable().Select(x => new UploadData
                             {
                                 数据库用户 = "",
                                 数据库密码 = "",
@@ -967,7 +967,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     预置字段6 = "",
                     预置字段7 = "",
                     预置字段8 = "",
-                    预置字段9 = data1[0].预置字段9,
+                    预置字段9 = summaryRows[0].预置字段9,
                     预置字段10 = "",
                     扩展辅助项1 = ""
                 });
@@ -996,7 +996,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     预置字段7 = "",
                     预置字段8 = "",
                     预置字段9 = "",
-                    预置字段10 = data1[0].预置字段10,
+                    预置字段10 = summaryRows[0].预置字段10,
                     扩展辅助项1 = ""
                 });
                 // Manual cut row, already negative from the query.
@@ -1025,7 +1025,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     预置字段8 = "",
                     预置字段9 = "",
                     预置字段10 = "",
-                    扩展辅助项1 = data1[0].扩展辅助项1
+                    扩展辅助项1 = summaryRows[0].扩展辅助项1
                 });
 
                 // These sums read every row built so far. Empty strings must convert to zero so
@@ -1111,7 +1111,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             {
                 // Only actual_income is sent as the amount. false_income, pay_count and pay_amt
                 // are selected but not mapped.
-                var data1 = dt.AsEnumerable().Select(x => new UploadData_Member
+                var memberRows = dt.AsEnumerable().Select(x => new UploadData_Member
                             {
                                 数据库用户 = "",
                                 数据库密码 = "",
@@ -1127,7 +1127,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                 扩展辅助项2 = "",
                             }).ToList();
 
-                list.AddRange(data1);
+                list.AddRange(memberRows);
             }
 
             return list;
@@ -1159,10 +1159,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             var _uploadRequestDto = new { tasks = new List<object> { _uploadDataDto } };
 
-            string aa = CommonUtil.ToJSON2(_uploadRequestDto);
+            string requestBody = CommonUtil.ToJSON2(_uploadRequestDto);
 
             //批量执行任务
-            requestJson = NetUtil.SendRequest("POST", PZTConfig.Intance.domain + "/api/rest/dr_task_flow/batch_run/", null, aa, "application/json", headers);
+            requestJson = NetUtil.SendRequest("POST", PZTConfig.Intance.domain + "/api/rest/dr_task_flow/batch_run/", null, requestBody, "application/json", headers);
         }
 
 
@@ -1189,10 +1189,10 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
             var _uploadRequestDto = new { tasks = new List<object> { _uploadDataDto } };
 
-            string aa = CommonUtil.ToJSON2(_uploadRequestDto);
+            string requestBody = CommonUtil.ToJSON2(_uploadRequestDto);
 
             //批量执行任务
-            requestJson = NetUtil.SendRequest("POST", PZTConfig.Intance.domain + "/api/rest/dr_task_flow/batch_run/", null, aa, "application/json", headers);
+            requestJson = NetUtil.SendRequest("POST", PZTConfig.Intance.domain + "/api/rest/dr_task_flow/batch_run/", null, requestBody, "application/json", headers);
         }
 
         #endregion

@@ -185,14 +185,14 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     continue;
                 }
 
-                BiDepartmentArchivesInfo dept1 = new BiDepartmentArchivesInfo();
-                dept1 = DishDepartmentBiz.Instance.GetDishDepartment(dish.Dish);
+                BiDepartmentArchivesInfo dishDept = new BiDepartmentArchivesInfo();
+                dishDept = DishDepartmentBiz.Instance.GetDishDepartment(dish.Dish);
 
                 // Dishes with no production department are reported under the placeholder
                 // department defined above.
-                if (dept1 == null)
+                if (dishDept == null)
                 {
-                    dept1 = dept;
+                    dishDept = dept;
                 }
 
                 if (!updateDishTypes.Contains(dish.Dish.DishTypeId))
@@ -201,7 +201,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
 
                 XElement element = new XElement("item");
-                element.SetAttributeValue("chhroom", dept1.DepartmentName);
+                element.SetAttributeValue("chhroom", dishDept.DepartmentName);
                 element.SetAttributeValue("begintime", "");
                 element.SetAttributeValue("xfbmcode", dish.Dish.DishSerial + "_" + unit.SerialNumber);
                 element.SetAttributeValue("xfbmname", dish.Dish.DishName + "(" + unit.DishPortionsName + ")");
@@ -245,21 +245,21 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // are not written.
             foreach (var bigInfo in dishTypeList.FindAll(o => o.ParentId == 0))
             {
-                XElement item1 = new XElement("eat");
-                item1.SetAttributeValue("code", bigInfo.DishTypeSerial);
-                item1.SetAttributeValue("desc", bigInfo.DishTypeName);
-                item1.SetAttributeValue("lastcode", "");
-                elementslst.Add(item1);
+                XElement bigTypeElement = new XElement("eat");
+                bigTypeElement.SetAttributeValue("code", bigInfo.DishTypeSerial);
+                bigTypeElement.SetAttributeValue("desc", bigInfo.DishTypeName);
+                bigTypeElement.SetAttributeValue("lastcode", "");
+                elementslst.Add(bigTypeElement);
 
                 var xList = dishTypeList.FindAll(o => o.ParentId == bigInfo.DishTypeId);
                 foreach (var smallInfo in xList)
                 {
-                    XElement item2 = new XElement("eat");
-                    item2.SetAttributeValue("code", smallInfo.DishTypeSerial);
-                    item2.SetAttributeValue("desc", smallInfo.DishTypeName);
-                    item2.SetAttributeValue("lastcode", bigInfo.DishTypeSerial);
+                    XElement smallTypeElement = new XElement("eat");
+                    smallTypeElement.SetAttributeValue("code", smallInfo.DishTypeSerial);
+                    smallTypeElement.SetAttributeValue("desc", smallInfo.DishTypeName);
+                    smallTypeElement.SetAttributeValue("lastcode", bigInfo.DishTypeSerial);
 
-                    elementslst.Add(item2);
+                    elementslst.Add(smallTypeElement);
                 }
             }
 

@@ -142,15 +142,15 @@ namespace DALLALIN.RMS.Services
         {
             if (item.PatternType != PaymentPatternType.MemberCard)
                 return;
-            var item2 = item as MemberCardPaymentItem;
+            var cardItem = item as MemberCardPaymentItem;
             HQMemberPaymentDTO paymentDTO = new HQMemberPaymentDTO();
             paymentDTO.ComsunptionId = Consumption.ConsumptionId;
-            paymentDTO.Amount = item2.Amount;
+            paymentDTO.Amount = cardItem.Amount;
             paymentDTO.IsPay = true;
             paymentDTO.IsReturnAll = false;
-            paymentDTO.MemberCardId = (uint)item2.MemberCardId;
-            paymentDTO.MemberId = (uint)item2.MemberId;
-            paymentDTO.OperationId = (uint)item2.AuthorUserId;
+            paymentDTO.MemberCardId = (uint)cardItem.MemberCardId;
+            paymentDTO.MemberId = (uint)cardItem.MemberId;
+            paymentDTO.OperationId = (uint)cardItem.AuthorUserId;
             paymentDTO.ReturnMoney = 0;
             paymentDTO.SelfMoney = 0;
 
@@ -168,10 +168,10 @@ namespace DALLALIN.RMS.Services
                 DbUtil.DataManagers.RZB.IData.ExecuteNonQuery(paymentResult.Sql);
                 // The principal part comes from the member service's SelfMoney. It has to be set
                 // before CalcSaleIncome so that the sale income is derived from it.
-                item2.PrincipalAmount = paymentResult.SelfMoney;
-                item2.CalcSaleIncome();
-                payment.SaleIncome = item2.SaleIncome;
-                payment.PrincipalAmount = item2.PrincipalAmount;
+                cardItem.PrincipalAmount = paymentResult.SelfMoney;
+                cardItem.CalcSaleIncome();
+                payment.SaleIncome = cardItem.SaleIncome;
+                payment.PrincipalAmount = cardItem.PrincipalAmount;
                 // The payment must be added first, because the trade record below takes its
                 // PaymentId.
                 ConsumptionPaymentBiz.Instance.Add(payment);
@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Services
                 memberTrade.MemberName = member.MemberName;
                 memberTrade.MemberNumber = member.MemberNumber;
                 memberTrade.MemberPhone = member.Mobile;
-                memberTrade.MoneyIncrease = -item2.Amount;
+                memberTrade.MoneyIncrease = -cardItem.Amount;
                 // The remaining balance is computed as the member's ActualMoney minus this
                 // payment's amount. For example, 500 minus 120 leaves 380.
                 memberTrade.MoneyRemain = member.ActualMoney + memberTrade.MoneyIncrease;

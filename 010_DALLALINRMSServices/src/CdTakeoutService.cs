@@ -553,15 +553,15 @@ namespace DALLALIN.RMS.Services
                         if (totalNum > product.num) continue;
                         if (p.items != null && p.items.Count > 0)
                         {
-                            var item2 = p.items[0];
-                            if (item2.isStandardType)
+                            var option = p.items[0];
+                            if (option.isStandardType)
                             {
-                                unit.Id = item2.uid;
-                                unit.Name = item2.name;
+                                unit.Id = option.uid;
+                                unit.Name = option.name;
                                 // A standard spec's price is its own real-time price plus the
                                 // product's real-time price. For example, a spec at 3 on a product
                                 // at 10 gives a unit price of 13.
-                                unit.Price = item2.realTimePrice + jiajia;
+                                unit.Price = option.realTimePrice + jiajia;
                                 break;
                             }
                         }
@@ -571,10 +571,10 @@ namespace DALLALIN.RMS.Services
                     foreach (var p in item.propertys)
                     {
                         if (p.items != null && p.items.Count > 0)
-                            p.items.ForEach(item2 =>
+                            p.items.ForEach(option =>
                             {
-                                if (!item2.isStandardType)
-                                    unit.Cookings.Add(new CanDaoCookings() { Name = item2.name, Price = item2.realTimePrice });
+                                if (!option.isStandardType)
+                                    unit.Cookings.Add(new CanDaoCookings() { Name = option.name, Price = option.realTimePrice });
                             });
                     }
                     units.Add(unit);
@@ -598,8 +598,8 @@ namespace DALLALIN.RMS.Services
                     throw new MessageException("商品[" + product.name + "-" + unit.Name + "]没有映射！");
                 }
                 var dish = baseDishes.Find(t => t.Dish.DishId == mInfo.DishId);
-                var unit2 = dish?.Portions.Find(t => t.PortionsId == mInfo.UnitId);
-                if (dish == null || unit2 == null)
+                var portion = dish?.Portions.Find(t => t.PortionsId == mInfo.UnitId);
+                if (dish == null || portion == null)
                 {
                     // With _convertDishNoError set, a mapped dish or portion that no longer exists
                     // becomes a hand-entered line. That line has no DishId and no price beyond its
@@ -627,7 +627,7 @@ namespace DALLALIN.RMS.Services
                         throw new MessageException("商品[" + product.name + "-" + unit.Name + "]数据不存在！");
                     }
                 }
-                var tmpDishes = BusinessService.Instance.OrderDish(dish.ToDishPriceModel(), unit2.PortionsId, unit.Num);
+                var tmpDishes = BusinessService.Instance.OrderDish(dish.ToDishPriceModel(), portion.PortionsId, unit.Num);
 
                 // A set-meal product, or an order that returns a single line, keeps only the first
                 // line and forces the platform price onto it.

@@ -196,10 +196,10 @@ namespace DALLALIN.RMS.Services
                         // The row is locked with GetByIdForUpdate inside a transaction, so that if
                         // two paths see success at once, only one of them moves the row to Ok.
                         DbUtil.DataManager.BeginTransaction();
-                        MemCreditOnlinePayInfo info1 = CreditPayBiz.Instance.GetByIdForUpdate(pay.CurrentPayInfo.MemCreditOnlinePayId);
+                        MemCreditOnlinePayInfo lockedPayInfo = CreditPayBiz.Instance.GetByIdForUpdate(pay.CurrentPayInfo.MemCreditOnlinePayId);
                         // A row that is already Ok is not updated again. The trade log below is
                         // still written whenever logging is on.
-                        if (info1 != null && info1.PayStatus != (int)PayStatus.PaySuccess)
+                        if (lockedPayInfo != null && lockedPayInfo.PayStatus != (int)PayStatus.PaySuccess)
                         {
 
                             pay.UpdateOnlinePayInfo(PayStatus.PaySuccess, result.TransactionId, string.Empty);
@@ -211,23 +211,23 @@ namespace DALLALIN.RMS.Services
                         if (ShopConfig.Instance.EnableOnlinePayLog)
                         {
                             var dal = OnlinePayTradeLogBiz.Instance;
-                            // info1 is dereferenced here without a null check, so a missing row
+                            // lockedPayInfo is dereferenced here without a null check, so a missing row
                             // throws and the transaction is rolled back.
                             dal.Create(new OnlinePayTradeLogInfo()
                             {
-                                created_by=info1.CreatedBy,
+                                created_by=lockedPayInfo.CreatedBy,
                                 created_on= RMSDateTime.Now,
                                 is_refund=0,
-                                order_no=info1.PaySerialNum,
+                                order_no=lockedPayInfo.PaySerialNum,
                                 pay_platform=3,
                                 pay_trade_no=result.TransactionId,
-                                pay_type=info1.PayPlatform==2?2: info1.PayPlatform == 1 ?1:3,
+                                pay_type=lockedPayInfo.PayPlatform==2?2: lockedPayInfo.PayPlatform == 1 ?1:3,
                                 refund_pay_trade_no=string.Empty,
                                 shop_code= ShopConfig.Instance.ShopCode,
                                 status_code=1,
                                 sync_status=0,
-                                trade_amount=info1.TradeMoney,
-                                trade_time= info1.TradeTime
+                                trade_amount=lockedPayInfo.TradeMoney,
+                                trade_time= lockedPayInfo.TradeTime
                             });
                         }
                         DbUtil.DataManager.CommitTransaction();

@@ -358,10 +358,9 @@ namespace DALLALIN.RMS.Services
         /// <returns></returns>
         private static decimal GetTimeMinutes(DateTime beginTime, DateTime endTime, int limitMinTime)
         {
-            // Despite the name, this holds minutes; it is returned unchanged when unit display is
-            // off.
-            double hour = (endTime - beginTime).TotalMinutes;
-            double hour1 = 0;
+            // Returned unchanged when unit display is off.
+            double minutes = (endTime - beginTime).TotalMinutes;
+            double hours = 0;
             if (PrintBiz.Instance.GetPrintParamConfig().PRINT_BILL_TIMER_UNIT_SHOW)
             {
                 //计算小时的规则如下：计算时间是向上取整，整y小时，若不满x分钟，按y小时算，若大于或等于x分钟，按y.5算。超过整小时的分钟数，直接加到1/2小时上。（例如：01：10，就是1.2小时）
@@ -371,8 +370,8 @@ namespace DALLALIN.RMS.Services
                     // not above the limit are dropped, more than 30 round up to the next hour, and
                     // anything else adds a half hour. Example: limit 10 and 70 minutes gives y=1,
                     // x=10, so 1.0; 80 minutes gives 1.5; 100 minutes gives 2.
-                    var yTime = Math.Floor(hour / 60);
-                    var xTime = hour % 60;
+                    var yTime = Math.Floor(minutes / 60);
+                    var xTime = minutes % 60;
                     if (xTime > limitMinTime)
                     {
                         if (xTime > 30)
@@ -384,20 +383,20 @@ namespace DALLALIN.RMS.Services
                             yTime = yTime + 0.5;
                         }
                     }
-                    hour1 = yTime;
+                    hours = yTime;
                 }
                 else
                 {
                     // With no limit, the time rounds up to the next half hour: 70 minutes gives
                     // ceil(2.33)=3, and 3/2 = 1.5.
-                    hour1 = Math.Ceiling(hour / 30) / 2;
+                    hours = Math.Ceiling(minutes / 30) / 2;
                 }
             }
             else
             {
-                return (decimal)hour;
+                return (decimal)minutes;
             }
-            return (decimal)hour1;
+            return (decimal)hours;
         }
 
         private static decimal GetTimeUnitOfAmount(TimingChargeService.ITimingChargeItem timeChargeItem)

@@ -631,14 +631,14 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
 
                 //5.更新订单的信息
                 var relatedOrders = UpdateOrderAmount(updateOrderInfo.WholeBillId);
-                var order1 = relatedOrders.Orders.Find(o => o.Order.OrderId == OrderId);
-                if (order1 != null)
+                var updatedOrder = relatedOrders.Orders.Find(o => o.Order.OrderId == OrderId);
+                if (updatedOrder != null)
                 {
                     // packageFee may be null when no seat-fee row has a positive count. The
                     // cross-dish calls receive that value unchanged.
-                    var packageFee = order1.Dishes.Find(o => o.TeaType == (int)OrderDishTeaType.Tea && o.DishNum > decimal.Zero);
+                    var packageFee = updatedOrder.Dishes.Find(o => o.TeaType == (int)OrderDishTeaType.Tea && o.DishNum > decimal.Zero);
                     CrossOrderDish.ChangeCrossDishNum(packageFee);
-                    KdsCrossOrderDish.ChangeCrossDishNum(packageFee, order1.Order);
+                    KdsCrossOrderDish.ChangeCrossDishNum(packageFee, updatedOrder.Order);
                 }
 
 

@@ -144,13 +144,13 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 }
 
                 ptid = paymemtypelist.FindAll(a => a.PaymentPatternType == (int)PaymentPatternType.ThirdPlatFormPay && a.ThirdPaymentType == (int)ThirdPaymentType.AliPay).Select(a => a.PaymentPatternId);
-                decimal paymemt2 = paymentList.Where(a => ptid.Contains(a.PaymentTypeId)).Sum(a => a.SaleIncome);
-                if (paymemt2 != 0)
+                decimal payalipay = paymentList.Where(a => ptid.Contains(a.PaymentTypeId)).Sum(a => a.SaleIncome);
+                if (payalipay != 0)
                 {
                     paylist.Add(new BilSaleFks_out
                     {
                         MAXSEQNO = maxsfk,
-                        PAYAMNT = paymemt2,
+                        PAYAMNT = payalipay,
                         PAYCODE = "03",
                         XS_BILL = billcode,
                     });
@@ -160,13 +160,13 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 // Whatever the four named kinds do not cover is sent as code 05. For example, if
                 // the total is 100, cash is 30 and WeChat is 50, then 20 goes to 05. The amount
                 // can be negative if the named sums exceed the total.
-                decimal paymemt4 = SaleIncomeSum - cashsum - paymemtsum - paywechat - paymemt2;
-                if (paymemt4 != 0)
+                decimal payother = SaleIncomeSum - cashsum - paymemtsum - paywechat - payalipay;
+                if (payother != 0)
                 {
                     paylist.Add(new BilSaleFks_out
                     {
                         MAXSEQNO = maxsfk,
-                        PAYAMNT = paymemt4,
+                        PAYAMNT = payother,
                         PAYCODE = "05",
                         XS_BILL = billcode,
                     });

@@ -192,7 +192,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			}
 			if (wxBarcode == BarcodePayType.AliBarcodePay)
 			{
-				SettlePayment pm = consumptionSettle.PaymentItems.Find((SettlePayment o) => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
+				SettlePayment pm = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
 				if (pm == null || pm.PaymentPattern.ThirdPaymentType != 2)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
@@ -208,7 +208,7 @@ namespace DALLALIN.RMS.Services.PadApi
 			}
 			else if (wxBarcode == BarcodePayType.WxBarcodePay)
 			{
-				SettlePayment pm2 = consumptionSettle.PaymentItems.Find((SettlePayment o) => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
+				SettlePayment pm2 = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
 				if (pm2 == null || pm2.PaymentPattern.ThirdPaymentType != 1)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
@@ -228,7 +228,7 @@ namespace DALLALIN.RMS.Services.PadApi
 				{
 					return 0;
 				}
-				SettlePayment pm3 = consumptionSettle.PaymentItems.Find((SettlePayment o) => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 12 && o.PaymentPattern.IsSystem == 1);
+				SettlePayment pm3 = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 12 && o.PaymentPattern.IsSystem == 1);
 				if (pm3 == null || pm3.PaymentPattern.ThirdPaymentType != 12)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");

@@ -184,16 +184,16 @@ namespace DALLALIN.RMS.Services.PadApi
 			{
 				throw new MessageException("金额输入错误！");
 			}
-			BarcodePayType wxBarcode = AbstactOnLinePay.GetWxBarcode(query.BarCode);
+			BarcodePayType barcodePayType = AbstactOnLinePay.GetWxBarcode(query.BarCode);
 			ConsumptionSettle consumptionSettle = new ConsumptionSettle(query.OrderId, LoadROMDataType.FromROM, "");
-			if (wxBarcode == BarcodePayType.None)
+			if (barcodePayType == BarcodePayType.None)
 			{
 				throw new MessageException("无效的支付码！");
 			}
-			if (wxBarcode == BarcodePayType.AliBarcodePay)
+			if (barcodePayType == BarcodePayType.AliBarcodePay)
 			{
-				SettlePayment pm = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
-				if (pm == null || pm.PaymentPattern.ThirdPaymentType != 2)
+				SettlePayment alipayPayment = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2 && o.PaymentPattern.IsSystem == 1);
+				if (alipayPayment == null || alipayPayment.PaymentPattern.ThirdPaymentType != 2)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
@@ -203,44 +203,44 @@ namespace DALLALIN.RMS.Services.PadApi
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
 				}
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo2 = abstactOnLinePay.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
-				return consumptionOnlinePayInfo2.ConsumptionOnlinePayId;
+				ConsumptionOnlinePayInfo createdPayInfo = abstactOnLinePay.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
+				return createdPayInfo.ConsumptionOnlinePayId;
 			}
-			else if (wxBarcode == BarcodePayType.WxBarcodePay)
+			else if (barcodePayType == BarcodePayType.WxBarcodePay)
 			{
-				SettlePayment pm2 = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
-				if (pm2 == null || pm2.PaymentPattern.ThirdPaymentType != 1)
+				SettlePayment wxPayment = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 1 && o.PaymentPattern.IsSystem == 1);
+				if (wxPayment == null || wxPayment.PaymentPattern.ThirdPaymentType != 1)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
-				AbstactOnLinePay abstactOnLinePay2 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, consumptionSettle.MainOrder.Order.DiningTableId);
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo3 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.WxBarcodePay);
-				if (abstactOnLinePay2 != null && consumptionOnlinePayInfo3 != null)
+				AbstactOnLinePay abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.WxBarcodePay, consumptionSettle.MainOrder.Order.DiningTableId);
+				ConsumptionOnlinePayInfo consumptionOnlinePayInfo = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.WxBarcodePay);
+				if (abstactOnLinePay != null && consumptionOnlinePayInfo != null)
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
 				}
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo4 = abstactOnLinePay2.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
-				return consumptionOnlinePayInfo4.ConsumptionOnlinePayId;
+				ConsumptionOnlinePayInfo createdPayInfo = abstactOnLinePay.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
+				return createdPayInfo.ConsumptionOnlinePayId;
 			}
 			else
 			{
-				if (wxBarcode != BarcodePayType.JHFPay)
+				if (barcodePayType != BarcodePayType.JHFPay)
 				{
 					return 0;
 				}
-				SettlePayment pm3 = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 12 && o.PaymentPattern.IsSystem == 1);
-				if (pm3 == null || pm3.PaymentPattern.ThirdPaymentType != 12)
+				SettlePayment jhfPayment = consumptionSettle.PaymentItems.Find((SettlePayment o) => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 12 && o.PaymentPattern.IsSystem == 1);
+				if (jhfPayment == null || jhfPayment.PaymentPattern.ThirdPaymentType != 12)
 				{
 					throw new MessageException("参数错误，找不到付款方式！");
 				}
-				AbstactOnLinePay abstactOnLinePay3 = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHFPay, consumptionSettle.MainOrder.Order.DiningTableId);
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo5 = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.JHFPay);
-				if (abstactOnLinePay3 != null && consumptionOnlinePayInfo5 != null)
+				AbstactOnLinePay abstactOnLinePay = OnlinePayFactory.CreatOnlinePay(BarcodePayType.JHFPay, consumptionSettle.MainOrder.Order.DiningTableId);
+				ConsumptionOnlinePayInfo consumptionOnlinePayInfo = consumptionSettle.LoadPayingOnlinePayInfo(BarcodePayType.JHFPay);
+				if (abstactOnLinePay != null && consumptionOnlinePayInfo != null)
 				{
 					throw new MessageException("有未完成的付款，付款失败！");
 				}
-				ConsumptionOnlinePayInfo consumptionOnlinePayInfo6 = abstactOnLinePay3.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
-				return consumptionOnlinePayInfo6.ConsumptionOnlinePayId;
+				ConsumptionOnlinePayInfo createdPayInfo = abstactOnLinePay.CreatedOnlinePay(query.BarCode, query.Amount, consumptionSettle.WholeBillId, consumptionSettle.MainOrder.Order.DiningTableId, AlipayBarcodePay.GetGoodDetails(consumptionSettle.Dishes, query.Amount));
+				return createdPayInfo.ConsumptionOnlinePayId;
 			}
 		}
 

@@ -97,9 +97,9 @@ namespace DALLALIN.RMS.Services
                 var times  = order.sysExpectTime.Split('-');
                 if (times.Length == 2)
                 {
-                    var d1 = DateTimeUtil.GetDateTime(long.Parse(times[0]));
-                    var d2 = DateTimeUtil.GetDateTime(long.Parse(times[1]));
-                    orderModel.Order.sysExpectTime = d2;
+                    var windowStart = DateTimeUtil.GetDateTime(long.Parse(times[0]));
+                    var windowEnd = DateTimeUtil.GetDateTime(long.Parse(times[1]));
+                    orderModel.Order.sysExpectTime = windowEnd;
                 }
             }
             return orderModel;            

@@ -253,17 +253,17 @@ namespace DALLALIN.RMS.Services
                     if (tickTimes.Count > 0)
                     {
                         var rmsLog = RMSPayApiService.CreateUpdateTimesTicketPayLog(tickTimes, consumption.ConsumptionId, consumption.CreatedBy);
-                        int retryCount0 = 0;
+                        int updateRetryCount = 0;
                         // Up to 21 attempts 200 ms apart; only Success or Failed stop the loop, so
                         // a Failed result does not throw, while running out of attempts does.
-                        while (retryCount0 <= 20)
+                        while (updateRetryCount <= 20)
                         {
-                            var result0 = new RMSPayApiService(rmsLog, this).Handle();
-                            if (result0 == RMSPayApiService.PayApiBusinessStatus.Success || result0 == RMSPayApiService.PayApiBusinessStatus.Failed) { break; }
-                            retryCount0++;
+                            var updateResult = new RMSPayApiService(rmsLog, this).Handle();
+                            if (updateResult == RMSPayApiService.PayApiBusinessStatus.Success || updateResult == RMSPayApiService.PayApiBusinessStatus.Failed) { break; }
+                            updateRetryCount++;
                             System.Threading.Thread.Sleep(200);
                         }
-                        if (retryCount0 > 20)
+                        if (updateRetryCount > 20)
                         {
                             throw new MessageException("更新次卡券失败！");
                         }

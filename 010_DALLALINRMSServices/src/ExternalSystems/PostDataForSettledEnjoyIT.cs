@@ -162,11 +162,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 };
                 try
                 {
-                    var res1 = SerializerUtil.DeserializeWithJSON<SalesResponse>(CRMAPIUtil.CallRemotingMethod(EnjoyITConfig.Intance.url, SerializerUtil.SerializeWithJSON(tokenData), true, String.Empty));
-                    if (res1 != null && !res1.HasException)
+                    var res = SerializerUtil.DeserializeWithJSON<SalesResponse>(CRMAPIUtil.CallRemotingMethod(EnjoyITConfig.Intance.url, SerializerUtil.SerializeWithJSON(tokenData), true, String.Empty));
+                    if (res != null && !res.HasException)
                     {
                         EnjoyITConfig.Intance.token = tokenData.Token;
-                        EnjoyITConfig.Intance.key = res1.ObjectData;
+                        EnjoyITConfig.Intance.key = res.ObjectData;
                         var modifyFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Data\ExternalSystem", "EnjoyIT.config");
                         // The file is read again and only token and key are changed, so the other
                         // settings in it are written back as they were.
@@ -174,7 +174,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                         if (modify != null)
                         {
                             modify.token = tokenData.Token;
-                            modify.key = res1.ObjectData;
+                            modify.key = res.ObjectData;
                             SerializerUtil.SerializeToFileWithXML(modify, modifyFile);
                         }
                     }

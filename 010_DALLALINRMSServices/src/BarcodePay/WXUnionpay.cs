@@ -94,16 +94,16 @@ namespace DALLALIN.RMS.Services.BarcodePay
 
         public override OnlinePayResult BarCodePayRefund(string outTradeNo,string outRefundNo,decimal refundAmount,decimal totalAmount)
         {
-            UnionRefundResult query = null;
+            UnionRefundResult refundResult = null;
             try
             {
-                UnionRefundModel query1 = new UnionRefundModel();//商户订单号
-                query1.merchantOrderId = outTradeNo;
-                query1.refundRequestId = outRefundNo;
+                UnionRefundModel refundModel = new UnionRefundModel();//商户订单号
+                refundModel.merchantOrderId = outTradeNo;
+                refundModel.refundRequestId = outRefundNo;
                 // Refund amount is converted to whole fen the same way as the pay amount;
                 // totalAmount is not sent.
-                query1.transactionAmount =Math.Round(refundAmount*100, 0).ToString();
-                query = Api.UnionRefund(query1);
+                refundModel.transactionAmount =Math.Round(refundAmount*100, 0).ToString();
+                refundResult = Api.UnionRefund(refundModel);
             }
             catch (Exception ex)
             {
@@ -114,11 +114,11 @@ namespace DALLALIN.RMS.Services.BarcodePay
                 return OnlinePayResult.Get(OnlinePayResultStatus.Failed, string.Empty, ex.Message, "", 0);
             }
 
-            if (query.errCode == "00")
+            if (refundResult.errCode == "00")
             {
                 return OnlinePayResult.Get(OnlinePayResultStatus.Success, outTradeNo, string.Empty, "", 0);
             }
-            return OnlinePayResult.Get(OnlinePayResultStatus.Failed, outTradeNo, query.errInfo, "", 0);
+            return OnlinePayResult.Get(OnlinePayResultStatus.Failed, outTradeNo, refundResult.errInfo, "", 0);
         }
 
         public override OnlinePayResult RefundPayQuery(string outTradeNo, string outRefundNo)

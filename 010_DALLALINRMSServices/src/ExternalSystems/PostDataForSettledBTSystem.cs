@@ -361,9 +361,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                             {
 
                                 //配置command对象
-                                var command1 = new System.Data.SqlClient.SqlCommand();
-                                command1.Connection = connection;
-                                command1.Transaction = transaction;
+                                var command = new System.Data.SqlClient.SqlCommand();
+                                command.Connection = connection;
+                                command.Transaction = transaction;
 
                                 // Lines are inserted before the header. This path has no duplicate
                                 // check, so resending a bill that already went through inserts it
@@ -372,40 +372,40 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                                 {
                                     // The table name comes from config and is formatted into the
                                     // SQL text. Only the values are passed as parameters.
-                                    command1.CommandText = String.Format("INSERT INTO {0} (SaleNo, ItemNo, SerialNo, BarCode, ItemName, Price, ItemQty, ymoney, zmoney, SaleMount) \r\n" +
+                                    command.CommandText = String.Format("INSERT INTO {0} (SaleNo, ItemNo, SerialNo, BarCode, ItemName, Price, ItemQty, ymoney, zmoney, SaleMount) \r\n" +
                                                                     "VALUES (@SaleNo, @ItemNo, @SerialNo, @BarCode, @ItemName, @Price, @ItemQty, @ymoney, @zmoney, @SaleMount)", BTSystemConfig.Intance.tabledname);
-                                    command1.Parameters.Clear();
-                                    command1.Parameters.AddWithValue("@SaleNo", detail.saleno ?? "");
-                                    command1.Parameters.AddWithValue("@ItemNo", detail.itemno ?? "");
-                                    command1.Parameters.AddWithValue("@SerialNo", detail.serialno);
-                                    command1.Parameters.AddWithValue("@BarCode", detail.barcode ?? "");
-                                    command1.Parameters.AddWithValue("@ItemName", detail.itemname ?? "");
-                                    command1.Parameters.AddWithValue("@Price", detail.price);
-                                    command1.Parameters.AddWithValue("@ItemQty", detail.itemqty);
-                                    command1.Parameters.AddWithValue("@ymoney", detail.ymoney);
-                                    command1.Parameters.AddWithValue("@zmoney", detail.zmoney);
-                                    command1.Parameters.AddWithValue("@SaleMount", detail.salemount);
-                                    command1.ExecuteNonQuery();
+                                    command.Parameters.Clear();
+                                    command.Parameters.AddWithValue("@SaleNo", detail.saleno ?? "");
+                                    command.Parameters.AddWithValue("@ItemNo", detail.itemno ?? "");
+                                    command.Parameters.AddWithValue("@SerialNo", detail.serialno);
+                                    command.Parameters.AddWithValue("@BarCode", detail.barcode ?? "");
+                                    command.Parameters.AddWithValue("@ItemName", detail.itemname ?? "");
+                                    command.Parameters.AddWithValue("@Price", detail.price);
+                                    command.Parameters.AddWithValue("@ItemQty", detail.itemqty);
+                                    command.Parameters.AddWithValue("@ymoney", detail.ymoney);
+                                    command.Parameters.AddWithValue("@zmoney", detail.zmoney);
+                                    command.Parameters.AddWithValue("@SaleMount", detail.salemount);
+                                    command.ExecuteNonQuery();
                                 }
 
                                 // This path sends BandCode and puts vendorno into LesCode. The
                                 // Sybase path sends vendorno and no brand.
-                                command1.CommandText = String.Format("INSERT INTO {0} (SaleNo, SaleDate, LesCode, SaleQty, ymoney, smoney, zmoney, SaleDay, saleyear, salemonth, curperiod,BandCode) \r\n" +
+                                command.CommandText = String.Format("INSERT INTO {0} (SaleNo, SaleDate, LesCode, SaleQty, ymoney, smoney, zmoney, SaleDay, saleyear, salemonth, curperiod,BandCode) \r\n" +
                                 "VALUES (@SaleNo, @SaleDate, @LesCode, @SaleQty, @ymoney, @smoney, @zmoney, @SaleDay, @saleyear, @salemonth, @curperiod, @BandCode)", BTSystemConfig.Intance.tablehname);
-                                command1.Parameters.Clear();
-                                command1.Parameters.AddWithValue("@SaleNo", info.saleno ?? "");
-                                command1.Parameters.AddWithValue("@SaleDate", info.saledate);
-                                command1.Parameters.AddWithValue("@LesCode", BTSystemConfig.Intance.vendorno ?? "");
-                                command1.Parameters.AddWithValue("@SaleQty", info.saleqty);
-                                command1.Parameters.AddWithValue("@ymoney", info.ymoney);
-                                command1.Parameters.AddWithValue("@smoney", info.smoney);
-                                command1.Parameters.AddWithValue("@zmoney", info.zmoney);
-                                command1.Parameters.AddWithValue("@SaleDay", info.saleday);
-                                command1.Parameters.AddWithValue("@saleyear", info.saleyear ?? "");
-                                command1.Parameters.AddWithValue("@salemonth", info.salemonth ?? "");
-                                command1.Parameters.AddWithValue("@curperiod", info.curperiod ?? "");
-                                command1.Parameters.AddWithValue("@BandCode", BTSystemConfig.Intance.bandcode ?? "");
-                                command1.ExecuteNonQuery();
+                                command.Parameters.Clear();
+                                command.Parameters.AddWithValue("@SaleNo", info.saleno ?? "");
+                                command.Parameters.AddWithValue("@SaleDate", info.saledate);
+                                command.Parameters.AddWithValue("@LesCode", BTSystemConfig.Intance.vendorno ?? "");
+                                command.Parameters.AddWithValue("@SaleQty", info.saleqty);
+                                command.Parameters.AddWithValue("@ymoney", info.ymoney);
+                                command.Parameters.AddWithValue("@smoney", info.smoney);
+                                command.Parameters.AddWithValue("@zmoney", info.zmoney);
+                                command.Parameters.AddWithValue("@SaleDay", info.saleday);
+                                command.Parameters.AddWithValue("@saleyear", info.saleyear ?? "");
+                                command.Parameters.AddWithValue("@salemonth", info.salemonth ?? "");
+                                command.Parameters.AddWithValue("@curperiod", info.curperiod ?? "");
+                                command.Parameters.AddWithValue("@BandCode", BTSystemConfig.Intance.bandcode ?? "");
+                                command.ExecuteNonQuery();
 
                                 transaction.Commit();
                             }
@@ -446,7 +446,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 else
                 {
                     AseConnection conn = null;
-                    AseTransaction myTransaction1 = null;
+                    AseTransaction transaction = null;
                     var operateTips = $"向[金光华广场]接口提交数据, 交易流水号：{info.saleno}，交易金额：{info.smoney} ";
                     try
                     {
@@ -456,11 +456,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                         conn = new AseConnection();
                         conn.ConnectionString = connectionstring;
                         conn.Open();
-                        AseCommand command1 = new AseCommand();
+                        AseCommand command = new AseCommand();
 
-                        command1.Connection = conn;
+                        command.Connection = conn;
 
-                        myTransaction1 = conn.BeginTransaction();
+                        transaction = conn.BeginTransaction();
 
                         // The Sybase path first checks whether this bill number is already stored
                         // for this vendor, so a resent bill is not duplicated.
@@ -478,39 +478,39 @@ namespace DALLALIN.RMS.Services.ExternalSystems
 
                         foreach (t_hlss_d detail in info.DetailList)
                         {
-                            command1.CommandText = String.Format("INSERT INTO {0} (saleno, itemno, serialno, barcode, itemname, price, itemqty, ymoney, zmoney, salemount) \r\n" +
+                            command.CommandText = String.Format("INSERT INTO {0} (saleno, itemno, serialno, barcode, itemname, price, itemqty, ymoney, zmoney, salemount) \r\n" +
                                                             "VALUES (@saleno, @itemno, @serialno, @barcode, @itemname, @price, @itemqty, @ymoney, @zmoney, @salemount)", BTSystemConfig.Intance.tabledname);
-                            command1.Parameters.Clear();
-                            command1.Parameters.Add(new AseParameter("@saleno", detail.saleno ?? ""));
-                            command1.Parameters.Add(new AseParameter("@itemno", detail.itemno ?? ""));
-                            command1.Parameters.Add(new AseParameter("@serialno", detail.serialno));
-                            command1.Parameters.Add(new AseParameter("@barcode", detail.barcode ?? ""));
-                            command1.Parameters.Add(new AseParameter("@itemname", detail.itemname ?? ""));
-                            command1.Parameters.Add(new AseParameter("@price", detail.price));
-                            command1.Parameters.Add(new AseParameter("@itemqty", detail.itemqty));
-                            command1.Parameters.Add(new AseParameter("@ymoney", detail.ymoney));
-                            command1.Parameters.Add(new AseParameter("@zmoney", detail.zmoney));
-                            command1.Parameters.Add(new AseParameter("@salemount", detail.salemount));
-                            command1.ExecuteNonQuery();
+                            command.Parameters.Clear();
+                            command.Parameters.Add(new AseParameter("@saleno", detail.saleno ?? ""));
+                            command.Parameters.Add(new AseParameter("@itemno", detail.itemno ?? ""));
+                            command.Parameters.Add(new AseParameter("@serialno", detail.serialno));
+                            command.Parameters.Add(new AseParameter("@barcode", detail.barcode ?? ""));
+                            command.Parameters.Add(new AseParameter("@itemname", detail.itemname ?? ""));
+                            command.Parameters.Add(new AseParameter("@price", detail.price));
+                            command.Parameters.Add(new AseParameter("@itemqty", detail.itemqty));
+                            command.Parameters.Add(new AseParameter("@ymoney", detail.ymoney));
+                            command.Parameters.Add(new AseParameter("@zmoney", detail.zmoney));
+                            command.Parameters.Add(new AseParameter("@salemount", detail.salemount));
+                            command.ExecuteNonQuery();
                         }
 
-                        command1.CommandText = String.Format("INSERT INTO {0} (saleno, saledate, vendorno, saleqty, ymoney, smoney, zmoney, saleday, saleyear, salemonth, curperiod) \r\n" +
+                        command.CommandText = String.Format("INSERT INTO {0} (saleno, saledate, vendorno, saleqty, ymoney, smoney, zmoney, saleday, saleyear, salemonth, curperiod) \r\n" +
                         "VALUES (@saleno, @saledate, @vendorno, @saleqty, @ymoney, @smoney, @zmoney, @saleday, @saleyear, @salemonth, @curperiod)", BTSystemConfig.Intance.tablehname);
-                        command1.Parameters.Clear();
-                        command1.Parameters.Add(new AseParameter("@saleno", info.saleno ?? ""));
-                        command1.Parameters.Add(new AseParameter("@saledate", info.saledate));
-                        command1.Parameters.Add(new AseParameter("@vendorno", BTSystemConfig.Intance.vendorno ?? ""));
-                        command1.Parameters.Add(new AseParameter("@saleqty", info.saleqty));
-                        command1.Parameters.Add(new AseParameter("@ymoney", info.ymoney));
-                        command1.Parameters.Add(new AseParameter("@smoney", info.smoney));
-                        command1.Parameters.Add(new AseParameter("@zmoney", info.zmoney));
-                        command1.Parameters.Add(new AseParameter("@saleday", info.saleday));
-                        command1.Parameters.Add(new AseParameter("@saleyear", info.saleyear ?? ""));
-                        command1.Parameters.Add(new AseParameter("@salemonth", info.salemonth ?? ""));
-                        command1.Parameters.Add(new AseParameter("@curperiod", info.curperiod ?? ""));
-                        command1.ExecuteNonQuery();
+                        command.Parameters.Clear();
+                        command.Parameters.Add(new AseParameter("@saleno", info.saleno ?? ""));
+                        command.Parameters.Add(new AseParameter("@saledate", info.saledate));
+                        command.Parameters.Add(new AseParameter("@vendorno", BTSystemConfig.Intance.vendorno ?? ""));
+                        command.Parameters.Add(new AseParameter("@saleqty", info.saleqty));
+                        command.Parameters.Add(new AseParameter("@ymoney", info.ymoney));
+                        command.Parameters.Add(new AseParameter("@smoney", info.smoney));
+                        command.Parameters.Add(new AseParameter("@zmoney", info.zmoney));
+                        command.Parameters.Add(new AseParameter("@saleday", info.saleday));
+                        command.Parameters.Add(new AseParameter("@saleyear", info.saleyear ?? ""));
+                        command.Parameters.Add(new AseParameter("@salemonth", info.salemonth ?? ""));
+                        command.Parameters.Add(new AseParameter("@curperiod", info.curperiod ?? ""));
+                        command.ExecuteNonQuery();
 
-                        myTransaction1.Commit();
+                        transaction.Commit();
 
                         LogUtil.Info(operateTips + ",成功");
                         if (File.Exists(filePathString))
@@ -521,9 +521,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                     catch (Exception ex)
                     {
                         // The transaction is null if the failure came before it was opened.
-                        if (myTransaction1 != null)
+                        if (transaction != null)
                         {
-                            myTransaction1.Rollback();
+                            transaction.Rollback();
                         }
 
                         if (!File.Exists(filePathString))

@@ -476,12 +476,12 @@ namespace DALLALIN.RMS.Services.PadApi
                 string desc = string.IsNullOrWhiteSpace(operationName) ? PadApiHelper.GetOperationDescription(op) : operationName;
                 throw new AuthorizationException("没有【" + desc + "】操作权限", "没有【" + desc + "】操作权限，请输入有权限的账号和密码");
             }
-            var op1 = (AuthorizationModel)null;
+            var authorization = (AuthorizationModel)null;
             if (PadApiHelper.ApiSession(_request).ContainsKey("verify_operation"))
-                op1 = (PadApiHelper.ApiSession(_request)["verify_operation"] as AuthorizationModel);
+                authorization = (PadApiHelper.ApiSession(_request)["verify_operation"] as AuthorizationModel);
             // A stored authorization counts only if its operation type equals the one being
             // checked.
-            if (op1 == null || op1.OperationType != op)
+            if (authorization == null || authorization.OperationType != op)
             {
                 string desc = string.IsNullOrWhiteSpace(operationName) ? PadApiHelper.GetOperationDescription(op) : operationName;
                 throw new AuthorizationException("没有【" + desc + "】操作权限", "没有【" + desc + "】操作权限，请输入有权限的账号和密码");

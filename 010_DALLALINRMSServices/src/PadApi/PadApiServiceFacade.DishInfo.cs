@@ -480,17 +480,17 @@ namespace DALLALIN.RMS.Services.PadApi
             // in the order of that category list, not in the order from SortDish.
             if (posIds.Count > 0)
             {
-                var tmpDishList2 = new List<ApiDishViewModel>();
+                var groupedDishes = new List<ApiDishViewModel>();
                 foreach (var type in dishTypeList)
                 {
                     var tmpList = dish.FindAll(d => d.DishTypeId == type.DishTypeId);
                     if (tmpList != null && tmpList.Count > 0)
                     {
-                        tmpDishList2.AddRange(tmpList);
+                        groupedDishes.AddRange(tmpList);
                     }
                 }
 
-                dish = tmpDishList2;
+                dish = groupedDishes;
             }
             #endregion
 

@@ -33,7 +33,7 @@ namespace DALLALIN.RMS.Services
                 foreach (var o in d.orders)
                 {
                     ApiOrderModel n = null;
-                    WemallTakeoutOrderInfo o2 = null;
+                    WemallTakeoutOrderInfo savedOrder = null;
                     try
                     {
                         n = service.GetOrderDetail(o.order_id);
@@ -43,7 +43,7 @@ namespace DALLALIN.RMS.Services
                         hasError = true;
                         LogUtil.Error("获取外卖详细错误", ex);
                     }
-                    // If the detail fetch or the save failed, o2 stays null and is not added
+                    // If the detail fetch or the save failed, savedOrder stays null and is not added
                     // to either list below.
                     if (n != null)
                     {
@@ -51,7 +51,7 @@ namespace DALLALIN.RMS.Services
                         {
                             DbUtil.DataManager.BeginTransaction();
 
-                            o2 = WeMallTakeoutBiz.Instance.Create(n);
+                            savedOrder = WeMallTakeoutBiz.Instance.Create(n);
                             DbUtil.DataManager.CommitTransaction();
                         }
                         catch (Exception ex)
@@ -63,17 +63,17 @@ namespace DALLALIN.RMS.Services
                     }
                     // order_type 1 is a new order and 2 is a refund; any other type is saved but
                     // put in neither list.
-                    if (o2 == null)
+                    if (savedOrder == null)
                     {
                         continue;
                     }
                     switch (o.order_type)
                     {
                         case 1:
-                            newOrders.Add(o2);
+                            newOrders.Add(savedOrder);
                             break;
                         case 2:
-                            refundOrders.Add(o2);
+                            refundOrders.Add(savedOrder);
                             break;
                     }
                 }

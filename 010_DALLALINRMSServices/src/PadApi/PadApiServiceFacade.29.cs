@@ -144,7 +144,7 @@ namespace DALLALIN.RMS.Services.PadApi
             string orderMessage = "";
             foreach (BusinessLogicCommon.Models.TickPaymentModel tickPaymentModel in result.Tickets)
             {
-                GrouponPaymentItem paymentItem2 = new GrouponPaymentItem
+                GrouponPaymentItem ticketPaymentItem = new GrouponPaymentItem
                 {
                     IsFromOnline = 1,
                     Ticket = tickPaymentModel,
@@ -154,19 +154,19 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.MTPay)
                 {
-                    paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("MT", "");
+                    ticketPaymentItem.Remark = tickPaymentModel.TicketConsumeNo.Replace("MT", "");
                 }
                 else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.DYQPay)
                 {
-                    paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("DY", "");
+                    ticketPaymentItem.Remark = tickPaymentModel.TicketConsumeNo.Replace("DY", "");
                 }
                 else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.JDQPay)
                 {
-                    paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("JD", "");
+                    ticketPaymentItem.Remark = tickPaymentModel.TicketConsumeNo.Replace("JD", "");
                 }
                 else if (paymentItem.PaymentPattern.ThirdPaymentType == (int)DALLALIN.RMS.DTO.ThirdPaymentType.ElmCouponPay)
                 {
-                    paymentItem2.Remark = tickPaymentModel.TicketConsumeNo.Replace("ELM", "");
+                    ticketPaymentItem.Remark = tickPaymentModel.TicketConsumeNo.Replace("ELM", "");
                 }
                 settle.SelectPaymentItem(paymentItem);
                 try
@@ -221,7 +221,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
 
                     }
-                    settle.PaymentAmount(tickPaymentModel.Pattern == 1 || tickPaymentModel.Pattern == 5 ? decimal.Zero : tickPaymentModel.Amt, paymentItem2.Remark, paymentItem2, false, true);
+                    settle.PaymentAmount(tickPaymentModel.Pattern == 1 || tickPaymentModel.Pattern == 5 ? decimal.Zero : tickPaymentModel.Amt, ticketPaymentItem.Remark, ticketPaymentItem, false, true);
                 }
                 catch (Exception ex2)
                 {

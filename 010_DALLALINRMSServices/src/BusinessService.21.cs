@@ -291,7 +291,7 @@ namespace DALLALIN.RMS.Services
                     }
                     this.CancelFreeOrderDishes(order, toCancelOrderDishList, memberCard, false, orderDishes);
                 }
-                var toReturnDish2 = this.InternalCreateDishReturn(
+                var createdReturnDishes = this.InternalCreateDishReturn(
                     order.OrderId,
                     dish.OrderDishId,
                     dishNumRefund, //number为负表示整单退  为0表示剩余数量一次性退完
@@ -299,9 +299,9 @@ namespace DALLALIN.RMS.Services
                     authorId, null, false);
                 // A null result is skipped, so the returned list holds only the rows that were
                 // actually created.
-                if (toReturnDish2!=null ) //如果退不是商品就返回null,...
+                if (createdReturnDishes!=null ) //如果退不是商品就返回null,...
                 {
-                    toReturnDish.AddRange(toReturnDish2);
+                    toReturnDish.AddRange(createdReturnDishes);
                 }
 
             }

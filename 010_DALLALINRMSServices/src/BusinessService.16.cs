@@ -612,11 +612,11 @@ namespace DALLALIN.RMS.Services
                 {
                     if (lstCombinedSetMealOrderDishIds.Count() > 0)
                     {
-                        long[] temp1 = lstCombinedSetMealOrderDishIds.ToArray();
+                        long[] combinedSetMealIds = lstCombinedSetMealOrderDishIds.ToArray();
                         //剔除压单菜
                         foreach (var prtOrder in prtOrders.ListPrtOrder)
                         {
-                            prtOrder.ListOrderDishId.RemoveAll(a => temp1.Contains(a));
+                            prtOrder.ListOrderDishId.RemoveAll(a => combinedSetMealIds.Contains(a));
                         }
                     }
                     lsPrtTicket = PrintKitBill(prtOrders, model.IsPrintKit, model.IsPrintTableBill);

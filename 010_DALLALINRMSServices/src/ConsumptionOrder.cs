@@ -1481,34 +1481,34 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                     {
                         // An existing main order is kept. Otherwise this order becomes main and
                         // takes a new group serial as max+1.
-                        var mainOrder1 = listOrders.Find(o => o.IsMain == 1);
-                        if (mainOrder1 == null)
+                        var mainDiningOrder = listOrders.Find(o => o.IsMain == 1);
+                        if (mainDiningOrder == null)
                         {
                             //如果没有主台的
-                            mainOrder1 = listOrders.Find(o => o.OrderId == this.OrderId);
-                            if (mainOrder1 == null)
+                            mainDiningOrder = listOrders.Find(o => o.OrderId == this.OrderId);
+                            if (mainDiningOrder == null)
                             {
                                 throw new BusinessException("并台错误，未找到主台信息");
                             }
-                            mainOrder1.GroupSerial = OrderBiz.Instance.GetMaxGroupSerial() + 1;
+                            mainDiningOrder.GroupSerial = OrderBiz.Instance.GetMaxGroupSerial() + 1;
                         }
-                        mainOrder1.WholeBillId = mainOrder1.OrderId;
-                        mainOrder1.ConsumptionId = mainOrder1.OrderId;
-                        mainOrder1.IsMain = 1;
-                        mainOrder1.SyncStatus = 0;
-                        cancelMergeTableWidthWholeOrderName = allTable.Find(t => t.OrderId == mainOrder1.OrderId).TableName;
+                        mainDiningOrder.WholeBillId = mainDiningOrder.OrderId;
+                        mainDiningOrder.ConsumptionId = mainDiningOrder.OrderId;
+                        mainDiningOrder.IsMain = 1;
+                        mainDiningOrder.SyncStatus = 0;
+                        cancelMergeTableWidthWholeOrderName = allTable.Find(t => t.OrderId == mainDiningOrder.OrderId).TableName;
 
-                        OrderBiz.Instance.UpdateOrder(mainOrder1, "WholeBillId,SyncStatus,GroupSerial,IsMain,ConsumptionId");
+                        OrderBiz.Instance.UpdateOrder(mainDiningOrder, "WholeBillId,SyncStatus,GroupSerial,IsMain,ConsumptionId");
 
-                        listOrders.RemoveAll(o => o.OrderId == mainOrder1.OrderId);
+                        listOrders.RemoveAll(o => o.OrderId == mainDiningOrder.OrderId);
                         listOrders.ForEach(o =>
                         {
                             mergeTableName.Add(allTable.Find(t => t.OrderId == o.OrderId).TableName);
-                            o.WholeBillId = mainOrder1.WholeBillId;
-                            o.ConsumptionId = mainOrder1.ConsumptionId;
-                            o.MemberId = mainOrder1.MemberId;
-                            o.UsedMemberDiscount = mainOrder1.UsedMemberDiscount;
-                            o.GroupSerial = mainOrder1.GroupSerial;
+                            o.WholeBillId = mainDiningOrder.WholeBillId;
+                            o.ConsumptionId = mainDiningOrder.ConsumptionId;
+                            o.MemberId = mainDiningOrder.MemberId;
+                            o.UsedMemberDiscount = mainDiningOrder.UsedMemberDiscount;
+                            o.GroupSerial = mainDiningOrder.GroupSerial;
                             o.SyncStatus = 0;
 
                             // Without transfer mode, a merged physical table may be given a

@@ -236,8 +236,8 @@ namespace DALLALIN.RMS.Services
 			}
 			else
 			{
-				KitOrderCollection kitPrintOrderColl2 = GetKitPrintOrderColl(prtOrderColl, isPrintKit, isPrintTableBill);
-				PrintBiz.Instance.PrintKitDishBillToDB(kitPrintOrderColl2);
+				KitOrderCollection kitPrintOrderColl = GetKitPrintOrderColl(prtOrderColl, isPrintKit, isPrintTableBill);
+				PrintBiz.Instance.PrintKitDishBillToDB(kitPrintOrderColl);
 			}
 			return result;
 		}

@@ -159,12 +159,12 @@ namespace DALLALIN.RMS.Services.ExternalSystems.HBSBYKT
                 dynamic rJsonObj = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(result, rObj);
                 result = rJsonObj.data;//返回的数据
 
-                dynamic jObj1 = new
+                dynamic qrCodeRequest = new
                 {
                     data = result//返回的数据
                 };
 
-                result = Infrastructure.Util.NetUtil.Post(HBSBYKTConfig.Intance.domain + "/interface/v1.0/validQrCode", Newtonsoft.Json.JsonConvert.SerializeObject(jObj1), "appkey:" + HBSBYKTConfig.Intance.appKey);
+                result = Infrastructure.Util.NetUtil.Post(HBSBYKTConfig.Intance.domain + "/interface/v1.0/validQrCode", Newtonsoft.Json.JsonConvert.SerializeObject(qrCodeRequest), "appkey:" + HBSBYKTConfig.Intance.appKey);
 
                 rJsonObj = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(result, rObj);
                 result = rJsonObj.data;//返回的数据

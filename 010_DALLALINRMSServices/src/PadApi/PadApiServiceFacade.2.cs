@@ -169,11 +169,11 @@ namespace DALLALIN.RMS.Services.PadApi
                     t.CopyFrom<EmDishStrategyInfo, BaseDataViewModels.EMenuDishStrategyInfoView>()).ToList();
             }
 
-            var emDishStrats2 = EMenuDataBiz.Instance.FindAllDishStrategyDetails();
-            if (request.EMenuDishStrategyDetailHashCode != emDishStrats2.GetHashCode())
+            var emDishStratDetails = EMenuDataBiz.Instance.FindAllDishStrategyDetails();
+            if (request.EMenuDishStrategyDetailHashCode != emDishStratDetails.GetHashCode())
             {
-                request.EMenuDishStrategyDetailHashCode = emDishStrats2.GetHashCode();
-                response.EMenuDishStrategyDetails = emDishStrats2.Select(t =>
+                request.EMenuDishStrategyDetailHashCode = emDishStratDetails.GetHashCode();
+                response.EMenuDishStrategyDetails = emDishStratDetails.Select(t =>
                     t.CopyFrom<EmDishStrategyDtlInfo, BaseDataViewModels.EMenuDishStrategyDetailInfoView>()).ToList();
             }
             

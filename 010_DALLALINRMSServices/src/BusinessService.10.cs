@@ -55,7 +55,7 @@ namespace DALLALIN.RMS.Services
                         // An order must have dishes and must point at either an existing dining
                         // order or a table. It is rejected only when both DiningOrderId and
                         // DiningTableId are zero.
-                        if (info == null || info.Order == null || info.Dishes == null || info.Dishes.Count == 0|| info.Order.DiningOrderId==(long)0&& info.Order.DiningTableId==(uint)0)
+                        if (info == null || info.Order == null || info.Dishes == null || info.Dishes.Count == 0|| info.Order.DiningOrderId==0&& info.Order.DiningTableId==0)
                         {
                             listHandleMsg.Add(new PollingHandledMessage()
                             {
@@ -103,7 +103,7 @@ namespace DALLALIN.RMS.Services
                             {
                                 throw new MessageException("快餐订单不能导入");
                             }
-                            diningTableInfo = TableBiz.Instance.GetDiningTableById((int)diningOrderInfo.DiningTableId);
+                            diningTableInfo = TableBiz.Instance.GetDiningTableById(diningOrderInfo.DiningTableId);
                             if (diningTableInfo == null)
                             {
                                 throw new BusinessException("餐台未找到！");
@@ -244,7 +244,7 @@ namespace DALLALIN.RMS.Services
                         }
                         if (dataSource != null)
                         {
-                            dataSource.ForEach(t => ((DALLALIN.RMS.DTO.DataModel.OrderDishInfo)t).CreatedBy = autoSettleStaffId);
+                            dataSource.ForEach(t => t.CreatedBy = autoSettleStaffId);
                             List<IPaymentItem> listOnlinePayItems = new List<IPaymentItem>();
                             if (info.Payments != null && info.Payments.Count > 0)
                             {

@@ -463,7 +463,7 @@ namespace DALLALIN.RMS.Services
                                 // The voice amount sums only the payments imported in this call,
                                 // matched by online payment id. It is read after the consumption
                                 // is reloaded.
-                                decimal payAmount = consumptionSettle.UsedPaymentItems.FindAll(t => effectivePayments.Exists(o => (long)o.OrderTradePaymentId == t.OnlinePayOrderId)).Sum(t => t.Amount);
+                                decimal payAmount = consumptionSettle.UsedPaymentItems.FindAll(t => effectivePayments.Exists(o => o.OrderTradePaymentId == t.OnlinePayOrderId)).Sum(t => t.Amount);
                                 VoiceMessageBiz.Instance.CreatePaymentMessage(order.OrderId, $"{consumptionSettle.MainOrder.Table.TableName},收到线上支付,{CommonUtil.ToFixed(payAmount, 2)}元");
 
                                 if (skvCollect.AutoSettleForOnlinePay())

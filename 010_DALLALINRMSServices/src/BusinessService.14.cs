@@ -30,15 +30,15 @@ namespace DALLALIN.RMS.Services
             PaymentPatternInfo payPattern = null;
             // The payment platform picks the default payment pattern. Any other platform ends with
             // "payment method not found".
-            if ((int)pay.PayPlatform == (int)ThirdPaymentType.AliPay)
+            if (pay.PayPlatform == (int)ThirdPaymentType.AliPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultAliPay();
             }
-            else if ((int)pay.PayPlatform == (int)ThirdPaymentType.WXPay)
+            else if (pay.PayPlatform == (int)ThirdPaymentType.WXPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultWxPay();
             }
-            else if ((int)pay.PayPlatform == (int)ThirdPaymentType.UnionPay)
+            else if (pay.PayPlatform == (int)ThirdPaymentType.UnionPay)
             {
                 payPattern = PaymentPatternBiz.Instance.GetDefaultUnionPay();
             }
@@ -404,7 +404,7 @@ namespace DALLALIN.RMS.Services
                     // amount, with reason id 0 when no reason was found.
                     var amount = o.Item1.DishOrgSaleAmount;
                     var data = OrderBiz.CreateOperationAuthorizerInfo(OperationAuthoredType.Return, amount,
-                        authorizer, o.Item1.OrderDishId, decimal.Zero, amount, (int)(reason == null ? 0 : reason.ReasonId));
+                        authorizer, o.Item1.OrderDishId, decimal.Zero, amount, reason == null ? 0 : reason.ReasonId);
                     data.OrderDishId = o.Item1.OrderDishId;
                     OrderBiz.Instance.CreateOrderDishOperationAuthorizerInfo(data);
                     o.Item2.ForEach(t =>

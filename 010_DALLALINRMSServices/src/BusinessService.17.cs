@@ -204,7 +204,7 @@ namespace DALLALIN.RMS.Services
 			// tables by position, so the order must be kept.
 			string sql = "\r\nSELECT * FROM dish WHERE dish_id IN({0}) AND `status_code`=1 LIMIT 100000;\r\nSELECT * FROM dining_order WHERE `order_id` IN ({1})  AND `status_code`=1 AND `order_status`<99  LIMIT 100000;\r\nSELECT * FROM dish_sale_out WHERE dish_id IN({0}) AND status_code = 1;\r\nSELECT * FROM print_dish_count_temporary;\r\nSELECT * FROM dish_sale_out_portions;\r\nSELECT * FROM order_dish WHERE `dining_order_id` IN ({1}) AND `status_code`=1 LIMIT 100000;\r\n";
 			sql = string.Format(sql, ToQuotedIdList(dishIds), ToQuotedIdList(orderIds));
-			return ((DataManager)DbUtil.DataManager).IData.ExecuteDataSet(sql, false);
+			return DbUtil.DataManager.IData.ExecuteDataSet(sql, false);
 		}
 
 		private static string ToQuotedIdList(string ids)
@@ -248,7 +248,7 @@ namespace DALLALIN.RMS.Services
 			sql = string.Format(sql, orderId);
 			// When there are no active dishes, MAX returns NULL, and the conversion then falls
 			// back to 1.
-			return TryConvertUtil.ToInt(((DataManager)DbUtil.DataManager).IData.ExecuteScalar(sql), 1);
+			return TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql), 1);
 		}
 
 		private void CreateOrderDishOperation(List<OrderDishOperationAuthorizerInfo> listOperationAuthorizer, OrderDishViewModel orderDish, OrderDishOperationAuthorizerInfo o)

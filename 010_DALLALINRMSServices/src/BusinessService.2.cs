@@ -74,7 +74,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                     // This runs as a separate query, so it does not shift the result set indices
                     // of the batched query. GroupBy guards against a duplicate consumption id; the
                     // first row wins.
-                    preSettlePayerDict = ((DataManager)DbUtil.DataManager).IData.ExecuteDataTable(sql).AsEnumerable().
+                    preSettlePayerDict = DbUtil.DataManager.IData.ExecuteDataTable(sql).AsEnumerable().
                         Select(dr => new
                         {
                             CId = dr[0].ToLong(),
@@ -83,7 +83,7 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                         .GroupBy(g => g.CId)
                         .ToDictionary(k => k.Key, v => v.FirstOrDefault().UId);
                 }
-                var ds = ((DataManager)DbUtil.DataManager).IData.ExecuteDataSet(sqls);
+                var ds = DbUtil.DataManager.IData.ExecuteDataSet(sqls);
                 var dt = ds.Tables[0];
 
                 var tableOrderList = new List<DiningTableViewModel>();

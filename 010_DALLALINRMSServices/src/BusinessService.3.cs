@@ -329,7 +329,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
                             // Combined discount is the product of normal and member rates,
                             // truncated toward zero by the int cast; 85 and 90 give 76.5, stored
                             // as 76.
-                            o.Discount = (decimal)((int)(o.NormalDiscount * o.MemberDiscount / 100));
+                            o.Discount = (int)(o.NormalDiscount * o.MemberDiscount / 100);
                             OrderBiz.Instance.CalculateDishInfoAmount(o);
                             if (o.IsMainPackage)
                             {

@@ -200,7 +200,7 @@ namespace DALLALIN.RMS.Services
                                 RequestNum = num,
                                 RequestNumOriginal = num,
                                 RequestPrice = practices.RequestPrice,
-                                MappingId = (long)Math.Abs(Guid.NewGuid().GetHashCode())
+                                MappingId = Math.Abs(Guid.NewGuid().GetHashCode())
                             });
                         }
                         else if (!dish.DishRequestList.Exists(t => t.RequestId == practices.RequestId))

@@ -81,7 +81,7 @@ namespace DALLALIN.RMS.Services
             if (_returnList.Count == 1)
             {
                 //单商品免单
-                var newDish = _returnList[0] as OrderDishViewModel;
+                var newDish = _returnList[0];
                 newDish.IsFreeDish = (int)freeType;
                 newDish.Discount = 100;
                 newDish.NormalDiscount = 100;

@@ -355,7 +355,7 @@ namespace DALLALIN.RMS.Services
                         break;
                     //获取会员支付信息
                     case CloudPOSMqttRequestType.CalculateMemberSettleAmount:
-                        result = service.CalculateMemberSettleAmount((CalculateMemberSettleAmountQueryModel)JsonConvert.DeserializeObject<CalculateMemberSettleAmountQueryModel>(param.Param));
+                        result = service.CalculateMemberSettleAmount(JsonConvert.DeserializeObject<CalculateMemberSettleAmountQueryModel>(param.Param));
                         break;
                     case CloudPOSMqttRequestType.UnLockTable:
                         TableBiz.Instance.UnLockTable(JsonConvert.DeserializeObject<LockTableForSettleQueryModel>(param.Param).WholeOrderId);

@@ -874,7 +874,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
             }
 
             // The booking deposit check uses the order's booking id cast to long.
-            if (ConsumptionPaymentBiz.Instance.GetBookDeposit((long)EnterOrder.BookOrderId).Count() > 0)
+            if (ConsumptionPaymentBiz.Instance.GetBookDeposit(EnterOrder.BookOrderId).Count() > 0)
             {
                 throw new BusinessException("存在支付订金，不能撤销开台");
             }
@@ -1804,7 +1804,7 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 dish.NormalDiscount = mainDish.NormalDiscount;
                 dish.ActualCookingPrice = dish.CookingPrice = (decimal)0.0;
                 dish.TeaType = (int)OrderDishTeaType.Normal;
-                dish.ExtendItemId = (int)0;
+                dish.ExtendItemId = 0;
                 allChildDishes.Add(dish);
 
                 //计算价格
@@ -2813,7 +2813,7 @@ AND dining_order_id IN (SELECT order_id FROM dining_order WHERE status_code=1 AN
                 //备注如果是线上票券取第三方记录备注
                 if (item.PatternType == PaymentPatternType.MemberCard)
                 {
-                    var onlinePayment = onlineOrderPayments.Find(o => (long)o.OrderTradePaymentId == item.OnlinePayOrderId);
+                    var onlinePayment = onlineOrderPayments.Find(o => o.OrderTradePaymentId == item.OnlinePayOrderId);
                     if (onlinePayment != null)
                     {
                         copyModel.Remark = onlinePayment.StoredRecordDesc;

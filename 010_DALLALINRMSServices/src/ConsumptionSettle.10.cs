@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Services
 								ConsumptionPaymentBiz.Instance.Add(paymentInfo);
 								((GrouponPaymentItem)item).TickMapping.PaymentId = paymentInfo.PaymentId;
 								ConsumptionPaymentTicketMappingBiz.Instance.AddMappings(((GrouponPaymentItem)item).TickMapping);
-								PreConsumptionService preConsumptionService = new PreConsumptionService((long)this.Consumption.ConsumptionId, new PreConsumptionStatus?(PreConsumptionStatus.PreSubmit), true);
+								PreConsumptionService preConsumptionService = new PreConsumptionService(this.Consumption.ConsumptionId, new PreConsumptionStatus?(PreConsumptionStatus.PreSubmit), true);
 								if (preConsumptionService != null && preConsumptionService.PreSubmitInfo != null)
 								{
 									preConsumptionService.SavePayMapping(paymentInfo.PaymentId, preConsumptionService.PreSubmitInfo);
@@ -268,10 +268,10 @@ namespace DALLALIN.RMS.Services
 				// a positive real quantity, not counting dishes whose IsFreeDish is 3.
 				if (!this.NotExistsPackageSubDishes.Exists((OrderDishViewModel o) => o.RealDishNum > 0m && (long)dish.DishId == o.DishId && (long)dish.UnitId == o.DishPortionsId && o.IsFreeDish != 3))
 				{
-					DishPriceModel priceModel = priceCounts.Find((DishPriceModel o) => o.Dish.DishId == (long)dish.DishId);
+					DishPriceModel priceModel = priceCounts.Find((DishPriceModel o) => o.Dish.DishId == dish.DishId);
 					if (priceModel != null && dish.DishNum > 0m)
 					{
-						List<OrderDishViewModel> orderedDishes = BusinessService.Instance.OrderDish(priceModel, (int)dish.UnitId, dish.DishNum, (int)ServiceContext.Current.User.StaffId);
+						List<OrderDishViewModel> orderedDishes = BusinessService.Instance.OrderDish(priceModel, dish.UnitId, dish.DishNum, (int)ServiceContext.Current.User.StaffId);
 						// For a package, the first element is the main dish. The sub dishes are
 						// re-priced against it and the main dish is put back in front.
 						if (orderedDishes.Count > 1)

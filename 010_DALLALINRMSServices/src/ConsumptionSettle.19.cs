@@ -223,7 +223,7 @@ namespace DALLALIN.RMS.Services
             // calls.
             DbUtil.DataManagers.RZB.IData.ExecuteNonQuery(sql.ToString());
 
-            ((DataManager)DbUtil.DataManager).IData.ExecuteNonQuery(id_sql.ToString());//修改数据库交易信息的money_increase字段
+            DbUtil.DataManager.IData.ExecuteNonQuery(id_sql.ToString());//修改数据库交易信息的money_increase字段
             items.ForEach(o =>
             {
                 // A payment whose money has all been refunded gets status 0. Every touched payment

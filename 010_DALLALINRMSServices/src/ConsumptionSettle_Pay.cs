@@ -46,7 +46,7 @@ namespace DALLALIN.RMS.Services
                     // Ordinary paid dishes that match the exchange dish and portion also count,
                     // but only up to the coupon's DishNum. For example, 3 matching dishes against
                     // a DishNum of 2 count as 2.
-                    decimal discountTime = dishes.Where(d => d.IsFreeDish == (int)FreeDishType.None && d.ReturnOrderDishId == 0 && d.RealDishNum > 0 && d.DishId == (int)exchangeDish.DishId && d.DishPortionsId == (int)exchangeDish.UnitId).Sum(d => d.RealDishNum);
+                    decimal discountTime = dishes.Where(d => d.IsFreeDish == (int)FreeDishType.None && d.ReturnOrderDishId == 0 && d.RealDishNum > 0 && d.DishId == exchangeDish.DishId && d.DishPortionsId == exchangeDish.UnitId).Sum(d => d.RealDishNum);
                     if (discountTime >= exchangeDish.DishNum)
                         discountTime = exchangeDish.DishNum;
                     // Fractional quantities round up. For example, 1.5 discounted plus 1 freed

@@ -607,7 +607,7 @@ namespace DALLALIN.RMS.Services
                     // The markup is the sum of RequestNum × RequestPrice over the requests. For a
                     // default-dish substitute this is 1 × 0 = 0, so the unit-name request adds no
                     // money.
-                    orderDishInfo.ActualCookingPrice = orderDishInfo.DishRequestList.Sum(t => t.RequestNum * (decimal)t.RequestPrice);//实际加价
+                    orderDishInfo.ActualCookingPrice = orderDishInfo.DishRequestList.Sum(t => t.RequestNum * t.RequestPrice);//实际加价
                     orderDishInfo.CookingPrice = orderDishInfo.ActualCookingPrice;
                     OrderBiz.Instance.CalculateDishInfoAmount(orderDishInfo);                    
                     dishInfos.AddRange(orderDishView);

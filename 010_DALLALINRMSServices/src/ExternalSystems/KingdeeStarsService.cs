@@ -220,7 +220,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 // uppercase Base64 '=' padding escape.
                 string sign = HttpUtility.UrlEncode(HmacSHA256(this.AppKey, this.AppSecret)).Replace("%3d", "%3D");
 
-                string address = string.Format(URL_Get_AccessToken, (object)this.AppKey, (object)sign);
+                string address = string.Format(URL_Get_AccessToken, this.AppKey, sign);
 
                 Dictionary<string, string> headers = new Dictionary<string, string>();
                 headers.Add("Content-Type", "application/json;charset=utf-8");

@@ -184,7 +184,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 //订单来源
                 "WAP",
                 //实收金额
-                ((int)(100)).ToString(),
+                100.ToString(),
                 //支付成功回调地址
                 "https://rom.vendor.example/order/notify",
                 //退款成功回调地址

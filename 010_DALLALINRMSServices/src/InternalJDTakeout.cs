@@ -164,7 +164,7 @@ namespace DALLALIN.RMS.Services
             result.orderId = jdOrder.JdOrderId;
             result.Products = JsonConvert.DeserializeObject<List<JdOrderProductViewModel>>(jdOrder.Product);
             // Prices arrive in cents and are turned into yuan, e.g. 1250 becomes 12.50.
-            result.Products.ForEach(m=>m.skuJdPrice = m.skuJdPrice/(decimal)100);
+            result.Products.ForEach(m=>m.skuJdPrice = m.skuJdPrice/100);
             return result;
         }
 

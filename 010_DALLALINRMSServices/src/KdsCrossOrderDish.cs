@@ -345,7 +345,7 @@ namespace DALLALIN.RMS.Services
                 DishNum = dish.DishNum - dish.DishReturnCount,
                 IsWaitCall = isWaitCall ? 1 : 0,
                 OrderDishId = dish.OrderDishId,
-                StatusCode = (int)Consts.RMS_StatusCode_Enable,
+                StatusCode = Consts.RMS_StatusCode_Enable,
                 TimeoutType = 0,
                 CurrentStage = (int)defaultStage,
                 DishName = dish.DishName,
@@ -381,7 +381,7 @@ namespace DALLALIN.RMS.Services
                 CrossMode = (int)flowType,
                 BusinessTimespanId = order.BusinessTimespanId,
                 ModifiedOn = RMSDateTime.Now,
-                IsAddDish = order.OrderDishCount > 1 ? (int)Consts.RMS_Order_IsAddOrder_AddOrder : (int)Consts.RMS_Order_IsAddOrder_Origin
+                IsAddDish = order.OrderDishCount > 1 ? Consts.RMS_Order_IsAddOrder_AddOrder : Consts.RMS_Order_IsAddOrder_Origin
             };
             
             var kdsCookingList = (dish.DishRequestList ?? new List<OrderDishRequestMappingInfo>()).Select(t => new TmpCookingData()

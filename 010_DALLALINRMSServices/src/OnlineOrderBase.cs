@@ -59,8 +59,8 @@ namespace DALLALIN.RMS.Services
                             // request keeps the online mapping and dish ids.
                             var req = new OrderDishRequestMappingInfo
                             {
-                                MappingId = (long)c.MappingId,
-                                OrderDishId = (long)c.OnlineOrderDishId,
+                                MappingId = c.MappingId,
+                                OrderDishId = c.OnlineOrderDishId,
                                 RequestId = c.RequestId,
                                 RequestName = c.RequestName,
                                 RequestNum = c.RequestNum,

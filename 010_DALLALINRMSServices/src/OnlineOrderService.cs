@@ -126,8 +126,8 @@ namespace DALLALIN.RMS.Services
                             orderDish.PriceType = (int)tTuple.Item2.PriceType;
                             orderDish.PriceOfferId = tTuple.Item2.CurrentPrice.SchemeId;
                         }
-                        orderDish.NormalDiscount = (decimal)tTuple.Item2.Discount;
-                        orderDish.MemberDiscount = (decimal)tTuple.Item2.MemberDiscount;
+                        orderDish.NormalDiscount = tTuple.Item2.Discount;
+                        orderDish.MemberDiscount = tTuple.Item2.MemberDiscount;
                         if(orderDish.MemberDiscount < 100)
                         {
                             orderDish.PriceOfferId = tTuple.Item2.CurrentPrice.SchemeId;
@@ -156,7 +156,7 @@ namespace DALLALIN.RMS.Services
                             orderDish.MemberDiscount = 100;
                             orderDish.MemberCouponOfferId = 0;
                             orderDish.Discount = 100;
-                            orderDish.DiscountType = (int)DiscountType.Normal;
+                            orderDish.DiscountType = DiscountType.Normal;
                         }
 
                         List<OrderDishRequestMappingInfo> requestRemoveList = new List<OrderDishRequestMappingInfo>();

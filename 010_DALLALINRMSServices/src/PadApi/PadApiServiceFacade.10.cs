@@ -284,7 +284,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     // The order id from the request is stamped on every dish before it is turned
                     // into a view model.
                     o.DiningOrderId = query.OrderId;
-                    return (object)GetOrderDishViewModel(o);
+                    return GetOrderDishViewModel(o);
                 })
                 .ToList();
         }

@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Services.PadApi
             OrderBiz.Instance.UpdateOrderDishKitchenRemark(dishs, kitchenRemark);
             dishs.ForEach(o =>
             {
-                o.KitchenRemark = (int)OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, kitchenRemark);
+                o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, kitchenRemark);
             });
             //产生跨界消息给KDS端
             //一次只能为一个类别起菜的情况

@@ -160,7 +160,7 @@ namespace DALLALIN.RMS.Services.PadApi
 							tempDishInfo.MemberDiscount = dishPriceModel.p.MemberDiscount;
 							// Discount combines member and normal discounts as percentages. For
 							// example, member 90 and normal 95 give 90 * 95 / 100 = 85.5.
-							tempDishInfo.Discount = (decimal)tempDishInfo.MemberDiscount * (decimal)tempDishInfo.NormalDiscount / 100;
+							tempDishInfo.Discount = tempDishInfo.MemberDiscount * tempDishInfo.NormalDiscount / 100;
 						}
 					}
 

@@ -216,7 +216,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                     }
                     // 餐台信息
-                    DiningOrderInfo diningOrderInfo = OrderBiz.Instance.GetOrder(((OrderDishInfo)dishes[0]).DiningOrderId);
+                    DiningOrderInfo diningOrderInfo = OrderBiz.Instance.GetOrder(dishes[0].DiningOrderId);
                     DiningTableInfo diningTableInfo = TableBiz.Instance.GetDiningTableById(diningOrderInfo.DiningTableId);
 
                     foreach (var item in newDishes)
@@ -224,20 +224,20 @@ namespace DALLALIN.RMS.Services.PadApi
                         try
                         {
                             CheckReminderDish(item);
-                            OrderBiz.Instance.CreateReminderDish(((OrderDishInfo)item).OrderDishId, QuickDishType.ReminderWholeTable);
+                            OrderBiz.Instance.CreateReminderDish(item.OrderDishId, QuickDishType.ReminderWholeTable);
                         }
                         catch
                         {
                         }
-                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
+                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + item.DishName + "(" + item.DishPortions + ") 催单" });
                     }
 
                     // 打印厨打
-                    localPrintReturnResults = PrintService.Instance.PrintKitDishBill(printType, ((OrderDishInfo)dishes[0]).DiningOrderId);
+                    localPrintReturnResults = PrintService.Instance.PrintKitDishBill(printType, dishes[0].DiningOrderId);
                     //发送信息到KDS
                     try
                     {
-                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Order, ((OrderDishInfo)dishes[0]).DiningOrderId, "桌台[" + diningTableInfo.TableName + "]整单催菜", "整单催菜"
+                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Order, dishes[0].DiningOrderId, "桌台[" + diningTableInfo.TableName + "]整单催菜", "整单催菜"
                            , diningOrderInfo.OrderId, 0, CrossMsgType.ReminderDish, JsonConvert.SerializeObject(new KdsMsgDataForReminderDishVModel() { reminderDishType = RemindDishType.WholeOrder, tableName = diningTableInfo.TableName }));
                     }
                     catch
@@ -246,7 +246,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 else
                 {
                     // 订单信息
-                    DiningOrderInfo diningOrderInfo = OrderBiz.Instance.GetOrder(((OrderDishInfo)dishes[0]).DiningOrderId);
+                    DiningOrderInfo diningOrderInfo = OrderBiz.Instance.GetOrder(dishes[0].DiningOrderId);
 
                     // 餐台信息
                     DiningTableInfo diningTableInfo = TableBiz.Instance.GetDiningTableById(diningOrderInfo.DiningTableId);
@@ -254,17 +254,17 @@ namespace DALLALIN.RMS.Services.PadApi
                     foreach (var item in dishes)
                     {
                         CheckReminderDish(item);
-                        OrderBiz.Instance.CreateReminderDish(((OrderDishInfo)item).OrderDishId, QuickDishType.ReminderWholeTable);
+                        OrderBiz.Instance.CreateReminderDish(item.OrderDishId, QuickDishType.ReminderWholeTable);
                         newDishes.Add(item);
                         if (item.IsMainPackage)
                         {
                             foreach (var sub in _allOrderDish)
                             {
-                                if (((OrderDishInfo)sub).BelongOrderDishId == ((OrderDishInfo)item).OrderDishId)//套餐下的单品，包含茶位不财打
+                                if (sub.BelongOrderDishId == item.OrderDishId)//套餐下的单品，包含茶位不财打
                                 {
-                                    if (((OrderDishInfo)sub).TeaType != 3)// 不是套餐内的茶位费
+                                    if (sub.TeaType != 3)// 不是套餐内的茶位费
                                     {
-                                        cookIds.Add(((OrderDishInfo)sub).OrderDishId);
+                                        cookIds.Add(sub.OrderDishId);
                                         newDishes.Add(sub);
                                     }
                                 }
@@ -272,19 +272,19 @@ namespace DALLALIN.RMS.Services.PadApi
                         }
                         else 
                         {
-                            cookIds.Add(((OrderDishInfo)item).OrderDishId);
+                            cookIds.Add(item.OrderDishId);
                         }
 
-                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + ((OrderDishInfo)item).DishName + "(" + item.DishPortions + ") 催单" });
+                        OperationLogBiz.Instance.WritePOSLog(POSLogOperationType.ReminderDish, new OperationLogViewModelNew() { OperationDetail = "桌台:" + diningTableInfo.TableName + ",商品:" + item.DishName + "(" + item.DishPortions + ") 催单" });
                     }
 
                     // 打印厨打
-                    localPrintReturnResults = PrintService.Instance.PrintKitDishBill(printType, ((OrderDishInfo)dishes[0]).DiningOrderId, cookIds);
+                    localPrintReturnResults = PrintService.Instance.PrintKitDishBill(printType, dishes[0].DiningOrderId, cookIds);
                     //发送信息到KDS
                     try
                     {
-                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish,(long)((OrderDishInfo)dishes[0]).DishId, "桌台[" + diningTableInfo.TableName + "]的[" + ((OrderDishInfo)dishes[0]).DishName + "]催菜", "单品催菜"
-                            , diningOrderInfo.OrderId, ((OrderDishInfo)dishes[0]).OrderDishId, CrossMsgType.ReminderDish, JsonConvert.SerializeObject(new { reminderDishType = RemindDishType.SoloDish, dishName = ((OrderDishInfo)dishes[0]).DishName, dishId = ((OrderDishInfo)dishes[0]).DishId, orderDishId = ((OrderDishInfo)dishes[0]).OrderDishId }));
+                        CrossRemindMessageBiz.Instance.AddMessage(CrossRemindMessageDataType.Dish,dishes[0].DishId, "桌台[" + diningTableInfo.TableName + "]的[" + dishes[0].DishName + "]催菜", "单品催菜"
+                            , diningOrderInfo.OrderId, dishes[0].OrderDishId, CrossMsgType.ReminderDish, JsonConvert.SerializeObject(new { reminderDishType = RemindDishType.SoloDish, dishName = dishes[0].DishName, dishId = dishes[0].DishId, orderDishId = dishes[0].OrderDishId }));
                     }
                     catch
                     { }
@@ -292,10 +292,10 @@ namespace DALLALIN.RMS.Services.PadApi
                 //打单后更改厨打状态
                 newDishes.ForEach(o =>
                 {
-                    ((OrderDishInfo)o).KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)((OrderDishInfo)o).KitchenRemark, KitchenRemarkType.Printed);
+                    o.KitchenRemark = OrderBiz.Instance.UpdateOrderDishKitchenRemark((KitchenRemarkType)o.KitchenRemark, KitchenRemarkType.Printed);
                 });
-                CrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.QuickDish);
-                KdsCrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => ((OrderDishInfo)o).OrderDishId).ToList(), CrossDishMarkType.QuickDish);
+                CrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.QuickDish);
+                KdsCrossDishBiz.Instance.SetCrossDishMark(newDishes.Select(o => o.OrderDishId).ToList(), CrossDishMarkType.QuickDish);
                 flag = true;
                 DALLALIN.RMS.Print.LocalPrint.Instance.PrintLocalKitBill(localPrintReturnResults, DeviceConfig.Default);
             }
@@ -324,13 +324,13 @@ namespace DALLALIN.RMS.Services.PadApi
                 throw new BusinessException("只有已下单的商品才可以催单");
             }
 
-            if (((OrderDishInfo)dish).OrderDishStatus == (Int32)OrderDishStatusType.Cancel)
+            if (dish.OrderDishStatus == (Int32)OrderDishStatusType.Cancel)
             {
                 throw new BusinessException("商品已划单");
             }
 
             // 已退除催单
-            if (((OrderDishInfo)dish).DishNum == ((OrderDishInfo)dish).DishReturnCount || ((OrderDishInfo)dish).ReturnOrderDishId > 0)
+            if (dish.DishNum == dish.DishReturnCount || dish.ReturnOrderDishId > 0)
             {
                 throw new BusinessException("商品已退不可催单");
             }

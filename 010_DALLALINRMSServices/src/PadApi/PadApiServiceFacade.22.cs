@@ -324,7 +324,7 @@ namespace DALLALIN.RMS.Services.PadApi
             int operaterAuthorizer = PadApiHelper.GetOperateAuthorizer(this._request);
             // The order id passed on is the one loaded from the database, not the raw id from the
             // request.
-            var orderObj = new ConsumptionOrder((long)query.OrderId);
+            var orderObj = new ConsumptionOrder(query.OrderId);
             var modifyTable = new DALLALIN.RMS.DTO.ModifyTableDTO()
             {
                 orderId = orderObj.EnterOrder.Order.OrderId,
@@ -349,7 +349,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     staff = new StaffInfo { StaffId = 0 };
                 }
             }
-            var orderObj = new ConsumptionOrder((long)query.OrderId);
+            var orderObj = new ConsumptionOrder(query.OrderId);
             var modifyTable = new DALLALIN.RMS.DTO.ModifyTableDTO()
             {
                 orderId = query.OrderId,

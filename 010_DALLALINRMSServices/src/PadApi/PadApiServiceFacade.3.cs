@@ -216,7 +216,7 @@ namespace DALLALIN.RMS.Services.PadApi
             paymentItem.IsFromOnline = (int)PaymentFromOnlineType.OnlineAuto;
             paymentItem.Ticket = ticket;
             paymentItem.TicketId = ticket.TicketId;
-            paymentItem.TicketPattern = (int)ticket.Pattern;
+            paymentItem.TicketPattern = ticket.Pattern;
             paymentItem.Remark = query.GrouponCode;
 
             settle.SelectPaymentItem(paymentState);

@@ -455,7 +455,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
 
             if (userInfo.IsSystem == 1) return new LoginInfo() { StaffId = userInfo.StaffId, IsSupperAdmin = true };
-            if (UserBiz.Instance.CheckUserRight(userInfo.StaffId, (Operation)request.Operation).flag)
+            if (UserBiz.Instance.CheckUserRight(userInfo.StaffId, request.Operation).flag)
             {
                 return new LoginInfo() { StaffId = userInfo.StaffId };
             }

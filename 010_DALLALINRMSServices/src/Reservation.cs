@@ -854,7 +854,7 @@ namespace DALLALIN.RMS.Services
             }
             // Only Normal bookings can be cancelled. Once the cancel is saved, cancel tasks for
             // the booking are queued for Yiding and Yms.
-            var bookOrderData = ROMReservationProxy.Instance.CancelBookOrder((int)OnlineOrderId, reasonId, (int)ServiceContext.Current.User.StaffId);
+            var bookOrderData = ROMReservationProxy.Instance.CancelBookOrder(OnlineOrderId, reasonId, (int)ServiceContext.Current.User.StaffId);
             ReservationBiz.Instance.SaveReservation(bookOrderData, OnlineOrderId, true);
             //餐台状态下行方，修改状态为 定期作业中
             YidingService.Instance.CreatedCancelBookTableTask(bookOrderData.Book.BookId);

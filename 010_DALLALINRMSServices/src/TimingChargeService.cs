@@ -371,7 +371,7 @@ namespace DALLALIN.RMS.Services
                             // Example: 75 minutes with 15 free and a 30-minute unit gives 60/30 =
                             // 2 units. If FreeTime is the larger, the count can be zero or
                             // negative, and then the positive-amount check below skips the item.
-                            unit = (int)Math.Ceiling(p_minute / (double)offer.Offer.TimeMinuteUnit);
+                            unit = (int)Math.Ceiling(p_minute / offer.Offer.TimeMinuteUnit);
                         }
                         decimal amt = unit * chargeSetting.Univalent;
                         decimal amountOfAfterDiscounted = amt * chargeSetting.Discount / 100m;
@@ -482,7 +482,7 @@ namespace DALLALIN.RMS.Services
                         detail = offer.Details.OrderBy(m => m.TimeMinutes).FirstOrDefault();
                     if (detail == null) break;//理论上不可能
                     int iD = (int)Math.Floor(minutes / (double)detail.TimeMinutes);
-                    int oM = (int)(minutes % detail.TimeMinutes);
+                    int oM = minutes % detail.TimeMinutes;
                     int ctM = iD * detail.TimeMinutes;
                     if (iD == 0)
                     {
@@ -624,7 +624,7 @@ namespace DALLALIN.RMS.Services
                 foreach (var item in subItems)
                 {
                     item.Discount = orderTime.ManualDiscount;
-                    item.AmountOfAfterDiscounted = ((decimal)orderTime.ManualDiscount / 100m * item.AmountOfBeforeDiscount).ToFixed(2);
+                    item.AmountOfAfterDiscounted = (orderTime.ManualDiscount / 100m * item.AmountOfBeforeDiscount).ToFixed(2);
                     item.DiscountAmount = item.AmountOfBeforeDiscount - item.AmountOfAfterDiscounted;
                     item.RealAmount = item.AmountOfAfterDiscounted;
                 }

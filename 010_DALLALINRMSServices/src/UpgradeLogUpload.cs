@@ -106,7 +106,7 @@ FROM `auto_upgrade_bill_log` l
 INNER JOIN `auto_upgrade_bill` b ON l.`upgrade_bill_id` = b.`upgrade_bill_id`
 WHERE l.`sync_status` = 0 LIMIT 40;";
 
-            DataTable dataTable = ((Evt.Framework.DataAccess.DataManager)DbUtil.DataManager).IData.ExecuteDataTable(sql, false);
+            DataTable dataTable = DbUtil.DataManager.IData.ExecuteDataTable(sql, false);
             var result = new List<UpgradeLogViewModel>();
             foreach (DataRow r in dataTable.Rows)
             {
@@ -129,7 +129,7 @@ WHERE l.`sync_status` = 0 LIMIT 40;";
 
                 // The IN list is built from int ids, so it holds only digits and commas.
                 sql = string.Format(sql, string.Join(",", detailIds));
-                ((Evt.Framework.DataAccess.DataManager)DbUtil.DataManager).IData.ExecuteNonQuery(sql);
+                DbUtil.DataManager.IData.ExecuteNonQuery(sql);
             }
         }
 

@@ -464,13 +464,13 @@ namespace DALLALIN.RMS.Services
                                     Discount = 100,
                                     MemberDiscount = 100,
                                     NormalDiscount = 100,
-                                    DishNum = (decimal)o.goods_num,
+                                    DishNum = o.goods_num,
                                     ActualCookingPrice = 0,
                                     CookingPrice = 0,
-                                    DishPriceOrg = (decimal)o.price,
-                                    SpecialPrice = (decimal)o.price,
-                                    SalePrice = (decimal)o.price,
-                                    MemberPrice = (decimal)o.price
+                                    DishPriceOrg = o.price,
+                                    SpecialPrice = o.price,
+                                    SalePrice = o.price,
+                                    MemberPrice = o.price
                                 };
                                 listDishes.Add(dish);
                             }
@@ -487,13 +487,13 @@ namespace DALLALIN.RMS.Services
                             dish.DishId = _dishBox.DishId;
                             dish.PackageDishId = 0;
                             dish.DishProperty = (int)DALLALIN.RMS.DTO.DishProperty.NormalDish;
-                            dish.DishNum = (decimal)o.goods_num;
+                            dish.DishNum = o.goods_num;
                             dish.DishRequestList = new List<OrderDishRequestMappingInfo>();
                             dish.DishPortionsId = _dishBoxUnit.DishPortionsId;
                             dish.DishPortions = _dishBoxUnit.DishPortionsName;
                             dish.Discount = dish.MemberDiscount = dish.NormalDiscount = 100;
                             dish.CookingPrice = dish.ActualCookingPrice = 0;
-                            dish.DishPriceOrg = dish.SpecialPrice = dish.SalePrice = dish.MemberPrice = (decimal)o.price;
+                            dish.DishPriceOrg = dish.SpecialPrice = dish.SalePrice = dish.MemberPrice = o.price;
                             OrderBiz.Instance.CalculateDishInfoAmount(dish);
                             if (dish != null)
                             {
@@ -532,7 +532,7 @@ namespace DALLALIN.RMS.Services
                                 Discount = 100,
                                 MemberDiscount = 100,
                                 NormalDiscount = 100,
-                                DishNum = (decimal)o.goods_num
+                                DishNum = o.goods_num
                             };
                             orders.Add(dish);
                         }
@@ -546,7 +546,7 @@ namespace DALLALIN.RMS.Services
                     // Only the first row takes the channel's unit price; any further rows that
                     // OrderDish returns for the same item keep the prices it gave them.
                     orders[0].DishPriceOrg = orders[0].SpecialPrice = orders[0].SalePrice
-                        = orders[0].MemberPrice = (decimal)o.price;
+                        = orders[0].MemberPrice = o.price;
                     OrderBiz.Instance.CalculateDishInfoAmount(orders[0]);
                     listDishes.AddRange(orders);
                 });
@@ -563,7 +563,7 @@ namespace DALLALIN.RMS.Services
                 unitId = TryConvertUtil.ToInt(info.third_goods_sku.Split('_')[1]);
             }
             var dishPrice = baseDish.ToDishPriceModel();
-            var orders = BusinessService.Instance.OrderDish(dishPrice, unitId, (decimal)info.goods_num);
+            var orders = BusinessService.Instance.OrderDish(dishPrice, unitId, info.goods_num);
 
             orders.ForEach(dish =>
             {

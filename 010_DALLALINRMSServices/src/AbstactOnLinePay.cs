@@ -365,7 +365,7 @@ namespace DALLALIN.RMS.Services
                                 // If no Alipay item is found, the failure is logged and the next
                                 // read of payment.PaymentPattern throws. That exception is caught
                                 // by the outer handler below.
-                                var payment = settle.PaymentItems.Find(o => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 1);
+                                var payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 1);
                                 if (payment == null)
                                 {
                                     LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
@@ -474,7 +474,7 @@ namespace DALLALIN.RMS.Services
                                 {
                                     // WeChat uses ThirdPaymentType 2. Every other platform
                                     // reaching this branch is booked as UnionPay with type 12.
-                                    payment = settle.PaymentItems.Find(o => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 2);
+                                    payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2);
                                     if (payment == null)
                                     {
                                         LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
@@ -496,7 +496,7 @@ namespace DALLALIN.RMS.Services
                                 }
                                 else
                                 {
-                                    payment = settle.PaymentItems.Find(o => (int)o.PatternType == 128 && o.PaymentPattern.ThirdPaymentType == 12);
+                                    payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 12);
                                     if (payment == null)
                                     {
                                         LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");

@@ -540,8 +540,7 @@ namespace DALLALIN.RMS.Services.Book
             var result = NetUtil.Put(url, model.ToJSON2());
             if (!string.IsNullOrEmpty(result))
             {
-                var obj = JsonConvert.DeserializeObject<YidingBookOrderUploadResult>(result);
-                return obj;
+                return JsonConvert.DeserializeObject<YidingBookOrderUploadResult>(result);
             }
 
 

@@ -193,8 +193,7 @@ namespace DALLALIN.RMS.Services
         public DTO.DataModel.CanDao.GetUnReadOrderResult.Root GetUnreadOrder(int type,DateTime lastRequestTime)
         {
             var api = new CanDaoApi(AccessKey, Secret);
-            var result = api.GetUnreadOrder(type,this.StoreId.ToString(),lastRequestTime);
-            return result;
+            return api.GetUnreadOrder(type,this.StoreId.ToString(),lastRequestTime);
         }
 
         /// <summary>
@@ -203,8 +202,7 @@ namespace DALLALIN.RMS.Services
         public DTO.DataModel.CanDao.GetRefundApplyResult.Root GetRefundApply(DateTime lastRequestDate)
         {
             var api = new CanDaoApi(AccessKey, Secret);
-            var result = api.GetRefundApplyByBrandId(this.StoreId.ToString(), lastRequestDate);
-            return result;
+            return api.GetRefundApplyByBrandId(this.StoreId.ToString(), lastRequestDate);
 
         }
 

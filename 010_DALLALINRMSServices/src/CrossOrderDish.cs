@@ -997,7 +997,7 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                     break;
             }
 
-            var crossDishModel = new CrossOrderDishInfo
+            return new CrossOrderDishInfo
             {
                 CreatedBy = dish.CreatedBy,
                 CreatedOn = dish.CreatedOn,
@@ -1014,7 +1014,6 @@ ORDER BY cod.cross_end_time DESC, od.created_on ASC";
                 TimeoutType = (int)CrossTimeoutType.Normal,
                 CurrentScene = (int)flowStatus
             };
-            return crossDishModel;
         }
 
         /// <summary>

@@ -118,8 +118,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems.HBSBYKT
                 data,
                 isCrypt
             };
-            var result = Infrastructure.Util.NetUtil.Post(HBSBYKTConfig.Intance.domain + "/interface/v1.0/cryptData", Newtonsoft.Json.JsonConvert.SerializeObject(jsonObj), "appkey:" + HBSBYKTConfig.Intance.appKey);
-            return result;
+            return Infrastructure.Util.NetUtil.Post(HBSBYKTConfig.Intance.domain + "/interface/v1.0/cryptData", Newtonsoft.Json.JsonConvert.SerializeObject(jsonObj), "appkey:" + HBSBYKTConfig.Intance.appKey);
         }
 
         /// <summary>

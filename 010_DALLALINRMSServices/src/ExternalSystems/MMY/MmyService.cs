@@ -314,8 +314,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems.MMY
         private static string ConvertUnicodeToChinese(string unicodeStr)
         {
             byte[] bts = Encoding.Unicode.GetBytes(unicodeStr);
-            var msg = Encoding.Unicode.GetString(bts);
-            return msg;
+            return Encoding.Unicode.GetString(bts);
         }
         #endregion
 

@@ -60,8 +60,7 @@ namespace DALLALIN.RMS.Services
         /// <returns></returns>
         public JdStoreInfoResult ElemeGetShop()
         {
-            JdStoreInfoResult shop = ROMJdTakeoutProxy.Instance.JdGetStoreInfo();
-            return shop;
+            return ROMJdTakeoutProxy.Instance.JdGetStoreInfo();
         }
 
         #region 处理本地门店配置

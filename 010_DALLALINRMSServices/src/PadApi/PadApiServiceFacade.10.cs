@@ -95,7 +95,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             var saleOutList = DishSaleOutBiz.Instance.FindSaleOutAllList();
             var dishInfoList = DishBiz.Instance.FindAllDishListForApi();
-            var model = new ApiOutDishViewModel
+            return new ApiOutDishViewModel
             {
                 OutDishList = (from o in saleOutList
                                from d in dishInfoList
@@ -110,7 +110,6 @@ namespace DALLALIN.RMS.Services.PadApi
                                    SalesOutNum = o.Num
                                }).ToList()
             };
-            return model;
         }
 
         public ApiDishImageViewModel UpdateDishImage()
@@ -125,14 +124,13 @@ namespace DALLALIN.RMS.Services.PadApi
                 midImages.Add(d.MidImage);
                 smallImages.Add(d.SmallImage);
             });
-            var apiModel = new ApiDishImageViewModel
+            return new ApiDishImageViewModel
             {
                 ImageUrlFix = GetImageUrlFix(_request.RequestUri.Authority),
                 BigImage = bigImages,
                 MidImage = midImages,
                 SmallImage = smallImages
             };
-            return apiModel;
         }
 
         public IList<ApiPackageDishInfoViewModel> GetPackageDishInfo(PackageDishInfoQueryModel query)

@@ -135,7 +135,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         private IList<ApiAllDishInfoViewModel.DishCookingGroup> GetDishCookingGroupList(List<RequestInfo> dishCooking, List<RequestTypeInfo> listCookingTypes)
         {
-            var data = (from l in listCookingTypes
+            return (from l in listCookingTypes
                         select new ApiAllDishInfoViewModel.DishCookingGroup
                         {
                             DishCookingGroupName = l.Name,
@@ -152,7 +152,6 @@ namespace DALLALIN.RMS.Services.PadApi
                                     IsRequestNum = d.IsRequestNum,
                                 }).ToList()
                         }).ToList();
-            return data;
         }
 
         /// <summary>

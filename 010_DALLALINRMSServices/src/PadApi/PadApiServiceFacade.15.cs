@@ -403,7 +403,7 @@ namespace DALLALIN.RMS.Services.PadApi
         {
             List<ReasonInfo> eList = ReasonBiz.Instance.FindReasonList(reasonType);
 
-            ApiReasonViewModel result = new ApiReasonViewModel
+            return new ApiReasonViewModel
             {
                 ReasonList = eList.Select(d => new ApiReasonViewModel.Reason
                 {
@@ -413,7 +413,6 @@ namespace DALLALIN.RMS.Services.PadApi
                     IsLostMaterial = d.IsLostMaterial
                 }).ToList()
             };
-            return result;
         }
         #endregion
 

@@ -603,8 +603,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public MemberCardViewModel GetMemberByMemberCardId(GetMemberByMemberCardIdQueryModel query)
         {
-            var member = ROMMemberProxy.Instance.GetMemberInfoByCardId(query.MemberCardId, false);
-            return member;
+            return ROMMemberProxy.Instance.GetMemberInfoByCardId(query.MemberCardId, false);
         }
     }
 }

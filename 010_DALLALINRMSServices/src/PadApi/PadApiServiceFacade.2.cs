@@ -549,8 +549,7 @@ namespace DALLALIN.RMS.Services.PadApi
             // The MessagePack bytes are compressed with Zstd and then Base64-encoded, so the
             // method can return plain text. The tablet has to reverse these steps in the opposite
             // order.
-            var compress = System.Convert.ToBase64String(CompressUtil.CompressByZstd(responseStr));
-            return compress;
+            return System.Convert.ToBase64String(CompressUtil.CompressByZstd(responseStr));
         }
     }
 }

@@ -226,8 +226,7 @@ namespace DALLALIN.RMS.Services.PadApi
             string ip = PadApiHelper.GetClientIP(_request);
 
             string deviceId = PadApiHelper.GetClientDeviceId(_request);
-            var lockInfo = TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.Order, unlockOther);
-            return lockInfo;
+            return TableBiz.Instance.LockTable(query.WholeOrderId, ip, deviceId, LockOrderStatusType.Order, unlockOther);
         }
 
         /// <summary>

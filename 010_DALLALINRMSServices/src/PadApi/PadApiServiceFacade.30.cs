@@ -384,8 +384,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public object QueryOrderDishes(QueryOrderDishesModel param)
         {
-            var q = BusinessService.Instance.GetOrderDishes(param.DiningOrderId, false);
-            return q;
+            return BusinessService.Instance.GetOrderDishes(param.DiningOrderId, false);
         }
 
         private static MessagePackSerializerOptions settleSerializerOptions = MessagePackSerializerOptions.Standard.WithResolver(

@@ -223,8 +223,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public string GetImageUrlFix(string webApiAuthority)
         {
-            var imageUrlFix = "http://" + webApiAuthority.TrimEnd('/') + "/Image/GetImageFile";
-            return imageUrlFix;
+            return "http://" + webApiAuthority.TrimEnd('/') + "/Image/GetImageFile";
         }
 
         /// <summary>

@@ -62,8 +62,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 scanString = DALLALIN.RMS.Infrastructure.SecurityUtil.DesEncrypt("<API_URL_DES_KEY>", scanString)
             });
 
-            var encryptStr = DALLALIN.RMS.Infrastructure.SecurityUtil.DesEncrypt("<RESULT_DES_KEY>", resultObj);
-            return encryptStr;
+            return DALLALIN.RMS.Infrastructure.SecurityUtil.DesEncrypt("<RESULT_DES_KEY>", resultObj);
         }
 
         public string FindDiningTableList()

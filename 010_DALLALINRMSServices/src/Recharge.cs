@@ -244,7 +244,7 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
 , string memberName, string memberMobile, string cardNumber
 , int ticketPackageId = 0, string remark = "", int payType = 0, int salerId = 0)
         {
-            MemRechargeRecordInfo info = new MemRechargeRecordInfo()
+            return new MemRechargeRecordInfo()
             {
                 Amount = amount,
                 CreatedBy = (int)ServiceContext.Current.User.StaffId,
@@ -276,7 +276,6 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
                 IsStored = payType,
                 SalerId = salerId
             };
-            return info;
         }
         /// <summary>
         /// 开始微信或支付宝充值

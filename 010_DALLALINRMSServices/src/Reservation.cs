@@ -25,8 +25,7 @@ namespace DALLALIN.RMS.Services
         public const int DefaultTimeout = 60;
         public static int GetDefaultTimeout()
         {
-            int timeout = new SystemKeyValueCollect().BookReserveMunites();
-            return timeout;
+            return new SystemKeyValueCollect().BookReserveMunites();
         }
 
         /// <summary>

@@ -142,8 +142,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
-                return result;
+                return BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
             }
             catch (Exception ex)
             {
@@ -300,8 +299,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                OnlinePayResult result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
-                return result;
+                return BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
             }
             catch (Exception ex)
             {

@@ -133,8 +133,7 @@ namespace DALLALIN.RMS.Services
         {
             get
             {
-                string str = RemarkAttribute.GetRemark((PaymentPatternType)PaymentPattern.PaymentPatternType);
-                return str;
+                return RemarkAttribute.GetRemark((PaymentPatternType)PaymentPattern.PaymentPatternType);
             }
         }
 

@@ -120,8 +120,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var result = BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
-                return result;
+                return BarcodePayService.BarCodeLoopQuery(pay.PaySerialNum, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, pay.MainTableId);
             }
             catch (Exception ex)
             {

@@ -203,8 +203,7 @@ namespace DALLALIN.RMS.Services
             var result = Request(Url, content);
             // The result was parsed as a plain object, so it is a Json.NET token; ToString turns
             // it back into JSON for the typed parse.
-            var data = JsonConvert.DeserializeObject<ApiOrderResponseSimpleModel>(result.ToString());
-            return data;
+            return JsonConvert.DeserializeObject<ApiOrderResponseSimpleModel>(result.ToString());
         }
         /// <summary>
         /// 获取一笔订单详情
@@ -219,8 +218,7 @@ namespace DALLALIN.RMS.Services
                 orderId = orderId
             }));
             var result = Request(Url, content);
-            var data = JsonConvert.DeserializeObject<ApiOrderModel>(result.ToString());
-            return data;
+            return JsonConvert.DeserializeObject<ApiOrderModel>(result.ToString());
         }
 
         /// <summary>

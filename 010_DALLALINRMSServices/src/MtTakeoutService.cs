@@ -290,7 +290,6 @@ namespace DALLALIN.RMS.Services
                 // The whole outstanding amount is paid with the platform-collected payment
                 // pattern; PayType 1 is labelled as pay-on-delivery.
                 settle.PaymentAmount(settle.TotalObligationAmount, this.DbOrder.PayType == 1 ? "货到付款" : "", null, false);
-                //优化建议2--------------------------
                 var delayTakeoutSettle = new SystemKeyValueCollect().IsTakeoutSettleForSent();
 
                 result = settle.SaveTakeoutOrder(0, null, false, true, out printData);
@@ -673,7 +672,6 @@ namespace DALLALIN.RMS.Services
         /// <returns></returns>
         private List<OrderDishViewModel> CreateOrderDishListByMTDish(List<DishViewModel> baseDishes, MTOrderDetailViewModel o)
         {
-            //优化建议1--------------------------
             string sku_id = o.sku_id;//订单item 单位ID
             int dishId = TryConvertUtil.ToInt(o.app_food_code);//订单item 商品ID
             // A sku_id of the form "dish_unit" carries both ids; the part before the underscore
@@ -684,7 +682,6 @@ namespace DALLALIN.RMS.Services
                 sku_id = o.sku_id.Split('_')[1];
                 dishId = TryConvertUtil.ToInt(o.sku_id.Split('_')[0]);
             }
-            //--------------------------优化建议1
             var tem = baseDishes.Find(t => t.Dish.DishId == dishId);
             var unitDish = tem?.Portions?.Find(t => t.PortionsId == TryConvertUtil.ToInt(sku_id));
             List<OrderDishViewModel> result = new List<OrderDishViewModel>();

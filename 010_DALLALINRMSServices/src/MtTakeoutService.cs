@@ -682,20 +682,20 @@ namespace DALLALIN.RMS.Services
                 sku_id = o.sku_id.Split('_')[1];
                 dishId = TryConvertUtil.ToInt(o.sku_id.Split('_')[0]);
             }
-            var tem = baseDishes.Find(t => t.Dish.DishId == dishId);
-            var unitDish = tem?.Portions?.Find(t => t.PortionsId == TryConvertUtil.ToInt(sku_id));
+            var baseDish = baseDishes.Find(t => t.Dish.DishId == dishId);
+            var unitDish = baseDish?.Portions?.Find(t => t.PortionsId == TryConvertUtil.ToInt(sku_id));
             List<OrderDishViewModel> result = new List<OrderDishViewModel>();
             //检查是否存在商品单位 dishId+unitDish == null
             //是否跳出 不抛异常
-            if (tem == null || unitDish == null)
+            if (baseDish == null || unitDish == null)
             {
                 // An unmapped item falls back to the configured default dish and unit, and keeps
                 // the platform's name, so the ticket still shows what was ordered.
                 if (_defaultNormalEmptyDish != null && _defaultNormalEmptyUnit != null)
                 {
-                    tem = ObjectCopyUtil.DeepCloneByEmit(_defaultNormalEmptyDish);
+                    baseDish = ObjectCopyUtil.DeepCloneByEmit(_defaultNormalEmptyDish);
                     unitDish = ObjectCopyUtil.DeepCloneByEmit(_defaultNormalEmptyUnit);
-                    result = MapToOrderDishViewModel(o, tem, unitDish.PortionsId);
+                    result = MapToOrderDishViewModel(o, baseDish, unitDish.PortionsId);
                     result.ForEach(t =>
                     {
                         t.DishName = o.food_name;
@@ -747,7 +747,7 @@ namespace DALLALIN.RMS.Services
             }
             else
             {
-                result = MapToOrderDishViewModel(o, tem);
+                result = MapToOrderDishViewModel(o, baseDish);
             }
             // The incoming line price overwrites every price field of the first entry only; with a
             // combo-style result the first entry is the package and the second carries the request

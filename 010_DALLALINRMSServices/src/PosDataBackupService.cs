@@ -48,10 +48,10 @@ namespace DALLALIN.RMS.Services
             url += "Api/BackupPrintData";
             // Only the MD5 of the shop key goes in the query string.
             string shopKey = DALLALIN.RMS.Infrastructure.SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey);
-            UriBuilder b = new UriBuilder(url);
-            b.Query = String.Format("v=1&shopKey={0}&_time_={1}&sc={2}&dataType={3}", shopKey,
+            UriBuilder uriBuilder = new UriBuilder(url);
+            uriBuilder.Query = String.Format("v=1&shopKey={0}&_time_={1}&sc={2}&dataType={3}", shopKey,
                 Environment.TickCount.ToString(), ShopConfig.Instance.ShopCode, dataType);
-            url = b.ToString();
+            url = uriBuilder.ToString();
             WebUtil.ActionResult result;
             try
             {

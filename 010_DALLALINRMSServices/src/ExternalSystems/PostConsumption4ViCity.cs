@@ -69,45 +69,45 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 return;
             }
             string filePath = Path.Combine(_rootFilePath, DayFileName(consumption));
-            StringBuilder b = new StringBuilder();
-            b.Append(ViCityConfig.Intance.storecode);
-            b.Append("\t");
-            b.Append(ViCityConfig.Intance.tillid);
-            b.Append("\t");
-            b.Append(consumption.SaleDate.ToString("yyyy/MM/dd"));
-            b.Append("\t");
-            b.Append(consumption.SaleDate.ToString("HHmm"));
-            b.Append("\t");
+            StringBuilder saleLine = new StringBuilder();
+            saleLine.Append(ViCityConfig.Intance.storecode);
+            saleLine.Append("\t");
+            saleLine.Append(ViCityConfig.Intance.tillid);
+            saleLine.Append("\t");
+            saleLine.Append(consumption.SaleDate.ToString("yyyy/MM/dd"));
+            saleLine.Append("\t");
+            saleLine.Append(consumption.SaleDate.ToString("HHmm"));
+            saleLine.Append("\t");
             string s = consumption.SaleDate.ToString("yyyyMMdd");
             // The bill number drops the first three digits of the year, e.g. 20240315 gives
             // "S40315" followed by the id padded on the left to at least three characters.
             string billnum = "S" + s.Substring(3) + consumption.ConsumptionId.PadBLeft(3, '0');
-            b.Append(billnum);
-            b.Append("\t");
-            b.Append(ViCityConfig.Intance.itemcode);
-            b.Append("\t");
+            saleLine.Append(billnum);
+            saleLine.Append("\t");
+            saleLine.Append(ViCityConfig.Intance.itemcode);
+            saleLine.Append("\t");
             // The empty field between item code and amount keeps the column count fixed.
-            b.Append("");
-            b.Append("\t");
+            saleLine.Append("");
+            saleLine.Append("\t");
             // Math.Round uses banker's rounding and ToString uses the current culture, so the
             // decimal separator depends on the machine.
-            b.Append(Math.Round(consumption.ActuallyAmount, 2).ToString());
-            b.Append("\t");
-            b.Append("0.00");
-            b.Append("\t");
-            b.Append("0.00");
-            b.Append("\t");
+            saleLine.Append(Math.Round(consumption.ActuallyAmount, 2).ToString());
+            saleLine.Append("\t");
+            saleLine.Append("0.00");
+            saleLine.Append("\t");
+            saleLine.Append("0.00");
+            saleLine.Append("\t");
             decimal zl = consumption.TotalAmount - consumption.ActuallyAmount;
             // Change is the tendered total minus the amount actually received, floored at zero so
             // an overpaid bill never writes a negative value.
             zl = zl < decimal.Zero ? decimal.Zero : zl;
-            b.Append(Math.Round(zl, 2).ToString());
-            b.Append("\t");
-            b.Append("0.00");
-            b.Append("\t");
-            b.Append(Math.Round(consumption.TotalAmount, 2).ToString());
-            b.AppendLine();
-            File.AppendAllText(filePath, b.ToString());
+            saleLine.Append(Math.Round(zl, 2).ToString());
+            saleLine.Append("\t");
+            saleLine.Append("0.00");
+            saleLine.Append("\t");
+            saleLine.Append(Math.Round(consumption.TotalAmount, 2).ToString());
+            saleLine.AppendLine();
+            File.AppendAllText(filePath, saleLine.ToString());
         }
         public override string ExternalSystemFlag
         {

@@ -509,12 +509,12 @@ namespace DALLALIN.RMS.Services.Book
 
                 // ResvDate.Value throws when ResvDate is null. The catch below then turns that
                 // into a return value of 0.
-                var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetCurrentBusinessTimespan(ydModel.ResvDate.Value);
+                var businessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetCurrentBusinessTimespan(ydModel.ResvDate.Value);
                 // When no meal period covers the reservation time, the booking keeps whatever
                 // period it already had.
-                if (_temp_BusinessTimespan != null)
+                if (businessTimespan != null)
                 {
-                    order.BookInfo.BusinessTimespanId = _temp_BusinessTimespan.BusinessTimespanId;
+                    order.BookInfo.BusinessTimespanId = businessTimespan.BusinessTimespanId;
                 }
                 order.Order.PeopleNum = TryConvertUtil.ToInt(ydModel.ResvNum);
                 order.BookInfo.ExpectedArrivalTime = TryConvertUtil.ToDateTime(ydModel.ResvDate, DateTime.MinValue);
@@ -1023,7 +1023,7 @@ namespace DALLALIN.RMS.Services.Book
                                         if (onlineOrder == null || oBInfo == null || tList == null || tList.Count <= 0) return;
 
                                         DiningTableInfo tableModel = TableBiz.Instance.GetDiningTableById(tList[0].DiningTableId);
-                                        var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
+                                        var businessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
                                         StaffInfo staffModel = DALLALIN.RMS.Business.StaffBiz.Instance.GetStaffById(oBInfo.SalesmanId);
                                         // Looked up with dining order id 0 and the online order
                                         // id, which finds records made from bookings. If none
@@ -1048,8 +1048,8 @@ namespace DALLALIN.RMS.Services.Book
                                                 IsDish = 0,
                                                 OrderType = 1,
                                                 PayType = 0,
-                                                MealTypeCode = _temp_BusinessTimespan.BusinessTimespanSerial,
-                                                MealTypeName = _temp_BusinessTimespan.Name,
+                                                MealTypeCode = businessTimespan.BusinessTimespanSerial,
+                                                MealTypeName = businessTimespan.Name,
                                                 AppUserCode = staffModel?.StaffSerial ?? "",
                                                 AppUserName = staffModel?.StaffName ?? "",
                                                 Detail = "",
@@ -1114,7 +1114,7 @@ namespace DALLALIN.RMS.Services.Book
                                         if (onlineOrder == null || oBInfo == null || tList == null || tList.Count <= 0) return;
 
                                         DiningTableInfo tableModel = TableBiz.Instance.GetDiningTableById(tList[0].DiningTableId);
-                                        var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
+                                        var businessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(oBInfo.BusinessTimespanId);
                                         // Looks the staff up by the order's creator rather than
                                         // the salesman, unlike the BookTable branch.
                                         StaffInfo staffModel = DALLALIN.RMS.Business.StaffBiz.Instance.GetStaffById(onlineOrder.CreatedBy);
@@ -1171,7 +1171,7 @@ namespace DALLALIN.RMS.Services.Book
                                     {
                                         DiningOrderInfo _order_t = DALLALIN.RMS.Business.OrderBiz.Instance.GetOrder(param.DiningOrderId);
                                         DiningTableInfo _table = DALLALIN.RMS.Business.TableBiz.Instance.GetDiningTableById(_order_t.DiningTableId);
-                                        var _temp_BusinessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(_order_t.BusinessTimespanId);
+                                        var businessTimespan = DALLALIN.RMS.Business.BusinessTimeSpanBiz.Instance.GetBusinessTimespan(_order_t.BusinessTimespanId);
                                         StaffInfo _staff = DALLALIN.RMS.Business.StaffBiz.Instance.GetStaffById(_order_t.CreatedBy);
 
                                         // Matches by dining order id or by the booking it came
@@ -1196,8 +1196,8 @@ namespace DALLALIN.RMS.Services.Book
                                                 IsDish = 0,
                                                 OrderType = 1,
                                                 PayType = 0,
-                                                MealTypeCode = _temp_BusinessTimespan.BusinessTimespanSerial,
-                                                MealTypeName = _temp_BusinessTimespan.Name,
+                                                MealTypeCode = businessTimespan.BusinessTimespanSerial,
+                                                MealTypeName = businessTimespan.Name,
                                                 AppUserCode = _staff.StaffSerial,
                                                 AppUserName = _staff.StaffName,
                                                 Detail = "",

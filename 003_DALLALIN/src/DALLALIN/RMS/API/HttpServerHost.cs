@@ -293,7 +293,7 @@ namespace DALLALIN.RMS.API
             {
                 // The timer field is read inside its own callback. This works because a due time
                 // of 0 fires on a pool thread, normally after the assignment has completed.
-                _checkMacTaskTimer.Change(-1, -1);
+                _checkMacTaskTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     
@@ -346,7 +346,7 @@ namespace DALLALIN.RMS.API
             int interval = 5000;
             _kbdTaskTimer = new System.Threading.Timer((_) =>
             {
-                _kbdTaskTimer.Change(-1, -1);
+                _kbdTaskTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     SetThreadServiceContextUser();
@@ -381,7 +381,7 @@ namespace DALLALIN.RMS.API
             }
             _yiDingTaskTimer = new System.Threading.Timer((_) =>
             {
-                _yiDingTaskTimer.Change(-1, -1);
+                _yiDingTaskTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     SetThreadServiceContextUser();
@@ -483,7 +483,7 @@ namespace DALLALIN.RMS.API
             int interval = 20 * 1000;
             this._downBookAndTakeout = new System.Threading.Timer((_) =>
             {
-                _downBookAndTakeout.Change(-1, -1);
+                _downBookAndTakeout.Change(Timeout.Infinite, Timeout.Infinite);
                 // This return sits before the try, so the finally does not run and the timer is
                 // never re-armed. Once MQTT is in use, this polling stops for the life of the
                 // process.
@@ -542,7 +542,7 @@ namespace DALLALIN.RMS.API
             int interval = 600 * 1000; //十分钟自动同步
             _timeSyncTimer = new System.Threading.Timer((_) =>
             {
-                _timeSyncTimer.Change(-1, -1);
+                _timeSyncTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     var dateTime = ROMBaseDataProxy.Instance.GetROMDateTime();
@@ -556,7 +556,7 @@ namespace DALLALIN.RMS.API
                     // set.
                     if (timeZone > 0 && timeZone <= 24)
                     {
-                        _timeSyncTimer.Change(-1, -1);
+                        _timeSyncTimer.Change(Timeout.Infinite, Timeout.Infinite);
                         dateTime = dateTime.ToUniversalTime().AddHours(timeZone);
                     }
                     else
@@ -699,7 +699,7 @@ namespace DALLALIN.RMS.API
             int interval = 180000;//3分钟
             _checkBarcodePayResultTimer = new System.Threading.Timer((_) =>
             {
-                _checkBarcodePayResultTimer.Change(-1, -1);
+                _checkBarcodePayResultTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     LogUtil.Debug("开始检查支付异常...");
@@ -797,7 +797,7 @@ namespace DALLALIN.RMS.API
             }
             _takeoutBusinessTimer = new System.Threading.Timer((_) =>
             {
-                _takeoutBusinessTimer.Change(-1, -1);
+                _takeoutBusinessTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 //处理自动接单，自动结算
                 try
                 {
@@ -991,7 +991,7 @@ namespace DALLALIN.RMS.API
             int interval = 30 * 60 * 1000; //每半个钟读取一次
             _logLevelTimer = new System.Threading.Timer((_) =>
             {
-                _logLevelTimer.Change(-1, -1);
+                _logLevelTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 //尝试从总部获取配置
                 try
                 {
@@ -1067,7 +1067,7 @@ namespace DALLALIN.RMS.API
             int interval = 8 * 1000; //8秒钟
             _netCheckTimer = new System.Threading.Timer((_) =>
             {
-                _netCheckTimer.Change(-1, -1);
+                _netCheckTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     // Both variants of the check run on each 8 s tick, one after the other.
@@ -1095,7 +1095,7 @@ namespace DALLALIN.RMS.API
         {
             _updateMessageQueueTimer = new System.Threading.Timer((_) =>
             {
-                _updateMessageQueueTimer.Change(-1, -1);
+                _updateMessageQueueTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     UploadMessageQueueService.DisposeMessageQueue();
@@ -1450,7 +1450,7 @@ namespace DALLALIN.RMS.API
             int sleepTime = 1000;
             _syncConsumptionTimer = new System.Threading.Timer((_) =>
             {
-                _syncConsumptionTimer.Change(-1, -1);
+                _syncConsumptionTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     //同步营业日数据
@@ -1495,7 +1495,7 @@ namespace DALLALIN.RMS.API
             
             _timerBusinessTimer = new System.Threading.Timer((_) =>
             {
-                _timerBusinessTimer.Change(-1, -1);
+                _timerBusinessTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     var orderIdList= TakeoutDeliveryBiz.Instance.GetMTNeedSettmentId();
@@ -1807,7 +1807,7 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
             int interval = 120000;
             _downloadBaseTimer = new System.Threading.Timer((_) =>
             {
-                _downloadBaseTimer.Change(-1, -1);
+                _downloadBaseTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     var romUrl = ROMBaseDataProxy.Instance.ApiUrl;
@@ -1879,7 +1879,7 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                  // The interval is reset on every tick, so a longer wait set by a day-end error
                  // applies to one wait only. After that the 1 s pace resumes.
                  interval = 1000;
-                _wineStoreSendSmsAndAutoDaySettleTimer.Change(-1, -1);
+                _wineStoreSendSmsAndAutoDaySettleTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 counter++;
                 // The callback re-arms after each run with a 1000 ms wait, so the counter counts
                 // ticks, not seconds. Multiples of 120 run the wine-expiry SMS (about every 2
@@ -1994,7 +1994,7 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
             syncFixDataTimer = new System.Threading.Timer((_) =>
             {
                 bool isError = false;
-                syncFixDataTimer.Change(-1, -1);
+                syncFixDataTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     _dataSyncService.UploadDishSaleoutData();

@@ -169,7 +169,7 @@ namespace DALLALIN.RMS.API
 
             _hightTaskTimer = new System.Threading.Timer(_ =>
             {
-                _hightTaskTimer.Change(-1, -1);
+                _hightTaskTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     if (mqttHightMsgActionTypes.Count > 0)
@@ -197,7 +197,7 @@ namespace DALLALIN.RMS.API
 
             _lowerTaskTimer = new System.Threading.Timer(_ =>
             {
-                _lowerTaskTimer.Change(-1, -1);
+                _lowerTaskTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 try
                 {
                     if (mqttLowerMsgActionTypes.Count > 0)
@@ -227,7 +227,7 @@ namespace DALLALIN.RMS.API
             {
                 try
                 {
-                    _printDataTimer.Change(-1, -1);
+                    _printDataTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
                     lock (printConfingDataCacheLocker)
                     {
@@ -735,7 +735,7 @@ namespace DALLALIN.RMS.API
             setShopOnlineTimer = new System.Threading.Timer((_) =>
             {
                 interval = 60000;
-                setShopOnlineTimer.Change(-1, -1);
+                setShopOnlineTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 LogUtil.Debug("启动设置店铺在线服务");
                 try
                 {

@@ -412,8 +412,7 @@ namespace DALLALIN.RMS.API
             try
             {
                
-                var asss = AppDomain.CurrentDomain.Load("RMSAPI");
-                var assemblies = new System.Reflection.Assembly[] { asss };
+                var assemblies = new System.Reflection.Assembly[] { AppDomain.CurrentDomain.Load("RMSAPI") };
                 if (assemblies != null && assemblies.Length > 0)
                 {
                     System.Diagnostics.FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(assemblies[0].Location);

@@ -1699,13 +1699,13 @@ namespace DALLALIN.RMS.API
                         string rptDbConnection = ConfigurationManager.AppSettings["PayTransferDataBase"] ?? "";
                         if (!string.IsNullOrWhiteSpace(rptDbConnection))
                         {
-                            string sql2 = string.Empty;
+                            string createTableSql = string.Empty;
                             // The flag is captured by the timer closure, so CREATE TABLE IF NOT
                             // EXISTS runs once per timer lifetime. It is set only after the
                             // statement returns, so a failure retries it on the next tick.
                             if (!hasCreatedPayTradeTable)
                             {
-                                sql2 = @"
+                                createTableSql = @"
     CREATE TABLE IF NOT EXISTS `online_pay_trade_data` (
       `trade_log_id` INT(10) UNSIGNED NOT NULL COMMENT '主键ID',
       `shop_code` VARCHAR(20) NOT NULL DEFAULT '' COMMENT '店铺编号',
@@ -1725,11 +1725,11 @@ namespace DALLALIN.RMS.API
       KEY `idx_sync_status` (`sync_status`),
       KEY `idx_pay_trade_no`(pay_trade_no)
     ) ENGINE=INNODB AUTO_INCREMENT=1 DEFAULT CHARSET=utf8 COMMENT='在线支付记录表,对账专用';";
-                                MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(rptDbConnection,sql2);
+                                MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(rptDbConnection,createTableSql);
                                 hasCreatedPayTradeTable = true;
                             }
                             var logList=OnlinePayTradeLogBiz.Instance.FindSyncData();
-                            StringBuilder sb2 = new StringBuilder();
+                            StringBuilder replaceSql = new StringBuilder();
                             var parameters = new List<MySql.Data.MySqlClient.MySqlParameter>();
                             // Each row gets its own numbered parameter names, e.g. @order_no0 and
                             // @order_no1, so all REPLACE statements can run as one batch without
@@ -1739,7 +1739,7 @@ namespace DALLALIN.RMS.API
                             {
                                 // REPLACE keys on (trade_log_id, shop_code). Sending a row twice
                                 // overwrites it rather than duplicating it.
-                                sb2.Append($@"
+                                replaceSql.Append($@"
 REPLACE INTO `online_pay_trade_data` (`trade_log_id`, `shop_code`, `order_no`, `pay_trade_no`, `trade_time`, `pay_type`, `created_by`, `trade_amount`, `pay_platform`, `is_refund`, `refund_pay_trade_no`, `sync_status`, `created_on`, `status_code`) 
 VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay_trade_no{rowIndex}, @trade_time{rowIndex}, @pay_type{rowIndex}, @created_by{rowIndex}, @trade_amount{rowIndex}, @pay_platform{rowIndex}, @is_refund{rowIndex}, @refund_pay_trade_no{rowIndex}, '0', @created_on{rowIndex}, '1');");
                                 parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("@trade_log_id" + rowIndex, item.trade_log_id));
@@ -1758,9 +1758,9 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                             }
                             // An empty log list builds no SQL, so no query is sent and no status
                             // is changed.
-                            if (sb2.Length > 0)
+                            if (replaceSql.Length > 0)
                             {
-                                MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(rptDbConnection, sb2.ToString(), parameters.ToArray());
+                                MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(rptDbConnection, replaceSql.ToString(), parameters.ToArray());
                                 OnlinePayTradeLogBiz.Instance.UpdateSyncStatus(SyncUploadStatus.UploadFailed, logList.Select(t => t.trade_log_id).ToList());
                             }
                         }

@@ -1835,8 +1835,8 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
 
         private void StartZkongTagStatusPush()
         {
-            var accout = ZkongElectronicPriceTagService.Instance.GetAccount();
-            if(accout==null||!accout.EnableTag)
+            var account = ZkongElectronicPriceTagService.Instance.GetAccount();
+            if(account==null||!account.EnableTag)
             {
                 LogUtil.Info("智控电子价签未开启");
                 return;

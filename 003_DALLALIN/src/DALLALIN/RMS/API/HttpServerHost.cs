@@ -751,9 +751,9 @@ namespace DALLALIN.RMS.API
                                     ConsumptionOnlinePayBiz.Instance.Update(item, "CheckStatus,TradeOrderNo");
                                 }
                             }
-                            catch (Exception errr)
+                            catch (Exception ex)
                             {
-                                LogUtil.Error("获取支付结果错误", errr);
+                                LogUtil.Error("获取支付结果错误", ex);
                             }
                         }
                     }

@@ -435,14 +435,14 @@ namespace DALLALIN.RMS.API
             // and audit, acting as staff "0000" if it exists, otherwise as an empty login.
             ServiceContext.Current.ContextUser = new DefaultServiceContextUser();
             StaffInfo staff = StaffBiz.Instance.GetStaffByStaffSerial("0000");
-            LoginInfo _user = new LoginInfo();
+            LoginInfo user = new LoginInfo();
             if (staff != null)
             {
-                _user.StaffId = staff.StaffId;
-                _user.LoginName = staff.StaffSerial;
-                _user.UserName = staff.StaffName;
+                user.StaffId = staff.StaffId;
+                user.LoginName = staff.StaffSerial;
+                user.UserName = staff.StaffName;
             }
-            ServiceContext.Current.User = _user;
+            ServiceContext.Current.User = user;
 
             ServiceContext.Current.RequestTerminal = InitTerminal();
         }

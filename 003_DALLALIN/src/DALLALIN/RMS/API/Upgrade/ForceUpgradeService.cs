@@ -126,17 +126,17 @@ namespace DALLALIN.RMS.API.Upgrade
                 using (Stream stream = new FileStream(filename, FileMode.Create))
                 {
                 long contentLength = httpWebResponse.ContentLength;
-                long num = 0L;
-                byte[] array = new byte[1024];
-                int num2 = responseStream.Read(array, 0, array.Length);
-                while (num2 > 0)
+                long downloaded = 0L;
+                byte[] buffer = new byte[1024];
+                int read = responseStream.Read(buffer, 0, buffer.Length);
+                while (read > 0)
                 {
-                    num = (long)num2 + num;
-                    stream.Write(array, 0, num2);
-                    num2 = responseStream.Read(array, 0, array.Length);
+                    downloaded = (long)read + downloaded;
+                    stream.Write(buffer, 0, read);
+                    read = responseStream.Read(buffer, 0, buffer.Length);
                     if (contentLength > 0L)
                     {
-                        float num3 = (float)num / (float)contentLength;
+                        float progress = (float)downloaded / (float)contentLength;
                     }
                 }
                 stream.Close();

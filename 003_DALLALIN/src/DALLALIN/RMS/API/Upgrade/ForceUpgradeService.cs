@@ -131,7 +131,7 @@ namespace DALLALIN.RMS.API.Upgrade
                 int read = responseStream.Read(buffer, 0, buffer.Length);
                 while (read > 0)
                 {
-                    downloaded = (long)read + downloaded;
+                    downloaded = read + downloaded;
                     stream.Write(buffer, 0, read);
                     read = responseStream.Read(buffer, 0, buffer.Length);
                     if (contentLength > 0L)

@@ -169,10 +169,10 @@ namespace DALLALIN.RMS.API.Upgrade
             var upgradeFile = GetUpgradeFile();
             if (upgradeFile.Exists)
             {
-                string mD5HashFromFile = this.GetMD5HashFromFile(upgradeFile.FullName);
-                if (mD5HashFromFile.ToLower() != UpgradePackage.UpgradePackageMD5.ToLower())
+                string fileMd5 = this.GetMD5HashFromFile(upgradeFile.FullName);
+                if (fileMd5.ToLower() != UpgradePackage.UpgradePackageMD5.ToLower())
                 {
-                    if (addLog) AddLog(string.Format("下载的文件MD5({0})不正确", mD5HashFromFile));
+                    if (addLog) AddLog(string.Format("下载的文件MD5({0})不正确", fileMd5));
                     return false;
                 }
             }
@@ -211,14 +211,14 @@ namespace DALLALIN.RMS.API.Upgrade
             }
 
             FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-            MD5CryptoServiceProvider mD5CryptoServiceProvider = new MD5CryptoServiceProvider();
-            byte[] value = mD5CryptoServiceProvider.ComputeHash(fileStream);
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] hash = md5.ComputeHash(fileStream);
             fileStream.Close();
             
             StringBuilder stringBuilder = new StringBuilder();
-            for (int i = 0; i < value.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                stringBuilder.Append(value[i].ToString("x2"));
+                stringBuilder.Append(hash[i].ToString("x2"));
             }
 
             return stringBuilder.ToString();

@@ -87,8 +87,8 @@ namespace DALLALIN.RMS.API
                                 }
 
                                 var ipstr = message.Split('|')[0];
-                                int port1;
-                                if (!int.TryParse(message.Split('|')[1], out port1))
+                                int replyPort;
+                                if (!int.TryParse(message.Split('|')[1], out replyPort))
                                 {
                                     continue;
                                 }
@@ -112,7 +112,7 @@ namespace DALLALIN.RMS.API
                                     var sendStr = barcodePrefix + "|" + SystemService.Instance.GetDBConnectionString(ipstr)
                                         + "|http://" + NetWorkUtil.GetSegmentIP(ipstr) + ":" + ServerHostService.WebAPIPort.ToString() + "|" + Environment.MachineName;
                                     var sendBytes = Encoding.ASCII.GetBytes(sendStr);
-                                    var ipep = new IPEndPoint(IPAddress.Parse(ipstr), port1);
+                                    var ipep = new IPEndPoint(IPAddress.Parse(ipstr), replyPort);
                                     sender.SendTo(sendBytes, ipep);
                                 }
                                 catch (Exception ex)

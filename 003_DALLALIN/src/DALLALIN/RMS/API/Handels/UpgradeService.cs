@@ -304,7 +304,7 @@ DELETE FROM auto_upgrade_bill WHERE  bill_id='{0}';
             string sql = string.Format(sqlFormat, serviceUpgradeInfo.BillId);
             MySqlHelper.ExecuteNonQuery(DbUtil.DataManager.ConnectionString, sql);
 
-            string sqlFormat2 = @"
+            string insertSqlFormat = @"
 INSERT INTO `auto_upgrade_bill` (
   `bill_id`,
   `source_version`,
@@ -339,7 +339,7 @@ VALUES
 SELECT IFNULL(LAST_INSERT_ID(),0);
 ";
 
-            string sql2 = string.Format(sqlFormat2,
+            string insertSql = string.Format(insertSqlFormat,
                 serviceUpgradeInfo.BillId,
                 MySqlHelper.EscapeString(serviceUpgradeInfo.SourceMainVersion),
                 MySqlHelper.EscapeString(serviceUpgradeInfo.MainVersion),
@@ -348,7 +348,7 @@ SELECT IFNULL(LAST_INSERT_ID(),0);
                 MySqlHelper.EscapeString(serviceUpgradeInfo.UpgradePackerMd5),
                 MySqlHelper.EscapeString(serviceUpgradeInfo.UpgradeDesc));
 
-            int billId = Convert.ToInt32(MySqlHelper.ExecuteScalar(DbUtil.DataManager.ConnectionString, sql2));
+            int billId = Convert.ToInt32(MySqlHelper.ExecuteScalar(DbUtil.DataManager.ConnectionString, insertSql));
             AddBillLog(billId, "检测到升级单");
         }
         #endregion

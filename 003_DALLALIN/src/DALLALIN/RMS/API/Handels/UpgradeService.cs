@@ -66,19 +66,19 @@ namespace DALLALIN.RMS.API.Handels
                 HttpWebResponse webResponse;
                 webResponse = (HttpWebResponse)webRequest.GetResponse();
                 long totalBytes = webResponse.ContentLength;
-                Stream st = webResponse.GetResponseStream();
-                Stream so = new FileStream(filename, FileMode.Create);
+                Stream responseStream = webResponse.GetResponseStream();
+                Stream fileStream = new FileStream(filename, FileMode.Create);
                 long totalDownloadedByte = 0;
-                byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, by.Length);
-                while (osize > 0)
+                byte[] buffer = new byte[1024];
+                int read = responseStream.Read(buffer, 0, buffer.Length);
+                while (read > 0)
                 {
-                    totalDownloadedByte = osize + totalDownloadedByte;
-                    so.Write(by, 0, osize);
-                    osize = st.Read(by, 0, by.Length);
+                    totalDownloadedByte = read + totalDownloadedByte;
+                    fileStream.Write(buffer, 0, read);
+                    read = responseStream.Read(buffer, 0, buffer.Length);
                 }
-                so.Close();
-                st.Close();
+                fileStream.Close();
+                responseStream.Close();
                 UpdateBillStatus(bill.UpgradeBillId, bill.BillId, OfflineUpgradeStatus.Status3);
                 AddBillLog(bill.UpgradeBillId, "下载完成，升级包已保存到：" + filename);
             }

@@ -241,12 +241,12 @@ namespace DALLALIN.RMS.API
         {
             get
             {
-                var resutlt = new List<TopicFilter>();
+                var result = new List<TopicFilter>();
                 var topicShop = $"notify/rms/{_merChantCode}/{_shopCode}";
                 var topicMerchantCode = $"notify/rms/{_merChantCode}";
-                resutlt.Add(new TopicFilter(topicShop, MqttQualityOfServiceLevel.ExactlyOnce));
-                resutlt.Add(new TopicFilter(topicMerchantCode, MqttQualityOfServiceLevel.ExactlyOnce));
-                return resutlt;
+                result.Add(new TopicFilter(topicShop, MqttQualityOfServiceLevel.ExactlyOnce));
+                result.Add(new TopicFilter(topicMerchantCode, MqttQualityOfServiceLevel.ExactlyOnce));
+                return result;
             }
         }
         public void Startup(string clientId, string shopCode)

@@ -415,8 +415,7 @@ namespace DALLALIN.RMS.API
                 var assemblies = new System.Reflection.Assembly[] { AppDomain.CurrentDomain.Load("RMSAPI") };
                 if (assemblies != null && assemblies.Length > 0)
                 {
-                    System.Diagnostics.FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(assemblies[0].Location);
-                    version = versionInfo.FileVersion;
+                    version = FileVersionInfo.GetVersionInfo(assemblies[0].Location).FileVersion;
                 }
             }
             catch (Exception ex)

@@ -122,7 +122,7 @@ namespace DALLALIN.RMS.Infrastructure
                 {
                     System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel();
                     System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(panel.Handle);
-                    _dpi = (float)graphics.DpiX;
+                    _dpi = graphics.DpiX;
                     graphics.Dispose();
                     panel.Dispose();
                 }

@@ -77,7 +77,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <summary>
         /// 总页数
         /// </summary>
-        public int PageCount { get { return (int)Math.Ceiling((decimal)this.TotalCount / (decimal)this.PageSize); } }
+        public int PageCount { get { return (int)Math.Ceiling((decimal)this.TotalCount / this.PageSize); } }
 
         /// <summary>
         /// 是否首页

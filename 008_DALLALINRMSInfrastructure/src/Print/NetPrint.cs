@@ -530,7 +530,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                 }
                 // DLE EOT 1 requests the printer status. Any reply other than 22 leads to a DLE
                 // EOT 2 query.
-                var cmdBytes = new byte[] { (byte)16, (byte)4, (byte)1 };
+                var cmdBytes = new byte[] { 16, 4, 1 };
                 contact.Write(cmdBytes);
                 byte[] data = null;
                 try
@@ -544,15 +544,15 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     LogUtil.Debug($"{contact.IP}Epson打印机故障");
                     return new ActionMessage<PrinterStatus>(false, PrinterStatus.Fault, "Epson打印机故障");
                 }
-                if (data[0] != (byte)22)
+                if (data[0] != 22)
                 {
-                    cmdBytes = new byte[] { (byte)16, (byte)4, (byte)2 };
+                    cmdBytes = new byte[] { 16, 4, 2 };
                     contact.Write(cmdBytes);
                     var data2 = contact.Read(1);
                     contact.Close();
                     // Bit 5 of the second reply means paper out. Anything else is reported as a
                     // fault, and the connection is closed on this path too.
-                    if ((data2[0] & (byte)32) == (byte)32)//如果是打印机缺纸
+                    if ((data2[0] & 32) == 32)//如果是打印机缺纸
                     {
                         printerStatus = PrinterStatus.PaperOut;
                         LogUtil.Info($"{contact.IP}打印机PaperOut，返回值offLine[0]:{data2[0]}, printerCode[0]:{data[0]}");

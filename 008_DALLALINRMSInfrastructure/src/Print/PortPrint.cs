@@ -203,7 +203,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                         // line spacing set earlier, this keeps the bands touching with no gap.
                         if (j < bitmap1.Height / 24)
                         {
-                            sendByteData.Add((byte)0x0A);
+                            sendByteData.Add(0x0A);
                         }
                     }
                     Write(sendByteData.ToArray());//一次性输出Byte[]数组
@@ -256,7 +256,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                 }
                 if (j < bitmap1.Height / 24)
                 {
-                    sendByteData.Add((byte)0x0A);
+                    sendByteData.Add(0x0A);
                 }
             }
             Write(sendByteData.ToArray());//一次性输出Byte[]数组
@@ -298,7 +298,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
             {
                 sendbytes.Add((byte)c);
             });
-            sendbytes.Add((byte)0x00);
+            sendbytes.Add(0x00);
             Write(sendbytes.ToArray());
             Write(ConvertToByte(lineSpaceCmd[0]));
         }

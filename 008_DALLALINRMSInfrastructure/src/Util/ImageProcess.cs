@@ -244,16 +244,16 @@ namespace DALLALIN.RMS.Infrastructure.Util
                     break;
                 case WaterPoint.TOP_RIGHT:
                     // Example: 800 - 200 - 10 = 590.
-                    xpos = (int)width - newWidth - 10;
+                    xpos = width - newWidth - 10;
                     ypos = 10;
                     break;
                 case WaterPoint.BOTTOM_RIGHT:
-                    xpos = (int)width - newWidth - 10;
-                    ypos = (int)height - newHeight - 10;
+                    xpos = width - newWidth - 10;
+                    ypos = height - newHeight - 10;
                     break;
                 case WaterPoint.BOTTOM_LEFT:
                     xpos = 10;
-                    ypos = (int)height - newHeight - 10;
+                    ypos = height - newHeight - 10;
                     break;
             }
 
@@ -353,8 +353,8 @@ namespace DALLALIN.RMS.Infrastructure.Util
         {
             // The canvas is always exactly width by height. p is the fitting ratio. Example:
             // 1000x500 into 400x400 gives wp 0.4, hp 0.8 and p 0.4.
-            float wp = (float)width / (float)_oldSize.Width;
-            float hp = (float)height / (float)_oldSize.Height;
+            float wp = (float)width / _oldSize.Width;
+            float hp = (float)height / _oldSize.Height;
             float p = Math.Min(wp, hp);
             this._targetSize.Width = width;
             this._targetSize.Height = height;
@@ -373,7 +373,7 @@ namespace DALLALIN.RMS.Infrastructure.Util
                 else
                 {
                     this._positionEnd.X = (int)(this._oldSize.Width * p);
-                    this._positionEnd.Y = (int)(height);
+                    this._positionEnd.Y = height;
                     this._positionStart.X = (int)(width / 2f - this._positionEnd.X / 2f);
                 }
             }
@@ -383,13 +383,13 @@ namespace DALLALIN.RMS.Infrastructure.Util
                 this._positionStart.Y = 0;
                 if (this._oldSize.Width > this._oldSize.Height)
                 {
-                    this._positionEnd.X = (int)(width);
+                    this._positionEnd.X = width;
                     this._positionEnd.Y = (int)(this._oldSize.Height * p);
                 }
                 else
                 {
                     this._positionEnd.X = (int)(this._oldSize.Width * p);
-                    this._positionEnd.Y = (int)(height);
+                    this._positionEnd.Y = height;
                 }
             }
             else
@@ -398,8 +398,8 @@ namespace DALLALIN.RMS.Infrastructure.Util
                 // 400x400 starts at 100,150.
                 this._positionStart.X = (int)(width / 2f - this._oldSize.Width / 2f);
                 this._positionStart.Y = (int)(height / 2f - this._oldSize.Height / 2f);
-                this._positionEnd.X = (int)(this._oldSize.Width);
-                this._positionEnd.Y = (int)(this._oldSize.Height);
+                this._positionEnd.X = this._oldSize.Width;
+                this._positionEnd.Y = this._oldSize.Height;
             }
             // Reloaded because Init and Save dispose the working image.
             this._image = Image.FromStream(_imageStream);

@@ -296,7 +296,7 @@ namespace DALLALIN.RMS.Infrastructure
                         {
                             // An opening command is sent once after the port opens, before polling
                             // starts.
-                            serialPort.Send(new byte[] { (byte)60, (byte)65, (byte)76, (byte)62, (byte)9 });
+                            serialPort.Send(new byte[] { 60, 65, 76, 62, 9 });
 
                             //查询线程                        
                             timer = new System.Timers.Timer();
@@ -319,7 +319,7 @@ namespace DALLALIN.RMS.Infrastructure
                         result = serialPort.Open(_steelyardParam.Port, _steelyardParam.Baud.ToString(), "8", "1", "0", "None");
                         if (result)
                         {
-                            serialPort.Send(new byte[] { (byte)80 });
+                            serialPort.Send(new byte[] { 80 });
                             //查询线程                        
                             timer = new System.Timers.Timer();
                             timer.Interval = checkRate;
@@ -424,7 +424,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (result)
                         {
                             //char<DC3(1byte)>
-                            serialPort.Send(new byte[] { (byte)19 });
+                            serialPort.Send(new byte[] { 19 });
                             //查询线程                        
                             timer = new System.Timers.Timer();
                             timer.Interval = checkRate;
@@ -446,7 +446,7 @@ namespace DALLALIN.RMS.Infrastructure
                         result = serialPort.Open(_steelyardParam.Port, _steelyardParam.Baud.ToString(), "8", "1", "0", "None");
                         if (result)
                         {
-                            serialPort.Send(new byte[] { (byte)60, (byte)89, (byte)84, (byte)62, (byte)9 });
+                            serialPort.Send(new byte[] { 60, 89, 84, 62, 9 });
                             //查询线程                        
                             timer = new System.Timers.Timer();
                             timer.Interval = checkRate;
@@ -765,7 +765,7 @@ namespace DALLALIN.RMS.Infrastructure
                     {
                         // Each 0x0D ends one record. Only a record of exactly 7 bytes is parsed,
                         // and any other length is skipped; finally still starts a fresh record.
-                        if (serialByte == (byte)0x0d)
+                        if (serialByte == 0x0d)
                         {
                             try
                             {   
@@ -871,7 +871,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (serialPort != null)
                         {
                             //向PS1X发送查询数据命令
-                            serialPort.Send(new byte[] { (byte)5 });
+                            serialPort.Send(new byte[] { 5 });
                             // The counter is raised on each tick and reset to 0 by the receive
                             // handler whenever the scale replies. It reaching the limit means that
                             // many ticks passed with no reply. With a limit of 5, the sixth silent
@@ -892,7 +892,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (serialPort != null)
                         {
                             //向ADSP发送查询数据命令
-                            serialPort.Send(new byte[] { (byte)19 });
+                            serialPort.Send(new byte[] { 19 });
                             if (ps1xQueryTimes >= ps1xMaxErrorTimes)
                             {
                                 Status = WeightStatusEnum.异常;
@@ -910,7 +910,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (serialPort != null)
                         {
                             //向PBX发送查询数据命令
-                            serialPort.Send(new byte[] { (byte)17 });
+                            serialPort.Send(new byte[] { 17 });
                             if (ps1xQueryTimes >= ps1xMaxErrorTimes)
                             {
                                 Status = WeightStatusEnum.异常;
@@ -940,7 +940,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (serialPort != null)
                         {
                             //发送一个字节的查询命令
-                            serialPort.Send(new byte[] { (byte)80 });
+                            serialPort.Send(new byte[] { 80 });
 
                             if (ps1xQueryTimes >= ps1xMaxErrorTimes)
                             {
@@ -974,7 +974,7 @@ namespace DALLALIN.RMS.Infrastructure
                         if (serialPort != null)
                         {
                             //字符	<$> 	十六进制代码	0x24
-                            serialPort.Send(new byte[] { (byte)0x24 });
+                            serialPort.Send(new byte[] { 0x24 });
 
                             if (ps1xQueryTimes >= ps1xMaxErrorTimes)
                             {
@@ -1282,7 +1282,7 @@ namespace DALLALIN.RMS.Infrastructure
                 }
 
                 //原始单位传送值为克
-                var unit = (int)(weight / 1000);
+                var unit = weight / 1000;
                 if (unit < 0)
                 {
                     unit = 0 - unit;
@@ -1699,18 +1699,18 @@ namespace DALLALIN.RMS.Infrastructure
                             // codes are accepted but ignored.
                             switch (headdata[2])
                             {
-                                case (byte)0xE6:
+                                case 0xE6:
                                     break;
-                                case (byte)0xE7:
+                                case 0xE7:
                                     break;
-                                case (byte)0xE8:
+                                case 0xE8:
                                     ParseADSPReceiveOpenCashBoxData(headdata);
                                     break;
-                                case (byte)0x13:
-                                case (byte)0xE4:
+                                case 0x13:
+                                case 0xE4:
                                     ParseADSPReceiveClearZeroData(headdata);
                                     break;
-                                case (byte)0xE5:
+                                case 0xE5:
                                     ParseADSPReceivePeelSkinData(headdata);
                                     break;
                                 default:
@@ -1738,7 +1738,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                     // Only an exact 26-byte frame with both end markers is parsed. The clone gives
                     // the parser a copy that later appends cannot change.
-                    if (adspSerialBytes.Length == 26 && adspSerialBytes[0] == (byte)1&&adspSerialBytes[25] == (byte)4)
+                    if (adspSerialBytes.Length == 26 && adspSerialBytes[0] == 1&&adspSerialBytes[25] == 4)
                     {
                         byte[] data = (byte[])adspSerialBytes.Clone();
                         ParseADSPData(data);
@@ -1763,7 +1763,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <param name="data"></param>
         private void ParseADSPData(byte[] data)
         {
-            if(data.Length == 26 && data[0] == (byte)1 && data[25] == (byte)4)
+            if(data.Length == 26 && data[0] == 1 && data[25] == 4)
             {
                 // The frame is 26 bytes: a byte of 1, then data, then a byte of 4 at index 25.
                 // Bytes 3 to 9 hold the gross weight, byte 13 the flags, byte 14 the sign, bytes
@@ -1861,16 +1861,16 @@ namespace DALLALIN.RMS.Infrastructure
                         // repeat depends on the previous send succeeding. The return value is the
                         // field that the reply parser sets on another thread, so it reflects only
                         // replies that arrived within about 200 ms.
-                        var sendResult = serialPort.Send(new byte[] { 126, 0, (byte)228, 154, 127 });
+                        var sendResult = serialPort.Send(new byte[] { 126, 0, 228, 154, 127 });
                         if (sendResult)
                         {
                             System.Threading.Thread.Sleep(100);
-                            sendResult = serialPort.Send(new byte[] { 126, 0, (byte)228, 154, 127 });
+                            sendResult = serialPort.Send(new byte[] { 126, 0, 228, 154, 127 });
                             {
                                 if (sendResult)
                                 {
                                     System.Threading.Thread.Sleep(100);
-                                    serialPort.Send(new byte[] { 126, 0, (byte)228, 154, 127 });
+                                    serialPort.Send(new byte[] { 126, 0, 228, 154, 127 });
                                 }
                             }
                         }
@@ -1905,7 +1905,7 @@ namespace DALLALIN.RMS.Infrastructure
         {
             // A reply counts only if it is exactly 6 bytes and starts with 0x7E. Index 3 is the
             // status, where 0 means success.
-            if (data.Length == 6 && data[0] == (byte)126)
+            if (data.Length == 6 && data[0] == 126)
             {
                 //第4位为执行状态（“0”表示成功，“1”表示失败） 
                 if (data[3] == 0)
@@ -1943,16 +1943,16 @@ namespace DALLALIN.RMS.Infrastructure
 
                     if (serialPort.IsOpen)
                     {
-                        var sendResult = serialPort.Send(new byte[] { 126, 0, (byte)229, 155, 127 });
+                        var sendResult = serialPort.Send(new byte[] { 126, 0, 229, 155, 127 });
                         if (sendResult)
                         {
                             System.Threading.Thread.Sleep(100);
-                            sendResult = serialPort.Send(new byte[] { 126, 0, (byte)229, 155, 127 });
+                            sendResult = serialPort.Send(new byte[] { 126, 0, 229, 155, 127 });
 
                             if (sendResult)
                             {
                                 System.Threading.Thread.Sleep(100);
-                                serialPort.Send(new byte[] { 126, 0, (byte)229, 155, 127 });
+                                serialPort.Send(new byte[] { 126, 0, 229, 155, 127 });
                             }
                         }
                     }
@@ -1983,7 +1983,7 @@ namespace DALLALIN.RMS.Infrastructure
         private void ParseADSPReceivePeelSkinData(byte[] data)
         {
             // The tare answer only needs more than 4 bytes, not exactly 6, before index 3 is read.
-            if (data.Length > 4 && data[0] == (byte)126)
+            if (data.Length > 4 && data[0] == 126)
             {
                 //第4位为执行状态（“0”表示成功，“1”表示失败） 
                 if (data[3] == 0)
@@ -2025,12 +2025,12 @@ namespace DALLALIN.RMS.Infrastructure
                         if (sendResult)
                         {
                             System.Threading.Thread.Sleep(100);
-                            sendResult = serialPort.Send(new byte[] { 126, 0, (byte)232, 150, 127 });
+                            sendResult = serialPort.Send(new byte[] { 126, 0, 232, 150, 127 });
 
                             if (sendResult)
                             {
                                 System.Threading.Thread.Sleep(100);
-                                serialPort.Send(new byte[] { 126, 0, (byte)232, 150, 127 });
+                                serialPort.Send(new byte[] { 126, 0, 232, 150, 127 });
                             }
                         }
                     }
@@ -2061,7 +2061,7 @@ namespace DALLALIN.RMS.Infrastructure
         /// <param name="data"></param>
         private void ParseADSPReceiveOpenCashBoxData(byte[] data)
         {
-            if (data.Length == 6 && data[0] == (byte)126)
+            if (data.Length == 6 && data[0] == 126)
             {
                 //第4位为执行状态（“0”表示成功，“1”表示失败） 
                 if (data[3] == 0)
@@ -2637,7 +2637,7 @@ namespace DALLALIN.RMS.Infrastructure
 
 
             //新的数据开头，丢掉上一次不完整的数据
-            if (receiveBytes[0] == (byte)1 && serialBytes != null && serialBytes.Length>0)
+            if (receiveBytes[0] == 1 && serialBytes != null && serialBytes.Length>0)
             {
                 serialBytes = new byte[0];
             }
@@ -2940,12 +2940,12 @@ namespace DALLALIN.RMS.Infrastructure
             //清空设计
             if (receiveBytes.Length == 1)
             {
-                if (receiveBytes[0] == (byte)6)
+                if (receiveBytes[0] == 6)
                 {
                     //收到返回代表收到了秤的正常返回，可以清掉之前的缓存了
                     serialBytes = new byte[0];
                 }
-                else if (receiveBytes[0] == (byte)21)
+                else if (receiveBytes[0] == 21)
                 {
                     //设备传输命令错误
                     serialBytes = new byte[0];
@@ -3463,7 +3463,7 @@ namespace DALLALIN.RMS.Infrastructure
 
                         // For this model success means only that the bytes were sent; no reply is
                         // awaited.
-                        _clearZeroResult = serialPort.Send(new byte[] { 0x55, 0xAA, (byte)0x02, 0X04, 0X06 });
+                        _clearZeroResult = serialPort.Send(new byte[] { 0x55, 0xAA, 0x02, 0X04, 0X06 });
                     }
                     else
                     {
@@ -3529,7 +3529,7 @@ namespace DALLALIN.RMS.Infrastructure
                     if (serialPort.IsOpen)
                     {
                         // Success means the tare bytes were written to the port.
-                        _peelSkinResult = serialPort.Send(new byte[] { 0x55, 0xAA, (byte)0x02, 0X03, 0X05 });
+                        _peelSkinResult = serialPort.Send(new byte[] { 0x55, 0xAA, 0x02, 0X03, 0X05 });
                     }
                     else
                     {

@@ -558,7 +558,7 @@ namespace DALLALIN.RMS.WinControls.BM
                             {
                                 StrFormat.Alignment = GetContentStyleAlignment(dcell.Style.Alignment);
                                 CellButton.Text = dcell.Value == null ? string.Empty : dcell.Value.ToString();
-                                CellButton.Size = new Size((int)ColumnWidths[column.Name], (int)CellHeight);
+                                CellButton.Size = new Size(ColumnWidths[column.Name], CellHeight);
                                 Bitmap bmp = new Bitmap(CellButton.Width, CellButton.Height);
                                 CellButton.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
                                 e.Graphics.DrawImage(bmp, new Point(ColumnLefts[column.Name], tmpTop));
@@ -571,7 +571,7 @@ namespace DALLALIN.RMS.WinControls.BM
                                 CellCheckBox.Size = new Size(14, 14);
                                 // A null or non-bool value is drawn unchecked.
                                 CellCheckBox.Checked = dcell.Value is bool && (bool)dcell.Value;
-                                Bitmap bmp = new Bitmap((int)ColumnWidths[column.Name], (int)CellHeight);
+                                Bitmap bmp = new Bitmap(ColumnWidths[column.Name], CellHeight);
                                 Graphics g = Graphics.FromImage(bmp);
                                 g.FillRectangle(Brushes.White, new Rectangle(0, 0, bmp.Width, bmp.Height));
                                 CellCheckBox.DrawToBitmap(bmp, new Rectangle((bmp.Width - CellCheckBox.Width) / 2, (bmp.Height - CellCheckBox.Height) / 2, CellCheckBox.Width, CellCheckBox.Height));
@@ -580,7 +580,7 @@ namespace DALLALIN.RMS.WinControls.BM
                             else if (ColumnTypes[column.Name].Name == "DataGridViewComboBoxColumn")
                             {
                                 StrFormat.Alignment = GetContentStyleAlignment(dcell.Style.Alignment);
-                                CellComboBox.Size = new Size((int)ColumnWidths[column.Name], (int)CellHeight);
+                                CellComboBox.Size = new Size(ColumnWidths[column.Name], CellHeight);
                                 Bitmap bmp = new Bitmap(CellComboBox.Width, CellComboBox.Height);
                                 CellComboBox.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
                                 e.Graphics.DrawImage(bmp, new Point(ColumnLefts[column.Name], tmpTop));
@@ -592,7 +592,7 @@ namespace DALLALIN.RMS.WinControls.BM
                             {
                                 StrFormat.Alignment = GetContentStyleAlignment(dcell.Style.Alignment);
 
-                                Rectangle cellRect = new Rectangle((int)ColumnLefts[column.Name], tmpTop, ColumnWidths[column.Name], CellHeight);
+                                Rectangle cellRect = new Rectangle(ColumnLefts[column.Name], tmpTop, ColumnWidths[column.Name], CellHeight);
 
                                 // Images are drawn at their own size and centered. An image larger
                                 // than the cell gets negative offsets and spills over the borders.
@@ -611,12 +611,12 @@ namespace DALLALIN.RMS.WinControls.BM
                                 {
                                     pfont = new Font(PrintFont.Name, PrintFont.Size, FontStyle.Bold);
                                 }
-                                e.Graphics.DrawString(dcell.Value == null ? string.Empty : dcell.Value.ToString(), pfont, new SolidBrush(dcell.InheritedStyle.ForeColor), new RectangleF((float)ColumnLefts[column.Name], tmpTop, (float)ColumnWidths[column.Name], (float)CellHeight), StrFormat);
+                                e.Graphics.DrawString(dcell.Value == null ? string.Empty : dcell.Value.ToString(), pfont, new SolidBrush(dcell.InheritedStyle.ForeColor), new RectangleF(ColumnLefts[column.Name], tmpTop, ColumnWidths[column.Name], CellHeight), StrFormat);
                             }
 
                             // The border is drawn after the content, so it lies on top of the
                             // button and combo box bitmaps.
-                            e.Graphics.DrawRectangle(Pens.Black, new Rectangle((int)ColumnLefts[column.Name], tmpTop, (int)ColumnWidths[column.Name], (int)CellHeight));
+                            e.Graphics.DrawRectangle(Pens.Black, new Rectangle(ColumnLefts[column.Name], tmpTop, ColumnWidths[column.Name], CellHeight));
                             tmpCellCount++;
                         }
                         //打印一行结束，则增加行的y轴值
@@ -830,17 +830,17 @@ namespace DALLALIN.RMS.WinControls.BM
                     if (sp == null)
                     {
                         //第一行标题-主标题
-                        e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle((int)ColumnLefts[col.Name], tmpTop, (int)ColumnWidths[col.Name], HeaderHeight));
-                        e.Graphics.DrawRectangle(Pens.Black, new Rectangle((int)ColumnLefts[col.Name], tmpTop, (int)ColumnWidths[col.Name], HeaderHeight));
+                        e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(ColumnLefts[col.Name], tmpTop, ColumnWidths[col.Name], HeaderHeight));
+                        e.Graphics.DrawRectangle(Pens.Black, new Rectangle(ColumnLefts[col.Name], tmpTop, ColumnWidths[col.Name], HeaderHeight));
                         StrFormat.Alignment = GetContentStyleAlignment(dgv.dataGridView1.ColumnHeadersDefaultCellStyle.Alignment);
-                        e.Graphics.DrawString(col.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF((float)ColumnLefts[col.Name], (float)tmpTop, (float)ColumnWidths[col.Name], (float)HeaderHeight), StrFormat);
+                        e.Graphics.DrawString(col.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF(ColumnLefts[col.Name], tmpTop, ColumnWidths[col.Name], HeaderHeight), StrFormat);
                     }
                     else
                     {
                         //第二行标题-子标题
                         int h = 20;
-                        e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle((int)ColumnLefts[col.Name], tmpTop + h, (int)ColumnWidths[col.Name], HeaderHeight - h));
-                        e.Graphics.DrawRectangle(Pens.Black, new Rectangle((int)ColumnLefts[col.Name], tmpTop + h, (int)ColumnWidths[col.Name], HeaderHeight - h));
+                        e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(ColumnLefts[col.Name], tmpTop + h, ColumnWidths[col.Name], HeaderHeight - h));
+                        e.Graphics.DrawRectangle(Pens.Black, new Rectangle(ColumnLefts[col.Name], tmpTop + h, ColumnWidths[col.Name], HeaderHeight - h));
                         StrFormat.Alignment = GetContentStyleAlignment(dgv.dataGridView1.ColumnHeadersDefaultCellStyle.Alignment);
                         e.Graphics.DrawString(col.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF((float)ColumnLefts[col.Name], (float)tmpTop + h, (float)ColumnWidths[col.Name], (float)HeaderHeight - h), StrFormat);
                         // Each group header is drawn once, at the group's last column, across the
@@ -862,11 +862,11 @@ namespace DALLALIN.RMS.WinControls.BM
                                     tempColumnTotalWith += ColumnWidths[tempCol.Name];
                                 }
                             }
-                            e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle((int)ColumnLefts[startColName], tmpTop, tempColumnTotalWith, h));
-                            e.Graphics.DrawRectangle(Pens.Black, new Rectangle((int)ColumnLefts[startColName], tmpTop, tempColumnTotalWith, h));
+                            e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(ColumnLefts[startColName], tmpTop, tempColumnTotalWith, h));
+                            e.Graphics.DrawRectangle(Pens.Black, new Rectangle(ColumnLefts[startColName], tmpTop, tempColumnTotalWith, h));
                             StrFormat.Alignment = GetContentStyleAlignment(dgv.dataGridView1.ColumnHeadersDefaultCellStyle.Alignment);
 
-                            e.Graphics.DrawString(sp.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF((float)ColumnLefts[startColName], (float)tmpTop, (float)tempColumnTotalWith, (float)h), StrFormat);
+                            e.Graphics.DrawString(sp.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF(ColumnLefts[startColName], tmpTop, tempColumnTotalWith, h), StrFormat);
                         }
                     }
                 }

@@ -489,7 +489,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     // GroupFlagColumnName is set, rows merge only when both this column's value
                     // and the flag column's value match this row. The merged width is the
                     // narrowest cell.
-                    for (int i = e.RowIndex; i < (int)dataGridView1.Rows.Count; i++)
+                    for (int i = e.RowIndex; i < dataGridView1.Rows.Count; i++)
                     {
                         if (dataGridView1.Rows[i].Cells[e.ColumnIndex].Value == null
                             || (!string.IsNullOrWhiteSpace(GroupFlagColumnName) && dataGridView1.Rows[i].Cells[dataGridView1.Columns[GroupFlagColumnName].Index].Value == null)

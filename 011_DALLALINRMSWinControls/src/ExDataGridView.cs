@@ -650,7 +650,7 @@ namespace DALLALIN.RMS.WinControls
                 if (TotalRecords == 0) return 0;
                 // For example, 61 records with a PageSize of 30 give 3 pages. When there are no
                 // records, PageCount is 0.
-                return (int)Math.Ceiling((decimal)TotalRecords / (decimal)PageSize);
+                return (int)Math.Ceiling((decimal)TotalRecords / PageSize);
             }
         }
 

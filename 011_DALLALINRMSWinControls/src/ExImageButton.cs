@@ -358,7 +358,7 @@ namespace DALLALIN.RMS.WinControls
             {
                 var item = newText[i];
                 var measureText = g.MeasureString(item, this.Font);
-                var xOffset = (int)(this.Width - (int)(measureText.Width)) / 2;
+                var xOffset = (this.Width - (int)(measureText.Width)) / 2;
                 var offset = yOffset + ((int)measureText1.Height - maxRowTextSpace) * i;
                 // Text wider or taller than the button is clamped to start at the top-left edge.
                 if (xOffset < 0)

@@ -35,7 +35,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
             dicDate.Add("一年", Tuple.Create(curDate.AddYears(-1), curDate));
             // The week starts on Monday: Sunday counts as day 7. Wednesday (3) gives AddDays(-2),
             // which is Monday; Sunday gives AddDays(-6).
-            dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(int)(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
+            dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
             // Day 18 gives AddDays(-17), which is the 1st of the month.
             dicDate.Add("本月", Tuple.Create(curDate.AddDays(-curDate.Day + 1), curDate));
             // August gives (8 - 1) % 3 = 1, so it moves to day 1, then steps back one month to July 1.

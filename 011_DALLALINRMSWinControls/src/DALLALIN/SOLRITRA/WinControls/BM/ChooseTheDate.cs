@@ -31,7 +31,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
             dicDate.Add("一月", Tuple.Create(curDate.AddMonths(-1), curDate));
             dicDate.Add("半年", Tuple.Create(curDate.AddMonths(-6), curDate));
             dicDate.Add("一年", Tuple.Create(curDate.AddYears(-1), curDate));
-            dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(int)(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
+            dicDate.Add("本周", Tuple.Create(curDate.AddDays(-(curDate.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)curDate.DayOfWeek) + 1), curDate));
             dicDate.Add("本月", Tuple.Create(curDate.AddDays(-curDate.Day + 1), curDate));
             dicDate.Add("本季度", Tuple.Create(curDate.AddDays(1 - curDate.Day).AddMonths(0 - (curDate.Month - 1) % 3), curDate));
             dicDate.Add("本年", Tuple.Create(new DateTime(curDate.Year, 1, 1), curDate));

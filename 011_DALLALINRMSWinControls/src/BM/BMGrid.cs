@@ -603,8 +603,7 @@ namespace DALLALIN.RMS.WinControls.BM
                 {
                     return 0;
                 }
-                var pgCount = (int)Math.Ceiling(((decimal)this.TotalRecords) / (decimal)this.PageSize);
-                return pgCount;
+                return (int)Math.Ceiling(((decimal)this.TotalRecords) / this.PageSize);
             }
         }
 

@@ -181,7 +181,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                     {
                         if (InputControl != null)
                         {
-                            WinUser32.SendMessage(((TextBoxBase)InputControl).Handle, WM_CHAR, (int)ch, 1);
+                            WinUser32.SendMessage(((TextBoxBase)InputControl).Handle, WM_CHAR, ch, 1);
                         }
                     }
                     else
@@ -581,7 +581,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 // word means the frame is being drawn as active. Activation is then passed to the
                 // window whose handle is in lParam, or cleared when lParam is zero, so the
                 // keyboard does not keep the active state.
-                if ((int)(IntPtr)m.WParam % (2 << 15) != 0)
+                if ((int)m.WParam % (2 << 15) != 0)
                 {
                     if (m.LParam != IntPtr.Zero)
                     {

@@ -84,7 +84,7 @@ namespace DALLALIN.RMS.WinControls.POS.Forms
                 CancellationToken token = tokenSource.Token;
                 // The token is passed as the state object, so ScanParentStatusBody receives it as
                 // its object argument.
-                _autoCloseTask = Task.Factory.StartNew(ScanParentStatusBody, (object)token);
+                _autoCloseTask = Task.Factory.StartNew(ScanParentStatusBody, token);
             }
             base.OnVisibleChanged(e);
         }

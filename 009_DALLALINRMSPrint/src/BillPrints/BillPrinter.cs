@@ -720,7 +720,7 @@ namespace DALLALIN.RMS.Print.BillPrints
 
                 // A DataRow is passed for table sources and the list element for IList sources, so
                 // Value and SumValue delegates must handle the matching type.
-                object tempRowData = _sourceDT != null ? (object) _sourceDT.Rows[tempRowIndex] : _sourceList[tempRowIndex];
+                object tempRowData = _sourceDT != null ? _sourceDT.Rows[tempRowIndex] : _sourceList[tempRowIndex];
 
                 tempColumnIndex = 1;
                 Data.Detail.Items.ForEach(t =>

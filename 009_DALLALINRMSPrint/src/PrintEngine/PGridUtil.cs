@@ -587,7 +587,7 @@ namespace DALLALIN.RMS.Print.PrintEngine
             var printRow = new PRow();
             // The image cell uses a fixed size 12, width 30 and item width 20, and is added at the
             // end of the grid.
-            printRow.AddCell(string.Empty, (decimal)12, PrtFontColor.Black, 30, 20, (int)TextAlign.Center,imgPath, string.Empty, string.Empty);
+            printRow.AddCell(string.Empty, 12m, PrtFontColor.Black, 30, 20, (int)TextAlign.Center,imgPath, string.Empty, string.Empty);
             rows.Add(printRow);
         }
 

@@ -578,7 +578,7 @@ public class LabelPrintTool : BaseTool
 
 		// The BITMAP command takes the width in bytes, one bit per dot, rounded up, e.g. 319 dots
 		// gives 40 bytes.
-		int lenx = (int)(printBitmap.Width + 7) / 8;
+		int lenx = (printBitmap.Width + 7) / 8;
 		int leny = printBitmap.Height;
 
 

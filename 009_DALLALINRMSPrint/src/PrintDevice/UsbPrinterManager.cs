@@ -255,8 +255,8 @@ namespace DALLALIN.RMS.Print.PrintDevice
                     int bytesWrite;
                     List<int> hasTryIndexes = new List<int>();
                     hasTryIndexes.Add(endPoint);
-                    var res2 = PrintCommon.GetTagPrintData(data, printer.TagPageSize);
-                    if (res2 == null)
+                    var tagData = PrintCommon.GetTagPrintData(data, printer.TagPageSize);
+                    if (tagData == null)
                         throw new Exception("获取打印数据错误");
 
                     // Unlike the receipt and cash drawer paths, this loop sends the whole label as
@@ -269,7 +269,7 @@ namespace DALLALIN.RMS.Print.PrintDevice
                         if (endPoint > 15)
                             break;
                         hasTryIndexes.Add(endPoint);
-                        ec = writer.Write(res2, writeTimeOut, out bytesWrite);
+                        ec = writer.Write(tagData, writeTimeOut, out bytesWrite);
                         if (ec != ErrorCode.None)
                         {
                             if (_currentSelectEp > 0)
@@ -314,7 +314,7 @@ namespace DALLALIN.RMS.Print.PrintDevice
                     // not reported.
                     for (; copies > 0; copies--)
                     {
-                        writer.Write(res2, writeTimeOut, out bytesWrite);
+                        writer.Write(tagData, writeTimeOut, out bytesWrite);
                     }
 
                     // A failed Flush is swallowed and leaves res null, so the caller sees null

@@ -1141,8 +1141,8 @@ namespace DALLALIN.RMS.WinControls.BM
         {
             // GetColumnIndex already returns absolute grid indexes, so no offset is applied.
             int firstColIndex = GetColumnIndex(firstColName);
-            int endColName2 = GetColumnIndex(endColName);
-            this.MergeCell(firstRowIndex, firstColIndex, endRowIndex, endColName2, cellText, false);
+            int endColIndex = GetColumnIndex(endColName);
+            this.MergeCell(firstRowIndex, firstColIndex, endRowIndex, endColIndex, cellText, false);
         }
 
         #endregion

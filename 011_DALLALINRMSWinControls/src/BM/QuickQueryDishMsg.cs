@@ -132,13 +132,13 @@ namespace DALLALIN.RMS.WinControls.BM
             var retStr = string.Empty;
             if (AllDishTypeList != null && AllDishTypeList.Count > 0)
             {
-                var temp = AllDishTypeList.FirstOrDefault(t => t.DishTypeId == dishTypeId);
-                if (temp != null)
+                var dishType = AllDishTypeList.FirstOrDefault(t => t.DishTypeId == dishTypeId);
+                if (dishType != null)
                 {
-                    var temp2 = AllDishTypeList.FirstOrDefault(t => t.DishTypeId == temp.ParentId);
-                    if (temp2 != null)
+                    var parentType = AllDishTypeList.FirstOrDefault(t => t.DishTypeId == dishType.ParentId);
+                    if (parentType != null)
                     {
-                        retStr = temp2.DishTypeName;
+                        retStr = parentType.DishTypeName;
                     }
                 }
             }

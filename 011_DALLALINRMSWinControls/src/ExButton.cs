@@ -548,24 +548,24 @@ namespace DALLALIN.RMS.WinControls
         /// </summary>
         private string CutText(Graphics g, string text)
         {
-            string s2 = text;
-            SizeF sizeF = g.MeasureString(s2, this.Font);
+            string result = text;
+            SizeF sizeF = g.MeasureString(result, this.Font);
             if (sizeF.Width > this.Width)
             {
                 int cutCount = (int)Math.Ceiling(sizeF.Width / this.Width);
-                int length = s2.Length;
+                int length = result.Length;
                 int len = length / cutCount;
                 for (int i = 1; i < cutCount; i++)
                 {
                     int index = i * len + (i - 1) * 2;
                     if (index < length)
                     {
-                        s2 = s2.Insert(index, Environment.NewLine);
+                        result = result.Insert(index, Environment.NewLine);
                     }
                 }
             }
 
-            return s2;
+            return result;
         }
 
         /// <summary>

@@ -163,18 +163,18 @@ namespace DALLALIN.RMS.WinControls
             {
                 if (control is ExButton && control.Tag != null)
                 {
-                    var btn2 = control as ExButton;
+                    var button = control as ExButton;
                     // SetStyle is protected, so it is called through reflection. This makes each
                     // key non-selectable, so pressing it does not take focus from the input field.
-                    var method = btn2.GetType().GetMethod("SetStyle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.NonPublic);
-                    method.Invoke(btn2, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.NonPublic,
+                    var method = button.GetType().GetMethod("SetStyle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.NonPublic);
+                    method.Invoke(button, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.NonPublic,
                         null, new object[] { ControlStyles.Selectable, false }, System.Windows.Forms.Application.CurrentCulture);
 
                     // Colours are copied once, at load. A RegionType set after the form loads
                     // recolours the form but not these keys.
-                    btn2.MyBackColor = new Color[] { _numKeyBackColor, _numKeyBackColor };
-                    btn2.MyClickBackColor = new Color[] { _numKeyClickBackColor, _numKeyClickBackColor };
-                    btn2.MyHoverBackColor = btn2.MyBackColor;
+                    button.MyBackColor = new Color[] { _numKeyBackColor, _numKeyBackColor };
+                    button.MyClickBackColor = new Color[] { _numKeyClickBackColor, _numKeyClickBackColor };
+                    button.MyHoverBackColor = button.MyBackColor;
 
                     control.MouseDown += KeyPressEvent;
                 }

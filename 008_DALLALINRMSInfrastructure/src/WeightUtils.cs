@@ -2684,46 +2684,46 @@ namespace DALLALIN.RMS.Infrastructure
                     // Bytes 3 to 9 are the weight text with spaces removed and a comma read as a
                     // decimal point, so " 1,250 " becomes 1.250.
                     decimal weight = TryConvertUtil.ToDecimal(Encoding.Default.GetString(data.Skip(3).Take(7).ToArray()).Replace(" ", string.Empty).Replace(",", "."));
-                    decimal weight2 = 0.000M;
+                    decimal weightKg = 0.000M;
                     switch (unit.Trim().ToUpper())
                     {
                         case "G":
                             //单位g，换算为公斤
-                            weight2 = weight / 1000;
+                            weightKg = weight / 1000;
                             break;
                         case "KG":
-                            weight2 = weight;
+                            weightKg = weight;
                             break;
                         // TJ counts 0.6 kg per unit: 5 TJ gives 3.0 kg.
                         case "TJ":
                             //单位Tj，数值1=0.6公斤
-                            weight2 = weight * 0.6M;
+                            weightKg = weight * 0.6M;
                             break;
                         case "TL":
                             //单位Tl
-                            weight2 = weight * 37.5M / 500;
+                            weightKg = weight * 37.5M / 500;
                             break;
                         case "SJ":
                             //单位Sj，数值1=0.5公斤
-                            weight2 = weight / 2;
+                            weightKg = weight / 2;
                             break;
                         case "LB":
                             //单位Lb，数值1=0.454公斤
-                            weight2 = weight * 0.454M;
+                            weightKg = weight * 0.454M;
                             break;
                         // An unknown unit is taken as kilograms here, while ParsePs1xData has no
-                        // default and leaves weight2 at 0 for it.
+                        // default and leaves weightKg at 0 for it.
                         default:
-                            weight2 = weight;
+                            weightKg = weight;
                             break;
                     }
                     // Zero and negative weights decide the status before the S/U/F flag, so an F
                     // flag is only reported for a positive weight.
-                    if (weight2 == 0)
+                    if (weightKg == 0)
                     {
                         Status = WeightStatusEnum.待称重;
                     }
-                    else if (weight2 < 0)
+                    else if (weightKg < 0)
                     {
                         Status = WeightStatusEnum.负载;
                     }
@@ -2749,7 +2749,7 @@ namespace DALLALIN.RMS.Infrastructure
                         }
                     }
 
-                    Weight = decimal.Round(weight2, 3);
+                    Weight = decimal.Round(weightKg, 3);
                 }
             }
             catch (Exception ex)
@@ -3000,40 +3000,40 @@ namespace DALLALIN.RMS.Infrastructure
 
                 var unit = Encoding.Default.GetString(data.Skip(10).Take(2).ToArray());
                 decimal weight = TryConvertUtil.ToDecimal(Encoding.Default.GetString(data.Skip(3).Take(7).ToArray()).Replace(" ", string.Empty).Replace(",", "."));
-                decimal weight2 = 0.000M;
+                decimal weightKg = 0.000M;
                 // Units are converted the same way as in ParsePbxData. An unlisted unit matches no
-                // case here, so weight2 stays 0 and the reading shows as 待称重.
+                // case here, so weightKg stays 0 and the reading shows as 待称重.
                 switch (unit.Trim().ToUpper())
                 {
                     case "G":
                         //单位g，换算为公斤
-                        weight2 = weight / 1000;
+                        weightKg = weight / 1000;
                         break;
                     case "KG":
-                        weight2 = weight;
+                        weightKg = weight;
                         break;
                     case "TJ":
                         //单位Tj，数值1=0.6公斤
-                        weight2 = weight * 0.6M;
+                        weightKg = weight * 0.6M;
                         break;
                     case "TL":
                         //单位Tl
-                        weight2 = weight * 37.5M / 500;
+                        weightKg = weight * 37.5M / 500;
                         break;
                     case "SJ":
                         //单位Sj，数值1=0.5公斤
-                        weight2 = weight / 2;
+                        weightKg = weight / 2;
                         break;
                     case "LB":
                         //单位Lb，数值1=0.454公斤
-                        weight2 = weight * 0.454M;
+                        weightKg = weight * 0.454M;
                         break;
                 }
-                if (weight2 == 0)
+                if (weightKg == 0)
                 {
                     Status = WeightStatusEnum.待称重;
                 }
-                else if (weight2 < 0)
+                else if (weightKg < 0)
                 {
                     Status = WeightStatusEnum.负载;
                 }
@@ -3055,7 +3055,7 @@ namespace DALLALIN.RMS.Infrastructure
                     }
                 }
 
-                Weight = decimal.Round(weight2, 3);
+                Weight = decimal.Round(weightKg, 3);
             }
         }
 

@@ -82,8 +82,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
             {
                 // Always reports OK because no status is read from the port. The catch is kept for
                 // the failure path.
-                ActionMessage<PrinterStatus> information = new ActionMessage<PrinterStatus>(true, PrinterStatus.OK);
-                return information;
+                return new ActionMessage<PrinterStatus>(true, PrinterStatus.OK);
             }
             catch (Exception ex)
             {

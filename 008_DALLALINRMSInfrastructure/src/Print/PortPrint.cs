@@ -136,8 +136,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
         /// <returns></returns>
         public byte[] ParseToESCByte(string cmd)
         {
-            var keycode = Array.ConvertAll(cmd.Split(','), s => Convert.ToByte(s));
-            return keycode;
+            return Array.ConvertAll(cmd.Split(','), s => Convert.ToByte(s));
         }
         /// <summary>
         /// 打印图片

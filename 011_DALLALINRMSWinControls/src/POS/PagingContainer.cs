@@ -1637,8 +1637,7 @@ namespace DALLALIN.RMS.WinControls.POS
             using (Bitmap image = new Bitmap(500, 500))
             using (Graphics g = Graphics.FromImage(image))
             {
-                SizeF size = g.MeasureString(str, font);
-                return size;
+                return g.MeasureString(str, font);
             }
         }
 

@@ -63,8 +63,7 @@ namespace DALLALIN.RMS.WinControls.BM
             {
                 System.IO.Directory.CreateDirectory(cfgDir);
             }
-            string file = System.IO.Path.Combine(cfgDir, rtpFormName + ".set");
-            return file;
+            return System.IO.Path.Combine(cfgDir, rtpFormName + ".set");
         }
     }
 }

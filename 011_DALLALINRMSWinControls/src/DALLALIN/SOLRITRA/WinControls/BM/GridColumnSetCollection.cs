@@ -67,8 +67,7 @@ namespace DALLALIN.SOLRITRA.WinControls.BM
             }
             // "OrderGrid" maps to Data\Config\OrderGrid.gcs. A null name becomes ".gcs", and
             // invalid file-name characters make Path.Combine throw.
-            string filename = Path.Combine(path, gridName + ".gcs");
-            return filename;
+            return Path.Combine(path, gridName + ".gcs");
         }
     }
     /// <summary>

@@ -366,8 +366,7 @@ namespace DALLALIN.ROM.PrintEngine
             parameters.Add("?item_sort", itemSort);
             parameters.Add("?bill_area_no", areaNo);
             parameters.Add("?addIndex", addIndex);
-            int result = DbUtil.DataManagers.RZB.IData.ExecuteNonQuery(strSql, parameters).ToInt(0);
-            return result;
+            return DbUtil.DataManagers.RZB.IData.ExecuteNonQuery(strSql, parameters).ToInt(0);
         }
 
         /// <summary>

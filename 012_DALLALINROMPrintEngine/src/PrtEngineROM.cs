@@ -103,8 +103,7 @@ namespace DALLALIN.ROM.PrintEngine
             // Test receipts use sample data made for the chosen layout id, so every field has
             // something to show in the preview.
             PrintPageROM page = new PrintPageROM(formatMasterId, dataSource, false);
-            PGrid printGrid = page.GetPrintGrid();
-            return printGrid;
+            return page.GetPrintGrid();
         }
         #endregion
 
@@ -135,8 +134,7 @@ namespace DALLALIN.ROM.PrintEngine
         public PGrid GetPrintBill(BaseDataSource dataSource, int formatMasterId)
         {
             // Can return null when formatMasterId is not positive.
-            PGrid bill = GetPrintGrid(dataSource, formatMasterId);
-            return bill;
+            return GetPrintGrid(dataSource, formatMasterId);
         }
     }
 }

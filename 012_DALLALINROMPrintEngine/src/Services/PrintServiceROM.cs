@@ -43,9 +43,7 @@ namespace DALLALIN.ROM.PrintEngine.Services
 
             ServiceContext.Current.User = tempContext.User;
             ServiceContext.Current.LastOperateAuthorizer = tempContext.LastOperateAuthorizer;
-            // The cast throws InvalidCastException when the terminal does not implement
-            // IRequestTerminal.
-            ServiceContext.Current.RequestTerminal = (IRequestTerminal)tempContext.RequestTerminal;
+            ServiceContext.Current.RequestTerminal = tempContext.RequestTerminal;
         }
         #endregion
 

@@ -1,6 +1,0 @@
-namespace DALLALIN.RMS.Business
-{
-    public partial class OrderBiz : BaseBiz
-    {
-    }
-}

@@ -126,8 +126,6 @@ namespace DALLALIN.RMS.Business
         {
             ListKitOrders.ForEach(order =>
             {
-                // Every line is cast to OrderDishInfo, so any other OrderDish subtype in the list
-                // throws here.
                 order.ListOrderLine = order.ListOrderLine.FindAll(o => o.IsReturn == false && o.ValidateQuantity > 0 && o.OrderDishStatus == (int)OrderDishStatusType.Undone);
             });
         }

@@ -19,7 +19,6 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public DishCreaterNoPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo, object orderDish)
             : base(printFormatDetailInfo, orderDish)
         {
-            // The cast assumes the loop item is an OrderDishInfo; any other type throws here.
             this.Value = this.CurrentOrderDish.CreatedBy;
         }
     }

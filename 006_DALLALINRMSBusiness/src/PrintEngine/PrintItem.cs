@@ -666,7 +666,6 @@ namespace DALLALIN.RMS.Business.PrintEngine
 
             // Package and multi-dish children get a " *" prefix, so "Rice" prints as " *Rice".
             var childTag = CurrentOrderDish.IsPackageChild || CurrentOrderDish.IsMultiDishChild ? " *" : "";
-            // Assumes the loop object is an OrderDishInfo, otherwise the cast throws.
             Value = childTag + CurrentOrderDish.DishName;
         }
     }

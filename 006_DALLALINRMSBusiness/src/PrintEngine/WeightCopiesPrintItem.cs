@@ -17,8 +17,6 @@ namespace DALLALIN.RMS.Business.PrintEngine
         public WeightCopiesPrintItem(PosPrintFormatDetailInfo printFormatDetailInfo,object orderDish)
             : base(printFormatDetailInfo,orderDish)
         {
-            // The cast requires the current order dish to be an OrderDishInfo, or construction
-            // throws.
             this.Value = this.CurrentOrderDish.WeightCopies;
         }
     }

@@ -55,8 +55,7 @@ namespace DALLALIN.RMS.Services
                     {
                         orderDishRequests.ForEach(c =>
                         {
-                            // The casts to long turn the online ids into till ids; the till
-                            // request keeps the online mapping and dish ids.
+                            // The till request keeps the online mapping and dish ids.
                             var req = new OrderDishRequestMappingInfo
                             {
                                 MappingId = c.MappingId,

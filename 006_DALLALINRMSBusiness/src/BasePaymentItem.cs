@@ -125,7 +125,7 @@ namespace DALLALIN.RMS.Business
             {
                 moneyForStatistics = SaleIncome;
             }
-            var p = new ConsumptionPaymentInfo()
+            return new ConsumptionPaymentInfo()
             {
                 ActuallyPayMoney = FaceAmount,
                 Authorizer = AuthorUserId,
@@ -149,7 +149,6 @@ namespace DALLALIN.RMS.Business
                 TicketId = TicketId,
                 IsDeposit = IsDeposit ? 1 : 0
             };
-            return p;
         }
 
         /// <summary>
@@ -233,8 +232,7 @@ namespace DALLALIN.RMS.Business
             {
                 throw new BusinessException("无法找到已付款的付款方式类型！");
             }
-            var paymentItem = Activator.CreateInstance(realType) as IPaymentItem;
-            return paymentItem;
+            return Activator.CreateInstance(realType) as IPaymentItem;
         }
 
         /// <summary>

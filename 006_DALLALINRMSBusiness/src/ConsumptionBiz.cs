@@ -836,8 +836,7 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
         /// <returns></returns>
         public List<ConsumptionInfo> GetConsumptionByDataTable(DataTable dt)
         {
-            var list = GetRepository<ConsumptionInfo>().ListModel(dt);
-            return list;
+            return GetRepository<ConsumptionInfo>().ListModel(dt);
         }
 
         /// <summary>
@@ -1102,8 +1101,7 @@ Update consumption_history Set print_count=print_count+1,sync_status=0 Where con
         /// <returns></returns>
         public List<ConsumptionCouponDetailInfo> GetConsumptionCouponsByDataTable(DataTable dt)
         {
-            var list = GetRepository<ConsumptionCouponDetailInfo>().ListModel(dt);
-            return list;
+            return GetRepository<ConsumptionCouponDetailInfo>().ListModel(dt);
         }
 
         /// <summary>

@@ -538,9 +538,7 @@ WHERE 1=1 AND op.pay_status in (1,3)"
 AND (op.consumption_id = 0 
     OR (op.consumption_id > 0 AND c.order_property = 3 and c.consumption_status <> 99 " + terminalStr + @"))
 ORDER BY op.created_on desc;";
-            var ret = GetRepository<ConsumptionOnlinePayInfo>().ListModelBySql(orderSql);
-
-            return ret;
+            return GetRepository<ConsumptionOnlinePayInfo>().ListModelBySql(orderSql);
         }
         #endregion
 

@@ -47,8 +47,7 @@ namespace DALLALIN.RMS.Business
         public Image GetImageFileFromRom(string fileName)
         {
             HttpStatusCode httpStatus;
-            Image result = WebRequestUtil.DownLoadImage(ROMImageProxy.Instance.ImageUrl.TrimEnd('/') + "/" + fileName.TrimStart('/'), out httpStatus);
-            return result;
+            return WebRequestUtil.DownLoadImage(ROMImageProxy.Instance.ImageUrl.TrimEnd('/') + "/" + fileName.TrimStart('/'), out httpStatus);
         }
 
         /// <summary>

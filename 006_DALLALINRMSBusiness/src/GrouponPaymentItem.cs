@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Business
                     return null;
                 }
 
-                ConsumptionPaymentTicketMappingInfo tickMapping = new ConsumptionPaymentTicketMappingInfo()
+                return new ConsumptionPaymentTicketMappingInfo()
                 {
                     MappingId = SnowFlakeUtil.GetId(),
                     PaymentId = 0,
@@ -110,7 +110,6 @@ namespace DALLALIN.RMS.Business
                     VerifyDate = Ticket.VerifyDate,
                     MemberId = Ticket.MemberId
                 };
-                return tickMapping;
             }
         }
 

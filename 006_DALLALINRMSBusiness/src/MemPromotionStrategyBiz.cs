@@ -155,9 +155,7 @@ namespace DALLALIN.RMS.Business
             // strategy. GroupBy keeps the source order inside each group. If strategies A (audited
             // on the 1st) and B (audited on the 5th) both cover the same dish and unit, only B is
             // kept.
-            var result = query.OrderByDescending(o => o.AuditTime).GroupBy(o => new { o.Detail.DishId, o.Detail.DishUnit }).ToDictionary(k => k.Key, v => v.FirstOrDefault()).Select(k => k.Value).Distinct().ToList();
-
-            return result;
+            return query.OrderByDescending(o => o.AuditTime).GroupBy(o => new { o.Detail.DishId, o.Detail.DishUnit }).ToDictionary(k => k.Key, v => v.FirstOrDefault()).Select(k => k.Value).Distinct().ToList();
         }
 
         /// <summary>
@@ -193,9 +191,7 @@ namespace DALLALIN.RMS.Business
 
             // No grouping here, so every matching detail is returned, newest audit first. A dish
             // can appear once for each strategy that covers it.
-            var result = query.OrderByDescending(o => o.AuditTime).Distinct().ToList();
-
-            return result;
+            return query.OrderByDescending(o => o.AuditTime).Distinct().ToList();
         }
 
         /// <summary>

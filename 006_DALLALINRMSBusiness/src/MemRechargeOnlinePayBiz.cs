@@ -95,8 +95,7 @@ namespace DALLALIN.RMS.Business
             ConditionCollection cond = new ConditionCollection();
             cond.Add(new Condition("status_code", 1));
             cond.Add(new Condition("mem_recharge_record_id", rechargeId));
-            MemRechargeOnlinePayInfo info = GetRepository<MemRechargeOnlinePayInfo>().GetModel(cond);
-            return info;
+            return GetRepository<MemRechargeOnlinePayInfo>().GetModel(cond);
         }
  
         /// <summary>

@@ -49,9 +49,7 @@ namespace DALLALIN.RMS.Business
         {
             DataAccessExtend<MemRechargeRecordInfo> repository = GetRepository<MemRechargeRecordInfo>();
 
-            MemRechargeRecordInfo info = repository.GetModel(rechargeId);
-
-            return info;
+            return repository.GetModel(rechargeId);
 
         }
 

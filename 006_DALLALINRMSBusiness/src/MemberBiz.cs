@@ -112,9 +112,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("status_code", 1));
             // ListModel is called with no arguments, so the status condition built above is not
             // passed and every master row is returned.
-            var masterList = base.GetRepository<MemberFormatMasterInfo>().ListModel();
-
-            return masterList;
+            return base.GetRepository<MemberFormatMasterInfo>().ListModel();
         }
 
         /// <summary>
@@ -127,9 +125,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("status_code", 1));
             // Reads every detail row, sorted by sort_index, across all masters; the caller filters
             // by MemberFormatMasterId.
-            var detailsList = base.GetRepository<MemberFormatDetailInfo>().ListModel(null, null, new OrderBy { FieldName = "sort_index", SortType = SortTypeEnum.Asc });
-
-            return detailsList;
+            return base.GetRepository<MemberFormatDetailInfo>().ListModel(null, null, new OrderBy { FieldName = "sort_index", SortType = SortTypeEnum.Asc });
         }
 
         /// <summary>

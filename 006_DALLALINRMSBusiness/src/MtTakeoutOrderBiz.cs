@@ -48,8 +48,7 @@ namespace DALLALIN.RMS.Business
         {
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("MtOrderId", orderId));
-            var model = this.GetRepository<MtTakeoutOrderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutOrderInfo>().GetModel(conditions);
         }
 
         public MtTakeoutOrderInfo GetByMtOrderIdForUpdate(long orderId)
@@ -74,8 +73,7 @@ namespace DALLALIN.RMS.Business
         {
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("DiningOrderId", orderId));
-            var model = this.GetRepository<MtTakeoutOrderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutOrderInfo>().GetModel(conditions);
         }
 
         public void Create(MtTakeoutOrderInfo order)

@@ -109,8 +109,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("single_flag", flag));
             // Takeout type 1 matches the Meituan source; the other lookups use 2, 5, 6, 3 and 4.
             conditions.Add(new Condition("takeout_type", 1));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>
         /// 饿了么
@@ -122,8 +121,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             conditions.Add(new Condition("takeout_type", 2));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>
         /// 抖音
@@ -135,8 +133,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             conditions.Add(new Condition("takeout_type", 5));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>
         /// 京东
@@ -148,8 +145,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             conditions.Add(new Condition("takeout_type", 6));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>
         /// 点我吃
@@ -161,8 +157,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             conditions.Add(new Condition("takeout_type", 3));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
 
         /// <summary>
@@ -175,8 +170,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             conditions.Add(new Condition("takeout_type", 4));
-            var model = this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
-            return model;
+            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>
         /// 获取唯一标识记录
@@ -188,8 +182,7 @@ namespace DALLALIN.RMS.Business
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
             // Returns this flag's rows for every takeout type.
-            var models = this .GetRepository<MtTakeoutPosBinderInfo>().ListModel(conditions);
-            return models;
+            return this .GetRepository<MtTakeoutPosBinderInfo>().ListModel(conditions);
         }
     }
 }

@@ -284,8 +284,7 @@ namespace DALLALIN.RMS.Business
         {
             var sql = $"select * From `ol_online_order` where ol_order_id={olOrderId};";
 
-            var info = GetRepository<OlOnlineOrderInfo>().ListModelBySql(sql).FirstOrDefault();
-            return info;
+            return GetRepository<OlOnlineOrderInfo>().ListModelBySql(sql).FirstOrDefault();
         }
     }
 

@@ -242,8 +242,7 @@ ORDER BY t1.sort_index,t1.table_serial,t1.table_name;";
             {
                 sql = string.Format(sql, "", ShopConfig.Instance.ShopOrg);
             }
-            var dt = DataManager.IData.ExecuteDataTable(sql, parameters);
-            return dt;
+            return DataManager.IData.ExecuteDataTable(sql, parameters);
         }
         #endregion
 
@@ -338,8 +337,7 @@ ORDER BY t1.sort_index,t1.table_serial,t1.table_name;";
             ConditionCollection conditions = new ConditionCollection();
             conditions.Add(new Condition("status_code", (int)StatusCodeEnum.Normal));
             conditions.Add(new Condition("order_status", (int)status));
-            var rtn = this.GetRepository<DiningOrderInfo>().ListModel(conditions);
-            return rtn;
+            return this.GetRepository<DiningOrderInfo>().ListModel(conditions);
         }
 
         /// <summary>
@@ -364,8 +362,7 @@ FROM
 	WHERE o.`whole_bill_id` = {0} AND d.`price_type` = 2 AND d.`status_code`=1
 	GROUP BY d.`dining_order_id`
 ) t1", wholeBillId);
-            var maxSpecialPricePackageNum = TryConvertUtil.ToDecimal(DataManager.IData.ExecuteScalar(sql));
-            return maxSpecialPricePackageNum;
+            return TryConvertUtil.ToDecimal(DataManager.IData.ExecuteScalar(sql));
         }
 
 
@@ -376,8 +373,7 @@ FROM
         public int GetOrderCount()
         {
             string sql = string.Format("SELECT COUNT(*) FROM dining_order WHERE status_code=1");
-            int cnt = TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql), 0);
-            return cnt;
+            return TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql), 0);
         }
         #endregion
 

@@ -96,7 +96,7 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         public static OrderDishOperationAuthorizerInfo CreateOperationAuthorizerInfo(OperationAuthoredType operationType, decimal operationAmount, int author, long itemId, decimal operationAfterValue, decimal operationBeforeValue, int reasonId)
         {
-            OrderDishOperationAuthorizerInfo item = new OrderDishOperationAuthorizerInfo()
+            return new OrderDishOperationAuthorizerInfo()
             {
                 OperationAuthorizerId = SnowFlakeUtil.GetId(),
                 OperationAmount = operationAmount,
@@ -110,8 +110,6 @@ namespace DALLALIN.RMS.Business
                 Operator = (int)ServiceContext.Current.User.StaffId,
                 StatusCode = 1,
             };
-
-            return item;
         }
 
         /// <summary>
@@ -230,8 +228,7 @@ WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_cod
             // Both the dish and the authorizer row must be active (status_code = 1). Records on a
             // voided dish are therefore left out even if the record itself is active.
             DataTable dt = DbUtil.DataManager.IData.ExecuteDataTable(sql, pc, false);
-            List<OrderDishOperationAuthorizerInfo> list = GetRepository<OrderDishOperationAuthorizerInfo>().ListModel(dt);
-            return list;
+            return GetRepository<OrderDishOperationAuthorizerInfo>().ListModel(dt);
         }
 
         /// <summary>
@@ -250,8 +247,7 @@ INNER JOIN order_dish od ON oa.`order_dish_id` = od.`order_dish_id`
 WHERE od.`dining_order_id` = @orderId AND od.`status_code` = 1 AND oa.status_code=1 ";
 
             DataTable dt = DbUtil.DataManager.IData.ExecuteDataTable(sql, pc, false);
-            List<OrderDishOperationAuthorizerInfo> list = GetRepository<OrderDishOperationAuthorizerInfo>().ListModel(dt);
-            return list;
+            return GetRepository<OrderDishOperationAuthorizerInfo>().ListModel(dt);
         }
 
         /// <summary>

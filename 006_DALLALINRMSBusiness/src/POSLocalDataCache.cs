@@ -946,8 +946,7 @@ namespace DALLALIN.RMS.Business
             TableTypeDishPriceType TableTypeDishPriceType = OrderBiz.Instance.GetTableTypeDishPriceType(diningTableTypeId);
             // A dishId of 0 here asks for all dishes. The overload below passes a real dish id and
             // a table type of 0.
-            var result = BusinessLogicBiz.FindDishPriceViewList(memberCard, TableTypeDishPriceType, orderBeginTime, true, 0, diningTableTypeId, floorId);
-            return result;
+            return BusinessLogicBiz.FindDishPriceViewList(memberCard, TableTypeDishPriceType, orderBeginTime, true, 0, diningTableTypeId, floorId);
         }
 
         public DishPriceModel FindPackageSubDishViewList(int portionsId, int dishId, DateTime orderBeginTime
@@ -964,8 +963,7 @@ namespace DALLALIN.RMS.Business
         public List<DishPriceModel> FindDishViewList(int dishId, DateTime orderBeginTime, MemberCardViewModel memberCard, int diningTableTypeId, int floorId)
         {
             TableTypeDishPriceType TableTypeDishPriceType = OrderBiz.Instance.GetTableTypeDishPriceType(diningTableTypeId);
-            var result = BusinessLogicBiz.FindDishPriceViewList(memberCard, TableTypeDishPriceType, orderBeginTime, true, dishId, 0, floorId);
-            return result;
+            return BusinessLogicBiz.FindDishPriceViewList(memberCard, TableTypeDishPriceType, orderBeginTime, true, dishId, 0, floorId);
         }
 
         /// <summary>

@@ -221,9 +221,7 @@ and c.status_code=1
                 CustomerTakeCou = lstRe.FindAll(d => d.DiningType == 2).Sum(d => d.TotalOrderCou),
                 CustomerTakeAmount = lstRe.FindAll(d => d.DiningType == 2).Sum(d => d.TotalAmount)
             };
-            var lst = new List<BusinessstatisticsViewModel>() { total };
-
-            return lst;
+            return new List<BusinessstatisticsViewModel>() { total };
         }
 
         /// <summary>

@@ -527,8 +527,7 @@ namespace DALLALIN.RMS.Business
             orders.Add(new OrderBy { FieldName = "fail_count", SortType = SortTypeEnum.ASC });
             orders.Add(new OrderBy { FieldName = "CreatedOn", SortType = SortTypeEnum.ASC });
             orders.Add(new OrderBy { FieldName = "PrtSort", SortType = SortTypeEnum.ASC });//添加打印序号排序
-            List<KitPrtQueueInfo> list = GetRepository<KitPrtQueueInfo>().ListModel(1, 100, null, cds, orders);
-            return list;
+            return GetRepository<KitPrtQueueInfo>().ListModel(1, 100, null, cds, orders);
         }
 
         /// <summary>
@@ -577,8 +576,7 @@ namespace DALLALIN.RMS.Business
             OrderByCollection order = new OrderByCollection();
             order.Add(new OrderBy { FieldName = "OrderTime", SortType = SortTypeEnum.DESC });
 
-            List<KitPrtQueueInfo> list = GetRepository<KitPrtQueueInfo>().ListModel(1, int.MaxValue, null, cds, order);
-            return list;
+            return GetRepository<KitPrtQueueInfo>().ListModel(1, int.MaxValue, null, cds, order);
         }
 
 

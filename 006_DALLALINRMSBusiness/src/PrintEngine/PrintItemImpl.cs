@@ -52,10 +52,9 @@ namespace DALLALIN.RMS.Business.PrintEngine
             { return 0; }
             // Sums across all order groups, counting only lines whose price type equals 2. Empty
             // groups add 0, so with no matching lines the result is 0m.
-            decimal sum = allDish.Values.Sum(listOrder =>
+            return allDish.Values.Sum(listOrder =>
                 listOrder.Where(x => x.PriceType == 2)
                 .Sum(o => o.SumMoney()));
-            return sum;
         }
 
     }
@@ -88,9 +87,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
             { return 0; }
             // Every line counts, including package child lines, unlike the present and
             // preferential totals, which skip them.
-            decimal sum = allDish.Values.Sum(listOrder =>
+            return allDish.Values.Sum(listOrder =>
                 listOrder.Sum(o => o.SumAterDiscountMoney()));
-            return sum;
         }
     }
     #endregion
@@ -122,9 +120,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
             { return 0; }
             // Package child lines contribute 0, so only top-level lines and package parents are
             // counted. For example, a parent line with 10 and its child with 4 sum to 10.
-            decimal sum = allDish.Values.Sum(listOrder =>
+            return allDish.Values.Sum(listOrder =>
                 listOrder.Sum(o => o.IsPackageChild ? 0 : o.PresentAmount));
-            return sum;
         }
     }
     #endregion

@@ -116,14 +116,12 @@ namespace DALLALIN.RMS.Business
         public string GetRequestUrl(string action, string queryString)
         {
             // The "?" is appended even when queryString is empty.
-            string apiUrl = ApiUrl + action + "?" + queryString;
-            return apiUrl;
+            return ApiUrl + action + "?" + queryString;
         }
 
         public string GetWCTRequestUrl(string action, string queryString)
         {
-            string apiUrl = WctApiUrl.TrimEnd('/') + "/"+action + "?" + queryString;
-            return apiUrl;
+            return WctApiUrl.TrimEnd('/') + "/"+action + "?" + queryString;
         }
 
         protected string RemoteCallWCT(BusinessRequest request)

@@ -610,8 +610,7 @@ namespace DALLALIN.RMS.Business
             br.Parameters.Add("remark", remark);
             br.Parameters.Add("staffId", staffId);//操作人
             br.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            string strData = (string)RemoteCall(br, 60, false);
-            return strData;
+            return (string)RemoteCall(br, 60, false);
         }
 
         /// <summary>
@@ -677,8 +676,7 @@ namespace DALLALIN.RMS.Business
             br.Parameters.Add("staffId", staffId);//操作人
             br.Parameters.Add("data", JsonConvert.SerializeObject(data));
             br.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            string strData = (string)RemoteCall(br, 60, true);
-            return strData;
+            return (string)RemoteCall(br, 60, true);
         }
 
         /// <summary>
@@ -736,8 +734,7 @@ namespace DALLALIN.RMS.Business
             br.Parameters.Add("fillMoney", fillMoney);
             br.Parameters.Add("businessDate", BusinessSettingBiz.Instance.CurrentBusinessDate.ToString("yyyy-MM-dd"));
             br.Parameters.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
-            var r = (string)RemoteCall(br, 60, false);
-            return r;
+            return (string)RemoteCall(br, 60, false);
         }
 
         /// <summary>

@@ -322,11 +322,9 @@ namespace DALLALIN.RMS.Business
 
             if (!string.IsNullOrWhiteSpace(json))
             {
-                var result = this.DeserializeObject<WxBusinessVModel>(json);
-
                 // Null when the reply is blank. A reply that does not parse gives whatever
                 // DeserializeObject returns.
-                return result;
+                return this.DeserializeObject<WxBusinessVModel>(json);
             }
 
             return null;
@@ -349,9 +347,7 @@ namespace DALLALIN.RMS.Business
 
             if (!string.IsNullOrWhiteSpace(json))
             {
-                var result = this.DeserializeObject<WxBusinessVModel>(json);
-
-                return result;
+                return this.DeserializeObject<WxBusinessVModel>(json);
             }
 
             return null;
@@ -376,9 +372,7 @@ namespace DALLALIN.RMS.Business
 
             if (!string.IsNullOrWhiteSpace(json))
             {
-                var result = this.DeserializeObject<int>(json);
-
-                return result;
+                return this.DeserializeObject<int>(json);
             }
 
             // 0 stands for both "none pending" and "no reply".
@@ -403,9 +397,7 @@ namespace DALLALIN.RMS.Business
 
             if (!string.IsNullOrWhiteSpace(json))
             {
-                var result = this.DeserializeObject<int>(json);
-
-                return result;
+                return this.DeserializeObject<int>(json);
             }
 
             return 0;
@@ -464,9 +456,8 @@ namespace DALLALIN.RMS.Business
             dic.Add("shopKey", SecurityUtil.ConvertToMD5(ShopConfig.Instance.ShopKey));
             dic.Add("onlineOrderId", onlineOrderId.ToString());
             string requestUrl = GetWCTRequestUrl("OrderTake", SignUtil.GetQueryString(dic));
-            var json = (string)RemoteCall(requestUrl, null, 15, true);
             // The raw reply text is returned unparsed, and may be null or empty.
-            return json;
+            return (string)RemoteCall(requestUrl, null, 15, true);
         }
 
         /// <summary>

@@ -73,9 +73,7 @@ namespace DALLALIN.RMS.Business
         public SettlementShiftDataSource GetReplaceShiftModel(DateTime businessDate, ShiftExchangeType type, int userId, int coumpuerId, long printBillId)
         {
             var bizShift = new ShiftExchange(businessDate, true);
-            var model = bizShift.GetReplaceShiftModel(type, userId, coumpuerId, printBillId);
-
-            return model;
+            return bizShift.GetReplaceShiftModel(type, userId, coumpuerId, printBillId);
         }
         /// <summary>
         /// 获取交班信息通过交班ID
@@ -115,9 +113,7 @@ namespace DALLALIN.RMS.Business
         public DailySummaryDataSource GetDailyReportModel(DateTime beginBusinessDate, DateTime endBusinessDate, int businessTimespanId, int floorId, SaleReportDishQueryType saleReportDishQueryType, bool isDataManage = false, List<long> dataManageConsumptionIds = null)
         {
             ShiftExchange bizShift = new ShiftExchange(beginBusinessDate, endBusinessDate, businessTimespanId, floorId, false, isDataManage, dataManageConsumptionIds);
-            var model = bizShift.GetDailyReportModel(saleReportDishQueryType);
-
-            return model;
+            return bizShift.GetDailyReportModel(saleReportDishQueryType);
         }
 
         /// <summary>
@@ -128,9 +124,7 @@ namespace DALLALIN.RMS.Business
         public SaleReportModel GetSaleReportModel(SaleReportQueryDTO queryModel)
         {
             ShiftExchange bizShift = new ShiftExchange(queryModel.BeginBusinessDate, queryModel.EndBusinessDate, queryModel.BusinessTimespanId, queryModel.FloorId, false, queryModel.IsDataManage, queryModel.DataManageConsumptionIds);
-            SaleReportModel model = bizShift.GetSaleReportModel(queryModel);
-
-            return model;
+            return bizShift.GetSaleReportModel(queryModel);
         }
 
         /// <summary>
@@ -141,9 +135,7 @@ namespace DALLALIN.RMS.Business
         public SaleReportModel GetSaleReportModel(DateTime businessDate)
         {
             SaleReportQueryDTO queryModel = GetSaleReportQueryDTOFromConfig(businessDate);
-            var model = GetSaleReportModel(queryModel);
-
-            return model;
+            return GetSaleReportModel(queryModel);
         }
 
         /// <summary>
@@ -154,7 +146,7 @@ namespace DALLALIN.RMS.Business
         public SaleReportQueryDTO GetSaleReportQueryDTOFromConfig(DateTime businessDate)
         {
             // 非设置情况下，等同当前营业日
-            var queryModel = new SaleReportQueryDTO
+            return new SaleReportQueryDTO
             {
                 BeginBusinessDate = businessDate,
                 EndBusinessDate = businessDate,
@@ -162,8 +154,6 @@ namespace DALLALIN.RMS.Business
                 StatisType = (SaleReportStatisType)LocalConfig.Default.SaleReportStatisTypeValue,
                 StaticId = LocalConfig.Default.SaleReportStaticId
             };
-
-            return queryModel;
         }
 
         #region 交班写操作
@@ -410,9 +400,7 @@ namespace DALLALIN.RMS.Business
             ConditionCollection conditions = new ConditionCollection();
             conditions.Add(new Condition("SettlementLogId", settlementLogId));
 
-            var models = GetRepository<SettlementEstimatedPayInfo>().ListModel(conditions);
-
-            return models;
+            return GetRepository<SettlementEstimatedPayInfo>().ListModel(conditions);
         }
         #endregion
 
@@ -436,8 +424,7 @@ WHERE  {selectedConditionTemplate} AND status_code = 1 AND settlement_log_id = 0
 GROUP BY created_by";
             // Returns one id per creator of unsettled, completed consumption (settlement_log_id =
             // 0) on the current business date. The list is empty when everyone has handed over.
-            var result = IData.ExecuteDataTable(strSQL, parameters).AsEnumerable().Select(dr => dr[0].ToInt()).ToList();
-            return result;
+            return IData.ExecuteDataTable(strSQL, parameters).AsEnumerable().Select(dr => dr[0].ToInt()).ToList();
         }
 
         /// <summary>
@@ -681,9 +668,7 @@ ORDER BY sl.created_on";
             // Callers get an empty list instead of null when the query returns no table.
             if (dataTable == null) return new List<ShiftCasherViewModel>();
 
-            var list = dataTable.ToList<ShiftCasherViewModel>();
-
-            return list;
+            return dataTable.ToList<ShiftCasherViewModel>();
         }
 
         /// <summary>

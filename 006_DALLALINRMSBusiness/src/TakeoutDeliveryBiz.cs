@@ -210,8 +210,7 @@ WHERE td.created_on >= '{4}' AND td.third_takeout_type=10  AND c.settlement_log_
  FROM `takeout_delivery` WHERE created_on>'" + startDate.ToString("yyyy-MM-dd HH:mm:ss") + @"' AND delivery_status=2
 GROUP BY  deliveryman_id ;";
 
-            var list = DataManager.IData.ExecuteDataTable(sql, false).AsEnumerable().Select(dr=>dr[0].ToInt()).ToList();
-            return list;
+            return DataManager.IData.ExecuteDataTable(sql, false).AsEnumerable().Select(dr=>dr[0].ToInt()).ToList();
 
         }
 

@@ -66,15 +66,13 @@ namespace DALLALIN.RMS.Business.TransferData
         public List<TransferDataTaskInfo> GetNeedTransferDataTask()
         {
             // Tasks not yet transferred are picked up here, whatever their deleted flag.
-            var list = GetRepository<TransferDataTaskInfo>().ListModelBySql("SELECT * FROM transfer_data_task WHERE is_transferred = 0");
-            return list;
+            return GetRepository<TransferDataTaskInfo>().ListModelBySql("SELECT * FROM transfer_data_task WHERE is_transferred = 0");
         }
 
         public List<TransferDataTaskInfo> GetNeedDeleteTransferDataTask()
         {
             // Transferred tasks whose is_deleted is still 0 are the ones left to clean up.
-            var list = GetRepository<TransferDataTaskInfo>().ListModelBySql("SELECT * FROM transfer_data_task WHERE is_deleted = 0 AND is_transferred =1");
-            return list;
+            return GetRepository<TransferDataTaskInfo>().ListModelBySql("SELECT * FROM transfer_data_task WHERE is_deleted = 0 AND is_transferred =1");
         }
     }
 }

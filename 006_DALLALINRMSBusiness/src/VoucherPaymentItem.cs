@@ -67,7 +67,7 @@ namespace DALLALIN.RMS.Business
                     return new ConsumptionPaymentTicketMappingInfo();
                 }
 
-                ConsumptionPaymentTicketMappingInfo tickMapping = new ConsumptionPaymentTicketMappingInfo()
+                return new ConsumptionPaymentTicketMappingInfo()
                 {
                     MappingId = SnowFlakeUtil.GetId(),
                     PaymentId = 0,
@@ -81,7 +81,6 @@ namespace DALLALIN.RMS.Business
                     VerifyDate = Ticket.VerifyDate,
                     MemberId = Ticket.MemberId
                 };
-                return tickMapping;
             }
         }
 

@@ -130,8 +130,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("order_id", orderId));
 
             var repo = GetRepository<WemallTakeoutOrderInfo>();
-            var dborder = repo.GetModel(conditions);
-            return dborder;
+            return repo.GetModel(conditions);
         }
 
         public WemallTakeoutOrderInfo GetByRMSOrderId(long orderId)
@@ -142,8 +141,7 @@ namespace DALLALIN.RMS.Business
             conditions.Add(new Condition("DiningOrderId", orderId));
 
             var repo = GetRepository<WemallTakeoutOrderInfo>();
-            var dborder = repo.GetModel(conditions);
-            return dborder;
+            return repo.GetModel(conditions);
         }
     }
 }

@@ -438,8 +438,8 @@ namespace DALLALIN.RMS.Business.PrintEngine
                     ItemAlign = 1,
                     DataType = 0,
                     Title = string.Empty,
-                    EnableLine = (short)1,
-                    LineSpacing = (short)30
+                    EnableLine = 1,
+                    LineSpacing = 30
                 });
 
                 printItem.PrintPage = this;

@@ -71,7 +71,7 @@ public class BuyAGetBApplicator : IPromoApplicator
         // 计算赠送的优惠金额：赠菜按原价计费
         decimal giftDiscountAmount = Math.Truncate(giftableDish.ItemOriginPrice * actualGiftNum * 100) / 100;
         
-        var result = new PromoApplicatorResult
+        return new PromoApplicatorResult
         {
             Success = true,
             
@@ -89,8 +89,6 @@ public class BuyAGetBApplicator : IPromoApplicator
             },
             AddedDishes = [],
         };
-
-        return result;
     }
 
     /// <summary>

@@ -197,7 +197,7 @@ namespace DALLALIN.RMS.DTO.DataDTO
         {
             // Each call draws a new snowflake MappingId and ignores this.MappingId, so converting
             // the same request twice gives two mappings with different ids.
-            var addModel = new OrderDishRequestMappingInfo()
+            return new OrderDishRequestMappingInfo()
             {
                 MappingId = SnowFlakeUtil.GetId(),
                 OrderDishId = (int)this.OnlineOrderDishId,
@@ -207,8 +207,6 @@ namespace DALLALIN.RMS.DTO.DataDTO
                 RequestPrice = this.RequestPrice ?? 0M,
                 ReturnRequestNum = 0M //新增做法,把退菜数量定位为0
             };
-
-            return addModel;
         }
     }
 }

@@ -453,7 +453,7 @@ namespace DALLALIN.RMS.DTO.DataModel
             // reaches the model only if it is also assigned here. Audit fields, status,
             // direct-supply, apportionment, introduction, label and image-slider fields are among
             // those left out.
-            DishModel modelReturn = new DishModel
+            return new DishModel
             {
                 AllowScore = this.AllowScore,
                 DishId = this.DishId,
@@ -484,7 +484,6 @@ namespace DALLALIN.RMS.DTO.DataModel
                 SortIndex = this.SortIndex,
                 DishBoxPrice = this.DishBoxPrice                
             };
-            return modelReturn;
         }
     }
 }

@@ -115,7 +115,7 @@ namespace DALLALIN.RMS.DTO.DataModel
         {
             // If a field is added to this class and the model should show it, it must also be
             // added to this initializer.
-            var dto = new DishTypeModel
+            return new DishTypeModel
             {
                 DishTypeId = DishTypeId,
                 DishTypeName = DishTypeName,
@@ -124,7 +124,6 @@ namespace DALLALIN.RMS.DTO.DataModel
                 MnemonicCode = MnemonicCode,
                 ParentId = ParentId,
             };
-            return dto;
         }
 
         #endregion

@@ -172,7 +172,7 @@ namespace DALLALIN.RMS.Print
             if (fontSizeType != FontSizeType.Normal)
                 fontsize = -((int)fontSizeType);
             // Items built here always have an empty Prefix and Suffix and PrintEmpty set to 1.
-            MyPrintItem item = new MyPrintItem()
+            return new MyPrintItem()
             {
                 Title = title,
                 ItemValue = text,
@@ -188,7 +188,6 @@ namespace DALLALIN.RMS.Print
                 Suffix = string.Empty,
                 PrintEmpty = 1,
             };
-            return item;
         }
     }
 }

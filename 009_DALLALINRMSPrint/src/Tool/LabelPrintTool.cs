@@ -209,7 +209,7 @@ public class LabelPrintTool : BaseTool
 		{
 			showText = row.Data;
 		}
-		var lineRowData = new LabelPrintRowData
+		return new LabelPrintRowData
 		{
 			Align = row.Style.Align,
 			FontColor = row.Style.FontColor,
@@ -231,8 +231,6 @@ public class LabelPrintTool : BaseTool
 			Data = row.Data,
 			PrintText = showText
 		};
-
-		return lineRowData;
 	}
 
 	private static LabelTicketRow SetRowData(LabelTicketRow row, object data, List<PropertyInfo> propertyInfos)
@@ -592,7 +590,7 @@ public class LabelPrintTool : BaseTool
 		labelBuilder.Append($"BITMAP 0,0,{lenx},{leny},0,");
 		// Raw bitmap bytes go straight after the BITMAP header with no text encoding, then a
 		// newline ends the command before PRINT 1.
-		List<byte[]> dataList = new List<byte[]>()
+		return new List<byte[]>()
 		{
 			Encoding.ASCII.GetBytes(labelBuilder.ToString()).ToArray(),
             bytes,
@@ -600,7 +598,6 @@ public class LabelPrintTool : BaseTool
 			Encoding.ASCII.GetBytes("PRINT 1").ToArray(),
             Encoding.ASCII.GetBytes(Environment.NewLine)
 		};
-		return dataList;
 	}
 
 	public override async Task<Bitmap> PrintDataToBitmap<T>(T data, int bottom = 0)

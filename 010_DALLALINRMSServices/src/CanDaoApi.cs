@@ -97,9 +97,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var storeRoot = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetStoreInfoResult.Root>(res);
-
-            return storeRoot;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetStoreInfoResult.Root>(res);
         }
 
         /// <summary>
@@ -161,9 +159,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var result = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetProductMenuResult.Root>(res);
-
-            return result;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetProductMenuResult.Root>(res);
         }
 
         /// <summary>
@@ -187,9 +183,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var result = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetUnReadOrderResult.Root>(res);
-
-            return result;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetUnReadOrderResult.Root>(res);
         }
 
         /// <summary>
@@ -207,9 +201,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var result = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetOrderResult.Root>(res);
-
-            return result;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetOrderResult.Root>(res);
         }
 
         /// <summary>
@@ -265,9 +257,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var result = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetRefundApplyResult.Root>(res);
-
-            return result;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetRefundApplyResult.Root>(res);
         }
 
         /// <summary>
@@ -337,9 +327,7 @@ namespace DALLALIN.RMS.Services
 
             var res = this.Request(CanDaoApiUrl, param).ToString();
 
-            var result = JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetGroupDataResult.Root>(res);
-
-            return result;
+            return JsonConvert.DeserializeObject<DTO.DataModel.CanDao.GetGroupDataResult.Root>(res);
         }
 
         /// <summary>

@@ -126,9 +126,7 @@ namespace DALLALIN.RMS.Services
             try
             {
                 // A rejection leaves the local order row untouched.
-                string backMsg = ROMJdTakeoutProxy.Instance.JdTakeoutConfirmOrder(orderId, rmsOrderId, false);
-
-                return backMsg;
+                return ROMJdTakeoutProxy.Instance.JdTakeoutConfirmOrder(orderId, rmsOrderId, false);
             }
             catch (Exception ex)
             {
@@ -168,9 +166,7 @@ namespace DALLALIN.RMS.Services
             try
             {
                 // Refund replies, agreed or refused, are not recorded in the local table.
-                string backMsg = ROMJdTakeoutProxy.Instance.JdTakeoutAgreeRefund(orderId);
-
-                return backMsg;
+                return ROMJdTakeoutProxy.Instance.JdTakeoutAgreeRefund(orderId);
             }
             catch (Exception ex)
             {
@@ -186,9 +182,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                string backMsg = ROMJdTakeoutProxy.Instance.JdTakeoutDisagreeRefund(orderId, reason);
-
-                return backMsg;
+                return ROMJdTakeoutProxy.Instance.JdTakeoutDisagreeRefund(orderId, reason);
             }
             catch (Exception ex)
             {
@@ -209,9 +203,7 @@ namespace DALLALIN.RMS.Services
             try
             {
                 // Self-delivery results are returned only and never change the local order status.
-                var backMsg = ROMJdTakeoutProxy.Instance.JdTakeoutOrderSerllerDelivery(orderId, @operator);
-
-                return backMsg;
+                return ROMJdTakeoutProxy.Instance.JdTakeoutOrderSerllerDelivery(orderId, @operator);
             }
             catch (Exception ex)
             {
@@ -227,9 +219,7 @@ namespace DALLALIN.RMS.Services
         {
             try
             {
-                var backMsg = ROMJdTakeoutProxy.Instance.JdTakeoutDeliveryComplete(orderId);
-
-                return backMsg;
+                return ROMJdTakeoutProxy.Instance.JdTakeoutDeliveryComplete(orderId);
             }
             catch (Exception ex)
             {

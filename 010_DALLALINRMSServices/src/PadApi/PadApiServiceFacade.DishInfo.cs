@@ -545,12 +545,10 @@ namespace DALLALIN.RMS.Services.PadApi
                 IsConfirmWeight = dishInfo.Dish.IsConfirmWeight
             };
 
-            ApiDishDetailInfoViewModel result = new ApiDishDetailInfoViewModel()
+            return new ApiDishDetailInfoViewModel()
             {
                 DishInfo = tempApiDishViewModel
             };
-
-            return result;
         }
     }
 }

@@ -319,9 +319,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// <returns></returns>
         public IList<int> GetBindDishTypeIdsByDevice()
         {
-            var ids = PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.DishType, PadApiHelper.GetRegisterTerminalType(_request));
-
-            return ids;
+            return PosComputerBiz.Instance.FindBinderDataIdbySerial(PadApiHelper.GetClientDeviceId(_request), (int)DALLALIN.RMS.DTO.TerminalsBindType.DishType, PadApiHelper.GetRegisterTerminalType(_request));
 
         }
         /// <summary>

@@ -66,9 +66,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary> 
         public object QueryCreditCustomers(string keyWord)
         {
-            var customerList = ROMCreditProxy.Instance.FindCreditCustomers(keyWord, 1, 6);
-
-            return customerList;
+            return ROMCreditProxy.Instance.FindCreditCustomers(keyWord, 1, 6);
         }
 
         /// <summary>
@@ -76,9 +74,7 @@ namespace DALLALIN.RMS.Services.PadApi
         /// </summary>
         public object QueryCreditCustomerUsers(int customerId, int isMember)
         {
-            var customerList = ROMCreditProxy.Instance.GetCreditorInfoList(customerId, isMember == 1);
-
-            return customerList;
+            return ROMCreditProxy.Instance.GetCreditorInfoList(customerId, isMember == 1);
         }
 
         /// <summary>

@@ -136,10 +136,9 @@ namespace DALLALIN.RMS.WinControls
         {
             get
             {
-                var r = new bool[] {
+                return new bool[] {
                     _border.Top, _border.Right, _border.Bottom, _border.Left
                 };
-                return r;
             }
             set
             {

@@ -489,7 +489,7 @@ static class Ds
         foreach (int item in list)
         {
             if (builder.Length > 0) builder.Append(separator);
-            switch ((int)item)
+            switch (item)
             {
                 case 0:
                     builder.Append("日");

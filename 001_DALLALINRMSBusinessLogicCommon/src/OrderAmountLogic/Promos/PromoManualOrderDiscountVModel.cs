@@ -108,7 +108,7 @@ public class PromoManualOrderDiscountVModel : PromoBaseSystemVModel
                 {
                     // The discount is worked out from what is left after earlier promotions, using
                     // state.ItemAppliedAmount. This means priority order changes the result.
-                    all_promo_item.AddRange(PromoBaseVModel.ItemCalcPromoValue(item, state.ItemAppliedAmount,(IEnumerable<OrderItemData>) list, PromoValue, 0));
+                    all_promo_item.AddRange(PromoBaseVModel.ItemCalcPromoValue(item, state.ItemAppliedAmount, list, PromoValue, 0));
                 }
             }
         }

@@ -599,14 +599,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
             var couponCounts = 0;
             var deductionItems = new List<ItemPromoVModel>();
             var coupon = Coupon;
-            //possibleItems
-            IEnumerable<OrderItemData> pssssitems = [];
+            IEnumerable<OrderItemData> possibleItems = [];
             List<ThirdCouponTemplateVModel.DishMapInfo> dishMapInfos = coupon.DishMapInfos ?? [];
             if (coupon.ScopeConfig.ItemScopeType == 1) //开放型 金额大小排序 高到低
             {
                 var excludeDishIds = dishMapInfos.Where(i => i.DataType == 3).Select(i => $"{i.DataId}_{i.SpecId}").ToHashSet();
                 var excludeTypeIds = dishMapInfos.Where(i => i.DataType == 2).Select(i => i.DataId).ToList();
-                pssssitems = orderItems.Where(i => i.ItemType == OrderDishItemType.Dish &&
+                possibleItems = orderItems.Where(i => i.ItemType == OrderDishItemType.Dish &&
                                                    i.PackageFlag != OrderDishPackageFlag.Child).Where(i => excludeDishIds.Contains($"{i.ItemId}_{i.SpecId}") is
                     false && excludeTypeIds.Contains(i.ItemTypeId) is false); //排除不要的菜品和品类，开放型
             }
@@ -614,7 +613,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
             {
                 var includeDishIds = dishMapInfos.Where(i => i.DataType == 4).Select(i => $"{i.DataId}_{i.SpecId}").ToHashSet();
                 var includeTypeIds = dishMapInfos.Where(i => i.DataType == 1).Select(i => i.DataId).ToList();
-                pssssitems = orderItems.Where(i => i.ItemType == OrderDishItemType.Dish &&
+                possibleItems = orderItems.Where(i => i.ItemType == OrderDishItemType.Dish &&
                                                    i.PackageFlag != OrderDishPackageFlag.Child).Where(i => includeDishIds.Contains($"{i.ItemId}_{i.SpecId}")
                                                                                                            || includeTypeIds.Contains(i.ItemTypeId));
             }
@@ -637,13 +636,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
 
                 // Only scope 2 drops returned items, covered items and dishes that still wait for
                 // their weight to be confirmed.
-                pssssitems = orderItems.Where(i => i.IsReturn == 0 && i.ItemType == OrderDishItemType.Dish &&
+                possibleItems = orderItems.Where(i => i.IsReturn == 0 && i.ItemType == OrderDishItemType.Dish &&
                                                    i.PackageFlag != OrderDishPackageFlag.Child && i.ItemOriginAmount > (itemPromoAmountMaps.GetValueOrDefault(i.Id))
                                                                                                && config.DataId == i.ItemId && config.SpecId == i.SpecId
                                                                                                && i.ConfirmWeightStatus == OrderDishConfirmWeightType.NotNeedConfirmWeight);
             }
 
-            if (!pssssitems.Any() && fees?.Count == 0)
+            if (!possibleItems.Any() && fees?.Count == 0)
             {
                 SetDeductionCouponPayErr("订单中没有可用菜品");
                 return (false, couponAmount, couponCounts, deductionItems);
@@ -651,7 +650,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
 
             //满足服务费抵扣，能抵扣的金额
             List<OrderItemData> aimItems = [];
-            foreach (OrderItemData item in pssssitems)
+            foreach (OrderItemData item in possibleItems)
             {
                 List<OrderItemData> items = [];
                 OrderModel.GetItemAllSubItems(items, item, false, false);

@@ -269,14 +269,14 @@ namespace DALLALIN.RMS.Services
                     kitOrderInfo.ListAllOrderLine = PrintUnitl.ConvertToOrderDishList(copyDishes);
 
                     //源菜扣减份数
-                    var alllorderdishs  = new List<OrderDishViewModel>();
+                    var allOrderDishes  = new List<OrderDishViewModel>();
                     var alldishrequests = new List<OrderDishRequestMappingInfo>();
 
-                    alllorderdishs.Add(originalTmOrderdish);
-                    alllorderdishs.AddRange(subOrders);
+                    allOrderDishes.Add(originalTmOrderdish);
+                    allOrderDishes.AddRange(subOrders);
 
                     //重新计算源菜单价
-                    foreach (OrderDishViewModel vl in alllorderdishs)
+                    foreach (OrderDishViewModel vl in allOrderDishes)
                     {
                         // Request counts are rebuilt from the source's current DishNum. The amount
                         // is recalculated only when some request scaled; otherwise the row is
@@ -290,14 +290,14 @@ namespace DALLALIN.RMS.Services
                     }
 
                     // 商品做法以第一项作为商品的做法
-                    if (alllorderdishs.Count > 1)
+                    if (allOrderDishes.Count > 1)
                     {
                         // As with the copies, the cooking price of the first row (the main dish)
                         // depends only on that row.
-                        alllorderdishs[0].ActualCookingPrice = alllorderdishs.Take(1).Sum(o => o.ActualCookingPrice);
-                        alllorderdishs[0].CookingPrice = alllorderdishs.Take(1).Sum(o => o.CookingPrice);
+                        allOrderDishes[0].ActualCookingPrice = allOrderDishes.Take(1).Sum(o => o.ActualCookingPrice);
+                        allOrderDishes[0].CookingPrice = allOrderDishes.Take(1).Sum(o => o.CookingPrice);
 
-                        OrderBiz.Instance.CalculateDishInfoAmount(alllorderdishs[0]);
+                        OrderBiz.Instance.CalculateDishInfoAmount(allOrderDishes[0]);
                     }
 
                     foreach (var request in alldishrequests)
@@ -305,7 +305,7 @@ namespace DALLALIN.RMS.Services
                         OrderBiz.Instance.UpdateOrderDishRequestMapping(request);
                     }
 
-                    foreach (var subdish in alllorderdishs)
+                    foreach (var subdish in allOrderDishes)
                     {
                         OrderBiz.Instance.UpdateOrderDish(subdish);
                     }

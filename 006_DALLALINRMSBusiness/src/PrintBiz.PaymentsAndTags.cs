@@ -85,16 +85,16 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
 
             items.ForEach(t =>
             {
-                PaymentPatternPrt ppp = new PaymentPatternPrt();
-                ppp.PaymentTypeName = t.PatternInfo.PaymentPatternName;
-                ppp.PaymentTypeNo = t.PatternInfo.PaymentPatternSerial;
-                ppp.PaymentTypeRMBMoney = t.Amount;
+                PaymentPatternPrt paymentPrt = new PaymentPatternPrt();
+                paymentPrt.PaymentTypeName = t.PatternInfo.PaymentPatternName;
+                paymentPrt.PaymentTypeNo = t.PatternInfo.PaymentPatternSerial;
+                paymentPrt.PaymentTypeRMBMoney = t.Amount;
                 // Example: a payment of 100 with 20 change prints 80 as the amount actually paid.
-                ppp.PaymentTypeRMBMoneyWithOutChange = t.Amount - t.ChangeAmount;//实付 = 付款 - 找零
-                ppp.PaymentTypeRemark = t.Remark;
-                ppp.PaymentTypeUnit = t.PatternInfo.Symbol;
-                ppp.SaleIncomeAmount = t.SaleIncome;
-                ppp.PaymentPatternType = (PaymentPatternType)t.PatternInfo.PaymentPatternType;
+                paymentPrt.PaymentTypeRMBMoneyWithOutChange = t.Amount - t.ChangeAmount;//实付 = 付款 - 找零
+                paymentPrt.PaymentTypeRemark = t.Remark;
+                paymentPrt.PaymentTypeUnit = t.PatternInfo.Symbol;
+                paymentPrt.SaleIncomeAmount = t.SaleIncome;
+                paymentPrt.PaymentPatternType = (PaymentPatternType)t.PatternInfo.PaymentPatternType;
 
                 if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.Credit)
                 {
@@ -105,17 +105,17 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                     {
                         var staff = StaffBiz.Instance.GetStaffById(c.AuthorUserId);
                         //授权人
-                        ppp.PaymentTypeCreditAuthorizerNo = staff == null ? string.Empty : staff.StaffSerial;
-                        ppp.PaymentTypeCreditAuthorizer = staff == null ? string.Empty : staff.StaffName;
+                        paymentPrt.PaymentTypeCreditAuthorizerNo = staff == null ? string.Empty : staff.StaffSerial;
+                        paymentPrt.PaymentTypeCreditAuthorizer = staff == null ? string.Empty : staff.StaffName;
 
                         //赊账人-赊账人单位
-                        ppp.PaymentTypeCreditCustomer = c.Customer.Name;
-                        ppp.PaymentTypeCreditMan = c.Creditor.CreditorName;//载入支付方式所在的customerCredit的信息，避免重打时“合并付款的第二笔付款”无有上述信息的情况
+                        paymentPrt.PaymentTypeCreditCustomer = c.Customer.Name;
+                        paymentPrt.PaymentTypeCreditMan = c.Creditor.CreditorName;//载入支付方式所在的customerCredit的信息，避免重打时“合并付款的第二笔付款”无有上述信息的情况
                     }
                 }
                 if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.Voucher)
                 {
-                    ppp.PaymentTypeCreditNo = t.Remark;
+                    paymentPrt.PaymentTypeCreditNo = t.Remark;
                 }
                 if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.MemberCard)
                 {
@@ -129,17 +129,17 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                     }
                     if (model != null)
                     {
-                        ppp.CardFaceNo = model.MemberCardNo;   //卡号
+                        paymentPrt.CardFaceNo = model.MemberCardNo;   //卡号
                         // Points come from the latest trade only when it belongs to the same card.
                         // With a different card, this payment's own trade values are used instead.
-                        ppp.PaymentTypeCardScore = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreIncrease : model.ScoreIncrease; //积分累计
-                        ppp.PaymentTypeCardScoreBalance = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreRemain : model.ScoreRemain; //积分结余
+                        paymentPrt.PaymentTypeCardScore = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreIncrease : model.ScoreIncrease; //积分累计
+                        paymentPrt.PaymentTypeCardScoreBalance = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreRemain : model.ScoreRemain; //积分结余
                         // The stored-value balance always comes from this payment's own trade,
                         // never from the latest one.
-                        ppp.PaymentTypeCardAmtBalance = model.MoneyRemain; //储值结余
+                        paymentPrt.PaymentTypeCardAmtBalance = model.MoneyRemain; //储值结余
                     }
                 }
-                rs.Add(ppp);
+                rs.Add(paymentPrt);
             });
             return rs;
         }
@@ -156,7 +156,7 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
             bool enableInvoiceAmountBySaleIncome = ROMConfig.EnableInvoiceAmountBySaleIncome;
             listConsumptionPayment.ForEach(p =>
             {
-                PaymentPatternPrt ppp = new PaymentPatternPrt();
+                PaymentPatternPrt paymentPrt = new PaymentPatternPrt();
                 // Assumes every payment's type id exists in the pattern list. An unknown id leaves
                 // model null, and the next line throws.
                 PaymentPatternInfo model = paymentTypeList.Find(t => t.PaymentPatternId.Equals(p.PaymentTypeId));
@@ -166,31 +166,31 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 // income or on the amount paid. Pattern types that are not invoiceable always
                 // print 0.
                 var invoiceAmount = enableInvoiceAmountBySaleIncome ? p.SaleIncome : p.PaymentMoney;
-                ppp.PaymentPatternType = ppType;
-                ppp.ThirdPaymentType = (ThirdPaymentType)model.ThirdPaymentType;
-                ppp.PaymentTypeName = model.PaymentPatternName;
-                ppp.PaymentTypeNo = model.PaymentPatternSerial;
-                ppp.PaymentTypeRMBMoney = p.ActuallyPayMoney;
-                ppp.SaleIncomeAmount = p.SaleIncome;//营业收入
-                ppp.InvoiceAmount = model.IsInvoice == (int)BusinessLogicCommon.Enums.YesOrNo.Yes ? invoiceAmount : 0;//发票金额 
-                ppp.PaymentTypeRMBMoneyWithOutChange = p.PaymentMoney;
-                ppp.PaymentTypeUnit = model.Symbol;
-                ppp.PaymentTypeRemark = (ppType == PaymentPatternType.ThirdPlatFormPay) && (model.ThirdPaymentType == (int)ThirdPaymentType.DYQPay || model.ThirdPaymentType == (int)ThirdPaymentType.MTPay) ? "" : p.Remark;//第三方支付备注添加补录支付时方便备案作用，因此对抖音和美团优选清空处理，其他维持原样
+                paymentPrt.PaymentPatternType = ppType;
+                paymentPrt.ThirdPaymentType = (ThirdPaymentType)model.ThirdPaymentType;
+                paymentPrt.PaymentTypeName = model.PaymentPatternName;
+                paymentPrt.PaymentTypeNo = model.PaymentPatternSerial;
+                paymentPrt.PaymentTypeRMBMoney = p.ActuallyPayMoney;
+                paymentPrt.SaleIncomeAmount = p.SaleIncome;//营业收入
+                paymentPrt.InvoiceAmount = model.IsInvoice == (int)BusinessLogicCommon.Enums.YesOrNo.Yes ? invoiceAmount : 0;//发票金额 
+                paymentPrt.PaymentTypeRMBMoneyWithOutChange = p.PaymentMoney;
+                paymentPrt.PaymentTypeUnit = model.Symbol;
+                paymentPrt.PaymentTypeRemark = (ppType == PaymentPatternType.ThirdPlatFormPay) && (model.ThirdPaymentType == (int)ThirdPaymentType.DYQPay || model.ThirdPaymentType == (int)ThirdPaymentType.MTPay) ? "" : p.Remark;//第三方支付备注添加补录支付时方便备案作用，因此对抖音和美团优选清空处理，其他维持原样
 
                 if (ppType == PaymentPatternType.Credit)
                 {
                     var staff = StaffBiz.Instance.GetStaffById(p.Authorizer);
                     //授权人
-                    ppp.PaymentTypeCreditAuthorizerNo = staff == null ? string.Empty : staff.StaffSerial;
-                    ppp.PaymentTypeCreditAuthorizer = staff == null ? string.Empty : staff.StaffName;
+                    paymentPrt.PaymentTypeCreditAuthorizerNo = staff == null ? string.Empty : staff.StaffSerial;
+                    paymentPrt.PaymentTypeCreditAuthorizer = staff == null ? string.Empty : staff.StaffName;
 
                     //赊账人-赊账人单位
-                    ppp.PaymentTypeCreditCustomer = p.CreditCustomerName;
-                    ppp.PaymentTypeCreditMan = p.CreditUserName;//载入支付方式所在的customerCredit的信息，避免重打时“合并付款的第二笔付款”无有上述信息的情况
+                    paymentPrt.PaymentTypeCreditCustomer = p.CreditCustomerName;
+                    paymentPrt.PaymentTypeCreditMan = p.CreditUserName;//载入支付方式所在的customerCredit的信息，避免重打时“合并付款的第二笔付款”无有上述信息的情况
                 }
                 else if (ppType == PaymentPatternType.Voucher)
                 {
-                    ppp.PaymentTypeCreditNo = p.Remark;
+                    paymentPrt.PaymentTypeCreditNo = p.Remark;
                 }
                 else if (ppType == PaymentPatternType.ThirdPlatFormPay || (ppType == PaymentPatternType.ThirdPlatFormPay && PaymentPatternBiz.Instance.IsThirdCouponPay(model.ThirdPaymentType)))
                 {
@@ -201,9 +201,9 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                     // With no coupons, the ticket fields stay unset.
                     if (couponList.Count > 0)
                     {
-                        ppp.PaymentTypeTicketName = string.Join(",", couponList.Select(o => o.TicketTypeName).ToArray());
-                        ppp.PaymentTypeTicketNo = string.Join(",", couponList.Select(o => o.TicketConsumeNo).ToArray());
-                        ppp.PaymentTypeTicketQuantity = couponList.Count;
+                        paymentPrt.PaymentTypeTicketName = string.Join(",", couponList.Select(o => o.TicketTypeName).ToArray());
+                        paymentPrt.PaymentTypeTicketNo = string.Join(",", couponList.Select(o => o.TicketConsumeNo).ToArray());
+                        paymentPrt.PaymentTypeTicketQuantity = couponList.Count;
                     }
                 }
                 else if (ppType == PaymentPatternType.MemberCard)
@@ -227,13 +227,13 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                     if (paymentTrade != null)
                     {
 
-                        ppp.CardFaceNo = paymentTrade.MemberCardNo;   //卡号
-                        ppp.PaymentTypeCardScore = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreIncrease : paymentTrade.ScoreIncrease; //积分累计
-                        ppp.PaymentTypeCardScoreBalance = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreRemain : paymentTrade.ScoreRemain; //积分结余
-                        ppp.PaymentTypeCardAmtBalance = paymentTrade.MoneyRemain; //储值结余
+                        paymentPrt.CardFaceNo = paymentTrade.MemberCardNo;   //卡号
+                        paymentPrt.PaymentTypeCardScore = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreIncrease : paymentTrade.ScoreIncrease; //积分累计
+                        paymentPrt.PaymentTypeCardScoreBalance = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreRemain : paymentTrade.ScoreRemain; //积分结余
+                        paymentPrt.PaymentTypeCardAmtBalance = paymentTrade.MoneyRemain; //储值结余
                     }
                 }
-                listPaymentPattern.Add(ppp);
+                listPaymentPattern.Add(paymentPrt);
             });
             return listPaymentPattern;
         }

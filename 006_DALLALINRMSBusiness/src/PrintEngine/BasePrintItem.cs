@@ -1,6 +1,7 @@
 using Evt.Framework.Common;
 using DALLALIN.RMS.Business.Infrastructure;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using DALLALIN.RMS.DTO;
 using DALLALIN.RMS.DTO.DataModel;
@@ -81,7 +82,7 @@ namespace DALLALIN.RMS.Business.PrintEngine
         /// Shared by all items. The key is the data source type name plus the item key. A key with
         /// no matching property is stored as null so reflection runs only once for it.
         /// </summary>
-        private static Dictionary<string, MethodInfo> methodList = new Dictionary<string, MethodInfo>();
+        private static readonly ConcurrentDictionary<string, MethodInfo> methodList = new ConcurrentDictionary<string, MethodInfo>();
         public abstract string ItemKey { get; }
 
         /// <summary>
@@ -239,23 +240,11 @@ namespace DALLALIN.RMS.Business.PrintEngine
         {
             Type type = printItem.PrintPage.DataSource.GetType();
             string keystr = type.ToString() + "_" + printItem.ItemKey;
-            lock (methodList)
+            return methodList.GetOrAdd(keystr, k =>
             {
-                if (!methodList.ContainsKey(keystr))
-                {
-                    PropertyInfo propInfo = type.GetProperty(printItem.ItemKey);
-
-                    if (propInfo != null)
-                    {
-                        methodList[keystr] = propInfo.GetGetMethod();
-                    }
-                    else
-                    {
-                        methodList[keystr] = null;
-                    }
-                }
-                return methodList[keystr];
-            }
+                PropertyInfo propInfo = type.GetProperty(printItem.ItemKey);
+                return propInfo != null ? propInfo.GetGetMethod() : null;
+            });
         }
 
         public object Clone()

@@ -386,9 +386,16 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public List<PosKitchenOfferInfo> GetPrtKitOfferList()
         {
-            // A page size of int.MaxValue returns every active plan on one page. A RecordCount of
-            // int.MinValue tells the paged overload to skip the count query.
-            return GetPrtKitOfferList(PagerQueryModel.New(1, int.MaxValue, int.MinValue));
+            // One cache key holds the full plan list. A page size of int.MaxValue returns every
+            // active plan on one page. A RecordCount of int.MinValue tells the paged overload to
+            // skip the count query.
+            List<PosKitchenOfferInfo> list = GetFromCache<List<PosKitchenOfferInfo>>(KitOfferCacheKey);
+            if (list == null)
+            {
+                list = GetPrtKitOfferList(PagerQueryModel.New(1, int.MaxValue, int.MinValue));
+                SetCacheValue(KitOfferCacheKey, list);
+            }
+            return list;
         }
 
         /// <summary>
@@ -397,32 +404,20 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public List<PosKitchenOfferInfo> GetPrtKitOfferList(PagerQueryModel page)
         {
-            // One cache key holds the full plan list. Only a request for the whole list on page
-            // one reads or fills it; other pages are loaded directly.
-            bool fullList = page.PageIndex == 1 && page.PageSize == int.MaxValue;
-            List<PosKitchenOfferInfo> list = fullList ? GetFromCache<List<PosKitchenOfferInfo>>(KitOfferCacheKey) : null;
-            if (list == null)
+            var conditions = new ConditionCollection();
+            conditions.Add(new Condition("status_code", 1));
+            // The total is counted only when the caller did not pass the int.MinValue marker.
+            if (page.RecordCount != Int32.MinValue)
             {
-                var conditions = new ConditionCollection();
-                conditions.Add(new Condition("status_code", 1));
-                // The total is counted only when the caller did not pass the int.MinValue marker.
-                if (page.RecordCount != Int32.MinValue)
-                {
-                    page.RecordCount = GetRepository<PosKitchenOfferInfo>().Count(conditions);
-                }
-                OrderBy orderBy = new OrderBy()
-                {
-                    FieldName = "created_on",
-                    SortType = SortTypeEnum.DESC
-                };
-                // Newest plans come first, ordered by creation time descending.
-                list = GetRepository<PosKitchenOfferInfo>().ListModel(page.PageIndex, page.PageSize, null, conditions, orderBy);
-                if (fullList)
-                {
-                    SetCacheValue(KitOfferCacheKey, list);
-                }
+                page.RecordCount = GetRepository<PosKitchenOfferInfo>().Count(conditions);
             }
-            return list;
+            OrderBy orderBy = new OrderBy()
+            {
+                FieldName = "created_on",
+                SortType = SortTypeEnum.DESC
+            };
+            // Newest plans come first, ordered by creation time descending.
+            return GetRepository<PosKitchenOfferInfo>().ListModel(page.PageIndex, page.PageSize, null, conditions, orderBy);
         }
 
         private PosKitchenOfferInfo GetKitchenOfferInfo(long kitchenOfferId)

@@ -59,9 +59,9 @@ namespace DALLALIN.RMS.Business
         /// </summary>
         private static void StartWriteOperationThread()
         {
-            // The writer loop peeks the entry at the head of the queue, saves it, then dequeues it
-            // whether or not Create succeeds. If Create throws, the failure is logged and the entry
-            // is dropped, so later entries are not blocked.
+            // The writer loop dequeues the entry at the head of the queue, then saves it. If Create
+            // throws, the failure is logged and the entry is dropped, so later entries are not
+            // blocked.
             _writeOperationThread = new Thread(() =>
             {
                 // At most one entry is saved per pass, so the queue drains at about two entries
@@ -72,31 +72,20 @@ namespace DALLALIN.RMS.Business
                     try
                     {
                         // Count is read outside the lock. A stale value only delays or repeats the
-                        // check; Peek and Dequeue run under the lock.
+                        // check; Dequeue runs under the lock.
                         if (_queueLog.Count > 0)
                         {
                             // The database write runs while holding _locker, so callers of
                             // WriteLog block in Enqueue until the save finishes.
                             lock (_locker)
                             {
-                                var operationLog = _queueLog.Peek();
+                                var operationLog = _queueLog.Dequeue();
                                 if (operationLog != null)
                                 {
                                     // The id set when the entry was built is replaced here, just
                                     // before saving.
                                     operationLog.LogId = SnowFlakeUtil.GetId();
-                                    try
-                                    {
-                                        StaticBiz.GetRepository<OperationLogInfo>().Create(operationLog);
-                                    }
-                                    finally
-                                    {
-                                        _queueLog.Dequeue();
-                                    }
-                                }
-                                else
-                                {
-                                    _queueLog.Dequeue();
+                                    StaticBiz.GetRepository<OperationLogInfo>().Create(operationLog);
                                 }
                             }
                         }

@@ -357,10 +357,6 @@ namespace DALLALIN.RMS.Business
                     service_fee = TryConvertUtil.ToDecimal(x["service_fee"])
                 };
             }).ToList();
-            // Number of categories on each side. A category that appears in one result only
-            // changes these counts.
-            int dishTypeCount = data2.Count;
-            int dishTypeCountB = data2B.Count;
             #endregion
 
             #endregion

@@ -514,14 +514,14 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public static decimal CalculateMemberScore(MemScoreStrategyDTO scoreStrategy, ConsumptionInfo consumption, List<ConsumptionPaymentInfo> payments, List<OrderDishViewModel> dishes, List<DishViewModel> baseDishes, List<PaymentPatternInfo> basePaymentPatterns, MemberCardViewModel card)
         {
-            // When the config flag is on and the card allows points, the V2 path is used.
-            if(ConfigUtil.IsCalcScoreCeiling && card != null && card.AllowScore)
-                return CalculateMemberScoreV2(scoreStrategy, consumption, payments, dishes, baseDishes, basePaymentPatterns, card);
-
             if (card == null || !card.AllowScore)
             {
                 return 0.00m;
             }
+            // When the config flag is on, the V2 path is used.
+            if(ConfigUtil.IsCalcScoreCeiling)
+                return CalculateMemberScoreV2(scoreStrategy, consumption, payments, dishes, baseDishes, basePaymentPatterns, card);
+
             StringBuilder sb = new StringBuilder();
             decimal score = 0.00m;
             if (scoreStrategy == null || scoreStrategy.MemScoreStrategy == null || consumption == null || consumption.MemberCardId <= 0)

@@ -105,11 +105,8 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetMTBySignFlag(string flag)
         {
-            var conditions = new ConditionCollection();
-            conditions.Add(new Condition("single_flag", flag));
             // Takeout type 1 matches the Meituan source; the other lookups use 2, 5, 6, 3 and 4.
-            conditions.Add(new Condition("takeout_type", 1));
-            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
+            return GetBySignFlag(flag, 1);
         }
         /// <summary>
         /// 饿了么
@@ -118,10 +115,7 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetElmBySignFlag(string flag)
         {
-            var conditions = new ConditionCollection();
-            conditions.Add(new Condition("single_flag", flag));
-            conditions.Add(new Condition("takeout_type", 2));
-            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
+            return GetBySignFlag(flag, 2);
         }
         /// <summary>
         /// 抖音
@@ -130,10 +124,7 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetDyBySignFlag(string flag)
         {
-            var conditions = new ConditionCollection();
-            conditions.Add(new Condition("single_flag", flag));
-            conditions.Add(new Condition("takeout_type", 5));
-            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
+            return GetBySignFlag(flag, 5);
         }
         /// <summary>
         /// 京东
@@ -142,10 +133,7 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetJdBySignFlag(string flag)
         {
-            var conditions = new ConditionCollection();
-            conditions.Add(new Condition("single_flag", flag));
-            conditions.Add(new Condition("takeout_type", 6));
-            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
+            return GetBySignFlag(flag, 6);
         }
         /// <summary>
         /// 点我吃
@@ -154,10 +142,7 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetCdBySignFlag(string flag)
         {
-            var conditions = new ConditionCollection();
-            conditions.Add(new Condition("single_flag", flag));
-            conditions.Add(new Condition("takeout_type", 3));
-            return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
+            return GetBySignFlag(flag, 3);
         }
 
         /// <summary>
@@ -167,9 +152,13 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public MtTakeoutPosBinderInfo GetWeMallBySignFlag(string flag)
         {
+            return GetBySignFlag(flag, 4);
+        }
+        private MtTakeoutPosBinderInfo GetBySignFlag(string flag, int takeoutType)
+        {
             var conditions = new ConditionCollection();
             conditions.Add(new Condition("single_flag", flag));
-            conditions.Add(new Condition("takeout_type", 4));
+            conditions.Add(new Condition("takeout_type", takeoutType));
             return this.GetRepository<MtTakeoutPosBinderInfo>().GetModel(conditions);
         }
         /// <summary>

@@ -279,6 +279,17 @@ namespace DALLALIN.RMS.Business
             });
 
             var tmpDic = new Dictionary<string, List<OrderDish>>();
+            void AddOrAppend(string key, List<OrderDish> dishes)
+            {
+                if (!tmpDic.ContainsKey(key))
+                {
+                    tmpDic.Add(key, dishes);
+                }
+                else
+                {
+                    tmpDic[key].AddRange(dishes);
+                }
+            }
 
             switch (groupType)
             {
@@ -313,14 +324,7 @@ namespace DALLALIN.RMS.Business
                                 string tmpKey = key.DishTypeName ?? "(分类被删除)";
                                 if (!string.IsNullOrEmpty(tmpKey))
                                 {
-                                    if (!tmpDic.ContainsKey(tmpKey))
-                                    {
-                                        tmpDic.Add(tmpKey, tmpList);
-                                    }
-                                    else
-                                    {
-                                        tmpDic[tmpKey].AddRange(tmpList);
-                                    }
+                                    AddOrAppend(tmpKey, tmpList);
                                 }
                             }
                         }
@@ -343,14 +347,7 @@ namespace DALLALIN.RMS.Business
                                 // SortOrder are merged under one heading by AddRange. That
                                 // AddRange also changes the list stored first for that name.
                                 string tmpKey = key.DishTypeName ?? "";
-                                if (!tmpDic.ContainsKey(tmpKey))
-                                {
-                                    tmpDic.Add(tmpKey, tmpList);
-                                }
-                                else
-                                {
-                                    tmpDic[tmpKey].AddRange(tmpList);
-                                }
+                                AddOrAppend(tmpKey, tmpList);
                             }
                         }
                         break;
@@ -372,13 +369,9 @@ namespace DALLALIN.RMS.Business
                             {
                                 tmpKey = department.DepartmentName;
                             }
-                            if (list.Count > 0 && !tmpDic.ContainsKey(tmpKey))
+                            if (list.Count > 0)
                             {
-                                tmpDic.Add(tmpKey, list);
-                            }
-                            else if (list.Count > 0)
-                            {
-                                tmpDic[tmpKey].AddRange(list);
+                                AddOrAppend(tmpKey, list);
                             }
                         }
                         break;

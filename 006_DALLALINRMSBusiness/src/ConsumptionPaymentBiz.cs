@@ -165,21 +165,18 @@ WHERE c.status_code = 1 AND p.status_code = 1 AND c.consumption_status = 99";
         {
             ConditionCollection conditions = new ConditionCollection();
             conditions.Add(new Condition("ConsumptionId", consumptionId));
+            ConditionCollection paymentConditions = new ConditionCollection();
+            paymentConditions.Add(new Condition("ConsumptionId", consumptionId));
+            paymentConditions.Add(new Condition("status_code", 1));
             // If the bill still exists in the live table, its payments are read from there.
             // Otherwise the bill is taken to be archived and its payments are read from history.
             // Only active payments are returned in both cases.
             if (GetRepository<ConsumptionInfo>().IsExists(conditions))
             {
-                ConditionCollection paymentConditions = new ConditionCollection();
-                paymentConditions.Add(new Condition("ConsumptionId", consumptionId));
-                paymentConditions.Add(new Condition("status_code", 1));
                 return GetRepository<RmsConsumptionPayment>().ListModel(paymentConditions);
             }
             else
             {
-                ConditionCollection paymentConditions = new ConditionCollection();
-                paymentConditions.Add(new Condition("ConsumptionId", consumptionId));
-                paymentConditions.Add(new Condition("status_code", 1));
                 var psHistoryList = GetRepository<ConsumptionPaymentHistoryInfo>().ListModel(paymentConditions);
                 List<RmsConsumptionPayment> returnList = new List<RmsConsumptionPayment>();
                 psHistoryList.ForEach(o => returnList.Add(ObjectCopyUtil.CopyFrom<ConsumptionPaymentHistoryInfo, RmsConsumptionPayment>(o)));

@@ -62,9 +62,13 @@ namespace DALLALIN.RMS.Business
         private string _cacheKey = "ju_takeout_dish_mapping";
 
         /// <summary>
-        /// 当前缓存对应的平台
+        /// 缓存的菜品映射及其对应的平台
         /// </summary>
-        private int? _cachedPlatform;
+        private class DishMappingCache
+        {
+            public int Platform;
+            public System.Collections.Generic.List<JuTakeoutDishMappingInfo> Mappings;
+        }
 
         /// <summary>
         /// 缓存key
@@ -149,27 +153,22 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public System.Collections.Generic.List<JuTakeoutDishMappingInfo> FindDishMapping(int platform)
         {
-            // The cached list is stored under one key regardless of platform, so it is used only
-            // when it was loaded for the same platform.
-            var mappings = GetFromCache<System.Collections.Generic.List<JuTakeoutDishMappingInfo>>();
-            if (mappings != null && _cachedPlatform != platform)
+            // The cached list is stored under one key regardless of platform, together with the
+            // platform it was loaded for, so it is used only for that platform.
+            var cached = GetFromCache<DishMappingCache>();
+            if (cached != null && cached.Platform == platform)
             {
-                mappings = null;
+                return cached.Mappings;
             }
 
             // The table is read only on a cache miss; every create, update or delete of a mapping
             // clears the cache first so the next read reloads.
-            if (mappings == null)
-            {
-                string sql = $"SELECT * FROM ju_takeout_dish_mapping WHERE platform={platform} AND status_code=1";
-                var dt = DataManager.IData.ExecuteDataTable(sql, false);
+            string sql = $"SELECT * FROM ju_takeout_dish_mapping WHERE platform={platform} AND status_code=1";
+            var dt = DataManager.IData.ExecuteDataTable(sql, false);
 
-                mappings = GetRepository<JuTakeoutDishMappingInfo>().ListModel(dt);
+            var mappings = GetRepository<JuTakeoutDishMappingInfo>().ListModel(dt);
 
-                SetCacheValue(mappings);
-                _cachedPlatform = platform;
-            }
-
+            SetCacheValue(new DishMappingCache { Platform = platform, Mappings = mappings });
 
             return mappings;
         }

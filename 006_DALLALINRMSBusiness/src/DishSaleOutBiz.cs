@@ -470,15 +470,9 @@ namespace DALLALIN.RMS.Business
                         // weight was ordered, which overrides any portion scaling above.
                         requestNum = 1;
                     }
-                    if (dicSaleOutNum.ContainsKey(saleOutDish.DishSaleOutId))
-                    {
-                        requestNum = requestNum + dicSaleOutNum[saleOutDish.DishSaleOutId];
-                        dicSaleOutNum[saleOutDish.DishSaleOutId] = requestNum;
-                    }
-                    else
-                    {
-                        dicSaleOutNum.Add(saleOutDish.DishSaleOutId, requestNum);
-                    }
+                    dicSaleOutNum.TryGetValue(saleOutDish.DishSaleOutId, out decimal dishTotal);
+                    requestNum = requestNum + dishTotal;
+                    dicSaleOutNum[saleOutDish.DishSaleOutId] = requestNum;
                     // The running total for the dish, not just this line, is compared to what is
                     // left, so the second of two lines of 3 against 5 left fails.
                     if (leftNum < requestNum)

@@ -334,50 +334,41 @@ namespace DALLALIN.RMS.Business
                     return lockInfo;
                 }
             }
-            try
+            // The current session's old locks on this bill are deleted before a new one is
+            // inserted, so the session keeps at most one lock row per bill on this path. With
+            // unlockOther false, a new row is added alongside any existing ones.
+            if (unlockOther)
             {
-                // The current session's old locks on this bill are deleted before a new one is
-                // inserted, so the session keeps at most one lock row per bill on this path. With
-                // unlockOther false, a new row is added alongside any existing ones.
-                if (unlockOther)
-                {
-                    //解除，菜台已经加的锁（先删除已有的锁，再新加）
-                    UnLockTable(wholeBillId);
-                }
-
-                int staffId = (int)ServiceContext.Current.User.StaffId;
-                string LoginUserSessionId = ServiceContext.Current.User.LoginUserSessionId;
-                // StaffId is used for both LockOperator and LockUser.
-                int userId = (int)ServiceContext.Current.User.StaffId;
-
-                if (staffId == 0)
-                {
-                    // This is thrown inside the try block, and the catch below rethrows it to the
-                    // caller.
-                    throw new BusinessException("操作人不能为空！");
-                }
-
-                LogUtil.Info(string.Format("锁台操作 状态:{0} 锁台用户[账号:{1} Session:{2}] 订单ID:{3} unlockOther:{4} IP:{5} MAC:{6}", statusType.GetRemark(), ServiceContext.Current.User.LoginName, ServiceContext.Current.User.LoginUserSessionId, wholeBillId, unlockOther, ip, mac));
-                var entity = new DiningTableOperateLockInfo
-                {
-                    WholeBillId = wholeBillId,
-                    LockId = SnowFlakeUtil.GetId(),
-                    LockSource = (int)ServiceContext.Current.RequestTerminal.TerminalType,
-                    LockTime = RMSDateTime.Now,
-                    LockIp = ip,
-                    LockMac = mac,
-                    LockSessionId = LoginUserSessionId,
-                    LockOrderStatus = (int)statusType,
-                    LockOperator = staffId,
-                    LockUser = userId
-                };
-                GetRepository<DiningTableOperateLockInfo>().Create(entity);
-                return null;
+                //解除，菜台已经加的锁（先删除已有的锁，再新加）
+                UnLockTable(wholeBillId);
             }
-            catch
+
+            int staffId = (int)ServiceContext.Current.User.StaffId;
+            string LoginUserSessionId = ServiceContext.Current.User.LoginUserSessionId;
+            // StaffId is used for both LockOperator and LockUser.
+            int userId = (int)ServiceContext.Current.User.StaffId;
+
+            if (staffId == 0)
             {
-                throw;
+                throw new BusinessException("操作人不能为空！");
             }
+
+            LogUtil.Info(string.Format("锁台操作 状态:{0} 锁台用户[账号:{1} Session:{2}] 订单ID:{3} unlockOther:{4} IP:{5} MAC:{6}", statusType.GetRemark(), ServiceContext.Current.User.LoginName, ServiceContext.Current.User.LoginUserSessionId, wholeBillId, unlockOther, ip, mac));
+            var entity = new DiningTableOperateLockInfo
+            {
+                WholeBillId = wholeBillId,
+                LockId = SnowFlakeUtil.GetId(),
+                LockSource = (int)ServiceContext.Current.RequestTerminal.TerminalType,
+                LockTime = RMSDateTime.Now,
+                LockIp = ip,
+                LockMac = mac,
+                LockSessionId = LoginUserSessionId,
+                LockOrderStatus = (int)statusType,
+                LockOperator = staffId,
+                LockUser = userId
+            };
+            GetRepository<DiningTableOperateLockInfo>().Create(entity);
+            return null;
         }
 
         /// <summary>

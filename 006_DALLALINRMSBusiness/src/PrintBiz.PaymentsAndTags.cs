@@ -119,24 +119,24 @@ WHERE consumption_id = @consumptionId order by credit_detail_id desc limit 1";
                 }
                 if (t.PatternInfo.PaymentPatternType == (int)PaymentPatternType.MemberCard)
                 {
-                    ConsumptionMemberTradeInfo model = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(t.ConsumptionId, t.PaymentId);
+                    ConsumptionMemberTradeInfo paymentTrade = ConsumptionMemberTradeBiz.Instance.GetConsumptionMemberTrade(t.ConsumptionId, t.PaymentId);
                     // The latest member trade of the consumption, without a payment id, falls back
                     // to this payment's own trade when none exists.
-                    ConsumptionMemberTradeInfo currentModel = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(t.ConsumptionId);
-                    if (currentModel == null)
+                    ConsumptionMemberTradeInfo latestTrade = ConsumptionMemberTradeBiz.Instance.GetByConsumptionId(t.ConsumptionId);
+                    if (latestTrade == null)
                     {
-                        currentModel = model;
+                        latestTrade = paymentTrade;
                     }
-                    if (model != null)
+                    if (paymentTrade != null)
                     {
-                        paymentPrt.CardFaceNo = model.MemberCardNo;   //卡号
+                        paymentPrt.CardFaceNo = paymentTrade.MemberCardNo;   //卡号
                         // Points come from the latest trade only when it belongs to the same card.
                         // With a different card, this payment's own trade values are used instead.
-                        paymentPrt.PaymentTypeCardScore = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreIncrease : model.ScoreIncrease; //积分累计
-                        paymentPrt.PaymentTypeCardScoreBalance = currentModel.MemberCardId == model.MemberCardId ? currentModel.ScoreRemain : model.ScoreRemain; //积分结余
+                        paymentPrt.PaymentTypeCardScore = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreIncrease : paymentTrade.ScoreIncrease; //积分累计
+                        paymentPrt.PaymentTypeCardScoreBalance = latestTrade.MemberCardId == paymentTrade.MemberCardId ? latestTrade.ScoreRemain : paymentTrade.ScoreRemain; //积分结余
                         // The stored-value balance always comes from this payment's own trade,
                         // never from the latest one.
-                        paymentPrt.PaymentTypeCardAmtBalance = model.MoneyRemain; //储值结余
+                        paymentPrt.PaymentTypeCardAmtBalance = paymentTrade.MoneyRemain; //储值结余
                     }
                 }
                 rs.Add(paymentPrt);

@@ -105,9 +105,7 @@ namespace DALLALIN.RMS.Business.ThirdTakeout
                 string sql = $@"SELECT book_id FROM ol_book WHERE ol_order_id={olOrderId};";
                 // A missing booking row converts to 0, and no pos_book_id lookup is made for it.
                 var bookId = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sql), 0);
-                ConditionCollection wheres = new ConditionCollection();
-                wheres.Add(new Condition("pos_book_id", bookId));
-                model = bookId > 0 ? GetRepository<YidingOrderInfo>().GetModel(wheres) : null;
+                model = bookId > 0 ? GetModelByBookId(bookId) : null;
                 if (model != null)
                 {
                     // This stores the diningOrderId passed in, which may be 0 or less when only

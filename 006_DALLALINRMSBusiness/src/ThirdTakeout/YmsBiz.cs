@@ -110,12 +110,11 @@ namespace DALLALIN.RMS.Business.ThirdTakeout
         public YmsOrderInfo GetModelByDiningOrderId(long diningOrderId, int olOrderId)
         {
             YmsOrderInfo model = null;
-            ConditionCollection wc;
             // A diningOrderId of zero or less skips the direct lookup and goes straight to the
             // booking fallback.
             if (diningOrderId > 0)
             {
-                wc = new ConditionCollection();
+                var wc = new ConditionCollection();
                 wc.Add(new Condition("dining_order_id", diningOrderId));
                 model = GetRepository<YmsOrderInfo>().GetModel(wc);
             }
@@ -131,9 +130,7 @@ namespace DALLALIN.RMS.Business.ThirdTakeout
                     // With no ol_book row this yields 0, and no pos_book_id lookup is made for
                     // it.
                     int bookId = TryConvertUtil.ToInt(DbUtil.DataManager.IData.ExecuteScalar(sqlOrder), 0);
-                    wc = new ConditionCollection();
-                    wc.Add(new Condition("pos_book_id", bookId));
-                    model = bookId > 0 ? GetRepository<YmsOrderInfo>().GetModel(wc) : null;
+                    model = bookId > 0 ? GetModelByBookId(bookId) : null;
                     if (model != null)
                     {
                         // The link found through the booking is written back, so the next call

@@ -55,8 +55,6 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
     /// its whole amount.
     /// </summary>
     private bool FilterItem(OrderItemData entry) => entry.IsReturn == 0 && entry.ItemOriginAmount > itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal ItemAmountFunc(OrderItemData entry) => entry.ItemOriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
-    private decimal ItemAmountFunc(OrderFeeData entry) => entry.OriginAmount - itemPromoAmountMaps.GetValueOrDefault(entry.Id);
 
     /// <summary>
     /// Runs the real calculation against the live order. Errors are logged and not rethrown, so a
@@ -327,7 +325,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         var itemPromos = new List<ItemPromoVModel>();
         if (couponInfo.PreferentialConfig.PreferentialType == DeductionCouponPreferentialType.NoThreshold)
         {
-            var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.ItemAmountFunc) + availableFeeItems.Sum(this.ItemAmountFunc);
+            var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.GetItemAmount) + availableFeeItems.Sum(this.GetItemAmount);
             moneyAmount = this.ApplyDeductionCouponMoneyValue(amount, out counts);
             if (moneyAmount > 0 && counts > 0)
             {
@@ -345,7 +343,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             // >=, unlike the strict > used for dish vouchers.
             if (this.orderAmount >= couponInfo.PreferentialConfig.SatisfyAmount)
             {
-                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.ItemAmountFunc) + availableFeeItems.Sum(this.ItemAmountFunc);
+                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.GetItemAmount) + availableFeeItems.Sum(this.GetItemAmount);
                 moneyAmount = this.ApplyDeductionCouponMoneyValue(amount, out counts);
                 if (moneyAmount > 0 && counts > 0)
                 {
@@ -362,7 +360,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
         {
             if (this.orderAmount >= couponInfo.PreferentialConfig.SatisfyAmount)
             {
-                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.ItemAmountFunc) + availableFeeItems.Sum(this.ItemAmountFunc);
+                var amount = availableItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(this.GetItemAmount) + availableFeeItems.Sum(this.GetItemAmount);
                 moneyAmount = this.ApplyDeductionCouponMoneyValue2(amount, out counts);
                 if (moneyAmount > 0 && counts > 0)
                 {
@@ -409,7 +407,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             {
                 var subItems = new List<OrderItemData>();
                 OrderModel.GetItemAllSubItems(subItems, entry, false, false);
-                dishAmount += subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(ItemAmountFunc);
+                dishAmount += subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main).Sum(GetItemAmount);
             }
 
             if (couponInfo.PreferentialConfig.PreferentialType == DeductionCouponPreferentialType.DishOrderSatisfy)
@@ -676,7 +674,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
             return null;
         var entries = availableItems.Where(p => p.ItemType == OrderDishItemType.Dish && p.PackageFlag != OrderDishPackageFlag.Child);
         var fees = availableFeeItems;
-        var amount = entries.Sum(this.ItemAmountFunc) + fees.Sum(this.ItemAmountFunc);
+        var amount = entries.Sum(this.GetItemAmount) + fees.Sum(this.GetItemAmount);
         if (moneyAmount > 0 && amount > 0m)
         {
             decimal leftShareAmount = moneyAmount;
@@ -709,7 +707,7 @@ public abstract class BaseCustomerCouponPayVModel : BasePayPromoVModel
                 var availableItemsSub = subItems.Where(p => p.PackageFlag != OrderDishPackageFlag.Main);
                 // Package main rows are priced through their parts, so the share is taken from the
                 // child lines and the main row gets the sum of its children's shares.
-                var sum = availableItemsSub.Sum(ItemAmountFunc);
+                var sum = availableItemsSub.Sum(GetItemAmount);
                 if (sum <= 0) continue;
                 var currentShareAmount = (sum * shareAmount).ToFixed(2);
                 if (availableItemsSub.Any() && entry.ItemOriginAmount > 0)

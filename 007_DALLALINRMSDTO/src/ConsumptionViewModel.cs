@@ -43,15 +43,8 @@ namespace DALLALIN.RMS.DTO
             }
 
             // TableCardNo holds several card numbers separated by commas.
-            string[] roomnames = TableCardNo.Split(',');
             // This is an exact match, not a substring one. Searching for "1" does not match "12".
-            // Split never returns null or an empty array.
-            if (roomnames != null && roomnames.Length > 0 && roomnames.ToList().Exists(t => t == tableCardNo))
-            {
-                return true;
-            }
-
-            return false;
+            return TableCardNo.Split(',').Contains(tableCardNo);
         }
 
         /// <summary>

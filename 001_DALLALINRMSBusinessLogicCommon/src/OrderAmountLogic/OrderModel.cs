@@ -404,8 +404,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     feedingVm.OtherPromoAmount += feedItem.ItemPayPromoAmount + feedItem.OtherIncomePromoAmount;
 
                     serviceAmount += feedItem.ServiceIncomeAmount;
-                    // This adds only this row's amount, so for two rows a and b it adds a + b.
-                    otherPromoAmount += feedItem.ItemPayPromoAmount + feedItem.OtherIncomePromoAmount;
                     feedItem.TotalActualAmount = feedItem.ItemActualAmount;
                     feedItem.TotalPromoAmount = feedItem.ItemPromoAmount;
                     otherIncomePromoAmount += feedItem.OtherIncomePromoAmount;
@@ -416,6 +414,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     feedItem.TotalOriginAmount = feedItem.ItemOriginAmount;
                     feedItem.TotalOtherIncomePromoAmount = feedItem.OtherIncomePromoAmount;
                 }
+                otherPromoAmount += feedingVm.OtherPromoAmount;
 
                 item.RefreshFeedingAmount(feedingVm);
             }
@@ -434,7 +433,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     cookVm.OtherPromoAmount += cookItem.ItemPayPromoAmount + cookItem.OtherIncomePromoAmount;
 
                     serviceAmount += cookItem.ServiceIncomeAmount;
-                    otherPromoAmount += cookItem.ItemPayPromoAmount + cookItem.OtherIncomePromoAmount;
                     cookItem.TotalActualAmount = cookItem.ItemActualAmount;
                     cookItem.TotalPromoAmount = cookItem.ItemPromoAmount;
                     otherIncomePromoAmount += cookItem.OtherIncomePromoAmount;
@@ -445,6 +443,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     cookItem.TotalOriginAmount = cookItem.ItemOriginAmount;
                     cookItem.TotalOtherIncomePromoAmount = cookItem.OtherIncomePromoAmount;
                 }
+                otherPromoAmount += cookVm.OtherPromoAmount;
 
                 item.RefreshCookAmount(cookVm);
             }
@@ -463,7 +462,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     boxVm.OtherPromoAmount += boxItem.ItemPayPromoAmount + boxItem.OtherIncomePromoAmount;
 
                     serviceAmount += boxItem.ServiceIncomeAmount;
-                    otherPromoAmount += boxItem.ItemPayPromoAmount + boxItem.OtherIncomePromoAmount;
                     boxItem.TotalActualAmount = boxItem.ItemActualAmount;
                     boxItem.TotalPromoAmount = boxItem.ItemPromoAmount;
                     otherIncomePromoAmount += boxItem.OtherIncomePromoAmount;
@@ -474,6 +472,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                     boxItem.TotalOriginAmount = boxItem.ItemOriginAmount;
                     boxItem.TotalOtherIncomePromoAmount = boxItem.OtherIncomePromoAmount;
                 }
+                otherPromoAmount += boxVm.OtherPromoAmount;
 
                 item.RefreshBoxAmount(boxVm);
             }

@@ -41,7 +41,6 @@ namespace DALLALIN.RMS.API.Controllers
             var response = this.Request.CreateResponse();
             response.Content = new StringContent("");
             response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
-            response.Content.Headers.ContentLength = 0;
 
             if (File.Exists(updateFilePath))
             {
@@ -93,7 +92,6 @@ namespace DALLALIN.RMS.API.Controllers
                     }
                     response.Content = new StringContent(versionText);
                     response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
-                    response.Content.Headers.ContentLength = Encoding.UTF8.GetByteCount(versionText);
                 }
                 catch
                 {
@@ -155,7 +153,6 @@ namespace DALLALIN.RMS.API.Controllers
 
             response.Content = new StringContent(data);
             response.Content.Headers.ContentType = new MediaTypeHeaderValue("text/html");
-            response.Content.Headers.ContentLength = Encoding.UTF8.GetByteCount(data);
 
 
             return response;                     

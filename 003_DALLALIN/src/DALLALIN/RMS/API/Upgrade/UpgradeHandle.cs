@@ -207,7 +207,7 @@ namespace DALLALIN.RMS.API.Upgrade
                         {
                             var upgradeInfo = upInfoList[i];
                             Task sqlTask = Task.Factory.StartNew(this.ExeSqlFile, upgradeInfo);
-                            Task recoveryTask = Task.Factory.StartNew(RecoveryFiles, upgradeInfo); ;
+                            Task recoveryTask = Task.Factory.StartNew(RecoveryFiles, upgradeInfo);
                             Task.WaitAll(new Task[] { sqlTask, recoveryTask });
                         }
                         this.UpdateUpgradeProcess(80);

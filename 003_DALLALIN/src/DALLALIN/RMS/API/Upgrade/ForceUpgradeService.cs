@@ -139,8 +139,6 @@ namespace DALLALIN.RMS.API.Upgrade
                         float progress = (float)downloaded / (float)contentLength;
                     }
                 }
-                stream.Close();
-                responseStream.Close();
                 }
                 if (this.CheckFileMD5(true))
                 {

@@ -469,17 +469,18 @@ namespace DALLALIN.RMS.Services
                             {
                                 Business.BasePaymentItem item;
 
-                                SettlePayment payment = null;
-                                if (pay.PayPlatform == (int)BarcodePayType.WxBarcodePay)
+                                // WeChat uses ThirdPaymentType 2. Every other platform
+                                // reaching this branch is booked as UnionPay with type 12.
+                                bool isWx = pay.PayPlatform == (int)BarcodePayType.WxBarcodePay;
+                                int thirdType = isWx ? 2 : 12;
+                                SettlePayment payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == thirdType);
+                                if (payment == null)
                                 {
-                                    // WeChat uses ThirdPaymentType 2. Every other platform
-                                    // reaching this branch is booked as UnionPay with type 12.
-                                    payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 2);
-                                    if (payment == null)
-                                    {
-                                        LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
-                                        break;
-                                    }
+                                    LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
+                                    break;
+                                }
+                                if (isWx)
+                                {
                                     item = new Business.WxPayPaymentItem()
                                     {
                                         SaleIncome = pay.TradeMoney,
@@ -496,12 +497,6 @@ namespace DALLALIN.RMS.Services
                                 }
                                 else
                                 {
-                                    payment = settle.PaymentItems.Find(o => o.PatternType == PaymentPatternType.ThirdPlatFormPay && o.PaymentPattern.ThirdPaymentType == 12);
-                                    if (payment == null)
-                                    {
-                                        LogUtil.WriteBizLog("支付标识：" + pay.PaySerialNum + "；线下结果：失败；原因：未找到付款方式！");
-                                        break;
-                                    }
                                     item = new Business.UnionPayPaymentItem()
                                     {
                                         SaleIncome = pay.TradeMoney,

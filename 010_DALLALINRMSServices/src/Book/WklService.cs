@@ -410,8 +410,6 @@ namespace DALLALIN.RMS.Services.Book
                                             RequestPrice = sys_method.RequestPrice,
                                             DishNumMultiple = sys_method.IsRequestNumWithDish == 1 ? 1 : 0
                                         };
-                                        if (requestEntry.DishNumMultiple > 0)
-                                            requestEntry.RequestNum = requestEntry.DishNumMultiple * num;
 
                                         // The same request entry instance is added to every order
                                         // dish produced from this line.

@@ -682,10 +682,6 @@ namespace DALLALIN.RMS.Services.Book
                                                         RequestPrice = r.RequestPrice,
                                                         DishNumMultiple = r.IsRequestNumWithDish == 1 ? 1 : 0,
                                                     };
-                                                    if (_RequestMappingInfo.DishNumMultiple > 0)
-                                                    {
-                                                        _RequestMappingInfo.RequestNum = _RequestMappingInfo.DishNumMultiple * _dishNum;
-                                                    }
 
                                                     foreach (var dmp in dishModelList)
                                                     {

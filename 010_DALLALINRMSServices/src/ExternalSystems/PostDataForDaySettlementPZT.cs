@@ -559,9 +559,8 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         /// <returns></returns>
         private List<UploadData_Member> UpdateKMDM_Member(List<UploadData_Member> dataList,string taskName)
         {
-            // Member rows are coded by payment method only, so saleCodes is built but never consulted.
+            // Member rows are coded by payment method only.
             Dictionary<string, string> paymentCodes = new Dictionary<string, string>();
-            Dictionary<string, string> saleCodes = new Dictionary<string, string>();
 
             if (taskName.Contains("丰体收入"))
             {
@@ -585,28 +584,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 paymentCodes.Add("建行生活代收", "112212");
                 paymentCodes.Add("建行生活代金券", "112212");
                 paymentCodes.Add("其它", "1101");
-
-                saleCodes = new Dictionary<string, string>();
-                saleCodes.Add("热菜", "60011401");
-                saleCodes.Add("凉菜", "60011402");
-                saleCodes.Add("烧烤", "60011403");
-                saleCodes.Add("鲜榨", "60011406");
-                saleCodes.Add("茶水", "60011406");
-                saleCodes.Add("鸽子", "60011405");
-                saleCodes.Add("破损", "66010216");
-                saleCodes.Add("大锅", "60011407");
-                saleCodes.Add("铁锅炖", "60011407");
-                saleCodes.Add("面点", "60011408");
-                saleCodes.Add("白酒", "60011409");
-                saleCodes.Add("啤酒", "60011409");
-                saleCodes.Add("红酒", "60011409");
-                saleCodes.Add("饮料", "60011409");
-                saleCodes.Add("黄酒", "60011409");
-                saleCodes.Add("礼盒", "60011410");
-                saleCodes.Add("餐具", "60011412");
-                saleCodes.Add("香烟", "60011413");
-                saleCodes.Add("其它", "605103");
-                saleCodes.Add("炊饼", "60011404");
             }
             else if(taskName.Contains("丰体会员"))
             {
@@ -616,28 +593,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 paymentCodes.Add("微信支付", "112208");
                 paymentCodes.Add("支付宝支付", "112208");
                 paymentCodes.Add("其它", "1101");
-
-                saleCodes = new Dictionary<string, string>();
-                saleCodes.Add("热菜", "60011401");
-                saleCodes.Add("凉菜", "60011402");
-                saleCodes.Add("烧烤", "60011403");
-                saleCodes.Add("鲜榨", "60011406");
-                saleCodes.Add("茶水", "60011406");
-                saleCodes.Add("鸽子", "60011405");
-                saleCodes.Add("破损", "66010216");
-                saleCodes.Add("大锅", "60011407");
-                saleCodes.Add("铁锅炖", "60011407");
-                saleCodes.Add("面点", "60011408");
-                saleCodes.Add("白酒", "60011409");
-                saleCodes.Add("啤酒", "60011409");
-                saleCodes.Add("红酒", "60011409");
-                saleCodes.Add("饮料", "60011409");
-                saleCodes.Add("黄酒", "60011409");
-                saleCodes.Add("礼盒", "60011410");
-                saleCodes.Add("餐具", "60011412");
-                saleCodes.Add("香烟", "60011413");
-                saleCodes.Add("其它", "605103");
-                saleCodes.Add("炊饼", "60011404");
             }
             else if (taskName.Contains("李明收入"))
             {
@@ -661,28 +616,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 paymentCodes.Add("建行生活代收", "112212");
                 paymentCodes.Add("建行生活代金券", "112212");
                 paymentCodes.Add("其它", "1101");
-
-                saleCodes = new Dictionary<string, string>();
-                saleCodes.Add("热菜", "60011401");
-                saleCodes.Add("凉菜", "60011402");
-                saleCodes.Add("烧烤", "60011403");
-                saleCodes.Add("鲜榨", "60011406");
-                saleCodes.Add("茶水", "60011406");
-                saleCodes.Add("鸽子", "60011405");
-                saleCodes.Add("破损", "66010216");
-                saleCodes.Add("大锅", "60011407");
-                saleCodes.Add("铁锅炖", "60011407");
-                saleCodes.Add("面点", "60011408");
-                saleCodes.Add("白酒", "60011409");
-                saleCodes.Add("啤酒", "60011409");
-                saleCodes.Add("红酒", "60011409");
-                saleCodes.Add("饮料", "60011409");
-                saleCodes.Add("黄酒", "60011409");
-                saleCodes.Add("礼盒", "60011410");
-                saleCodes.Add("餐具", "60011412");
-                saleCodes.Add("香烟", "60011413");
-                saleCodes.Add("其它", "605103");
-                saleCodes.Add("炊饼", "60011404");
             }
             else if(taskName.Contains("李明会员"))
             {
@@ -692,28 +625,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 paymentCodes.Add("微信支付", "112208");
                 paymentCodes.Add("支付宝支付", "112208");
                 paymentCodes.Add("其它", "1101");
-
-                saleCodes = new Dictionary<string, string>();
-                saleCodes.Add("热菜", "60011401");
-                saleCodes.Add("凉菜", "60011402");
-                saleCodes.Add("烧烤", "60011403");
-                saleCodes.Add("鲜榨", "60011406");
-                saleCodes.Add("茶水", "60011406");
-                saleCodes.Add("鸽子", "60011405");
-                saleCodes.Add("破损", "66010216");
-                saleCodes.Add("大锅", "60011407");
-                saleCodes.Add("铁锅炖", "60011407");
-                saleCodes.Add("面点", "60011408");
-                saleCodes.Add("白酒", "60011409");
-                saleCodes.Add("啤酒", "60011409");
-                saleCodes.Add("红酒", "60011409");
-                saleCodes.Add("饮料", "60011409");
-                saleCodes.Add("黄酒", "60011409");
-                saleCodes.Add("礼盒", "60011410");
-                saleCodes.Add("餐具", "60011412");
-                saleCodes.Add("香烟", "60011413");
-                saleCodes.Add("其它", "605103");
-                saleCodes.Add("炊饼", "60011404");
             }
             // Same fallback rule as above: an unknown payment method takes the "其它" code. A row
             // with an empty 结算方式 keeps its existing code.

@@ -318,28 +318,11 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // Reached only when the reply body is empty or whitespace.
             return 0;
         }
-        /// <summary>
-        /// Looks a name up and saves it when no exact match is found; other lookups follow the same
-        /// pattern. The match is an exact, case-sensitive name comparison. The page size is the
-        /// match count reported by the service, so every matching row is checked.
-        /// </summary>
         public long GetDish(string dishName, long unitId)
         {
             try
             {
-                var rows = SearchRows(URL_Search_DISH, dishName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == dishName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-                    // A non-empty rows list with no exact match also leads to a new
-                    // record.
-                    return SaveDish(dishName,unitId);
-                }
+                return FindOrSave(URL_Search_DISH, dishName, () => SaveDish(dishName,unitId));
             }
             catch (Exception ex)
             {
@@ -347,9 +330,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            // Returns 0 when the reply is empty or has no data or rows. Callers must treat 0 as
-            // "not resolved".
-            return 0;
         }
 
         /// <summary>
@@ -396,17 +376,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var rows = SearchRows(URL_Search_Unit, unitName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == unitName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-                    return SaveUnit(unitName);
-                }
+                return FindOrSave(URL_Search_Unit, unitName, () => SaveUnit(unitName));
             }
             catch (Exception ex)
             {
@@ -414,7 +384,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            return 0;
         }
 
         /// <summary>
@@ -461,17 +430,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var rows = SearchRows(URL_Search_Customer, customerName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == customerName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-                    return SaveCustomer(customerName);
-                }
+                return FindOrSave(URL_Search_Customer, customerName, () => SaveCustomer(customerName));
             }
             catch (Exception ex)
             {
@@ -479,7 +438,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            return 0;
         }
         /// <summary>
         /// 保存仓库
@@ -526,18 +484,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var rows = SearchRows(URL_Search_Warehouse, WarehouseName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == WarehouseName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-
-                    return SaveWarehouse(WarehouseName);
-                }
+                return FindOrSave(URL_Search_Warehouse, WarehouseName, () => SaveWarehouse(WarehouseName));
             }
             catch (Exception ex)
             {
@@ -545,7 +492,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            return 0;
         }
 
         /// <summary>
@@ -600,17 +546,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var rows = SearchRows(URL_Search_SettleAccount, SettleAccountName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == SettleAccountName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-                    return SaveSettleAccount(SettleAccountName, accountNumber);
-                }
+                return FindOrSave(URL_Search_SettleAccount, SettleAccountName, () => SaveSettleAccount(SettleAccountName, accountNumber));
             }
             catch (Exception ex)
             {
@@ -618,7 +554,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            return 0;
         }
 
         /// <summary>
@@ -665,17 +600,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         {
             try
             {
-                var rows = SearchRows(URL_Search_PayType, PayTypeName);
-
-                if (rows != null)
-                {
-                    var value = rows.Find(x => x.name == PayTypeName);
-                    if (value != null)
-                    {
-                        return value.id;
-                    }
-                    return SavePayType(PayTypeName);
-                }
+                return FindOrSave(URL_Search_PayType, PayTypeName, () => SavePayType(PayTypeName));
             }
             catch (Exception ex)
             {
@@ -683,7 +608,6 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 LoadSetting();
                 throw ex;
             }
-            return 0;
         }
 
         /// <summary>
@@ -890,6 +814,29 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             }
 
             return result != null && result.data != null ? result.data.rows : null;
+        }
+
+        /// <summary>
+        /// Looks a name up and saves it when no exact match is found. The match is an exact,
+        /// case-sensitive name comparison. The page size is the match count reported by the
+        /// service, so every matching row is checked. A non-empty rows list with no exact match
+        /// also leads to a new record. Returns 0 when the reply is empty or has no data or rows;
+        /// callers must treat 0 as "not resolved".
+        /// </summary>
+        private long FindOrSave(string urlFormat, string name, Func<long> save)
+        {
+            var rows = SearchRows(urlFormat, name);
+
+            if (rows != null)
+            {
+                var value = rows.Find(x => x.name == name);
+                if (value != null)
+                {
+                    return value.id;
+                }
+                return save();
+            }
+            return 0;
         }
 
         private string GetTimeStamp()

@@ -51,29 +51,20 @@ namespace DALLALIN.RMS.Services
                             result = "该次操作为重复操作，请确认后再操作!";
                             return;
                         }
-                        else
-                        {
-                            CloudPOSService.dictOpera.Add(requestGuid, RMSDateTime.Now);
-                        }
-                    }
+                        CloudPOSService.dictOpera.Add(requestGuid, RMSDateTime.Now);
 
-                    if (CloudPOSService.dictOpera.Count > 0)
-                    {
-                        lock (CloudPOSService.lockOpera)
+                        List<string> listDelVirtualGuid = new List<string>();
+                        foreach (string key in dictOpera.Keys)
                         {
-                            List<string> listDelVirtualGuid = new List<string>();
-                            foreach (string key in dictOpera.Keys)
+                            DateTime valueGuid = dictOpera[key];
+                            if (valueGuid <= RMSDateTime.Now.AddMinutes(-30))
                             {
-                                DateTime valueGuid = dictOpera[key];
-                                if (valueGuid <= RMSDateTime.Now.AddMinutes(-30))
-                                {
-                                    listDelVirtualGuid.Add(key);
-                                }
+                                listDelVirtualGuid.Add(key);
                             }
-                            foreach (string delKey in listDelVirtualGuid)
-                            {
-                                CloudPOSService.dictOpera.Remove(delKey);
-                            }
+                        }
+                        foreach (string delKey in listDelVirtualGuid)
+                        {
+                            CloudPOSService.dictOpera.Remove(delKey);
                         }
                     }
                 }

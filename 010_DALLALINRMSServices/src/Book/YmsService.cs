@@ -162,14 +162,14 @@ namespace DALLALIN.RMS.Services.Book
                 {
                     try
                     {
-                        this._YmsSetting = new YmsSettingVModel();
-                        this._YmsSetting.AppId = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_AppId", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
-                        this._YmsSetting.Secret = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_Secret", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
+                        var setting = new YmsSettingVModel();
+                        setting.AppId = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_AppId", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
+                        setting.Secret = DictionaryDataBiz.Instance.GetDictionaryItemByKey("Yms_Secret", DictionaryDataTypeEnums.APISetting)?.DataValue ?? "";
+                        this._YmsSetting = setting;
                     }
                     catch (Exception ex)
                     {
                         LogUtil.Error("宴秘书获取配置错误,请检查宴秘书配置!", ex);
-                        this._YmsSetting = null;
                     }
                 }
 

@@ -502,7 +502,7 @@ namespace DALLALIN.RMS.Services
             {
                 LogUtil.Error("处理退款错误！", ex);
                 DbUtil.DataManager.RollbackTransaction();
-                throw ex;
+                throw;
             }
         }
 

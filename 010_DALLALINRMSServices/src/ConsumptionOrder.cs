@@ -873,7 +873,6 @@ UPDATE consumption c1,consumption c2 SET c1.serial_number = c2.serial_number,c2.
                 throw new BusinessException("当前餐台有押金，不能撤销开台");
             }
 
-            // The booking deposit check uses the order's booking id cast to long.
             if (ConsumptionPaymentBiz.Instance.GetBookDeposit(EnterOrder.BookOrderId).Count() > 0)
             {
                 throw new BusinessException("存在支付订金，不能撤销开台");

@@ -55,17 +55,9 @@ namespace DALLALIN.RMS.Services
                         result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, tableId);
                         // Merchant data is saved when any one of the three values is present; it
                         // is skipped only when all three are empty.
-                        if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
-                        {
-                            try
-                            {
-                                ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(alipayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error("保存支付宝商户信息异常：" + info.PaySerialNum, saveEx);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(alipayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存支付宝商户信息异常：" + info.PaySerialNum);
                         LogUtil.WriteBizLog("支付宝扫码支付标识：" + info.PaySerialNum + "；结果：" + result.Status.ToString());
                     }
                     catch (Exception ex)

@@ -49,17 +49,9 @@ namespace DALLALIN.RMS.Services
                         LogUtil.WriteBizLog("开始支付,支付金额：" + payAmount.ToString() + "；支付码：" + barCode + "；支付标识：" + aliPay.CurrentPayInfo.PaySerialNum);
                         result = BarcodePayService.BarCodePay(model, this.BarcodePayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
                         // Any returned JHF merchant code or key is saved onto the pay record.
-                        if (!string.IsNullOrWhiteSpace(result.JHFMerchantCode) || !string.IsNullOrWhiteSpace(result.JHFAesKey) || !string.IsNullOrEmpty(result.JHFPrivateKey))
-                        {
-                            try
-                            {
-                                CreditPayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error("保存微信商户信息异常：" + aliPay.CurrentPayInfo.PaySerialNum, saveEx);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => CreditPayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存微信商户信息异常：" + aliPay.CurrentPayInfo.PaySerialNum);
                         LogUtil.WriteBizLog("支付标识：" + aliPay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
 
                     }

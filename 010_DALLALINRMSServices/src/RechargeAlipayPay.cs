@@ -49,20 +49,9 @@ namespace DALLALIN.RMS.Services
 
                         // Stores the merchant credentials returned by the aggregate service so
                         // later queries can use them.
-                        if (!result.JHFMerchantCode.IsNullEmptyWhiteSpace() || !result.JHFAesKey.IsNullEmptyWhiteSpace() || !result.JHFPrivateKey.IsNullEmpty())
-                        {
-                            try
-                            {
-                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo,
-                                                                                 result.JHFMerchantCode,
-                                                                                 result.JHFAesKey,
-                                                                                 result.JHFPrivateKey);
-                            }
-                            catch (Exception se)
-                            {
-                                LogUtil.Error("保存商户信息异常：" + onlinePay.CurrentPayInfo.PaySerialNum, se);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存商户信息异常：" + onlinePay.CurrentPayInfo.PaySerialNum);
                     }
                     catch (Exception e)
                     {

@@ -60,18 +60,9 @@ namespace DALLALIN.RMS.Services
 
                         // Any single non-empty merchant field is enough to persist the set against
                         // the current payment row.
-                        var isSave = !result.JHFMerchantCode.IsNullEmptyWhiteSpace() || !result.JHFAesKey.IsNullEmptyWhiteSpace() || !result.JHFPrivateKey.IsNullEmpty();
-                        if (isSave)
-                        {
-                            try
-                            {
-                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error("保存云闪付商户信息异常：" + pay.CurrentPayInfo.PaySerialNum, saveEx);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存云闪付商户信息异常：" + pay.CurrentPayInfo.PaySerialNum);
                         LogUtil.WriteBizLog("支付标识：" + pay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
                     }
                     catch (Exception ex)

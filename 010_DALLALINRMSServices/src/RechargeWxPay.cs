@@ -62,18 +62,9 @@ namespace DALLALIN.RMS.Services
                         // The merchant fields are stored when any one of them comes back
                         // non-empty, so a partial set is still persisted against the current
                         // payment row.
-                        var isSave = !result.JHFMerchantCode.IsNullEmptyWhiteSpace() || !result.JHFAesKey.IsNullEmptyWhiteSpace() || !result.JHFPrivateKey.IsNullEmpty();
-                        if (isSave)
-                        {
-                            try
-                            {
-                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error("保存微信商户信息异常：" + pay.CurrentPayInfo.PaySerialNum, saveEx);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(CurrentPayInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存微信商户信息异常：" + pay.CurrentPayInfo.PaySerialNum);
                         LogUtil.WriteBizLog("支付标识：" + pay.CurrentPayInfo.PaySerialNum + "；结果：" + result.Status.ToString());
                     }
                     catch (Exception ex)

@@ -57,17 +57,9 @@ namespace DALLALIN.RMS.Services
                                 payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
                                 // Stores the returned merchant code and keys when any one of them
                                 // is present, so later queries can use the same account.
-                                if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
-                                {
-                                    try
-                                    {
-                                        MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
-                                    }
-                                    catch (Exception saveEx)
-                                    {
-                                        LogUtil.Error($"发卡：保存支付宝商户信息异常：{onlinePayInfo.PaySerialNum}", saveEx);
-                                    }
-                                }
+                                JhfPayInfoSaver.TrySave(payResult,
+                                                        () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey),
+                                                        () => $"发卡：保存支付宝商户信息异常：{onlinePayInfo.PaySerialNum}");
                                 LogUtil.WriteBizLog($"发卡：支付宝扫码支付标识：{onlinePayInfo.PaySerialNum}；结果：{payResult.Status.ToString()}");
 
                             }
@@ -219,17 +211,9 @@ namespace DALLALIN.RMS.Services
                             {
                                 LogUtil.WriteBizLog($"发卡：微信扫码支付开始支付：cardNo={cardNo}；支付金额：{totalObligationAmount.ToString()}；支付码：{barCode}；支付标识：{onlinePayInfo.PaySerialNum}");
                                 payResult = BarcodePayService.BarCodePay(payModel, this.PayType, PaymentAccountApplyScene.WindowsPOSRecharge);
-                                if (!payResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !payResult.JHFAesKey.IsNullEmptyWhiteSpace() || !payResult.JHFPrivateKey.IsNullEmpty())
-                                {
-                                    try
-                                    {
-                                        MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey);
-                                    }
-                                    catch (Exception saveEx)
-                                    {
-                                        LogUtil.Error($"发卡：保存微信商户信息异常：{onlinePayInfo.PaySerialNum}", saveEx);
-                                    }
-                                }
+                                JhfPayInfoSaver.TrySave(payResult,
+                                                        () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePayInfo, payResult.JHFMerchantCode, payResult.JHFAesKey, payResult.JHFPrivateKey),
+                                                        () => $"发卡：保存微信商户信息异常：{onlinePayInfo.PaySerialNum}");
 
                             }
                             catch (Exception e)

@@ -259,18 +259,10 @@ namespace DALLALIN.RMS.Services
                       {
                           LogUtil.WriteBizLog("小额储值：扫码开始支付：cardNo=" + RechargeRecordInfo.CardNumber + "；支付金额：" + OnlinePayInfo.TradeMoney.ToString() + "；支付码：" + barCode + "；支付标识：" + OnlinePayInfo.PaySerialNum);
                           cOnlinePayResult = BarcodePayService.BarCodePay(cBarcodePayModel, PayType, PaymentAccountApplyScene.WindowsPOSRecharge, 0);
-                          if (!cOnlinePayResult.JHFMerchantCode.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFAesKey.IsNullEmptyWhiteSpace() || !cOnlinePayResult.JHFPrivateKey.IsNullEmpty())
-                          {
-                              ///更新聚合支付信息
-                              try
-                              {
-                                  MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(OnlinePayInfo, cOnlinePayResult.JHFMerchantCode, cOnlinePayResult.JHFAesKey, cOnlinePayResult.JHFPrivateKey);
-                              }
-                              catch (System.Exception saveEx)
-                              {
-                                  LogUtil.Error("小额储值：保存商户信息异常：" + OnlinePayInfo.PaySerialNum, saveEx);
-                              }
-                          }
+                          ///更新聚合支付信息
+                          JhfPayInfoSaver.TrySave(cOnlinePayResult,
+                                                  () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(OnlinePayInfo, cOnlinePayResult.JHFMerchantCode, cOnlinePayResult.JHFAesKey, cOnlinePayResult.JHFPrivateKey),
+                                                  () => "小额储值：保存商户信息异常：" + OnlinePayInfo.PaySerialNum);
                           LogUtil.WriteBizLog("小额储值：扫码支付标识：" + OnlinePayInfo.PaySerialNum + "；结果：" + cOnlinePayResult.Status.ToString());
                       }
                       catch (System.Exception ex)

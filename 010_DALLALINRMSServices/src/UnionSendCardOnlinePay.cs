@@ -52,22 +52,10 @@ namespace DALLALIN.RMS.Services
                     {   
                         LogUtil.WriteBizLog($"发卡：微信扫码支付开始支付：cardNo={cardNo}；支付金额：{totalObligationAmount}；支付码：{barCode}；支付标识：{onlinePay.PaySerialNum}");
                         result = BarcodePayService.BarCodePay(barCodeModel, PayType, PaymentAccountApplyScene.WindowsPOSRecharge);   
-                        // Merchant keys are saved if any one of the three is present. The private
-                        // key is tested with IsNullEmpty, so a whitespace-only value still counts
-                        // as present.
-                        if (!result.JHFMerchantCode.IsNullEmptyWhiteSpace() ||
-                            !result.JHFAesKey.IsNullEmptyWhiteSpace() ||
-                            !result.JHFPrivateKey.IsNullEmpty())
-                        {
-                            try
-                            {
-                                MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePay, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error($"发卡：保存云闪付商户信息异常：{onlinePay.PaySerialNum}", saveEx);
-                            }
-                        }
+                        // Merchant keys are saved if any one of the three is present.
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => MemRechargeOnlinePayBiz.Instance.UdpateJHFPayInfo(onlinePay, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => $"发卡：保存云闪付商户信息异常：{onlinePay.PaySerialNum}");
                     }
                     catch (Exception ex)
                     {

@@ -49,17 +49,9 @@ namespace DALLALIN.RMS.Services
                         LogUtil.WriteBizLog("微信扫码支付开始支付：order_id=" + wholeBillId.ToString() + "；支付金额：" + totalObligationAmount.ToString() + "；支付码：" + barCode+ "；支付标识：" + info.PaySerialNum);
                         result = BarcodePayService.BarCodePay(model, base.PayType, PaymentAccountApplyScene.WindowsPOSRestaurant, tableId);
                         // Merchant data is stored unless all three returned values are empty.
-                        if (!(result.JHFMerchantCode.IsNullEmptyWhiteSpace() && result.JHFAesKey.IsNullEmptyWhiteSpace() && result.JHFPrivateKey.IsNullEmpty()))
-                        {
-                            try
-                            {
-                                ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey);
-                            }
-                            catch (Exception saveEx)
-                            {
-                                LogUtil.Error("保存微信商户信息异常：" + info.PaySerialNum, saveEx);
-                            }
-                        }
+                        JhfPayInfoSaver.TrySave(result,
+                                                () => ConsumptionOnlinePayBiz.Instance.UdpateJHFPayInfo(payInfo, result.JHFMerchantCode, result.JHFAesKey, result.JHFPrivateKey),
+                                                () => "保存微信商户信息异常：" + info.PaySerialNum);
                     }
                     catch (Exception ex)
                     {

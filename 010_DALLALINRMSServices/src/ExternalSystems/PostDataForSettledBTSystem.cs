@@ -201,16 +201,12 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             // Uses the same gate as IsEnabled.
             if (BTSystemConfig.ExistsConfigFile && BTSystemConfig.Intance.isenable)
             {
-                // 默认路径
-                var failData = Path.Combine(
-                                AppDomain.CurrentDomain.BaseDirectory, @"Transactions\BTSystem");
-
-                if (!Directory.Exists(failData))
+                if (!Directory.Exists(filePath))
                 {
                     return;
                 }
                 // 扫描文件
-                var filePaths = Directory.GetFiles(failData, "*.txt");
+                var filePaths = Directory.GetFiles(filePath, "*.txt");
                 var claimed = new List<string>();
                 // 记录发送过的文件
                 foreach (var path in filePaths)

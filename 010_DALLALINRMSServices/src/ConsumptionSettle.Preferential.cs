@@ -106,11 +106,11 @@ namespace DALLALIN.RMS.Services
                 {
                     // The total is taken only over non-child dish lines already made free that
                     // match this ticket entry.
-                    decimal dishNum = notExistsPackageSubDishes.FindAll(o => o.IsFreeDish != 0 && ((o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId))).Sum(dish => dish.RealDishNum);
+                    decimal dishNum = notExistsPackageSubDishes.FindAll(o => o.IsFreeDish != 0 && MatchesExchangeEntry(o, model)).Sum(dish => dish.RealDishNum);
                     // An entry counts as matched when a dish, or one of a dish's single-dish
                     // relations, has the same dish id and unit id and the freed total differs from
                     // the entry's quantity.
-                    if (dishNum != model.DishNum && notExistsPackageSubDishes.Exists(o => (o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId)))
+                    if (dishNum != model.DishNum && notExistsPackageSubDishes.Exists(o => MatchesExchangeEntry(o, model)))
                     {
                         hasMatchedDish = true;
                     }
@@ -129,7 +129,7 @@ namespace DALLALIN.RMS.Services
                 ticket.ExchangeDishes.ForEach(model =>
                 {
                     decimal sendNum = 0M;
-                    notExistsPackageSubDishes.FindAll(o => (o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId)).ForEach(o =>
+                    notExistsPackageSubDishes.FindAll(o => MatchesExchangeEntry(o, model)).ForEach(o =>
                     {
                         // sendNum counts what this entry has freed so far, so the total across
                         // dish lines never goes above the entry's remaining DishNum.
@@ -157,6 +157,15 @@ namespace DALLALIN.RMS.Services
 
             // 已经是赠送金额的菜，不能重新计算赠送金额
             return BusinessService.Instance.GetOrderDishes(orderId, true).FindAll(o => o.IsFreeDish != 0 && o.OrderDishStatus == 1).Sum(o => o.DishSaleAmount); ;
+        }
+
+        /// <summary>
+        /// A dish line matches a ticket exchange entry when the line itself, or one of its
+        /// single-dish relations, has the entry's dish id and unit id.
+        /// </summary>
+        private static bool MatchesExchangeEntry(OrderDishViewModel o, TicketExchangeDishModel model)
+        {
+            return (o.DishId == model.DishId && o.DishPortionsId == model.UnitId) || o.SingleDishRealtions.Any(relation => relation.DishId == model.DishId && relation.DishPortionsId == model.UnitId);
         }
         #endregion
 

@@ -393,21 +393,10 @@ WHERE o.order_status<99 AND o.status_code=1 AND d.status_code=1 and (d.dish_num-
                             }
                         }
                     }
-                    // Orders not in any group fold the timer fee into OrderAmount. Their
-                    // obligation is the amount due minus paid, floored at 0.
-                    foreach (var o in tableOrderList)
-                    {
-                        if (o.OrderId != 0 && groupOrderMap.Contains(o.OrderId) == false)
-                        {
-                            o.OrderAmount = o.OrderAmount + o.TimerAmount;
-                            o.ObligationAmount = o.NeedPayAmount + o.TimerAmount - o.HasPayAmount;
-                            if (o.ObligationAmount < 0)
-                            {
-                                o.ObligationAmount = 0;
-                            }
-                        }
-                    }
-                    foreach (var o in virtualTableOrderList)
+                    // Orders not in any group, real tables first and then virtual ones, fold the
+                    // timer fee into OrderAmount. Their obligation is the amount due plus the
+                    // timer fee minus paid, floored at 0.
+                    foreach (var o in tableOrderList.Concat(virtualTableOrderList))
                     {
                         if (o.OrderId != 0 && groupOrderMap.Contains(o.OrderId) == false)
                         {

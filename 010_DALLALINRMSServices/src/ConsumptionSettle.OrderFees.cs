@@ -281,13 +281,9 @@ namespace DALLALIN.RMS.Services
                         serviceFeeAmount = serviceFeeAmount + (peopleNum * tableType.TypeFee);
                         break;
                     case (int)TableTypeFeeCalculateType.Rate:
-                        // With no dishes or no positive rate the fee stays zero and the
-                        // percentage branch below is skipped.
-                        if (dishes == null || dishes.Count == 0 || tableType.TypeFee <= 0)
-                        {
-                            serviceFeeAmount = 0.00M;
-                        }
-                        else if (serviceFeeAmount <= 0)
+                        // The percentage applies only with dishes and a positive rate; otherwise
+                        // the fee stays zero.
+                        if (dishes != null && dishes.Count > 0 && tableType.TypeFee > 0)
                         {
                             //判断桌台是否启用优惠后金额来计算服务费
                             if (isServiceFreeUseDiscounted)

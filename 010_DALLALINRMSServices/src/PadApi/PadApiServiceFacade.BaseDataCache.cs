@@ -251,7 +251,7 @@ namespace DALLALIN.RMS.Services.PadApi
                         {
                             DishId = x.Key.MainDishId,
                             PortionsId = x.Key.MainDishPortionsId,
-                            DishList = x.Where(z => z.MainDishId == x.Key.MainDishId).Select(z => new
+                            DishList = x.Select(z => new
                             {
                                 DishId = z.SubDishId,
                                 PortionsId = z.SubDishPortionsId,

@@ -108,7 +108,8 @@ namespace DALLALIN.RMS.Services
             // Only the keys listed in the backup's settings are cleared. Keys are deduplicated,
             // and single quotes are doubled so each key stays one SQL literal: a key like a'b
             // becomes 'a''b'. A null key is turned into an empty literal.
-            var settings = (backup.PrintSettings ?? new List<DictionaryDataInfo>()).Select(t => t.DataKey).Distinct().Select(t => "'" + (t ?? string.Empty).Replace("'", "''") + "'").ToList();
+            var printSettings = backup.PrintSettings ?? new List<DictionaryDataInfo>();
+            var settings = printSettings.Select(t => t.DataKey).Distinct().Select(t => "'" + (t ?? string.Empty).Replace("'", "''") + "'").ToList();
             var settingDB = new DataAccessExtend<DictionaryDataInfo>(DbUtil.DataManager);
             var printerDB = new DataAccessExtend<PosPrinterInfo>(DbUtil.DataManager);
             var printBrandDB = new DataAccessExtend<PrinterBrandInfo>(DbUtil.DataManager);
@@ -127,10 +128,10 @@ namespace DALLALIN.RMS.Services
                 // rejects as a syntax error.
                 if (settings.Count > 0)
                 {
-                    truncateSql = "DELETE FROM dictionary_data WHERE data_key IN (" + string.Join(",", settings) + ")";
-                    DbUtil.DataManager.IData.ExecuteNonQuery(truncateSql);
+                    var deleteSettingsSql = "DELETE FROM dictionary_data WHERE data_key IN (" + string.Join(",", settings) + ")";
+                    DbUtil.DataManager.IData.ExecuteNonQuery(deleteSettingsSql);
                 }
-                foreach (var setting in backup.PrintSettings ?? new List<DictionaryDataInfo>())
+                foreach (var setting in printSettings)
                 {
                     settingDB.Create(setting);
                 }

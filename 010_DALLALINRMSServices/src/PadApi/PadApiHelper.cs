@@ -67,9 +67,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 }
                 else
                 {
-                    AuthorizationModel am = null;
-                    if (ApiSession(request).ContainsKey("verify_operation"))
-                        am = ApiSession(request)["verify_operation"] as AuthorizationModel;
+                    AuthorizationModel am = GetSessionAuthorization(request);
 
                     if (am != null)
                         return am.LoginUserId;
@@ -258,6 +256,17 @@ namespace DALLALIN.RMS.Services.PadApi
 
                 return _apiSession[sid];
             }
+        }
+
+        /// <summary>
+        /// 会话中保存的授权（verify_operation），没有或不是 AuthorizationModel 时返回 null
+        /// </summary>
+        public static AuthorizationModel GetSessionAuthorization(HttpRequestMessage request)
+        {
+            var session = ApiSession(request);
+            if (session.ContainsKey("verify_operation"))
+                return session["verify_operation"] as AuthorizationModel;
+            return null;
         }
 
         public static string GetSessionId(HttpRequestMessage request)

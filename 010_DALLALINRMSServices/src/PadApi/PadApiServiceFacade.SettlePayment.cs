@@ -476,9 +476,7 @@ namespace DALLALIN.RMS.Services.PadApi
                 string desc = string.IsNullOrWhiteSpace(operationName) ? PadApiHelper.GetOperationDescription(op) : operationName;
                 throw new AuthorizationException("没有【" + desc + "】操作权限", "没有【" + desc + "】操作权限，请输入有权限的账号和密码");
             }
-            var authorization = (AuthorizationModel)null;
-            if (PadApiHelper.ApiSession(_request).ContainsKey("verify_operation"))
-                authorization = (PadApiHelper.ApiSession(_request)["verify_operation"] as AuthorizationModel);
+            var authorization = PadApiHelper.GetSessionAuthorization(_request);
             // A stored authorization counts only if its operation type equals the one being
             // checked.
             if (authorization == null || authorization.OperationType != op)

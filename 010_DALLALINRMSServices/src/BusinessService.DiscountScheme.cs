@@ -108,7 +108,7 @@ tat ON t1.`dining_table_type_id` = tat.`dining_table_type_id`
             var isDishTypeSet = dishTypeSet != null && dishTypeSet.Count > 0;
             var discountDetails = scheme.PriceSchemeDiscountDetails;
             //如果当前账号的菜品类型授权后（折扣率设置）改变了原本可以使用的折扣方案折扣，那么折扣方案requestdiscount下面的折扣需要改动具体的菜品折扣。
-            if (dishTypeSet != null && dishTypeSet.Count > 0)
+            if (isDishTypeSet)
             {
                 var allowPriceDetails = new List<BiPriceSchemeDiscountDetailInfo>();
                 dishTypeSet.ForEach(dishTypeSetting =>

@@ -1208,7 +1208,7 @@ namespace DALLALIN.RMS.WinControls.BM
                     }
                     if (defaultSetting)
                     {
-                        if (value != null && value.GetType().Equals(typeof(decimal)))
+                        if (value is decimal)
                         {
                             alignment = DataGridViewContentAlignment.MiddleRight;
                         }
@@ -1239,11 +1239,6 @@ namespace DALLALIN.RMS.WinControls.BM
                                 value = ((Func<object, string>)this.ColumnsSelftFuc[key]).Invoke(value);
                                 dataGridView1.Rows[rowIndex].Cells[key].Value = value;
                                 defaultSetting = false;
-
-                                if (value != null && value.GetType().Equals(typeof(decimal)))
-                                {
-                                    alignment = DataGridViewContentAlignment.MiddleRight;
-                                }
 
                                 dataGridView1.Rows[rowIndex].Cells[key].Style.Alignment = alignment;
                             }
@@ -1471,7 +1466,7 @@ namespace DALLALIN.RMS.WinControls.BM
                             // Decimal values are right-aligned and everything else is centred. A
                             // Func formatter returns a string, so formatted columns are always
                             // centred.
-                            if (value != null && value.GetType().Equals(typeof(decimal)))
+                            if (value is decimal)
                             {
                                 alignment = DataGridViewContentAlignment.MiddleRight;
                             }
@@ -1550,11 +1545,6 @@ namespace DALLALIN.RMS.WinControls.BM
                                         value = ((Func<object, string>)this.ColumnsSelftFuc[key]).Invoke(value);
                                         dataGridView1.Rows[rowindex].Cells[key].Value = value;
                                         defaultSetting = false;
-
-                                        if (value != null && value.GetType().Equals(typeof(decimal)))
-                                        {
-                                            alignment = DataGridViewContentAlignment.MiddleRight;
-                                        }
 
                                         dataGridView1.Rows[rowindex].Cells[key].Style.Alignment = alignment;
                                     }

@@ -131,15 +131,7 @@ namespace DALLALIN.RMS.WinControls.Base
         /// </summary>
         protected Point GetControlPoint(Control control)
         {
-            if (control == null)
-            {
-                return new Point(0, 0);
-            }
-            if (control.Parent != null)
-            {
-                return control.Parent.PointToScreen(control.Location);
-            }
-            return control.Location;
+            return POS.Forms.SimpleKeyboard.GetControlPoint(control);
         }
 
 

@@ -1633,12 +1633,7 @@ namespace DALLALIN.RMS.WinControls.POS
 
         public static SizeF GetStringLength(string str, Font font)
         {
-            //第一步:创建一个graphics对象  
-            using (Bitmap image = new Bitmap(500, 500))
-            using (Graphics g = Graphics.FromImage(image))
-            {
-                return g.MeasureString(str, font);
-            }
+            return Base.RMSCtrl.GetStringLength(str, font);
         }
 
         /// <summary>

@@ -222,7 +222,7 @@ namespace DALLALIN.RMS.WinControls.POS
             // When the first item has no Parent, the count is taken from the body width below.
             _showItemCount = _dataSource[0].Parent != null ? _dataSource[0].Parent.ItemCount : 0;
             //如果未设置显示个数按界面宽算
-            if (_dataSource[0].Parent == null || _dataSource[0].Parent.ItemCount <= 0)
+            if (_showItemCount <= 0)
             {
                 // Without a configured count, as many buttons as fit the body width: for example
                 // 600 / (94 + 1 + 1) = 6.

@@ -842,7 +842,7 @@ namespace DALLALIN.RMS.WinControls.BM
                         e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(ColumnLefts[col.Name], tmpTop + h, ColumnWidths[col.Name], HeaderHeight - h));
                         e.Graphics.DrawRectangle(Pens.Black, new Rectangle(ColumnLefts[col.Name], tmpTop + h, ColumnWidths[col.Name], HeaderHeight - h));
                         StrFormat.Alignment = GetContentStyleAlignment(dgv.dataGridView1.ColumnHeadersDefaultCellStyle.Alignment);
-                        e.Graphics.DrawString(col.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF((float)ColumnLefts[col.Name], (float)tmpTop + h, (float)ColumnWidths[col.Name], (float)HeaderHeight - h), StrFormat);
+                        e.Graphics.DrawString(col.HeaderText, PrintFont, new SolidBrush(col.InheritedStyle.ForeColor), new RectangleF(ColumnLefts[col.Name], tmpTop + h, ColumnWidths[col.Name], HeaderHeight - h), StrFormat);
                         // Each group header is drawn once, at the group's last column, across the
                         // summed widths starting from its first column.
                         if (sp.EndColumnIndex - 1 == col.Index)
@@ -896,11 +896,7 @@ namespace DALLALIN.RMS.WinControls.BM
             height += 4;
 
             //列头高度
-            int colHeaderHeight = MeasureColumnHeaderHeight(graphics);
-            if (dgv.SpanColumns != null && dgv.SpanColumns.Count > 0)
-            {
-                colHeaderHeight = 42;
-            }
+            int colHeaderHeight = dgv.SpanColumns != null && dgv.SpanColumns.Count > 0 ? 42 : MeasureColumnHeaderHeight(graphics);
             height += colHeaderHeight;
             // A Graphics object from CreateGraphics has to be disposed by the caller.
             graphics.Dispose();

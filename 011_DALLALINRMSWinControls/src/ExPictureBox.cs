@@ -284,6 +284,12 @@ namespace DALLALIN.RMS.WinControls
         public object ExTextSet { get; set; }
         #endregion
 
+        private static readonly Pen _grayBorderPen = new Pen(Consts.GrayBrush);
+        private static readonly Font _badgeSmallFont = new Font("宋体", 7.5f, FontStyle.Bold);
+        private static readonly Font _badgeFont = new Font("宋体", 9f, FontStyle.Bold);
+        private static readonly Font _defaultBadgeFont = new Font("微软雅黑", 8f, FontStyle.Bold);
+        private static readonly Font _textBadgeFont = new Font("微软雅黑", 9f, FontStyle.Bold);
+
         // 绘制图片在控件上
         protected override void OnPaint(PaintEventArgs pe)
         {
@@ -294,8 +300,7 @@ namespace DALLALIN.RMS.WinControls
                     // Pressed or selected: the box is filled with the caption brush and the text
                     // is drawn in white. The unpressed branch below reverses the two colours.
                     pe.Graphics.FillRectangle(_solidBrush, new Rectangle(0, 0, this.Size.Width, this.Size.Height));
-                    using (Pen borderPen = new Pen(Consts.GrayBrush))
-                        pe.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
+                    pe.Graphics.DrawRectangle(_grayBorderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
                     if (_manualPoint)
                         pe.Graphics.DrawString(_text, _font, Consts.WhiteBrush, _point);
                     else
@@ -313,8 +318,7 @@ namespace DALLALIN.RMS.WinControls
                 else
                 {
                     pe.Graphics.FillRectangle(Consts.WhiteBrush, new Rectangle(0, 0, this.Size.Width, this.Size.Height));
-                    using (Pen borderPen = new Pen(Consts.GrayBrush))
-                        pe.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
+                    pe.Graphics.DrawRectangle(_grayBorderPen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
                     if (_manualPoint)
                         pe.Graphics.DrawString(_text, _font, _solidBrush, _point);
                     else
@@ -382,32 +386,28 @@ namespace DALLALIN.RMS.WinControls
                             {
                                 pe.Graphics.CompositingQuality = CompositingQuality.HighQuality;
                                 pe.Graphics.SmoothingMode = SmoothingMode.HighQuality;
-                                string number = numInt > 99 ? "99+" : _num.ToString();
-                                using (Font numYesFont = numInt > 99 ? new Font("宋体", 7.5f, FontStyle.Bold) : new Font("宋体", 9f, FontStyle.Bold))
-                                using (Font minSpaceFont = new System.Drawing.Font("宋体", 7.5f, FontStyle.Bold))
-                                {
-                                    // The circle is always sized from "99+" in the smaller font. Every
-                                    // count therefore gets the same diameter, and only the text font
-                                    // changes above 99.
-                                    SizeF minSpace = pe.Graphics.MeasureString("99+", minSpaceFont);
-                                    Point _orgPoint = new Point(this.Width - (int)minSpace.Width / 2, (int)minSpace.Height);
-                                    SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                                    // The centre sits half the "99+" width in from the right edge and
-                                    // one text height down. The circle is offset by a further 2.5 px
-                                    // up and left.
-                                    pe.Graphics.FillEllipse(Brushes.Red, _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
-                                    PointF pointText = new PointF(_orgPoint.X - ((_sizeText.Width / 2) + 2), _orgPoint.Y - (minSpace.Height - 5) / 2 - 5);
-                                    pe.Graphics.DrawString(number, numYesFont, Consts.WhiteBrush, pointText);
-                                }
+                                string number = numInt > 99 ? "99+" : _num;
+                                Font numYesFont = numInt > 99 ? _badgeSmallFont : _badgeFont;
+                                // The circle is always sized from "99+" in the smaller font. Every
+                                // count therefore gets the same diameter, and only the text font
+                                // changes above 99.
+                                SizeF minSpace = pe.Graphics.MeasureString("99+", _badgeSmallFont);
+                                Point _orgPoint = new Point(this.Width - (int)minSpace.Width / 2, (int)minSpace.Height);
+                                SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
+                                // The centre sits half the "99+" width in from the right edge and
+                                // one text height down. The circle is offset by a further 2.5 px
+                                // up and left.
+                                pe.Graphics.FillEllipse(Brushes.Red, _orgPoint.X - (minSpace.Width + 5) / 2, _orgPoint.Y - (minSpace.Width + 5) / 2, minSpace.Width, minSpace.Width);
+                                PointF pointText = new PointF(_orgPoint.X - ((_sizeText.Width / 2) + 2), _orgPoint.Y - (minSpace.Height - 5) / 2 - 5);
+                                pe.Graphics.DrawString(number, numYesFont, Consts.WhiteBrush, pointText);
                             }
                             else//默认样式
                             {
-                                string number = numInt > 99 ? "99+" : _num.ToString();
-                                using (Font numYesFont = new Font("微软雅黑", 8f, FontStyle.Bold))
+                                string number = numInt > 99 ? "99+" : _num;
                                 using (SolidBrush numBrush = new SolidBrush(_numColor))
                                 {
-                                    SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                                    pe.Graphics.DrawString(number, numYesFont, numBrush, new PointF(this.Width - _sizeText.Width, 0));
+                                    SizeF _sizeText = pe.Graphics.MeasureString(number, _defaultBadgeFont);
+                                    pe.Graphics.DrawString(number, _defaultBadgeFont, numBrush, new PointF(this.Width - _sizeText.Width, 0));
                                 }
                             }
                         }
@@ -417,11 +417,8 @@ namespace DALLALIN.RMS.WinControls
                     {
                         #region 文职
                         string number = _num;
-                        using (Font numYesFont = new Font("微软雅黑", 9f, FontStyle.Bold))
-                        {
-                            SizeF _sizeText = pe.Graphics.MeasureString(number, numYesFont);
-                            pe.Graphics.DrawString(number, numYesFont, Brushes.Red, new PointF(this.Width - _sizeText.Width, 0));
-                        }
+                        SizeF _sizeText = pe.Graphics.MeasureString(number, _textBadgeFont);
+                        pe.Graphics.DrawString(number, _textBadgeFont, Brushes.Red, new PointF(this.Width - _sizeText.Width, 0));
                         #endregion
                     }
                 }

@@ -221,23 +221,18 @@ namespace DALLALIN.RMS.Infrastructure.Print
                     byte[] data2 = new byte[] { 0x1D, 0x61, 0xFF };
                     Write(data2);
                     byte[] receiveData = Contact.Read(100);
-                    if (receiveData.Length >= 4)
-                        LogUtil.Debug($"开启自动回复，{receiveData[0]}， {receiveData[1]}， {receiveData[2]}， {receiveData[3]}");
-                    // The first four reply bytes are logged only when the reply holds at least
-                    // 4 bytes.
+                    LogStatusReply("开启自动回复", receiveData);
                     if (receiveData.Length >= 4 && ((receiveData[3] & (0x4F)) == (0x4F)))
                     {
                         byte[] data3 = new byte[] { 0x1B, 0x41 };
                         Write(data3);//清除禁止打印标志
                         byte[] receiveData1 = Contact.Read(100);
-                        if (receiveData1.Length >= 4)
-                            LogUtil.Debug($"清除禁止打印，{receiveData1[0]}， {receiveData1[1]}， {receiveData1[2]}， {receiveData1[3]}");
+                        LogStatusReply("清除禁止打印", receiveData1);
 
                         byte[] data4 = new byte[] { 0x10, 0x06, 0x07, 0x08, 0x04 };
                         Write(data4);//清除已完成清除禁止打印状态标志
                         byte[] receiveData2 = Contact.Read(100);
-                        if (receiveData2.Length >= 4)
-                            LogUtil.Debug($"清除已完成清除禁止打印状态标志，{receiveData2[0]}， {receiveData2[1]}， {receiveData2[2]}， {receiveData2[3]}");
+                        LogStatusReply("清除已完成清除禁止打印状态标志", receiveData2);
                         // If the reply is short, or the low 4 bits of the fourth status byte are
                         // not all set after the clear, a further clear-state command is sent.
                         if (receiveData2.Length < 4 || (receiveData2[3] & (0x0F)) != (0x0F))//如果自动回复状态依旧是禁止打印状态，则复位打印机
@@ -245,8 +240,7 @@ namespace DALLALIN.RMS.Infrastructure.Print
                             byte[] data5 = new byte[] { 0x10, 0x06, 0x07, 0x08, 0x08 };
                             Write(data5);//消除已完成打印项目的状态
                             byte[] receiveData3 = Contact.Read(100);
-                            if (receiveData3.Length >= 4)
-                                LogUtil.Debug($"复位打印机状态，{receiveData3[0]}， {receiveData3[1]}， {receiveData3[2]}， {receiveData3[3]}");
+                            LogStatusReply("复位打印机状态", receiveData3);
                         }
                     }
                 }

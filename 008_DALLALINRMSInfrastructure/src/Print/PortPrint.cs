@@ -130,6 +130,15 @@ namespace DALLALIN.RMS.Infrastructure.Print
             return Array.ConvertAll(cmd.Split(','), s => Convert.ToByte(s));
         }
         /// <summary>
+        /// Logs what followed by the first four reply bytes, only when the reply holds at least
+        /// four bytes. A null reply throws.
+        /// </summary>
+        protected static void LogStatusReply(string what, byte[] r)
+        {
+            if (r.Length >= 4)
+                LogUtil.Debug($"{what}，{r[0]}， {r[1]}， {r[2]}， {r[3]}");
+        }
+        /// <summary>
         /// 转换相关指令为byte数组
         /// </summary>
         /// <param name="cmd"></param>

@@ -406,26 +406,25 @@ namespace DALLALIN.RMS.Infrastructure.Print
                         data = new byte[] { 0x1b, 0x73, 0x42, 0x45, 0x92, 0x9a, 0x01, 0x00, 0x5f, 0x0a, 0x00 };
                         Write(data);
                         Write(new byte[] { 0x1d, 0x61, 0xff });
-                        // The first four reply bytes are logged only when at least four bytes
-                        // arrive.
-                        byte[] re = Contact.Read(100); if (re.Length > 3) LogUtil.Debug(string.Format("开启自动回复，{0}， {1}， {2}， {3}", re[0], re[1], re[2], re[3]));
+                        byte[] re = Contact.Read(100);
+                        LogStatusReply("开启自动回复", re);
                         // If the masked bits are all set, the printer is asked to clear the
                         // print-disabled state and then its completion flag.
                         if (re.Length > 3 && (re[3] & 0x4F) == 0x4F)
                         {
                             Write(new byte[] { 0x1B, 0x41 });
                             byte[] rev = Contact.Read(100);
-                            if (rev.Length > 3) LogUtil.Debug(string.Format("清除禁止打印，{0}， {1}， {2}， {3}", rev[0], rev[1], rev[2], rev[3]));
+                            LogStatusReply("清除禁止打印", rev);
                             Write(new byte[] { 0x10, 0x06, 0x07, 0x08, 0x04 });
                             rev = Contact.Read(100);
-                            if (rev.Length > 3) LogUtil.Debug(string.Format("清除已完成清除禁止打印状态标志，{0}， {1}， {2}， {3}", rev[0], rev[1], rev[2], rev[3]));
+                            LogStatusReply("清除已完成清除禁止打印状态标志", rev);
                             // A further reset command is sent when the reply is short or the low
                             // four bits of the reply are not all set.
                             if (rev.Length < 4 || (rev[3] & 0x0F) != 0x0F)
                             {
                                 Write(new byte[] { 0x10, 0x06, 0x07, 0x08, 0x08 });
                                 rev = Contact.Read(100);
-                                if (rev.Length > 3) LogUtil.Debug(string.Format("复位打印机状态，{0}， {1}， {2}， {3}", rev[0], rev[1], rev[2], rev[3]));
+                                LogStatusReply("复位打印机状态", rev);
                             }
                         }
                     }

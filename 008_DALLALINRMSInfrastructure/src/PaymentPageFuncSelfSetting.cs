@@ -263,6 +263,8 @@ namespace DALLALIN.RMS.Infrastructure
             }
             var patternGroup = _funcList.Find(f => f.Name == (int)PaymentFuncType.PaymentPattern);
             var newList = new List<FuncItem>();
+            // True for any entry but the "other" one whose Name matches no current extended id.
+            Predicate<FuncItem> isStaleInjected = o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 + extendMinValue == o.Name);
 
             if (patternGroup != null)
             {
@@ -279,7 +281,7 @@ namespace DALLALIN.RMS.Infrastructure
                     // Keeps the "other" entry and any injected item whose id is still in the
                     // current data, and writes the pruned list back to patternGroup.FuncList with
                     // its blank slots kept.
-                    newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 + extendMinValue == o.Name));
+                    newList.RemoveAll(isStaleInjected);
                     patternGroup.FuncList = patternGroup.FuncList.FindAll(o => o.Name == -1 || newList.Contains(o));
                 }
                 else
@@ -308,7 +310,7 @@ namespace DALLALIN.RMS.Infrastructure
                 newList = new List<FuncItem>();
                 newList.AddRange(otherPattern.FuncList);
                 //移除当前配置中，支付组不存在的选项
-                newList.RemoveAll(o => o.Name != (int)PaymentFuncType.OtherPaymentPattern && !_extendPaymentPatternData.Exists(d => d.Item1 + extendMinValue == o.Name));//移除已不存在的扩展付款方式
+                newList.RemoveAll(isStaleInjected);//移除已不存在的扩展付款方式
                 // Adds every extended method that has no entry in the pattern group or in this
                 // list, so no method is lost to the direct-slot limit and none is listed twice.
                 _extendPaymentPatternData.FindAll(o => !patternGroup.FuncList.Exists(f => f.Name - extendMinValue == o.Item1) && !newList.Exists(f => f.Name - extendMinValue == o.Item1)).ForEach(o =>

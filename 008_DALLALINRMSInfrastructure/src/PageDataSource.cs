@@ -251,19 +251,19 @@ namespace DALLALIN.RMS.Infrastructure
         /// </summary>
         private void ReCalculatePageCount()
         {
+            // 页大小
+            var pageSize = PageSize - DynamicPlaceHolderCount;
+
             // 验证
             if (_dataSource == null ||
-                _dataSource.Count <= PageSize - DynamicPlaceHolderCount ||
-                PageSize - DynamicPlaceHolderCount <= 0)
+                _dataSource.Count <= pageSize ||
+                pageSize <= 0)
             {
                 // A null list, a list no longer than the items per page, or no room left after placeholders
                 // all give a single page.
                 PageCount = 1;
                 return;
             }
-
-            // 页大小
-            var pageSize = PageSize - DynamicPlaceHolderCount;
 
             // 重新计算总页数
             PageCount = _dataSource.Count / pageSize;

@@ -89,8 +89,7 @@ namespace DALLALIN.RMS.Infrastructure
         {
             // Pixels per millimetre is kept unrounded. At 96 dpi it is 3.78, so 100
             // px gives about 26.5 mm.
-            double oneMm = Dpi / (double)25.4;
-            return pixel / oneMm;
+            return pixel / PixelsPerMillimetre;
         }
         /// <summary>
         /// 得到一行能打几个字 
@@ -129,6 +128,7 @@ namespace DALLALIN.RMS.Infrastructure
                 return _dpi;
             }
         }
+        private static double PixelsPerMillimetre => Dpi / 25.4;
         /// <summary>
         /// 1毫米像素
         /// </summary>
@@ -137,7 +137,7 @@ namespace DALLALIN.RMS.Infrastructure
         public static int MillimetersToPixelsWidth(double length)
         {
             // Example: at 96 dpi, 10 mm is 37.8 px, which rounds to 38.
-            return Convert.ToInt32((Dpi / (double)25.4) * length);
+            return Convert.ToInt32(PixelsPerMillimetre * length);
         }
 
         public static int MillimetersToPixelsWidth(decimal length)

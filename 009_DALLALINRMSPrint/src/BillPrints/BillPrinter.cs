@@ -245,15 +245,14 @@ namespace DALLALIN.RMS.Print.BillPrints
                     }
                     int endPageCapacity = (endPageHeight / Data.Detail.PerLineHeight) - 1 - (Data.Detail.IsPrintSubTotal ? 1 : 0);
 
+                    _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
                     if (_totalDetailCount <= endPageCapacity)
                     {
                         _isSinglePage = true;
-                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
                     }
                     else
                     {
                         //首页放下全部明细，尾页只打印表头表尾及总计
-                        _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(0, _totalDetailCount - 1));
                         _pageRowIndexSpanList.Add(new PagePrintRowIndexSpan(_totalDetailCount, _totalDetailCount - 1));
                         _maxPageIndex = 1;
                     }

@@ -209,22 +209,22 @@ namespace DALLALIN.RMS.Print.PrintEngine
             // This reads _text directly, so the space padding added by Txt for blank cells is
             // counted only after Txt has been read once.
             int iCount = _text.BLength();
-            switch ((int)Fst)
+            switch (Fst)
             {
-                case 3:
-                case 4:
+                case FontSizeType.DoubleWidth:
+                case FontSizeType.DoubleHeightWidth:
                     iCount *= 2;
                     break;
-                case 6:
-                case 7:
+                case FontSizeType.ThreeWidth:
+                case FontSizeType.ThreeHeightWidth:
                     iCount *= 3;
                     break;
-                case 20:
+                case FontSizeType.FourHeightWidth:
                     iCount *= 4;
                     break;
-                case 1:
-                case 2:
-                case 5:
+                case FontSizeType.Normal:
+                case FontSizeType.DoubleHeight:
+                case FontSizeType.ThreeHeight:
                 default:
                     break;
             }

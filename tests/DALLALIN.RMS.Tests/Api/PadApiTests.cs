@@ -555,5 +555,26 @@ namespace DALLALIN.RMS.Tests.Api
             public decimal DishNum { get; }
             public int DishPortionsId { get; }
         }
+
+        [Fact]
+        public void BnShopConfigInfoGivesTheShopKeyToALoggedInSessionOnly()
+        {
+            Func<string, JToken> get = session =>
+            {
+                var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + DALLALIN.RMS.Services.ServerHostService.WebAPIPort + "/PadApi/GetBnShopConfigInfo");
+                request.AutomaticDecompression = DecompressionMethods.GZip;
+                request.Headers.Add("SessionID", session);
+                request.Headers.Add("Cyterel-Header", "DeviceId=" + ShopServer.Device + ";DeviceType=1");
+                using (var response = request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    return JObject.Parse(reader.ReadToEnd())["Data"];
+                }
+            };
+            var anonymous = get("not-logged-in");
+            Assert.Equal("86000000010001", (string)anonymous["ShopCode"]);
+            Assert.Null((string)anonymous["Key"]);
+            Assert.Equal("7c9e2f4a1b6d4e8f9a3c5b7d1e2f4a6c", (string)get(ShopServer.Device)["Key"]);
+        }
     }
 }

@@ -2585,7 +2585,7 @@ namespace DALLALIN.RMS.API.Controllers
             {
                 ShopCode = ShopConfig.Instance.ShopCode,
                 ShopName = ShopConfig.Instance.ShopName,
-                Key = ShopConfig.Instance.ShopKey,
+                Key = PadApiHelper.ApiSession(Request).ContainsKey("login_info") ? ShopConfig.Instance.ShopKey : null,
                 IsRegistered = ShopConfig.Instance.IsRegistered
             });
         }

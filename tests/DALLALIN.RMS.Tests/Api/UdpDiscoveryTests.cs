@@ -71,5 +71,44 @@ namespace DALLALIN.RMS.Tests.Api
                 }
             }
         }
+
+        [Fact]
+        public void AnswersTheSenderNotAnAddressNamedInTheRequest()
+        {
+            int listenPort;
+            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                listenPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+            }
+            var listener = new UDPListener();
+            new Thread(() => listener.StartListener(listenPort)) { IsBackground = true }.Start();
+            using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                int clientPort = ((IPEndPoint)client.Client.LocalEndPoint).Port;
+                using (var other = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), clientPort)))
+                {
+                    client.Client.ReceiveTimeout = 5000;
+                    other.Client.ReceiveTimeout = 300;
+                    try
+                    {
+                        for (int i = 0; i < 50 && !IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(e => e.Port == listenPort); i++)
+                        {
+                            Thread.Sleep(20);
+                        }
+                        // The request names another host's address (127.0.0.2, same port): the reply goes to the host that asked.
+                        byte[] bytes = Encoding.ASCII.GetBytes("127.0.0.2|" + clientPort + "|1.0.0");
+                        client.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, listenPort));
+                        var from = new IPEndPoint(IPAddress.Any, 0);
+
+                        Assert.StartsWith("DALLALIN11", Encoding.ASCII.GetString(client.Receive(ref from)));
+                        Assert.Throws<SocketException>(() => other.Receive(ref from));
+                    }
+                    finally
+                    {
+                        listener.StopService();
+                    }
+                }
+            }
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace DALLALIN.RMS.API
                                     var sendStr = barcodePrefix + "|" + SystemService.Instance.GetDBConnectionString(ipstr)
                                         + "|http://" + NetWorkUtil.GetSegmentIP(ipstr) + ":" + ServerHostService.WebAPIPort.ToString() + "|" + Environment.MachineName;
                                     var sendBytes = Encoding.ASCII.GetBytes(sendStr);
-                                    var ipep = new IPEndPoint(IPAddress.Parse(ipstr), replyPort);
+                                    var ipep = new IPEndPoint(groupEP.Address, replyPort);
                                     sender.SendTo(sendBytes, ipep);
                                 }
                                 catch (Exception ex)

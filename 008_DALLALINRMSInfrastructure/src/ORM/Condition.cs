@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Evt.Framework.Common;
 
 namespace DALLALIN.RMS.Infrastructure.ORM
@@ -82,11 +83,11 @@ namespace DALLALIN.RMS.Infrastructure.ORM
 
             if (dataType == DatabaseTypeEnum.MsSql)
             {
-                lstParam.Add(GetParamString(), this.Value);
+                this.AddParams(lstParam);
             }
             else if (dataType == DatabaseTypeEnum.MySql)
             {
-                lstParam.Add(GetParamString(), this.Value);
+                this.AddParams(lstParam);
             }
             else
             {
@@ -170,9 +171,9 @@ namespace DALLALIN.RMS.Infrastructure.ORM
                         throw new Exception("无指定数据处理类");
                     }
                 case OperationType.In:
-                    return fieldName + " IN (" + this.Value.ToString() + ")";
+                    return fieldName + " IN (" + this.GetInParamString() + ")";
                 case OperationType.NotIn:
-                    return fieldName + " NOT IN (" + this.Value.ToString() + ")";
+                    return fieldName + " NOT IN (" + this.GetInParamString() + ")";
                 case OperationType.NotEqual:
                     return fieldName + "<>" + paramString;
                 case OperationType.NotLike:
@@ -245,6 +246,47 @@ namespace DALLALIN.RMS.Infrastructure.ORM
             }
 
             return parm.Replace(".", string.Empty);
+        }
+
+        /// <summary>
+        /// 加入本条件的参数：In/NotIn 的值（逗号分隔）每项一个参数，名为参数名加 _序号，整数项按整数绑定
+        /// </summary>
+        private void AddParams(ParameterCollection lstParam)
+        {
+            if (this._OpType != OperationType.In && this._OpType != OperationType.NotIn)
+            {
+                lstParam.Add(GetParamString(), this.Value);
+                return;
+            }
+            string[] items = this.GetInItems();
+            for (int i = 0; i < items.Length; i++)
+            {
+                long number;
+                lstParam.Add(GetParamString() + "_" + i, long.TryParse(items[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? (object)number : items[i]);
+            }
+        }
+
+        /// <summary>
+        /// In/NotIn 括号内的参数名列表，与 AddParams 的参数一一对应
+        /// </summary>
+        private string GetInParamString()
+        {
+            string[] names = new string[this.GetInItems().Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                names[i] = GetParamString() + "_" + i;
+            }
+            return string.Join(",", names);
+        }
+
+        private string[] GetInItems()
+        {
+            string[] items = this.Value.ToString().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i] = items[i].Trim();
+            }
+            return items;
         }
 
     }

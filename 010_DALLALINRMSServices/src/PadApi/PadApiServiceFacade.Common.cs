@@ -449,6 +449,10 @@ namespace DALLALIN.RMS.Services.PadApi
 
 
             UserInfo userInfo = UserBiz.Instance.GetUserInfoByLoginName(request.LoginName);
+            if (userInfo == null || SecurityUtil.ConvertToMD5(request.Password).ToLower() != userInfo.LoginPassword.ToLower())
+            {
+                throw new MessageException("用户名或密码错误！");
+            }
             if (userInfo.UserStatus == 2)
             {
                 throw new MessageException("用户名或密码错误！");

@@ -576,5 +576,13 @@ namespace DALLALIN.RMS.Tests.Api
             Assert.Null((string)anonymous["Key"]);
             Assert.Equal("7c9e2f4a1b6d4e8f9a3c5b7d1e2f4a6c", (string)get(ShopServer.Device)["Key"]);
         }
+
+        [Fact]
+        public void CheckUserRoleWantsTheLoginPassword()
+        {
+            Assert.Equal(1001, (long)_shop.Ok("PadCheckUserRole", new { LoginName = "8001", Password = "123456", Operation = (int)POSSystem.Operation.取消整单 })["StaffId"]);
+            var reply = _shop.Pad("PadCheckUserRole", new { LoginName = "8001", Password = "654321", Operation = (int)POSSystem.Operation.取消整单 });
+            Assert.Equal("0 用户名或密码错误！", (int)reply["ResultCode"] + " " + (string)reply["Message"]);
+        }
     }
 }

@@ -127,14 +127,14 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// 本地库连接字符串，服务器地址换成指定IP（局域网内其它终端按该IP连接）
+        /// 本地库连接字符串，服务器地址换成本机与指定IP同网段的地址（局域网内该IP的终端按此地址连接）
         /// </summary>
         public string GetDBConnectionString(string ip)
         {
             var builder = new MySqlConnectionStringBuilder(GetDBConnectionString());
             if (!string.IsNullOrWhiteSpace(ip))
             {
-                builder.Server = ip;
+                builder.Server = NetWorkUtil.GetSegmentIP(ip);
             }
             return builder.ConnectionString;
         }

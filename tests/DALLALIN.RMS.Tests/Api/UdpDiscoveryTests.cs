@@ -13,7 +13,7 @@ namespace DALLALIN.RMS.Tests.Api
 {
     // LAN discovery: the UDP listener HttpServerHost starts (on the first free port of 5670-5679; here on a free port of the
     // test's) answers a client's "ip|port|version" with the shop server's prefix, the database's connection string for
-    // that address, the Web API address and the machine name; malformed requests get no answer.
+    // the server's address on that network, the Web API address and the machine name; malformed requests get no answer.
     [Collection("ShopDatabase")]
     public class UdpDiscoveryTests
     {
@@ -56,7 +56,8 @@ namespace DALLALIN.RMS.Tests.Api
                     string[] reply = Encoding.ASCII.GetString(client.Receive(ref from)).Split('|');
 
                     Assert.Equal("DALLALIN11" + Settings.Intance.ShopID, reply[0]);
-                    Assert.Contains("server=127.0.0.1", reply[1]);
+                    // The database sits on the same host as the Web API, this machine's address on the client's network.
+                    Assert.Contains("server=" + new Uri(reply[2]).Host + ";", reply[1]);
                     Assert.Contains("database=" + _db.Name, reply[1]);
                     Assert.EndsWith(":6399", reply[2]);
                     Assert.Equal(Environment.MachineName, reply[3]);

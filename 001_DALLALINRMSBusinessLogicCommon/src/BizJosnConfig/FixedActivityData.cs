@@ -13,7 +13,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig
         /// </summary>
         public static FixedActivityVModel POS_FREE = new FixedActivityVModel() { Id = 1000001, Name = "手动赠送", ActivityType = 0, ActivityTypeName = "POS手动操作" };
         public static FixedActivityVModel POS_SINGLE_DISCOUNT = new FixedActivityVModel() { Id = 1000002, Name = "单品手动折扣", ActivityType = 0, ActivityTypeName = "POS手动操作" };
-        public static FixedActivityVModel POS_SINGLE_REDUCE = new FixedActivityVModel() { Id = 1000002, Name = "单品手动减免", ActivityType = 0, ActivityTypeName = "POS手动操作" };
+        public static FixedActivityVModel POS_SINGLE_REDUCE = new FixedActivityVModel() { Id = 1000006, Name = "单品手动减免", ActivityType = 0, ActivityTypeName = "POS手动操作" };
         public static FixedActivityVModel POS_WHOLE_DISCOUNT = new FixedActivityVModel() { Id = 1000004, Name = "整单手动折扣", ActivityType = 0, ActivityTypeName = "POS手动操作" };
         public static FixedActivityVModel POS_WHOLE_REDUCE = new FixedActivityVModel() { Id = 1000007, Name = "整单手动减免", ActivityType = 0, ActivityTypeName = "POS手动操作" };
         public static FixedActivityVModel POS_MANUAL_ROUNDOFF = new FixedActivityVModel() { Id = 1000102, Name = "手动抹零", ActivityType = 0, ActivityTypeName = "POS手动操作" };

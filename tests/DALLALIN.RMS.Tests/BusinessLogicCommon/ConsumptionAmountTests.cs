@@ -119,5 +119,15 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
             Assert.Equal(70m, stored.Consumption.TotalActualAmount);
             Assert.Equal(PromotionCode.POS_WHOLE_MANUAL_REDUCE, stored.ConsumptionPromos.Single().PromoCode);
         }
+
+        [Fact]
+        public void SingleItemDiscountAndReductionAreDifferentActivities()
+        {
+            var logic = Bill(Dish(1, "宫保鸡丁", 2, 38m), Dish(2, "米饭", 2, 2m));
+            logic.SetItemManualDiscount(new ManualItemDiscountParamVModel { GroupUniFlags = new List<string> { "g1" }, Type = ManualItemDiscountParamVModel.DiscountType.Discount, DiscountOrAmount = 8m });
+            logic.SetItemManualDiscount(new ManualItemDiscountParamVModel { GroupUniFlags = new List<string> { "g2" }, Type = ManualItemDiscountParamVModel.DiscountType.Reduce, DiscountOrAmount = 1m });
+
+            Assert.Equal(2, logic.ConsumptionPromos.Select(p => p.ActivityId).Distinct().Count());
+        }
     }
 }

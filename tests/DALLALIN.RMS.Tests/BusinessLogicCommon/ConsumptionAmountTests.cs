@@ -129,5 +129,11 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
 
             Assert.Equal(2, logic.ConsumptionPromos.Select(p => p.ActivityId).Distinct().Count());
         }
+
+        [Fact]
+        public void RefundedCouponVerifyOrderIsToldFromUsed()
+        {
+            Assert.NotEqual((int)DeductionCouponVerifyOrderStatus.Used, (int)DeductionCouponVerifyOrderStatus.Refund);
+        }
     }
 }

@@ -12,6 +12,6 @@ namespace DALLALIN.RMS.BusinessLogicCommon.Enums.Member
         /// <summary>
         /// 退款
         /// </summary>
-        Refund = 1
+        Refund = 2
     }
 }

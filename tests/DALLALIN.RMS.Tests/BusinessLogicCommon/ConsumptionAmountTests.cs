@@ -3,6 +3,7 @@ using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionActivity;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionActivity.Promotion;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
 using DALLALIN.RMS.BusinessLogicCommon.Enums.Member;
+using DALLALIN.RMS.BusinessLogicCommon.Enums.Member.Track;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
@@ -134,6 +135,14 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
         public void RefundedCouponVerifyOrderIsToldFromUsed()
         {
             Assert.NotEqual((int)DeductionCouponVerifyOrderStatus.Used, (int)DeductionCouponVerifyOrderStatus.Refund);
+        }
+
+        [Theory]
+        [InlineData(MemberEventType.CrowdEnter)]
+        [InlineData(MemberEventType.CrowdExit)]
+        public void CrowdEventsHaveACategory(MemberEventType eventType)
+        {
+            Assert.Equal(MemberEventEnumHelper.GetCategory(eventType), MemberEventEnumHelper.GetAllMappings()[eventType]);
         }
     }
 }

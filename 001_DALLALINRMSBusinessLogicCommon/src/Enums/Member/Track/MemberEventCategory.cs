@@ -47,5 +47,11 @@ public enum MemberEventCategory
     /// 等级变动
     /// </summary>
     [Description("等级变更")]
-    LevelChange = 60
+    LevelChange = 60,
+
+    /// <summary>
+    /// 分群
+    /// </summary>
+    [Description("分群")]
+    Crowd = 70
 }

@@ -73,6 +73,10 @@ public static class MemberEventEnumHelper
             MemberEventType.MemberLevelUpgrade or
             MemberEventType.MemberLevelDowngrade => MemberEventCategory.LevelChange,
 
+            // 会员分群
+            MemberEventType.CrowdEnter or
+            MemberEventType.CrowdExit => MemberEventCategory.Crowd,
+
             // 防止枚举未来扩展导致未定义映射
             _ => throw new ArgumentOutOfRangeException(
                 nameof(eventType),
@@ -159,6 +163,12 @@ public static class MemberEventEnumHelper
             {
                 MemberEventType.MemberLevelUpgrade,
                 MemberEventType.MemberLevelDowngrade
+            },
+
+            MemberEventCategory.Crowd => new[]
+            {
+                MemberEventType.CrowdEnter,
+                MemberEventType.CrowdExit
             },
 
             _ => throw new ArgumentOutOfRangeException(

@@ -186,11 +186,14 @@ public partial class ConsumptionLogic
             promo.SortIndex = 0;
             promo.IsManual = 1;//手动确认的优惠
             // Any earlier promo from this coupon is dropped first, so a coupon never holds two
-            // entries and a new count replaces the old one.
+            // entries and a new count replaces the old one; a count of zero or less only drops it.
             this.ConsumptionPromos.RemoveAll(it => it.PromoType == OrderPromoType.Coupon && it.ActivityId == coupon.Id);
-            foreach (var item in ConsumptionPromos)
-                item.SortIndex++;
-            this.ConsumptionPromos.Add(promo);
+            if (useNum > 0)
+            {
+                foreach (var item in ConsumptionPromos)
+                    item.SortIndex++;
+                this.ConsumptionPromos.Add(promo);
+            }
             CalcConsumptionAmount(onlyCalPromo);
         }
         // Mirrors the stored count back to the caller; for a single-use coupon this is simply the

@@ -8,6 +8,7 @@ using DALLALIN.RMS.BusinessLogicCommon.Models;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.BusinessParams;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
+using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
 using Xunit;
@@ -143,6 +144,20 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
         public void CrowdEventsHaveACategory(MemberEventType eventType)
         {
             Assert.Equal(MemberEventEnumHelper.GetCategory(eventType), MemberEventEnumHelper.GetAllMappings()[eventType]);
+        }
+
+        [Fact]
+        public void TimesCouponUsedZeroTimesIsCancelled()
+        {
+            var logic = Bill(Dish(1, "宫保鸡丁", 2, 38m));
+            var coupon = new GoodsCouponVModel { CouponId = 7001, CouponName = "菜品券", TotalNum = 3, UnusedNum = 3 };
+            logic.MemberCoupons = new List<PromoBaseVModel> { coupon };
+            logic.Consumption.RefreshBizExtra(new ConsumptionBizExtraVModel { CouponTradeNos = new List<string>() });
+
+            logic.TryUseTimesCoupon(coupon, 2);
+            logic.TryUseTimesCoupon(coupon, 0);
+
+            Assert.Empty(logic.GetUsedCoupons());
         }
     }
 }

@@ -478,11 +478,9 @@ public partial class ConsumptionLogic
                     return Orders.Select(a => a.Order.Id).ToList();
 
                 var groupOrderIds = Consumption.BizExtraVm.GroupOrderIds;
-                // Removes from the stored list every ID that belongs to a current order, so the
-                // result holds only stored IDs that match no loaded order. It also mutates the
-                // stored BizExtraVm list in place on every read, without calling RefreshBizExtra.
-                groupOrderIds.RemoveAll(a => Orders.Any(b => b.Order.Id == a));
-                return groupOrderIds;
+                // Keeps only the stored IDs that belong to a loaded order, as a new list, so the
+                // stored BizExtraVm list is left as it was.
+                return groupOrderIds.Where(a => Orders.Any(b => b.Order.Id == a)).ToList();
             }
 
             return new List<long>(1) { MainOrder.Order.Id };

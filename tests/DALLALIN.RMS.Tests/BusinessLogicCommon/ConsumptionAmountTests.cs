@@ -159,5 +159,19 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
 
             Assert.Empty(logic.GetUsedCoupons());
         }
+
+        [Fact]
+        public void MergedBillKeepsItsStoredEditableOrders()
+        {
+            var first = new OrderModel(new OrderData { Id = 1, ConsumptionId = 1, OrderProperty = OrderPropertyType.Normal, ChannelType = ChannelType.DineIn }, new List<OrderFeeData>(), new List<OrderItemData> { Dish(1, "宫保鸡丁", 1, 38m) });
+            var second = new OrderModel(new OrderData { Id = 2, ConsumptionId = 1, OrderProperty = OrderPropertyType.Normal, ChannelType = ChannelType.DineIn }, new List<OrderFeeData>(), new List<OrderItemData>());
+            var logic = ConsumptionLogic.CreateConsumptionLogic(new ConsumptionData { Id = 1, OrderProperty = OrderPropertyType.Normal },
+                new List<ConsumptionPayVModel>(), new List<ConsumptionPromoData>(), new List<ConsumptionDepositData>(), new List<OrderModel> { first, second });
+
+            logic.GroupOrderedIds = new List<long> { 2 };
+
+            Assert.Equal(new List<long> { 2 }, logic.GroupOrderedIds);
+            Assert.Equal(new List<long> { 2 }, logic.GroupOrderedIds);
+        }
     }
 }

@@ -297,9 +297,9 @@ public class PreviewPrintModel : BasePrintModel
         OrderPromoAmount = GetOrderPromoAmountData(logic);
         OpenOrderTime = od.CreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
         OpenOrderOperatorName = od.CreatedName;
-        // The payable amount here is this order's paid amount, formatted with the invariant
+        // The payable amount here is this order's actual amount due, formatted with the invariant
         // culture. It is not the consumption obligation used on the bill.
-        PayableAmount = od.PaidAmount.ToNumberString();
+        PayableAmount = od.TotalActualAmount.ToNumberString();
 
         // Only dish-type lines count toward the quantity total. With none, DishCountTotal stays
         // null and the line is not filled.

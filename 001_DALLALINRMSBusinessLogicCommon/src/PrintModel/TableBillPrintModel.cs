@@ -229,7 +229,7 @@ public class TableBillPrintModel : BasePrintModel
         OpenOrderOperatorName = order.CreatedName;
         
         // 应付金额
-        PayableAmount = order.PaidAmount.ToNumberString();
+        PayableAmount = order.TotalActualAmount.ToNumberString();
 
         // 菜品合计
         var dishItems = orderModel.OrderItems.Where(a => a.ItemType == OrderDishItemType.Dish).ToList();

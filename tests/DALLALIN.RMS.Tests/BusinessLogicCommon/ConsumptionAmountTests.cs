@@ -11,6 +11,7 @@ using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.DeductionCoupon;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.ExtraVModels;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos;
 using DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon;
+using DALLALIN.RMS.BusinessLogicCommon.PrintModel;
 using Xunit;
 
 namespace DALLALIN.RMS.Tests.BusinessLogicCommon
@@ -172,6 +173,21 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
 
             Assert.Equal(new List<long> { 2 }, logic.GroupOrderedIds);
             Assert.Equal(new List<long> { 2 }, logic.GroupOrderedIds);
+        }
+
+        [Fact]
+        public void UnpaidOrderSlipsShowTheAmountDue()
+        {
+            var logic = Bill(Dish(1, "宫保鸡丁", 2, 38m));
+            var data = new PrintOrderModel { Logic = logic, OrderModel = logic.Orders.Single() };
+            var preview = new PreviewPrintModel { PrintData = data, Ticket = new Ticket() };
+            var tableBill = new TableBillPrintModel { PrintData = data, Ticket = new Ticket() };
+
+            preview.SetPrintModelData();
+            tableBill.SetPrintModelData();
+
+            Assert.Equal("76", preview.PayableAmount);
+            Assert.Equal("76", tableBill.PayableAmount);
         }
     }
 }

@@ -773,6 +773,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 }
 
                 PromoBaseVModel.NotShareDirectlyToItem(orderItems, couponAmount, canUseItems, itemPromoAmountMaps, 0);
+                deductionItems = canUseItems;
             }
 
             if (couponAmount <= 0 || couponCounts <= 0)

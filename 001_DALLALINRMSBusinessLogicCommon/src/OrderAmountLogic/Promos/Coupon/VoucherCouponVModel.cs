@@ -443,9 +443,9 @@ public class VoucherCouponVModel:ConsumeCouponVModel<CouponVoucherScopeRuleConfi
             {
                 List<OrderItemData> itemAllSubItems = [];
                 // Package main rows are dropped and their sub-items are kept, so the amount is
-                // counted once at the child level.
+                // counted once at the child level; feeding rows are left out.
                 OrderModel.GetItemAllSubItems(itemAllSubItems, pair, false, false);
-                applyItems.AddRange(itemAllSubItems.Where(x => x.PackageFlag != OrderDishPackageFlag.Main));
+                applyItems.AddRange(itemAllSubItems.Where(x => x.PackageFlag != OrderDishPackageFlag.Main && x.ItemType != OrderDishItemType.Feeding));
             }
         }
         else

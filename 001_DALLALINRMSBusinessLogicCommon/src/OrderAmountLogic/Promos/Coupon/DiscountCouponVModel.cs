@@ -424,9 +424,9 @@ public class DiscountCouponVModel : ConsumeCouponVModel<CouponDiscountScopeRuleC
             //菜品打包
             if (availableItem.PackageFlag == OrderDishPackageFlag.Main)
             {
-                // Package main dishes get the uncapped amount rather than priceAmount, after their
-                // sub items were already built above.
-                NotShareDirectlyToItem([availableItem], amount, resultItemPromos, promoItems, decimal.Zero);
+                // Package main dishes get the capped priceAmount, after their sub items were
+                // already built above.
+                NotShareDirectlyToItem([availableItem], priceAmount, resultItemPromos, promoItems, decimal.Zero);
             }
 
         }

@@ -408,11 +408,11 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.Coupon
                     itemPromoVModel.AddRange(PromoBaseVModel.ItemCalcPromoAmount(promoRatio, promoItems, itemSumPrice, -99, applyItems));
 
                     maxPreferentialAmount -= availableAmount;
-                    // For a set-meal main line, the uncapped discount is also recorded against the
+                    // For a set-meal main line, the capped discount is also recorded against the
                     // main line itself.
                     if (item.PackageFlag == OrderDishPackageFlag.Main)
                     {
-                        PromoBaseVModel.NotShareDirectlyToItem([item], itemDiscountAmout, itemPromoVModel, promoItems, 0);
+                        PromoBaseVModel.NotShareDirectlyToItem([item], availableAmount, itemPromoVModel, promoItems, 0);
                     }
                 }
             }

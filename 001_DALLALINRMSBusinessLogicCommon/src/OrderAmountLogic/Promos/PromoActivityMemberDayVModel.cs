@@ -70,9 +70,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
             //只保留菜品配置存在的菜品
             if (preferential.EquityType == Enums.MemberActivity.PreferentialEquityType.DishPreferential)
             {
-                // This filter starts again from all items, not from the dish-only set, so any line
-                // with a matching dish config qualifies, child lines included.
-                scopeItems = items.Where(m => DishConfigs.Any(d => d.DataId == m.ItemId && d.SpecId == m.SpecId));
+                // Only dish lines outside set meals with a matching dish config qualify; child
+                // lines get their share through their main line.
+                scopeItems = scopeItems.Where(m => DishConfigs.Any(d => d.DataId == m.ItemId && d.SpecId == m.SpecId));
             }
 
             if (!scopeItems.Any())

@@ -148,9 +148,9 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
 
         if (item.EquityType == PreferentialEquityType.DishPreferential)
         {
-            // Dish-level equity replaces the default filter with only the configured dish and spec
-            // pairs, and these may include package children.
-            dishItems = userOrderItems.Where(t => dishConfigs.Any(m => m.DataId == t.ItemId && m.SpecId == t.SpecId));
+            // Dish-level equity narrows the default filter to the configured dish and spec pairs;
+            // package children get their share through their main item.
+            dishItems = dishItems.Where(t => dishConfigs.Any(m => m.DataId == t.ItemId && m.SpecId == t.SpecId));
         }
 
         if (!dishItems.Any())

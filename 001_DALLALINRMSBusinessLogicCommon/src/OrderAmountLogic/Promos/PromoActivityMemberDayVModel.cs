@@ -153,10 +153,10 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 //特价
                 if (dishPreferential.PreferentialType == PreferentialType.SpecialPrice)
                 {
-                    // Special price: what is left minus price times units. Example: 50 left, price
-                    // 18, 2 units gives 14; a price above what is left gives a negative and the
-                    // line is skipped.
-                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * itemCurrentNum).ToFixed(2);
+                    // Special price: what is left on the counted units minus price times units.
+                    // Example: 50 left on 2 units, price 18, 2 units gives 14; a price above what
+                    // is left gives a negative and the line is skipped.
+                    thisItemPromoAmount = (itemTotalMaxAvailable * itemCurrentNum / item.ItemNum - dishPreferential.PromoValue * itemCurrentNum).ToFixed(2);
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.Discount)
                 {

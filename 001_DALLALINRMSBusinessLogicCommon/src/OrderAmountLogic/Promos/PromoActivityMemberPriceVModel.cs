@@ -259,9 +259,9 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
             if (detailSetting.PreferentialType == PreferentialType.SpecialPrice)
             {
                 // A special price is a per-unit target price, so the reduction is the remaining
-                // amount minus price × num. For example, 100 left, price 30 and num 2 give 100 -
-                // 60 = 40.
-                promoAmount = (orderAmount - detailSetting.PromoValue * num).ToFixed();
+                // amount of the num units minus price × num. For example, 100 left on 2 units,
+                // price 30 and num 2 give 100 - 60 = 40.
+                promoAmount = (orderAmount * num / t.ItemNum - detailSetting.PromoValue * num).ToFixed();
             }
             else if (detailSetting.PreferentialType == PreferentialType.Discount)
             {

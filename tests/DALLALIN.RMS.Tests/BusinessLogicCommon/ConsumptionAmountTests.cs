@@ -21,7 +21,7 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
     {
         private static long nextId = 1000;
 
-        private static OrderItemData Dish(long id, string name, decimal num, decimal price)
+        internal static OrderItemData Dish(long id, string name, decimal num, decimal price)
         {
             var dish = new OrderItemData
             {
@@ -41,7 +41,7 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
             return dish;
         }
 
-        private static ConsumptionLogic Bill(params OrderItemData[] dishes)
+        internal static ConsumptionLogic Bill(params OrderItemData[] dishes)
         {
             ConsumptionLogic.GetSnowFlakeId = () => Interlocked.Increment(ref nextId);
             var order = new OrderModel(new OrderData { Id = 1, ConsumptionId = 1, OrderProperty = OrderPropertyType.Normal, ChannelType = ChannelType.DineIn, PeopleNum = 2 },

@@ -19,30 +19,16 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
     // Promotions, coupons and group-buy vouchers worked out through ConsumptionLogic.
     public class PromoTests
     {
-        private static long nextId = 5000;
-
         private static OrderItemData Item(long id, decimal num, decimal price, OrderDishItemType type = OrderDishItemType.Dish,
             OrderDishPackageFlag flag = OrderDishPackageFlag.None, long parentId = 0, decimal childPrice = 0m)
         {
-            var item = new OrderItemData
-            {
-                Id = id,
-                OrderId = 1,
-                ConsumptionId = 1,
-                ItemType = type,
-                ItemId = id + 500,
-                ItemName = "菜" + id,
-                ItemNum = num,
-                ItemOriginPrice = price,
-                PackageFlag = flag,
-                DishProperty = flag == OrderDishPackageFlag.Main ? OrderDishProperty.PackageDishMain : OrderDishProperty.None,
-                ParentItemId = parentId,
-                MainItemId = parentId,
-                RequestPriceType = RomRequestPriceType.PriceByNum,
-                GroupUniFlag = "g" + id,
-                UId = "u" + id,
-                IsShopCart = true,
-            };
+            var item = ConsumptionAmountTests.Dish(id, "菜" + id, num, price);
+            item.ItemType = type;
+            item.PackageFlag = flag;
+            item.DishProperty = flag == OrderDishPackageFlag.Main ? OrderDishProperty.PackageDishMain : OrderDishProperty.None;
+            item.ParentItemId = parentId;
+            item.MainItemId = parentId;
+            item.RequestPriceType = RomRequestPriceType.PriceByNum;
             item.RefreshDishConfig(new OrderDishExtraConfig { IsManualDiscount = true, PackageChildOriginPrice = childPrice });
             return item;
         }
@@ -57,11 +43,7 @@ namespace DALLALIN.RMS.Tests.BusinessLogicCommon
 
         private static ConsumptionLogic Bill(params OrderItemData[] items)
         {
-            ConsumptionLogic.GetSnowFlakeId = () => Interlocked.Increment(ref nextId);
-            var order = new OrderModel(new OrderData { Id = 1, ConsumptionId = 1, OrderProperty = OrderPropertyType.Normal, ChannelType = ChannelType.DineIn, PeopleNum = 2 },
-                new List<OrderFeeData>(), items.ToList());
-            var logic = ConsumptionLogic.CreateConsumptionLogic(new ConsumptionData { Id = 1, OrderProperty = OrderPropertyType.Normal },
-                new List<ConsumptionPayVModel>(), new List<ConsumptionPromoData>(), new List<ConsumptionDepositData>(), new List<OrderModel> { order });
+            var logic = ConsumptionAmountTests.Bill(items);
             logic.UseMemberCard(new CardDetailVModel { CardId = 1, CardTypeId = 9, LevelId = 1, MemberId = 1 }, MemberLoginType.None);
             logic.CalcConsumptionAmount();
             return logic;

@@ -24,28 +24,35 @@ namespace DALLALIN.RMS.Tests.Api
             _db = db;
         }
 
-        [Fact]
-        public void AnswersAWellFormedRequestOnly()
+        // Starts the listener on a free port of the test's and waits until it listens.
+        private static int Listen(UDPListener listener)
         {
             int listenPort;
             using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 listenPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
             }
+            new Thread(() => listener.StartListener(listenPort)) { IsBackground = true }.Start();
+            for (int i = 0; i < 50 && !IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(e => e.Port == listenPort); i++)
+            {
+                Thread.Sleep(20);
+            }
+            return listenPort;
+        }
+
+        [Fact]
+        public void AnswersAWellFormedRequestOnly()
+        {
             int webApiPort = ServerHostService.WebAPIPort;
             ServerHostService.WebAPIPort = 6399;
             var listener = new UDPListener();
-            new Thread(() => listener.StartListener(listenPort)) { IsBackground = true }.Start();
+            int listenPort = Listen(listener);
             using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 client.Client.ReceiveTimeout = 5000;
                 int clientPort = ((IPEndPoint)client.Client.LocalEndPoint).Port;
                 try
                 {
-                    for (int i = 0; i < 50 && !IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(e => e.Port == listenPort); i++)
-                    {
-                        Thread.Sleep(20);
-                    }
                     // Malformed ones first: one pipe, a port that is no number, an unknown version.
                     foreach (string request in new[] { "127.0.0.1|" + clientPort, "127.0.0.1|x|1.0.0", "127.0.0.1|" + clientPort + "|2.0", "127.0.0.1|" + clientPort + "|1.0.0" })
                     {
@@ -76,13 +83,8 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void AnswersTheSenderNotAnAddressNamedInTheRequest()
         {
-            int listenPort;
-            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            {
-                listenPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            }
             var listener = new UDPListener();
-            new Thread(() => listener.StartListener(listenPort)) { IsBackground = true }.Start();
+            int listenPort = Listen(listener);
             using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 int clientPort = ((IPEndPoint)client.Client.LocalEndPoint).Port;
@@ -92,10 +94,6 @@ namespace DALLALIN.RMS.Tests.Api
                     other.Client.ReceiveTimeout = 300;
                     try
                     {
-                        for (int i = 0; i < 50 && !IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(e => e.Port == listenPort); i++)
-                        {
-                            Thread.Sleep(20);
-                        }
                         // The request names another host's address (127.0.0.2, same port): the reply goes to the host that asked.
                         byte[] bytes = Encoding.ASCII.GetBytes("127.0.0.2|" + clientPort + "|1.0.0");
                         client.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, listenPort));

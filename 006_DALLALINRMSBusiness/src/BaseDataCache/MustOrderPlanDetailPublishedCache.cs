@@ -1,3 +1,4 @@
+using DALLALIN.RMS.BusinessLogicCommon.Models;
 
 namespace DALLALIN.RMS.Business.BaseDataCache
 {
@@ -6,5 +7,10 @@ namespace DALLALIN.RMS.Business.BaseDataCache
     /// </summary>
     public class MustOrderPlanDetailPublishedCache : BaseDefaultTableCache<BmMustOrderPlanDetailPublishedInfo>
     {
+        protected override void RemoveRelatedCache(bool onlyLocal)
+        {
+            // Plan models embed copies of the details, so they are rebuilt on next read too.
+            CacheManager.RemoveCache<MustOrderPlanVModel>(onlyLocal);
+        }
     }
 }

@@ -779,7 +779,7 @@ FROM `cross_order_dish` cod
 INNER JOIN order_dish od ON cod.order_dish_id = od.order_dish_id
 INNER JOIN dish d ON od.dish_id = d.dish_id
 INNER JOIN `dish_portions` p ON od.dish_portions_id = p.dish_portions_id
-WHERE cod.cross_status=0 AND od.status_code=1 
+WHERE cod.cross_status=0 AND cod.status_code=1 AND od.status_code=1 
 and (d.dish_id in({string.Join(",", containDishIds)}) or d.dish_type_id in({string.Join(",", containDishTypeIds)}))
 {(excludeDishIds != null && excludeDishIds.Count > 0 ? $" and d.dish_id not in({string.Join(",", excludeDishIds)}) " : "")}
 GROUP BY od.dish_portions_id,od.dish_id";
@@ -822,11 +822,11 @@ and dish_mark&{(int)CrossDishMarkType.SwitchTable}={(int)CrossDishMarkType.Switc
         /// </summary>
         public bool IsOrderWholeCrossDishComplete(long diningOrderId)
         {
-            // This counts uncrossed rows for the order. An order with no cross rows at all also
-            // returns true.
+            // This counts active uncrossed rows for the order. An order with no cross rows at all
+            // also returns true.
             var sql = $@"SELECT COUNT(1) FROM order_dish od
                             INNER JOIN cross_order_dish cod ON od.order_dish_id=cod.order_dish_id
-                            WHERE od.dining_order_id={diningOrderId} AND cross_status={(int)CrossDishStatus.UnCross}";
+                            WHERE od.dining_order_id={diningOrderId} AND cross_status={(int)CrossDishStatus.UnCross} AND cod.status_code=1";
             var count = TryConvertUtil.ToInt(DataManager.IData.ExecuteScalar(sql));
             if (count != 0)
             {

@@ -171,7 +171,7 @@ namespace DALLALIN.RMS.Business
 
             dicData.SyncStatus = (sbyte)SyncStatus.No;
             dicData.ModifiedOn = RMSDateTime.Now;
-            int rowCnt = GetRepository<DicDataCanUpInfo>().Update(dicData, cc, "DataValue,DataValue1,DataValue2,DataValue3,DataValue4,SyncStatus,ModifiedOn");
+            int rowCnt = GetRepository<DicDataCanUpInfo>().Update(dicData, cc, "DataValue,SyncStatus,ModifiedOn");
 
             if (rowCnt == 0)
             {

@@ -196,14 +196,13 @@ namespace DALLALIN.RMS.Business
         }
 
         /// <summary>
-        /// Under InnerCost this needs a loaded Ticket, unlike CreatePaymentInfo, which falls back
-        /// to 0.
+        /// Under InnerCost this falls back to 0 when no Ticket is loaded, as CreatePaymentInfo does.
         /// </summary>
         public void CalcSaleIncome()
         {
             if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
-                SaleIncome = Ticket.SoldAmt;
+                SaleIncome = Ticket == null ? 0 : Ticket.SoldAmt;
             }
             else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {

@@ -126,10 +126,10 @@ namespace DALLALIN.RMS.Business
             if (rolePermission.SingleDiscountLimit > -1 && rolePermission.SingleDiscountLimit < 999999)
             {
                 // Collects the order ids of earlier discounted dishes and then adds the ids from
-                // this request. An order in both lists appears twice, so its checks run twice.
+                // this request. An order in both lists is checked once.
                 var totalOrderIds = dishList.GroupBy(o => o.DiningOrderId).ToDictionary(k => k.Key, k => k.ToList()).Keys.ToList();//查看哪些单是之前就折扣过的
                 totalOrderIds.AddRange(discountDishes.GroupBy(o => o.DiningOrderId).ToDictionary(k => k.Key, k => k.ToList()).Keys.ToList());//计算本次折扣中否包含折扣过的单
-                foreach (var orderId in totalOrderIds)
+                foreach (var orderId in totalOrderIds.Distinct())
                 {
                     var orderDiscountMoney = 0m;
                     List<long> listOrderDishIds = new List<long>();

@@ -79,9 +79,9 @@ namespace DALLALIN.RMS.Business.Sms
                     _isHadLoadResource = true;
                 }
 
-                // The update flag is cleared whenever no exception escapes, even if SaveResource
-                // returned false.
-                if (configDic != null)
+                // The update flag is cleared only after a successful save, so a failed load is
+                // done again at the next start.
+                if (configDic != null && _isHadLoadResource)
                     configDic["sms_need_update_resource"] = "0";
             }
             catch (Exception ex)

@@ -120,9 +120,8 @@ namespace DALLALIN.RMS.Business
         /// <returns></returns>
         public TimeChargeOfferInfo FindTimeChargeOfferDetailById(int timeChargeOffierId)
         {
-            // Reads the cache only and never loads from the database: returns null when the cache
-            // is empty even if the offer exists, so call FindTimeChargeOfferList first to fill it.
-            var models = GetFromCache<List<TimeChargeOfferInfo>>(TimeChargeOfferTableCache);
+            // Loads the offer list into the cache when it is empty or expired.
+            var models = FindTimeChargeOfferList();
             if(models != null)
             {
                 return models.Find(x=>x.TimeChargeOfferId == timeChargeOffierId);

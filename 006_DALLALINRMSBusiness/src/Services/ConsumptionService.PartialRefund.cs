@@ -161,9 +161,9 @@ namespace DALLALIN.RMS.Business.Services
                 consumptionInfo.ConsumptionStatus = (int)DiningOrderStatus.Checkout;
                 consumptionInfo.ModifiedOn = DateTime.Now;
                 // This is called on orderLogic.Consumption after consumptionInfo was already
-                // copied from it. Anything it sets reaches consumptionInfo.ReturnStatus only if it
-                // also alters the copy.
+                // copied from it, so the computed status is carried over to the copy.
                 ConsumptionLogic.GetReturnStatus(orderLogic.Consumption, orderLogic.OrderItems);
+                consumptionInfo.ReturnStatus = orderLogic.Consumption.ReturnStatus;
                 await orderBusiness.UpdateAsync(consumptionInfo).ConfigureAwait(false);
 
                 foreach (var orderInfo in orders)

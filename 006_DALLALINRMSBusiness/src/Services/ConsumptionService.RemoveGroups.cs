@@ -194,23 +194,23 @@ UPDATE `pos_order_fee` SET `consumption_serial_number`=@serialNumber,business_da
                 {
                     return;
                 }
-                // Here the catch wraps the whole loop, so the first MessageException silently ends
-                // processing of the remaining groups.
-                try
+                // A MessageException is caught per item, so a failing group is skipped and the
+                // rest are still removed.
+                foreach (var groupUniFlag in groupUniFlags)
                 {
-                    foreach (var groupUniFlag in groupUniFlags)
+                    try
                     {
                         await RemoveRefundGroupAsync(dbTran, groupUniFlag, consumeLogic, false).ConfigureAwait(false);
                     }
-                }
-                catch (MessageException)
-                {
-                    //不处理，避免中断循环
-                }
+                    catch (MessageException)
+                    {
+                        //不处理，避免中断循环
+                    }
 
-                catch (Exception)
-                {
-                    throw;
+                    catch (Exception)
+                    {
+                        throw;
+                    }
                 }
             }, false);
         }

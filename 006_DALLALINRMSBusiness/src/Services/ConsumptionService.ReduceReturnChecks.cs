@@ -252,10 +252,10 @@ public partial class ConsumptionService
             OrderBusiness bll = new();
             var result = await bll.FindTableOrderList();
 
-            // For returns, other open orders add their OrderActualPrice, while the discount check
-            // adds OrderCutAmount.
+            // For returns, other open orders add their returned-dish amount, while the discount
+            // check adds OrderCutAmount. Free-table rows have no order and add nothing.
             otherUsedMoney = result.Where(t => t.ConsumptionId != consumptionId).ToList()
-                .Sum(b => b.OrderActualPrice);
+                .Sum(b => b.CurrentOrder?.ReturnDishAmount ?? 0);
         }
 
         // Today's total is the staff member's recorded return amount plus the open-order amount

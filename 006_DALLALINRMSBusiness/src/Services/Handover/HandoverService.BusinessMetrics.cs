@@ -35,15 +35,15 @@ public partial class HandoverService : BaseService, IHandoverService
         var bridiningTablesCountSum = (decimal)bridiningTables.Sum(a => a.BiDiningTableInfoCount);// 真实桌台数
 
         //计算开台率  开台次数/（桌台数*天数）
-        var tableOpenRate = tableCount == 0 ? 0 : ((decimal)tableOpenCount / (tableCount * businessDayCount) * 100).ToFixed(2);
+        var tableOpenRate = tableCount == 0 || businessDayCount <= 0 ? 0 : ((decimal)tableOpenCount / (tableCount * businessDayCount) * 100).ToFixed(2);
         tableOpenRate = tableOpenRate > 0 ? tableOpenRate : 0;
         var tableOpenRateFormula = $"开台率{tableOpenRate}%={businessDayCount}天堂食累计开台{tableOpenCount}次 / (门店桌台数{tableCount}*{businessDayCount})";
         //计算翻台率 （订单笔数-桌台数）/（桌台数*天数）此处未考虑餐次
-        var tableTurnoverRate = tableCount == 0 ? 0 : (((decimal)commonBillCount - tableCount * businessDayCount) / (tableCount * businessDayCount) * 100).ToFixed(2);
+        var tableTurnoverRate = tableCount == 0 || businessDayCount <= 0 ? 0 : (((decimal)commonBillCount - tableCount * businessDayCount) / (tableCount * businessDayCount) * 100).ToFixed(2);
         tableTurnoverRate = tableTurnoverRate > 0 ? tableTurnoverRate : 0;
         var tableTurnoverFormula = $"翻台率{tableTurnoverRate}%=({businessDayCount}天堂食开台并结账{commonBillCount}次-门店桌台数{tableCount}*{businessDayCount}) / (门店总桌台数{tableCount}*{businessDayCount})";
         //计算上座率（就餐人数/（桌台数*天数））此处未考虑餐次
-        var seatingRate = tableCount == 0 ? 0 : ((decimal)customerCount / (tableCount * businessDayCount)).ToFixed(2);
+        var seatingRate = tableCount == 0 || businessDayCount <= 0 ? 0 : ((decimal)customerCount / (tableCount * businessDayCount)).ToFixed(2);
         seatingRate = seatingRate > 0 ? seatingRate : 0;
         var seatingRateFormula = $"上座率{seatingRate}%=({businessDayCount}天堂食累计就餐人数{customerCount}人 / (门店桌台数{tableCount}*{businessDayCount})";
         //计算平均就餐时长 未考虑餐次

@@ -100,13 +100,13 @@ public partial class DaySettlementService : BaseService
         var bussTables = DataCache.Instance.Tables;
 
         var sumTable = (decimal)bussTables.Count;
-        var openTableRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : tableOpenNumber / (sumTable * businessDayCount)).ToFixed(2);
+        var openTableRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : tableOpenNumber / (sumTable * businessDayCount) * 100).ToFixed(2);
         openTableRate = openTableRate > decimal.Zero ? openTableRate : decimal.Zero;
         var openTableRateDec = $"开台率{openTableRate}%={businessDayCount}天堂食累计开台{tableOpenNumber}次 / (门店桌台数{sumTable}*{businessDayCount})";
-        var turnTableRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : (hasTable - sumTable * businessDayCount) / (sumTable * businessDayCount)).ToFixed(2);
+        var turnTableRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : (hasTable - sumTable * businessDayCount) / (sumTable * businessDayCount) * 100).ToFixed(2);
         turnTableRate = turnTableRate > decimal.Zero ? turnTableRate : decimal.Zero;
         var turnTableRateDec = $"翻台率{turnTableRate}%=({businessDayCount}天堂食开台并结账{hasTable}次-门店桌台数{sumTable}*{businessDayCount}) / (门店总桌台数{sumTable}*{businessDayCount})";
-        var guestLoadRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : guestCount / (sumTable * businessDayCount)).ToFixed(2);
+        var guestLoadRate = (sumTable == decimal.Zero || businessDayCount <= 0 ? decimal.Zero : guestCount / (sumTable * businessDayCount) * 100).ToFixed(2);
         guestLoadRate = guestLoadRate > decimal.Zero ? guestLoadRate : decimal.Zero;
         var guestLoadRateDec = $"上座率{guestLoadRate}%=({businessDayCount}天堂食累计就餐人数{guestCount}人 / (门店桌台数{sumTable}*{businessDayCount})";
         guestCount = guestCount <= 0 ? 1 : guestCount;

@@ -43,7 +43,7 @@ public partial class HandoverService : BaseService, IHandoverService
         tableTurnoverRate = tableTurnoverRate > 0 ? tableTurnoverRate : 0;
         var tableTurnoverFormula = $"翻台率{tableTurnoverRate}%=({businessDayCount}天堂食开台并结账{commonBillCount}次-门店桌台数{tableCount}*{businessDayCount}) / (门店总桌台数{tableCount}*{businessDayCount})";
         //计算上座率（就餐人数/（桌台数*天数））此处未考虑餐次
-        var seatingRate = tableCount == 0 || businessDayCount <= 0 ? 0 : ((decimal)customerCount / (tableCount * businessDayCount)).ToFixed(2);
+        var seatingRate = tableCount == 0 || businessDayCount <= 0 ? 0 : ((decimal)customerCount / (tableCount * businessDayCount) * 100).ToFixed(2);
         seatingRate = seatingRate > 0 ? seatingRate : 0;
         var seatingRateFormula = $"上座率{seatingRate}%=({businessDayCount}天堂食累计就餐人数{customerCount}人 / (门店桌台数{tableCount}*{businessDayCount})";
         //计算平均就餐时长 未考虑餐次

@@ -367,10 +367,9 @@ public class TakeNumberService : BaseService
                         isMarkAsCompleted = true;
                     } 
                 }
-                // This check does not depend on any config flag. Every unfinished row from the
-                // business date is completed once its order age passes the configured minutes;
-                // with 0 minutes, any order older than now qualifies.
-                if (takeNumber.OrderCreateTime.AddMinutes(onlineConfig.AutoMarkAsPickedUpAfterAcceptingTime) < DateTime.Now)
+                // Every unfinished row from the business date is completed once its order age
+                // passes the configured minutes; 0 minutes leaves this rule off.
+                if (onlineConfig.AutoMarkAsPickedUpAfterAcceptingTime > 0 && takeNumber.OrderCreateTime.AddMinutes(onlineConfig.AutoMarkAsPickedUpAfterAcceptingTime) < DateTime.Now)
                 {
                     isMarkAsCompleted = true;
                 }

@@ -250,16 +250,20 @@ public class UsbScanBox : IDisposable
     }
 
     /// <summary>
-    /// All input kinds share offset 4 to copy the native union layout; SendInput is handed the size
-    /// of this struct.
+    /// The input kinds share one union after type, aligned as in the native layout (offset 4 in a
+    /// 32-bit process, 8 in a 64-bit one); SendInput is handed the size of this struct.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
     public struct INPUT
     {
-        [FieldOffset(0)] public int type;
-        [FieldOffset(4)] public KEYBDINPUT ki;
-        [FieldOffset(4)] public MOUSEINPUT mi;
-        [FieldOffset(4)] public HARDWAREINPUT hi;
+        public int type;
+        public INPUTUNION u;
+    }
+    [StructLayout(LayoutKind.Explicit)]
+    public struct INPUTUNION
+    {
+        [FieldOffset(0)] public KEYBDINPUT ki;
+        [FieldOffset(0)] public MOUSEINPUT mi;
+        [FieldOffset(0)] public HARDWAREINPUT hi;
     }
     public struct KEYBDINPUT
     {
@@ -287,18 +291,18 @@ public class UsbScanBox : IDisposable
     {
         INPUT[] Inputs = new INPUT[2];
         Inputs[0].type = 1;
-        Inputs[0].ki.wVk = 0;
-        Inputs[0].ki.wScan = (short)c;
-        Inputs[0].ki.dwFlags = 0x4;
-        Inputs[0].ki.time = 0;
-        Inputs[0].ki.dwExtraInfo = IntPtr.Zero;
+        Inputs[0].u.ki.wVk = 0;
+        Inputs[0].u.ki.wScan = (short)c;
+        Inputs[0].u.ki.dwFlags = 0x4;
+        Inputs[0].u.ki.time = 0;
+        Inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
 
         Inputs[1].type = 1;
-        Inputs[1].ki.wVk = 0;
-        Inputs[1].ki.wScan = (short)c;
-        Inputs[1].ki.dwFlags = 2 | 0x4;
-        Inputs[1].ki.time = 0;
-        Inputs[1].ki.dwExtraInfo = IntPtr.Zero;
+        Inputs[1].u.ki.wVk = 0;
+        Inputs[1].u.ki.wScan = (short)c;
+        Inputs[1].u.ki.dwFlags = 2 | 0x4;
+        Inputs[1].u.ki.time = 0;
+        Inputs[1].u.ki.dwExtraInfo = IntPtr.Zero;
 
         SendInput(2, Inputs, Marshal.SizeOf(new INPUT()));
     }
@@ -311,13 +315,13 @@ public class UsbScanBox : IDisposable
     {
         INPUT[] Inputs = new INPUT[1];
         Inputs[0].type = 1;
-        Inputs[0].ki.wVk = (short)key;
-        Inputs[0].ki.dwFlags = 0;
+        Inputs[0].u.ki.wVk = (short)key;
+        Inputs[0].u.ki.dwFlags = 0;
         SendInput(1, Inputs, Marshal.SizeOf(new INPUT()));
         await Task.Delay(50);
         Inputs[0].type = 1;
-        Inputs[0].ki.wVk = (short)key;
-        Inputs[0].ki.dwFlags = 2;
+        Inputs[0].u.ki.wVk = (short)key;
+        Inputs[0].u.ki.dwFlags = 2;
         SendInput(1, Inputs, Marshal.SizeOf(new INPUT()));
         await Task.Delay(50);
     }

@@ -1760,7 +1760,7 @@ VALUES (@trade_log_id{rowIndex}, @shop_code{rowIndex}, @order_no{rowIndex}, @pay
                             if (replaceSql.Length > 0)
                             {
                                 MySql.Data.MySqlClient.MySqlHelper.ExecuteNonQuery(rptDbConnection, replaceSql.ToString(), parameters.ToArray());
-                                OnlinePayTradeLogBiz.Instance.UpdateSyncStatus(SyncUploadStatus.UploadFailed, logList.Select(t => t.trade_log_id).ToList());
+                                OnlinePayTradeLogBiz.Instance.UpdateSyncStatus(SyncUploadStatus.Uploaded, logList.Select(t => t.trade_log_id).ToList());
                             }
                         }
                     }

@@ -11,6 +11,11 @@ namespace DALLALIN.RMS.API
         public const int NotUploaded = 0;
 
         /// <summary>
+        /// 已上传
+        /// </summary>
+        public const int Uploaded = 1;
+
+        /// <summary>
         /// 已处理、不再上传
         /// </summary>
         public const int UploadFailed = 2;

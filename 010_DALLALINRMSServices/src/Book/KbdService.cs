@@ -331,12 +331,12 @@ namespace DALLALIN.RMS.Services.Book
                                 var deskPeoples = JsonConvert.DeserializeObject<List<KbdRequestModel_PostPayDesk.DeskPeople>>(orderModel.deskpeople);
                                 if(deskPeoples != null && deskPeoples.Count > 0)
                                 {
-                                    // The desk named by odeskid is removed from the stored desk
-                                    // list. The reservation is then saved again with the remaining
-                                    // desks, because SaveBookOrder rebuilds its tables from
-                                    // deskpeople.
+                                    // The desk named by odeskid is replaced by tdeskid in the
+                                    // stored desk list, keeping its place and people. The
+                                    // reservation is then saved again with these desks, because
+                                    // SaveBookOrder rebuilds its tables from deskpeople.
                                     var old = deskPeoples.Find(x => x.deskid == model.data.odeskid);
-                                    deskPeoples.Remove(old);
+                                    old.deskid = model.data.tdeskid;
                                 }
                                 orderModel.deskpeople = JsonConvert.SerializeObject(deskPeoples);
                                 orderModel.DeskIds = string.Join(",", deskPeoples.Select(x => x.deskid).ToList());

@@ -494,7 +494,7 @@ namespace DALLALIN.RMS.Services
                                         diningOrders.ForEach(order =>
                                         {
                                             //获取本次开台、指定主单的报表数据
-                                            List<TagDataSource> dataSource = PrintBiz.Instance.GetSnackTagDataSource(orderId, DateTime.MinValue);
+                                            List<TagDataSource> dataSource = PrintBiz.Instance.GetSnackTagDataSource(order.OrderId, DateTime.MinValue);
                                             try
                                             {
                                                 if (dataSource != null && dataSource.Count > 0)

@@ -28,7 +28,7 @@ namespace DALLALIN.RMS.Business.Services
     public static async Task ReconcileThirdCouponPay(string tradeNo)
     {
       var orderBusiness = new OrderBusiness();
-      List<PosConsumptionPayInfo> payInfos = await orderBusiness.QueryAsync<PosConsumptionPayInfo>(t => t.PayNo == tradeNo, 0);
+      List<PosConsumptionPayInfo> payInfos = await orderBusiness.QueryAsync<PosConsumptionPayInfo>(t => t.TradeNo == tradeNo, 0);
       if (payInfos.IsNullOrEmpty())
       {
         LogUtil.Warn("团购券对账错误,支付交易号=" + tradeNo + "无法找到支付方式");

@@ -178,8 +178,6 @@ public partial class ConsumptionService
             await SaveOrderOperationLogByConsumption(db, LogOperationType.OpTypeOdrReturnItem, logic, logic.OrderItems.Where(f => param.ItemIdNumMaps.ContainsKey(f.Id)).ToList()); 
             
             
-             // When PrintOnLine is false the share-state change handler is not called either,
-             // because it sits inside this branch.
              if (param.PrintOnLine) {
                 //PrintTiket需要的数据订单全价,退菜后,状态栏消费金额全价,清除优惠、退菜等处理,
                 var printService = new PrintService();
@@ -198,8 +196,8 @@ public partial class ConsumptionService
         
                 await printService.AddTicketPrintTask(printOrderModel, PrintTicketType.起菜单, false, "", db);
                 await printService.BatchSaveRecord(db);
-                await _orderLogic.LogicFactory.HandleShareStateChanged(logic, _orderLogic, db);
              }          
+             await _orderLogic.LogicFactory.HandleShareStateChanged(logic, _orderLogic, db);
          }).ExecuteAsync();
     }
      #endregion

@@ -210,7 +210,7 @@ namespace DALLALIN.RMS.Business
         {
             if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.FreeOfSettlement)
             {
-                SaleIncome = Ticket.SoldAmt;
+                SaleIncome = Ticket == null ? 0m : Ticket.SoldAmt;
             }
             else if (PatternInfo.PaymentProperty == (int)PaymentPropertyEnum.NormalSettlement)
             {

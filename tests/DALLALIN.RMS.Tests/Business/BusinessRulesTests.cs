@@ -42,13 +42,17 @@ INSERT INTO cross_order_dish (order_dish_id, cross_status, status_code) VALUES (
         }
 
         [Fact]
-        public void GrouponSaleIncomeWithoutATicketIsZero()
+        public void GrouponAndVoucherSaleIncomeWithoutATicketIsZero()
         {
-            var item = new GrouponPaymentItem { PatternInfo = new PaymentPatternInfo { PaymentProperty = (int)PaymentPropertyEnum.FreeOfSettlement }, SaleIncome = 9 };
+            var pattern = new PaymentPatternInfo { PaymentProperty = (int)PaymentPropertyEnum.FreeOfSettlement };
+            var groupon = new GrouponPaymentItem { PatternInfo = pattern, SaleIncome = 9 };
+            var voucher = new VoucherPaymentItem { PatternInfo = pattern, SaleIncome = 9 };
 
-            item.CalcSaleIncome();
+            groupon.CalcSaleIncome();
+            voucher.CalcSaleIncome();
 
-            Assert.Equal(0, item.SaleIncome);
+            Assert.Equal(0, groupon.SaleIncome);
+            Assert.Equal(0, voucher.SaleIncome);
         }
 
         [Fact]

@@ -336,7 +336,7 @@ namespace DALLALIN.RMS.Services.Book
                                     // reservation is then saved again with these desks, because
                                     // SaveBookOrder rebuilds its tables from deskpeople.
                                     var old = deskPeoples.Find(x => x.deskid == model.data.odeskid);
-                                    old.deskid = model.data.tdeskid;
+                                    if (old != null) old.deskid = model.data.tdeskid;
                                 }
                                 orderModel.deskpeople = JsonConvert.SerializeObject(deskPeoples);
                                 orderModel.DeskIds = string.Join(",", deskPeoples.Select(x => x.deskid).ToList());

@@ -1,7 +1,6 @@
 // The server's timed upload of online pay logs to the report database, and a desk swap from the 客必得 platform.
 using System.Collections.Specialized;
 using System.Configuration;
-using System.Configuration.Internal;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using DALLALIN.RMS.API;
@@ -42,12 +41,9 @@ namespace DALLALIN.RMS.Tests.Api
             CreateTable(new SqlUpgradeV811226().Sql, "online_pay_trade_log");
             _db.Execute("INSERT INTO online_pay_trade_log (shop_code, pay_trade_no, trade_amount, sync_status, created_on) VALUES ('s1', 'P1', 12.5, 0, NOW());" +
                 "INSERT INTO dictionary_data (data_type, data_key, data_value, status_code, created_on) VALUES (0, 'enable_online_pay_log', '1', 1, NOW())");
-            var configField = typeof(ConfigurationManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Single(f => f.FieldType == typeof(IInternalConfigSystem));
-            System.Web.HttpUtility.UrlEncode("x");
-            var config = (IInternalConfigSystem)configField.GetValue(null);
             var appSettings = new NameValueCollection(ConfigurationManager.AppSettings);
             appSettings["PayTransferDataBase"] = Settings.Intance.DBConnectionString;
-            configField.SetValue(null, new CloudStandIn.AppSettingsOverride(config, appSettings));
+            var config = CloudStandIn.OverrideAppSettings(appSettings);
             var host = new HttpServerHost();
             try
             {
@@ -62,7 +58,7 @@ namespace DALLALIN.RMS.Tests.Api
                 // The tick ends by setting the timer again: it is stopped once that is done.
                 Thread.Sleep(1000);
                 ((System.Threading.Timer)typeof(HttpServerHost).GetField("_timerBusinessTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host)).Change(Timeout.Infinite, Timeout.Infinite);
-                configField.SetValue(null, config);
+                CloudStandIn.RestoreAppSettings(config);
                 _db.Execute("DELETE FROM dictionary_data WHERE data_key='enable_online_pay_log'");
             }
             Assert.Equal(12.5m, Convert.ToDecimal(Scalar("SELECT trade_amount FROM online_pay_trade_data WHERE pay_trade_no='P1'")));

@@ -30,8 +30,6 @@ namespace DALLALIN.RMS.Tests.Api
         private readonly HttpServerHost _host = new HttpServerHost();
         private readonly int _port = CloudStandIn.FreePort();
         private readonly dynamic _cloud;
-        private readonly FieldInfo _configField = typeof(ConfigurationManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
-            .Single(f => f.FieldType == typeof(IInternalConfigSystem));
         private readonly IInternalConfigSystem _config;
         private readonly string _received = Path.Combine(Path.GetTempPath(), "romcloud-" + Guid.NewGuid().ToString("N"));
 
@@ -59,9 +57,7 @@ namespace DALLALIN.RMS.Tests.Api
             appSettings["romApiUrl"] = "http://127.0.0.1:" + cloudPort;
             // The server's debug log lines on, which the pad's AddLog writes.
             appSettings["openApiDebugLog"] = "1";
-            System.Web.HttpUtility.UrlEncode("8001 123456");
-            _config = (IInternalConfigSystem)_configField.GetValue(null);
-            _configField.SetValue(null, new CloudStandIn.AppSettingsOverride(_config, appSettings));
+            _config = CloudStandIn.OverrideAppSettings(appSettings);
             ShopConfig.Instance.Reset();
             RMSDateTime.InitDateTime(SystemService.Instance.GetSystemDateTime());
             SnowFlakeBiz.Instance.InitSnowFlake(DTO.ClientType.API);
@@ -174,7 +170,7 @@ namespace DALLALIN.RMS.Tests.Api
         {
             _host.Stop();
             _cloud.Stop();
-            _configField.SetValue(null, _config);
+            CloudStandIn.RestoreAppSettings(_config);
             if (Directory.Exists(_received))
             {
                 Directory.Delete(_received, true);

@@ -66,13 +66,25 @@ namespace DALLALIN.RMS.Tests.Cloud
             var appSettings = new NameValueCollection(ConfigurationManager.AppSettings);
             appSettings["apiUrl"] = "http://127.0.0.1:" + port;
             appSettings["romApiUrl"] = "http://127.0.0.1:" + port;
+            _config = OverrideAppSettings(appSettings);
+            ShopInfoCache.SetValue(null, null);
+            ShopConfig.Instance.Reset();
+        }
+
+        // The program reads these app settings until the returned configuration system is put back (RestoreAppSettings).
+        internal static IInternalConfigSystem OverrideAppSettings(NameValueCollection appSettings)
+        {
             // Mono's System.Web puts its own configuration system in place the first time the program url-encodes;
             // done here first so the override below stays in place.
             System.Web.HttpUtility.UrlEncode("8001 123456");
-            _config = (IInternalConfigSystem)ConfigField.GetValue(null);
-            ConfigField.SetValue(null, new AppSettingsOverride(_config, appSettings));
-            ShopInfoCache.SetValue(null, null);
-            ShopConfig.Instance.Reset();
+            var config = (IInternalConfigSystem)ConfigField.GetValue(null);
+            ConfigField.SetValue(null, new AppSettingsOverride(config, appSettings));
+            return config;
+        }
+
+        internal static void RestoreAppSettings(IInternalConfigSystem config)
+        {
+            ConfigField.SetValue(null, config);
         }
 
         public string ShopCode { get; private set; }
@@ -97,7 +109,7 @@ namespace DALLALIN.RMS.Tests.Cloud
         public void Dispose()
         {
             _server.Stop();
-            ConfigField.SetValue(null, _config);
+            RestoreAppSettings(_config);
             ROMBase.MerchantRealHost = _merchantHost;
             ROMDatabaseProxy.Instance.HQDBConnectionString = null;
             ShopInfoCache.SetValue(null, _shopInfo);

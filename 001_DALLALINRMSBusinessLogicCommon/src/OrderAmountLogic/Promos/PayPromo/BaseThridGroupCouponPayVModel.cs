@@ -679,8 +679,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
 
             couponAmount = 0.0M;
             // Coupons are added one face value at a time. Example: face 50, open 120, 3 coupons:
-            // 50, then 100, then 150 > 120. That step gives 100 + 30 = 130 with 3 coupons, which
-            // the cap below cuts back to 120.
+            // 50, then 100, then 150 > 120. That step adds the 20 still open, giving 120 with 3
+            // coupons.
             for (var i = 1; i <= PayData.CouponCounts; i++)
             {
                 if (potentialAmount >= Coupon.FaceAmount * i)
@@ -690,7 +690,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 }
                 else
                 {
-                    couponAmount = couponAmount + (Coupon.FaceAmount * i - potentialAmount);
+                    couponAmount = couponAmount + (potentialAmount - Coupon.FaceAmount * (i - 1));
                     couponCounts = i;
                     break;
                 }

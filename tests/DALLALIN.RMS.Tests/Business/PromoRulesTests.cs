@@ -43,6 +43,26 @@ namespace DALLALIN.RMS.Tests.Business
             return memberDay ? new PromoActivityMemberDayVModel { Activity = activity } : new PromoActivityMemberPriceVModel { Activity = activity };
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void MemberDiscountOnlyCoversTheLimitedUnits(bool memberDay)
+        {
+            var logic = MemberBill(ConsumptionAmountTests.Dish(1, "菜1", 3, 20m));
+            logic.SetPromoActivity(new PromoActivityVModel { PromoActivites = new List<PromoBaseVModel> { MemberActivity(memberDay, 2) } },
+                new Dictionary<long, List<CouponDishMapVModel>>(), new Dictionary<long, List<DeductionCouponDishVModel>>(),
+                new Dictionary<long, List<PromoActivityDetailModel>>
+                {
+                    [400001] = new List<PromoActivityDetailModel>
+                    {
+                        new PromoActivityDetailModel { DataId = 501, Setting = new PromoActivityDetailSettingModel { PreferentialType = PreferentialType.Discount, PromoValue = 8m } },
+                    },
+                }, AutoRoundOffRule.None);
+
+            // 20% off two of the three 20.00 units: 8.00 off.
+            Assert.Equal(8m, logic.OrderItems.Single(i => i.Id == 1).ItemPromoAmount);
+        }
+
         [Fact]
         public void GroupBuyCouponsPastTheOpenAmountPayTheWholeOpenAmount()
         {

@@ -160,9 +160,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.Discount)
                 {
-                    // Discount is in tenths: 8 means pay 80%, so 50 left gives 10 off. It applies
-                    // to the whole remaining amount, not just capped units.
-                    thisItemPromoAmount = (itemTotalMaxAvailable - dishPreferential.PromoValue * 0.1M * itemTotalMaxAvailable).ToFixed(2);
+                    // Discount is in tenths: 8 means pay 80%, so 50 left on 2 units, 2 counted,
+                    // gives 10 off. Only the counted units' share of what is left is reduced.
+                    thisItemPromoAmount = (itemCurrentNum * (itemTotalMaxAvailable - dishPreferential.PromoValue * 0.1M * itemTotalMaxAvailable) / item.ItemNum).ToFixed(2);
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.AmountReduce)
                 {

@@ -266,9 +266,9 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
             else if (detailSetting.PreferentialType == PreferentialType.Discount)
             {
                 // PromoValue is read as tenths, so 8 gives 0.8 of the remaining amount; with 100
-                // left the reduction is 100 - 8 * 0.1 * 100 = 20. The whole remaining amount is
-                // used, not a per-unit price times num.
-                promoAmount = (orderAmount - detailSetting.PromoValue * 0.1M * orderAmount).ToFixed();
+                // left on 4 units and num 2 the reduction is 2 * (100 - 8 * 0.1 * 100) / 4 = 10.
+                // Only the share of the num units is reduced, as the dish discount activity does.
+                promoAmount = (num * (orderAmount - detailSetting.PromoValue * 0.1M * orderAmount) / t.ItemNum).ToFixed();
             }
             else if (detailSetting.PreferentialType == PreferentialType.AmountReduce)
             {

@@ -158,15 +158,13 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 promoData.PromoDimension = PromoDimensionType.Item;
             }
             promoData.PromoType = OrderPromoType.PromoActivity;
-            // The base type is compared with the open generic definition. A closed generic base
-            // such as PromoBaseActivityVModel<X,Y> is never equal to it, so these two branches can
-            // only match if the runtime type reports the open form; otherwise the PromoActivity
-            // default set just above stands.
-            if (activity.GetType().BaseType == typeof(PromoBaseActivityVModel<,>))
+            // The generic definition of the base type is compared with the open generic, so a
+            // closed base such as PromoBaseMemberActivityVModel<X,Y> matches its branch.
+            if (activity.GetType().BaseType is { IsGenericType: true } activityBase && activityBase.GetGenericTypeDefinition() == typeof(PromoBaseActivityVModel<,>))
             {
                 promoData.PromoType = OrderPromoType.PromoActivity;
             }
-            else if (activity.GetType().BaseType == typeof(PromoBaseMemberActivityVModel<,>))
+            else if (activity.GetType().BaseType is { IsGenericType: true } memberBase && memberBase.GetGenericTypeDefinition() == typeof(PromoBaseMemberActivityVModel<,>))
             {
                 promoData.PromoType = OrderPromoType.MemberActivity;
             }

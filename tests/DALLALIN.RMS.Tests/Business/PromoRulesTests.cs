@@ -63,6 +63,16 @@ namespace DALLALIN.RMS.Tests.Business
             Assert.Equal(8m, logic.OrderItems.Single(i => i.Id == 1).ItemPromoAmount);
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void MemberActivityIsRecordedAsMemberActivity(bool memberDay)
+        {
+            var logic = MemberBill(ConsumptionAmountTests.Dish(1, "菜1", 1, 20m));
+
+            Assert.Equal(OrderPromoType.MemberActivity, logic.CreateOrderPromo(MemberActivity(memberDay, 0)).PromoType);
+        }
+
         [Fact]
         public void GroupBuyCouponsPastTheOpenAmountPayTheWholeOpenAmount()
         {

@@ -404,12 +404,14 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
             return Convert.ToBase64String(MessagePackSerializerHelper.MessagePackSerialize(data.TotalPromoActivites).Gzip());
         }
 
-        /// <summary>
-        /// An empty string here is not guarded either, and it is the value written when
-        /// TotalPromoActivites is null.
-        /// </summary>
         public static List<PromoBaseVModel> DeserializeAmountLogicActivities(string data)
         {
+            // The empty string written for a null TotalPromoActivites reads back as null.
+            if (string.IsNullOrEmpty(data))
+            {
+                return null;
+            }
+
             return MessagePackSerializerHelper.MessagePackDeserialize<List<PromoBaseVModel>>(Convert.FromBase64String(data).UnGzip());
         }
 

@@ -94,5 +94,11 @@ namespace DALLALIN.RMS.Tests.Business
 
             Assert.Equal(140m, pay.PaidAmount);
         }
+
+        [Fact]
+        public void EmptyStoredActivityListReadsBackAsNull()
+        {
+            Assert.Null(ConsumptionLogic.DeserializeAmountLogicActivities(string.Empty));
+        }
     }
 }

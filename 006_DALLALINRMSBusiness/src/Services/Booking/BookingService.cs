@@ -19,13 +19,13 @@ namespace DALLALIN.RMS.Business.Services.Booking
         }
         public async Task<DALLALIN.RMS.Models.Entitys.PosBookingOrderInfo> BookingOrderSaveAsync(BookingOrderDetailViewModel order)
         {
-              await lockLocalConfig.WaitAsync();
-            // The terminal and staff fields are filled in before the try, so if the context throws
-            // here the finally never runs and the semaphore is never released.
+            // The terminal and staff fields are filled in before the wait, so if the context throws
+            // here the semaphore has not been taken.
             order.TerminalType = ServiceContext.Current.RequestTerminal.TerminalType;
             order.TerminalId = ServiceContext.Current.RequestTerminal.DeviceId;
             order.CreatedBy = ServiceContext.Current.User.StaffId;
             order.CreatedByName = ServiceContext.Current.User.DisplayName;
+            await lockLocalConfig.WaitAsync();
             try
             {
                 var orderModel = new DALLALIN.RMS.Models.Entitys.PosBookingOrderInfo();

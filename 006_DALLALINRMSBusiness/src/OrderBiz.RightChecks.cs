@@ -165,13 +165,22 @@ namespace DALLALIN.RMS.Business
                     hasDiscountMoney = 0;
                 }
             }
+            else
+            {
+                // With no per-order limit the earlier discounts are summed here for the daily and
+                // monthly checks.
+                dishList.FindAll(o => o.IsPackageDishChild == false).ForEach(o =>
+                {
+                    totalHasDiscountMoney += o.DiscountAmount;
+                });
+            }
             /*单菜折扣下的总折扣金责检测, End*/
 
             if (rolePermission.DailyDiscountLimit > -1 && rolePermission.DailyDiscountLimit < 999999)
             {
                 usedDiscountMoney = RoleBiz.Instance.GeTodaytDishDiscountUsedMoney(authorizer, orderDishIds);
                 // The daily total is the stored used amount, plus this request, plus the earlier
-                // discounts gathered per order above.
+                // discounts gathered above.
                 if (usedDiscountMoney + discountMoney + totalHasDiscountMoney > rolePermission.DailyDiscountLimit)
                 {
                     result.flag = false;

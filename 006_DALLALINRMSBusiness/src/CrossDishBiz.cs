@@ -239,6 +239,7 @@ SUM(IF(cod.`cross_status`=1,1,0)) crossedCount,
 COUNT(*) allCount
 FROM cross_order_dish cod
 INNER JOIN order_dish od ON cod.`order_dish_id` = od.`order_dish_id`
+WHERE cod.status_code=1
 GROUP BY od.`dining_order_id`) t1 ON o.order_id = t1.dining_order_id AND t1.crossedCount<t1.allCount
 ":"")}
 

@@ -374,9 +374,10 @@ namespace DALLALIN.RMS.Services
                 LogUtil.Error("使用票券错误", ex);
                 throw new BusinessException("使用票券错误！");
             }
-            // The total is read back from storage after saving. It leaves out rows whose
-            // IsFreeDish is 1 and return rows with DishProperty 2.
-            return GetDishesFromDataBase(orderIds).FindAll(o => o.IsFreeDish != 1 && !(o.DishProperty == 2 && o.ReturnOrderDishId > 0)).Sum(o => o.DishSaleAmount);
+            // The ticket's value is read back from storage after saving: the rows this ticket made
+            // free, leaving out return rows with DishProperty 2.
+            var freeDishIds = updateDishes.Concat(addDishes).Where(o => o.IsFreeDish == (int)IsFreeDishType.TicketExchange).Select(o => o.OrderDishId).ToList();
+            return GetDishesFromDataBase(orderIds).FindAll(o => freeDishIds.Contains(o.OrderDishId) && !(o.DishProperty == 2 && o.ReturnOrderDishId > 0)).Sum(o => o.DishSaleAmount);
         }
     }
 }

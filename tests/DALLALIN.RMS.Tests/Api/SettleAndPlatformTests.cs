@@ -1,0 +1,46 @@
+using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.Infrastructure;
+using DALLALIN.RMS.Services;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace DALLALIN.RMS.Tests.Api
+{
+    // Settling with an exchange ticket, on the shop server of Data/shop.sql, at table
+    // A19 (table 22; dishes 1 宫保鸡丁 38 and 4 矿泉水 3 a bottle, unit 2).
+    [Collection("ShopServer")]
+    public class SettleAndPlatformTests
+    {
+        private readonly ShopServer _shop;
+
+        public SettleAndPlatformTests(ShopServer shop)
+        {
+            _shop = shop;
+        }
+
+        // A ticket for one bottle of water, on a bill of water and 宫保鸡丁, is worth the water alone.
+        [Fact]
+        public void ExchangeTicketIsWorthTheDishesItFrees()
+        {
+            long order = Open(22);
+            string dishes = JsonConvert.SerializeObject(new[] { new { OrderDishId = 1, DishId = 1, DishNum = 1m, DishPortionsId = 1 }, new { OrderDishId = 2, DishId = 4, DishNum = 1m, DishPortionsId = 2 } });
+            _shop.Ok("DoOrder", new { OrderToken = "ticket-22", DiningOrderIds = order.ToString(), DishInfo = dishes });
+            var ticket = new TickPaymentModel
+            {
+                Pattern = (int)TicketPatternType.ExchangeDish,
+                UseOneDish = 1,
+                ExchangeDishes = new List<TicketExchangeDishModel> { new TicketExchangeDishModel { DishId = 4, UnitId = 2, DishNum = 1 } }
+            };
+
+            decimal value = ConsumptionSettle.ApplyWxTicket(ticket, BusinessService.Instance.GetOrderDishes(order), true);
+
+            Assert.Equal(3m, value);
+            Assert.Equal("3", Convert.ToString(_shop.Scalar("SELECT is_free_dish FROM order_dish WHERE dish_id=4 AND dining_order_id=" + order)));
+        }
+
+        private long Open(int table)
+        {
+            return (long)_shop.Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = 2, ForceOpen = 1, BusinessTimespanId = 2 })[0]["DiningOrderId"];
+        }
+    }
+}

@@ -94,14 +94,18 @@ namespace DALLALIN.RMS.Services
                         // Once the gateway has accepted the refund, the local write-back is
                         // retried here every second until it succeeds. Throwing at this point
                         // would mark a refund that already went through as failed. The loop has no
-                        // exit other than success.
+                        // exit other than success. Each try starts again from the amount paid
+                        // before the refund, and the trade log is written once, so a retry after a
+                        // write that went through takes the refund off only once.
+                        decimal paidAmount = item.Amount;
+                        bool tradeLogWritten = false;
                         while (true)
                         {
                             try
                             {
                                 //记录payment trade log
 
-                                if (RMS.Business.Infrastructure.ShopConfig.Instance.EnableOnlinePayLog)
+                                if (!tradeLogWritten && RMS.Business.Infrastructure.ShopConfig.Instance.EnableOnlinePayLog)
                                 {
                                     try
                                     {
@@ -128,6 +132,8 @@ namespace DALLALIN.RMS.Services
                                         Log.Error("创建支付交易记录错误", e);
                                     }
                                 }
+                                tradeLogWritten = true;
+                                item.FaceAmount = item.Amount = paidAmount;
                                 ExecReturnWXOrAlipayPaymentAmountForOffline(item, amount, useTran);
                                 ConsumptionOnlinePayBiz.Instance.UpdateRefundStatus(refundInfo.RefundId, RefundStatus.Success, refundResult.TransactionId, "");
                                 var areStr = String.Join(",", Orders.Select(t => t.Table.TableName));

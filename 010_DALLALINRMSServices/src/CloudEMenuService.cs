@@ -846,7 +846,7 @@ namespace DALLALIN.RMS.Services
                     {
                         CheckLoginAndOperation();
                         var request = JsonConvert.DeserializeObject<LongIdRequest>(Request.Data);
-                        service.PadForceUnLockTable(request.Id);
+                        service.PadUnLockTable(request.Id);
                         return "ok";
                     }
                 case RequestType.UpdateConfirmWeight:

@@ -234,7 +234,7 @@ namespace DALLALIN.RMS.Services
                 string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.Delivering);
 
                 if (backMsg == "success")
-                    SetOrderReject(orderId);
+                    SetOrderStatus(orderId, DyOrderStatus.valid);
 
                 return backMsg;
             }
@@ -256,7 +256,7 @@ namespace DALLALIN.RMS.Services
                 string backMsg = ROMDyTakeoutProxy.Instance.UpdateDeliveryBySelf(orderId, phone, (int)DALLALIN.RMS.BusinessLogicCommon.Enums.ThirdPlatform.ThirdTakeoutDeliveryStatus.DeliveryCompleted);
 
                 if (backMsg == "success")
-                    SetOrderReject(orderId);
+                    SetOrderStatus(orderId, DyOrderStatus.valid);
 
                 return backMsg;
             }

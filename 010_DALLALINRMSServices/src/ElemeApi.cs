@@ -214,15 +214,15 @@ namespace DALLALIN.RMS.Services
         /// <summary>
         /// eleme.order.getAllOrders  按天批量获取某个门店的所有订单ID,单次查询时间跨度最长是31天
         /// </summary>
-        public OOrderResult.OrderList ElemeOrderMgetAllOrders(long shopId, string date)
+        public OOrderResult.OrderList ElemeOrderMgetAllOrders(long shopId, string date, int pageNo = 1)
         {
             var Request = new OAuthClientRequest(_key, _secret, _accessToken);
-            // Only page 1, with up to 20 entries, is requested for the given date. A caller gets
-            // at most 20 orders per call.
+            // One page of up to 20 entries is requested for the given date. A caller pages on
+            // with pageNo until it has the total the result reports.
             var result = Request.Request("eleme.order.getAllOrders", new Dictionary<string, object>() 
                 {
                     {"shopId",shopId},
-                    {"pageNo",1},
+                    {"pageNo",pageNo},
                     {"pageSize",20},
                     {"date",date}
                 });

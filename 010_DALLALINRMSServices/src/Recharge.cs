@@ -428,6 +428,12 @@ pay.ThirdPaymentType != (int)ThirdPaymentType.AliPay&&pay.ThirdPaymentType != (i
             string result = string.Empty;
             if (this.IsLklPay)
             {
+                // A not-recharged card-terminal recharge has no payment reported by the terminal,
+                // so no credit is given.
+                if (this.RechargeInfo.RechargeStatus == RechargeStatus.Unknown.GetHashCode())
+                {
+                    throw new BusinessException("当前状态不能再充值");
+                }
                 RechargeLklPay lklPay = new RechargeLklPay(this);
                 result = this.BeginRecharge(lklPay.CurrentPayInfo);
             }

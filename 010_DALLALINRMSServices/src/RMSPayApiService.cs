@@ -859,7 +859,6 @@ namespace DALLALIN.RMS.Services
                                         DbUtil.DataManager.BeginTransaction();
                                         var paymentInfo = paymentItem.CreatePaymentInfo();
                                         ConsumptionPaymentBiz.Instance.Add(paymentInfo);
-                                        _consumptionRmsPayLogInfo.ConsumptionPaymentId = paymentInfo.PaymentId;
 
                                         // The bill is recalculated only while it is not yet
                                         // settled.
@@ -868,6 +867,9 @@ namespace DALLALIN.RMS.Services
                                             ConsumptionSettle.CalculateConsumption(_settle.WholeBillId);
                                         }
                                         DbUtil.DataManager.CommitTransaction();
+                                        // Recorded only after the commit, as on the non-cross
+                                        // path, so a rolled-back attempt is applied again.
+                                        _consumptionRmsPayLogInfo.ConsumptionPaymentId = paymentInfo.PaymentId;
                                     }
                                     catch (Exception ex)
                                     {
@@ -1021,6 +1023,9 @@ namespace DALLALIN.RMS.Services
                                 {
                                     LogUtil.Error("应用票券支付_error", ex);
                                     DbUtil.DataManager.RollbackTransaction();
+                                    // The rolled-back payment is not kept, so a later success
+                                    // applies the ticket again.
+                                    _consumptionRmsPayLogInfo.ConsumptionPaymentId = 0;
                                     throw;
                                 }
                             }

@@ -169,10 +169,11 @@ namespace DALLALIN.RMS.Services
                 }
                 // The new cursor is the timestamp of the first page only.
                 time = result.timestamp;
-                // Further pages are requested for as long as the server sets isContinue.
+                // Further pages are requested for as long as the server sets isContinue, each
+                // from the timestamp of the page before.
                 while (result.isContinue)
                 {
-                    result = Service.GetUnreadOrder(0, _lastOrderRequestTime.AddSeconds(-3));
+                    result = Service.GetUnreadOrder(0, result.timestamp);
                     if (result.data != null)
                     {
                         foreach (var r in result.data)

@@ -1,4 +1,4 @@
-// A card-terminal recharge retried before it was paid.
+// A card-terminal recharge retried before it was paid, and the paging of the 餐道 takeout order pull.
 using System.Collections.Specialized;
 using System.Configuration;
 using System.Net;
@@ -43,6 +43,62 @@ INSERT INTO mem_recharge_record (mem_recharge_record_id, serial_number, amount, 
             int status = Convert.ToInt32(DbUtil.DataManager.IData.ExecuteScalar("SELECT recharge_status FROM mem_recharge_record WHERE mem_recharge_record_id=9470"));
             _db.Execute("DELETE FROM mem_recharge_record WHERE mem_recharge_record_id=9470; DELETE FROM payment_pattern WHERE payment_pattern_id=9470");
             Assert.Equal(0, status);
+        }
+
+        // The server marks the first page of unread orders as continued: the next page is asked from that page's timestamp.
+        [Fact]
+        public void UnreadOrderPagesFollowTheTimestampOfThePageBefore()
+        {
+            _db.Execute("INSERT INTO ju_takeout_binder (access_key, secret, third_store_id, platform, status_code) VALUES ('k', 's', '5', 1, 1)");
+            var asked = new List<string>();
+            int port = CloudStandIn.FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var appSettings = new NameValueCollection(ConfigurationManager.AppSettings);
+            appSettings["CanDao_URL"] = "http://127.0.0.1:" + port + "/OpenAction";
+            var config = CloudStandIn.OverrideAppSettings(appSettings);
+            var platform = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        var request = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
+                        object answer = new { status = 0, msg = "no" };
+                        if ((string)request["actionName"] == "candao.orderStandard.getUnreadOrder")
+                        {
+                            string from = (string)JObject.Parse((string)request["content"])["lastRequestDate"];
+                            asked.Add(from);
+                            // Three pages at most, so that a pull asking the same window again ends.
+                            bool more = from != "2026-03-01 10:00:00" && asked.Count < 3;
+                            answer = new { status = 1, data = new { timestamp = more ? "2026-03-01T10:00:00" : "2026-03-01T10:05:00", isContinue = more, data = new object[0] } };
+                        }
+                        byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // The listener was closed.
+                }
+            }) { IsBackground = true };
+            platform.Start();
+            try
+            {
+                new InternalCDTakeout().PullOrders();
+            }
+            finally
+            {
+                CloudStandIn.RestoreAppSettings(config);
+                listener.Close();
+                _db.Execute("DELETE FROM ju_takeout_binder");
+            }
+
+            Assert.Equal(2, asked.Count);
+            Assert.Equal("2026-03-01 10:00:00", asked[1]);
         }
     }
 }

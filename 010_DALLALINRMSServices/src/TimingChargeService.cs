@@ -125,7 +125,8 @@ namespace DALLALIN.RMS.Services
             foreach (var orderTimer in OrderTimers)
             {
                 //根据星期适用的优惠方案，当星期分开的时间跨天都获取当天的星期优惠方案，因为计时可能包含跨天
-                if (orderTimer.TimeChargeOfferId.Contains(","))
+                // A timer with no offer of its own follows the table type's offer, as below.
+                if ((string.IsNullOrWhiteSpace(orderTimer.TimeChargeOfferId) ? TableType.TimeChargeOfferId ?? "" : orderTimer.TimeChargeOfferId).Contains(","))
                 {
                     //分割数据
                     List<DiningOrderTimerInfo> sperateData = new List<DiningOrderTimerInfo>();

@@ -1,4 +1,5 @@
-// A card-terminal recharge retried before it was paid, and the paging of the 餐道 takeout order pull.
+// A card-terminal recharge retried before it was paid, a table's time charge for a timer without an offer of its own,
+// and the paging of the 餐道 takeout order pull.
 using System.Collections.Specialized;
 using System.Configuration;
 using System.Net;
@@ -43,6 +44,20 @@ INSERT INTO mem_recharge_record (mem_recharge_record_id, serial_number, amount, 
             int status = Convert.ToInt32(DbUtil.DataManager.IData.ExecuteScalar("SELECT recharge_status FROM mem_recharge_record WHERE mem_recharge_record_id=9470"));
             _db.Execute("DELETE FROM mem_recharge_record WHERE mem_recharge_record_id=9470; DELETE FROM payment_pattern WHERE payment_pattern_id=9470");
             Assert.Equal(0, status);
+        }
+
+        // A table that charges time, and a timer with no offer: the table's offer (a first hour of 30) is charged.
+        [Fact]
+        public void TimerWithoutOfferIsChargedByTheTableOffer()
+        {
+            _db.Execute("INSERT INTO bm_time_charge_offer (time_charge_offer_id, offer_name, enable_first_time, first_time_minute, first_time_amount) VALUES (9460, 'T', 1, 60, 30)");
+            var tableType = new DiningTableTypeInfo { TimeChargeType = 1, TimeChargeOfferId = "9460" };
+            var now = new DateTime(2026, 3, 2, 12, 0, 0);
+            var timer = new DiningOrderTimerInfo { DiningOrderTimerId = 1, BeginTime = now.AddHours(-2), EndTime = now };
+
+            var service = new TimingChargeService(0, tableType, new List<DiningOrderTimerInfo> { timer });
+
+            Assert.Equal(30, service.RealAmount);
         }
 
         // The server marks the first page of unread orders as continued: the next page is asked from that page's timestamp.

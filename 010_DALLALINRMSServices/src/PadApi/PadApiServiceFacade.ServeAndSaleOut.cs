@@ -163,7 +163,7 @@ namespace DALLALIN.RMS.Services.PadApi
             }
             
             //执行厨单本地打印， 获取本地打印内容，并返回给客户端
-            List<LocalPrintReturnResult> gridContents = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpOne, dishs[0].DiningOrderId, dishs.Select(o => o.OrderDishId).ToList());
+            List<LocalPrintReturnResult> gridContents = PrintService.Instance.PrintKitDishBill(KitPrintType.CallUpOne, order.OrderId, dishs.Select(o => o.OrderDishId).ToList());
             List<List<ApiPrintGridViewModel>> totalBills = null;
             List<List<ApiPrintGridViewModel>> sigleBills = null;
             // Both lists stay null when there is no print content, so the client receives nulls

@@ -10,6 +10,10 @@ namespace DALLALIN.RMS.Services.PadApi
     {
         public IPaymentItem Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
+            if (reader.TryReadNil())
+            {
+                return null;
+            }
             reader.ReadArrayHeader();
             var typeName = reader.ReadString();
             switch (typeName)
@@ -138,6 +142,7 @@ namespace DALLALIN.RMS.Services.PadApi
                     break;
 
                 default:
+                    writer.WriteNil();
                     break;
             }
         }

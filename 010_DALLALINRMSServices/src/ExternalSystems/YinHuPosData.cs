@@ -177,8 +177,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
         }
 
         /// <summary>
-        /// Payment entry nested under an order line. discountAmount and refundAmount are long here
-        /// but decimal in YinHuPosDataPayItem, so fractional values cannot be held in this shape.
+        /// Payment entry nested under an order line.
         /// </summary>
         public class OrderPayItem
         {
@@ -186,7 +185,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             public decimal amount { get; set; }
             public PurpleCashier cashier { get; set; }
             public string createAt { get; set; }
-            public long discountAmount { get; set; }
+            public decimal discountAmount { get; set; }
             public decimal discountType { get; set; }
             public decimal fee { get; set; }
             public decimal feeRate { get; set; }
@@ -202,7 +201,7 @@ namespace DALLALIN.RMS.Services.ExternalSystems
             public string payName { get; set; }
             public string payOrderId { get; set; }
             public string payPosition { get; set; }
-            public long refundAmount { get; set; }
+            public decimal refundAmount { get; set; }
             public PurpleShop shop { get; set; }
             public long state { get; set; }
             public string time { get; set; }

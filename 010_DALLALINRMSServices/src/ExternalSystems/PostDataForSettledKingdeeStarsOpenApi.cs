@@ -137,6 +137,9 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 catch (Exception ex)
                 {
                     LogUtil.Error("上传金蝶星辰数据error", ex);
+                    // A lookup that fails before the uploads leaves the order incomplete, so the
+                    // bill itself is saved and PostFailData builds and sends it again.
+                    SerializerUtil.SerializeToFileWithJSON(Tuple.Create(consumption, payments, dishes), fileName + ".errbilltxt");
                 }
 
             });
@@ -188,6 +191,25 @@ namespace DALLALIN.RMS.Services.ExternalSystems
                 catch (Exception ex)
                 {
                     LogUtil.Error("上传金蝶星辰数据(销售订单)error", ex);
+                }
+            }
+            // Bills whose order could not be built are built and sent again from the start; a new
+            // failure saves them again under the same name, so the file is removed first.
+            var billFiles = Directory.GetFiles(filePath, "*.errbilltxt");
+            foreach (var fileName in billFiles)
+            {
+                try
+                {
+                    var bill = SerializerUtil.DeserializeFormFileWithJSON<Tuple<ConsumptionInfo, List<ConsumptionPaymentInfo>, List<OrderDishViewModel>>>(fileName);
+                    if (bill != null)
+                    {
+                        File.Delete(fileName);
+                        PostData(bill.Item1, bill.Item2, bill.Item3);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogUtil.Error("上传金蝶星辰数据error", ex);
                 }
             }
         }

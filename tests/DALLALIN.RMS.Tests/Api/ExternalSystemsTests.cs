@@ -1,4 +1,4 @@
-// Bills handed to external systems: the 银狐POS order as saved for a resend, and the 金蝶星辰 upload of a settled bill.
+// Bills handed to external systems: the 银狐POS order as saved for a resend.
 using DALLALIN.RMS.Infrastructure;
 using DALLALIN.RMS.Services.ExternalSystems;
 using Xunit;
@@ -24,6 +24,5 @@ namespace DALLALIN.RMS.Tests.Api
                 File.Delete(file);
             }
         }
-
     }
 }

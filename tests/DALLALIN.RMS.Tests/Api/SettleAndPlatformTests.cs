@@ -7,7 +7,7 @@ using Xunit;
 namespace DALLALIN.RMS.Tests.Api
 {
     // Settling with an exchange ticket and a mobile menu's table unlock, on the shop server of Data/shop.sql, at tables
-    // A19 and A20 (tables 22 and 23; dishes 1 宫保鸡丁 38 and 4 矿泉水 3 a bottle, unit 2).
+    // A21 and A22 (tables 24 and 25; dishes 1 宫保鸡丁 38 and 4 矿泉水 3 a bottle, unit 2).
     [Collection("ShopServer")]
     public class SettleAndPlatformTests
     {
@@ -22,7 +22,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void ExchangeTicketIsWorthTheDishesItFrees()
         {
-            long order = Open(22);
+            long order = Open(24);
             string dishes = JsonConvert.SerializeObject(new[] { new { OrderDishId = 1, DishId = 1, DishNum = 1m, DishPortionsId = 1 }, new { OrderDishId = 2, DishId = 4, DishNum = 1m, DishPortionsId = 2 } });
             _shop.Ok("DoOrder", new { OrderToken = "ticket-22", DiningOrderIds = order.ToString(), DishInfo = dishes });
             var ticket = new TickPaymentModel
@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void MobileMenuUnlockReleasesOnlyItsOwnLock()
         {
-            long order = Open(23);
+            long order = Open(25);
             string session = "emenu-" + Guid.NewGuid().ToString("N");
             _shop.Execute("INSERT INTO dining_table_operate_lock (lock_id, whole_bill_id, lock_session_id, lock_user, lock_order_status, lock_time) VALUES " +
                 $"({order + 1}, {order}, '{ShopServer.Device}', 1001, 1, NOW()), ({order + 2}, {order}, '{session}', 1002, 1, NOW())");

@@ -115,7 +115,9 @@ INSERT IGNORE INTO `dining_table` (`dining_table_id`,`dining_table_type_id`,`tab
   (20,1,'A17','A17','A17',0,1,1,1,4,1,0,20,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
   (21,1,'A18','A18','A18',0,1,1,1,4,1,0,21,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
   (22,1,'A19','A19','A19',0,1,1,1,4,1,0,22,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
-  (23,1,'A20','A20','A20',0,1,1,1,4,1,0,23,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001);
+  (23,1,'A20','A20','A20',0,1,1,1,4,1,0,23,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
+  (24,1,'A21','A21','A21',0,1,1,1,4,1,0,24,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001),
+  (25,1,'A22','A22','A22',0,1,1,1,4,1,0,25,1001,'2025-01-01 00:00:00',1001,'2025-01-01 00:00:00',1,10001);
 
 INSERT IGNORE INTO `payment_pattern` (`payment_pattern_id`,`payment_pattern_serial`,`payment_pattern_name`,`payment_pattern_type`,`third_payment_type`,`payment_property`,`symbol`,`shortcut_key`,`is_system`,`is_invoice`,`is_change`,`is_allow_negative`,`is_online_ticket`,`denomination_amount`,`real_amount`,`is_enable`,`sort_index`,`status_code`,`created_by`,`created_on`,`is_all_organization`,`is_allow_cashbox`,`is_allow_score`,`is_base_currency`,`max_amount`,`modified_by`,`modified_on`,`unit`) VALUES
   (1,'01','现金',1,0,0,'¥','',1,1,1,0,0,0,0,1,1,1,1001,'2025-01-01 00:00:00',1,1,1,1,0,1001,'2025-01-01 00:00:00','元'),

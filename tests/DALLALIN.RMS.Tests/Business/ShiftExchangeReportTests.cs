@@ -6,6 +6,7 @@ using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.Infrastructure;
 using MySql.Data.MySqlClient;
+using System.Runtime.Caching;
 using Xunit;
 
 namespace DALLALIN.RMS.Tests.Business
@@ -47,6 +48,16 @@ namespace DALLALIN.RMS.Tests.Business
             lock (cache)
             {
                 cache.Clear();
+            }
+        }
+
+        // The business classes also keep copies of some tables in memory: rows a test writes straight into those tables are
+        // read once the copies are dropped.
+        public static void ForgetCachedTables(params string[] tables)
+        {
+            foreach (var key in MemoryCache.Default.Select(e => e.Key).Where(k => tables.Any(t => k.StartsWith("DALLALIN_RMS_" + t))).ToList())
+            {
+                MemoryCache.Default.Remove(key);
             }
         }
 

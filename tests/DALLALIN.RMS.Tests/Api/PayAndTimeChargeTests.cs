@@ -25,7 +25,7 @@ namespace DALLALIN.RMS.Tests.Api
         {
             _db = db;
             // Lists cached by the business classes from earlier rows of the shared database are dropped.
-            typeof(BaseBiz).GetMethod("RemoveAllCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(UserBiz.Instance, null);
+            ShopDatabase.ForgetCaches();
         }
 
         // A card-terminal (拉卡拉) recharge still not recharged: the terminal never reported a payment, so no credit is asked for.

@@ -19,7 +19,7 @@ namespace DALLALIN.RMS.Tests.Business
         {
             _db = db;
             // Lists cached by the business classes from earlier rows of the shared database are dropped.
-            typeof(BaseBiz).GetMethod("RemoveAllCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(UserBiz.Instance, null);
+            ShopDatabase.ForgetCaches();
         }
 
         [Fact]
@@ -52,7 +52,7 @@ INSERT INTO pl_stafflogin_organization_map (staff_id, organization_id) VALUES (6
 INSERT INTO role (role_id, role_organization_id) VALUES (60620, {org});
 INSERT INTO user_role_map (role_id, user_id) VALUES (60620, 60620);
 INSERT INTO role_permission_limit (role_id, single_discount_limit, daily_discount_limit, monthly_discount_limit) VALUES (60620, -1, 20, -1);");
-            ShopDatabase.ForgetCachedTables("user", "user_role_map", "role_permission_limit");
+            ShopDatabase.ForgetCaches();
             var earlier = new OrderDishViewModel { OrderDishId = 1, DiningOrderId = 7, DiscountAmount = 10 };
             earlier.OperationAuthorizers.Add(new OrderDishOperationAuthorizerInfo { OperationType = (int)OperationAuthoredType.Discount, Authorizer = 60620 });
             var now = new OrderDishViewModel { OrderDishId = 2, DiningOrderId = 8, DiscountAmount = 15, Discount = 90 };

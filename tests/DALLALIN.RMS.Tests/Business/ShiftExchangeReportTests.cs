@@ -6,7 +6,6 @@ using DALLALIN.RMS.DTO.Common;
 using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
 using DALLALIN.RMS.Infrastructure;
 using MySql.Data.MySqlClient;
-using System.Runtime.Caching;
 using Xunit;
 
 namespace DALLALIN.RMS.Tests.Business
@@ -51,14 +50,11 @@ namespace DALLALIN.RMS.Tests.Business
             }
         }
 
-        // The business classes also keep copies of some tables in memory: rows a test writes straight into those tables are
-        // read once the copies are dropped.
-        public static void ForgetCachedTables(params string[] tables)
+        // The business classes also keep copies of some tables in memory: the program's RemoveAllCache drops them, so that rows
+        // a test writes straight into those tables are read.
+        public static void ForgetCaches()
         {
-            foreach (var key in MemoryCache.Default.Select(e => e.Key).Where(k => tables.Any(t => k.StartsWith("DALLALIN_RMS_" + t))).ToList())
-            {
-                MemoryCache.Default.Remove(key);
-            }
+            typeof(BaseBiz).GetMethod("RemoveAllCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(UserBiz.Instance, null);
         }
 
         public string Name { get; private set; }

@@ -125,7 +125,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                 shiftDetails.Add(new HandoverPaymentGridPrintModel { BusinessName = "~~无收款记录" });
             }
             shiftDetails.Add(new HandoverPaymentGridPrintModel { ModelName = "退款金额(元)" });
-            refund.AddRange(BuildPayRecordRows("营业收款", a => a.SourceApp == 1));
+            refund.AddRange(BuildPayRecordRows("营业收款", a => a.SourceApp == 1 && a.PaymentAmount < decimal.Zero));
             refund.AddRange(BuildPayRecordRows("会员收款", IsMemCardRefund));
             refund.AddRange(BuildPayRecordRows("礼品卡收款", IsGiftCardRefund));
             refund.AddRange(BuildPayRecordRows("订金收款", IsDepositRefund));

@@ -181,7 +181,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
 
             //营业信息
             decimal diningTableTotal = Convert.ToDecimal(result.ConsumptionRecords.Where(r => r.IsTakeOut == false).Sum(k => k.DealAmount));
-            decimal deliveryTotal = Convert.ToDecimal(result.ConsumptionRecords.Where(r => r.IsTakeOut == false).Sum(k => k.PromoAmount));
+            decimal deliveryTotal = Convert.ToDecimal(result.ConsumptionRecords.Where(r => r.IsTakeOut == false).Sum(k => k.DealAmount + k.PromoAmount));
             decimal noTakeoutOrderCount = Convert.ToInt32(result.ConsumptionRecords.Where(r => r.IsTakeOut == false).Sum(k => k.OrderCount));
             // This counts consumption records, not orders. The "single" averages below divide by
             // it, while the per-capita averages divide by the summed OrderCount.

@@ -89,7 +89,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
             // IncomeAmount 50 and OrderCount 2.
             var viewModel = new HandoverBusinessDataViewModel()
             {
-                OrderSourceStatistics = orderSum.GroupBy(x => x.OrderSource).Select(x => new HandoverOrderSourceStatistics()).ToList(),
+                OrderSourceStatistics = orderSum.GroupBy(x => x.OrderSource).Select(x => new HandoverOrderSourceStatistics() { OrderSource = x.Key, OrderCount = x.Count(), PeopleCount = x.Sum(y => y.PeopleCount), IncomeAmount = x.Sum(y => y.ActualAmount) }).ToList(),
                 Summary = new HandoverBusinessSummaryViewModel()
                 {
                     OriginAmount = orderSum.Sum(x => x.OriginAmount),

@@ -86,10 +86,9 @@ namespace DALLALIN.RMS.Business.Services.Handover
         /// </summary>
         public async Task<List<HandoverGroupCouponDataViewModel>> GetHandoverGroupCouponDetails(PosHandoverInfo handover)
         {
-            // Rows are grouped by coupon code and group coupon code, but each total is filtered by
-            // group coupon code only. Codes sharing a group code therefore show the same totals.
-            // For example, coupons priced 30 and 50 in one group give Price 80 and Qty 2 on each
-            // row.
+            // Rows are grouped by coupon code and group coupon code, and each total is filtered by
+            // both. For example, two coupon codes priced 30 and 50 in one group give two rows,
+            // one with Price 30 and one with Price 50, each with Qty 1.
             var query = DbClient.Queryable<PosOrderCoupon>()
                 .LeftJoin<PosOrder>((oc, o) => oc.Ordid == o.Ordid)
                 .Where((oc, o) => oc.Storeid == handover.Storeid && oc.Businessdate == handover.Businessdate && o.Modifieddate >= handover.Modifieddate && o.Couponamount > 0 && o.SaleType == (int)PosOrderSaleType.Normal)
@@ -100,7 +99,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                     Groupcouponcode = oc.Groupcouponcode,
                     Price = SqlFunc.Subqueryable<PosOrderCoupon>()
                         .LeftJoin<PosOrder>((c, co) => c.Ordid == co.Ordid)
-                        .Where((c, co) => c.Groupcouponcode == oc.Groupcouponcode &&
+                        .Where((c, co) => c.Couponcode == oc.Couponcode && c.Groupcouponcode == oc.Groupcouponcode &&
                             c.Storeid == handover.Storeid &&
                             c.Businessdate == handover.Businessdate &&
                             co.Modifieddate >= handover.Modifieddate && co.Couponamount > 0 &&
@@ -108,7 +107,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                         .Sum(c => c.Price),
                     Discountprice = SqlFunc.Subqueryable<PosOrderCoupon>()
                         .LeftJoin<PosOrder>((c, co) => c.Ordid == co.Ordid)
-                        .Where((c, co) => c.Groupcouponcode == oc.Groupcouponcode &&
+                        .Where((c, co) => c.Couponcode == oc.Couponcode && c.Groupcouponcode == oc.Groupcouponcode &&
                             c.Storeid == handover.Storeid &&
                             c.Businessdate == handover.Businessdate &&
                             co.Modifieddate >= handover.Modifieddate && co.Couponamount > 0 &&
@@ -116,7 +115,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                         .Sum(c => c.Discountprice),
                     Realprice = SqlFunc.Subqueryable<PosOrderCoupon>()
                         .LeftJoin<PosOrder>((c, co) => c.Ordid == co.Ordid)
-                        .Where((c, co) => c.Groupcouponcode == oc.Groupcouponcode &&
+                        .Where((c, co) => c.Couponcode == oc.Couponcode && c.Groupcouponcode == oc.Groupcouponcode &&
                             c.Storeid == handover.Storeid &&
                             c.Businessdate == handover.Businessdate &&
                             co.Modifieddate >= handover.Modifieddate && co.Couponamount > 0 &&
@@ -124,7 +123,7 @@ namespace DALLALIN.RMS.Business.Services.Handover
                         .Sum(c => c.Realprice),
                     Qty = SqlFunc.Subqueryable<PosOrderCoupon>()
                         .LeftJoin<PosOrder>((c, co) => c.Ordid == co.Ordid)
-                        .Where((c, co) => c.Groupcouponcode == oc.Groupcouponcode &&
+                        .Where((c, co) => c.Couponcode == oc.Couponcode && c.Groupcouponcode == oc.Groupcouponcode &&
                             c.Storeid == handover.Storeid &&
                             c.Businessdate == handover.Businessdate &&
                             co.Modifieddate >= handover.Modifieddate && co.Couponamount > 0 &&

@@ -194,7 +194,7 @@ public partial class ConsumptionService
                 printOrderModel.OrderModel.OrderItems.AddRange(logic.OrderItems.Where(f => param.ItemIdNumMaps.ContainsKey(f.Id)).DeepClone());
                 
         
-                await printService.AddTicketPrintTask(printOrderModel, PrintTicketType.起菜单, false, "", db);
+                await printService.AddTicketPrintTask(printOrderModel, PrintTicketType.RefundDish, false, "", db);
                 await printService.BatchSaveRecord(db);
              }          
              await _orderLogic.LogicFactory.HandleShareStateChanged(logic, _orderLogic, db);

@@ -93,7 +93,7 @@ public partial class DaySettlementService : BaseService
 
         var posOrders = validOrders.Where(A => A.OrderSourceType == OrderSourceType.POS开台点餐).ToList();
 
-        var tableOpenNumber = posOrders.Sum(A => A.GuestCount);
+        var tableOpenNumber = posOrders.Count;
         var hasTable = posOrders.Sum(A => A.IsOpenTable);
         var guestCount = posOrders.Sum(A => A.GuestCount);
 
@@ -115,7 +115,7 @@ public partial class DaySettlementService : BaseService
         posViewModel.Detials.Add(new DaySettlementBusinessMetricsDetial
         {
             MetricsName = "堂食开台次数",
-            MetricsData = posOrders.Where(A => A.OrderStatus != (int)BusinOrderStatus.Billing).Sum(A => A.GuestCount).ToString()
+            MetricsData = posOrders.Where(A => A.OrderStatus != (int)BusinOrderStatus.Billing).Count().ToString()
         });
         posViewModel.Detials.Add(new DaySettlementBusinessMetricsDetial
         {

@@ -120,7 +120,7 @@ public partial class DaySettlementService : BaseService
         posViewModel.Detials.Add(new DaySettlementBusinessMetricsDetial
         {
             MetricsName = "平均就餐时长",
-            MetricsData = (posOrders.Sum(A => A.DiningTime) / guestCount).MinToDayHourMin(true)
+            MetricsData = (posOrders.Sum(A => A.DiningTime) / Math.Max(posOrders.Count(A => A.DiningTime > 0), 1)).MinToDayHourMin(true)
         });
         posViewModel.Detials.Add(new DaySettlementBusinessMetricsDetial
         {

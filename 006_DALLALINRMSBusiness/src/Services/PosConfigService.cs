@@ -46,12 +46,12 @@ public class PosConfigService : BaseService
         int deviceType = 99;
         string deviceSn = "";
         var db= new CommonBusiness().GetDb();
-        // Static semaphore, so saves of the shared config from every instance of this service run
-        // one at a time; the read-merge-write below would otherwise lose concurrent partial
-        // updates.
-        await lockGlobalConfig.WaitAsync();
         using (var tran = db.CreateContext(db.Ado.IsNoTran()))
         {
+            // Static semaphore, so saves of the shared config from every instance of this service
+            // run one at a time; the read-merge-write below would otherwise lose concurrent partial
+            // updates. It is taken once the context is made, so a context that throws leaves it free.
+            await lockGlobalConfig.WaitAsync();
             try
             {
                 var result = await db.Queryable<PosLocalConfigInfo>()

@@ -166,8 +166,8 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos
                 }
                 else if (dishPreferential.PreferentialType == PreferentialType.AmountReduce)
                 {
-                    // A fixed cut per unit, not capped by the line's remaining amount.
-                    thisItemPromoAmount = (dishPreferential.PromoValue * itemCurrentNum).ToFixed(2);
+                    // A fixed cut per unit, capped by what is left on the counted units.
+                    thisItemPromoAmount = Math.Min(dishPreferential.PromoValue * itemCurrentNum, itemTotalMaxAvailable * itemCurrentNum / item.ItemNum).ToFixed(2);
                 }
 
                 if (thisItemPromoAmount <= 0)

@@ -272,9 +272,9 @@ public class PromoActivityMemberPriceVModel : PromoBaseMemberActivityVModel<Memb
             }
             else if (detailSetting.PreferentialType == PreferentialType.AmountReduce)
             {
-                // A fixed reduction per unit: 5 × num 2 gives 10, whatever the remaining amount
-                // is.
-                promoAmount = (detailSetting.PromoValue * num).ToFixed();
+                // A fixed reduction per unit: 5 × num 2 gives 10, capped by the remaining amount
+                // of the num units.
+                promoAmount = Math.Min(detailSetting.PromoValue * num, orderAmount * num / t.ItemNum).ToFixed();
             }
             else
             {

@@ -55,5 +55,33 @@ namespace DALLALIN.RMS.Tests.Business
             // 25.00 off each of two 20.00 units takes the two units' 40.00, not 50.00.
             Assert.Equal(40m, logic.OrderItems.Single(i => i.Id == 1).ItemPromoAmount);
         }
+
+        [Fact]
+        public void GroupBuyCouponPerOrderLimitLeavesEachPaymentItsOwnCoupons()
+        {
+            var logic = ConsumptionAmountTests.Bill(ConsumptionAmountTests.Dish(1, "菜1", 1, 100m), ConsumptionAmountTests.Dish(2, "菜2", 1, 100m));
+            ThirdCouponTemplateVModel Coupon() => new ThirdCouponTemplateVModel
+            {
+                ThirdCouponTemplateId = 7002,
+                ThirdCouponItemName = "50元代金券",
+                ThirdCouponType = 2,
+                FaceAmount = 50m,
+                SalePrice = 45m,
+                BasicConfig = new ThirdCouponBasicConfig { DeductionRule = 1 },
+                TimeConfig = new ThirdCouponTimeConfig(),
+                ScopeConfig = new ThirdCouponScopeConfig { ItemScopeType = 1 },
+                PreferentialConfig = new ThirdCouponPreferentialConfig { PreOrderLimitType = 1, PreOrderLimitNum = 3 },
+                DishMapInfos = new List<ThirdCouponTemplateVModel.DishMapInfo>(),
+            };
+
+            var first = logic.TryUseThirdGroupCoupon(Coupon(), (PaymentPatternType)(int)PaymentAccountType.MeiTuanNiangJian, 2);
+            var second = logic.TryUseThirdGroupCoupon(Coupon(), (PaymentPatternType)(int)PaymentAccountType.MeiTuanNiangJian, 1);
+
+            // The limit is three: the first payment's two coupons pay 100.00, the second's one coupon 50.00, and 50.00 stays open.
+            Assert.Equal(100m, first.PaidAmount);
+            Assert.Equal(2, first.ThirdCouponExtraVm.UsedCouponNum);
+            Assert.Equal(50m, second.PaidAmount);
+            Assert.Equal(1, second.ThirdCouponExtraVm.UsedCouponNum);
+        }
     }
 }

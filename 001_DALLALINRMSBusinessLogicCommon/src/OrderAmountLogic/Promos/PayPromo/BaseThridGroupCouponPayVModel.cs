@@ -419,7 +419,7 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic.Promos.PayPromo
                 //先试算能抵扣的面额
                 var tryCouponAmount = 0.0M;
                 //最大抵扣的次数
-                var bestCount = Math.Min(coupon.PreferentialConfig.PreOrderLimitType == 0 ? int.MaxValue : coupon.PreferentialConfig.PreOrderLimitNum, PayData.CouponCounts + otherPayUsedCouponCounts);
+                var bestCount = Math.Min(coupon.PreferentialConfig.PreOrderLimitType == 0 ? int.MaxValue : coupon.PreferentialConfig.PreOrderLimitNum, PayData.CouponCounts);
                 if (bestCount > 0)
                 {
                     while (true)

@@ -82,12 +82,13 @@ public partial class ConsumptionLogic
         {
             return 0;
         }
-        // For a package main item, the main dish counts only if it allows manual discount;
-        // children and boxes are added recursively, so the same rules apply to each of them.
+        // For a package main item, the main dish counts only if it allows manual discount or the
+        // calculation is forced; children and boxes are added recursively, so the same rules apply
+        // to each of them.
         if (item.PackageFlag == OrderDishPackageFlag.Main)
         {
             //主菜金额  注意不为座位打包大份、散拼
-            var amount = item.DishConfig.IsManualDiscount ? item.ItemOriginAmount : 0;
+            var amount = item.DishConfig.IsManualDiscount || forceAutoDishCalc ? item.ItemOriginAmount : 0;
             //子菜金额
             foreach (var child in item.PackageChildItems)
             {

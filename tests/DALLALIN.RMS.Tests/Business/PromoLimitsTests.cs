@@ -1,3 +1,4 @@
+using System.Reflection;
 using DALLALIN.RMS.BusinessLogicCommon;
 using DALLALIN.RMS.BusinessLogicCommon.BizJosnConfig.PromotionActivity;
 using DALLALIN.RMS.BusinessLogicCommon.Enums;
@@ -82,6 +83,20 @@ namespace DALLALIN.RMS.Tests.Business
             Assert.Equal(2, first.ThirdCouponExtraVm.UsedCouponNum);
             Assert.Equal(50m, second.PaidAmount);
             Assert.Equal(1, second.ThirdCouponExtraVm.UsedCouponNum);
+        }
+
+        [Fact]
+        public void ForcedDishAmountOfASetMealCountsTheMainDish()
+        {
+            var main = ConsumptionAmountTests.Dish(1, "套餐", 1, 100m);
+            main.PackageFlag = OrderDishPackageFlag.Main;
+            main.DishProperty = OrderDishProperty.PackageDishMain;
+            main.RefreshDishConfig(new OrderDishExtraConfig { IsManualDiscount = false });
+            var logic = ConsumptionAmountTests.Bill(main);
+            var calcDishAmount = typeof(ConsumptionLogic).GetMethod("CalcDishAmount", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            Assert.Equal(0m, (decimal)calcDishAmount.Invoke(logic, new object[] { main, false }));
+            Assert.Equal(100m, (decimal)calcDishAmount.Invoke(logic, new object[] { main, true }));
         }
     }
 }

@@ -284,11 +284,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon.OrderAmountLogic
                 var newGroupUniFlag = addedItem.GroupUniFlag;
                 if (presentItemInfos.TryGetValue(newGroupUniFlag, out var existingItems))
                 {
-                    // For an existing group the source item's uid and origin amount are recorded,
-                    // but the first entry of a group records the added item instead. As a result,
-                    // the items listed and the amount summed differ between the first entry and
-                    // the later ones.
-                    existingItems.Add((orderItem.UId, orderItem.TotalOriginAmount));
+                    // For an existing group the added item's uid and origin amount are recorded,
+                    // as for the first entry of a group.
+                    existingItems.Add((addedItem.UId, addedItem.TotalOriginAmount));
                 }
                 else
                 {

@@ -141,16 +141,19 @@ namespace DALLALIN.RMS.Services.RabbitMQ
         public IMessageProduct CreateProduct(string queueName)
         {
             IMessageProduct product;
-            // Not locked, unlike the consumer factory cache, so concurrent first calls for one
-            // queue can race on Add and throw on the duplicate key.
-            if (!Products.ContainsKey(queueName))
+            // Locked, so concurrent first calls for one queue share one product instead of racing
+            // on Add.
+            lock (Products)
             {
-                product = new MessageProduct(queueName);
-                Products.Add(queueName, product);
-            }
-            else
-            {
-                product = Products[queueName];
+                if (!Products.ContainsKey(queueName))
+                {
+                    product = new MessageProduct(queueName);
+                    Products.Add(queueName, product);
+                }
+                else
+                {
+                    product = Products[queueName];
+                }
             }
             return product;
         }

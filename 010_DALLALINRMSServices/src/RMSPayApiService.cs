@@ -1045,6 +1045,7 @@ namespace DALLALIN.RMS.Services
                         // payment (ConsumptionPaymentId > 0).
                         if (_consumptionRmsPayLogInfo.ConsumptionPaymentId > 0)
                         {
+                            bool refundCommitted = false;
                             try
                             {
                                 var cPayment = ConsumptionPaymentBiz.Instance.GetById(_consumptionRmsPayLogInfo.ConsumptionPaymentId);
@@ -1095,6 +1096,7 @@ namespace DALLALIN.RMS.Services
                                     ConsumptionPaymentBiz.Instance.UpdateConsumptionPayment(cPayment);
 
                                     DbUtil.DataManager.CommitTransaction();
+                                    refundCommitted = true;
                                     //4.写操作日志
                                     List<DiningOrderInfo> ordersByConsumptionId = OrderBiz.Instance.GetOrderByConsumptionId(consumptionInfo.ConsumptionId);
                                     string tableName = string.Join(",",ordersByConsumptionId.Select(t=> TableBiz.Instance.GetDiningTableNameById(t.DiningTableId)));
@@ -1113,7 +1115,10 @@ namespace DALLALIN.RMS.Services
                             }
                             catch (Exception ex)
                             {
-                                _consumptionRmsPayLogInfo.BusinessStatus = (int)PayApiBusinessStatus.Retry;
+                                // A refund already committed stays Success, so a later status
+                                // query does not apply it a second time.
+                                if (!refundCommitted)
+                                    _consumptionRmsPayLogInfo.BusinessStatus = (int)PayApiBusinessStatus.Retry;
                                 LogUtil.Error("会员卡退款成功，但应用退款时错误", ex);
                             }
                         }

@@ -704,6 +704,7 @@ namespace DALLALIN.RMS.Print
                                 if (!string.IsNullOrEmpty(cell.QRCode) && cell.QRCode.Contains("|"))
                                 {
                                     var qRCodes = cell.QRCode.Split('|');
+                                    int drawnQRCodes = 0;
                                     foreach (var qr in qRCodes)
                                     {
                                         // `cell.QRCode` is overwritten with each part. After the
@@ -746,9 +747,10 @@ namespace DALLALIN.RMS.Print
                                                     }
                                                     // Returning here leaves the row in the grid, so the
                                                     // whole row is drawn again at the top of the next
-                                                    // page.
+                                                    // page, its QR cell holding the parts not yet drawn.
                                                     if (h + qrReceipt.Height > pageHeight)
                                                     {
+                                                        cell.QRCode = string.Join("|", qRCodes.Skip(drawnQRCodes));
                                                         return true;
                                                     }
                                                     g.DrawImage(qrReceipt, new PointF(qralignPanding, h));
@@ -767,6 +769,7 @@ namespace DALLALIN.RMS.Print
                                         // after each part. The shared `h += rowHeight` after the
                                         // row adds one more step.
                                         h += rowHeight;
+                                        drawnQRCodes++;
                                     }
                                     
                                 }

@@ -933,104 +933,109 @@ namespace DALLALIN.RMS.Print
             {
                 if (opos.CapReceiptPresent())
                 {
-                    ActionMessage posontTransactionPrintSucc = opos.BeginTransactionPrint();
-
-                    if (!posontTransactionPrintSucc.Success)
+                    for (int copy = 0; copy < copies; copy++)
                     {
-                        return posontTransactionPrintSucc;
-                    }
+                        ActionMessage posontTransactionPrintSucc = opos.BeginTransactionPrint();
 
-
-                    Stopwatch sw = new Stopwatch();
-                    sw.Start();
-                    LogUtil.Debug(string.Format("{0}Begin OposPrint", opos.LogicalName));
-                    // Header blank lines are sent as newline characters before the content, and
-                    // footer lines after it.
-                    opos.PrintText("".PadBRight(printer.HeaderLine, '\n'));
-                    foreach (PRow row in data.Rl)
-                    {
-                        // Line spacing is set from `row.Rs` for each row before its cells are
-                        // printed.
-                        opos.PrintLineSpacing(row.Rs);
-                        for (int i = 0; i < row.Cl.Count; i++)
+                        if (!posontTransactionPrintSucc.Success)
                         {
-                            // Raw `PrintEsc` cells are skipped on OPOS printers.
-                            if (row.Cl[i].CellType != PCellType.PrintEsc)
+                            return posontTransactionPrintSucc;
+                        }
+
+
+                        Stopwatch sw = new Stopwatch();
+                        sw.Start();
+                        LogUtil.Debug(string.Format("{0}Begin OposPrint", opos.LogicalName));
+                        // Header blank lines are sent as newline characters before the content, and
+                        // footer lines after it.
+                        opos.PrintText("".PadBRight(printer.HeaderLine, '\n'));
+                        foreach (PRow row in data.Rl)
+                        {
+                            // Line spacing is set from `row.Rs` for each row before its cells are
+                            // printed.
+                            opos.PrintLineSpacing(row.Rs);
+                            for (int i = 0; i < row.Cl.Count; i++)
                             {
-                                if (!string.IsNullOrEmpty(row.Cl[i].Img))
+                                // Raw `PrintEsc` cells are skipped on OPOS printers.
+                                if (row.Cl[i].CellType != PCellType.PrintEsc)
                                 {
-                                    opos.PrintPhoto(row.Cl[i].Img);
-                                }
-                                else if (!string.IsNullOrEmpty(row.Cl[i].Barcode))
-                                {
-                                    opos.PrintBarCode(row.Cl[i].BarcodeValue, 1000, 120);
-                                }
-                                else
-                                {
-                                    if (!string.IsNullOrEmpty(row.Cl[i].QRCode))
+                                    if (!string.IsNullOrEmpty(row.Cl[i].Img))
                                     {
-                                        // The QR side in pixels is `Iw` times 6.3124. For example,
-                                        // `Iw` 20 gives 126.
-                                        double bb = row.Cl[i].Iw * 6.3124;
-                                        // The QR bitmap is created for each such cell and handed
-                                        // straight to the printer.
-                                        Bitmap bm = QRCode.GetQRCodeImage((int)bb, (int)bb, row.Cl[i].QRCode);
-                                        opos.PrintPhoto(bm);
+                                        opos.PrintPhoto(row.Cl[i].Img);
+                                    }
+                                    else if (!string.IsNullOrEmpty(row.Cl[i].Barcode))
+                                    {
+                                        opos.PrintBarCode(row.Cl[i].BarcodeValue, 1000, 120);
                                     }
                                     else
                                     {
-                                        Color fontColor = row.Cl[i].GetFontColor();
-                                        char fontSize;
-                                        switch (row.Cl[i].Fst)
+                                        if (!string.IsNullOrEmpty(row.Cl[i].QRCode))
                                         {
-                                            case FontSizeType.DoubleHeight:
-                                            case FontSizeType.ThreeHeight:
-                                            case FontSizeType.FourHeightWidth:
-                                                {
-                                                    fontSize = 'H';
-                                                    break;
-                                                }
-                                            case FontSizeType.DoubleWidth:
-                                            case FontSizeType.ThreeWidth:
-                                            case FontSizeType.ThreeHeightWidth:
-                                                {
-                                                    fontSize = 'W';
-                                                    break;
-                                                }
-                                            case FontSizeType.DoubleHeightWidth:
-                                                {
-                                                    fontSize = 'D';
-                                                    break;
-                                                }
-                                            default:
-                                                {
-                                                    fontSize = 'N';
-                                                    break;
-                                                }
-                                        }
-                                        // Only the last cell of a row ends the line. Earlier cells
-                                        // are printed inline, so text cells of one row share a
-                                        // line.
-                                        if (i == row.Cl.Count - 1)
-                                        {
-                                            opos.PrintLine(row.Cl[i].Txt, fontSize, fontColor);
+                                            // The QR side in pixels is `Iw` times 6.3124. For example,
+                                            // `Iw` 20 gives 126.
+                                            double bb = row.Cl[i].Iw * 6.3124;
+                                            // The QR bitmap is created for each such cell and handed
+                                            // straight to the printer.
+                                            Bitmap bm = QRCode.GetQRCodeImage((int)bb, (int)bb, row.Cl[i].QRCode);
+                                            opos.PrintPhoto(bm);
                                         }
                                         else
                                         {
-                                            opos.PrintText(row.Cl[i].Txt, fontSize, fontColor);
+                                            Color fontColor = row.Cl[i].GetFontColor();
+                                            char fontSize;
+                                            switch (row.Cl[i].Fst)
+                                            {
+                                                case FontSizeType.DoubleHeight:
+                                                case FontSizeType.ThreeHeight:
+                                                case FontSizeType.FourHeightWidth:
+                                                    {
+                                                        fontSize = 'H';
+                                                        break;
+                                                    }
+                                                case FontSizeType.DoubleWidth:
+                                                case FontSizeType.ThreeWidth:
+                                                case FontSizeType.ThreeHeightWidth:
+                                                    {
+                                                        fontSize = 'W';
+                                                        break;
+                                                    }
+                                                case FontSizeType.DoubleHeightWidth:
+                                                    {
+                                                        fontSize = 'D';
+                                                        break;
+                                                    }
+                                                default:
+                                                    {
+                                                        fontSize = 'N';
+                                                        break;
+                                                    }
+                                            }
+                                            // Only the last cell of a row ends the line. Earlier cells
+                                            // are printed inline, so text cells of one row share a
+                                            // line.
+                                            if (i == row.Cl.Count - 1)
+                                            {
+                                                opos.PrintLine(row.Cl[i].Txt, fontSize, fontColor);
+                                            }
+                                            else
+                                            {
+                                                opos.PrintText(row.Cl[i].Txt, fontSize, fontColor);
+                                            }
                                         }
                                     }
                                 }
                             }
                         }
+                        opos.PrintText("".PadBRight(printer.FooterLine, '\n'));
+
+                        sw.Stop();
+
+                        LogUtil.Debug(string.Format("{0}End OposPrint, waste time:{1}", opos.LogicalName, sw.ElapsedMilliseconds));
+                        // Each copy is one transaction; a failed one ends the job with its result.
+                        ActionMessage ati = opos.EndTransactionPrint();
+                        if (!ati.Success) return ati;
                     }
-                    opos.PrintText("".PadBRight(printer.FooterLine, '\n'));
-
-                    sw.Stop();
-
-                    LogUtil.Debug(string.Format("{0}End OposPrint, waste time:{1}", opos.LogicalName, sw.ElapsedMilliseconds));
-                    // The transaction result decides the outcome of the whole job.
-                    return opos.EndTransactionPrint();
+                    return new ActionMessage(true);
                 }
                 return new ActionMessage(false, "此打印机不支持打印小票");
             }

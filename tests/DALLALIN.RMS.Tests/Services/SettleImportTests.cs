@@ -1,0 +1,75 @@
+// A voucher without a spending threshold on a settle, on the shop server of Data/shop.sql (dish 1 宫保鸡丁 38), at
+// tables S31 and S32 of their own.
+using DALLALIN.RMS.Business;
+using DALLALIN.RMS.Business.Infrastructure;
+using DALLALIN.RMS.BusinessLogicCommon.Models;
+using DALLALIN.RMS.BusinessLogicCommon.POSBiz.Models;
+using DALLALIN.RMS.DTO;
+using DALLALIN.RMS.DTO.DataDTO;
+using DALLALIN.RMS.DTO.DataModel;
+using DALLALIN.RMS.Services;
+using DALLALIN.RMS.Tests.Api;
+using DALLALIN.RMS.Tests.Business;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace DALLALIN.RMS.Tests.Services
+{
+    [Collection("ShopServer")]
+    public class SettleImportTests : IDisposable
+    {
+        private readonly ShopServer _shop;
+
+        public SettleImportTests(ShopServer shop)
+        {
+            _shop = shop;
+            _shop.Execute("INSERT IGNORE INTO dining_table (dining_table_id, dining_table_type_id, table_serial, table_name, memory_code, is_allow_book, is_statistics_turn_table, floor_id, table_people_num, table_status, sort_index, status_code, created_org) VALUES " +
+                "(9831, 1, 'S31', 'S31', 'S31', 1, 1, 1, 4, 1, 9831, 1, 10001), (9832, 1, 'S32', 'S32', 'S32', 1, 1, 1, 4, 1, 9832, 1, 10001)");
+            ShopDatabase.ForgetCaches();
+            // The manager at a POS, as the server's request context holds them.
+            ServiceContext.Current.User = new LoginInfo { StaffId = 8001, LoginName = "8001", UserName = "店长" };
+            ServiceContext.Current.RequestTerminal = new DTO.Common.DefaultRequestTerminal { TerminalType = TerminalsType.POS };
+        }
+
+        public void Dispose()
+        {
+            ServiceContext.Current = null;
+        }
+
+        // A voucher of 10 with no spending threshold, on a bill of 38: it pays its 10.
+        [Fact]
+        public void VoucherWithoutSpendingThresholdPaysItsAmount()
+        {
+            long order = Open(9831);
+            OrderDish(order, "voucher-9831");
+            _shop.Execute("INSERT IGNORE INTO payment_pattern (payment_pattern_id, payment_pattern_serial, payment_pattern_name, payment_pattern_type, is_system, is_enable, status_code, is_all_organization) VALUES (9830, '9830', '代金券', 32, 1, 1, 1, 1);" +
+                "INSERT IGNORE INTO bi_payment_organization_map (map_id, payment_pattern_id, organization_id, status_code) VALUES (9830, 9830, 10001, 1)");
+            ShopDatabase.ForgetCaches();
+            var settle = new ConsumptionSettle(order, LoadROMDataType.FromROM, "");
+            // The payment patterns of the other tests stay as Data/shop.sql has them.
+            _shop.Execute("DELETE FROM payment_pattern WHERE payment_pattern_id=9830; DELETE FROM bi_payment_organization_map WHERE map_id=9830");
+            ShopDatabase.ForgetCaches();
+            settle.SelectPaymentItem(settle.PaymentItems.Find(p => p.PaymentPattern.PaymentPatternId == 9830));
+            var ticket = new TickPaymentModel
+            {
+                TicketId = 9830, TicketConsumeNo = "9830", TicketStatus = 2, Pattern = (int)TicketPatternType.ExchangeMoney, Amt = 10, SpendingMoney = 0, PerOrderUseNum = 1,
+                UseAllOrg = 1, UsageScenarios = 1, ValidBeginDate = DateTime.Today.AddDays(-1), ExpriedDate = DateTime.Today.AddDays(30)
+            };
+
+            settle.PaymentAmount(ticket.Amt, string.Empty, new VoucherPaymentItem { Ticket = ticket, TicketId = ticket.TicketId, TicketPattern = ticket.Pattern }, true);
+
+            Assert.Equal(28m, settle.TotalObligationAmount);
+        }
+
+        private long Open(int table)
+        {
+            return (long)_shop.Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = 2, ForceOpen = 1, BusinessTimespanId = 2 })[0]["DiningOrderId"];
+        }
+
+        // One 宫保鸡丁 on the order.
+        private void OrderDish(long order, string token)
+        {
+            _shop.Ok("DoOrder", new { OrderToken = token, DiningOrderIds = order.ToString(), DishInfo = JsonConvert.SerializeObject(new[] { new { OrderDishId = 1, DishId = 1, DishNum = 1m, DishPortionsId = 1 } }) });
+        }
+    }
+}

@@ -333,7 +333,7 @@ namespace DALLALIN.RMS.Services
                         // Only the last payment's combo type decides this. When it is
                         // OverlayOrDisorder and any discount, member or special preferential
                         // exists, the other preferentials are cancelled.
-                        if (info.Payments.Count > 0 && info.Payments.Last().DiscountComboType == OrderDiscountComboType.UseDishDiscount)
+                        if (info.Payments != null && info.Payments.Count > 0 && info.Payments.Last().DiscountComboType == OrderDiscountComboType.UseDishDiscount)
                         {
                             if (orderDishDetails.Sum(o => o.DiscountAmount) > 0 || orderDishDetails.Sum(o => o.MemberPreferentialAmount) > 0 ||
                                 orderDishDetails.Sum(o => o.SpecialPreferentialAmount) > 0)

@@ -1,5 +1,5 @@
-// A voucher without a spending threshold on a settle, on the shop server of Data/shop.sql (dish 1 宫保鸡丁 38), at
-// tables S31 and S32 of their own.
+// A voucher without a spending threshold on a settle and a scan-to-order snack order with nothing to pay, on the shop
+// server of Data/shop.sql (dish 1 宫保鸡丁 38), at tables S31 and S32 of their own.
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
@@ -59,6 +59,38 @@ namespace DALLALIN.RMS.Tests.Services
             settle.PaymentAmount(ticket.Amt, string.Empty, new VoucherPaymentItem { Ticket = ticket, TicketId = ticket.TicketId, TicketPattern = ticket.Pattern }, true);
 
             Assert.Equal(28m, settle.TotalObligationAmount);
+        }
+
+        // An online snack order of a glass of water, priced 0, has nothing to pay and comes without payments: it is imported.
+        [Fact]
+        public void SnackOrderWithNothingToPayIsImportedWithoutPayments()
+        {
+            _shop.Execute("INSERT IGNORE INTO dish (dish_id, dish_type_id, dish_name, dish_serial, dish_spell, dish_property, sort_index, is_sync_pad, is_sync_dcb, is_modify_num, is_enable, is_rate_discount, is_service_fee, allow_score, is_ticket_pay, status_code) VALUES (9835, 2, '白开水', '0299', 'BKS', 1, 9835, 1, 1, 1, 1, 1, 1, 1, 1, 1);" +
+                "INSERT IGNORE INTO bi_dish_brand_map (map_id, dish_id, enterprise_brand_id, status_code) VALUES (9835, 9835, 1, 1);" +
+                "INSERT IGNORE INTO dish_portions_mapping (dish_portions_mapping_id, dish_id, dish_portions_id, price_multiple, price, is_default, sort_index, status_code) VALUES (9835, 9835, 2, 1, 0, 1, 1, 1);" +
+                "INSERT IGNORE INTO bi_price_scheme_dish_detail (price_scheme_dish_detail_id, dish_id, portions_id, price, room_price1, room_price2, price_scheme_id, detail_status, status_code) VALUES (9835, 9835, 2, 0, 0, 0, 1, 1, 1)");
+            ShopDatabase.ForgetCaches();
+            var online = new OnlineOrderVModel
+            {
+                PId = 9833,
+                Order = new OnlineOrderModel { OlOrderId = 9833, OrderNum = "9833", PeopleNum = 1, DiningTableId = 9832, WechatOrderMode = 2, NeedPayAmount = 0 },
+                Dishes = new List<DTO.DataDTO.OrderDishView> { new DTO.DataDTO.OrderDishView { Dish = new OnlineOrderDishModel { OlOrderDishId = 1, OlOrderId = 9833, DishId = 9835, DishName = "白开水", UnitId = 2, DishNum = 1 } } }
+            };
+
+            PollingHandledMessage result;
+            try
+            {
+                result = Assert.Single(BusinessService.Instance.ImportSnackOnlineOrder(new List<OnlineOrderVModel> { online }));
+            }
+            finally
+            {
+                // The menus of the other tests stay as Data/shop.sql has them.
+                _shop.Execute("DELETE FROM dish WHERE dish_id=9835; DELETE FROM bi_dish_brand_map WHERE map_id=9835; DELETE FROM dish_portions_mapping WHERE dish_portions_mapping_id=9835; DELETE FROM bi_price_scheme_dish_detail WHERE price_scheme_dish_detail_id=9835");
+                ShopDatabase.ForgetCaches();
+            }
+
+            Assert.Equal("", result.ErrorMessage);
+            Assert.Equal("99", Convert.ToString(_shop.Scalar("SELECT order_status FROM dining_order WHERE order_id=" + result.DiningOrderId)));
         }
 
         private long Open(int table)

@@ -49,8 +49,8 @@ namespace DALLALIN.RMS.Services
                 {
                     // Neighbouring items with the same offer detail, where one ends exactly as the
                     // next begins, are joined into one line with their amounts added. Items with
-                    // no detail are never joined. This changes the items in ChargeAmountItems
-                    // itself.
+                    // no detail are never joined. Each line is a copy, so the items in
+                    // ChargeAmountItems are left as they are.
                     if (item != null)
                     {
                         if (row.OfferDetail != null && item.OfferDetail != null && row.OfferDetail.TimeChargeOfferDetailsId == item.OfferDetail.TimeChargeOfferDetailsId && item.EndTime == row.BeginTime)
@@ -64,12 +64,12 @@ namespace DALLALIN.RMS.Services
                         else
                         {
                             merges.Add(item);
-                            item = row;
+                            item = (ITimingChargeItem)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(row, null);
                         }
                     }
                     else
                     {
-                        item = row;
+                        item = (ITimingChargeItem)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(row, null);
                     }
                 }
                 if (item != null)

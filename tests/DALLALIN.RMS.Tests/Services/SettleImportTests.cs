@@ -1,5 +1,5 @@
-// A voucher without a spending threshold on a settle and a scan-to-order snack order with nothing to pay, on the shop
-// server of Data/shop.sql (dish 1 宫保鸡丁 38), at tables S31 and S32 of their own.
+// A voucher without a spending threshold on a settle, a scan-to-order snack order with nothing to pay, and the merged
+// lines of a time charge, on the shop server of Data/shop.sql (dish 1 宫保鸡丁 38), at tables S31 and S32 of their own.
 using DALLALIN.RMS.Business;
 using DALLALIN.RMS.Business.Infrastructure;
 using DALLALIN.RMS.BusinessLogicCommon.Models;
@@ -91,6 +91,23 @@ namespace DALLALIN.RMS.Tests.Services
 
             Assert.Equal("", result.ErrorMessage);
             Assert.Equal("99", Convert.ToString(_shop.Scalar("SELECT order_status FROM dining_order WHERE order_id=" + result.DiningOrderId)));
+        }
+
+        // Two hours charged in 30 minute steps of 10 at one rate merge into one line of 40; reading the merged lines leaves
+        // the total and a second reading at 40.
+        [Fact]
+        public void ReadingMergedTimeChargeLinesLeavesTheAmounts()
+        {
+            _shop.Execute("INSERT IGNORE INTO bm_time_charge_offer (time_charge_offer_id, offer_name, time_charge_type, time_minute_unit) VALUES (9834, 'T', 1, 30);" +
+                "INSERT IGNORE INTO bm_time_charge_offer_details (time_charge_offer_details_id, time_charge_offer_id, begin_time, end_time, amount, discount) VALUES (9834, 9834, '2026-01-01 00:00:00', '2026-01-01 23:59:00', 10, 100)");
+            ShopDatabase.ForgetCaches();
+            var start = new DateTime(2026, 3, 2, 12, 0, 0);
+            var timer = new DiningOrderTimerInfo { DiningOrderTimerId = 1, TimeChargeOfferId = "9834", BeginTime = start, EndTime = start.AddHours(2) };
+            var service = new TimingChargeService(0, new DiningTableTypeInfo { TimeChargeType = 1 }, new List<DiningOrderTimerInfo> { timer });
+
+            Assert.Equal(40m, Assert.Single(service.MergeChargeAmountItems).RealAmount);
+            Assert.Equal(40m, service.RealAmount);
+            Assert.Equal(40m, Assert.Single(service.MergeChargeAmountItems).RealAmount);
         }
 
         private long Open(int table)

@@ -412,7 +412,7 @@ namespace DALLALIN.RMS.Services
             dataSource.ConDiscountDesc = condiscountDesc;
             var timerCharges = DiningOrderTimerBiz.Instance.FindByOrderId(orderInfo.OrderId);
             //增加服务费
-            var serviceFee = ConsumptionSettle.CalculateServiceFee(orderInfo, currentOrderDishes, table.DiningTableTypeId, cs.IsServiceFreeUseDiscounted, POSLocalDataCache.Instance.Dishes, timerCharges);
+            var serviceFee = ConsumptionSettle.CalculateServiceFee(orderInfo, currentOrderDishes, table?.DiningTableTypeId ?? 0, cs.IsServiceFreeUseDiscounted, POSLocalDataCache.Instance.Dishes, timerCharges);
             dataSource.ServiceCost = serviceFee;
             // Must run after every field is set, so the print item values include the service fee.
             dataSource.SaveToPrintItemKeysAndValues();

@@ -152,8 +152,8 @@ namespace DALLALIN.RMS.Services
                     // The number of times the threshold is met is floor(remaining /
                     // SpendingMoney), limited by PerOrderUseNum unless that is -1, which means no
                     // limit. Example: 250 left, threshold 100, Amt 20, limit 1 gives 1×20 = 20. A
-                    // SpendingMoney of 0 or -1 is no threshold: spending does not limit the count.
-                    int times = o.TicketData.SpendingMoney > 0M ? (int)(lastNeedPayAmount / o.TicketData.SpendingMoney) : int.MaxValue;
+                    // SpendingMoney of 0 or -1 is no threshold, which is met once.
+                    int times = o.TicketData.SpendingMoney > 0M ? (int)(lastNeedPayAmount / o.TicketData.SpendingMoney) : 1;
                     decimal payAmount = Math.Min(times, (o.TicketData.PerOrderUseNum == -1) ? times : o.TicketData.PerOrderUseNum) * o.TicketData.Amt;
 
                     o.Amount = payAmount;

@@ -1693,8 +1693,9 @@ namespace DALLALIN.RMS.BusinessLogicCommon
                     case (byte)TickPaymentPatern.Spending://满减
                         // Number of times the spending threshold is met, capped by PerOrderUseNum
                         // (-1 means no cap), times Amt. Example: 250 left, threshold 100, Amt 20,
-                        // no cap: 2 × 20 = 40. SpendingMoney of 0 would divide by zero.
-                        decimal amt = (decimal)Math.Min((int)(lastNeedPayAmount / o.Ticket.SpendingMoney), o.Ticket.PerOrderUseNum == -1 ? (int)(lastNeedPayAmount / o.Ticket.SpendingMoney) : o.Ticket.PerOrderUseNum) * o.Ticket.Amt;
+                        // no cap: 2 × 20 = 40. SpendingMoney of 0 or -1 is no threshold, which is met once.
+                        int times = o.Ticket.SpendingMoney > 0 ? (int)(lastNeedPayAmount / o.Ticket.SpendingMoney) : 1;
+                        decimal amt = (decimal)Math.Min(times, o.Ticket.PerOrderUseNum == -1 ? times : o.Ticket.PerOrderUseNum) * o.Ticket.Amt;
                         o.Amount = amt;
 
                         if (o.Amount > lastNeedPayAmount)

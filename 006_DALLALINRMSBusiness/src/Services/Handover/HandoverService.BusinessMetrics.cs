@@ -47,6 +47,7 @@ public partial class HandoverService : BaseService, IHandoverService
         seatingRate = seatingRate > 0 ? seatingRate : 0;
         var seatingRateFormula = $"上座率{seatingRate}%=({businessDayCount}天堂食累计就餐人数{customerCount}人 / (门店桌台数{tableCount}*{businessDayCount})";
         //计算平均就餐时长 未考虑餐次
+        customerCount = customerCount <= 0 ? 1 : customerCount;
         var diningSum = commonOrderlist.Where(a => a.DiningDuration > 0).Count();
         var diningTimeSum = commonOrderlist.Sum(a => a.DiningDuration);
         var avgDiningTime = diningTimeSum / (diningSum <= 0 ? 1 : diningSum);

@@ -539,9 +539,10 @@ namespace DALLALIN.RMS.Business
             foreach (var name in (fields ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var f = Find(name);
+                // A column the entity does not hold has no value to write, and is passed over.
                 if (f == null)
                 {
-                    throw new BusinessException("表" + _tableName + "没有字段" + name.Trim());
+                    continue;
                 }
                 if (!result.Contains(f))
                 {

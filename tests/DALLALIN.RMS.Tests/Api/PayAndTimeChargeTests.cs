@@ -61,6 +61,19 @@ INSERT INTO mem_recharge_record (mem_recharge_record_id, serial_number, amount, 
         }
 
         // The server marks the first page of unread orders as continued: the next page is asked from that page's timestamp.
+        // The settle stops an order's timer at the settle time through ModifyDiningOrderTimer, whose column list names
+        // modified_on and modified_by that the timer row does not hold: the end time is written.
+        [Fact]
+        public void SettleStopsTheOrderTimer()
+        {
+            _db.Execute("INSERT INTO dining_order_timer (dining_order_timer_id, dining_order_id, begin_time, end_time) VALUES (9480, 9480, '2026-03-02 10:00:00', '2026-03-02 11:00:00')");
+            var timer = new DiningOrderTimerInfo { DiningOrderTimerId = 9480, BeginTime = new DateTime(2026, 3, 2, 10, 0, 0), EndTime = new DateTime(2026, 3, 2, 12, 0, 0) };
+
+            DiningOrderTimerBiz.Instance.ModifyDiningOrderTimer(timer);
+
+            Assert.Equal(timer.EndTime, Convert.ToDateTime(DbUtil.DataManager.IData.ExecuteScalar("SELECT end_time FROM dining_order_timer WHERE dining_order_timer_id=9480")));
+        }
+
         [Fact]
         public void UnreadOrderPagesFollowTheTimestampOfThePageBefore()
         {

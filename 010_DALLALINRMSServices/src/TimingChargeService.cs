@@ -45,6 +45,8 @@ namespace DALLALIN.RMS.Services
             {
                 List<ITimingChargeItem> merges = new List<ITimingChargeItem>();
                 ITimingChargeItem item = null;
+                // Each line starts as a shallow copy of its first item.
+                var copy = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 foreach (var row in ChargeAmountItems)
                 {
                     // Neighbouring items with the same offer detail, where one ends exactly as the
@@ -64,12 +66,12 @@ namespace DALLALIN.RMS.Services
                         else
                         {
                             merges.Add(item);
-                            item = (ITimingChargeItem)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(row, null);
+                            item = (ITimingChargeItem)copy.Invoke(row, null);
                         }
                     }
                     else
                     {
-                        item = (ITimingChargeItem)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(row, null);
+                        item = (ITimingChargeItem)copy.Invoke(row, null);
                     }
                 }
                 if (item != null)

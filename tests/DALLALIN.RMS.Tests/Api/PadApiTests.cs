@@ -30,13 +30,13 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void TablesOpenSwapMergeCutLockAndClearUp()
         {
-            long a = Open(1);
+            long a = _shop.Open(1);
             Assert.Equal("1|1|2", Row("SELECT CONCAT(dining_table_id,'|',order_status,'|',people_num) FROM dining_order WHERE order_id=" + a));
 
             _shop.Ok("SwapTable", new { OriginalOrderId = a, AimTableId = 2, ForceOpen = 1 });
             Assert.Equal("2", Row("SELECT dining_table_id FROM dining_order WHERE order_id=" + a));
 
-            long b = Open(3);
+            long b = _shop.Open(3);
             _shop.Ok("MergeTable", new { MainOrderId = a, MergeOrderIds = b.ToString() });
             Assert.Equal(a.ToString(), Row("SELECT whole_bill_id FROM dining_order WHERE order_id=" + b));
             Assert.Equal("1", Row("SELECT is_main FROM dining_order WHERE order_id=" + a));
@@ -65,7 +65,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void TableAndFloorStatus()
         {
-            long order = Open(5, 6);
+            long order = _shop.Open(5, 6);
 
             var tables = _shop.Ok("GetDiningTablesStatus", new { })["table_list"];
             var room = tables.Single(t => (int)t["TableId"] == 5);
@@ -91,7 +91,7 @@ namespace DALLALIN.RMS.Tests.Api
             _shop.Ok("DishSaleOut", new { DishId = 2, Type = 1, PortionsMode = 0 });
             Assert.Equal(1, (int)Dish(_shop.Ok("GetDishList", new { DiningTableId = 7 }), 2)["SalesOutType"]);
             Assert.Equal(new[] { 2 }, _shop.Ok("GetOutDishList", new { })["OutDishList"].Select(d => (int)d["DishId"]));
-            var refused = _shop.Pad("DoOrder", DoOrder(Open(7), "soldout-1", new DishLine(2, 1)));
+            var refused = _shop.Pad("DoOrder", DoOrder(_shop.Open(7), "soldout-1", new DishLine(2, 1)));
             Assert.Contains("已沽清", (string)refused["Message"]);
 
             _shop.Ok("DishSaleOut", new { DishId = 2, Type = 2 });
@@ -107,7 +107,7 @@ namespace DALLALIN.RMS.Tests.Api
                 new { DishId = 3, Type = 1, PortionsMode = 1, Num = 3, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 1, AvailableNum = 0 } } },
                 new { DishId = 3, Type = 1, PortionsMode = 2, Num = 0, DishPortionSaleout = new[] { new { DishPortionsId = 1, Num = 0, AvailableNum = 3 }, new { DishPortionsId = 4, Num = 0, AvailableNum = 2 } } }
             };
-            long order = Open(4);
+            long order = _shop.Open(4);
             foreach (var mode in modes)
             {
                 _shop.Ok("DishSaleOut", mode);
@@ -130,7 +130,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void ClassicPadOrderingWritesDishesAndSetChildren()
         {
-            long order = Open(8);
+            long order = _shop.Open(8);
             // The pad sends the set's children itself, each under its set line (BelongOrderDishId) and package row.
             var request = new
             {
@@ -157,7 +157,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void CartOrderingKeepsUnitAndPriceChanges()
         {
-            long order = Open(9);
+            long order = _shop.Open(9);
             _shop.Ok("LoadOrderDishDatas", new { OrderIds = "[" + order + "]", NeedClearOrderDish = true });
             long line = (long)_shop.Ok("AddOrderDishes", new { OrderId = order, DishId = 3, UnitId = 1, DishNum = 1 })["List"][0]["OrderDishId"];
 
@@ -174,7 +174,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void DishMovesToAnotherOpenTable()
         {
-            long from = Open(6), to = Open(20);
+            long from = _shop.Open(6), to = _shop.Open(20);
             _shop.Ok("DoOrder", DoOrder(from, "movedish-1", new DishLine(1, 1)));
             long dish = long.Parse(Row("SELECT order_dish_id FROM order_dish WHERE dining_order_id=" + from));
             _shop.Ok("ChangeDishDiningTable", new { OrderDishId = dish, OriginalTableId = 6, OriginalDiningOrderId = from, AimTableId = 20, AimOrderId = to });
@@ -186,7 +186,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void DishOperationsReturnFreeDiscountAndWeight()
         {
-            long order = Open(10);
+            long order = _shop.Open(10);
             _shop.Ok("DoOrder", DoOrder(order, "dishops-1", new DishLine(1, 2), new DishLine(3, 1), new DishLine(4, 1, 2), new DishLine(6, 1, 3)));
             Func<int, long> line = dish => long.Parse(Row("SELECT order_dish_id FROM order_dish WHERE dish_id=" + dish + " AND dining_order_id=" + order));
             Func<int, string, string> column = (dish, name) => Row("SELECT " + name + " FROM order_dish WHERE order_dish_id=" + line(dish));
@@ -238,7 +238,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void WaiterWithoutTheRightCancelsATableOnceAManagerVerifies()
         {
-            long order = Open(11);
+            long order = _shop.Open(11);
 
             var refused = _shop.Pad("CancelTable", new { OrderId = order }, "waiter");
             Assert.Contains("没有【取消整单】操作权限", (string)refused["Message"]);
@@ -252,7 +252,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void BillShowsCutMoneyAndDiscountAndIsPreBilledOnceServed()
         {
-            long order = Open(12);
+            long order = _shop.Open(12);
             _shop.Ok("DoOrder", DoOrder(order, "bill-1", new DishLine(1, 2), new DishLine(3, 1)));
 
             _shop.Ok("SetManualCutMoney", new { OrderId = order, Amount = 8 });
@@ -278,7 +278,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void SettleByCashAndCardPrintsTheBillAndReverses()
         {
-            long order = Open(13);
+            long order = _shop.Open(13);
             _shop.Ok("DoOrder", DoOrder(order, "settle-1", new DishLine(1, 2), new DishLine(3, 1)));
 
             _shop.Ok("SettlePayment", new { OrderId = order, PaymentPatternId = 1, Amount = 50 });
@@ -313,7 +313,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void PayToOrderPreOrderListsAndPrintsItsDishes()
         {
-            long order = Open(21);
+            long order = _shop.Open(21);
             var dishes = new[] { PadDish(order, 1, "宫保鸡丁", 1, 1, 38, 1), PadDish(order, 5, "可乐", 2, 2, 6, 2) };
             Assert.Equal(50m, (decimal)_shop.Ok("GetConsumptionPaySettle", new { OrderId = order, Dishes = JsonConvert.SerializeObject(dishes) })["TotalPayableAmount"]);
             Assert.Equal(new[] { "宫保鸡丁 38", "可乐 12" }, _shop.Ok("GetPayToOrderDishes", new { OrderId = order }).Select(d => (string)d["DishName"] + " " + (decimal)d["DishSaleAmount"]));
@@ -329,7 +329,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void GuestMessageIsReadAndServed()
         {
-            long order = Open(14);
+            long order = _shop.Open(14);
             _shop.Execute("INSERT INTO consumption_message (consumption_message_id, order_id, message_type, message_text, created_on, status_code) VALUES (11, " + order + ", 4, 'A12 呼叫服务', NOW(), 1)");
 
             Assert.Equal(1, (int)_shop.Ok("GetAllNewMessageCount", new { })["OrganMessage"]);
@@ -346,7 +346,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void CardBoxPaymentIsRecordedAndCancelled()
         {
-            long order = Open(15);
+            long order = _shop.Open(15);
             _shop.Ok("DoOrder", DoOrder(order, "box-1", new DishLine(1, 1)));
 
             var created = _shop.Ok("CreateBoxPay", new { ConsumptionId = order, PaymentPatternId = 4, PaymentType = 1, Amount = 38 });
@@ -462,7 +462,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void OnlinePayIsRecordedAndReportedUnpaid()
         {
-            long order = Open(18);
+            long order = _shop.Open(18);
             _shop.Ok("DoOrder", DoOrder(order, "online-1", new DishLine(1, 1)));
 
             long pay = (long)_shop.Ok("BeginOnlinePay", new { OrderId = order, ThirdPaymentType = 2, PaymentPatternId = 5, Amount = 38, BarCode = "134567890123456789" })["PayResult"];
@@ -482,7 +482,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void GrouponCheckEndsAtTheCloudsRefusal()
         {
-            long order = Open(19);
+            long order = _shop.Open(19);
             _shop.Ok("DoOrder", DoOrder(order, "groupon-1", new DishLine(1, 1)));
 
             var reply = _shop.Pad("CheckGrouponCode", new { PaymentPatternId = 6, Code = "123456789012", OrderId = order, ThirdPaymentType = 4 });
@@ -496,11 +496,6 @@ namespace DALLALIN.RMS.Tests.Api
             var reply = _shop.Pad("GetRechargePresent", new { Amount = 100, CardId = 1 });
             Assert.Equal(0, (int)reply["ResultCode"]);
             Assert.Contains("GetRechargePresent", (string)reply["Message"]);
-        }
-
-        private long Open(int table, int people = 2)
-        {
-            return (long)_shop.Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = people, ForceOpen = 1, BusinessTimespanId = Dinner })[0]["DiningOrderId"];
         }
 
         private static object DoOrder(long order, string token, params DishLine[] dishes)

@@ -22,7 +22,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void ExchangeTicketIsWorthTheDishesItFrees()
         {
-            long order = Open(24);
+            long order = _shop.Open(24);
             string dishes = JsonConvert.SerializeObject(new[] { new { OrderDishId = 1, DishId = 1, DishNum = 1m, DishPortionsId = 1 }, new { OrderDishId = 2, DishId = 4, DishNum = 1m, DishPortionsId = 2 } });
             _shop.Ok("DoOrder", new { OrderToken = "ticket-22", DiningOrderIds = order.ToString(), DishInfo = dishes });
             var ticket = new TickPaymentModel
@@ -42,7 +42,7 @@ namespace DALLALIN.RMS.Tests.Api
         [Fact]
         public void MobileMenuUnlockReleasesOnlyItsOwnLock()
         {
-            long order = Open(25);
+            long order = _shop.Open(25);
             string session = "emenu-" + Guid.NewGuid().ToString("N");
             _shop.Execute("INSERT INTO dining_table_operate_lock (lock_id, whole_bill_id, lock_session_id, lock_user, lock_order_status, lock_time) VALUES " +
                 $"({order + 1}, {order}, '{ShopServer.Device}', 1001, 1, NOW()), ({order + 2}, {order}, '{session}', 1002, 1, NOW())");
@@ -58,11 +58,6 @@ namespace DALLALIN.RMS.Tests.Api
             new CloudEMenuService(JsonConvert.SerializeObject(request)).DoWork(out bool compressed);
 
             Assert.Equal(ShopServer.Device, Convert.ToString(_shop.Scalar("SELECT GROUP_CONCAT(lock_session_id) FROM dining_table_operate_lock WHERE whole_bill_id=" + order)));
-        }
-
-        private long Open(int table)
-        {
-            return (long)_shop.Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = 2, ForceOpen = 1, BusinessTimespanId = 2 })[0]["DiningOrderId"];
         }
     }
 }

@@ -143,6 +143,14 @@ namespace DALLALIN.RMS.Tests.Api
             return reply["Data"];
         }
 
+        /// <summary>
+        /// A table opened for dinner at the POS (OpenTable); the new order's id.
+        /// </summary>
+        public long Open(int table, int people = 2)
+        {
+            return (long)Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = people, ForceOpen = 1, BusinessTimespanId = 2 })[0]["DiningOrderId"];
+        }
+
         public object Scalar(string sql)
         {
             return DbUtil.DataManager.IData.ExecuteScalar(sql);

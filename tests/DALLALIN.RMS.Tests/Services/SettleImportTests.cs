@@ -40,7 +40,7 @@ namespace DALLALIN.RMS.Tests.Services
         [Fact]
         public void VoucherWithoutSpendingThresholdPaysItsAmount()
         {
-            long order = Open(9831);
+            long order = _shop.Open(9831);
             OrderDish(order, "voucher-9831");
             _shop.Execute("INSERT IGNORE INTO payment_pattern (payment_pattern_id, payment_pattern_serial, payment_pattern_name, payment_pattern_type, is_system, is_enable, status_code, is_all_organization) VALUES (9830, '9830', '代金券', 32, 1, 1, 1, 1);" +
                 "INSERT IGNORE INTO bi_payment_organization_map (map_id, payment_pattern_id, organization_id, status_code) VALUES (9830, 9830, 10001, 1)");
@@ -108,11 +108,6 @@ namespace DALLALIN.RMS.Tests.Services
             Assert.Equal(40m, Assert.Single(service.MergeChargeAmountItems).RealAmount);
             Assert.Equal(40m, service.RealAmount);
             Assert.Equal(40m, Assert.Single(service.MergeChargeAmountItems).RealAmount);
-        }
-
-        private long Open(int table)
-        {
-            return (long)_shop.Ok("OpenTable", new { TableIds = table.ToString(), PeopleNum = 2, ForceOpen = 1, BusinessTimespanId = 2 })[0]["DiningOrderId"];
         }
 
         // One 宫保鸡丁 on the order.
